@@ -1,0 +1,56 @@
+using System.ComponentModel;
+using System.Drawing;
+using solroRio.DataReports.constants;
+using solroRio.DataReports.Common;
+
+namespace solroRio.DataReports.Barcodes
+{
+	public abstract class BarcodeGraphics
+	{
+		internal string BarcodeValue;
+
+		internal Color BackColor;
+
+		internal Color ForeColor;
+
+		internal ImageQuality Quality;
+
+		internal Orientation Rotation;
+
+		internal float BarWidth;
+
+		internal float BarHeight;
+
+		internal float LeftMargin;
+
+		internal float TopMargin;
+
+		internal GraphicsUnit Unit;
+
+		internal abstract Bitmap SaveAsBitmap(string value, float width, float height);
+
+		/// <summary>
+		/// Subclasses that don't override this report Codabar.
+		/// </summary>
+		[Category("General")]
+		internal virtual BarCodeType BarcodeType
+		{
+			get
+			{
+				return BarCodeType.Codabar;
+			}
+		}
+
+		/// <summary>
+		/// Only colours, rotation and quality get defaults here; value, sizes, margins and unit
+		/// start null or zero.
+		/// </summary>
+		public BarcodeGraphics()
+		{
+			this.BackColor = Color.White;
+			this.ForeColor = Color.Black;
+			this.Rotation = Orientation.Angle0;
+			this.Quality = ImageQuality.Default;
+		}
+	}
+}

@@ -1,0 +1,187 @@
+using solroRio.DataReports;
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+using System.Data.OracleClient;
+using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.Drawing.Printing;
+
+namespace solroRio.DataReports.Design
+{
+    /// <summary>
+    /// Designer-side report type; all printing settings read and write through a255.
+    /// </summary>
+    [ToolboxItemFilter("solroRio.DataReports", ToolboxItemFilterType.Prevent)]
+    [Designer("solroRio.DataReports.Design.a253, solroRio.DataReports.Design, Version=7.7.0.0, Culture=neutral, PublicKeyToken=40b2134825d59165", typeof (IRootDesigner))]
+    [ToolboxItem(false)]
+    [RootDesignerSerializer("solroRio.DataReports.Design.a254,  solroRio.DataReports.Design, Version=7.7.0.0, Culture=neutral, PublicKeyToken=40b2134825d59165", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", true)]
+    public class jaldeRel : solroRio.DataReports.jaldeRel
+    {
+        public jaldeRel()
+        {
+        }
+
+        /// <summary>
+        /// Margins are hidden from the property grid, editor and code serializer, so they are never
+        /// written to designer code.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [Browsable(false)]
+        public float MarginBottom
+        {
+            get
+            {
+                return a255.Margins.Bottom;
+            }
+            set
+            {
+                a255.Margins.Bottom = value;
+            }
+        }
+
+        [Browsable(false)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public float MarginLeft
+        {
+            get
+            {
+                return a255.Margins.Left;
+            }
+            set
+            {
+                a255.Margins.Left = value;
+            }
+        }
+
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public float MarginRight
+        {
+            get
+            {
+                return a255.Margins.Right;
+            }
+            set
+            {
+                a255.Margins.Right = value;
+            }
+        }
+
+        [Browsable(false)]
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public float MarginTop
+        {
+            get
+            {
+                return a255.Margins.Top;
+            }
+            set
+            {
+                a255.Margins.Top = value;
+            }
+        }
+
+        [Browsable(false)]
+        public PrinterCollate Collate
+        {
+            get
+            {
+                return a255.Collate;
+            }
+            set
+            {
+                a255.Collate = value;
+            }
+        }
+
+        /// <summary>
+        /// Without a DefaultValue attribute, the designer serializer asks this method. Collate is
+        /// written only when it differs from PrinterCollate.Default.
+        /// </summary>
+        public bool ShouldSerializeCollate()
+        {
+            return Collate != PrinterCollate.Default;
+        }
+
+        /// <summary>
+        /// DefaultValue(true) means the serializer writes this only when it is false.
+        /// </summary>
+        [Browsable(false)]
+        [DefaultValue(true)]
+        public bool DefaultPaperSize
+        {
+            get
+            {
+                return a255.DefaultPaperSize;
+            }
+            set
+            {
+                a255.DefaultPaperSize = value;
+            }
+        }
+
+        [Browsable(false)]
+        [DefaultValue(true)]
+        public bool DefaultPaperSource
+        {
+            get
+            {
+                return a255.DefaultPaperSource;
+            }
+            set
+            {
+                a255.DefaultPaperSource = value;
+            }
+        }
+
+        [Browsable(false)]
+        public PrinterDuplex Duplex
+        {
+            get
+            {
+                return a255.Duplex;
+            }
+            set
+            {
+                a255.Duplex = value;
+            }
+        }
+
+        /// <summary>
+        /// Duplex is written only when it is not PrinterDuplex.Default.
+        /// </summary>
+        public bool ShouldSerializeDuplex()
+        {
+            return Duplex != PrinterDuplex.Default;
+        }
+
+        [Browsable(false)]
+        public PaperSourceKind PaperSource
+        {
+            get
+            {
+                return a255.PaperSource;
+            }
+            set
+            {
+                a255.PaperSource = value;
+            }
+        }
+
+        /// <summary>
+        /// PaperSource is tied to the DefaultPaperSource flag rather than to its own value. It is
+        /// written only when that flag is false, so a source set while the flag is still true is
+        /// not saved.
+        /// </summary>
+        public bool ShouldSerializePaperSource()
+        {
+            return !a255.DefaultPaperSource;
+        }
+    }
+}

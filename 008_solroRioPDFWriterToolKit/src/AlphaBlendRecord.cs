@@ -1,0 +1,109 @@
+namespace solroRio.PDFWriter.ToolKit
+{
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+
+    internal class AlphaBlendRecord : MetaRecordHandler
+    {
+        internal System.Drawing.Rectangle bounds;
+        internal int DestX;
+        internal int DestY;
+        internal int width;
+        internal int height;
+        internal IntRect BlendFunction;
+        internal int SourceX;
+        internal int SourceY;
+        internal System.Drawing.Drawing2D.Matrix transform;
+        internal System.Drawing.Color BackgroundColor;
+        internal int usage;
+        internal BitmapInfoHeader DibInfo;
+        internal ImageDecoder image;
+
+        internal AlphaBlendRecord()
+        : base(MetaRecordType.EMR_ALPHABLEND)
+        {
+            image = null;
+        }
+
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
+        {
+            EmfReader reader = renderer.Reader;
+            bool result = false;
+
+            try
+            {
+                bounds = reader.ReadRectangle();
+                DestX = reader.ReadInt();
+                DestY = reader.ReadInt();
+                width = reader.ReadInt();
+                height = reader.ReadInt();
+                BlendFunction = new IntRect(reader);
+                SourceX = reader.ReadInt();
+                SourceY = reader.ReadInt();
+                transform = reader.ReadTransform();
+                BackgroundColor = reader.ReadColorRef();
+                usage = reader.ReadUIntAsInt();
+
+                reader.ReadUIntAsInt();
+
+                int bmiSize = reader.ReadUIntAsInt();
+
+                reader.ReadUIntAsInt();
+
+                int bitsSize = reader.ReadUIntAsInt();
+
+                reader.ReadInt();
+                reader.ReadInt();
+
+                if (bmiSize > 0)
+                {
+                    DibInfo = new BitmapInfoHeader(reader);
+                }
+                else
+                {
+                    DibInfo = null;
+                }
+
+                if (bitsSize > 0 && DibInfo != null)
+                {
+                    ImageDecoder decoder = new ImageDecoder();
+                    decoder.DecodeImage(ref renderer, width, height, len, DibInfo, BlendFunction);
+
+                    if (decoder.IsDecoded)
+                    {
+                        decoder.aev.__nfbb74947fb84ef33883e2caa();
+                        image = decoder;
+                    }
+                }
+                else
+                {
+                    image = null;
+                }
+
+                result = true;
+            }
+            catch
+            {
+                result = false;
+            }
+
+            return result;
+        }
+
+        internal override void Apply(ref EmfRendererBase renderer)
+        {
+            if (image == null)
+            {
+                return;
+            }
+
+            PDFImage pdfImage = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(DibInfo.Width, DibInfo.Height, image.aev, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.DeviceRGB);
+            solroRio.PDFWriter.__n5e23d0d5a5223045153cede9 writer = renderer.ht;
+
+            writer.__n8f39e744b9112d4f5df7a506("q ");
+            writer.__n8f39e744b9112d4f5df7a506(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(width), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(height), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(DestX), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(renderer.InvertY(height), false)}));
+            writer.__n8f39e744b9112d4f5df7a506(string.Format("/{0} Do", pdfImage.__nb958492ba83e0e97c6c82c99));
+            writer.__n8f39e744b9112d4f5df7a506("Q ");
+        }
+    }
+}

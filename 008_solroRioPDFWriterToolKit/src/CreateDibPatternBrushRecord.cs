@@ -1,0 +1,88 @@
+namespace solroRio.PDFWriter.ToolKit
+{
+    using solroRio.PDFWriter.Graphics;
+
+
+    internal class CreateDibPatternBrushRecord : MetaRecordHandler
+    {
+        internal int BrushStyle;
+        internal BitmapInfoHeader PatternBitmap;
+        internal ImageDecoder PatternImage;
+        internal int BrushHandle;
+        internal solroRio.PDFWriter.Graphics.PDFColor Pattern;
+
+        internal CreateDibPatternBrushRecord()
+            : base(MetaRecordType.EMR_CREATEDIBPATTERNBRUSHPT)
+        {
+            PatternImage = null;
+        }
+
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
+        {
+            EmfReader reader = renderer.Reader;
+            bool result = false;
+
+            try
+            {
+                BrushHandle = reader.ReadUIntAsInt();
+                BrushStyle = reader.ReadUIntAsInt();
+
+                int bmiOffset = reader.ReadUIntAsInt();
+                reader.ReadUIntAsInt();
+                int bitsOffset = reader.ReadUIntAsInt();
+                reader.ReadUIntAsInt();
+
+                reader.Position = bmiOffset - 8 - 1;
+                PatternBitmap = new BitmapInfoHeader(reader);
+
+                reader.Position = bitsOffset - 8 - 1;
+
+                ImageDecoder decoder = new ImageDecoder();
+                decoder.DecodeImage(ref renderer, PatternBitmap.Width, PatternBitmap.Height, len - 4 - 24 - BitmapInfoHeader.size - 4, PatternBitmap, null);
+
+                if (decoder.IsDecoded)
+                {
+                    decoder.aev.__nfbb74947fb84ef33883e2caa();
+                    PatternImage = decoder;
+                }
+
+                renderer.SetObject(BrushHandle, this);
+
+                result = true;
+            }
+            catch
+            {
+                result = false;
+            }
+
+            return result;
+        }
+
+        internal override void Prepare(ref EmfRendererBase renderer)
+        {
+            renderer.Region = this;
+        }
+
+        internal override void Apply(ref EmfRendererBase renderer)
+        {
+            if (object.ReferenceEquals(Pattern, null))
+            {
+                if (PatternImage == null)
+                {
+                    return;
+                }
+
+                PDFColoredTilingPattern pattern = new PDFColoredTilingPattern(16, 16, 16, 16, TilingType.ColoredTiling);
+
+
+                PDFImage image = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(PatternBitmap.Width, PatternBitmap.Height, PatternImage.aev, PatternImage.AlphaValues, PatternImage.TransparentIndex, PatternImage.InlineData, ColorSpace.DeviceRGB);
+                
+                
+                pattern.Graphics.Elements.Add(new ImageGraphicsElement(0, 0, 16, 16, image));
+                Pattern = new PatternColor(pattern);
+            }
+
+            GraphicsElement.__n6020cacdd4021f52ab2784b8(Pattern, ref renderer.hr, ref renderer.ht);
+        }
+    }
+}

@@ -1,0 +1,351 @@
+using System;
+using System.IO;
+using System.Drawing.Imaging;
+
+using solroRio.PDFWriter;
+using solroRio.PDFWriter.Element;
+
+namespace solroRio.PDFWriter.ToolKit
+{
+    public partial class EmfGraphics : PdfObject, IFormXObject, IPageTemplate
+    {
+        internal float width;
+
+        internal float height;
+
+        internal float scaleX;
+
+        internal float scaleY;
+
+        internal bool adjustScale;
+
+        internal bool embedFont;
+
+        public bool UseClipping;
+
+        private string name;
+
+        /// <summary>
+        /// Form XObject whose content and resources come from one of three metafile parsers. It is
+        /// written as a single PDF object when closed.
+        /// </summary>
+        public EmfGraphics(float width, float height, DocumentBase document, bool emdedfont)
+            : base(document)
+        {
+            this.width = width;
+
+            this.height = height;
+
+            embedFont = emdedfont;
+
+            scaleX = 1f;
+
+            scaleY = 1f;
+
+            // The form is written out by Close, not by its owner.
+            WriteOnClose = true;
+        }
+
+        float IPageTemplate.Height
+        {
+            get { return height; }
+        }
+
+        float IPageTemplate.Width
+        {
+            get { return width; }
+        }
+
+        public bool Closed
+        {
+            get { return true; }
+        }
+
+        public bool UseColors
+        {
+            get { return true; }
+        }
+
+        public DocumentBase Document
+        {
+            get { return base.GetDocument(); }
+        }
+
+        /// <summary>
+        /// Only negates the value, with no height offset: y = 10 becomes -10.
+        /// </summary>
+        public float InvertY(float y)
+        {
+            return -1f * y;
+        }
+
+        public float MeasuredScaleX
+        {
+            get { return scaleX; }
+        }
+
+        public float MeasuredScaleY
+        {
+            get { return scaleY; }
+        }
+
+        public override void Write(ref PdfContentWriter writer)
+        {
+            // The offset is taken before the first byte, so the cross-reference points at the
+            // "obj" line.
+            Document.RegisterOffset(ObjectNumber, (int)writer.Length);
+
+            writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+            writer.WriteLine("<<");
+            writer.WriteLine("/Type /XObject ");
+            writer.WriteLine("/Subtype /Form ");
+            writer.WriteLine("/FormType 1");
+            writer.WriteLine("/Matrix [1 0 0 1 0 0]");
+            // The box runs from the origin to width and height. With an identity matrix, no
+            // scaling happens here.
+            writer.WriteLine(string.Format("/BBox {0} ",
+                PdfUtility.FormatRectangle(0f, 0f, width, height)));
+
+            WriteResources(ref template, ref writer);
+
+            PdfObjectList annotations = template.Annotations;
+
+            if (annotations.Count > 0)
+            {
+                writer.Write("/Annots [ ");
+
+                for (int i = 0; i < annotations.Count; i++)
+                {
+                    writer.Append(string.Format("{0} 0 R ", annotations[i].ObjectNumber));
+                }
+
+                writer.Append("] ");
+            }
+
+            // Compression must happen before /Length is written, so the length matches the stored
+            // bytes. The filter is named only when compression actually took effect.
+            content.Compress();
+
+            if (content.Compressed)
+            {
+                writer.Write(string.Format("/Length {0} /Filter /FlateDecode ",
+                    ((PdfContentWriter)content).Length));
+            }
+            else
+            {
+                writer.Write(string.Format("/Length {0} ", ((PdfContentWriter)content).Length));
+            }
+
+            writer.WriteLine(">>");
+
+            content.WriteStream(writer, ObjectNumber, base.GetDocument());
+
+            writer.WriteLine("endobj");
+        }
+
+        private static void WriteResourceList(PdfObjectList list, ref PdfContentWriter writer)
+        {
+            PdfObject item;
+
+            for (int i = 0; i < list.Count; i++)
+            {
+                item = list[i];
+
+                writer.WriteLine(string.Format("/{0} {1} 0 R ", item.ResourceName, item.ObjectNumber));
+            }
+        }
+
+        /// <summary>
+        /// Each category is written only when it is non-empty. ColorSpace merges the regular and
+        /// spot lists, and Pattern merges the tiling and shading lists.
+        /// </summary>
+        internal static void WriteResources(ref PageTemplateElement template, ref PdfContentWriter writer)
+        {
+            writer.WriteLine("/Resources <<");
+            writer.WriteLine("/ProcSet[/PDF/Text/ImageC]");
+
+            PdfObjectList list = template.ExtGStates;
+
+            if (list.Count > 0)
+            {
+                writer.WriteLine("/ExtGState << ");
+                WriteResourceList(list, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            list = template.XObjects;
+
+            if (list.Count > 0)
+            {
+                writer.WriteLine("/XObject << ");
+                WriteResourceList(list, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            list = template.Fonts;
+
+            if (list.Count > 0)
+            {
+                writer.WriteLine("/Font << ");
+                WriteResourceList(list, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            PDFLayers layers = template.Layers;
+
+            if (layers.Size > 0)
+            {
+                writer.WriteLine("/Properties << ");
+
+                for (int i = 0; i < layers.Size; i++)
+                {
+                    // A layer's name is L plus its object number, so object 12 gives "/L12 12 0
+                    // R".
+                    writer.WriteLine(string.Format("/L{0} {0} 0 R ", ((PdfObject)layers[i]).ObjectNumber));
+                }
+
+                writer.WriteLine(">>");
+            }
+
+            if (template.ColorSpaces.Count > 0 || template.SpotColorSpaces.Count > 0)
+            {
+                writer.WriteLine("/ColorSpace << ");
+                WriteResourceList(template.ColorSpaces, ref writer);
+                WriteResourceList(template.SpotColorSpaces, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            list = template.Shadings;
+
+            if (list.Count > 0)
+            {
+                writer.WriteLine("/Shading << ");
+                WriteResourceList(list, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            if (template.TilingPatterns.Count > 0 || template.ShadingPatterns.Count > 0)
+            {
+                writer.WriteLine("/Pattern << ");
+                WriteResourceList(template.TilingPatterns, ref writer);
+                WriteResourceList(template.ShadingPatterns, ref writer);
+                writer.WriteLine(">>");
+            }
+
+            writer.WriteLine(">>");
+        }
+
+        public override string Name
+        {
+            get { return name; }
+            set { name = value; }
+        }
+
+        /// <summary>
+        /// Does nothing once closed. Written is set even when WriteOnClose is false.
+        /// </summary>
+        public override void Close(ref PdfContentWriter writer)
+        {
+            if (base.IsClosed)
+                return;
+
+            if (WriteOnClose)
+                Write(ref writer);
+
+            Written = true;
+        }
+
+        public bool ReadEmf(string fileName)
+        {
+            bool result = false;
+
+            try
+            {
+                // Any failure, including a file that cannot be opened, gives false. The metafile
+                // is disposed before returning.
+                using (Metafile metafile = new Metafile(fileName))
+                {
+                    result = ParseMetafile(metafile);
+                }
+            }
+            catch
+            {
+                result = false;
+            }
+
+            return result;
+        }
+
+        public bool ReadEmf(Stream inputstream)
+        {
+            bool result = false;
+
+            try
+            {
+                using (Metafile metafile = new Metafile(inputstream))
+                {
+                    result = ParseMetafile(metafile);
+                }
+            }
+            catch
+            {
+                result = false;
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Checks WMF, then EMF, then EMF+. Template and content are replaced only when the chosen
+        /// parser succeeds. A header matching none of the three gives false.
+        /// </summary>
+        internal bool ParseMetafile(Metafile metafile)
+        {
+            MetafileHeader header = metafile.GetMetafileHeader();
+
+            if (header.IsWmf())
+            {
+                WmfGraphics wmf = new WmfGraphics(this);
+
+                if (wmf.Parse(metafile))
+                {
+                    template = wmf.Template;
+                    content = wmf.Content;
+                    return true;
+                }
+
+                return false;
+            }
+
+            if (header.IsEmf())
+            {
+                EmfParser emf = new EmfParser(this);
+
+                if (emf.Parse(metafile))
+                {
+                    template = emf.Template;
+                    content = emf.Content;
+                    return true;
+                }
+
+                return false;
+            }
+
+            if (header.IsEmfPlus())
+            {
+                EmfPlusParser emfPlus = new EmfPlusParser(this);
+
+                if (emfPlus.Parse(metafile))
+                {
+                    template = emfPlus.Template;
+                    content = emfPlus.Content;
+                    return true;
+                }
+
+                return false;
+            }
+
+            return false;
+        }
+    }
+}

@@ -1,0 +1,1263 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Drawing;
+
+using solroRio.PDFWriter;
+using solroRio.PDFWriter.Graphics;
+
+
+namespace solroRio.PDFWriter.ToolKit
+{
+	//set text color
+	internal class SetTextColorRecord : MetaRecordHandler
+	{
+		internal Color TextColor;
+
+		internal SetTextColorRecord():
+			base(MetaRecordType.META_SETTEXTCOLOR)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				TextColor = r.ReadColorRef();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// The text colour is kept as the fill colour, which the text drawing reads.
+			gi.FillColor = new RGBColor(TextColor);
+		}
+	
+	}
+
+	//set window org
+	internal class SetWindowOrgRecord : MetaRecordHandler
+	{
+		internal Point WindowOrigin;
+
+		internal SetWindowOrgRecord():
+			base(MetaRecordType.META_SETWINDOWORG)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+
+				WindowOrigin = new Point (x,y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// The window origin is stored in the viewport origin of the renderer.
+			gi.ViewportOriginPoint = WindowOrigin;
+		}
+	}
+
+	//set window ext
+	internal class SetWindowExtRecord : MetaRecordHandler
+	{
+		internal Size WindowExtent;
+
+		internal SetWindowExtRecord():
+			base(MetaRecordType.META_SETWINDOWEXT)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+
+				WindowExtent = new Size(x,y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			gi.SetWindowExtent(WindowExtent);
+		}
+	
+	}
+
+	//line to 
+	internal class LineToRecord : MetaRecordHandler
+	{
+		internal Point LineEndPoint;
+
+		internal LineToRecord():
+			base(MetaRecordType.META_LINETO)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+
+				LineEndPoint = new Point (x,y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Point p = LineEndPoint;
+
+			// The pen is applied before the path is built, and the graphics mode call afterwards
+			// paints the path, so these three steps stay in this order.
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			// Only y is inverted because the picture's y axis grows downward while the PDF axis
+			// grows upward.
+			GraphicsElement.LineTo((PdfContentWriter)gi.Writer, (float)p.X, gi.InvertY(p.Y));
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+		}
+	
+	}
+
+	//move to 
+	internal class MoveToRecord : MetaRecordHandler
+	{
+		internal Point MovePoint;
+
+		internal MoveToRecord():
+			base(MetaRecordType.META_MOVETO)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+
+				MovePoint = new Point (x,y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Point p = MovePoint;
+			GraphicsElement.MoveTo((PdfContentWriter)gi.Writer, (float)p.X, gi.InvertY(p.Y));
+		}
+	
+	}
+
+	internal class ArcRecord : MetaRecordHandler
+	{
+		internal Rectangle ArcBounds;
+		internal Point ArcStart;
+		internal Point ArcEnd;
+
+		internal ArcRecord():
+			base(MetaRecordType.META_ARC)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				// Values arrive in reverse order: end point, start point, then bottom-right and
+				// top-left of the bounding box.
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+				ArcEnd = new Point (x,y);
+
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+				ArcStart = new Point (x,y);
+
+				int yEnd = (int)r.ReadInt16();
+				int xEnd = (int)r.ReadInt16();
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+			
+				// The box is built from its two corners; e.g. corners (10,20) and (110,70) give
+				// width 100 and height 50.
+				ArcBounds = new Rectangle (x,y, xEnd-x, yEnd-y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle recBound = ArcBounds;
+
+			// When both start and end are (0,0) there is no direction for the arc, so nothing is
+			// drawn.
+			if (ArcStart.IsEmpty && ArcEnd.IsEmpty)
+				return;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ArcStart, ArcEnd, AnchorPosition.ARC);  // draw the open curve
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+		}
+	}
+
+	internal class EllipseRecord : MetaRecordHandler
+	{
+		internal Rectangle EllipseBounds;
+
+		internal EllipseRecord():
+			base(MetaRecordType.META_ELLIPSE)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int yE = (int)r.ReadInt16();
+				int xE = (int)r.ReadInt16();
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+			
+				EllipseBounds = new Rectangle (x,y, xE-x, yE-y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle recBound = EllipseBounds;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			// Both pen and brush are set up first so that the closing mode can stroke the outline
+			// and fill the inside with the even-odd rule.
+			EmfRendererBase.TryFillWithBrush(ref gi);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, Point.Empty, Point.Empty, AnchorPosition.ELLIPSE);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+		}
+
+	}
+
+	internal class PieRecord : MetaRecordHandler
+	{
+		internal Rectangle PieBounds;
+		internal Point PieStart;
+		internal Point PieEnd;
+
+		internal PieRecord():
+			base(MetaRecordType.META_PIE)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+				PieEnd = new Point (x,y);
+
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+				PieStart = new Point (x,y);
+
+				int yEnd = (int)r.ReadInt16();
+				int xEnd = (int)r.ReadInt16();
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+			
+				PieBounds = new Rectangle (x,y, xEnd-x, yEnd-y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle recBound = PieBounds;
+
+			if (PieStart.IsEmpty && PieEnd.IsEmpty)
+				return;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, PieStart, PieEnd, AnchorPosition.PIE);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+		}
+
+	}
+
+
+	internal class RectangleRecord : MetaRecordHandler
+	{
+		internal Rectangle RectBounds;
+
+		internal RectangleRecord():
+			base(MetaRecordType.META_RECTANGLE)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int yEnd = (int)r.ReadInt16();
+				int xEnd = (int)r.ReadInt16();
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+			
+				RectBounds = new Rectangle (x,y, xEnd-x, yEnd-y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle rect = RectBounds;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+			GraphicsElement.DrawRectangle((PdfContentWriter)gi.Writer, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
+			// Unlike the arc shapes, a rectangle passes true here, and so do round rectangles,
+			// polygons and poly-polygons.
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+		}
+	}
+
+	internal class RoundRectRecord : MetaRecordHandler
+	{
+		internal Rectangle RoundRectBounds;
+		internal Size RoundRectCorner;
+
+		internal RoundRectRecord():
+			base(MetaRecordType.META_ROUNDRECT)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				// These two reads advance the reader, and the fields they fill are replaced by the
+				// values read just below, so the bounds and corner come from the later words.
+				RoundRectBounds = r.ReadRectangle();
+				RoundRectCorner = r.ReadSize();
+
+				// Coordinates are stored y before x, so each pair is read in that order and
+				// swapped into the point.
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+				RoundRectCorner = new Size (x,y);
+
+				int yEnd = (int)r.ReadInt16();
+				int xEnd = (int)r.ReadInt16();
+				int yStart = (int)r.ReadInt16();
+				int xStart = (int)r.ReadInt16();
+			
+				RoundRectBounds = new Rectangle (xStart,yStart, xEnd-xStart, yEnd-yStart);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle recBound = RoundRectBounds;
+			Size roundness = RoundRectCorner;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+
+			RoundRectangle rr = RoundRectangle.Create((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, (float)roundness.Width, (float)roundness.Height);
+			rr.RenderPath (ref gi.Document, ref gi.Writer);
+
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+		}
+
+	}
+
+	internal class SaveDcRecord : MetaRecordHandler
+	{
+		internal SaveDcRecord():
+			base(MetaRecordType.META_SAVEDC)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{		
+			return true;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			gi.Save();
+		}
+	}
+
+	internal class SetPixelRecord : MetaRecordHandler
+	{
+		internal Color PixelColor;
+		internal int PixelX;
+		internal int PixelY;
+
+		internal SetPixelRecord():
+			base(MetaRecordType.META_SETPIXEL)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				PixelColor = r.ReadColorRef();
+				PixelY = (int)r.ReadInt16();
+				PixelX = (int)r.ReadInt16();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+
+		}
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Color color = PixelColor;
+			PdfWriterBase p = gi.Writer;
+			((PdfContentWriter)p).SpecialCommand("q ");
+			((Graphics.PDFColor)new RGBColor(color)).DoElement(ref p, false);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+			// A pixel is drawn as a small filled square of 0.2 units on each side, at the inverted
+			// position.
+			GraphicsElement.DrawRectangle((PdfContentWriter)p, (float)PixelX, gi.InvertY(PixelY), (float)0.2, (float)0.2);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.FILL, true);
+			((PdfContentWriter)p).SpecialCommand("Q ");
+		}
+	}
+
+	//text out
+	internal class TextOutRecord : MetaRecordHandler
+	{
+		internal TextRun Text;
+
+		internal TextOutRecord():
+			base(MetaRecordType.META_TEXTOUT)
+		{
+		}
+
+		internal override bool TryRead(int tagID, int len, ref EmfRendererBase gi)
+		{
+			EmfReader reader = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				Text = new TextRun();
+
+				//retrieve the string that is to be rendered
+				int count = reader.ReadUIntAsInt();
+				byte[] chars = reader.ReadBytes (count);
+			
+				//try to convert it
+				try
+				{
+					// If the bytes cannot be decoded as UTF-16, the raw conversion is used
+					// instead.
+					Text.Text = Encoding.Unicode.GetString (chars);
+				}
+				catch
+				{
+					//for those non unicode files. convert it raw
+					Text.Text = AsciiText.RawConvert(chars);
+				}
+
+			
+				// Text records pad the string to a whole 16-bit word, so an odd byte count leaves
+				// one pad byte before the position; e.g. count 5 skips 1 byte, count 6 skips none.
+				// Without the skip the origin would be read one byte off.
+				int myWord = count % 2;
+				if (myWord > 0)
+					reader.Skip(myWord);
+
+				//get the starting position
+				int yStart = (int)reader.ReadInt16();
+				int xStart = (int)reader.ReadInt16();
+
+				Text.Origin = new Point (xStart, yStart);
+
+				result = true;
+			}
+			catch
+			{
+				// A failed read clears the text so that Apply draws nothing.
+				Text = null;
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// A text run is drawn only if its record was read without error.
+			if (Text == null)
+				return;
+			Text.Draw(ref gi);
+		}
+	}
+
+	//polygon
+	internal class PolygonRecord : MetaRecordHandler
+	{
+		internal int PolygonCount;
+		internal Point[] PolygonPoints;
+
+		internal PolygonRecord():
+			base(MetaRecordType.META_POLYGON)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				PolygonCount = r.ReadWord();
+				PolygonPoints = r.ReadPointSArray (PolygonCount);
+			
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+
+		}
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			int i;
+			Point point;
+
+			// A missing array, a zero count or a count longer than the points read means nothing
+			// is drawn.
+			if ((PolygonPoints == null) || (PolygonCount < 1) || (PolygonCount > PolygonPoints.Length))
+				return;
+
+			PdfWriterBase p = gi.Writer;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+
+		
+			// The first point starts the path, and every later point adds a straight segment to
+			// it.
+			point = PolygonPoints[0];
+		 
+			GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			for (i=1; i<PolygonCount; ++i)
+			{
+				point = PolygonPoints[i];
+				GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			}
+		
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+		}
+	}
+
+	//polyline
+	internal class PolylineRecord : MetaRecordHandler
+	{
+		internal int PolylineCount;
+		internal Point[] PolylinePoints;
+
+		internal PolylineRecord():
+			base(MetaRecordType.META_POLYLINE)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				PolylineCount = r.ReadWord();
+				PolylinePoints = r.ReadPointSArray (PolylineCount);
+
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+
+			return result;
+		}
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			int i;
+			Point point;
+
+			if ((PolylinePoints == null) || (PolylineCount < 1) || (PolylineCount > PolylinePoints.Length))
+				return;
+
+			PdfWriterBase p = gi.Writer;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+
+			point = PolylinePoints[0];
+
+			GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			for (i=1; i<PolylineCount; ++i)
+			{
+				point = PolylinePoints[i];
+				GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			}
+
+			// A polyline is only stroked and never filled, so no brush is set up.
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+		}
+	}
+
+	// restore dc
+	internal class RestoreDcRecord : MetaRecordHandler
+	{
+		internal RestoreDcRecord():
+			base(MetaRecordType.META_RESTOREDC)
+		{
+			// The index starts at -1 so that a failed read leaves a value that is not a valid
+			// index.
+			SavedDcIndex = -1;
+		}
+		internal int SavedDcIndex;
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				SavedDcIndex = r.ReadUIntAsInt();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// The stored index is not used here; restoring always goes back one saved state.
+			gi.Restore();
+		}
+	
+	}
+
+	// select object
+	internal class SelectObjectRecord : MetaRecordHandler
+	{
+		internal SelectObjectRecord():
+			base(MetaRecordType.META_SELECTOBJECT)
+		{
+		}
+
+		internal int ObjectIndex;
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				ObjectIndex = r.ReadWord();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// An unknown or deleted index gives null and the selection is ignored, so the current
+			// pen, brush and font stay in place.
+			MetaRecordHandler mr = gi.GetObject(ObjectIndex);
+			if (mr == null)
+				return;
+
+			// Selecting an object calls its Prepare, which makes it the current pen, font or
+			// brush.
+			mr.Prepare(ref gi);
+		}
+	}
+
+	//set text alignment
+	internal class SetTextAlignRecord : MetaRecordHandler
+	{
+		internal int TextAlignMode;
+
+		internal SetTextAlignRecord():
+			base(MetaRecordType.META_SETTEXTALIGN)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				TextAlignMode = r.ReadWord();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			// The alignment word is stored in the renderer's PendingCount field.
+			gi.PendingCount = TextAlignMode;
+		}
+	
+	}
+
+	//chord
+	internal class ChordRecord : MetaRecordHandler
+	{
+		internal Rectangle ChordBounds;
+		internal Point ChordStart;
+		internal Point ChordEnd;
+
+		internal ChordRecord():
+			base(MetaRecordType.META_CHORD)
+		{
+		}
+	
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int y = (int)r.ReadInt16();
+				int x = (int)r.ReadInt16();
+				ChordEnd = new Point (x,y);
+
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+				ChordStart = new Point (x,y);
+
+				int yEnd = (int)r.ReadInt16();
+				int xEnd = (int)r.ReadInt16();
+				y = (int)r.ReadInt16();
+				x = (int)r.ReadInt16();
+			
+				ChordBounds = new Rectangle (x,y, xEnd-x, yEnd-y);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			Rectangle recBound = ChordBounds;
+
+			if (ChordStart.IsEmpty && ChordEnd.IsEmpty)
+				return;
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ChordStart, ChordEnd, AnchorPosition.CHORD);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+		}
+	}
+
+	// ext textout
+	internal class ExtTextOutRecord : MetaRecordHandler
+	{
+		internal TextRun ExtText;
+
+		internal ExtTextOutRecord():
+			base(MetaRecordType.META_EXTTEXTOUT)
+		{
+		}
+
+		internal override bool TryRead (int tagID, int len, ref EmfRendererBase gi)
+		{			
+			EmfReader reader = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				ExtText = new TextRun();
+				//get the starting position
+				int yStart = (int)reader.ReadInt16();
+				int xStart = (int)reader.ReadInt16();
+
+				ExtText.Origin = new Point (xStart, yStart);
+
+				//retrieve the string that is to be rendered
+				int count = reader.ReadUIntAsInt();
+				ExtText.Options2 = reader.ReadUIntAsInt();
+
+				// Bits 0x04 and 0x02 of the options say that a rectangle follows the option word;
+				// the rectangle must be consumed before the string bytes or the text is read from
+				// the wrong offset.
+				if ((((ExtText.Options2 & (((int) 0x04))) > 0) ||
+					 ((ExtText.Options2 & (((int) 0x02))) > 0)))
+				{
+					int left = (int)reader.ReadInt16();
+					int top = (int)reader.ReadInt16();
+					// Width and height are taken relative to the text origin, not to left and top;
+					// e.g. origin x 10 and a right edge of 110 give width 100.
+					int width = ((int)reader.ReadInt16()) - xStart;
+					int height = ((int)reader.ReadInt16()) - yStart;
+
+					ExtText.ClipBounds = new Rectangle(left, top, width, height);
+				}
+
+				// In this record the string comes after the position, options and optional
+				// rectangle, unlike the plain text record where it comes first.
+				byte[] chars = reader.ReadBytes (count);
+			
+				//try to convert it
+				try
+				{
+					ExtText.Text = Encoding.Unicode.GetString (chars);
+				}
+				catch
+				{
+					//for those non unicode files.  Convert it raw
+					ExtText.Text = AsciiText.RawConvert(chars);
+				}
+
+				result = true;
+			}
+			catch
+			{
+				ExtText = null;
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			if (ExtText == null)
+				return;
+			ExtText.Draw(ref gi);
+		}
+	}
+
+	//poly polygon
+	internal class PolyPolygonRecord : MetaRecordHandler
+	{
+		internal int[] PolyPointCounts;
+		internal Point[][] PolyPoints;
+
+		internal PolyPolygonRecord():
+			base(MetaRecordType.META_POLYPOLYGON)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				int pCount = r.ReadWord();
+				// This word is read only to move past it and its value is not used.
+				r.ReadUIntAsInt();
+
+				PolyPointCounts = new int[pCount];
+				PolyPoints = new Point [pCount][];
+			
+				int i;
+				for (i=0; i<pCount; ++i)
+				{
+					PolyPointCounts[i] = r.ReadWord();
+					// Each count is read before any points, because all counts come ahead of all
+					// point lists in the record.
+					PolyPoints[i] = new Point[PolyPointCounts[i]];
+				}
+				for(i=0; i<pCount; ++i)
+				{
+					PolyPoints[i] = r.ReadPointSArray (PolyPointCounts[i]);
+				}
+
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			PdfWriterBase p = gi.Writer;
+			if ((PolyPoints == null) || 
+				(PolyPointCounts == null) ||
+				(PolyPointCounts.Length < 1) ||
+				(PolyPointCounts.Length > PolyPoints.Length))
+			{
+				return;
+			}
+
+			EmfRendererBase.TryStrokeWithPen(ref gi);
+			EmfRendererBase.TryFillWithBrush(ref gi);
+
+			int i;
+			int j;
+			int pCount = PolyPointCounts.Length;
+			int points;
+			Point point;
+			for (j=0; j<pCount; ++j)
+			{
+				points = PolyPointCounts[j];
+				// A sub-polygon whose count does not match the points read is skipped, and the
+				// others are still drawn.
+				if ((points<1) || (points!=(PolyPoints[j].Length)))
+					continue;
+				point = PolyPoints[j] [0];
+			
+				GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+				for (i=1; i<points; ++i)
+				{
+					point = PolyPoints[j] [i];
+					GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+				}
+
+				// Each sub-polygon is painted on its own after its path is built.
+				EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+			}
+		}
+	}	
+
+	//deleteobject
+	internal class DeleteObjectRecord : MetaRecordHandler
+	{
+		internal DeleteObjectRecord():
+			base(MetaRecordType.META_DELETEOBJECT)
+		{
+		}
+
+		internal int ObjectHandle;
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				ObjectHandle = r.ReadWord();
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+			gi.RemoveObject(ObjectHandle);
+		}
+	}
+
+	// createpenindirect
+	internal class CreatePenRecord : MetaRecordHandler
+	{
+		internal PenObject Pen;
+
+		internal CreatePenRecord():
+			base(MetaRecordType.META_CREATEPENINDIRECT)
+		{
+		}
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				Pen = new PenObject (r);
+				// The pen is added to the object table as soon as it is read, so a later select
+				// record can find it by index.
+				gi.AddObject(this);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+		/// <summary>
+		/// Selecting replaces the current pen only if the pen was read; a null pen leaves the old
+		/// one.
+		/// </summary>
+		internal override void Prepare (ref EmfRendererBase gi)
+		{
+			if (Pen != null)
+				gi.Pen = Pen;
+		}
+
+		/// <summary>
+		/// Creating a pen draws nothing; its effect comes only when it is selected.
+		/// </summary>
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+		}
+	}
+
+	//create font
+	internal class CreateFontRecord : MetaRecordHandler
+	{
+		internal CreateFontRecord():
+			base(MetaRecordType.META_CREATEFONTINDIRECT)
+		{
+		}
+
+		internal LogFont Font;
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+		
+			bool result = false;
+
+			try
+			{
+				Font = new LogFont(gi.Reader);
+				// The font joins the object table the same way pens and brushes do.
+				gi.AddObject(this);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+		internal override void Prepare (ref EmfRendererBase gi)
+		{
+			if (Font == null)
+				return;
+			gi.LogFont = Font;
+		}
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+		}
+
+	}
+
+	//create brush indirect
+	internal class CreateBrushRecord : MetaRecordHandler
+	{
+		internal CreateBrushRecord():
+			base(MetaRecordType.META_CREATEBRUSHINDIRECT)
+		{
+		}
+
+		internal BrushObject Brush;
+
+		internal override bool TryRead(int tagID,int len, ref EmfRendererBase gi)
+		{
+			EmfReader r = gi.Reader;
+			bool result = false;
+
+			try
+			{
+				// If reading the brush throws, the record is not added to the table and the read
+				// reports false.
+				Brush = new BrushObject (r);
+				gi.AddObject(this);
+				result = true;
+			}
+			catch
+			{
+				result = false;
+			}
+		
+			return result;
+		}
+
+		internal override void Prepare (ref EmfRendererBase gi)
+		{
+			// Selecting a brush clears the current region before it sets the new brush, even when
+			// the brush is null.
+			gi.Region = null;
+			if (Brush != null)
+				gi.Brush = Brush;
+		}
+
+
+		internal override void Apply(ref EmfRendererBase gi)
+		{
+		}
+	}
+}

@@ -1,0 +1,36 @@
+namespace solroRio.PDFWriter.ToolKit
+{
+    internal class PolyLineTo16Record : PolylineToRecord
+    {
+        internal PolyLineTo16Record()
+        : base(MetaRecordType.EMR_POLYLINETO16)
+        {
+        }
+
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
+        {
+            EmfReader reader = renderer.Reader;
+
+            bool result = false;
+
+            try
+            {
+                Bounds = reader.ReadRectangle();
+                PointCount = reader.ReadUIntAsInt();
+
+                if (PointCount < 0 || PointCount > (len - 20) / 4)
+                {
+                    return false;
+                }
+                Points = reader.ReadPointSArray(PointCount);
+                result = true;
+            }
+            catch
+            {
+                result = false;
+            }
+
+            return result;
+        }
+    }
+}

@@ -1,0 +1,43 @@
+using System;
+
+namespace solroRio.PDFWriter
+{
+    public class Action : Element.PdfObject
+	{
+		internal Action(DocumentBase Document)
+		{
+			this.doc = Document;
+			this.IsAction = true;
+		}
+
+		public override void WriteStart(ref PdfWriter PDFStream)
+		{
+			// Record the offset before writing, so the cross-reference entry points at the
+			// object's first byte.
+			this.doc.InsertReference(this.ObjectNumber, (int)PDFStream.Position);
+			PDFStream.Write(string.Format("{0} 0 obj", (object) this.ObjectNumber));
+			PDFStream.Write("<<");
+			PDFStream.Write("/Type /Action ");
+		}
+
+		public override void MarkComplete(ref PdfWriter PDFStream)
+		{
+			// A closed object stays unchanged.
+			if (this.IsClosed)
+				return;
+			this.onClosePending = true;
+		}
+
+		public override bool IsModified
+		{
+			get
+			{
+				return this.isModified;
+			}
+			set
+			{
+				this.isModified = value;
+			}
+		}
+    }
+}

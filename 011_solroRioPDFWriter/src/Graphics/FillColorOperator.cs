@@ -1,0 +1,28 @@
+namespace solroRio.PDFWriter.Graphics
+{
+	/// <summary>
+	/// Fill colour setter. Writing is delegated to GraphicsElement.à93 with the same writer and
+	/// output.
+	/// </summary>
+	internal class FillColorOperator : ContentOperator
+	{
+		private PDFColor color;
+		
+
+		internal FillColorOperator(PDFColor color)
+		{
+			this.color = color;
+		}
+
+		[System.Runtime.CompilerServices.SpecialName]
+		internal override bool RequiresState()
+		{
+			return true;
+		}
+
+		internal override void Write(ref à88 writer, ref à14 output)
+		{
+			GraphicsElement.à93(this.color, ref writer, ref output);
+		}
+	}
+}

@@ -1,0 +1,54 @@
+using solroRio.PDFWriter.Resource;
+
+namespace solroRio.PDFWriter.Graphics
+{
+    /// <summary>
+    /// Represents an image.
+    /// </summary>
+    public class ImageGraphicsElement : GraphicsElement
+    {
+        private float m_x;
+        private float m_y;
+        private float m_width;
+        private float m_height;
+        private PDFImage m_image;
+
+        public ImageGraphicsElement(float x, float y,
+            float width, float height, PDFImage image)
+        {
+            m_x = x;
+            m_y = y;
+            m_width = width;
+            m_height = height;
+            m_image = image;
+
+        }
+        internal override void WriteContent(ref PdfObjectBuilder builder,
+          ref PrimitiveWriter content)
+        {
+
+            // Without an image nothing is written, not even a q/Q pair.
+            if (m_image == null)
+                return;
+
+            // The transform stays inside q/Q so it does not affect later content.
+            content.Add("q ");
+
+            // Image XObjects fill a unit square, so scaling by width and height and moving to (x,
+            // y) gives their size on the page. Note that y is not flipped here.
+            content.Add(
+                string.Format("{0} 0 0 {1} {2} {3} cm ",
+                    FormatHelper.ToString(m_width, false),
+                    FormatHelper.ToString(m_height, false),
+                    FormatHelper.ToString(m_x, false),
+                    FormatHelper.ToString(m_y, false)));
+
+            // ResName must be registered in the page resources, or the Do operator has no target.
+            content.Add(string.Format("/{0} Do", m_image.ResName));
+
+            content.Add("Q ");
+
+        }
+
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using solroRio.PDFWriter.Graphics;
+
+namespace solroRio.PDFWriter
+{
+	/// <summary>
+	/// Growable list of SeparationColorObject items, 10 slots at first and doubling when full, in
+	/// the order added.
+	/// </summary>
+	internal class GraphicsElementCollection
+	{
+		internal GraphicsElementCollection()
+		{
+			this.items = new SeparationColorObject[10];
+		}
+
+		internal SeparationColorObject this[int index]
+		{
+			get
+			{
+				return this.items[index];
+			}
+		}
+
+		internal int Count
+		{
+			get
+			{
+				return this.count;
+			}
+		}
+
+		internal void Add(SeparationColorObject item)
+		{
+			this.EnsureCapacity();
+			this.items[this.count] = item;
+			this.count++;
+		}
+
+		private void EnsureCapacity()
+		{
+			if (this.count >= this.items.Length)
+			{
+				SeparationColorObject[] array = new SeparationColorObject[2 * this.items.Length];
+				System.Array.Copy(this.items, array, this.count);
+				this.items = array;
+			}
+		}
+
+		/// <summary>
+		/// Used slots are nulled on clear; capacity stays as it grew.
+		/// </summary>
+		internal void Clear()
+		{
+			for (int i = 0; i < this.count; i++)
+			{
+				this.items[i] = null;
+			}
+			this.count = 0;
+		}
+
+		private SeparationColorObject[] items;
+
+		private int count;
+	}
+}

@@ -1,0 +1,39 @@
+using solroRio.PDFWriter.Element;
+
+namespace solroRio.PDFWriter
+{
+    internal class NullPdfObject : PdfObject
+    {
+        #region Internal Constructors
+        internal NullPdfObject() { }
+        #endregion
+
+        #region Public Methods
+        public override void PreSave(ref PdfOutput pdf) { }
+        #endregion
+
+        #region Public Properties
+        public override bool IsModified
+        {
+            get
+            {
+                return modified;
+            }
+            set
+            {
+                modified = value;
+            }
+        }
+        #endregion
+
+        #region Internal Methods
+        public override void Save(ref PdfOutput pdf)
+        {
+            if (this.IsClosed)
+                return;
+
+            saved = true;
+        } 
+        #endregion
+    }
+}

@@ -1,0 +1,105 @@
+namespace solroRio.PDFWriter
+{
+    /// <summary>
+    /// PdfCircleAnnot(/Circle) Annotation.
+    /// </summary>
+    public class PdfCircleAnnot : PdfAnnot
+    {
+        private float pageHeight;
+
+
+        /// <summary>
+        /// Create a PdfCircleAnnot.
+        /// </summary>
+        /// <param name="title">The title of the annot.</param>
+        /// <param name="content">The content.</param>
+        /// <param name="bound">The bound.</param>
+        /// <param name="color">The color.</param>
+        /// <param name="open">if set to <c>true</c> [open].</param>
+        public PdfCircleAnnot(
+            string title, string content, PdfRectangle bound,
+            Graphics.RGBColor color, bool open)
+            : base(null, bound, color)
+        {
+            this.Title = Helper.IsNullOrEmptyString(title) ? string.Empty : title;
+            this.Content = Helper.IsNullOrEmptyString(content) ? string.Empty : content;          
+            this.Open = open;
+            this.Icon = AnnotIcon.Note;
+        }
+
+
+        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        {
+            // The page height is captured before the base call so that later coordinate flips use
+            // this page.
+            this.pageHeight = pi.PageHeight(0f);
+            base.SaveAsObject(ref pi, ref stream);
+            if (pi.NeedPdfTaggedAnnots)
+            {
+                // The structured flag is raised only while the struct element is being attached,
+                // and it is always reset to false afterwards.
+                pi.structured = true;
+                if (this.StructElement == null)
+                {
+
+
+                    PdfStructElement structElement = new PdfStructElement() { StructType = "Annot" };
+                    string altTest = "Circle Annot";
+                    // With SkipAnnotAltText the label becomes the element Title instead of its Alt
+                    // text.
+                    if (this.document.SkipAnnotAltText)
+                        structElement.Title = altTest;
+                    else
+                        structElement.AlternateText = altTest;                    
+                    this.StructElement = structElement;
+                }
+                // The attach call may return a different element, or null, so its result replaces
+                // the cached one.
+                this.StructElement = pi.AttachStructElement(this, this.StructElement, false);
+                // The element is added to the parent tree only once; a cacheIndex of -1 means it
+                // has not been registered yet.
+                if (this.StructElement != null && this.cacheIndex == -1)
+                    this.cacheIndex = pi.Document.StructTreeRoot.AddToParentTree(this.StructElement); 
+                pi.structured = false;
+            }
+        }
+
+        /// <summary>
+        /// Saves as object. (Only for internal use)
+        /// </summary>
+        /// <param name="sw">The sw.</param>
+        public override void SaveAsObject(ref WriterStream sw)
+        {
+            this.GetAnnotationsSetByUser(ref sw);
+            // The popup is written before this object, and its number was allocated right after
+            // the annotation's own number.
+            this.WritePopup(ref sw);
+
+            PdfDictionary apDictionary = new PdfDictionary();
+            this.GetAppearance(ref sw, ref apDictionary);
+            PdfEncryption encryption = this.document.encryption;
+            if (encryption != null)
+                encryption.SetObjectIds(ObjectId, 0);
+            // The xref offset is recorded at the exact position where the "obj" header starts.
+            this.document.UpdateOffset(ObjectId, (int)sw.Position);
+            sw.Write(string.Format("{0} {1} obj", ObjectId, "0"));
+            sw.Write("<<");
+            sw.Write("/Type /Annot ");
+            sw.Write("/Subtype /Circle ");
+            this.WriteEntries(ref sw, ref encryption);
+            // RD is zero, meaning the drawn circle fills the whole Rect with no inner margin.
+            sw.Write("/RD [0 0 0 0] ");
+            if (apDictionary.Items.Count > 0)
+            {
+                sw.Write("/AP ");
+                apDictionary.SaveAsObject(ref sw, ref encryption);
+            }
+            // StructParent is written only for incremental saves.
+            if (this.document.isIncremental)
+                sw.Write(string.Format("/StructParent {0} ", this.cacheIndex));
+            sw.Write(">>");
+            sw.Write("endobj");
+        }
+    }
+
+}

@@ -1,0 +1,73 @@
+namespace solroRio.PDFWriter
+{
+	using System;
+	using System.Text;
+
+	public class PdfName : PdfData
+	{
+		internal bool WriteEmptySlash;
+
+		public PdfName(string data) : base(PdfDataType.Name)
+		{
+			base.RawData = data;
+		}
+
+		/// <summary>
+		/// An empty name writes nothing unless WriteEmptySlash is set, in which case a bare "/" is
+		/// written.
+		/// </summary>
+		internal override void à637(ref à588 writer, ref PdfEncryption encryption)
+		{
+			if (!Helper.à485(base.RawData))
+			{
+				writer.à130("/" + base.RawData);
+				return;
+			}
+			if (this.WriteEmptySlash)
+			{
+				writer.à130("/");
+			}
+		}
+
+		internal override PdfData à364()
+		{
+			return new PdfName(base.RawData)
+			{
+				WriteEmptySlash = this.WriteEmptySlash
+			};
+		}
+
+		/// <summary>
+		/// Everything except ASCII letters and digits becomes "#" plus lowercase hex, padded to two
+		/// digits; e.g. a space gives "#20" and a tab "#09". Characters above 255 give more than
+		/// two digits.
+		/// </summary>
+		internal static string EscapeName(string name)
+		{
+			StringBuilder stringBuilder = new StringBuilder();
+			if (Helper.à485(name))
+			{
+				return name;
+			}
+			string text = name;
+			for (int i = 0; i < text.Length; i++)
+			{
+				char c = text[i];
+				if ((c >= '0' && c <= '9') || (c >= 'A' && c <= 'Z') || (c >= 'a' && c <= 'z'))
+				{
+					stringBuilder.Append(c);
+				}
+				else
+				{
+					stringBuilder.Append('#');
+					if (c < '\u0010')
+					{
+						stringBuilder.Append('0');
+					}
+					stringBuilder.Append(Convert.ToString((int)c, 16));
+				}
+			}
+			return stringBuilder.ToString();
+		}
+	}
+}

@@ -1,0 +1,400 @@
+using System;
+using solroRio.PDFWriter.Element;
+
+namespace solroRio.PDFWriter
+{
+    /// <summary>
+    /// XMPMetaData
+    /// </summary>
+    public class PdfXMPMetaData : PdfObject
+    {
+        private PdfXMPBasicSchema _xmpBasicSchema;
+        private PdfDublinCoreSchema _dublinCoreSchema;
+        private PdfSchema _schema;
+        private PdfASchema _pdfASchema;
+        private PdfZUGFeRDSchema _zugferdSchema;
+        private PdfObject _oldvalue;
+
+        /// <summary>
+        /// Initializes a new instance of the PdfXMPMetaData class
+        /// </summary>
+        public PdfXMPMetaData()
+        {
+            _initialized = true;
+
+            this.dictionary = new PdfDictionary();
+
+            //Metadata Stream
+            this.dictionary.AddOrUpdate(
+                PdfKey.Type,
+                new PdfName(PdfKey.Metadata));
+            this.dictionary.AddOrUpdate(
+                PdfKey.Metadata,
+                new PdfName(PdfKey.XML));
+
+            _dublinCoreSchema = new PdfDublinCoreSchema();
+            _dublinCoreSchema.Title = " ";
+            _dublinCoreSchema.Creator = " ";
+            _dublinCoreSchema.Format = "application/pdf";
+
+            _xmpBasicSchema = new PdfXMPBasicSchema();
+            _xmpBasicSchema.CreatorTool = "PDF-Writer.NET";
+            DateTime now = DateTime.Now;
+            _xmpBasicSchema.CreateDate = now;
+            _xmpBasicSchema.ModifyDate = now;
+        }
+
+        /// <summary>
+        /// Gets a XMPBasicSchema Structure
+        /// </summary>
+        public PdfXMPBasicSchema XMPBasicSchema
+        {
+            get
+            {
+                if (_xmpBasicSchema == null)
+                {
+                    _xmpBasicSchema = new PdfXMPBasicSchema();
+                }
+                return _xmpBasicSchema;
+            }
+        }
+
+        /// <summary>
+        /// Gets a DublinCoreSchema Structure
+        /// </summary>
+        public PdfDublinCoreSchema DublinCoreSchema
+        {
+            get
+            {
+                if (_dublinCoreSchema == null)
+                {
+                    _dublinCoreSchema = new PdfDublinCoreSchema();
+                }
+                return _dublinCoreSchema;
+            }
+        }
+
+        /// <summary>
+        /// Gets a PDFSchema Structure
+        /// </summary>
+        public PdfSchema PdfSchema
+        {
+            get
+            {
+                if (_schema == null)
+                {
+                    _schema = new PdfSchema();
+                }
+                return _schema;
+            }
+        }
+
+        internal void SetPdfaIdentity(string part, string conformance)
+        {
+            if (_pdfASchema == null)
+            {
+                _pdfASchema = new PdfASchema();
+            }
+            this._pdfASchema.Part = part;
+            this._pdfASchema.Conformance = conformance;
+        }
+
+        internal void GetObjectRef(string conformance)
+        {
+            if (_pdfASchema == null)
+            {
+                SetPdfaIdentity("3", "B");
+            }
+            this._zugferdSchema = new PdfZUGFeRDSchema();
+            this._zugferdSchema.DocumentFileName = "ZUGFeRD-invoice.xml";
+            this._zugferdSchema.Conformance = conformance;
+        }
+
+        internal void ParseObjectRef(string filename)
+        {
+            if (_zugferdSchema == null)
+            {
+                return;
+            }
+            this._zugferdSchema.DocumentFileName = filename;
+        }
+
+        /// <summary>
+        /// Writes this PdfObject to a PdfWriter
+        /// </summary>
+        /// <param name="writer">PdfWriter</param>
+        public override void BeforeWriteToStream(ref PdfStreamWriter writer)
+        {
+            //Update des Streams
+            byte[] content=null;
+            int size = 0;
+            PdfBuffer buffer = CreateBuffer(this);
+            if (buffer.Length > 0)
+            {
+                content = buffer.Content;
+                size = (int)buffer.Length;
+            }
+
+            PdfEncryption cs = document.Crypt;
+            if (cs != null)
+            {
+                cs.SetObjectIds(this.ObjectID,0);
+                if (size > 0)
+                {
+                    content = document.Crypt.EncryptBytes(content, size);
+                    size = content.Length;
+                }
+            }
+            this.document.SetLocal(this.ObjectID, (int)writer.Length);
+            //Write the Object
+            writer.WriteLine(String.Format("{0} 0 obj",this.ObjectID));
+            writer.WriteLine("<<");
+            writer.WriteLine("/Type /Metadata");
+            writer.WriteLine("/SubType /XML");
+            writer.WriteLine(String.Format("/Length {0} ", size));
+            if (buffer.Compressed)
+            {
+                writer.WriteLine("/Filter /FlateDecode ");
+            }
+            writer.WriteLine(">>");
+            writer.WriteStringCrLf("stream");
+            if(size>0)
+            {
+                writer.WriteBytesWithLength(content, size);
+            }
+            writer.WriteRawByte((byte)13);
+            writer.WriteLine("");
+            writer.WriteLine("endobj");
+        }
+
+        internal PdfXMPMetaData(PdfObject origObject)
+        {
+            _initialized = false;
+            this.document = origObject.document;
+            this.dictionary = origObject.dictionary;
+            pendingOffset = origObject.pendingOffset;
+            SetObjectIds(origObject.ObjectID, origObject.generation);
+            _oldvalue = origObject;
+        }
+
+        internal PdfXMPMetaData Clone()
+        {
+            PdfXMPMetaData clone = new PdfXMPMetaData();
+            clone._initialized = this._initialized;
+            clone.document = this.document;
+            clone.dictionary = (PdfDictionary)this.dictionary.Clone();
+            clone.pendingOffset = this.pendingOffset;
+            clone.SetObjectIds(this.ObjectID, this.generation);
+
+            clone._oldvalue = null;
+            clone.IsClosed = false;
+            clone._written = this._written;
+            return clone;
+        }
+
+        /// <summary>Gets or sets a value indicating whether this instance has been modified since it has been opened.</summary>
+        /// <value>
+        ///   <c>true</c> if this instance is modified; otherwise, <c>false</c>.
+        /// </value>
+        public override bool IsModified
+        {
+            get { if (!_isModified) _isModified = true; return _isModified; }
+            set { _isModified = value; if (_oldvalue != null) _oldvalue.IsModified = value; }
+        }
+
+        /// <summary>
+        /// Call before this PdfObject is written to a PdfWriter
+        /// </summary>
+        /// <param name="writer">PdfWriter</param>
+        public override void BeforeClose(ref PdfStreamWriter writer)
+        {
+            if (IsClosed)
+            {
+                return;
+            }
+            if (!_initialized)
+            {
+                bool update = IsModified;
+            }
+            IsClosed = true;
+        }
+
+        private static string AddString(string s)
+        {
+            if (Helper.IsNullOrEmpty(s))
+            {
+                return string.Empty;
+            }
+            return Helper.EscapeXml(s);
+        }
+
+        private static PdfBuffer CreateBuffer(PdfXMPMetaData object_)
+        {
+            PdfXMPBasicSchema basic = object_._xmpBasicSchema;
+            PdfSchema schema = object_._schema;
+            PdfDublinCoreSchema dc = object_._dublinCoreSchema;
+            PdfASchema pdfa = object_._pdfASchema;
+            PdfZUGFeRDSchema zugferd = object_._zugferdSchema;
+            
+            PdfBuffer buffer = new PdfBuffer();
+            if (schema == null && dc == null && pdfa == null)
+            {
+                return buffer;
+            }
+            buffer.WriteString("<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
+            buffer.WriteString("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\">");
+            buffer.WriteString("<rdf:RDF xmlns:rdf =\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">");
+
+            if (basic != null)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">");
+                buffer.WriteString(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
+                buffer.WriteString(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", DateFormatter.EncodeDateTime(basic.CreateDate)));
+                buffer.WriteString(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", DateFormatter.EncodeDateTime(basic.ModifyDate)));
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            if (schema != null)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdf=\"http://ns.adobe.com/pdf/1.3/\">");
+                buffer.WriteString(String.Format("<pdf:Keywords>{0}</pdf:Keywords>", AddString(schema.Keywords)));
+                buffer.WriteString(String.Format("<pdf:Copyright>{0}</pdf:Copyright>", AddString(schema.Copyright)));
+                buffer.WriteString(String.Format("<pdf:Producer>{0}</pdf:Producer>", AddString(schema.Producer)));
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            if (dc != null)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">");
+                buffer.WriteString(String.Format("<dc:title><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:title>", AddString(dc.Title)));
+                buffer.WriteString(String.Format("<dc:creator><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:creator>", AddString(dc.Creator)));
+                buffer.WriteString(String.Format("<dc:format>{0}</dc:format>", AddString(dc.Format)));
+
+                if (!Helper.IsNullOrEmpty(dc.Subject))
+                {
+                    buffer.WriteString(String.Format("<dc:subject><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:subject>", AddString(dc.Subject)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Description))
+                {
+                    buffer.WriteString(String.Format("<dc:description><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:description>", AddString(dc.Description)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Publisher))
+                {
+                    buffer.WriteString(String.Format("<dc:publisher><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:publisher>", AddString(dc.Publisher)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Contributor))
+                {
+                    buffer.WriteString(String.Format("<dc:contributor><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:contributor>", AddString(dc.Contributor)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Type))
+                {
+                    buffer.WriteString(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
+                }
+                buffer.WriteString(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", DateFormatter.EncodeDateTime(dc.Date)));
+                if (!Helper.IsNullOrEmpty(dc.Identifier))
+                {
+                    buffer.WriteString(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Source))
+                {
+                    buffer.WriteString(String.Format("<dc:source>{0}</dc:source>", AddString(dc.Source)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Language))
+                {
+                    buffer.WriteString(String.Format("<dc:language><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:language>", AddString(dc.Language)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Relation))
+                {
+                    buffer.WriteString(String.Format("<dc:relation><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:relation>", AddString(dc.Relation)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Coverage))
+                {
+                    buffer.WriteString(String.Format("<dc:coverage>{0}</dc:coverage>", AddString(dc.Coverage)));
+                }
+                if (!Helper.IsNullOrEmpty(dc.Rights))
+                {
+                    buffer.WriteString(String.Format("<dc:rights><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:rights>", AddString(dc.Rights)));
+                }
+
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            if (pdfa != null)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfaid=\"http://www.aiim.org/pdfa/ns/id/\">");
+                buffer.WriteString(String.Format("<pdfaid:part>{0}</pdfaid:part>",pdfa.Part));
+                buffer.WriteString(String.Format("<pdfaid:conformance>{0}</pdfaid:conformance>",pdfa.Conformance));
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            if (object_.document != null && object_.document.ComformanceLevel == ComformanceLevel.PDFUA)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfuaid=\"http://www.aiim.org/pdfua/ns/id/\">");
+                buffer.WriteString("<pdfuaid:part>1</pdfuaid:part>");
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            if (zugferd != null)
+            {
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:zf=\"urn:ferd:pdfa:invoice:1p0#\">");
+                buffer.WriteString(String.Format("<zf:ConformanceLevel>{0}</zf:ConformanceLevel>", zugferd.Conformance));
+                buffer.WriteString(String.Format("<zf:DocumentFileName>{0}</zf:DocumentFileName>", zugferd.DocumentFileName));
+                buffer.WriteString("<zf:DocumentType>INVOICE</zf:DocumentType>");
+                buffer.WriteString("<zf:Version>1.0</zf:Version>");
+                buffer.WriteString("</rdf:Description>");
+                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfaExtension=\"http://www.aiim.org/pdfa/ns/extension/\"  xmlns:pdfaSchema=\"http://www.aiim.org/pdfa/ns/schema#\" xmlns:pdfaProperty=\"http://www.aiim.org/pdfa/ns/property#\">");
+                buffer.WriteString("<pdfaExtension:schemas>");
+                buffer.WriteString("<rdf:Bag>");
+                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.WriteString("<pdfaSchema:schema>ZUGFeRD PDFA Extension Schema</pdfaSchema:schema>");
+                buffer.WriteString("<pdfaSchema:namespaceURI>urn:ferd:pdfa:invoice:1p0#</pdfaSchema:namespaceURI>");
+                buffer.WriteString("<pdfaSchema:prefix>zf</pdfaSchema:prefix>");
+                buffer.WriteString("<pdfaSchema:property>");
+                buffer.WriteString("<rdf:Seq>");
+                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.WriteString("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
+                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.WriteString("<pdfaProperty:description>name of the embedded XML invoice file</pdfaProperty:description>");
+                buffer.WriteString(Helper.NewLine);
+                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.WriteString("<pdfaProperty:name>DocumentType</pdfaProperty:name>");
+                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.WriteString("<pdfaProperty:description>INVOICE</pdfaProperty:description>");
+                buffer.WriteString(Helper.NewLine);
+                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.WriteString("<pdfaProperty:name>Version</pdfaProperty:name>");
+                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.WriteString("<pdfaProperty:description>The actual version of the ZUGFeRD data</pdfaProperty:description>");
+                buffer.WriteString(Helper.NewLine);
+                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.WriteString("<pdfaProperty:name>ConformanceLevel</pdfaProperty:name>");
+                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.WriteString("<pdfaProperty:description>The conformance level of the ZUGFeRD data</pdfaProperty:description>");
+                buffer.WriteString(Helper.NewLine);
+                buffer.WriteString("</rdf:Seq>");
+                buffer.WriteString("</pdfaSchema:property>");
+                buffer.WriteString("<pdfaSchema:valueType>");
+                buffer.WriteString("<rdf:Seq/>");
+                buffer.WriteString("</pdfaSchema:valueType>");
+                buffer.WriteString(Helper.NewLine);
+                buffer.WriteString("</rdf:Bag>");
+                buffer.WriteString("</pdfaExtension:schemas>");
+                buffer.WriteString("</rdf:Description>");
+            }
+
+            
+            buffer.WriteLine("</rdf:RDF>");
+            buffer.WriteLine("</x:xmpmeta>");
+            buffer.WriteLine(new string(' ', 47));            
+            buffer.Write("<?xpacket end=\"w\"?>");
+            return buffer;
+        }
+
+
+    }
+
+}

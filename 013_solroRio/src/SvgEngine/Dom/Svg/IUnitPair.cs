@@ -1,0 +1,10 @@
+namespace SvgEngine.Dom.Svg {
+    /// <summary>
+    /// Two transform nodes, read separately.
+    /// </summary>
+    public interface IUnitPair {
+        // Methods
+        ITransformNode GetUnitA();
+        ITransformNode GetUnitB();
+    } // IUnitPair
+} // Namespace
