@@ -23,7 +23,7 @@ namespace solroRio.BarcodeWriter
 
 		static Code128Graphics()
 		{
-			defaultText = BarcodeGraphics.ax;
+			defaultText = BarcodeGraphics.AsciiCharset;
 			SetAChars = BuildSetAChars();
 			setBChars = BuildSetBChars();
 			setAOnlyChars = BuildSetAOnlyChars();
@@ -123,32 +123,32 @@ namespace solroRio.BarcodeWriter
 			set{}
 		}
 	
-		internal override void DrawFrame(float left, float top, float width, float height)
+		internal override void LayoutBars(float scaleX, float scaleY, float dpiX, float dpiY)
 		{
 		}
 
-		internal override string GetDefaultText()
+		internal override string GetValidCharacters()
 		{
 			return defaultText;
 		}
 
 
-		internal override float GetWidth(bool encode)
+		internal override float GetBarsWidth(bool encode)
 		{
 			float width=0f;
 			if(encode)
-				this.EncodeSymbols();
+				this.ResetLayout();
 			int j = symbols.Length;
 			for(int k=0;k<j;k++)			
 				width +=SymbolModules(symbols[k]);
-			width *= aj;
-			width += al + an;
+			width *= modulePixels;
+			width += leftMarginPixels + rightMarginPixels;
 			return width;
 		}
 
 		private int ModuleWidth(char module)
 		{
-			return aj*(module-'0');
+			return modulePixels*(module-'0');
 		}
 
 		private static int SymbolModules(int symbol)
@@ -622,7 +622,7 @@ namespace solroRio.BarcodeWriter
 		}
 		
 		
-		internal override void EncodeSymbols()
+		internal override void ResetLayout()
 		{
 			char ch;
 			int charGroupCounter=0;
@@ -630,12 +630,12 @@ namespace solroRio.BarcodeWriter
 			int numberLength=0;
 			int lastChar = -1;
 			int prevGroupIndex=0;			
-			System.Collections.ArrayList alCode128Value = new System.Collections.ArrayList(2*x.Length);
-			int length=x.Length;
+			System.Collections.ArrayList alCode128Value = new System.Collections.ArrayList(2*CurrentData.Length);
+			int length=CurrentData.Length;
 			int i;
 			for(i=0;i<length;i++)
 			{
-				ch = x[i];
+				ch = CurrentData[i];
 				if(this.IsDigit(ch))
 				{
 					numberLength++;
@@ -657,7 +657,7 @@ namespace solroRio.BarcodeWriter
 							}
 						}
 						for(int j=prevGroupIndex;j<i;j++)
-							alCode128Value.Add(IndexOfChar(x[j],true));
+							alCode128Value.Add(IndexOfChar(CurrentData[j],true));
 						prevGroupIndex=i;
 						charGroupCounter=0;
 					}
@@ -679,7 +679,7 @@ namespace solroRio.BarcodeWriter
 							}
 						}
 						for(int j=prevGroupIndex;j<i;j++)
-							alCode128Value.Add(IndexOfChar(x[j],false));		
+							alCode128Value.Add(IndexOfChar(CurrentData[j],false));		
 						prevGroupIndex=i;
 						numericGroupCounter=0;
 					}
@@ -705,7 +705,7 @@ namespace solroRio.BarcodeWriter
 							}
 						}
 						for(int j=prevGroupIndex;j<i;j++)
-							alCode128Value.Add(IndexOfChar(x[j],false));
+							alCode128Value.Add(IndexOfChar(CurrentData[j],false));
 						prevGroupIndex=i;
 						numericGroupCounter=0;
 					}
@@ -728,9 +728,9 @@ namespace solroRio.BarcodeWriter
 								int n=0;
 								for(int j=prevGroupIndex;j<i;j++)
 								{									
-									n = BarcodeGraphics.bf(x[j])*10;
+									n = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;
 									j++;
-									n += BarcodeGraphics.bf(x[j]);	
+									n += BarcodeGraphics.ToDigitValue(CurrentData[j]);	
 									alCode128Value.Add(n);
 								}								
 								lastChar=2;
@@ -740,13 +740,13 @@ namespace solroRio.BarcodeWriter
 								int m=0;
 								for(int j=prevGroupIndex;j<(i-1);j++)
 								{									
-									m = BarcodeGraphics.bf(x[j])*10;									
+									m = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;									
 									j++;
-									m += BarcodeGraphics.bf(x[j]);	
+									m += BarcodeGraphics.ToDigitValue(CurrentData[j]);	
 									alCode128Value.Add(m);
 								}
 								alCode128Value.Add(101);											
-								alCode128Value.Add(IndexOfChar(x[i-1],true)); //Last number char in ALPHABET
+								alCode128Value.Add(IndexOfChar(CurrentData[i-1],true)); //Last number char in ALPHABET
 								lastChar=0;
 							}
 						}
@@ -763,7 +763,7 @@ namespace solroRio.BarcodeWriter
 								lastChar = 0;
 							}
 							for(int j=prevGroupIndex;j<i;j++)
-								alCode128Value.Add(IndexOfChar(x[j],true));
+								alCode128Value.Add(IndexOfChar(CurrentData[j],true));
 						}
 						prevGroupIndex=i;
 						numberLength=0;
@@ -790,7 +790,7 @@ namespace solroRio.BarcodeWriter
 							}
 						}
 						for(int j=prevGroupIndex;j<i;j++)
-							alCode128Value.Add(IndexOfChar(x[j],true));
+							alCode128Value.Add(IndexOfChar(CurrentData[j],true));
 						prevGroupIndex=i;
 						charGroupCounter=0;
 					}
@@ -813,9 +813,9 @@ namespace solroRio.BarcodeWriter
 								int n=0;
 								for(int j=prevGroupIndex;j<i;j++)
 								{									
-									n = BarcodeGraphics.bf(x[j])*10;
+									n = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;
 									j++;
-									n += BarcodeGraphics.bf(x[j]);	
+									n += BarcodeGraphics.ToDigitValue(CurrentData[j]);	
 									alCode128Value.Add(n);
 								}
 								lastChar=2;
@@ -825,13 +825,13 @@ namespace solroRio.BarcodeWriter
 								int m=0;
 								for(int j=prevGroupIndex;j<i-1;j++)
 								{									
-									m = BarcodeGraphics.bf(x[j])*10;									
+									m = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;									
 									j++;									
-									m += BarcodeGraphics.bf(x[j]);									
+									m += BarcodeGraphics.ToDigitValue(CurrentData[j]);									
 									alCode128Value.Add(m);
 								}
 								alCode128Value.Add(100);
-								alCode128Value.Add(IndexOfChar(x[i-1],false));//Last number character in BETA
+								alCode128Value.Add(IndexOfChar(CurrentData[i-1],false));//Last number character in BETA
 								lastChar=1;
 							}
 						}
@@ -848,7 +848,7 @@ namespace solroRio.BarcodeWriter
 								lastChar = 1;
 							}
 							for(int j=prevGroupIndex;j<i;j++)
-								alCode128Value.Add(IndexOfChar(x[j],false));
+								alCode128Value.Add(IndexOfChar(CurrentData[j],false));
 						}
 						prevGroupIndex=i;
 						numberLength=0;
@@ -873,7 +873,7 @@ namespace solroRio.BarcodeWriter
 					}
 				}
 				for(int j=prevGroupIndex;j<length;j++)
-					alCode128Value.Add(IndexOfChar(x[j],true));
+					alCode128Value.Add(IndexOfChar(CurrentData[j],true));
 			}
 			else if(numericGroupCounter>0)
 			{
@@ -893,7 +893,7 @@ namespace solroRio.BarcodeWriter
 					}
 				}
 				for(int j=prevGroupIndex;j<length;j++)
-					alCode128Value.Add(IndexOfChar(x[j],false));
+					alCode128Value.Add(IndexOfChar(CurrentData[j],false));
 			}
 			else if(numberLength >0)
 			{
@@ -914,9 +914,9 @@ namespace solroRio.BarcodeWriter
 						int n=0;
 						for(int j=prevGroupIndex;j<length;j++)
 						{
-							n = BarcodeGraphics.bf(x[j])*10;
+							n = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;
 							j++;
-							n += BarcodeGraphics.bf(x[j]);	
+							n += BarcodeGraphics.ToDigitValue(CurrentData[j]);	
 							alCode128Value.Add(n);
 						}
 					}
@@ -925,13 +925,13 @@ namespace solroRio.BarcodeWriter
 						int m=0;
 						for(int j=prevGroupIndex;j<length-1;j++)
 						{								
-							m = BarcodeGraphics.bf(x[j])*10;
+							m = BarcodeGraphics.ToDigitValue(CurrentData[j])*10;
 							j++;						
-							m += BarcodeGraphics.bf(x[j]);	
+							m += BarcodeGraphics.ToDigitValue(CurrentData[j]);	
 							alCode128Value.Add(m);
 						}
 						alCode128Value.Add(100);
-						alCode128Value.Add(IndexOfChar(x[length-1],false));	
+						alCode128Value.Add(IndexOfChar(CurrentData[length-1],false));	
 						lastChar=1;
 					}
 				}
@@ -948,7 +948,7 @@ namespace solroRio.BarcodeWriter
 						lastChar = 1;
 					}
 					for(int j=prevGroupIndex;j<length;j++)
-						alCode128Value.Add(IndexOfChar(x[j],false));
+						alCode128Value.Add(IndexOfChar(CurrentData[j],false));
 				}
 			}
 			int[] sizes = ToSymbolArray(alCode128Value);
@@ -1005,17 +1005,17 @@ namespace solroRio.BarcodeWriter
 			return -1;
 		}
 		
-		internal override void ClearData()
+		internal override void ResetBarcode()
 		{
-			x = string.Empty;
+			CurrentData = string.Empty;
 			symbols =null;
 		}
 
-		internal override void Draw(Graphics g, float value)
+		internal override void DrawBars(Graphics g, float value)
 		{
-			int locX = al;
-			int locY =bh();
-			using(SolidBrush sb = new SolidBrush(ac))
+			int locX = leftMarginPixels;
+			int locY =GetTopEdge();
+			using(SolidBrush sb = new SolidBrush(foreColorValue))
 			{
 				int j = symbols.Length;
 				for(int i=0;i<j;i++)	
@@ -1023,7 +1023,7 @@ namespace solroRio.BarcodeWriter
 					locX += DrawPattern(g,sb,GetPattern(symbols[i]), locX,locY);
 				}															
 			}
-			bm(g,(float)locY,value,null);
+			DrawLabels(g,(float)locY,value,null);
 		}
 
 		private int DrawPattern(Graphics g ,Brush brush , string pattern,int left,int top)
@@ -1034,7 +1034,7 @@ namespace solroRio.BarcodeWriter
 			{
 				width = ModuleWidth(pattern[i]);				
 				if(i%2==0)
-					g.FillRectangle(brush,left,top,width,ai);
+					g.FillRectangle(brush,left,top,width,barHeightPixels);
 				left +=width;
 				total +=width;
 			}

@@ -15,7 +15,7 @@ namespace solroRio.BarcodeWriter
 
 		static Code39ExtendedGraphics()
 		{
-			defaultText = BarcodeGraphics.ax;
+			defaultText = BarcodeGraphics.AsciiCharset;
 		}
 		/// <summary>
 		/// Initializes a new instance
@@ -48,21 +48,21 @@ namespace solroRio.BarcodeWriter
 		}
 
 		
-		internal override string GetDefaultText()
+		internal override string GetValidCharacters()
 		{
 			return defaultText;
 		}
 
-		internal override float GetWidth(bool encode)
+		internal override float GetBarsWidth(bool encode)
 		{
 			if(encode)
-				this.EncodeSymbols();
-			return base.GetWidth(false);
+				this.ResetLayout();
+			return base.GetBarsWidth(false);
 		}
 	
-		internal override void EncodeSymbols()
+		internal override void ResetLayout()
 		{
-			fe = EncodeExtended(x);
+			fe = EncodeExtended(CurrentData);
 			if(EnableCheckSum)
 				fe += Code39Graphics.ff(fe);
 			fe = '*'+fe+'*';

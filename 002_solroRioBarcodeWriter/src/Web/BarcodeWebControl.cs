@@ -482,7 +482,7 @@ namespace solroRio.BarcodeWriter.Web
 		/// below.
 		/// </summary>
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
-		public override BorderStyle BorderStyle
+		public override System.Web.UI.WebControls.BorderStyle BorderStyle
 		{
 			get{return base.BorderStyle;}
 			set{base.BorderStyle = value;}
@@ -562,7 +562,7 @@ namespace solroRio.BarcodeWriter.Web
 			// one is created on every call, and it is not used for drawing.
 			BarcodeGraphics bc = null;
 			
-			if (m_BarCodeType == BarCodeType.CodaBar)
+			if (m_BarCodeType == BarCodeType.Codabar)
 			{
 				bc = new CodaBarGraphics();
 			}

@@ -98,7 +98,7 @@ namespace solroRio.BarcodeWriter.Web
                 BarcodeGraphics graphics = null;
                 switch (bType)
                 {
-                    case BarCodeType.CodaBar:
+                    case BarCodeType.Codabar:
                         CodaBarGraphics codaBarGraphics = new CodaBarGraphics();
 
                         if (HasProperty(StartStopPairKey, context, out propValue))
@@ -320,11 +320,11 @@ namespace solroRio.BarcodeWriter.Web
                     }
 
                     Font font = graphics.CodeTextFont;
-                    if (font != null && font != BarcodeGraphics.GetDefaultFontInfo())
+                    if (font != null && font != BarcodeGraphics.GetDefaultFont())
                         font.Dispose();
 
                     font = graphics.CaptionFont;
-                    if (font != null && font != BarcodeGraphics.GetDefaultFontInfo())
+                    if (font != null && font != BarcodeGraphics.GetDefaultFont())
                         font.Dispose();
 
                     // flush the buffer

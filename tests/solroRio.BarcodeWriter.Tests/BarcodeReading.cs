@@ -1,0 +1,45 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using ZXing;
+using ZXing.Common;
+
+namespace solroRio.BarcodeWriter.Tests
+{
+    /// <summary>Draws a barcode through BarcodeGraphics.Render and reads it back.</summary>
+    internal static class BarcodeReading
+    {
+        /// <summary>
+        /// Renders into a bitmap's Graphics. The trial mark drawn last throws (see shared/PLAN.md), after the bars are drawn.
+        /// </summary>
+        public static Bitmap Draw(BarcodeGraphics barcode, string data)
+        {
+            var bitmap = new Bitmap(1600, 400, PixelFormat.Format24bppRgb);
+            using (var g = Graphics.FromImage(bitmap))
+            {
+                g.Clear(Color.White);
+                try
+                {
+                    barcode.Render(g, data, 20, 20, GraphicsUnit.Pixel);
+                }
+                catch (System.Security.Cryptography.CryptographicException)
+                {
+                }
+            }
+            return bitmap;
+        }
+
+        public static string Decode(BarcodeGraphics barcode, string data, params BarcodeFormat[] formats)
+        {
+            using (var bitmap = Draw(barcode, data))
+            {
+                var reader = new BarcodeReader { AutoRotate = false };
+                reader.Options.TryHarder = true;
+                if (formats.Length > 0)
+                    reader.Options.PossibleFormats = formats;
+                var result = reader.Decode(bitmap);
+                return result?.Text;
+            }
+        }
+    }
+}
