@@ -110,7 +110,7 @@ namespace InstallTemplates
         /// Framework versions are checked newest first, and the first one flagged as installed
         /// wins.
         /// </summary>
-        private static bool CanInstallGAC()
+        internal static bool CanInstallGAC()
         {
             string clrSetupKey = @"SOFTWARE\Microsoft\NET Framework Setup\NDP\";
             // The expected value is a boxed int. A registry DWORD comes back as int and matches; a
@@ -209,7 +209,7 @@ namespace InstallTemplates
             }
         }
 
-        private static string ProgramFilesx86()
+        internal static string ProgramFilesx86()
         {
             // A 64-bit process, or a 32-bit process on 64-bit Windows (shown by
             // PROCESSOR_ARCHITEW6432), must look in "Program Files (x86)", where the 32-bit IDEs
@@ -226,7 +226,7 @@ namespace InstallTemplates
         /// <summary>
         /// Returns null when the variable name is empty or the variable is unset.
         /// </summary>
-        private static string GetDefVSIDEPath(string key)
+        internal static string GetDefVSIDEPath(string key)
         {
             if (String.IsNullOrEmpty(key))
                 return null;
@@ -247,7 +247,7 @@ namespace InstallTemplates
             return path;
         }
 
-        static string defPathVS2005, defPathVS2008, defPathVS2010, defPathVS2012, defPathVS2013, defPathVS2015, defPathProgramFiles;
+        internal static string defPathVS2005, defPathVS2008, defPathVS2010, defPathVS2012, defPathVS2013, defPathVS2015, defPathProgramFiles;
 
         private void UnInstallWiz_2005_2008_2010()
         {
@@ -392,7 +392,7 @@ namespace InstallTemplates
         /// Despite the name, this only runs the IDE with /installvstemplates to refresh its
         /// template cache. It does nothing when the executable is absent.
         /// </summary>
-        private void InstallTemplates(string fileName)
+        internal static void InstallTemplates(string fileName)
         {
             if (System.IO.File.Exists(fileName))
             {
@@ -463,7 +463,7 @@ namespace InstallTemplates
         /// 获取VS 2003编程组件Wizard安装目录
         /// </summary>
         /// <returns></returns>
-        private static string vs2003GetPath()
+        internal static string vs2003GetPath()
         {
             // The result stays an error unless the registry path exists and has two parent
             // folders.
@@ -519,7 +519,7 @@ namespace InstallTemplates
         /// 获取VS .NET 2005/2008/2010 编程组件Wizard安装目录
         /// </summary>
         /// <returns></returns>
-        private static string GetInstallDir(string vsVersion, string defVSIDEPath)
+        internal static string GetInstallDir(string vsVersion, string defVSIDEPath)
         {
             bool bError = true;
             string path = null;
@@ -595,37 +595,58 @@ namespace InstallTemplates
 
         internal static void DeleteAssemblyFolders(string rootDir)
         {
-            if (rootDir == null)
+            string root = GetAssemblyFolder(rootDir);
+            if (root == null)
                 return;
-
-            // Returns when the marker is missing, or when it sits at position 0, which means no
-            // drive prefix.
-            int index = rootDir.IndexOf("DataReports.NET");
-            if (index <= 0)
-                return;
-
-            // For example, rootDir "D:\Apps\DataReports.NET 6.4" gives "DataReports.NET 6.4" and
-            // the folder "C:\solroRio Ltd.NET\DataReports.NET 6.4", when Program Files is on C:.
-            string ss = rootDir.Substring(index).TrimEnd();
-            // GetDirectoryRoot returns the drive with a trailing backslash, such as "C:\", so no
-            // separator is added.
-            string root = System.IO.Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles));
-            root = root + "solroRio Ltd.NET\\" + ss;
             DeleteDirectory(root);
-            string[] netframeworks = new string[]{@"2.0", @"1.1", @"3.5", @"4.0", @"4.5" };
             Microsoft.Win32.RegistryKey root2 = Microsoft.Win32.Registry.LocalMachine;
             string subKey;
             using (root2)
             {
                 for (int i = 0; i < netframeworks.Length; i++)
                 {
-                    // The suffix number is the array position plus 1. So "s1" pairs with 2.0, "s2"
-                    // with 1.1, and so on up to "s5" with 4.5.
-                    subKey = string.Format("SOFTWARE\\Microsoft\\.NETFramework\\AssemblyFolders\\DataReports.NETv6.4_s{0}_Framework_{1}", i + 1, netframeworks[i]);
+                    subKey = GetAssemblyFoldersKey(i);
                     // Passing false means a key that is already missing is not an error.
                     root2.DeleteSubKey(subKey, false);
                 }
             }
+        }
+
+        /// <summary>
+        /// The reference-assembly folder that belongs to the install root, or null when the root
+        /// has no "DataReports.NET" marker.
+        /// </summary>
+        internal static string GetAssemblyFolder(string rootDir)
+        {
+            if (rootDir == null)
+                return null;
+
+            // Returns when the marker is missing, or when it sits at position 0, which means no
+            // drive prefix.
+            int index = rootDir.IndexOf("DataReports.NET");
+            if (index <= 0)
+                return null;
+
+            // For example, rootDir "D:\Apps\DataReports.NET 6.4" gives "DataReports.NET 6.4" and
+            // the folder "C:\solroRio Ltd.NET\DataReports.NET 6.4", when Program Files is on C:.
+            string ss = rootDir.Substring(index).TrimEnd();
+            // GetDirectoryRoot returns the drive with a trailing backslash, such as "C:\", so no
+            // separator is added. Mono on Unix has no Program Files folder (""), so the drive of
+            // the install root, "/", is used there.
+            string programFiles = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
+            string root = System.IO.Directory.GetDirectoryRoot(programFiles.Length > 0 ? programFiles : rootDir);
+            return root + "solroRio Ltd.NET\\" + ss;
+        }
+
+        internal static string[] netframeworks = new string[]{@"2.0", @"1.1", @"3.5", @"4.0", @"4.5" };
+
+        /// <summary>
+        /// The suffix number is the array position plus 1. So "s1" pairs with 2.0, "s2" with 1.1,
+        /// and so on up to "s5" with 4.5.
+        /// </summary>
+        internal static string GetAssemblyFoldersKey(int i)
+        {
+            return string.Format("SOFTWARE\\Microsoft\\.NETFramework\\AssemblyFolders\\DataReports.NETv6.4_s{0}_Framework_{1}", i + 1, netframeworks[i]);
         }
 
         /// <summary>
