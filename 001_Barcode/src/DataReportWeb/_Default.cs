@@ -86,10 +86,10 @@ namespace DataReportWeb {
 				// reordering the Add calls changes what a reset selects.
 				listBarcodeType.SelectedIndex=0;
 				
-				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.East.ToString());
-				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.North.ToString());
-				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.South.ToString());
-				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.West.ToString());
+				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.Angle0.ToString());
+				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.Angle270.ToString());
+				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.Angle90.ToString());
+				listOrientation.Items.Add(solroRio.BarcodeWriter.Orientation.Angle180.ToString());
 				listOrientation.SelectedIndex=0;
 
 				listCodeTextAlignment.Items.Add(solroRio.BarcodeWriter.TextAlignment.Center.ToString());
@@ -106,15 +106,15 @@ namespace DataReportWeb {
 				listCaptionAlignment.Items.Add(solroRio.BarcodeWriter.TextAlignment.Right.ToString());
 				listCaptionAlignment.SelectedIndex=0;
 
-				listCaptionType.Items.Add(solroRio.BarcodeWriter.CaptionType.Both.ToString());
+				listCaptionType.Items.Add(solroRio.BarcodeWriter.CaptionType.TopAndBottom.ToString());
 				listCaptionType.Items.Add(solroRio.BarcodeWriter.CaptionType.None.ToString());
 				listCaptionType.Items.Add(solroRio.BarcodeWriter.CaptionType.Top.ToString());
 				listCaptionType.Items.Add(solroRio.BarcodeWriter.CaptionType.Bottom.ToString());
 				listCaptionType.SelectedIndex=0;
 
-				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.SupplementNone.ToString());
-				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.Supplement2.ToString());
-				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.Supplement5.ToString());
+				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.None.ToString());
+				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.Supplement_2_Digit.ToString());
+				listUPCSupplement.Items.Add(solroRio.BarcodeWriter.UPCSupplement.Supplement_5_Digit.ToString());
 				listUPCSupplement.SelectedIndex=0;
 			
 				// The sample text must be in tbxCodeText before UpdateBarcode copies it into the
@@ -265,7 +265,7 @@ namespace DataReportWeb {
 		}
 
 		/// <summary>
-		/// Puts every option back to index 0 (East, Center, True, Center, Both, SupplementNone) and
+		/// Puts every option back to index 0 (Angle0, Center, True, Center, TopAndBottom, None) and
 		/// empties the caption and supplement text. The code text is left alone, because
 		/// OnBarcodeTypeChanged has just set the sample.
 		/// </summary>
@@ -307,7 +307,7 @@ namespace DataReportWeb {
 			{ 
 				// This reads the supplement setting from the control, so it reflects the last
 				// UpdateBarcode rather than the list itself.
-				if(barcodeWebControl1.UPCSupplement!=solroRio.BarcodeWriter.UPCSupplement.SupplementNone)
+				if(barcodeWebControl1.UPCSupplement!=solroRio.BarcodeWriter.UPCSupplement.None)
 				{
 					if(barcodeWebControl1.IsValidSupplement(tbxUPCSupplementText.Text)==false)
 					{ 
