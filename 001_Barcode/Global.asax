@@ -1,0 +1,1 @@
+<%@ Application Inherits="Barcode.Global" Language="C#" %>
