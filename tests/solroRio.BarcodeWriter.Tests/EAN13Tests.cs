@@ -62,6 +62,20 @@ namespace solroRio.BarcodeWriter.Tests
             Assert.Equal(text, result.ResultMetadata[ResultMetadataType.UPC_EAN_EXTENSION]);
         }
 
+        // At 96 dpi: 1 px modules, 15 px margins, 19 px supplement pad (5 mm). A supplement text that does not fit is left out.
+        [Theory]
+        [InlineData(UPCSupplement.None, "", 125)]
+        [InlineData(UPCSupplement.Supplement_5_Digit, "52495", 125 + 19 + 47)]
+        [InlineData(UPCSupplement.Supplement_2_Digit, "12", 125 + 19 + 20)]
+        [InlineData(UPCSupplement.Supplement_5_Digit, "12", 125)]
+        public void MeasuresSupplement(UPCSupplement supplement, string text, float width)
+        {
+            var barcode = new EAN13Graphics { UPCSupplement = supplement, UPCSupplementText = text };
+            using (var bitmap = new Bitmap(10, 10))
+            using (var g = Graphics.FromImage(bitmap))
+                Assert.Equal(width, barcode.MeasureSize("978078520373", g, GraphicsUnit.Pixel).Width);
+        }
+
         [Theory]
         [InlineData(typeof(EAN13Graphics), "97807852037A")]   // digits only
         [InlineData(typeof(EAN13Graphics), "97807852037")]    // 12 or 13 digits
