@@ -34,7 +34,8 @@ namespace solroRio.BarcodeWriter
 		{
 			int index =0;
 			string chars = " !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_";
-			string extra = "";
+			// control characters 1 to 31 follow NUL in set A (values 65 to 95)
+			string extra = "\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u000a\u000b\u000c\u000d\u000e\u000f\u0010\u0011\u0012\u0013\u0014\u0015\u0016\u0017\u0018\u0019\u001a\u001b\u001c\u001d\u001e\u001f";
 			int length = chars.Length+extra.Length+1;
 			char[] result = new char[length];
 			AppendChars(ref result,ref index,chars);
@@ -47,7 +48,7 @@ namespace solroRio.BarcodeWriter
 		private static char[] BuildSetAOnlyChars()
 		{
 			int index =0;
-			string chars = "";
+			string chars = "\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u000a\u000b\u000c\u000d\u000e\u000f\u0010\u0011\u0012\u0013\u0014\u0015\u0016\u0017\u0018\u0019\u001a\u001b\u001c\u001d\u001e\u001f";
 			int length = chars.Length+1;
 			char[] result = new char[length];
 			result[index]= '\0';
@@ -276,7 +277,7 @@ namespace solroRio.BarcodeWriter
 				case 59:
 					return 11;
 				case 60:
-					return 38;
+					return 11;
 				case 61:
 					return 11;
 				case 62:
