@@ -4,6 +4,9 @@ using System.Drawing.Imaging;
 using ZXing;
 using ZXing.Common;
 
+// libgdiplus is not thread-safe: the tests draw and read bitmaps one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace solroRio.BarcodeWriter.Tests
 {
     /// <summary>Draws a barcode through BarcodeGraphics.Render and reads it back.</summary>
