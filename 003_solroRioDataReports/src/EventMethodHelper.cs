@@ -2,26 +2,29 @@ using System;
 
 namespace solroRio.DataReports
 {
-    internal class ForwardedEventArgs : EventArgs
+    /// <summary>
+    /// One property change of a control: the property, its group, the old value and the new value (Val).
+    /// </summary>
+    public class PropertyChangeArgs : EventArgs
     {
         // Fields
-        internal ControlPropertyKey Sender;
-        internal ChangeSource Context;
+        internal ControlPropertyKey ObjPropertyType;
+        internal ChangeSource PropertyType;
         internal object Payload;
-        internal object State;
+        internal object Val;
 
         // Methods
-        internal ForwardedEventArgs(ControlPropertyKey sender, ChangeSource context, object payload, object state)
+        internal PropertyChangeArgs(ControlPropertyKey sender, ChangeSource context, object payload, object state)
         {
-            this.Sender = sender;
-            this.Context = context;
+            this.ObjPropertyType = sender;
+            this.PropertyType = context;
             this.Payload = payload;
-            this.State = state;
+            this.Val = state;
         }
     }
 
     /// <summary>
-    /// Holds one pending notice in static fields shared by all callers. Each SetPending overwrites
+    /// Holds one pending notice in static fields shared by all callers. Each RecordChange overwrites
     /// the previous one.
     /// </summary>
     internal class ChangeTracker
@@ -33,7 +36,7 @@ namespace solroRio.DataReports
         private static object _pendingState;
 
         // Methods
-        internal static void SetPending(ControlPropertyKey sender, ChangeSource context, object payload, object state)
+        internal static void RecordChange(ControlPropertyKey sender, ChangeSource context, object payload, object state)
         {
             _pendingSender = sender;
             _pendingContext = context;
@@ -42,14 +45,14 @@ namespace solroRio.DataReports
         }
 
         /// <summary>
-        /// Sends the last stored values, or defaults if SetPending was never called. Nothing is
+        /// Sends the last stored values, or defaults if RecordChange was never called. Nothing is
         /// cleared, so repeated calls resend the same notice. A null handler does nothing.
         /// </summary>
-        internal static void Invoke(object sender, DispatchHandler handler)
+        internal static void Invoke(object sender, PropertyChangedHandler handler)
         {
             if (handler != null)
             {
-                handler(sender, new ForwardedEventArgs(_pendingSender, _pendingContext, _pendingPayload, _pendingState));
+                handler(sender, new PropertyChangeArgs(_pendingSender, _pendingContext, _pendingPayload, _pendingState));
             }
         }
 

@@ -5,7 +5,7 @@ using solroRio.DataReports;
 namespace solroRio.DataReports
 {
       [AttributeUsage(AttributeTargets.All)]
-      public class ExportDescription : DescriptionAttribute
+      public class LocalizedDescriptionAttribute : DescriptionAttribute
       {
             public static Languages Localization = null;
             internal static String Localize(string resKey, string defResstring)
@@ -17,7 +17,7 @@ namespace solroRio.DataReports
                   return Localization.GetResText(resKey, defResstring);
             }
 
-            internal ExportDescription(string resKey, string defResstring)
+            internal LocalizedDescriptionAttribute(string resKey, string defResstring)
                   : base(defResstring)
             {
                   base.DescriptionValue = Localize(resKey, defResstring);

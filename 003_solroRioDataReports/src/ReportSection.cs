@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using solroRio.DataUtilities;
 using solroRio.DataReports.Barcodes;
 
 namespace solroRio.DataReports

@@ -36,10 +36,10 @@ namespace solroRio.DataReports
             ret.Border = report.Border;
             ret.State2 = lInst.State2;
 
-            // For anything other than free form, the bounds come from the sub-report's design
-            // rectangle. In free form, a positive index takes the matching element's bounds when
+            // When the geometry changed since the run started, the bounds come from the sub-report's
+            // design rectangle. Otherwise a positive index takes the matching element's bounds when
             // there are any, and otherwise the source block's bounds are used.
-            if (lInfo.FillDefault != ClauseType.FreeForm)
+            if (lInfo.FillDefault != GeometryFlags.a)
                 ret.Bounds = new Bounds2(report.Left, report.Top, report.Width, report.Height, true);
             else
                 ret.Bounds = index > 0 && context.Elements != null ? context.Elements[index] : lInst.Bounds;

@@ -213,7 +213,7 @@ namespace solroRio.DataReports
         /// Get or Set the watermark image.
         /// </summary>
         [Description("Get or Set the watermark image.")]
-        [TypeConverter(typeof(ImageTypeConverter))]
+        [TypeConverter(typeof(ImageConverter))]
         public Image Image
         {
             get { return _image; }

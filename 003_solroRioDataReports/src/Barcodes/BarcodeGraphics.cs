@@ -1,7 +1,5 @@
 using System.ComponentModel;
 using System.Drawing;
-using solroRio.DataReports.constants;
-using solroRio.DataReports.Common;
 
 namespace solroRio.DataReports.Barcodes
 {

@@ -1,0 +1,7 @@
+namespace solroRio.DataReports
+{
+    /// <summary>Entry of jaldeRel.BookmarkTemplates.</summary>
+    public class Bookmark
+    {
+    }
+}
