@@ -148,8 +148,8 @@ namespace solroRio.DataReports
 
 
 		/// <summary>
-		/// The base step only prepares summary fields and clears their text; subclasses call it
-		/// after loading each row.
+		/// The base step carries each row's values into the summary fields (the per-control copies
+		/// of the data fields); subclasses call it after loading each row.
 		/// </summary>
 		internal virtual void Advance()
 		{
@@ -157,8 +157,8 @@ namespace solroRio.DataReports
 			{
 				foreach (obtaDexField f in summaryFields)
 				{
-				f.Prepare_();
-				f.ClearFieldText_();
+				f.CapturePrevious();
+				f.CopyFromSource();
 				}
 			}
 		}
@@ -173,14 +173,14 @@ namespace solroRio.DataReports
 		{
 			for (int i=0; i<fields.Count; i++)
 			{
-			fields[i].Initialize_();
+			fields[i].Reset();
 			}
 		}
 		if (summaryFields != null && summaryFields.Count > 0)
 		{
 			for (int i=0; i<summaryFields.Count; i++)
 			{
-			summaryFields[i].Initialize_();
+			summaryFields[i].Reset();
 			}
 		}
 		}

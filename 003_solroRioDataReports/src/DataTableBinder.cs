@@ -52,7 +52,7 @@ namespace solroRio.DataReports
 			DataRow record = records[rowIndex];
 				foreach (obtaDexField f in fields)
 				{
-				f.Prepare_();
+				f.CapturePrevious();
 					if (f.ColIndex != -1)
 					f.CurrentDBValue = record[f.ColIndex];
 				}

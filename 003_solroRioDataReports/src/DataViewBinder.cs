@@ -41,7 +41,7 @@ namespace solroRio.DataReports
 			DataRowView record = dataView[rowIndex];
 				foreach (obtaDexField field in fields)
 				{
-				field.Prepare_();
+				field.CapturePrevious();
 					// Fields are read from the row by name, so only fields marked as database
 					// values are filled from the view.
 					if ( field.IsDBValue == true)

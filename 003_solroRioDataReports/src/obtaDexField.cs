@@ -18,6 +18,12 @@ namespace solroRio.DataReports
 
     internal obtaDexField sourceField;         //The source field whose value is carried over.
 
+    /// <summary>The data field this per-control field copies its values from (null for a data field).</summary>
+    internal obtaDexField k
+    {
+      get { return this.sourceField; }
+    }
+
     /// <summary>Constructor</summary>
     public obtaDexField(string name, TypeCode typecode)
       :this(name, -1, typecode, false)
@@ -137,7 +143,7 @@ namespace solroRio.DataReports
     }
 
     /// <summary>To Get the Stored Function Value</summary>
-    internal object Aggregate(AggregateType aggregation)
+    internal object Summarize(AggregateType aggregation)
     {
       // Returns null when storing is off, as does the overload below.
       if (this.m_IsStored)
@@ -145,10 +151,11 @@ namespace solroRio.DataReports
       else
         return null;
     }
-    internal object Aggregate(int row, int len, AggregateType aggregation)
+    /// <summary>The stored function value over the entries start to end (inclusive).</summary>
+    internal object a(int start, int end, AggregateType aggregation)
     {
       if (this.m_IsStored)
-        return this.m_FieldValues.Aggregate(row, len, aggregation);
+        return this.m_FieldValues.Aggregate(start, end, aggregation);
       else
         return null;
     }
