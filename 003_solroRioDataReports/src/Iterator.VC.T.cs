@@ -120,24 +120,27 @@ namespace solroRio.DataReports
         }
     }
 
-    internal class FloatList : IEnumerable
+    /// <summary>
+    /// Page-break positions inside a band, relative to the band top, in the order added.
+    /// </summary>
+    internal class LayoutCursor : IEnumerable
     {
         private float[] _repeatKeys = null;
         private int _currentCount = 0;
-        internal FloatList()
+        internal LayoutCursor()
         {
             _repeatKeys = new float[10];
             _currentCount = 0;
         }
 
-        internal float GetValue(int index)
+        internal float this[int index]
         {
-            return _repeatKeys[index];
+            get { return _repeatKeys[index]; }
         }
 
-        internal int GetCount()
+        internal int Count
         {
-            return _currentCount;
+            get { return _currentCount; }
         }
 
         internal void Add(float value)
@@ -167,140 +170,98 @@ namespace solroRio.DataReports
     }
 
     /// <summary>
-    /// Capacity is fixed by the constructor or Reset, and Add throws once it is reached.
+    /// The report items of a laid-out band. Each entry keeps an order key, its control's Index
+    /// plus the base index it was added with, so a band laid out over several pages keeps one
+    /// block of keys per page. The list grows as needed.
     /// </summary>
-    internal class ColumnCollection : IEnumerable
+    internal class ControlList : IEnumerable
     {
-        private ReportItem[] _groupings = null;
+        private ReportItem[] _items;
+        private int[] _keys;
         private int _currentCount = 0;
 
-        internal ColumnCollection(int length)
+        internal ControlList(int length)
         {
-            _groupings = new ReportItem[length];
-            _currentCount = 0;
+            _items = new ReportItem[length];
+            _keys = new int[length];
         }
 
-        internal ReportItem GetItem(int index)
+        internal ReportItem this[int index]
         {
-            return _groupings[index];
+            get { return _items[index]; }
         }
 
-        internal ReportItem FindByName(string groupingName)
+        internal int Count
         {
-            // Walks every slot up to the capacity. Each slot must hold an item, because
-            // DisplayName is read from it. The comparison is culture-sensitive and case-sensitive.
-            foreach (ReportItem _Grouping in _groupings)
-            {
-                if (String.Compare(groupingName, _Grouping.DisplayName) == 0)
-                    return _Grouping;
-            }
-            return null;
+            get { return _currentCount; }
         }
 
-        internal int GetCount()
+        internal ReportItem b(int index)
+        {
+            return _items[index];
+        }
+
+        internal int e()
         {
             return _currentCount;
         }
 
-        internal int GetCapacity()
+        /// <summary>
+        /// Capacity: the size a clone of the band starts with.
+        /// </summary>
+        internal int d()
         {
-            return _groupings.Length;
+            return _items.Length;
         }
 
-        internal void Add(ReportItem grouping)
+        internal void Add(ReportItem item)
         {
-            if (_currentCount < _groupings.Length)
-            {
-                _groupings.SetValue(grouping, _currentCount);
-                _currentCount++;
-            }
-            else
-            {
-                throw new IndexOutOfRangeException("Exceeds Capacity of fixed sized Array");
-            }
-        }
-        internal void AddAtOffset(ReportItem grouping, int offset)
-        {
-            if (_currentCount < _groupings.Length)
-            {
-                // The slot comes from Control.Index + offset, not from the count, and must lie
-                // inside the capacity. The count rises by one per call whatever slot is written.
-                _groupings.SetValue(grouping, grouping.Control.Index + offset);
-                _currentCount++;
-            }
-            else
-            {
-                throw new IndexOutOfRangeException("Exceeds Capacity of fixed sized Array");
-            }
+            a(item, 0);
         }
 
-        internal void SortByIndex()
+        internal void a(ReportItem item, int baseIndex)
         {
-            // Only the first _currentCount slots are sorted.
-            Array.Sort(_groupings, 0, _currentCount, new IndexComparer());
-        }
-
-        private class IndexComparer : IComparer
-        {
-            /// <summary>
-            /// Orders by ascending Control.Index. Equal indices compare as 0, and Array.Sort does
-            /// not keep their order.
-            /// </summary>
-            public int Compare(object x, object y)
+            if (_currentCount == _items.Length)
             {
-                int index = ((ReportItem)x).Control.Index;
-                int index1 = ((ReportItem)y).Control.Index;
-                int retVal = 0;
-                if (index > index1)
-                    retVal = 1;
-                if (index < index1)
-                    retVal = -1;
-                return retVal;
+                Array.Resize(ref _items, 2 * _currentCount + 4);
+                Array.Resize(ref _keys, _items.Length);
             }
-        }
-        internal void TrimToCount()
-        {
-            ReportItem[] _newGroupings = _groupings;
-            // Capacity drops to the count, so any later Add throws until Reset.
-            _groupings = new ReportItem[_currentCount];
-            Array.Copy(_newGroupings, _groupings, _currentCount);
+            _items[_currentCount] = item;
+            _keys[_currentCount] = item.Control.Index + baseIndex;
+            _currentCount++;
         }
 
-        internal ReportItem[] ToArray()
+        /// <summary>
+        /// Orders the entries by their keys. Entries with equal keys keep no particular order.
+        /// </summary>
+        internal void c()
         {
-            // When full, the internal array itself is returned, so changes by the caller show
-            // through. Otherwise a copy of the used slots is returned.
-            if (_groupings.Length == _currentCount)
-                return _groupings;
-            ReportItem[] _newGroupings = new ReportItem[_currentCount];
-            Array.Copy(_groupings, _newGroupings, _currentCount);
-            return _newGroupings;
-        }
-
-        internal void Reset(int length)
-        {
-            _groupings = new ReportItem[length];
-            _currentCount = 0;
+            Array.Sort(_keys, _items, 0, _currentCount);
         }
 
         public IEnumerator GetEnumerator()
         {
-            return new ArrayEnumerator(_groupings, _currentCount);
+            return new ArrayEnumerator(_items, _currentCount);
         }
     }
 
-    internal class BandCollection : CollectionBase
+    internal class ChildSectionList : CollectionBase
     {
-        internal BandCollection()
+        internal ChildSectionList()
         {
         }
 
-        internal SectionLayout GetItem(int index)
+        internal SectionLayout GetAt(int index)
         {
             return (SectionLayout)(List[index]);
         }
 
-        internal void AddBand(SectionLayout name)
+        internal SectionLayout this[int index]
+        {
+            get { return GetAt(index); }
+        }
+
+        internal void Add(SectionLayout name)
         {
             List.Add(name);
         }
@@ -320,7 +281,7 @@ namespace solroRio.DataReports
             List.RemoveAt(index);
         }
 
-        internal void RemoveBand(SectionLayout name)
+        internal void Remove(SectionLayout name)
         {
             List.Remove(name);
         }

@@ -40,7 +40,7 @@ namespace solroRio.DataReports
 
         internal void AddRow(SectionLayout row)
         {
-            this.myPageRows.c(row);
+            this.myPageRows.Add(row);
         }
 
         public bool ShowWaterMark => showWaterMark;
@@ -70,7 +70,7 @@ namespace solroRio.DataReports
         {
             // An index out of range returns false instead of throwing.
             if (index > -1 && index < this.PageRows.Count) {
-                context.Bind(this.PageRows.b(index));
+                context.Bind(this.PageRows.GetAt(index));
                 return true;
             }
             return false;
@@ -83,7 +83,7 @@ namespace solroRio.DataReports
         {
             int count = this.PageRows.Count;
             for (int i = 0; i < count; i++) {
-                SectionLayout sc = this.PageRows.b(i);
+                SectionLayout sc = this.PageRows.GetAt(i);
                 if (sc != null && Helper.StringsEqual(sc.Info.d_, name, true)) {
                     context.Bind(sc);
                     return true;

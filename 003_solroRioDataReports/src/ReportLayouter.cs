@@ -1323,7 +1323,7 @@ namespace solroRio.DataReports
 							GroupHeader groupHeader = context.Info.GroupHeaderSection;
 							if (groupHeader.RepeatAllPages)
 							{
-								document.ad.a(groupHeader.Name);
+								document.ad.Add(groupHeader.Name);
 								document.ac = true;
 							}
 						}

@@ -7,11 +7,11 @@ namespace solroRio.DataReports
 	/// <summary>
 	/// The class for grouping of int values
 	/// </summary>
-	internal class IntColumn : ColumnBase
+	internal class IntColumn : Aggregator
 	{
 		#region Protected Fields
 		/// <summary>
-		/// Only the first _a259 entries hold added values. The array Length is the capacity, not
+		/// Only the first count entries hold added values. The array Length is the capacity, not
 		/// the count.
 		/// </summary>
 		protected int[] Data;
@@ -37,24 +37,24 @@ namespace solroRio.DataReports
 
 		#region Internal Methods
 		/// <summary>
-		/// Grows first so the write at index _a259 is in range, and only then advances the count.
+		/// Grows first so the write at index count is in range, and only then advances the count.
 		/// </summary>
 		internal override void Add(object value)
 		{
 			EnsureCapacity();
-			StoreValue(_a259, value);
-			_a259++;
+			StoreValue(count, value);
+			count++;
 		}
 
 		/// <summary>
-		/// When nothing has been added yet, this writes index 0 without raising _a259. That value
+		/// When nothing has been added yet, this writes index 0 without raising count. That value
 		/// therefore sits outside the counted range until Add is called.
 		/// </summary>
 		internal override void ReplaceLast(object value)
 		{
 			int i;
-			if (_a259 > 0)
-				i = _a259 - 1;
+			if (count > 0)
+				i = count - 1;
 			else
 				i = 0;
 
@@ -105,16 +105,16 @@ namespace solroRio.DataReports
 		}
 
 		/// <summary>
-		/// Grows only when the array is full, copying the first _a259 values. Example: length 500
+		/// Grows only when the array is full, copying the first count values. Example: length 500
 		/// with count 500 becomes length 1500.
 		/// </summary>
 		internal override void EnsureCapacity()
 		{
-			if (_a259 < Data.Length)
+			if (count < Data.Length)
 				return;
 
 			int[] temp = new int[Data.Length + 1000];
-			Array.Copy(Data, temp, _a259);
+			Array.Copy(Data, temp, count);
 			Data = temp;
 		}
 
@@ -137,7 +137,7 @@ namespace solroRio.DataReports
 		internal override void Reset()
 		{
 			Data = new int[500];
-			_a259 = 0;
+			count = 0;
 		}
 
 		/// <summary>
@@ -298,7 +298,7 @@ namespace solroRio.DataReports
 	/// <summary>
 	/// The class for grouping of float values
 	/// </summary>
-	internal class FloatColumn : ColumnBase
+	internal class FloatColumn : Aggregator
 	{
 		#region Protected Fields
 		/// <summary>
@@ -329,15 +329,15 @@ namespace solroRio.DataReports
 		internal override void Add(object value)
 		{
 			EnsureCapacity();
-			StoreValue(_a259, value);
-			_a259++;
+			StoreValue(count, value);
+			count++;
 		}
 
 		internal override void ReplaceLast(object value)
 		{
 			int i;
-			if (_a259 > 0)
-				i = _a259 - 1;
+			if (count > 0)
+				i = count - 1;
 			else
 				i = 0;
 
@@ -389,11 +389,11 @@ namespace solroRio.DataReports
 
 		internal override void EnsureCapacity()
 		{
-			if (_a259 < Data.Length)
+			if (count < Data.Length)
 				return;
 
 			float[] temp = new float[Data.Length + 1000];
-			Array.Copy(Data, temp, _a259);
+			Array.Copy(Data, temp, count);
 			Data = temp;
 		}
 
@@ -411,7 +411,7 @@ namespace solroRio.DataReports
 		internal override void Reset()
 		{
 			Data = new float[500];
-			_a259 = 0;
+			count = 0;
 		}
 
 		internal override object Aggregate(int x, int y, AggregateType type)
@@ -564,7 +564,7 @@ namespace solroRio.DataReports
 	/// <summary>
 	/// The class for grouping of double values
 	/// </summary>
-	internal class DoubleColumn : ColumnBase
+	internal class DoubleColumn : Aggregator
 	{
 		#region Protected Fields
 		/// <summary>
@@ -579,7 +579,7 @@ namespace solroRio.DataReports
 		internal DoubleColumn()
 		{
 			this._dTarray = new double[500];
-			this._a259 = 0;
+			this.count = 0;
 		}
 
 		/// <summary>
@@ -589,25 +589,25 @@ namespace solroRio.DataReports
 		internal DoubleColumn(int size)
 		{
 			this._dTarray = new double[size];
-			this._a259 = 0;
+			this.count = 0;
 		}
 
 		#region Internal Methods
 		/// <summary>
-		/// Grows first so the write at index _a259 is in range, and only then advances the count.
+		/// Grows first so the write at index count is in range, and only then advances the count.
 		/// </summary>
 		internal override void Add(object value)
 		{
 			this.EnsureCapacity();
-			this.setValue(_a259, value);
-			_a259++;
+			this.setValue(count, value);
+			count++;
 		}
 
 		internal override void ReplaceLast(object value)
 		{
 			int i;
-			if (_a259 > 0)
-				i = _a259 - 1;
+			if (count > 0)
+				i = count - 1;
 			else
 				i = 0;
 
@@ -659,11 +659,11 @@ namespace solroRio.DataReports
 
 		internal override void EnsureCapacity()
 		{
-			if (_a259 < _dTarray.Length)
+			if (count < _dTarray.Length)
 				return;
 
 			double[] temp = new double[_dTarray.Length + 1000];
-			Array.Copy(_dTarray, temp, _a259);
+			Array.Copy(_dTarray, temp, count);
 			_dTarray = temp;
 		}
 
@@ -681,7 +681,7 @@ namespace solroRio.DataReports
 		internal override void Reset()
 		{
 			this._dTarray = new double[500];
-			this._a259 = 0;
+			this.count = 0;
 		}
 
 		/// <summary>

@@ -330,7 +330,7 @@ namespace solroRio.DataReports {
             }
         }
 
-        protected override void OnPaint(PaintEventArgs e) {
+        protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) {
 			// Layout is computed only on the first paint. Later changes to Text, Image, Size or
 			// Font do not move imagePoint or textPoint, so set them before the control is first
 			// shown.
