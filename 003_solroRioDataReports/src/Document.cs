@@ -590,7 +590,7 @@ namespace solroRio.DataReports
             DrawSection(g, current.pageFooter, LeftMargin, offsetY, width, scale);
             for (int i = 0; i < current.CountPageRow; i++)
             {
-                DrawSection(g, current.PageRows.b(i), LeftMargin, offsetY, width, scale);
+                DrawSection(g, current.PageRows.GetAt(i), LeftMargin, offsetY, width, scale);
             }
             if (showWaterMark && waterMark.IsOverlay)
             {
