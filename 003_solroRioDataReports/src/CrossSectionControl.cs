@@ -473,7 +473,7 @@ namespace solroRio.DataReports
         /// <summary>
         /// Draws nothing; painting is left to derived types or other code.
         /// </summary>
-        public override void HandlePaint(object sender, PaintEventArgs e)
+        public override void OnPaint(object sender, PaintEventArgs e)
         {
 
         }
