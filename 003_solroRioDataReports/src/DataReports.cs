@@ -892,6 +892,66 @@ namespace solroRio.DataReports
         }
 
         /// <summary>
+        /// Raises ReportStart; true when a handler took it, so the script's Start is skipped.
+        /// </summary>
+        internal bool e()
+        {
+            return this.RaiseReportStart();
+        }
+
+        /// <summary>
+        /// Raises ReportEnd; true when a handler took it, so the script's End is skipped.
+        /// </summary>
+        internal bool ScriptSuppressed()
+        {
+            return this.RaiseReportEnd();
+        }
+
+        /// <summary>
+        /// Raises DataFetch once a binder has loaded a row into the fields.
+        /// </summary>
+        internal void SetFirstFetched()
+        {
+            this.RaiseDataFetch();
+        }
+
+        /// <summary>
+        /// The per-control copies of the data fields that ReportLayouter.BuildBands binds; the data
+        /// binder carries each row into them.
+        /// </summary>
+        internal FieldsCollection SummaryFields
+        {
+            get
+            {
+                return this.ReportFields;
+            }
+        }
+
+        /// <summary>
+        /// A new binding starts before the end of the data.
+        /// </summary>
+        internal void Reset_()
+        {
+            this.eof = false;
+        }
+
+        /// <summary>
+        /// With no data source bound, the fields and their per-control copies drop the values of an
+        /// earlier run.
+        /// </summary>
+        internal void ClearDataManagerRelations_()
+        {
+            foreach (obtaDexField field in this.fields)
+            {
+                field.Reset();
+            }
+            foreach (obtaDexField field in this.ReportFields)
+            {
+                field.Reset();
+            }
+        }
+
+        /// <summary>
         /// Nothing is deferred between BeginInit and EndInit. Property setters take effect as soon
         /// as designer code assigns them.
         /// </summary>

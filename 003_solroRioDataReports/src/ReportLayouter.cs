@@ -916,14 +916,14 @@ namespace solroRio.DataReports
 				session = subReport.State2;
 				sections = session.Sections;
 				fields = session.Fields();
-				reportFields = session.Report.aa;
+				reportFields = session.Report.ReportFields;
 				report = session.Report;
 			}
 			else
 			{
 				sections = document.t;
 				fields = document.Fields;
-				reportFields = document.Report.aa;
+				reportFields = document.Report.ReportFields;
 				report = document.Report;
 			}
 			bands = new ReportSectionCollection(sections.Count);

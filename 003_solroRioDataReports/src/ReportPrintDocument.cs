@@ -115,12 +115,12 @@ namespace solroRio.DataReports
 				this.paperHeight = this.paperWidth;
 				this.paperWidth = swap;
 			}
-			this.printableArea.X = pageSetting.Margins.MarginLeft;
-			this.printableArea.Y = pageSetting.Margins.MarginTop;
+			this.printableArea.X = pageSetting.Margins.Left;
+			this.printableArea.Y = pageSetting.Margins.Top;
 			// The paper size is in hundredths of an inch and the margins in inches, so the paper
 			// is divided by 100 first: 850 wide with 1-inch margins gives 6.5.
-			this.printableArea.Width = this.paperWidth / 100f - pageSetting.Margins.MarginLeft - pageSetting.Margins.MarginRight;
-			this.printableArea.Height = this.paperHeight / 100f - pageSetting.Margins.MarginTop - pageSetting.Margins.MarginBottom;
+			this.printableArea.Width = this.paperWidth / 100f - pageSetting.Margins.Left - pageSetting.Margins.Right;
+			this.printableArea.Height = this.paperHeight / 100f - pageSetting.Margins.Top - pageSetting.Margins.Bottom;
 		}
 
 		/// <summary>
@@ -138,10 +138,10 @@ namespace solroRio.DataReports
 					{
 						// The printer margins are in hundredths of an inch, so the inch margins
 						// are scaled by 100 and truncated.
-						DefaultPageSettings.Margins.Left = (int)(pageSetting.Margins.MarginLeft * 100f);
-						DefaultPageSettings.Margins.Bottom = (int)(pageSetting.Margins.MarginBottom * 100f);
-						DefaultPageSettings.Margins.Right = (int)(pageSetting.Margins.MarginRight * 100f);
-						DefaultPageSettings.Margins.Top = (int)(pageSetting.Margins.MarginTop * 100f);
+						DefaultPageSettings.Margins.Left = (int)(pageSetting.Margins.Left * 100f);
+						DefaultPageSettings.Margins.Bottom = (int)(pageSetting.Margins.Bottom * 100f);
+						DefaultPageSettings.Margins.Right = (int)(pageSetting.Margins.Right * 100f);
+						DefaultPageSettings.Margins.Top = (int)(pageSetting.Margins.Top * 100f);
 						if (pageSetting.Orientation == PageOrientation.Landscape)
 						{
 							DefaultPageSettings.Landscape = true;

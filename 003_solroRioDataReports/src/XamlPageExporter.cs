@@ -39,19 +39,19 @@ namespace solroRio.DataReports
             }
             if (!Helper.IsNullString(waterMark.Text))
             {
-                // When a224 is set, the text is drawn as an ordinary text box inside the bounds
+                // When SimpleWatermark is set, the text is drawn as an ordinary text box inside the bounds
                 // and the method returns. A picture appended above stays in the output.
-                if (waterMark.a224)
+                if (waterMark.SimpleWatermark)
                 {
                     var wmContext = new WMContext(waterMark, bounds);
                     AppendTextBox(ref builder, wmContext);
                     return;
                 }
 
-                var x = waterMark.a222.X * 96f;
-                var y = waterMark.a222.Y * 96f;
-                var width = waterMark.a222.Width * 96f;
-                var height = waterMark.a222.Height * 96f;
+                var x = waterMark.ClipRect.X * 96f;
+                var y = waterMark.ClipRect.Y * 96f;
+                var width = waterMark.ClipRect.Width * 96f;
+                var height = waterMark.ClipRect.Height * 96f;
                 // The angle is written as 360 - TextAngle. A TextAngle of 45 becomes an Angle of
                 // 315.
                 var num = 360 - waterMark.TextAngle;
@@ -946,18 +946,18 @@ namespace solroRio.DataReports
 						// This rectangle stays in inches and is passed to the watermark writers.
 						// Only the copy below is scaled.
 						var rectangleF = new RectangleF(doc.LeftMargin, doc.TopMargin, num / 96f, doc.PageHeight - (doc.TopMargin + doc.BottomMargin));
-						if (waterMark != null && waterMark.a223 == -1)
+						if (waterMark != null && waterMark.RenderedCount == -1)
 						{
 							var graphics = ReportDrawing.GetMeasureGraphics();
 							var scaleDpi = ReportDrawing.GetScaleDpi();
 							var rectangleF2 = rectangleF;
 							// The copy is scaled by 96 and by the drawing scale DPI before it is
-							// handed to a226. The inch-based rectangleF is left unchanged.
+							// handed to SetupWatermark. The inch-based rectangleF is left unchanged.
 							rectangleF2.X *= 96f * scaleDpi;
 							rectangleF2.Y *= 96f * scaleDpi;
 							rectangleF2.Width *= 96f * scaleDpi;
 							rectangleF2.Height *= 96f * scaleDpi;
-							waterMark.a226(ref graphics, rectangleF2);
+							waterMark.SetupWatermark(ref graphics, rectangleF2);
 						}
 						// Elements later in the markup draw on top of earlier ones. A non-overlay
 						// watermark is therefore written before every section so that it sits

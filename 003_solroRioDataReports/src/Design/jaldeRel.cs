@@ -11,7 +11,7 @@ using System.Drawing.Printing;
 namespace solroRio.DataReports.Design
 {
     /// <summary>
-    /// Designer-side report type; all printing settings read and write through a255.
+    /// Designer-side report type; all printing settings read and write through pageSettings.
     /// </summary>
     [ToolboxItemFilter("solroRio.DataReports", ToolboxItemFilterType.Prevent)]
     [Designer("solroRio.DataReports.Design.a253, solroRio.DataReports.Design, Version=7.7.0.0, Culture=neutral, PublicKeyToken=40b2134825d59165", typeof (IRootDesigner))]
@@ -34,11 +34,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Margins.Bottom;
+                return pageSettings.Margins.Bottom;
             }
             set
             {
-                a255.Margins.Bottom = value;
+                pageSettings.Margins.Bottom = value;
             }
         }
 
@@ -49,11 +49,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Margins.Left;
+                return pageSettings.Margins.Left;
             }
             set
             {
-                a255.Margins.Left = value;
+                pageSettings.Margins.Left = value;
             }
         }
 
@@ -64,11 +64,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Margins.Right;
+                return pageSettings.Margins.Right;
             }
             set
             {
-                a255.Margins.Right = value;
+                pageSettings.Margins.Right = value;
             }
         }
 
@@ -79,11 +79,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Margins.Top;
+                return pageSettings.Margins.Top;
             }
             set
             {
-                a255.Margins.Top = value;
+                pageSettings.Margins.Top = value;
             }
         }
 
@@ -92,11 +92,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Collate;
+                return pageSettings.Collate;
             }
             set
             {
-                a255.Collate = value;
+                pageSettings.Collate = value;
             }
         }
 
@@ -118,11 +118,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.DefaultPaperSize;
+                return pageSettings.DefaultPaperSize;
             }
             set
             {
-                a255.DefaultPaperSize = value;
+                pageSettings.DefaultPaperSize = value;
             }
         }
 
@@ -132,11 +132,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.DefaultPaperSource;
+                return pageSettings.DefaultPaperSource;
             }
             set
             {
-                a255.DefaultPaperSource = value;
+                pageSettings.DefaultPaperSource = value;
             }
         }
 
@@ -145,11 +145,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.Duplex;
+                return pageSettings.Duplex;
             }
             set
             {
-                a255.Duplex = value;
+                pageSettings.Duplex = value;
             }
         }
 
@@ -166,11 +166,11 @@ namespace solroRio.DataReports.Design
         {
             get
             {
-                return a255.PaperSource;
+                return pageSettings.PaperSource;
             }
             set
             {
-                a255.PaperSource = value;
+                pageSettings.PaperSource = value;
             }
         }
 
@@ -181,7 +181,7 @@ namespace solroRio.DataReports.Design
         /// </summary>
         public bool ShouldSerializePaperSource()
         {
-            return !a255.DefaultPaperSource;
+            return !pageSettings.DefaultPaperSource;
         }
     }
 }
