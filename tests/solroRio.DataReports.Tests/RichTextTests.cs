@@ -1,0 +1,24 @@
+using solroRio.DataReports;
+using Xunit;
+
+public class RichTextTests
+{
+	// Under Mono the rich text is measured and drawn through the user32 stand-in (stubs/User32).
+	[Fact]
+	public void ReportWithRichTextGeneratesAndItsPageHoldsTheControl()
+	{
+		var report = new jaldeRel();
+		var detail = new Detail("Detail");
+		detail.Controls.Add(new obtaDexRichText("Rich") { RTF = @"{\rtf1\ansi Plain and {\b bold}\par second line}", Width = 3f, Height = 0.5f, CanGrow = true });
+		report.Sections.Add(detail);
+
+		report.Generate();
+
+		var section = new SectionContext();
+		var control = new ControlContext();
+		Assert.True(report.Document.Pages.GetPage(0).SectionContext(ref section, 0));
+		Assert.True(section.GetControlContext(ref control, "Rich", false));
+		Assert.Equal(ControlType.RichTextField, control.ControlType);
+		Assert.NotNull(control.Image);
+	}
+}
