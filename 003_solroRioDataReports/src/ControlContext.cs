@@ -879,7 +879,7 @@ namespace solroRio.DataReports
 		child_report = null;
 		cs_ctrl_info = a.Style;
 
-		cs_pos = a.Binding.Side;
+		cs_pos = a.Binding.Style;
 		fore_color = Color.Transparent;
 		back_color = cs_ctrl_info.BackColor;
 		m_value = null;

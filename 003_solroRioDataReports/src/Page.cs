@@ -84,7 +84,7 @@ namespace solroRio.DataReports
             int count = this.PageRows.Count;
             for (int i = 0; i < count; i++) {
                 SectionLayout sc = this.PageRows.GetAt(i);
-                if (sc != null && Helper.StringsEqual(sc.Info.d_, name, true)) {
+                if (sc != null && Helper.StringsEqual(sc.Info.SectionName, name, true)) {
                     context.Bind(sc);
                     return true;
                 }

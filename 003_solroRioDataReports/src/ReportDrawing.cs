@@ -852,8 +852,8 @@ public class ReportDrawing
     BarcodeGraphics1D generator = BarcodeSection.CreateGenerator(section);
     if (generator != null)
     {
-      float first = section.Barcode.e;
-      float second = section.Barcode.f;
+      float first = section.Barcode.DpiX;
+      float second = section.Barcode.DpiY;
       image = generator.SaveAsBitmap(section.CodeText, first, second);
     }
     return image;

@@ -118,7 +118,7 @@ namespace solroRio.DataReports
 				}
 				else if (kind == ControlType.CheckBox)
 				{
-					CheckBoxItem checkBox = CheckBoxItem.a(ref element, page);
+					CheckBoxItem checkBox = CheckBoxItem.CreateForPage(ref element, page);
 					order = element.Order;
 					bottom = checkBox.Top() + checkBox.Height();
 					offset = ReportLayouter.ComputeOffset(previousOrder, order, maxBottom, ref context.Info.FieldSnapshots, offset);
@@ -198,7 +198,7 @@ namespace solroRio.DataReports
 				}
 				else if (kind == ControlType.Chart)
 				{
-					ChartSection chart = ChartSection.a(ref element, page);
+					ChartSection chart = ChartSection.CreateForPage(ref element, page);
 					order = element.Order;
 					bottom = chart.Top() + chart.Height();
 					offset = ReportLayouter.ComputeOffset(previousOrder, order, maxBottom, ref context.Info.FieldSnapshots, offset);
@@ -261,7 +261,7 @@ namespace solroRio.DataReports
 				for (int j = 0; j < count; j++)
 				{
 					ReportItem2 crossItem = crossItems[j];
-					layout.NextRecord.Add(CrossSectionItem.a(ref crossItem));
+					layout.NextRecord.Add(CrossSectionItem.CreateForPage(ref crossItem));
 				}
 			}
 			layout.Info.SourceSection.l = layout.Height;
@@ -560,7 +560,7 @@ namespace solroRio.DataReports
 						else if (controlType == ControlType.CheckBox)
 						{
 							CheckBoxItem checkBox = (CheckBoxItem)item;
-							checkBox = CheckBoxItem.a(ref checkBox);
+							checkBox = CheckBoxItem.Clone(ref checkBox);
 							checkBox.SetLeft(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(checkBox);
@@ -613,7 +613,7 @@ namespace solroRio.DataReports
 						else if (controlType == ControlType.Chart)
 						{
 							ChartSection chart = (ChartSection)item;
-							chart = ChartSection.a(ref chart);
+							chart = ChartSection.Clone(ref chart);
 							chart.SetLeft(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(chart);
@@ -656,7 +656,7 @@ namespace solroRio.DataReports
 							// A cross-section item crossing the break continues on the next page.
 							// It is stretched by extra so it still spans the grown content.
 							CrossSectionItem continued = (CrossSectionItem)crossItem;
-							continued = CrossSectionItem.a(ref continued);
+							continued = CrossSectionItem.Clone(ref continued);
 							continued.SetLeft(-(pageBottom - top));
 							CrossSectionItem resized = continued;
 							resized.SetHeight(resized.Height() + extra);
@@ -1331,7 +1331,7 @@ namespace solroRio.DataReports
 					else if (type == SectionType.GroupFooter)
 					{
 						bands.Add(band);
-						SectionLayout headerContext = bands.a(detailIndex - bands.Count() + 1 + detailIndex).Context;
+						SectionLayout headerContext = bands[detailIndex - bands.Count + 1 + detailIndex].Context;
 						context.Info.Parent = headerContext.Info;
 					}
 					else if (type == SectionType.ReportHeader)
@@ -1346,7 +1346,7 @@ namespace solroRio.DataReports
 					{
 						detailElements = band.Elements;
 						bands.Add(band);
-						detailIndex = bands.Count() - 1;
+						detailIndex = bands.Count - 1;
 						if (multiColumn)
 						{
 							band.ApplyColumns(maxRight - minLeft);

@@ -327,7 +327,7 @@ namespace solroRio.DataReports
         /// </summary>
         internal void OnCheckBoxChanged(object sender, PropertyChangeArgs e)
         {
-            obtaDexCheckBox obtaDexChkB = this.CheckBox.Item.Control;
+            obtaDexCheckBox obtaDexChkB = this.CheckBox.Item.CheckBox;
             if (e.PropertyType == ChangeSource.Position)
             {                
                 // The check-size flags are recomputed only when the position update reported a

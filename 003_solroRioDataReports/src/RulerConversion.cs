@@ -19,11 +19,11 @@ namespace solroRio.DataReports
 		}
 
 		public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value) {
-			return ScaledValueConverter.ConvertTo(context, value, 1f);
+			return ScaledValueConverter.ParseLength(context, value, 1f);
 		}
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) {
-			return ScaledValueConverter.ConvertTo(context, value, destinationType, 1f);
+			return ScaledValueConverter.FormatLength(context, value, destinationType, 1f);
 		}
 
 		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType) { 
@@ -47,11 +47,11 @@ namespace solroRio.DataReports
         }
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            return ScaledValueConverter.ConvertTo(context, value, 100f);
+            return ScaledValueConverter.ParseLength(context, value, 100f);
         }
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            return ScaledValueConverter.ConvertTo(context, value, destinationType, 100f);
+            return ScaledValueConverter.FormatLength(context, value, destinationType, 100f);
         }
         public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
         {

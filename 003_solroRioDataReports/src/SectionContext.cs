@@ -93,7 +93,7 @@ namespace solroRio.DataReports
 			{
 				get
 				{
-				return layout.Info.IsBottom();
+				return layout.Info.PrintAtBottom();
 				}
 			}
 

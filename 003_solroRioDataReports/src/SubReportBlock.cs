@@ -161,7 +161,7 @@ namespace solroRio.DataReports
                     }
                 }
 
-                count = session.LayoutCache.Count();
+                count = session.LayoutCache.Count;
 
                 // Outer loop keeps walking the cached sections in order (group headers, detail,
                 // group footers) until HasRows reports true, which here marks that the data is
@@ -170,7 +170,7 @@ namespace solroRio.DataReports
                 {
                     for (int i = 0; i < count; i++)
                     {
-                        section = session.LayoutCache.GetAt(i);
+                        section = session.LayoutCache[i];
                         layout = section.Context;
 
                         if (layout.Kind == SectionType.GroupHeader)
@@ -353,7 +353,7 @@ namespace solroRio.DataReports
                         // from a row range.
                         for (int i = 0; i < states.Length; i++)
                         {
-                            textLayout = states[i].Layout.TextLayout;
+                            textLayout = states[i].Layout.Renderer;
                             textLayout.TextBox.Value = textLayout.Field.Summarize(textLayout.TextBox.SummaryFunc);
                         }
                     }
@@ -505,9 +505,9 @@ namespace solroRio.DataReports
             {
                 ReportSection s;
                 ReportSectionCollection sc = session.LayoutCache;
-                for (int i = 0; i < sc.Count(); i++)
+                for (int i = 0; i < sc.Count; i++)
                 {
-                    s = sc.GetAt(i);
+                    s = sc[i];
                     if (s.Context.Kind == kind)
                         return s;
                 }
