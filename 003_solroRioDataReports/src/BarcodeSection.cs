@@ -274,7 +274,7 @@ namespace solroRio.DataReports
 					{
 						// Rotated barcodes swap the measured width and height before the bounds
 						// are set.
-						if (generator.orientation == Orientation.Angle0 || generator.orientation == Orientation.Angle180)
+						if (generator.Orientation == Orientation.Angle0 || generator.Orientation == Orientation.Angle180)
 						{
 							Bounds2.SetRight(ref section.Bounds, width);
 							Bounds2.SetBottom(ref section.Bounds, height);
@@ -421,17 +421,17 @@ namespace solroRio.DataReports
 				result.CaptionAlignment = caption.CaptionAlignment;
 				result.CaptionType = caption.CaptionType;
 				result.CaptionFont = caption.CaptionFont;
-				result.marginLeft = margins.Left;
-				result.marginTop = margins.Top;
-				result.marginRight = margins.Right;
-				result.marginBottom = margins.Bottom;
-				result.foreColor = section.Colors.Foreground;
-				result.backColor = section.Colors.Background;
-				result.orientation = layout.Orientation;
+				result.LeftMargin = margins.Left;
+				result.TopMargin = margins.Top;
+				result.RightMargin = margins.Right;
+				result.BottomMargin = margins.Bottom;
+				result.ForeColor = section.Colors.Foreground;
+				result.BackColor = section.Colors.Background;
+				result.Orientation = layout.Orientation;
 				result.EnableCheckSum = settings.EnableCheckSum;
 				result.BarHeight = settings.BarHeight;
 				result.Module = settings.Module;
-				result.unit = layout.Unit;
+				result.Unit = layout.Unit;
 			}
 
 			return result;

@@ -219,6 +219,15 @@ namespace solroRio.DataReports
             a(item, 0);
         }
 
+        /// <summary>
+        /// Sets the capacity, keeping the entries held.
+        /// </summary>
+        internal void Resize(int length)
+        {
+            Array.Resize(ref _items, Math.Max(length, _currentCount));
+            Array.Resize(ref _keys, _items.Length);
+        }
+
         internal void a(ReportItem item, int baseIndex)
         {
             if (_currentCount == _items.Length)

@@ -870,7 +870,7 @@ namespace solroRio.DataReports
 						endPointY = crossSectionControl.EndPointY;
 					}
 					ReportItem2.CreateGeneric(ref element, ref item);
-					element.GenericControl.b.b = side;
+					element.GenericControl.Binding.Style = side;
 					element.GenericControl.Bounds = new Bounds2(crossSectionControl.StartPointX, startPointY, crossSectionControl.Width, endPointY - startPointY, false);
 					elements.SetValue(element, found);
 					found++;

@@ -161,7 +161,7 @@ namespace solroRio.DataReports
 			{
 				get
 				{
-				return wm_ctrl.TextAngle;
+				return wm_ctrl.WatermarkAngle;
 				}
 				
 				set
