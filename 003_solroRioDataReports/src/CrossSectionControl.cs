@@ -14,7 +14,7 @@ namespace solroRio.DataReports
 
 		public CrossSectionControl(string name)
 		{
-			_name = name;
+			this.name = name;
 			this.Init();
 		}
 
@@ -61,7 +61,7 @@ namespace solroRio.DataReports
 				{
 					// The old value is recorded before the field changes, so the tracker receives
 					// both the previous and the new colour.
-					ChangeTracker.RecordChange(ControlPropertyKey.BackColorKey, ChangeSource.Control, this.backcolor, value);
+					ChangeTracker.RecordChange(ControlPropertyKey.BackColorKey, ChangeSource.CrossSection, this.backcolor, value);
 					this.backcolor = value;
 					Refresh(this);
 				}
@@ -89,7 +89,7 @@ namespace solroRio.DataReports
 			{
 				if (this.lcolor != value)
 				{
-					ChangeTracker.RecordChange(ControlPropertyKey.LineColorKey, ChangeSource.Control, this.lcolor, value);
+					ChangeTracker.RecordChange(ControlPropertyKey.LineColorKey, ChangeSource.CrossSection, this.lcolor, value);
 					this.lcolor = value;
 					Refresh(this);
 				}
@@ -117,7 +117,7 @@ namespace solroRio.DataReports
 			{
 				if (this.lstyle != value)
 				{
-					ChangeTracker.RecordChange(ControlPropertyKey.LineStyleKey, ChangeSource.Control, this.lstyle, value);
+					ChangeTracker.RecordChange(ControlPropertyKey.LineStyleKey, ChangeSource.CrossSection, this.lstyle, value);
 					this.lstyle = value;
 					Refresh(this);
 				}
@@ -149,7 +149,7 @@ namespace solroRio.DataReports
 			{
 				if (this.lweight != value)
 				{
-					ChangeTracker.RecordChange(ControlPropertyKey.LineWeightKey, ChangeSource.Control, this.lweight, value);
+					ChangeTracker.RecordChange(ControlPropertyKey.LineWeightKey, ChangeSource.CrossSection, this.lweight, value);
 					this.lweight = value;
 					Refresh(this);
 				}

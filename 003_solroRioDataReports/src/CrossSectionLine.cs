@@ -8,12 +8,12 @@ namespace solroRio.DataReports
 		public CrossSectionLine() : base()
 		{
 			// Each constructor sets the control type after the base constructor has run Init.
-			_type = ControlType.CrossSectionLine;
+			ctype = ControlType.CrossSectionLine;
 		}
 
 		public CrossSectionLine(string name) : base(name)
 		{
-			_type = ControlType.CrossSectionLine;
+			ctype = ControlType.CrossSectionLine;
 		}
 
 		#region Unused Properties

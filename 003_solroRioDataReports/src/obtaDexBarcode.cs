@@ -60,7 +60,7 @@ namespace solroRio.DataReports
     {
       autoSize_ = true;
       dirty_ = true;
-      this.controlType = ControlType.Barcode;
+      this.ctype = ControlType.Barcode;
       graph_ = new Code39();
       // This type differs from the Code39 renderer created above. Prepare replaces graph_ with a
       // Code39Extended instance the first time it runs.

@@ -20,7 +20,7 @@ namespace solroRio.DataReports
 
         public obtaDexChart()
         {
-            this.DOType = ControlType.Chart;
+            this.ctype = ControlType.Chart;
         }
 
         public obtaDexChart(string name): this() 
@@ -78,7 +78,7 @@ namespace solroRio.DataReports
 
         public override void OnPaint(object sender, PaintEventArgs e)
         {            
-            // Without a chart, nothing is drawn, and the base paint and BeforePaint rendering are
+            // Without a chart, nothing is drawn, and the base paint and border are
             // skipped too.
             if (this.chart == null)
                 return;
@@ -126,7 +126,7 @@ namespace solroRio.DataReports
             // These run after the clip is restored, so they are not limited to the chart's
             // rectangle.
             base.OnPaint(sender, e);
-            this.BeforePaint.Render(Canvas, this.Bounds);
+            this.Border.Render(Canvas, this.Bounds);
                      
         }
 
