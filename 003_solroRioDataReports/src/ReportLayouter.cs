@@ -1432,8 +1432,9 @@ namespace solroRio.DataReports
 							for (int j = 0; j < (int)detailElements.Length; j++)
 							{
 								ReportItem2 detailElement = detailElements[j];
-								sourceField = detailElement.TextBox.Renderer.Field.k;
-								if (detailElement.Kind == ControlType.TextBox && summaryField == sourceField)
+								// Only a detail text box bound to a field has a source field to match.
+								sourceField = detailElement.Kind == ControlType.TextBox && detailElement.TextBox.Renderer.Field != null ? detailElement.TextBox.Renderer.Field.k : null;
+								if (summaryField == sourceField)
 								{
 									sourceField.Stored = true;
 									layout.Field = sourceField;
