@@ -308,14 +308,14 @@ namespace solroRio.DataReports
 			if (type == BarCodeType.Codabar)
 			{
 				Codabar codabar = new Codabar();
-				codabar.SetStartStopChars(settings.StartStopPair);
-				codabar.SetWideToNarrowRatio(settings.WideNarrowRatio);
+				codabar.SetStartStopPair(settings.StartStopPair);
+				codabar.SetWideNarrowRatio(settings.WideNarrowRatio);
 				result = codabar;
 			}
 			else if (type == BarCodeType.Code11)
 			{
 				Code11 code11 = new Code11();
-				code11.SetCheckSum(settings.Code11CheckSum);
+				code11.SetCheckSumType(settings.Code11CheckSum);
 				result = code11;
 			}
 			else if (type == BarCodeType.Code128)
@@ -325,13 +325,13 @@ namespace solroRio.DataReports
 			else if (type == BarCodeType.Code39)
 			{
 				Code39 code39 = new Code39();
-				code39.SetWideToNarrowRatio(settings.WideNarrowRatio);
+				code39.SetWideNarrowRatio(settings.WideNarrowRatio);
 				result = code39;
 			}
 			else if (type == BarCodeType.Code39Extended)
 			{
 				Code39Extended code39Extended = new Code39Extended();
-				code39Extended.SetWideToNarrowRatio(settings.WideNarrowRatio);
+				code39Extended.SetWideNarrowRatio(settings.WideNarrowRatio);
 				result = code39Extended;
 			}
 			else if (type == BarCodeType.Code93)
@@ -345,14 +345,14 @@ namespace solroRio.DataReports
 			else if (type == BarCodeType.EAN128)
 			{
 				Ean128 ean128 = new Ean128();
-				ean128.SetFnc1Substitute(settings.Fnc1Substitute);
+				ean128.SetFNC1Substitute(settings.Fnc1Substitute);
 				result = ean128;
 			}
 			else if (type == BarCodeType.EAN13)
 			{
 				Ean13 ean13 = new Ean13();
 				ean13.SetSupplementLeftPad(supplement.SupplementLeftPad);
-				ean13.SetSupplement(supplement.Supplement);
+				ean13.SetSupplementType(supplement.Supplement);
 				ean13.SetSupplementText(supplement.SupplementText);
 				result = ean13;
 			}
@@ -360,20 +360,20 @@ namespace solroRio.DataReports
 			{
 				Ean8 ean8 = new Ean8();
 				ean8.SetSupplementLeftPad(supplement.SupplementLeftPad);
-				ean8.SetSupplement(supplement.Supplement);
+				ean8.SetSupplementType(supplement.Supplement);
 				ean8.SetSupplementText(supplement.SupplementText);
 				result = ean8;
 			}
 			else if (type == BarCodeType.Industrial2of5)
 			{
 				Industrial2of5 industrial2of5 = new Industrial2of5();
-				industrial2of5.SetWideToNarrowRatio(settings.WideNarrowRatio);
+				industrial2of5.SetWideNarrowRatio(settings.WideNarrowRatio);
 				result = industrial2of5;
 			}
 			else if (type == BarCodeType.Interleaved2of5)
 			{
 				Interleaved2of5 interleaved2of5 = new Interleaved2of5();
-				interleaved2of5.SetWideToNarrowRatio(settings.WideNarrowRatio);
+				interleaved2of5.SetWideNarrowRatio(settings.WideNarrowRatio);
 				result = interleaved2of5;
 			}
 			else if (type == BarCodeType.Matrix2of5)
@@ -383,7 +383,7 @@ namespace solroRio.DataReports
 			else if (type == BarCodeType.MSI)
 			{
 				Msi msi = new Msi();
-				msi.SetCheckSum(settings.MsiCheckSum);
+				msi.SetCheckSumType(settings.MsiCheckSum);
 				result = msi;
 			}
 			else if (type == BarCodeType.PostNet)
@@ -394,7 +394,7 @@ namespace solroRio.DataReports
 			{
 				UpcA upcA = new UpcA();
 				upcA.SetSupplementLeftPad(supplement.SupplementLeftPad);
-				upcA.SetSupplement(supplement.Supplement);
+				upcA.SetSupplementType(supplement.Supplement);
 				upcA.SetSupplementText(supplement.SupplementText);
 				result = upcA;
 			}
@@ -402,7 +402,7 @@ namespace solroRio.DataReports
 			{
 				UpcE upcE = new UpcE();
 				upcE.SetSupplementLeftPad(supplement.SupplementLeftPad);
-				upcE.SetSupplement(supplement.Supplement);
+				upcE.SetSupplementType(supplement.Supplement);
 				upcE.SetSupplementText(supplement.SupplementText);
 				result = upcE;
 			}

@@ -5,7 +5,7 @@ namespace solroRio.DataReports.Barcodes
 {
 	public abstract class BarcodeGraphics
 	{
-		internal string BarcodeValue;
+		internal string Code;
 
 		internal Color BackColor;
 
@@ -13,7 +13,7 @@ namespace solroRio.DataReports.Barcodes
 
 		internal ImageQuality Quality;
 
-		internal Orientation Rotation;
+		internal Orientation Orientation;
 
 		internal float BarWidth;
 
@@ -22,6 +22,10 @@ namespace solroRio.DataReports.Barcodes
 		internal float LeftMargin;
 
 		internal float TopMargin;
+
+		internal float RightMargin;
+
+		internal float BottomMargin;
 
 		internal GraphicsUnit Unit;
 
@@ -47,7 +51,7 @@ namespace solroRio.DataReports.Barcodes
 		{
 			this.BackColor = Color.White;
 			this.ForeColor = Color.Black;
-			this.Rotation = Orientation.Angle0;
+			this.Orientation = Orientation.Angle0;
 			this.Quality = ImageQuality.Default;
 		}
 	}

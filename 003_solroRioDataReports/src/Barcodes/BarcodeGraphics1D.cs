@@ -943,7 +943,7 @@ namespace solroRio.DataReports.Barcodes
             GraphicsContainer container = graphics.BeginContainer();
             try
             {
-                if (base.quality == ImageQuality.AntiAlias)
+                if (base.Quality == ImageQuality.AntiAlias)
                 {
                     graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
                     graphics.SmoothingMode = SmoothingMode.AntiAlias;
@@ -953,7 +953,7 @@ namespace solroRio.DataReports.Barcodes
                 graphics.PageUnit = GraphicsUnit.Pixel;
                 // The rotation must come before FillRectangle and DrawBarcode, because both draw
                 // in the rotated space starting at 0,0.
-                BarcodeGraphics1D.RotateToOrientation(graphics, x, y, size, base.BarcodeOrientation);
+                BarcodeGraphics1D.RotateToOrientation(graphics, x, y, size, base.Orientation);
                 if (isFilled)
                 {
                     using (SolidBrush solidBrush = new SolidBrush(base.BackColor))
@@ -1004,7 +1004,7 @@ namespace solroRio.DataReports.Barcodes
                 result.Dispose();
                 // At 90 and 270 degrees the drawing is turned on its side, so the measured width
                 // becomes the bitmap height and the measured height becomes the bitmap width.
-                if (base.BarcodeOrientation == Orientation.Angle0 || base.BarcodeOrientation == Orientation.Angle180)
+                if (base.Orientation == Orientation.Angle0 || base.Orientation == Orientation.Angle180)
                 {
                     // The float size is truncated toward zero. A measured 401.7 x 220.2 gives a
                     // 401 x 220 bitmap.

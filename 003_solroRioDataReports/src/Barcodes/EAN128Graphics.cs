@@ -70,3 +70,13 @@ namespace solroRio.DataReports.Barcodes
         #endregion
     }
 }
+namespace solroRio.DataReports.Barcodes
+{
+    internal class Ean128 : EAN128Graphics
+    {
+        internal void SetFNC1Substitute(string substitute)
+        {
+            FNC1Substitute = substitute;
+        }
+    }
+}
