@@ -531,7 +531,7 @@ namespace solroRio.DataReports
             {
                 foreach (ControlState state in states)
                 {
-                    TextBoxLayout textLayout = state.Layout.TextLayout;
+                    TextBoxLayout textLayout = state.Layout.Renderer;
                     textLayout.TextBox.Value = textLayout.Field.Summarize(textLayout.TextBox.SummaryFunc);
                 }
             }
