@@ -23,11 +23,11 @@ public class ScriptEngineTests
 	}
 
 	[Theory]
-	[InlineData(null)]
-	[InlineData(new[] { "System.Text", "System.IO" })]
-	public void CompileErrorLineIsCountedFromTheUserCode(string[] namespaces)
+	[InlineData(false)]
+	[InlineData(true)]
+	public void CompileErrorLineIsCountedFromTheUserCode(bool withNamespaces)
 	{
-		var engine = new ScriptEngine { ScriptRefNameSpaces = namespaces,
+		var engine = new ScriptEngine { ScriptRefNameSpaces = withNamespaces ? new[] { "System.Text", "System.IO" } : null,
 			Source = "public void Report_Start()\n{\n  int x = \"text\";\n}" };
 
 		Assert.False(engine.Compile(true));
