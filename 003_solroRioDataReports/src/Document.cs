@@ -713,10 +713,9 @@ namespace solroRio.DataReports
 
         private static bool Contains(SectionContext section, ControlContext control, string text)
         {
-            for (int i = 0; i < section.Count; i++)
+            for (int i = 0; section.GetControlContext(ref control, i, false); i++)
             {
-                if (section.GetControlContext(ref control, i, false) && control.Text != null
-                    && control.Text.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                if (control.Text != null && control.Text.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
                     return true;
             }
             return false;
