@@ -36,10 +36,10 @@ namespace solroRio.DataReports
             ret.Border = report.Border;
             ret.State2 = lInst.State2;
 
-            // For anything other than free form, the bounds come from the sub-report's design
-            // rectangle. In free form, a positive index takes the matching element's bounds when
+            // When the geometry changed since the run started, the bounds come from the sub-report's
+            // design rectangle. Otherwise a positive index takes the matching element's bounds when
             // there are any, and otherwise the source block's bounds are used.
-            if (lInfo.FillDefault != ClauseType.FreeForm)
+            if (lInfo.FillDefault != GeometryFlags.a)
                 ret.Bounds = new Bounds2(report.Left, report.Top, report.Width, report.Height, true);
             else
                 ret.Bounds = index > 0 && context.Elements != null ? context.Elements[index] : lInst.Bounds;
@@ -161,7 +161,7 @@ namespace solroRio.DataReports
                     }
                 }
 
-                count = session.LayoutCache.Count();
+                count = session.LayoutCache.Count;
 
                 // Outer loop keeps walking the cached sections in order (group headers, detail,
                 // group footers) until HasRows reports true, which here marks that the data is
@@ -170,7 +170,7 @@ namespace solroRio.DataReports
                 {
                     for (int i = 0; i < count; i++)
                     {
-                        section = session.LayoutCache.GetAt(i);
+                        section = session.LayoutCache[i];
                         layout = section.Context;
 
                         if (layout.Kind == SectionType.GroupHeader)
@@ -353,7 +353,7 @@ namespace solroRio.DataReports
                         // from a row range.
                         for (int i = 0; i < states.Length; i++)
                         {
-                            textLayout = states[i].Layout.TextLayout;
+                            textLayout = states[i].Layout.Renderer;
                             textLayout.TextBox.Value = textLayout.Field.Summarize(textLayout.TextBox.SummaryFunc);
                         }
                     }
@@ -505,9 +505,9 @@ namespace solroRio.DataReports
             {
                 ReportSection s;
                 ReportSectionCollection sc = session.LayoutCache;
-                for (int i = 0; i < sc.Count(); i++)
+                for (int i = 0; i < sc.Count; i++)
                 {
-                    s = sc.GetAt(i);
+                    s = sc[i];
                     if (s.Context.Kind == kind)
                         return s;
                 }
