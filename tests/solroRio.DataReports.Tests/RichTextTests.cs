@@ -1,26 +1,28 @@
+using System.Data;
 using solroRio.DataReports;
 using Xunit;
 
 public class RichTextTests
 {
-	[Fact(Skip = "a report without a data source prints no detail; the test needs a source (issue 5, open)")]
+	// Under Mono the rich text is measured and drawn through the user32 stand-in (stubs/User32).
+	[Fact]
 	public void ReportWithRichTextGeneratesAndItsPageHoldsTheControl()
 	{
-		var report = new jaldeRel();
+		var table = new DataTable();
+		table.Columns.Add("N", typeof(int));
+		table.Rows.Add(1);
+		var report = new jaldeRel { DataSource = table };
 		var detail = new Detail("Detail") { Height = 48f };
-		detail.Controls.Add(new obtaDexRichText("Rich") { RTF = @"{\rtf1\ansi Plain and {\b bold}\par second line}", Width = 288f, Height = 48f, CanGrow = true });
+		detail.Controls.Add(new obtaDexRichText("Rich") { RTF = @"{\rtf1\ansi Plain and {\b bold}\par second line}", Width = 288f, Height = 48f, CanGrow = true, BackColor = System.Drawing.Color.White });
 		report.Sections.Add(detail);
 
 		report.Generate();
 
 		var section = new SectionContext();
 		var control = new ControlContext();
-		var page = report.Document.Pages.GetPage(0);
-		string m = report.Document.MaxPages + " " + page.SectionCount + " " + page.SectionContext(ref section, 0);
-		m += " count " + section.Count;
-		bool got = false;
-		try { got = section.GetControlContext(ref control, "Rich", false); m += " got " + got; } catch (System.Exception e) { m += e.ToString(); }
-		if (got) m += " " + control.ControlType + " " + control.Image;
-		Assert.True(false, m + " " + System.AppDomain.CurrentDomain.ShadowCopyFiles);
+		Assert.True(report.Document.Pages.GetPage(0).SectionContext(ref section, 0));
+		Assert.True(section.GetControlContext(ref control, "Rich", false));
+		Assert.Equal(ControlType.RichTextField, control.ControlType);
+		Assert.NotNull(control.Image);
 	}
 }
