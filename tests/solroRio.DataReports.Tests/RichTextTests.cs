@@ -1,4 +1,5 @@
 using System.Data;
+using System.Drawing;
 using solroRio.DataReports;
 using Xunit;
 
@@ -13,7 +14,7 @@ public class RichTextTests
 		table.Rows.Add(1);
 		var report = new jaldeRel { DataSource = table };
 		var detail = new Detail("Detail") { Height = 48f };
-		detail.Controls.Add(new obtaDexRichText("Rich") { RTF = @"{\rtf1\ansi Plain and {\b bold}\par second line}", Width = 288f, Height = 48f, CanGrow = true, BackColor = System.Drawing.Color.White });
+		detail.Controls.Add(new obtaDexRichText("Rich") { RTF = @"{\rtf1\ansi Plain and {\b bold}\par second line}", Width = 288f, Height = 48f, CanGrow = true, BackColor = Color.White });
 		report.Sections.Add(detail);
 
 		report.Generate();
