@@ -715,7 +715,7 @@ namespace solroRio.DataReports
         {
             for (int i = 0; section.GetControlContext(ref control, i, false); i++)
             {
-                if (control.Text != null && control.Text.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0)
+                if (control.Text != null && control.Text.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
                     return true;
             }
             return false;

@@ -108,7 +108,7 @@ public class DocumentTests
 		Assert.Equal(5, report.Document.MaxPages);
 	}
 
-	[Fact(Skip = "Find does not find the text yet (issue 5, open)")]
+	[Fact]
 	public void FindReportsThePageOfTheFirstMatchFromTheStartPage()
 	{
 		var report = SalesReport(60);
@@ -116,9 +116,11 @@ public class DocumentTests
 
 		int page = 1;
 		Assert.True(report.Document.Find("rome", ref page));
-		Assert.True(page > 1);
-		int after = (int)report.Document.MaxPages;
-		Assert.False(report.Document.Find("Oslo", ref after));
+		Assert.Equal(1, page);
+		// 1365 is the last running sum, on the last page only.
+		Assert.True(report.Document.Find("1365", ref page));
+		Assert.Equal(report.Document.MaxPages, page);
+		Assert.False(report.Document.Find("Oslo", ref page));
 	}
 
 	[Fact(Skip = "PrintPage draws no ink yet (issue 5, open)")]
