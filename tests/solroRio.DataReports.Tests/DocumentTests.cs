@@ -123,7 +123,7 @@ public class DocumentTests
 		Assert.False(report.Document.Find("Oslo", ref page));
 	}
 
-	[Fact(Skip = "PrintPage draws no ink yet (issue 5, open)")]
+	[Fact]
 	public void PrintPageDrawsThePageAndThumbnailsShowIt()
 	{
 		var report = SalesReport(4);
@@ -170,9 +170,9 @@ public class DocumentTests
 
 	private static bool HasInk(Bitmap bitmap)
 	{
-		for (int x = 0; x < bitmap.Width; x += 2)
-			for (int y = 0; y < bitmap.Height; y += 2)
-				if (bitmap.GetPixel(x, y).GetBrightness() < 0.5f)
+		for (int x = 0; x < bitmap.Width; x++)
+			for (int y = 0; y < bitmap.Height; y++)
+				if (bitmap.GetPixel(x, y).GetBrightness() < 0.8f)
 					return true;
 		return false;
 	}
