@@ -611,8 +611,8 @@ namespace solroRio.DataReports
                     g.FillRectangle(brush, area);
                 }
             }
-            Region clip = g.Clip;
-            g.SetClip(area, System.Drawing.Drawing2D.CombineMode.Intersect);
+            // No clip to the section: the text routine switches inch pages to points, which would move a clip given in
+            // inches.
             if (section.NextRecord != null)
             {
                 foreach (ReportItem item in section.NextRecord)
@@ -629,7 +629,6 @@ namespace solroRio.DataReports
                         DrawItem(g, item, left, sectionTop, width, scale);
                 }
             }
-            g.Clip = clip;
         }
 
         private static RectangleF Bounds(ReportItem item, float left, float sectionTop, float scale)

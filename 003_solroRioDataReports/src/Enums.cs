@@ -16,8 +16,7 @@ namespace solroRio.DataReports
         Barcode,
         Chart,
         CrossSectionBox,
-        CrossSectionLine,
-        Field
+        CrossSectionLine
     }
 
     /// <summary>Kind of a report section, in the order the sections print.</summary>

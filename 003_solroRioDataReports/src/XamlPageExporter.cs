@@ -843,7 +843,7 @@ namespace solroRio.DataReports
             {
                 if (section.GetControlContext(ref controlContext, j, false) && controlContext.Visible)
                 {
-                    if (controlContext.ControlType == ControlType.TextBox || controlContext.ControlType == ControlType.Field)
+                    if (controlContext.ControlType == ControlType.TextBox || controlContext.ControlType == ControlType.Label)
                     {
                         AppendTextBox(ref builder, controlContext);
                     }

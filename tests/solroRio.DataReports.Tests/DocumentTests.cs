@@ -141,21 +141,24 @@ public class DocumentTests
 		Assert.Null(new ThumbnailGenerator { Document = report.Document }.GetThumbnail(2));
 	}
 
-	[Fact(Skip = "printing through the PrintDocument fails yet (issue 5, open)")]
+	[Fact]
 	public void PrintDocumentPrintsOnePageImagePerReportPage()
 	{
 		var report = SalesReport(60);
+		// Printing draws in inches, where libgdiplus draws no text into a layout box; the rule shows the page.
+		report.Sections["PageHeader"].Controls.Add(new obtaDexLine("Rule") { X1 = 0f, Y1 = 23f, X2 = 192f, Y2 = 23f, LineWeight = 3f });
 		report.Generate();
 		PrintDocument print = report.Document.PrintDocument;
-		var preview = new PreviewPrintController();
-		print.PrintController = preview;
+		var pages = new PageImages();
+		print.PrintController = pages;
 
 		print.Print();
 
-		Assert.Equal(report.Document.MaxPages, preview.GetPreviewPageInfo().Length);
+		Assert.Equal(report.Document.MaxPages, pages.Images.Count);
+		Assert.True(HasInk(pages.Images[1]));
 	}
 
-	[Fact(Skip = "the XAML page lacks the section texts yet (issue 5, open)")]
+	[Fact]
 	public void XamlPageCarriesThePageInfoTheSectionsAndTheTrialNotice()
 	{
 		var report = SalesReport(4);
@@ -164,8 +167,26 @@ public class DocumentTests
 		string xaml = XamlPageExporter.RenderPage(report.Document, 1, image => "", false, true);
 
 		Assert.StartsWith("%PISTART%1|1%PIEND%<Canvas", xaml);
-		Assert.Contains("Sales", xaml);
+		Assert.Contains("<TextBlock Text=\"Sales\"", xaml);
+		// The notice box closes the page while the document is unlicensed.
+		Assert.EndsWith("</Border></Canvas>", xaml);
+		Assert.Contains("<Border Canvas.Left=\"25\" Canvas.Top=\"25\" Width=\"175\"", xaml);
 		Assert.Equal(string.Empty, XamlPageExporter.RenderPage(report.Document, 2, image => "", false, true));
+	}
+
+	// No printer is installed here: each printed page goes to a bitmap, as a preview would show it.
+	private class PageImages : PrintController
+	{
+		public readonly List<Bitmap> Images = new List<Bitmap>();
+
+		public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+		{
+			var image = new Bitmap(850, 1100);
+			Images.Add(image);
+			Graphics g = Graphics.FromImage(image);
+			g.Clear(Color.White);
+			return g;
+		}
 	}
 
 	private static bool HasInk(Bitmap bitmap)
