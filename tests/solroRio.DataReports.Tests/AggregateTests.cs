@@ -14,9 +14,9 @@ public class AggregateTests
 			table.Rows.Add(Convert.ChangeType(value, columnType));
 		var report = new jaldeRel();
 		var detail = new Detail("Detail");
-		detail.Controls.Add(new obtaDexTextBox("Row") { DataField = "v", Width = 1f, Height = 0.25f });
+		detail.Controls.Add(new obtaDexTextBox("Row") { DataField = "v", Width = 96f, Height = 24f });
 		var footer = new ReportFooter("Footer");
-		footer.Controls.Add(new obtaDexTextBox("Total") { DataField = "v", SummaryFunc = func, OutputFormat = "0.###", Width = 1f, Height = 0.25f });
+		footer.Controls.Add(new obtaDexTextBox("Total") { DataField = "v", SummaryFunc = func, OutputFormat = "0.###", Width = 96f, Height = 24f });
 		report.Sections.Add(detail);
 		report.Sections.Add(footer);
 		report.DataSource = table;
