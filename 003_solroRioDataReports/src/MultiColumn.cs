@@ -40,6 +40,11 @@ namespace solroRio.DataReports
       set { columnSpacing_ = value; }
     }
 
+    internal bool Rendering
+    {
+      get { return rendering_; }
+    }
+
     /// <summary>
     /// Prepares the settings for a run: the spacing becomes inches the first time only.
     /// </summary>

@@ -355,7 +355,7 @@ namespace solroRio.DataReports
                 // are written, so defaults are not stored in the file.
                 if (property.Attributes.Contains(PropertyModeAttribute.EditableFlag) && property.ShouldSerializeValue(section))
                 {
-                    writer.WriteAttributeString(property.Name, property.Converter.ConvertToInvariantString(property.GetValue(section)));
+                    writer.WriteAttributeString(property.Name, ReportXmlSerializer.FormatValue(property, section, section.Rendering));
                 }
             }
             //保存Detail栏位的MultiColumn
@@ -389,7 +389,7 @@ namespace solroRio.DataReports
                 // invariant-culture strings.
                 if (property.Attributes.Contains(PropertyModeAttribute.EditableFlag) && property.ShouldSerializeValue(control))
                 {
-                    writer.WriteAttributeString(property.Name, property.Converter.ConvertToInvariantString(property.GetValue(control)));
+                    writer.WriteAttributeString(property.Name, ReportXmlSerializer.FormatValue(property, control, control.Rendering));
                 }
             }
             //保存Cross-Section-Control的开始-结束栏位
@@ -438,6 +438,15 @@ namespace solroRio.DataReports
                 }
             }
             writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// A generated report holds its geometry in inches (Rendering); the layout keeps design units of 1/96 inch.
+        /// </summary>
+        private static String FormatValue(PropertyDescriptor property, object owner, bool inches)
+        {
+            object value = property.GetValue(owner);
+            return property.Converter.ConvertToInvariantString(inches && property.Converter is ScaledValueConverter ? (float)value * 96f : value);
         }
 
         /// <summary>
@@ -623,7 +632,7 @@ namespace solroRio.DataReports
                             writer.WriteStartElement("MultiColumn");
                             started = true;
                         }
-                        writer.WriteAttributeString(property.Name, property.Converter.ConvertToInvariantString(property.GetValue(multiColumn)));
+                        writer.WriteAttributeString(property.Name, ReportXmlSerializer.FormatValue(property, multiColumn, multiColumn.Rendering));
                     }
                 }
                 if (started)

@@ -129,6 +129,14 @@ namespace solroRio.DataReports
       get { return canShrink_; }
       set { canShrink_ = value; }
     }
+
+    /// <summary>
+    /// True once a215 has turned the height into inches for a run.
+    /// </summary>
+    internal bool Rendering
+    {
+      get { return rendering_; }
+    }
     #endregion
 
     /// <summary>
