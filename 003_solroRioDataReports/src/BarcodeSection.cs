@@ -425,8 +425,8 @@ namespace solroRio.DataReports
 				result.TopMargin = margins.Top;
 				result.RightMargin = margins.Right;
 				result.BottomMargin = margins.Bottom;
-				result.ForeColor = section.Colors.Foreground;
-				result.BackColor = section.Colors.Background;
+				result.ForeColor = section.Colors.Background;
+				result.BackColor = section.Colors.Foreground;
 				result.Orientation = layout.Orientation;
 				result.EnableCheckSum = settings.EnableCheckSum;
 				result.BarHeight = settings.BarHeight;

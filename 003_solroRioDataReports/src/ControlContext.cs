@@ -742,7 +742,8 @@ namespace solroRio.DataReports
 		isCrossSection = false;
 
 		l_control = a;
-		bound_control = a.Bounds;
+		// A line has no bounds of its own: its box is spanned by the segment's end points.
+		bound_control = new Bounds2(a.Left(), a.Top(), a.Width(), a.Height(), true);
 		text_info = null;
 		line_info = a.Style;
 		line_seg = a.Geometry;

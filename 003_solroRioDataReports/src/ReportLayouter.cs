@@ -261,7 +261,11 @@ namespace solroRio.DataReports
 				for (int j = 0; j < count; j++)
 				{
 					ReportItem2 crossItem = crossItems[j];
-					layout.NextRecord.Add(CrossSectionItem.CreateForPage(ref crossItem));
+					CrossSectionItem item = CrossSectionItem.CreateForPage(ref crossItem);
+					// A part that runs on below this section keeps reaching its bottom when the section grows or shrinks.
+					if (item.Binding.Style == BorderSide.None || item.Binding.Style == BorderSide.Top)
+						item.SetHeight(item.Height() + layout.Height - context.Height);
+					layout.NextRecord.Add(item);
 				}
 			}
 			layout.Info.SourceSection.l = layout.Height;

@@ -148,7 +148,8 @@ namespace solroRio.DataReports
 			// Fore and back colors are deliberately swapped here, matching how they are set in
 			// DrawRichText.
 			richTextBox.ForeColor = source.Colors.Background;
-			richTextBox.BackColor = source.Colors.Foreground;
+			if (source.Colors.Foreground.A == 255)
+				richTextBox.BackColor = source.Colors.Foreground;
 			int position = source.StartIndex;
 			float measuredHeight = 0f;
 			float measuredWidth = 0f;
@@ -173,7 +174,10 @@ namespace solroRio.DataReports
 			RichTextBox richTextBox = RichTextSection.Type();
 			richTextBox.Rtf = section.Rtf;
 			richTextBox.ForeColor = section.Colors.Background;
-			richTextBox.BackColor = section.Colors.Foreground;
+			// A RichTextBox rejects a back colour that is not opaque (ArgumentException); the cell below fills any
+			// back colour itself.
+			if (section.Colors.Foreground.A == 255)
+				richTextBox.BackColor = section.Colors.Foreground;
 			if (fields != null)
 			{
 				int fieldIndex = 0;
@@ -210,7 +214,7 @@ namespace solroRio.DataReports
 
 			// EndIndex -1 means draw through the whole replaced text.
 			int length = (section.EndIndex == -1) ? richTextBox.TextLength : section.EndIndex;
-			return ReportDrawing.DrawRichTextCell(graphics, richTextBox.Handle, richTextBox.BackColor, section.Border, bounds, false, section.RightToLeft, section.StartIndex, length, firstFlag, secondFlag);
+			return ReportDrawing.DrawRichTextCell(graphics, richTextBox.Handle, section.Colors.Foreground, section.Border, bounds, false, section.RightToLeft, section.StartIndex, length, firstFlag, secondFlag);
 		}
 	}
 }
