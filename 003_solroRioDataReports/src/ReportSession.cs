@@ -172,6 +172,8 @@ namespace solroRio.DataReports
             if (Script.IsValid())
             {
                 Script.Language = Report.ScriptLanguage;
+                Script.ScriptRefAssemblies = Report.ScriptRefAssemblies;
+                Script.ScriptRefNameSpaces = Report.ScriptRefNameSpaces;
                 Script.Compile(true);
             }
         }
