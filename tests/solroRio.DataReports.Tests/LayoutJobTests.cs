@@ -59,13 +59,17 @@ public class LayoutJobTests
 		var group = new GroupHeader("CityHeader") { GroupFields = new[] { "City" }, Height = 24f };
 		group.Controls.Add(new obtaDexTextBox("City") { DataField = "City", Width = 192f, Height = 24f });
 		var detail = new Detail("Detail") { Height = 36f };
+		detail.Controls.Add(new obtaDexLabel("Row") { Text = "Row", Width = 48f });
 		detail.Controls.Add(new obtaDexTextBox("Amount") { DataField = "Amount", Left = 48f, Width = 96f, Height = 30f });
 		detail.Controls.Add(new obtaDexTextBox("Running") { DataField = "Amount", Left = 192f, Width = 96f, Height = 30f,
 			SummaryFunc = AggregateType.Sum, SummaryRunning = SummaryRunning.Group });
 		report.Sections.Add(pageHeader);
 		report.Sections.Add(group);
 		report.Sections.Add(detail);
-		report.Sections.Add(new PageFooter("PageFooter"));
+		// The page total binds to the detail text box of its field, past the label.
+		var pageFooter = new PageFooter("PageFooter");
+		pageFooter.Controls.Add(new obtaDexTextBox("PageTotal") { DataField = "Amount", SummaryFunc = AggregateType.Sum });
+		report.Sections.Add(pageFooter);
 		report.Generate();
 		var pages = PageTexts(report.Document);
 
