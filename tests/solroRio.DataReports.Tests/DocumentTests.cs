@@ -142,20 +142,23 @@ public class DocumentTests
 	}
 
 	[Fact]
-	public void PrintDocumentPrintsOnePageImagePerReportPage()
+	public void PrintDocumentPrintsThePageRangeAsPreviewImages()
 	{
-		var report = SalesReport(60);
+		var report = SalesReport(90);
 		// Printing draws in inches, where libgdiplus draws no text into a layout box; the rule shows the page.
 		report.Sections["PageHeader"].Controls.Add(new obtaDexLine("Rule") { X1 = 0f, Y1 = 23f, X2 = 192f, Y2 = 23f, LineWeight = 3f });
 		report.Generate();
+		Assert.Equal(3, report.Document.MaxPages);
 		PrintDocument print = report.Document.PrintDocument;
-		var pages = new PageImages();
-		print.PrintController = pages;
+		var preview = new PreviewPrintController();
+		print.PrintController = preview;
+		print.PrinterSettings.FromPage = 2;
 
 		print.Print();
 
-		Assert.Equal(report.Document.MaxPages, pages.Images.Count);
-		Assert.True(HasInk(pages.Images[1]));
+		PreviewPageInfo[] pages = preview.GetPreviewPageInfo();
+		Assert.Equal(2, pages.Length);
+		Assert.True(HasInk((Bitmap)pages[0].Image));
 	}
 
 	[Fact]
@@ -172,21 +175,6 @@ public class DocumentTests
 		Assert.EndsWith("</Border></Canvas>", xaml);
 		Assert.Contains("<Border Canvas.Left=\"25\" Canvas.Top=\"25\" Width=\"175\"", xaml);
 		Assert.Equal(string.Empty, XamlPageExporter.RenderPage(report.Document, 2, image => "", false, true));
-	}
-
-	// No printer is installed here: each printed page goes to a bitmap, as a preview would show it.
-	private class PageImages : PrintController
-	{
-		public readonly List<Bitmap> Images = new List<Bitmap>();
-
-		public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
-		{
-			var image = new Bitmap(850, 1100);
-			Images.Add(image);
-			Graphics g = Graphics.FromImage(image);
-			g.Clear(Color.White);
-			return g;
-		}
 	}
 
 	private static bool HasInk(Bitmap bitmap)
