@@ -110,7 +110,7 @@ namespace Barcode.Tests
 
         static string ImageUrl(string page)
         {
-            return Regex.Match(page, "<img src=\"(bcwCacheData\\.axd\\?[^\"]*)\"").Groups[1].Value;
+            return WebUtility.HtmlDecode(Regex.Match(page, "<img src=\"(bcwCacheData\\.axd\\?[^\"]*)\"").Groups[1].Value);
         }
 
         string Post(string page, params string[] fields)
@@ -168,6 +168,16 @@ namespace Barcode.Tests
                 Assert.True(Span(page, "lblCodeTextError") == null, type);
                 Assert.Contains("p01=" + type + "&", ImageUrl(page));
             }
+        }
+
+        // "A>" is "QQA+AA==" in base64: the handler must read the '+' back, reach Code128's bars and stop at the trial mark.
+        [Fact]
+        public void CodeTextWithPlusInBase64ReachesTheBarcode()
+        {
+            string page = Post(ChooseType("Code128"), "tbxCodeText", "A>", "cbGenerate", "Generate"), body;
+            Assert.Equal(HttpStatusCode.InternalServerError, Send(site.Url + ImageUrl(page), null, out body));
+            Assert.Contains("CryptographicException", body);
+            Assert.Contains("solroRio.BarcodeWriter.Code128Graphics.DrawBars", body);
         }
 
         [Theory]

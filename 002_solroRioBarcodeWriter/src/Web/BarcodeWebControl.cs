@@ -643,7 +643,7 @@ namespace solroRio.BarcodeWriter.Web
 			// that holds the control. Nothing else of the base WebControl is written: no id,
 			// style, size or CSS class reaches the page, only this single img tag.
 			string str = "<img src=\"bcwCacheData.axd?";
-			str += this.CreateParamString();
+			str += HttpUtility.HtmlAttributeEncode(this.CreateParamString());
 			str += "\" >";
 			output.Write(str);
 		}

@@ -401,7 +401,8 @@ namespace solroRio.BarcodeWriter.Web
 
         static internal string EncodeText(string input)
         {
-            return Convert.ToBase64String(Encoding.Unicode.GetBytes(input));
+            // For the query string: Request[] undoes the URL encoding before DecodeText reads the base64.
+            return HttpUtility.UrlEncode(Convert.ToBase64String(Encoding.Unicode.GetBytes(input)));
         }
     }
 }
