@@ -95,7 +95,7 @@ namespace solroRio.DataReports
         {
             if (state.Image != null) {
                 var existingClip = g.Clip;
-                g.Clip = new Region(layout);
+                g.IntersectClip(layout);
                 g.DrawImage(state.Image, layout.X, layout.Y);
                 g.Clip = existingClip;
             }

@@ -611,8 +611,10 @@ namespace solroRio.DataReports
                     g.FillRectangle(brush, area);
                 }
             }
-            // No clip to the section: the text routine switches inch pages to points, which would move a clip given in
-            // inches.
+            // Each section is drawn clipped to its area, so the parts of a band cut at the page bottom show only
+            // their own share. The clip holds in device space while the item routines switch the page unit.
+            Region outer = g.Clip;
+            g.IntersectClip(area);
             if (section.NextRecord != null)
             {
                 foreach (ReportItem item in section.NextRecord)
@@ -629,6 +631,7 @@ namespace solroRio.DataReports
                         DrawItem(g, item, left, sectionTop, width, scale);
                 }
             }
+            g.Clip = outer;
         }
 
         private static RectangleF Bounds(ReportItem item, float left, float sectionTop, float scale)

@@ -297,7 +297,7 @@ public class ReportDrawing
     {
       PointF location = GetAlignedLocation(graphics.PageUnit, image, bounds, alignment);
       Region clip = graphics.Clip;
-      graphics.Clip = new Region(bounds);
+      graphics.IntersectClip(bounds);
       graphics.DrawImage(image, location.X, location.Y);
       graphics.Clip = clip;
       return;

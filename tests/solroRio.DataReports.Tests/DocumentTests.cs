@@ -161,6 +161,73 @@ public class DocumentTests
 		Assert.True(HasInk((Bitmap)pages[0].Image));
 	}
 
+	// A 50-pixel row with a bound check box, a line down its whole height and a picture falls across the bottom of
+	// page 1. Each page draws its part clipped to the section: nothing right of the labels shows over the page header
+	// or below the body, in pixels (image) and in inches (printing).
+	[Fact]
+	public void ARowCutAtThePageBottomDrawsEachPartInsideItsSection()
+	{
+		var table = new DataTable();
+		table.Columns.Add("Name", typeof(string));
+		table.Columns.Add("Done", typeof(bool));
+		for (int i = 0; i < 60; i++)
+			table.Rows.Add("Row " + i, true);
+		var report = new jaldeRel { DataSource = table };
+		var pageHeader = new PageHeader("PageHeader") { Height = 48f };
+		pageHeader.Controls.Add(new obtaDexLabel("Title") { Text = "Header", Width = 192f, Height = 24f });
+		var detail = new Detail("Detail") { Height = 50f };
+		detail.Controls.Add(new obtaDexTextBox("Name") { DataField = "Name", Width = 192f, Height = 24f });
+		detail.Controls.Add(new obtaDexCheckBox("Check") { DataField = "Done", Text = "Done", Left = 200f, Width = 96f, Height = 50f });
+		detail.Controls.Add(new obtaDexLine("Line") { X1 = 320f, Y1 = 0f, X2 = 320f, Y2 = 50f, LineWeight = 3f });
+		// A picture in its default Clip size mode sets a clip of its own, within the section's.
+		var picture = new Bitmap(8, 8);
+		using (Graphics g = Graphics.FromImage(picture))
+			g.Clear(Color.Navy);
+		detail.Controls.Add(new obtaDexPicture("Picture") { Image = picture, Left = 360f, Width = 48f, Height = 50f });
+		report.Sections.Add(pageHeader);
+		report.Sections.Add(detail);
+		report.Sections.Add(new PageFooter("PageFooter") { Height = 48f });
+		report.Generate();
+		Document document = report.Document;
+		var section = new SectionContext();
+		Assert.True(document.Pages.GetPage(1).SectionContext(ref section, 0) && section.Height < 0.5f);
+
+		foreach (GraphicsUnit unit in new[] { GraphicsUnit.Display, GraphicsUnit.Inch })
+		{
+			for (int p = 0; p < 2; p++)
+			{
+				using (var bitmap = new Bitmap(850, 1123))
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.Clear(Color.White);
+					g.PageUnit = unit;
+					float scale = unit == GraphicsUnit.Inch ? g.DpiX : 96f * ReportDrawing.GetScaleDpi();
+					document.PrintPage(g, p, 0f);
+					Page page = document.Pages.GetPage(p);
+					Assert.True(page.PageHeaderContext(ref section));
+					float top = (section.Top + section.Height) * scale;
+					Assert.True(page.PageFooterContext(ref section));
+					float bottom = section.Top * scale;
+					// The line's part shows at the body's bottom on page 1 and at its top on page 2.
+					int edge = (int)(p == 0 ? bottom - 2f : top + 2f);
+					bool linePart = false;
+					for (int x = 192; x < bitmap.Width; x++)
+					{
+						for (int y = 0; y < bitmap.Height; y++)
+						{
+							if (bitmap.GetPixel(x, y).GetBrightness() < 0.5f)
+							{
+								Assert.True(y + 1 > top && y < bottom, unit + " page " + (p + 1) + ": ink at " + x + "," + y);
+								linePart |= y == edge && x > 400 && x < 430;
+							}
+						}
+					}
+					Assert.True(linePart, unit + " page " + (p + 1));
+				}
+			}
+		}
+	}
+
 	[Fact]
 	public void XamlPageCarriesThePageInfoTheSectionsAndTheTrialNotice()
 	{
