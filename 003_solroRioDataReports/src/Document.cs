@@ -676,10 +676,13 @@ namespace solroRio.DataReports
                     break;
                 case ControlType.SubReport:
                     SubReportBlock block = (SubReportBlock)item;
+                    Region outer = g.Clip;
+                    g.IntersectClip(bounds);
                     for (int i = 0; i < block.Items.Count; i++)
                     {
                         DrawSection(g, block.Items.GetAt(i), left + item.Left(), sectionTop + item.Top(), item.Width(), scale);
                     }
+                    g.Clip = outer;
                     item.Border?.Render(g, bounds);
                     break;
             }
