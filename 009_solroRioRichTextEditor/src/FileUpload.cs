@@ -358,7 +358,8 @@ namespace solroRio.RichTextEditor
 		{
 			HttpPostedFile inpFile = _inputFile.PostedFile;
 
-			if(inpFile != null)
+			//A browser posts an empty, unnamed file when none is chosen
+			if(inpFile != null && !string.IsNullOrEmpty(inpFile.FileName))
 			{
 				int imgLength=inpFile.ContentLength;
 
@@ -398,6 +399,11 @@ namespace solroRio.RichTextEditor
 						if(fs!=null)
 							fs.Close();
 					}
+
+					//Tells the handlers of OnUpload that the file has been saved
+					UploadHandler handler=(UploadHandler)Events[OnUploadEvent];
+					if(_postback && handler!=null)
+						handler(this, EventArgs.Empty);
 				}
 				//The posted file exceeds the allowed size
 				else

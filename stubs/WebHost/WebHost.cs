@@ -1,8 +1,8 @@
 // Stand-in for the web server (xsp4 or IIS) that serves the WebForms sites of this suite. Debian's xsp4 4.2 cannot
 // start with Mono 6.8 (TypeLoadException in Mono.Security), so this small host runs Mono's own System.Web through
 // System.Web.Hosting.ApplicationHost in the site's folder and takes requests with HttpListener on 127.0.0.1.
-// It only passes requests and responses through (GET and POST, status, headers, binary bodies); pages, handlers and
-// errors are all System.Web's.
+// It only passes requests and responses through (GET and POST, multipart posts included, status, headers, binary
+// bodies, static files); pages, handlers and errors are all System.Web's.
 //   mono WebHost.exe <port> [site folder, default: current folder]
 using System;
 using System.Collections.Generic;
@@ -151,6 +151,8 @@ namespace WebHost
 	class Worker : SimpleWorkerRequest
 	{
 		readonly string verb;
+		readonly string page;
+		readonly string query;
 		readonly string[] headers;
 		readonly byte[] body;
 		readonly int port;
@@ -162,6 +164,8 @@ namespace WebHost
 			: base(page, query, TextWriter.Null)
 		{
 			this.verb = verb;
+			this.page = page;
+			this.query = query;
 			this.headers = headers;
 			this.body = body;
 			this.port = port;
@@ -170,6 +174,33 @@ namespace WebHost
 		public override string GetHttpVerbName()
 		{
 			return verb;
+		}
+
+		// SimpleWorkerRequest takes all after the page's first folder as path info: a file in a sub-folder
+		// (/uploads/a.txt) is the file's path here, with no path info.
+		public override string GetUriPath()
+		{
+			return "/" + page;
+		}
+
+		public override string GetFilePath()
+		{
+			return "/" + page;
+		}
+
+		public override string GetPathInfo()
+		{
+			return "";
+		}
+
+		public override string GetFilePathTranslated()
+		{
+			return Path.Combine(GetAppPathTranslated(), page.Replace('/', Path.DirectorySeparatorChar));
+		}
+
+		public override string GetRawUrl()
+		{
+			return "/" + page + (query.Length > 0 ? "?" + query : "");
 		}
 
 		public override int GetLocalPort()
@@ -229,6 +260,22 @@ namespace WebHost
 		public override void SendResponseFromMemory(byte[] data, int length)
 		{
 			Output.Write(data, 0, length);
+		}
+
+		// Static files (System.Web's StaticFileHandler transmits them from disk).
+		public override void SendResponseFromFile(string filename, long offset, long length)
+		{
+			using (FileStream file = File.OpenRead(filename))
+			{
+				file.Seek(offset, SeekOrigin.Begin);
+				byte[] buffer = new byte[81920];
+				int read;
+				while (length > 0 && (read = file.Read(buffer, 0, (int)Math.Min(buffer.Length, length))) > 0)
+				{
+					Output.Write(buffer, 0, read);
+					length -= read;
+				}
+			}
 		}
 
 		public override void EndOfRequest()
