@@ -1,0 +1,17 @@
+using System.IO;
+using solroRio.DataReports;
+using solroRio.DataReports.HTMLExport;
+using Xunit;
+
+public class HtmlExportTests
+{
+	[Fact]
+	public void Dump()
+	{
+		Document document = TwoPageReport.Generate();
+		Assert.Equal(2, document.MaxPages);
+		string file = Path.Combine(Path.GetTempPath(), "h8dump", "report.html");
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		new HTMLDocument { Title = "Cities" }.Export(file, document, 1, 2, false);
+	}
+}
