@@ -13,5 +13,7 @@ public class HtmlExportTests
 		string file = Path.Combine(Path.GetTempPath(), "h8dump", "report.html");
 		Directory.CreateDirectory(Path.GetDirectoryName(file));
 		new HTMLDocument { Title = "Cities" }.Export(file, document, 1, 2, false);
+		using (var fs = File.Create(Path.Combine(Path.GetDirectoryName(file), "report.mht")))
+			new MhtExporter().Export(fs, document, "Cities", 1, 2);
 	}
 }
