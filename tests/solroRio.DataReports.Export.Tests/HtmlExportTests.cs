@@ -15,5 +15,11 @@ public class HtmlExportTests
 		new HTMLDocument { Title = "Cities" }.Export(file, document, 1, 2, false);
 		using (var fs = File.Create(Path.Combine(Path.GetDirectoryName(file), "report.mht")))
 			new MhtExporter().Export(fs, document, "Cities", 1, 2);
+		using (var fs = File.Create(Path.Combine(Path.GetDirectoryName(file), "report.png")))
+			new solroRio.DataReports.ImageExport.ImageDocument().Export(fs, System.Drawing.Imaging.ImageFormat.Png, document, 1, 2);
+		using (var fs = File.Create(Path.Combine(Path.GetDirectoryName(file), "report.tif")))
+			new solroRio.DataReports.ImageExport.ImageDocument().Export(fs, System.Drawing.Imaging.ImageFormat.Tiff, document, 1, 2);
+		using (var tif = System.Drawing.Image.FromFile(Path.Combine(Path.GetDirectoryName(file), "report.tif")))
+			Assert.Equal(2, tif.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page));
 	}
 }
