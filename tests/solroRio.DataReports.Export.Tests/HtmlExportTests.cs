@@ -21,5 +21,13 @@ public class HtmlExportTests
 			new solroRio.DataReports.ImageExport.ImageDocument().Export(fs, System.Drawing.Imaging.ImageFormat.Tiff, document, 1, 2);
 		using (var tif = System.Drawing.Image.FromFile(Path.Combine(Path.GetDirectoryName(file), "report.tif")))
 			Assert.Equal(2, tif.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page));
+		string dir = Path.GetDirectoryName(file);
+		new solroRio.DataReports.XLSExport.XLSDocument().Export(document, Path.Combine(dir, "report.xlsx"));
+		new solroRio.DataReports.XLSExport.MSWordDocument().Export(document, Path.Combine(dir, "report.docx"));
+		var v = new DocumentFormat.OpenXml.Validation.OpenXmlValidator();
+		using (var x = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Open(Path.Combine(dir, "report.xlsx"), false))
+			Assert.Empty(System.Linq.Enumerable.Select(v.Validate(x), e => e.Description));
+		using (var x = DocumentFormat.OpenXml.Packaging.WordprocessingDocument.Open(Path.Combine(dir, "report.docx"), false))
+			Assert.Empty(System.Linq.Enumerable.Select(v.Validate(x), e => e.Description));
 	}
 }

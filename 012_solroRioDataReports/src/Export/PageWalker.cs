@@ -71,7 +71,7 @@ namespace solroRio.DataReports.Export
             for (int i = 0; i < section.CrossSectionControlCount; i++)
             {
                 if (section.GetCrossSectionControlContext(ref control, i) && control.Visible)
-                    OnControl(control, bounds.Location);
+                    OnControl(control, bounds);
             }
             for (int i = 0; i < section.Count; i++)
             {
@@ -91,7 +91,7 @@ namespace solroRio.DataReports.Export
                 }
                 else
                 {
-                    OnControl(control, bounds.Location);
+                    OnControl(control, bounds);
                 }
             }
             EndSection(section, bounds);
@@ -117,7 +117,7 @@ namespace solroRio.DataReports.Export
         protected virtual void EndSubReport(ControlContext control, RectangleF bounds) { }
         protected virtual void OnWaterMark(WaterMark waterMark, RectangleF body) { }
 
-        /// <summary>A control other than a sub-report; its X and Y are from the section's origin (in inches).</summary>
-        protected abstract void OnControl(ControlContext control, PointF sectionOrigin);
+        /// <summary>A control other than a sub-report; its X and Y are from the corner of the section (bounds, in inches).</summary>
+        protected abstract void OnControl(ControlContext control, RectangleF section);
     }
 }

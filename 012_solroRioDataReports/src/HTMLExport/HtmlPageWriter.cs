@@ -82,8 +82,9 @@ namespace solroRio.DataReports.HTMLExport
             html.Append("</div>");
         }
 
-        protected override void OnControl(ControlContext control, PointF origin)
+        protected override void OnControl(ControlContext control, RectangleF section)
         {
+            PointF origin = section.Location;
             RectangleF box = new RectangleF(origin.X + control.X, origin.Y + control.Y, control.Width, control.Height);
             switch (control.ControlType)
             {
