@@ -18,7 +18,7 @@ namespace solroRio.DataReports.HTMLExport
             ".drPage{position:relative;overflow:hidden;background:#fff;margin:0 auto 12px auto;border:1px solid #ccc;box-sizing:content-box}" +
             ".drPage div,.drPage img,.drPage svg{position:absolute;box-sizing:border-box;margin:0}" +
             ".drSection{overflow:hidden}" +
-            ".drText{display:flex;flex-direction:column;padding:2px;overflow:hidden;line-height:normal}" +
+            ".drText,.drWaterMark{display:flex;flex-direction:column;padding:2px;overflow:hidden;line-height:normal}" +
             "@media print{.drPage{margin:0;border:0}.drPage+.drPage{page-break-before:always}}" +
             "</style>";
 
