@@ -150,14 +150,27 @@ namespace solroRio.DataReports.HTMLExport
 
         private void AppendText(string cssClass, RectangleF box, string text, Font font, Color foreColor, Color backColor, ContentAlignment align, Angle angle, bool wordWrap, bool rightToLeft, int transparency, Border border)
         {
-            string horizontal = "left", vertical = "flex-start";
+            // The alignment as -1, 0, 1 across and down; turned text takes it in the page's frame (as XamlPageExporter),
+            // so it is turned back into the frame of the turned box.
             string name = align.ToString();
-            if (name.EndsWith("Center")) horizontal = "center";
-            else if (name.EndsWith("Right")) horizontal = "right";
-            if (name.StartsWith("Middle")) vertical = "center";
-            else if (name.StartsWith("Bottom")) vertical = "flex-end";
-            if (rightToLeft && horizontal != "center")
-                horizontal = horizontal == "left" ? "right" : "left";
+            int h = name.EndsWith("Left") ? -1 : name.EndsWith("Right") ? 1 : 0;
+            int v = name.StartsWith("Top") ? -1 : name.StartsWith("Bottom") ? 1 : 0;
+            if (angle == Angle.Angle0 && rightToLeft)
+                h = -h;
+            else if (angle == Angle.Angle90)
+            {
+                int t = h; h = -v; v = t;
+            }
+            else if (angle == Angle.Angle180)
+            {
+                h = -h; v = -v;
+            }
+            else if (angle == Angle.Angle270)
+            {
+                int t = h; h = v; v = -t;
+            }
+            string horizontal = h < 0 ? "left" : h > 0 ? "right" : "center";
+            string vertical = v < 0 ? "flex-start" : v > 0 ? "flex-end" : "center";
             string textStyle = "justify-content:" + vertical + ";text-align:" + horizontal + ";white-space:" + (wordWrap ? "pre-wrap" : "pre") + ";"
                 + Font(font) + Color("color", foreColor) + Opacity(transparency) + (rightToLeft ? "direction:rtl;" : "");
             html.Append("<div class=\"").Append(cssClass).Append("\" style=\"").Append(Box(box)).Append(Background(backColor)).Append(Borders(border));
