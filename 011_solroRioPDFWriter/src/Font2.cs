@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using solroRio.PDFWriter.Fonts;
 
 namespace solroRio.PDFWriter
 {
@@ -14,7 +15,7 @@ namespace solroRio.PDFWriter
         private RawTable fpgmTable;
         private GlyfTable glyfTable;
         private HeadTable headTable;
-        private HheaTable hheaTable;
+        private HorizontalHeaderTable hheaTable;
         private HmtxTable hmtxTable;
         private LocaTable locaTable;
         private MaxpTable maxpTable;
@@ -42,7 +43,7 @@ namespace solroRio.PDFWriter
             directory = new TableDirectoryReader(this);
             headTable = new HeadTable(this);
             maxpTable = new MaxpTable(this);
-            hheaTable = new HheaTable(this);
+            hheaTable = new HorizontalHeaderTable(this);
             hmtxTable = new HmtxTable(this);
             postTable = new PostTable(this);
             os2Table = new Os2Table(this);
@@ -87,7 +88,7 @@ namespace solroRio.PDFWriter
         {
             return headTable;
         }
-        internal HheaTable GetHheaTable()
+        internal HorizontalHeaderTable GetHheaTable()
         {
             return hheaTable;
         }
@@ -231,9 +232,9 @@ namespace solroRio.PDFWriter
         }
 
         /// Parse the font file and load the information into subset_font
-        internal void ReadFrom(BigEndianReader reader)
+        internal void ReadFrom(FontReader reader)
         {
-            reader.rx(0);
+            reader.Seek(0);
             this.directory.b(reader);
 
             // For a CFF font, maxp, post, OS/2, loca and glyf are switched off below.
@@ -273,13 +274,13 @@ namespace solroRio.PDFWriter
             if (this.CffTable != null)
             {
                 // The raw CFF bytes are read last, using the offset and length from the directory.
-                reader.rx(this.CffTable.c());
-                CffData = reader.rz(this.CffTable.d());
+                reader.Seek(this.CffTable.c());
+                CffData = reader.ReadBytes(this.CffTable.d());
             }
         }
 
         /// reads an optional table, returns false when the table is not present
-        private bool TryRead(FontTable table, BigEndianReader reader)
+        private bool TryRead(FontTable table, FontReader reader)
         {
             try
             {
@@ -294,10 +295,10 @@ namespace solroRio.PDFWriter
         }
 
         /// reads the table directory and the name table
-        internal void ReadGlyphTables(BigEndianReader reader)
+        internal void ReadGlyphTables(FontReader reader)
         {
 
-            reader.rx(0);
+            reader.Seek(0);
             this.directory.b(reader);
             nameTable.a(reader);
         }

@@ -31,12 +31,12 @@ namespace solroRio.PDFWriter
         }
 
         /// reads the font information from the stream and returns the first font in the file
-        internal Font2 LoadFont(BigEndianReader reader, string name)
+        internal Font2 LoadFont(FontReader reader, string name)
         {
             Font2 font = null;
 
             // read the version and number of fonts from the stream
-            reader.rx(0);
+            reader.Seek(0);
             TableDirectory directory = TableDirectory.ReadDirectory(reader);
 
             // load the fonts in .ttc font collection file

@@ -70,15 +70,15 @@ namespace solroRio.PDFWriter
             offsets[base.a().GetGlyfTable().a().Length] = currSize;
         }
 
-        protected override void ReadFrom(BigEndianReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
             this.offsets = new uint[base.a().GetMaxpTable().GetNumGlyphs() + 1];
 
             for (int i = 0; i < base.a().GetMaxpTable().GetNumGlyphs() + 1; i++)
             {
                 // Short entries store half the real offset. A stored 0x0040 reads as 0x80.
-                offsets[i] = base.a().GetHeadTable().g() == 1 ? reader.b() :
-                    Convert.ToUInt32(reader.a()) << 1;
+                offsets[i] = base.a().GetHeadTable().g() == 1 ? reader.ReadUInt32() :
+                    Convert.ToUInt32(reader.ReadUInt16()) << 1;
             }
         }
 

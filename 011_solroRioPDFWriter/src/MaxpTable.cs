@@ -86,25 +86,25 @@ namespace solroRio.PDFWriter
             this.maxComponentDepth = src.maxComponentDepth;
         }
 
-        protected override void ReadFrom(BigEndianReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
             // The read order has to match the write order in WriteTo field for field, because the
             // layout is positional.
-            this.version = reader.rz(4);
-            this.numGlyphs = reader.a();
-            this.maxPoints = reader.a();
-            this.maxContours = reader.a();
-            this.maxCompositePoints = reader.a();
-            this.maxCompositeContours = reader.a();
-            this.maxZones = reader.a();
-            this.maxTwilightPoints = reader.a();
-            this.maxStorage = reader.a();
-            this.maxFunctionDefs = reader.a();
-            this.maxInstructionDefs = reader.a();
-            this.maxStackElements = reader.a();
-            this.maxSizeOfInstructions = reader.a();
-            this.maxComponentElements = reader.a();
-            this.maxComponentDepth = reader.a();
+            this.version = reader.ReadBytes(4);
+            this.numGlyphs = reader.ReadUInt16();
+            this.maxPoints = reader.ReadUInt16();
+            this.maxContours = reader.ReadUInt16();
+            this.maxCompositePoints = reader.ReadUInt16();
+            this.maxCompositeContours = reader.ReadUInt16();
+            this.maxZones = reader.ReadUInt16();
+            this.maxTwilightPoints = reader.ReadUInt16();
+            this.maxStorage = reader.ReadUInt16();
+            this.maxFunctionDefs = reader.ReadUInt16();
+            this.maxInstructionDefs = reader.ReadUInt16();
+            this.maxStackElements = reader.ReadUInt16();
+            this.maxSizeOfInstructions = reader.ReadUInt16();
+            this.maxComponentElements = reader.ReadUInt16();
+            this.maxComponentDepth = reader.ReadUInt16();
         }
 
         protected override void WriteTo(TableWriter writer)

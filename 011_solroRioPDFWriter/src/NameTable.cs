@@ -69,19 +69,19 @@ namespace solroRio.PDFWriter
         }
 
         /// Parses the name table.
-        protected override void ReadFrom(BigEndianReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
 
             // Remember where the table starts, because string offsets are measured relative to it.
-            this.tableStart = reader.rw();
+            this.tableStart = reader.GetPosition();
 
             // Version: This is the version number of the font name subtable.
             // Format 0 is currently the only existing version.
-            reader.b(2);
+            reader.Skip(2);
 
-            this.recordCount = reader.a(); // number of records in this font name table
+            this.recordCount = reader.ReadUInt16(); // number of records in this font name table
 
-            this.stringOffset = reader.a();
+            this.stringOffset = reader.ReadUInt16();
 
             this.ReadRecords(reader);
             this.ReadNames(reader);
@@ -93,7 +93,7 @@ namespace solroRio.PDFWriter
         }
 
         /// Parse the font subtable
-        private void ReadNames(BigEndianReader reader)
+        private void ReadNames(FontReader reader)
         {
             for (int i = 0; i < this.records.Length; i++)
             {
@@ -107,13 +107,13 @@ namespace solroRio.PDFWriter
                         // Each string's position is the table start, plus the storage offset, plus
                         // the record offset, so the reader has to seek back to the start for every
                         // record.
-                        reader.c(this.tableStart);
-                        reader.b((int)this.stringOffset);
-                        reader.b((int)this.records[i].StringOffset);
+                        reader.Seek(this.tableStart);
+                        reader.Skip((int)this.stringOffset);
+                        reader.Skip((int)this.records[i].StringOffset);
                         // Any name ID outside 0 to 7 has no slot and is ignored.
                         if ((this.records[i].NameID >= 0) && this.records[i].NameID <= 7)
                         {
-                            names[this.records[i].NameID] = reader.a((int)this.records[i].StringLength);
+                            names[this.records[i].NameID] = reader.ReadUnicodeString((int)this.records[i].StringLength);
                         }
                     }
                 }
@@ -121,7 +121,7 @@ namespace solroRio.PDFWriter
         }
 
         /// Parses the table records from the file
-        private void ReadRecords(BigEndianReader reader)
+        private void ReadRecords(FontReader reader)
         {
             // All record headers are read first, because ReadNames seeks away from the record
             // list.
@@ -129,12 +129,12 @@ namespace solroRio.PDFWriter
 
             for (int i = 0; i < this.recordCount; i++)
             {
-                this.records[i].PlatformID = reader.a();
-                this.records[i].EncodingID = reader.a();
-                this.records[i].LanguageID = reader.a();
-                this.records[i].NameID = reader.a();
-                this.records[i].StringLength = reader.a();
-                this.records[i].StringOffset = reader.a();
+                this.records[i].PlatformID = reader.ReadUInt16();
+                this.records[i].EncodingID = reader.ReadUInt16();
+                this.records[i].LanguageID = reader.ReadUInt16();
+                this.records[i].NameID = reader.ReadUInt16();
+                this.records[i].StringLength = reader.ReadUInt16();
+                this.records[i].StringOffset = reader.ReadUInt16();
             }
         }
         internal override void Release()

@@ -10,13 +10,13 @@ namespace solroRio.PDFWriter
         internal uint DsigTag;
         internal uint DsigLength;
 
-        internal override void ReadHeader(BigEndianReader reader)
+        internal override void ReadHeader(FontReader reader)
         {
             // The base header has to be read first, because these fields follow the offsets.
             base.ReadHeader(reader);
-            this.Version = reader.b();
-            this.DsigTag = reader.b();
-            this.DsigLength = reader.b();
+            this.Version = reader.ReadUInt32();
+            this.DsigTag = reader.ReadUInt32();
+            this.DsigLength = reader.ReadUInt32();
         }
     }
 }

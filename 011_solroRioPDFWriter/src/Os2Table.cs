@@ -118,48 +118,48 @@ namespace solroRio.PDFWriter
             this.codePageRange2 = src.codePageRange2;
         }
 
-        protected override void ReadFrom(BigEndianReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
-            this.version = reader.a();
-            this.avgCharWidth = reader.c();
+            this.version = reader.ReadUInt16();
+            this.avgCharWidth = reader.ReadInt16();
 
-            this.weightClass = reader.a();
-            this.widthClass = reader.a();
-            this.fsType = reader.c();
-            this.subscriptXSize = reader.c();
-            this.subscriptYSize = reader.c();
-            this.subscriptXOffset = reader.c();
-            this.subscriptYOffset = reader.c();
-            this.superscriptXSize = reader.c();
-            this.superscriptYSize = reader.c();
-            this.superscriptXOffset = reader.c();
-            this.superscriptYOffset = reader.c();
+            this.weightClass = reader.ReadUInt16();
+            this.widthClass = reader.ReadUInt16();
+            this.fsType = reader.ReadInt16();
+            this.subscriptXSize = reader.ReadInt16();
+            this.subscriptYSize = reader.ReadInt16();
+            this.subscriptXOffset = reader.ReadInt16();
+            this.subscriptYOffset = reader.ReadInt16();
+            this.superscriptXSize = reader.ReadInt16();
+            this.superscriptYSize = reader.ReadInt16();
+            this.superscriptXOffset = reader.ReadInt16();
+            this.superscriptYOffset = reader.ReadInt16();
 
-            this.strikeoutSize = reader.c();
-            this.strikeoutPosition = reader.c();
-            this.familyClass = reader.c();
+            this.strikeoutSize = reader.ReadInt16();
+            this.strikeoutPosition = reader.ReadInt16();
+            this.familyClass = reader.ReadInt16();
 
             // Reads the 10 PANOSE bytes. WritePanose writes them back in a fixed field order, and
             // that order has to match how they were read.
-            this.panose = reader.d();
-            this.unicodeRange1 = reader.b();
-            this.unicodeRange2 = reader.b();
-            this.unicodeRange3 = reader.b();
-            this.unicodeRange4 = reader.b();
+            this.panose = reader.ReadPanose();
+            this.unicodeRange1 = reader.ReadUInt32();
+            this.unicodeRange2 = reader.ReadUInt32();
+            this.unicodeRange3 = reader.ReadUInt32();
+            this.unicodeRange4 = reader.ReadUInt32();
 
-            vendorId[0] = reader.f();
-            vendorId[1] = reader.f();
-            vendorId[2] = reader.f();
-            vendorId[3] = reader.f();
+            vendorId[0] = reader.ReadSByte();
+            vendorId[1] = reader.ReadSByte();
+            vendorId[2] = reader.ReadSByte();
+            vendorId[3] = reader.ReadSByte();
 
-            selection = reader.a();
-            firstCharIndex = reader.a();
-            lastCharIndex = reader.a();
-            typoAscender = reader.a();
-            typoDescender = reader.a();
-            typoLineGap = reader.a();
-            winAscent = reader.a();
-            winDescent = reader.a();
+            selection = reader.ReadUInt16();
+            firstCharIndex = reader.ReadUInt16();
+            lastCharIndex = reader.ReadUInt16();
+            typoAscender = reader.ReadUInt16();
+            typoDescender = reader.ReadUInt16();
+            typoLineGap = reader.ReadUInt16();
+            winAscent = reader.ReadUInt16();
+            winDescent = reader.ReadUInt16();
 
             // The ranges are cleared first, so a version 0 table writes zeros in their place.
             this.codePageRange1 = 0;
@@ -168,8 +168,8 @@ namespace solroRio.PDFWriter
             // table would run past its end.
             if (version > 0)
             {
-                codePageRange1 = reader.b();
-                codePageRange2 = reader.b();
+                codePageRange1 = reader.ReadUInt32();
+                codePageRange2 = reader.ReadUInt32();
             }
         }
 

@@ -96,7 +96,7 @@ namespace solroRio.PDFWriter
         }
 
         /// Reads the glyph names of a format 2.0 table.
-        private void ReadGlyphNames(BigEndianReader reader)
+        private void ReadGlyphNames(FontReader reader)
         {
 
             float type = this.GetVersion();
@@ -105,7 +105,7 @@ namespace solroRio.PDFWriter
             // Type 2.0 Post table is the only one with glyph names
             if (type == 2.0f)
             {
-                ushort count = reader.a(); // number of glyphs in the glyph name index.
+                ushort count = reader.ReadUInt16(); // number of glyphs in the glyph name index.
 
                 this.glyphNameIndex = new ushort[count];
 
@@ -113,7 +113,7 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0; i < count; i++)
                 {
-                    this.glyphNameIndex[i] = reader.a();
+                    this.glyphNameIndex[i] = reader.ReadUInt16();
                     // Index values 0 to 257 refer to the standard Macintosh glyph names, and only
                     // higher values need a stored name.
                     if (this.glyphNameIndex[i] > 257) // there are extra names other than mac names
@@ -133,32 +133,32 @@ namespace solroRio.PDFWriter
         }
 
         /// Reads 1 string from the table
-        private string ReadPascalString(BigEndianReader reader)
+        private string ReadPascalString(FontReader reader)
         {
             string name = "";
             // The Pascal length prefix is a single byte, so each name holds 255 characters at
             // most.
-            int size = reader.f();
+            int size = reader.ReadSByte();
             for (int i = 0; i < size; i++)
             {
-                name += (char)reader.g();
+                name += (char)reader.ReadByte();
             }
             return name;
         }
 
         /// Parses the table
-        protected override void ReadFrom(BigEndianReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
 
-            this.format = reader.rz(4);
-            this.italicAngle = reader.rz(4);
-            this.underlinePosition = reader.c();
-            this.underlineThickness = reader.c();
-            this.isFixedPitch = reader.b();
-            this.minMemType42 = reader.b();
-            this.maxMemType42 = reader.b();
-            this.minMemType1 = reader.b();
-            this.maxMemType1 = reader.b();
+            this.format = reader.ReadBytes(4);
+            this.italicAngle = reader.ReadBytes(4);
+            this.underlinePosition = reader.ReadInt16();
+            this.underlineThickness = reader.ReadInt16();
+            this.isFixedPitch = reader.ReadUInt32();
+            this.minMemType42 = reader.ReadUInt32();
+            this.maxMemType42 = reader.ReadUInt32();
+            this.minMemType1 = reader.ReadUInt32();
+            this.maxMemType1 = reader.ReadUInt32();
 
             ReadGlyphNames(reader);
         }

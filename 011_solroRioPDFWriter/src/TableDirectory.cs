@@ -17,16 +17,16 @@ namespace solroRio.PDFWriter
             return offsets;
         }
 
-        internal virtual void ReadHeader(BigEndianReader reader)
+        internal virtual void ReadHeader(FontReader reader)
         {
-            reader.c(0);
-            this.SfntVersion = reader.rz(4);
-            this.HeaderWord = reader.b();
-            count = reader.b();
+            reader.Seek(0);
+            this.SfntVersion = reader.ReadBytes(4);
+            this.HeaderWord = reader.ReadUInt32();
+            count = reader.ReadUInt32();
             offsets = new uint[count];
             for (int i = 0; i < count; i++)
             {
-                offsets[i] = reader.b();
+                offsets[i] = reader.ReadUInt32();
             }
         }
 
@@ -34,10 +34,10 @@ namespace solroRio.PDFWriter
         /// Reads the 32-bit value at byte 4. Only 0x10000 selects the plain TrueType directory, and
         /// any other value selects the OpenType form.
         /// </summary>
-        internal static TableDirectory ReadDirectory(BigEndianReader reader)
+        internal static TableDirectory ReadDirectory(FontReader reader)
         {
-            reader.c(4);
-            if (reader.b() != 0x10000u)
+            reader.Seek(4);
+            if (reader.ReadUInt32() != 0x10000u)
             {
                 return new OpenTypeDirectory();
             }

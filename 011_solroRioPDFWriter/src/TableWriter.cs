@@ -108,16 +108,16 @@ namespace solroRio.PDFWriter
         /// Write a PANOSE classification.
         internal void WritePanose(PanoseInfo panose)
         {
-            WriteByte(panose.c);
-            WriteByte(panose.g);
-            WriteByte(panose.i);
-            WriteByte(panose.f);
-            WriteByte(panose.b);
-            WriteByte(panose.h);
-            WriteByte(panose.a);
-            WriteByte(panose.d);
-            WriteByte(panose.e);
-            WriteByte(panose.j);
+            WriteByte(panose.FamilyType);
+            WriteByte(panose.SerifStyle);
+            WriteByte(panose.Weight);
+            WriteByte(panose.Proportion);
+            WriteByte(panose.Contrast);
+            WriteByte(panose.StrokeVariation);
+            WriteByte(panose.ArmStyle);
+            WriteByte(panose.Letterform);
+            WriteByte(panose.Midline);
+            WriteByte(panose.XHeight);
         }
 
         /// Write a short.

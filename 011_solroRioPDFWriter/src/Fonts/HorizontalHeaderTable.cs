@@ -25,8 +25,8 @@ namespace solroRio.PDFWriter.Fonts
 
         #region Construction
 
-        internal HorizontalHeaderTable(TableDirectoryEntry entry)
-            : base(entry)
+        internal HorizontalHeaderTable(Font2 font)
+            : base(font)
         {
         }
 
@@ -51,9 +51,9 @@ namespace solroRio.PDFWriter.Fonts
         /// This reports the fixed size rather than what was read, so Write must emit exactly 36
         /// bytes.
         /// </summary>
-        internal override int Length
+        internal override int ComputeSize()
         {
-            get { return TableSize; }
+            return TableSize;
         }
 
         /// <summary>
@@ -77,9 +77,9 @@ namespace solroRio.PDFWriter.Fonts
             get { return 36; }
         }
 
-        protected internal override string Tag
+        protected internal override string TableTag()
         {
-            get { return "hhea"; }
+            return "hhea";
         }
 
         #endregion
@@ -90,7 +90,7 @@ namespace solroRio.PDFWriter.Fonts
         /// The source must be a HorizontalHeaderTable that has already been read or copied.
         /// Otherwise the cast yields null or its arrays are null, and this throws.
         /// </summary>
-        protected override void CopyFrom(FontTable source, CopyContext context)
+        protected override void CopyFrom(FontTable source, SubsetOptions context)
         {
             HorizontalHeaderTable table = source as HorizontalHeaderTable;
 
@@ -115,41 +115,41 @@ namespace solroRio.PDFWriter.Fonts
         /// <summary>
         /// Fields are read in the table's on-disk order. Write must use the same order and widths.
         /// </summary>
-        protected override void Read(FontReader reader)
+        protected override void ReadFrom(FontReader reader)
         {
-            _version = reader.ReadByteArray(4); // version
-            _ascender = reader.ReadShort(); // Ascender
-            _descender = reader.ReadShort(); // Descender
-            _lineGap = reader.ReadShort(); // LineGap
-            _advanceWidthMax = reader.ReadUShort(); // advanceWidthMax
-            _minLeftSideBearing = reader.ReadShort(); // minLeftSideBearing
-            _minRightSideBearing = reader.ReadShort(); // minRightSideBearing
-            _xMaxExtent = reader.ReadShort(); // xMaxExtent
-            _caretSlopeRise = reader.ReadShort(); // caretSlopeRise
-            _caretSlopeRun = reader.ReadShort(); // caretSlopeRun
-            _reserved = reader.ReadByteArray(10); // 5 reserved shorts
-            _metricDataFormat = reader.ReadShort(); // metricDataFormat
-            _numberOfHMetrics = reader.ReadUShort(); // numberOfHMetrics
+            _version = reader.ReadBytes(4); // version
+            _ascender = reader.ReadInt16(); // Ascender
+            _descender = reader.ReadInt16(); // Descender
+            _lineGap = reader.ReadInt16(); // LineGap
+            _advanceWidthMax = reader.ReadUInt16(); // advanceWidthMax
+            _minLeftSideBearing = reader.ReadInt16(); // minLeftSideBearing
+            _minRightSideBearing = reader.ReadInt16(); // minRightSideBearing
+            _xMaxExtent = reader.ReadInt16(); // xMaxExtent
+            _caretSlopeRise = reader.ReadInt16(); // caretSlopeRise
+            _caretSlopeRun = reader.ReadInt16(); // caretSlopeRun
+            _reserved = reader.ReadBytes(10); // 5 reserved shorts
+            _metricDataFormat = reader.ReadInt16(); // metricDataFormat
+            _numberOfHMetrics = reader.ReadUInt16(); // numberOfHMetrics
         }
 
         /// <summary>
         /// This must mirror Read field for field so a round trip reproduces the same 36 bytes.
         /// </summary>
-        protected override void Write(FontWriter writer)
+        protected override void WriteTo(TableWriter writer)
         {
-            writer.Write(_version); // version
-            writer.WriteFWORD(_ascender); // Ascender
-            writer.WriteFWORD(_descender); // Descender
-            writer.WriteFWORD(_lineGap); // LineGap
-            writer.WriteUFWORD(_advanceWidthMax); // advanceWidthMax
-            writer.WriteFWORD(_minLeftSideBearing); // minLeftSideBearing
-            writer.WriteFWORD(_minRightSideBearing); // minRightSideBearing
-            writer.WriteFWORD(_xMaxExtent); // xMaxExtent
-            writer.WriteFWORD(_caretSlopeRise); // caretSlopeRise
-            writer.WriteFWORD(_caretSlopeRun); // caretSlopeRun
-            writer.Write(_reserved); // 5 reserved shorts
-            writer.WriteFWORD(_metricDataFormat); // metricDataFormat
-            writer.WriteUFWORD(_numberOfHMetrics); // numberOfHMetrics
+            writer.WriteBytes(_version); // version
+            writer.WriteInt16(_ascender); // Ascender
+            writer.WriteInt16(_descender); // Descender
+            writer.WriteInt16(_lineGap); // LineGap
+            writer.WriteUInt16(_advanceWidthMax); // advanceWidthMax
+            writer.WriteInt16(_minLeftSideBearing); // minLeftSideBearing
+            writer.WriteInt16(_minRightSideBearing); // minRightSideBearing
+            writer.WriteInt16(_xMaxExtent); // xMaxExtent
+            writer.WriteInt16(_caretSlopeRise); // caretSlopeRise
+            writer.WriteInt16(_caretSlopeRun); // caretSlopeRun
+            writer.WriteBytes(_reserved); // 5 reserved shorts
+            writer.WriteInt16(_metricDataFormat); // metricDataFormat
+            writer.WriteUInt16(_numberOfHMetrics); // numberOfHMetrics
         }
 
         #endregion
