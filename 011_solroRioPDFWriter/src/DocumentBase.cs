@@ -42,7 +42,7 @@ namespace solroRio.PDFWriter
         internal bool isIncremental;
         private bool skipAnnotAltText;
         private bool skipLayersAS;
-        internal GlyphDataReader bookmarkSet;
+        internal GlyphDataLoader bookmarkSet;
         public static bool ReOrderAllBidiMirrors;
         public static bool SkipArabicShapping;
         private static int compressionLevel;

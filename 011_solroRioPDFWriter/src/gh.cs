@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
+// Stand-in (pdfwriter.md §2.4): GlyphDataLoader called the native pdftoolkit32/64.dll, which is not shipped; its
+// GetGlyphData now maps characters to glyph ids through the font's cmap (FontHandleTable, Font2), without shaping.
 namespace solroRio.PDFWriter
 {
 	/**
@@ -93,11 +95,10 @@ namespace solroRio.PDFWriter
 		 * Maintains a Cache of font handles.
 		 */
 		private FontHandleTable fontHandles;
-		[DllImport("pdftoolkit32.dll", EntryPoint="GetGlyphData", CharSet=CharSet.Unicode, CallingConvention= CallingConvention.Cdecl)]
-		public static extern int GetGlyphData32(IntPtr font,string S,int len,ushort[] cid,int gb);
+		// pdftoolkit32.dll / pdftoolkit64.dll (GetGlyphData) are not shipped: FontHandleTable stands in for both.
+		public static int GetGlyphData32(IntPtr font,string S,int len,ushort[] cid,int gb) { return FontHandleTable.GetGlyphData(font, S, len, cid, gb); }
 
-		[DllImport("pdftoolkit64.dll", EntryPoint="GetGlyphData", CharSet=CharSet.Unicode, CallingConvention= CallingConvention.Cdecl)]   
-		public static extern int GetGlyphData64(IntPtr font,string S,int len,ushort[] cid,int gb);
+		public static int GetGlyphData64(IntPtr font,string S,int len,ushort[] cid,int gb) { return FontHandleTable.GetGlyphData(font, S, len, cid, gb); }
 
 		/**
 		 * Constructor.

@@ -91,3 +91,24 @@ public class FontSubsetTests
 		Assert.Equal(0xB1B0AFBAu, Sum(subsetBytes, 0, (uint)subsetBytes.Length));
 	}
 }
+
+public class FontFileLocatorTests
+{
+	// A System.Drawing family and style find the installed file of that face: bold before italic, the plain face
+	// of a family (Book, Bold) before its weight and width variants (ExtraLight, Condensed).
+	[Theory]
+	[InlineData("DejaVu Sans", System.Drawing.FontStyle.Regular, "DejaVuSans.ttf")]
+	[InlineData("DejaVu Sans", System.Drawing.FontStyle.Bold, "DejaVuSans-Bold.ttf")]
+	[InlineData("Liberation Serif", System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic, "LiberationSerif-BoldItalic.ttf")]
+	[InlineData("liberation mono", System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Underline, "LiberationMono-Italic.ttf")]
+	public void FindsTheFileOfAFace(string family, System.Drawing.FontStyle style, string file)
+	{
+		Assert.Equal(file, Path.GetFileName(FontFileLocator.Find(family, style).Path));
+	}
+
+	[Fact]
+	public void UnknownFamilyHasNoFile()
+	{
+		Assert.Null(FontFileLocator.Find("No Such Family", System.Drawing.FontStyle.Regular));
+	}
+}
