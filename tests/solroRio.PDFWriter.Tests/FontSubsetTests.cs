@@ -112,3 +112,22 @@ public class FontFileLocatorTests
 		Assert.Null(FontFileLocator.Find("No Such Family", System.Drawing.FontStyle.Regular));
 	}
 }
+
+public class StandardFontTests
+{
+	// Base fonts measure text by their AFM widths through WinAnsiEncoding (the euro sign is code 128), Courier is
+	// fixed pitch, Symbol takes its own codes (also from the private-use range), a face keeps its bold/italic and
+	// of the style asked for only underline, and CJK fonts count ASCII half width.
+	[Fact]
+	public void WidthsAndStyles()
+	{
+		var helvetica = new HelveticaBold(System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Underline);
+		Assert.Equal((722 + 556 + 278 + 278 + 611 + 556) * 12 / 1000f, helvetica.GetTextWidth("Hello\u20AC", 12f), 3);
+		Assert.Equal(System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Underline, helvetica.Style);
+		Assert.Equal(0f, new TimesRoman(System.Drawing.FontStyle.Regular).GetCharWidth('\u0100'));
+		Assert.Equal(600f * 3, new CourierOblique(System.Drawing.FontStyle.Bold).GetTextWidth("i\u4E2DW", 1000f));
+		var symbol = new SymbolFont(System.Drawing.FontStyle.Regular);
+		Assert.Equal(symbol.GetCharWidth('a'), symbol.GetCharWidth('\uF061'));
+		Assert.Equal(1500f, new HeiseiMinW3().GetTextWidth("a\u65E5", 1000f));
+	}
+}
