@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
-using solroRio.PDFWriter.PKCS;
 using System.Drawing.Imaging;
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.CMap;
-using solroRio.PDFWriter.PdfFont;
 
 namespace solroRio.PDFWriter
 {

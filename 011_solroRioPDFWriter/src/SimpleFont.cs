@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using solroRio.PDFWriter.Element;
-using solroRio.PDFWriter.PdfFont;
 using System.Drawing;
 
 namespace solroRio.PDFWriter

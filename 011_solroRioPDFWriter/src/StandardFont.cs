@@ -92,6 +92,12 @@ namespace solroRio.PDFWriter
             return face | (requested & FontStyle.Underline);
         }
 
+        /// <summary>The character of a WinAnsiEncoding code ('\0' for an unused code).</summary>
+        internal static char GetWinAnsiChar(int code)
+        {
+            return code >= 128 && code < 160 ? WinAnsiHigh[code - 128] : (char)code;
+        }
+
         /// <summary>The WinAnsiEncoding code of a character, -1 when the encoding lacks it.</summary>
         internal static int GetWinAnsiCode(char ch)
         {

@@ -47,6 +47,11 @@ namespace solroRio.PDFWriter.Fonts
             get { return _descender; }
         }
 
+        internal short LineGap
+        {
+            get { return _lineGap; }
+        }
+
         /// <summary>
         /// This reports the fixed size rather than what was read, so Write must emit exactly 36
         /// bytes.
