@@ -599,7 +599,7 @@ namespace solroRio.PDFWriter
             }
             if (name.Contains("times") || name.Contains("serif"))
             {
-                return StandardFonts.Times;
+                return StandardFonts.TimesRoman;
             }
             if (name.Contains("symbol"))
             {
@@ -621,7 +621,7 @@ namespace solroRio.PDFWriter
                 case StandardFonts.Courier:
                     return bold ? (italic ? (StandardFont)new CourierBoldOblique(style) : new CourierBold(style))
                         : (italic ? (StandardFont)new CourierOblique(style) : new CourierRegular(style));
-                case StandardFonts.Times:
+                case StandardFonts.TimesRoman:
                     return bold ? (italic ? (StandardFont)new TimesBoldItalic(style) : new TimesBold(style))
                         : (italic ? (StandardFont)new TimesItalic(style) : new TimesRoman(style));
                 case StandardFonts.Symbol:
