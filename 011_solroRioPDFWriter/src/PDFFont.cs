@@ -48,17 +48,22 @@ namespace solroRio.PDFWriter
 
         public PDFFont(System.Drawing.Font font, bool embed)
         {
-            this.fontName = font.FontFamily.Name;
+            // The name asked for (the family found may be a substitute for it, as fontconfig gives under Mono).
+            this.fontName = string.IsNullOrEmpty(font.OriginalFontName) ? font.FontFamily.Name : font.OriginalFontName;
             this.style = font.Style;
             this.embed = embed;
-            this.trueType = LoadFontFile(this.fontName, this.style);
+            // A symbol font that is not installed must not be replaced by a text font: its codes are not letters.
+            if (string.Equals(this.fontName, font.FontFamily.Name, StringComparison.OrdinalIgnoreCase) || !IsSymbolFamily(this.fontName))
+            {
+                this.trueType = LoadFontFile(font.FontFamily.Name, this.style);
+            }
             if (this.trueType != null)
             {
                 this.unitsPerEm = this.trueType.GetHeadTable().GetUnitsPerEm();
                 this.postScriptName = ToPdfName(this.trueType.GetNameTable().GetNameById(6));
                 if (string.IsNullOrEmpty(this.postScriptName))
                 {
-                    this.postScriptName = ToPdfName(this.fontName);
+                    this.postScriptName = ToPdfName(font.FontFamily.Name);
                 }
                 this.ascent = this.Scale(this.trueType.GetHheaTable().Ascender);
                 this.descent = Math.Abs(this.Scale(this.trueType.GetHheaTable().Descender));
@@ -588,6 +593,12 @@ namespace solroRio.PDFWriter
             {
                 return null;
             }
+        }
+
+        private static bool IsSymbolFamily(string family)
+        {
+            StandardFonts kind = GetFallbackFont(family);
+            return kind == StandardFonts.Symbol || kind == StandardFonts.ZapfDingbats;
         }
 
         private static StandardFonts GetFallbackFont(string family)
