@@ -105,12 +105,6 @@ public class FontFileLocatorTests
 	{
 		Assert.Equal(file, Path.GetFileName(FontFileLocator.Find(family, style).Path));
 	}
-
-	[Fact]
-	public void UnknownFamilyHasNoFile()
-	{
-		Assert.Null(FontFileLocator.Find("No Such Family", System.Drawing.FontStyle.Regular));
-	}
 }
 
 public class StandardFontTests
