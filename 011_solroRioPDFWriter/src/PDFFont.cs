@@ -113,9 +113,11 @@ namespace solroRio.PDFWriter
             get { return this.embed && this.trueType != null && !this.trueType.HasCff(); }
         }
 
+        /// <summary>Names the font F, the document's file id (set when an existing PDF is edited, so the name does
+        /// not meet the names its pages hold) and its index, as shadings (Sh), patterns (Ps) and images (I) are.</summary>
         internal void SetResourceIndex(int index)
         {
-            this.resourceName = "F" + index.ToString(System.Globalization.CultureInfo.InvariantCulture);
+            this.resourceName = "F" + (this.document != null ? this.document.fileId : string.Empty) + index.ToString(System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>Fonts that write the same font dictionary.</summary>
