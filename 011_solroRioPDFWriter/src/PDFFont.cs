@@ -204,6 +204,16 @@ namespace solroRio.PDFWriter
             {
                 text = string.Empty;
             }
+            // Text already turned into UTF-16BE bytes with a byte order mark (GraphicsElement.encapUTF8) is read back.
+            if (text.Length >= 2 && text.Length % 2 == 0 && text[0] == '\u00FE' && text[1] == '\u00FF')
+            {
+                StringBuilder decoded = new StringBuilder();
+                for (int i = 2; i + 1 < text.Length; i += 2)
+                {
+                    decoded.Append((char)((text[i] << 8) | (text[i + 1] & 0xFF)));
+                }
+                text = decoded.ToString();
+            }
             StringBuilder result = new StringBuilder();
             if (this.IsEmbedded)
             {
