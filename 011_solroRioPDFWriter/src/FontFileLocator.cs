@@ -28,13 +28,13 @@ namespace solroRio.PDFWriter
 
         internal static string[] GetFontFolders()
         {
-            string home = Environment.GetEnvironmentVariable("HOME") ?? string.Empty;
+            string home = Environment.GetEnvironmentVariable("HOME");
             return new string[]
             {
                 "/usr/share/fonts",
                 "/usr/local/share/fonts",
-                System.IO.Path.Combine(home, ".fonts"),
-                System.IO.Path.Combine(home, ".local/share/fonts"),
+                string.IsNullOrEmpty(home) ? null : System.IO.Path.Combine(home, ".fonts"),
+                string.IsNullOrEmpty(home) ? null : System.IO.Path.Combine(home, ".local/share/fonts"),
                 Environment.GetFolderPath(Environment.SpecialFolder.Fonts),
             };
         }
