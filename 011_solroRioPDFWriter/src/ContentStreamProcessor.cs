@@ -389,7 +389,7 @@ namespace solroRio.PDFWriter
             ushort contentCount = (ushort)contentArray.Items.Count;
             // Lengths are rewritten when color codes are compared or when the page has more than
             // one content stream, because the streams are merged into one decoded buffer below.
-            bool fixContentLength = comparer.CompareColorCode != ColorOrder.None || contentCount > 1;
+            bool fixContentLength = comparer.CompareColorCode != CompareColorCode.None || contentCount > 1;
             byte[] contentBuffer = null;
             PdfObject contentObject = null;
             for (short i = 0; i < contentCount; i++)

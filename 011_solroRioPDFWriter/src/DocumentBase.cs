@@ -47,7 +47,7 @@ namespace solroRio.PDFWriter
         public static bool SkipArabicShapping;
         private static int compressionLevel;
         internal ReadErrors readErrors;
-        internal DocumentMode documentMode;
+        internal EditorMode documentMode;
         private bool reusePdfObjects;
         internal List<PdfEmbeddedFile> embeddedFiles;
         internal bool isFinalized;
@@ -184,7 +184,7 @@ namespace solroRio.PDFWriter
         /// The mode is stored before Initialize runs because Initialize reads it to decide whether
         /// a file id is generated.
         /// </summary>
-        internal DocumentBase(DocumentMode mode)
+        internal DocumentBase(EditorMode mode)
         {
             this.documentMode = mode;
             this.Initialize();
@@ -210,7 +210,7 @@ namespace solroRio.PDFWriter
             this.ocgListMode = solroRio.PDFWriter.OCGListMode.VisiblePages;
             this.useNativeImageProcessor = false;
             // With the default mode the file id is left empty; every other mode generates one.
-            this.fileId = (this.documentMode != default(DocumentMode)) ? Helper.GenerateFileId() : string.Empty;
+            this.fileId = (this.documentMode != default(EditorMode)) ? Helper.GenerateFileId() : string.Empty;
             if (this.xrefTable != null)
             {
                 this.xrefTable.Clear();

@@ -862,7 +862,7 @@ namespace solroRio.PDFWriter
         {
             MemoryStream ms = new MemoryStream ();
 
-            LZWDecoder dc = new LZWDecoder ();
+            LzwDecoder dc = new LzwDecoder ();
             dc.Decode (a, ms);
 
             return ms.ToArray();
@@ -1353,9 +1353,9 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Verify the signature
         /// </summary>
-        internal static PdfVersion VerifyPdfVersionSignature(string[] files, string sigValue, string pubKey)
+        internal static PDFVersion VerifyPdfVersionSignature(string[] files, string sigValue, string pubKey)
         {
-            PdfVersion result = PdfVersion.PDF14;
+            PDFVersion result = PDFVersion.PDF14;
 
             try
             {
@@ -1400,12 +1400,12 @@ namespace solroRio.PDFWriter
             	System.Security.Cryptography.DSACryptoServiceProvider dsa = new System.Security.Cryptography.DSACryptoServiceProvider(1024);
             	dsa.FromXmlString(pubKey);
 
-            	result = dsa.VerifyData(challenge, sig) ? PdfVersion.PDF15 : PdfVersion.PDF14;
+            	result = dsa.VerifyData(challenge, sig) ? PDFVersion.PDF15 : PDFVersion.PDF14;
             }
             // if any exception occurs, return PDF version = 1.4
             catch 
             { 
-                result = PdfVersion.PDF14; 
+                result = PDFVersion.PDF14; 
             }
 
             return result;
@@ -1529,9 +1529,9 @@ namespace solroRio.PDFWriter
             return (ushort)((s2 << 8) | s1);
         }
 
-        internal static PdfVersion ParsePdfVersion(string s32ConfHash)
+        internal static PDFVersion ParsePdfVersion(string s32ConfHash)
         {
-            PdfVersion result = PdfVersion.PDF14;
+            PDFVersion result = PDFVersion.PDF14;
             int ruleIndex = 1;
 
             try
@@ -1580,7 +1580,7 @@ namespace solroRio.PDFWriter
                 uint oneKeyHashValue = System.BitConverter.ToUInt32(decConfHash, oneKeyHashIdx);
                 if (ComputeFNVHash(System.BitConverter.GetBytes(confhashValue ^ _AdobePPKLiteOffset)) == oneKeyHashValue)
                 {
-                    result = PdfVersion.PDF15;
+                    result = PDFVersion.PDF15;
                 }
                 else
                 {
@@ -1592,7 +1592,7 @@ namespace solroRio.PDFWriter
             // if any exception occurs, return PDF version = 1.4
             catch 
             { 
-                result = PdfVersion.PDF14; 
+                result = PDFVersion.PDF14; 
             }
 
             return result;

@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter.Form
         private int[] m_anBorderDashArray;
         internal Page page;
         private AdditionalActions m_oAddActions;
-        internal FormFlags flags;
+        internal FieldFlags flags;
         internal PdfFields kids;
         internal string fieldName;
 		internal int fieldIndex;
@@ -252,14 +252,14 @@ namespace solroRio.PDFWriter.Form
         public bool Export
         {
             // Export is the inverse of the NoExport flag.
-            get { return (flags & FormFlags.NoExport) == 0; }
+            get { return (flags & FieldFlags.NoExport) == 0; }
 
             set
             {
                 if (!value) //not export
-                    flags |= FormFlags.NoExport;
+                    flags |= FieldFlags.NoExport;
                 else
-                    flags &= ~FormFlags.NoExport;
+                    flags &= ~FieldFlags.NoExport;
 
                 if (!m_bIsNew)
                     IsModified = true;
@@ -272,14 +272,14 @@ namespace solroRio.PDFWriter.Form
         /// <remarks>Set this property to true and the field can't be edited any more.</remarks>
         public bool ReadOnly
         {
-            get { return (flags & FormFlags.ReadOnly) != 0; }
+            get { return (flags & FieldFlags.ReadOnly) != 0; }
 
             set
             {
                 if (value)
-                    flags |= FormFlags.ReadOnly;
+                    flags |= FieldFlags.ReadOnly;
                 else
-                    flags &= ~FormFlags.ReadOnly;
+                    flags &= ~FieldFlags.ReadOnly;
 
                 if (!m_bIsNew)
                     IsModified = true;
@@ -291,14 +291,14 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         public bool Required
         {
-            get { return (flags & FormFlags.Required) != 0; }
+            get { return (flags & FieldFlags.Required) != 0; }
 
             set
             {
                 if (value)
-                    flags |= FormFlags.Required;
+                    flags |= FieldFlags.Required;
                 else
-                    flags &= ~FormFlags.Required;
+                    flags &= ~FieldFlags.Required;
 
                 if (!m_bIsNew)
                     IsModified = true;
@@ -1611,43 +1611,43 @@ namespace solroRio.PDFWriter.Form
             if (this.TryGetInt(PdfKey.Ff, out nAlign))
             {
                 if ((nAlign & FlagComb) != 0)
-                    this.flags |= FormFlags.Comb;
+                    this.flags |= FieldFlags.Comb;
                 if ((nAlign & FlagCombo) != 0)
-                    this.flags |= FormFlags.Combo;
+                    this.flags |= FieldFlags.Combo;
                 if ((nAlign & FlagCommitOnSelectionChange) != 0)
-                    this.flags |= FormFlags.CommitOnSelChange;
+                    this.flags |= FieldFlags.CommitOnSelChange;
                 if ((nAlign & FlagDoNotScroll) != 0)
-                    this.flags |= FormFlags.DoNotScroll;
+                    this.flags |= FieldFlags.DoNotScroll;
                 if ((nAlign & FlagDoNotSpellCheck) != 0)
-                    this.flags |= FormFlags.DoNotSpellCheck;
+                    this.flags |= FieldFlags.DoNotSpellCheck;
                 if ((nAlign & FlagEdit) != 0)
-                    this.flags |= FormFlags.Editable;
+                    this.flags |= FieldFlags.Edit;
                 if ((nAlign & FlagFileSelect) != 0)
-                    this.flags |= FormFlags.FileSelect;
+                    this.flags |= FieldFlags.FileSelect;
                 if ((nAlign & FlagMultiline) != 0)
-                    this.flags |= FormFlags.Multiline;
+                    this.flags |= FieldFlags.Multiline;
                 if ((nAlign & FlagMultiSelect) != 0)
-                    this.flags |= FormFlags.MultiSelect;
+                    this.flags |= FieldFlags.MultiSelect;
                 if ((nAlign & FlagNoExport) != 0)
-                    this.flags |= FormFlags.NoExport;
+                    this.flags |= FieldFlags.NoExport;
                 if ((nAlign & FlagNoToggleToOff) != 0)
-                    this.flags |= FormFlags.NoToggleToOff;
+                    this.flags |= FieldFlags.NoToggleToOff;
                 if ((nAlign & FlagPassword) != 0)
-                    this.flags |= FormFlags.Password;
+                    this.flags |= FieldFlags.Password;
                 if ((nAlign & FlagPushbutton) != 0)
-                    this.flags |= FormFlags.PushButton;
+                    this.flags |= FieldFlags.PushButton;
                 if ((nAlign & FlagRadio) != 0)
-                    this.flags |= FormFlags.Radio;
+                    this.flags |= FieldFlags.Radio;
                 if ((nAlign & FlagRichText) != 0)
-                    this.flags |= FormFlags.RichText;
+                    this.flags |= FieldFlags.RichText;
                 if ((nAlign & FlagReadOnly) != 0)
-                    this.flags |= FormFlags.ReadOnly;
+                    this.flags |= FieldFlags.ReadOnly;
                 if ((nAlign & FlagRequired) != 0)
-                    this.flags |= FormFlags.Required;
+                    this.flags |= FieldFlags.Required;
                 if ((nAlign & FlagRadioInUnison) != 0)
-                    this.flags |= FormFlags.RichText;
+                    this.flags |= FieldFlags.RichText;
                 if ((nAlign & FlagSort) != 0)
-                    this.flags |= FormFlags.Sort;
+                    this.flags |= FieldFlags.Sort;
             }
 
             string szDA = GetString(PdfKey.DA, false);

@@ -126,14 +126,14 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & TextFieldFlags.TX_Multiline) != 0;
+                return (_fieldFlag & FieldFlags.Multiline) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= TextFieldFlags.TX_Multiline;
+                    _fieldFlag |= FieldFlags.Multiline;
                 else
-                    _fieldFlag &= ~TextFieldFlags.TX_Multiline;
+                    _fieldFlag &= ~FieldFlags.Multiline;
 
                 // The modified flag is only raised for fields that are not loaded.
                 if (_IsLoaded == false)
@@ -148,14 +148,14 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & TextFieldFlags.TX_Password) != 0;
+                return (_fieldFlag & FieldFlags.Password) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= TextFieldFlags.TX_Password;
+                    _fieldFlag |= FieldFlags.Password;
                 else
-                    _fieldFlag &= ~TextFieldFlags.TX_Password;
+                    _fieldFlag &= ~FieldFlags.Password;
                 if (_IsLoaded == false)
                     IsModified = true;
             }
