@@ -938,7 +938,7 @@ namespace solroRio.PDFWriter
         private bool ReadPdfCore(Stream input, string password, bool removeSignature, bool isFileStream)
         {
             bool flag = false;
-            this.readErrors.a();
+            this.readErrors.Clear();
 
             if ((input == null) || (input.Length <= 0L))
             {

@@ -69,10 +69,5 @@ namespace solroRio.PDFWriter
 			this.e = false;
 			this.f = string.Empty;
 		}
-
-		internal void a()
-		{
-			this.Clear();
-		}
 	}
 }

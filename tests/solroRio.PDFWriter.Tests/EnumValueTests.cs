@@ -42,12 +42,6 @@ namespace solroRio.PDFWriter.Tests
             // RemoveJavascript() removes JavaScript only: no bit of All.
             Assert.Equal(RemoveActionOption.Javascript, RemoveActionOption.Javascript & RemoveActionOption.All);
             Assert.Equal(RemoveActionOption.OpenAction, RemoveActionOption.All & RemoveActionOption.OpenAction);
-            // The text layout names the same kinds twice: the content classes return the letters,
-            // LineComposer tests the words.
-            Assert.Equal(SegmentKind.Text, SegmentKind.a);
-            Assert.Equal(SegmentKind.LineBreak, SegmentKind.b);
-            Assert.Equal(SegmentKind.Paragraph, SegmentKind.c);
-            Assert.Equal(ElementKind.Space, ElementKind.b);
         }
 
         [Fact]

@@ -156,4 +156,14 @@ namespace solroRio.PDFWriter
 		TextBelowIcon,
 		TextAboveIcon
 	}
+
+	/// <summary>
+	/// Appearance of an annotation in its /AP dictionary: normal (/N), rollover (/R), down (/D).
+	/// </summary>
+	public enum AppearanceType
+	{
+		Normal = 0,
+		Rollover,
+		Down
+	}
 }

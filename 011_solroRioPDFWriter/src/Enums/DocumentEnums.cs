@@ -115,22 +115,6 @@ namespace solroRio.PDFWriter
 	}
 
 	/// <summary>
-	/// Kind of a PDF value (PdfData.DataType).
-	/// </summary>
-	public enum PdfDataType
-	{
-		None = 0,
-		Bool,
-		Number,
-		String,
-		Name,
-		Array,
-		Dictionary,
-		Bytes,
-		ObjRef
-	}
-
-	/// <summary>
 	/// Encryption of the standard security handler: RC4 40 bit (revision 2), RC4 128 bit
 	/// (revision 3), AES 128 bit (revision 4), AES 256 bit (revision 5).
 	/// </summary>
@@ -143,7 +127,8 @@ namespace solroRio.PDFWriter
 	}
 
 	/// <summary>
-	/// The standard Type 1 font families; the font style picks bold and italic faces.
+	/// The standard Type 1 font families (the font style picks bold and italic faces) and the CJK
+	/// fonts with predefined CMaps.
 	/// </summary>
 	public enum StandardFonts
 	{
@@ -151,7 +136,14 @@ namespace solroRio.PDFWriter
 		Helvetica,
 		TimesRoman,
 		Symbol,
-		ZapfDingbats
+		ZapfDingbats,
+		STSongLight,
+		MSungLight,
+		MHeiMedium,
+		HeiseiMinW3,
+		HeiseiKakuGoW5,
+		HYGothicMedium,
+		HYSMyeongJoMedium
 	}
 
 	/// <summary>

@@ -42,11 +42,4 @@ namespace solroRio.PDFWriter
 		/// <summary>Signs later: the signature goes at signInsertIndex, at most maxSignLength bytes.</summary>
 		void DelaySign(byte[] content, bool detachedSignature, bool rootTrusted, int signInsertIndex, int maxSignLength);
 	}
-
-	/// <summary>
-	/// Looks at one string shown on a page and gives its replacement (TextRewriter): matched tells
-	/// whether to replace it; a font and size, when given, are selected before the new text, and
-	/// splitLines writes each line of the replacement on its own line.
-	/// </summary>
-	public delegate string PdfTextEvaluator(string text, out bool matched, out PDFFont font, out float fontSize, out bool splitLines);
 }
