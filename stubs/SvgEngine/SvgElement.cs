@@ -6,6 +6,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Text.RegularExpressions;
 using System.Xml;
 
 namespace SvgEngine.Dom.Svg
@@ -168,7 +169,7 @@ namespace SvgEngine.Dom.Svg
         {
             global::Svg.SvgElement package = Element;
             if (package != null)
-                return package.TryGetAttribute(propertyName, out string value) ? value : null;
+                return package.TryGetAttribute(propertyName, out string value) ? UnquoteUrl(value) : null;
             // Added after loading: the style attribute, then the presentation attribute.
             foreach (string declaration in GetAttribute("style").Split(';'))
             {
@@ -178,6 +179,15 @@ namespace SvgEngine.Dom.Svg
             }
             return HasAttribute(propertyName) ? GetAttribute(propertyName) : null;
         }
+
+        // The package writes a url() it read from a style as url("#m"): the reference goes back to url(#m).
+        private static string UnquoteUrl(string value)
+        {
+            Match url = QuotedUrl.Match(value);
+            return url.Success ? "url(" + url.Groups[1].Value + ")" : value;
+        }
+
+        private static readonly Regex QuotedUrl = new Regex("^url\\(\\s*[\"'](.*)[\"']\\s*\\)$");
 
         public SvgStringList GetRequiredFeatures()
         {
@@ -318,7 +328,8 @@ namespace SvgEngine.Dom.Svg
 
         /// <summary>
         /// The vertices where markers go, in user units: each subpath's start, the end of each segment, and the start
-        /// again where a subpath closes. The Svg package gives the geometry (arcs come as several curves).
+        /// again where a subpath closes. The Svg package gives the geometry (the points of a polyline or polygon, the
+        /// outline of a line or path, where an arc comes as several curves).
         /// </summary>
         public SvgPointF[] jj()
         {
@@ -326,6 +337,15 @@ namespace SvgEngine.Dom.Svg
             List<SvgPointF> points = new List<SvgPointF>();
             if (shape == null)
                 return points.ToArray();
+            if (shape is global::Svg.SvgPolygon polygon)
+            {
+                // polyline and polygon: their points (numbers in user units); a polygon closes at its first point.
+                for (int index = 0; index + 1 < polygon.Points.Count; index += 2)
+                    points.Add(new SvgPointF(polygon.Points[index].Value, polygon.Points[index + 1].Value));
+                if (LocalName == "polygon" && points.Count > 0)
+                    points.Add(points[0]);
+                return points.ToArray();
+            }
             using (global::Svg.ISvgRenderer renderer = global::Svg.SvgRenderer.FromNull())
             using (GraphicsPath path = (GraphicsPath)shape.Path(renderer).Clone())
             {

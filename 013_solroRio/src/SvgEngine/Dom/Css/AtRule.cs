@@ -7,7 +7,7 @@ namespace SvgEngine.Dom.Css
     /// <summary>
     /// Represents an @ rule that ends with a semicolon, such as @import.
     /// </summary>
-    public sealed class AtRule : CssRule, DomErrorCode, ICssRuleBase
+    public sealed class AtRule : CssRule, ICssRuleBase
     {
         internal static CssRule Parse(ref string css, object parent, bool readOnly, System.Collections.Generic.IList<string> importedUris, CssUnitKind unitKind)
         {

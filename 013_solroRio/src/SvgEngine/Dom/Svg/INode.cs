@@ -9,7 +9,7 @@ namespace SvgEngine.Dom.Svg {
         ISvgNodeList GetNodeList();
         INode GetViewportNode();
         /// <summary>
-        /// Lets callers skip reading the child list when there are no children.
+        /// Whether the element is drawn where it stands: not for elements that only hold definitions or data.
         /// </summary>
         bool GetHasChildren();
         /// <summary>
