@@ -117,6 +117,22 @@ namespace SvgEngine.Dom.Svg
                 case "circle":
                 case "ellipse":
                 case "text": return new SvgGraphicElement(prefix, localName, namespaceURI, this);
+                case "g":
+                case "switch":
+                case "a":
+                case "tspan":
+                case "tref":
+                case "textPath":
+                case "altGlyph":
+                case "foreignObject":
+                case "clipPath":
+                case "mask":
+                case "pattern":
+                case "animate":
+                case "animateColor":
+                case "animateMotion":
+                case "animateTransform":
+                case "set": return new SvgTestsElement(prefix, localName, namespaceURI, this);
                 default: return new SvgElement(prefix, localName, namespaceURI, this);
             }
         }

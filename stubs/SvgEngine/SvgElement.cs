@@ -12,7 +12,7 @@ using System.Xml;
 namespace SvgEngine.Dom.Svg
 {
     /// <summary>An element of an SVG document.</summary>
-    public class SvgElement : XmlElement, INode, ISvgTests, ISvgStylable
+    public class SvgElement : XmlElement, INode, ISvgStylable
     {
         internal const string XLinkNamespace = "http://www.w3.org/1999/xlink";
 
@@ -189,21 +189,6 @@ namespace SvgEngine.Dom.Svg
 
         private static readonly Regex QuotedUrl = new Regex("^url\\(\\s*[\"'](.*)[\"']\\s*\\)$");
 
-        public SvgStringList GetRequiredFeatures()
-        {
-            return new SvgStringList(GetAttribute("requiredFeatures"), ' ', '\t', '\r', '\n');
-        }
-
-        public SvgStringList GetRequiredExtensions()
-        {
-            return new SvgStringList(GetAttribute("requiredExtensions"), ' ', '\t', '\r', '\n');
-        }
-
-        public SvgStringList GetSystemLanguage()
-        {
-            return new SvgStringList(GetAttribute("systemLanguage"), ',');
-        }
-
         /// <summary>The href of the element (xlink:href, or href as SVG 2 writes it).</summary>
         internal string GetHref()
         {
@@ -259,8 +244,35 @@ namespace SvgEngine.Dom.Svg
         }
     }
 
+    /// <summary>
+    /// An element that takes the conditional processing attributes (SVG 1.1: graphics and container elements, text
+    /// content, use, image, animation); a switch picks among these.
+    /// </summary>
+    public class SvgTestsElement : SvgElement, ISvgTests
+    {
+        public SvgTestsElement(string prefix, string localName, string namespaceURI, SvgDocument document)
+            : base(prefix, localName, namespaceURI, document)
+        {
+        }
+
+        public SvgStringList GetRequiredFeatures()
+        {
+            return new SvgStringList(GetAttribute("requiredFeatures"), ' ', '\t', '\r', '\n');
+        }
+
+        public SvgStringList GetRequiredExtensions()
+        {
+            return new SvgStringList(GetAttribute("requiredExtensions"), ' ', '\t', '\r', '\n');
+        }
+
+        public SvgStringList GetSystemLanguage()
+        {
+            return new SvgStringList(GetAttribute("systemLanguage"), ',');
+        }
+    }
+
     /// <summary>An svg element: a viewport with an optional viewBox.</summary>
-    public class SvgSvgElement : SvgElement, ISvgSvgElement, IPathSource
+    public class SvgSvgElement : SvgTestsElement, ISvgSvgElement, IPathSource
     {
         public SvgSvgElement(string prefix, string localName, string namespaceURI, SvgDocument document)
             : base(prefix, localName, namespaceURI, document)
@@ -301,7 +313,7 @@ namespace SvgEngine.Dom.Svg
     }
 
     /// <summary>A defs element.</summary>
-    public class SvgDefsElement : SvgElement
+    public class SvgDefsElement : SvgTestsElement
     {
         public SvgDefsElement(string prefix, string localName, string namespaceURI, SvgDocument document)
             : base(prefix, localName, namespaceURI, document)
@@ -310,7 +322,7 @@ namespace SvgEngine.Dom.Svg
     }
 
     /// <summary>A shape: rect, circle, ellipse, text, and the marker-taking shapes (SvgPolylineElement).</summary>
-    public class SvgGraphicElement : SvgElement
+    public class SvgGraphicElement : SvgTestsElement
     {
         public SvgGraphicElement(string prefix, string localName, string namespaceURI, SvgDocument document)
             : base(prefix, localName, namespaceURI, document)
@@ -377,7 +389,7 @@ namespace SvgEngine.Dom.Svg
     }
 
     /// <summary>An image element.</summary>
-    public class SvgImageElement : SvgElement
+    public class SvgImageElement : SvgTestsElement
     {
         public SvgImageElement(string prefix, string localName, string namespaceURI, SvgDocument document)
             : base(prefix, localName, namespaceURI, document)
@@ -517,7 +529,7 @@ namespace SvgEngine.Dom.Svg
     }
 
     /// <summary>A use element: it draws the element its href refers to.</summary>
-    public class SvgUseElement : SvgElement
+    public class SvgUseElement : SvgTestsElement
     {
         private string savedWidth;
         private string savedHeight;

@@ -128,11 +128,11 @@ namespace SvgEngine.Dom.Svg
     public class SvgLength
     {
         // The values of the source and direction arguments, as the engine numbers them.
-        internal const SweepFlag FromStyle = (SweepFlag)0;
-        internal const SweepFlag FromAttribute = (SweepFlag)1;
-        internal const ArcFlag Horizontal = (ArcFlag)0;
-        internal const ArcFlag Vertical = (ArcFlag)1;
-        internal const ArcFlag Other = (ArcFlag)2;
+        public const SweepFlag FromStyle = (SweepFlag)0;
+        public const SweepFlag FromAttribute = (SweepFlag)1;
+        public const ArcFlag Horizontal = (ArcFlag)0;
+        public const ArcFlag Vertical = (ArcFlag)1;
+        public const ArcFlag Other = (ArcFlag)2;
 
         private readonly SvgElement owner;
         private readonly string propertyName;
