@@ -37,7 +37,7 @@ namespace SvgEngine.Dom.Svg
         }
 
         /// <summary>The window the document is shown in: its size is the outermost viewport.</summary>
-        public SvgWindow Window { get; }
+        internal SvgWindow Window { get; }
 
         public override void Load(XmlReader reader)
         {

@@ -279,12 +279,12 @@ namespace SvgEngine.Dom.Svg
         {
         }
 
-        public SvgAnimatedLength GetWidth()
+        internal SvgAnimatedLength GetWidth()
         {
             return new SvgAnimatedLength(this, "width", SvgLength.Horizontal, "100%");
         }
 
-        public SvgAnimatedLength GetHeight()
+        internal SvgAnimatedLength GetHeight()
         {
             return new SvgAnimatedLength(this, "height", SvgLength.Vertical, "100%");
         }

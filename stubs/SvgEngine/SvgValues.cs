@@ -156,7 +156,7 @@ namespace SvgEngine.Dom.Svg
         }
 
         /// <summary>The length as written ("10%", "3cm"), or the default.</summary>
-        public string GetValueAsString()
+        internal string GetValueAsString()
         {
             string text = source == FromStyle ? owner.GetCalculatedStyle(propertyName) : owner.GetAttribute(propertyName);
             return string.IsNullOrEmpty(text) ? defaultValue : text;

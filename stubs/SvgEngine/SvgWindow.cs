@@ -23,10 +23,7 @@ namespace SvgEngine.Dom.Svg
         protected SvgWindow(SvgWindow parentWindow, long innerWidth, long innerHeight)
             : this(innerWidth, innerHeight, parentWindow.Renderer)
         {
-            ParentWindow = parentWindow;
         }
-
-        public SvgWindow ParentWindow { get; }
 
         public IRenderer Renderer { get; }
 
