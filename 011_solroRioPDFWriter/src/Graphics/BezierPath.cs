@@ -177,39 +177,38 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder,
-            ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // With automatic tagging, the curve is wrapped as an artifact so it stays out of the
             // structure tree. The structured flag is set only between BMC and EMC.
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
 
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
             // All y values are flipped into PDF's upward y axis.
-            float y1 = builder.InvertY(m_y1);
-            float y2 = builder.InvertY(m_y2);
-            float y3 = builder.InvertY(m_y3);
-            float y4 = builder.InvertY(m_y4);
+            float y1 = builder.à489(m_y1);
+            float y2 = builder.à489(m_y2);
+            float y3 = builder.à489(m_y3);
+            float y4 = builder.à489(m_y4);
 
 
             // NoMove continues the current subpath from the previous element's end point, so (x1,
             // y1) is skipped.
             if (!base.NoMove)
             {
-                MoveTo(content, m_x1, y1);
+                à17(content, m_x1, y1);
             }
 
             // Points 2 and 3 are the control points and point 4 is the end point of a cubic
             // Bézier.
-            CurveTo(content, m_x2, y2, m_x3, y3, m_x4, y4);
+            à19(content, m_x2, y2, m_x3, y3, m_x4, y4);
 
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
         }

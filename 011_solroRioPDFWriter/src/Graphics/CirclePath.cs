@@ -93,23 +93,23 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // With automatic tagging, the ellipse is marked as an artifact and kept out of the
             // structure tree.
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
 
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
             // (x, y) is the centre. Only y is flipped, and the radii are drawn as given.
-            float y1 = builder.InvertY(m_y);
+            float y1 = builder.à489(m_y);
             Ellipse(ref content, m_x, y1, m_radiusX, m_radiusY, solroRio.PDFWriter.GraphicsMode.None);
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
         }

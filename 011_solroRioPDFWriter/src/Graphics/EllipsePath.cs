@@ -92,16 +92,16 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // With automatic tagging, the ellipse is marked as an artifact and kept out of the
             // structure tree.
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
 
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
             // The bounding box is turned into centre and radii. For example, x=10, y=20, width 40,
             // height 30 gives centre (30, 35) before flipping, with radii 20 and 15.
@@ -110,12 +110,12 @@ namespace solroRio.PDFWriter.Graphics
             var x = m_x + radiusX;
             // The centre is flipped, not the top edge, so the ellipse keeps its place inside the
             // box.
-            var y = builder.InvertY(m_y + radiusY);
+            var y = builder.à489(m_y + radiusY);
 
             Ellipse(ref content, x, y, radiusX, radiusY, solroRio.PDFWriter.GraphicsMode.None);
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
 

@@ -8,15 +8,15 @@ namespace solroRio.PDFWriter.Graphics
 		{
 		}
 
-		internal override void Draw(ref PDFPage page, ref PdfContentStream sw)
+		internal override void à55(ref à88 page, ref à14 sw)
 		{
-			PdfAValidator aValidator = page.Document.PdfAValidator;
+			PdfAValidator aValidator = page.à596.PdfAValidator;
 			// Archival rules that forbid layers never opened one, so writing EMC would leave it
 			// unbalanced.
 			if (aValidator != null && !aValidator.AllowLayers)
 				return;
 
-			sw.Write("EMC");
+			sw.WriteLine("EMC");
 		}
 	}
 }

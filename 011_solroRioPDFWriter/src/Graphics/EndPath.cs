@@ -13,11 +13,11 @@ namespace solroRio.PDFWriter.Graphics
 
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // Restores the graphics state and saves it again, which resets pen and fill settings
             // for the elements that follow.
-            content.Add(" Q q ");
+            content.WriteLine(" Q q ");
         }
     }
 }

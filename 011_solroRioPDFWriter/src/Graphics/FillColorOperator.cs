@@ -1,7 +1,7 @@
 namespace solroRio.PDFWriter.Graphics
 {
 	/// <summary>
-	/// Fill colour setter. Writing is delegated to GraphicsElement.à93 with the same writer and
+	/// Fill colour setter. Writing is delegated to GraphicsElement.à87 with the same writer and
 	/// output.
 	/// </summary>
 	internal class FillColorOperator : ContentOperator
@@ -22,7 +22,7 @@ namespace solroRio.PDFWriter.Graphics
 
 		internal override void Write(ref à88 writer, ref à14 output)
 		{
-			GraphicsElement.à93(this.color, ref writer, ref output);
+			GraphicsElement.à87(this.color, ref writer, ref output);
 		}
 	}
 }

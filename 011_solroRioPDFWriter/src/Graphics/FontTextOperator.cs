@@ -31,7 +31,7 @@ namespace solroRio.PDFWriter.Graphics
 			if (this.font != null)
 			{
 				this.font.à122(this.text);
-				output.à123(string.Format("{0} {1}", this.font.à131(this.text), this.suffix));
+				output.WriteLine(string.Format("{0} {1}", this.font.à131(this.text), this.suffix));
 			}
 		}
 	}

@@ -23,8 +23,7 @@ namespace solroRio.PDFWriter.Graphics
             m_image = image;
 
         }
-        internal override void WriteContent(ref PdfObjectBuilder builder,
-          ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
 
             // Without an image nothing is written, not even a q/Q pair.
@@ -32,21 +31,21 @@ namespace solroRio.PDFWriter.Graphics
                 return;
 
             // The transform stays inside q/Q so it does not affect later content.
-            content.Add("q ");
+            content.WriteLine("q ");
 
             // Image XObjects fill a unit square, so scaling by width and height and moving to (x,
             // y) gives their size on the page. Note that y is not flipped here.
-            content.Add(
+            content.WriteLine(
                 string.Format("{0} 0 0 {1} {2} {3} cm ",
-                    FormatHelper.ToString(m_width, false),
-                    FormatHelper.ToString(m_height, false),
-                    FormatHelper.ToString(m_x, false),
-                    FormatHelper.ToString(m_y, false)));
+                    PdfNumberFormat.Format(m_width, false),
+                    PdfNumberFormat.Format(m_height, false),
+                    PdfNumberFormat.Format(m_x, false),
+                    PdfNumberFormat.Format(m_y, false)));
 
             // ResName must be registered in the page resources, or the Do operator has no target.
-            content.Add(string.Format("/{0} Do", m_image.ResName));
+            content.WriteLine(string.Format("/{0} Do", m_image.ResName));
 
-            content.Add("Q ");
+            content.WriteLine("Q ");
 
         }
 

@@ -97,33 +97,33 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // With automatic tagging, the line is marked as an artifact and kept out of the
             // structure tree.
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
 
-            float y1 = builder.InvertY(m_y1);
-            float y2 = builder.InvertY(m_y2);
+            float y1 = builder.à489(m_y1);
+            float y2 = builder.à489(m_y2);
 
 
             // With NoMove, the line continues from the current point instead of starting at (x1,
             // y1).
             if (!base.NoMove)
             {
-                MoveTo(content, m_x1, y1);
+                à17(content, m_x1, y1);
             }
 
             // Only the path is built here; stroking depends on the pen set elsewhere.
-            LineTo(content, m_x2, y2);
+            à18(content, m_x2, y2);
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
 

@@ -35,38 +35,38 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
             // With automatic tagging, the lines are marked as an artifact and kept out of the
             // structure tree.
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
 
             // Needs at least one point; an empty array throws here. A single point produces only a
             // move.
             PointF p = m_points[0];
-            float y = builder.InvertY(p.Y);
+            float y = builder.à489(p.Y);
 
             if (!base.NoMove)
             {
-                MoveTo(content, p.X, y);
+                à17(content, p.X, y);
             }
 
             // Each following point adds a connected segment, making one open polyline.
             for (int i = 1; i < m_points.Length; i++)
             {
                 p = m_points[i];
-                y = builder.InvertY(p.Y);
+                y = builder.à489(p.Y);
 
-                LineTo(content, p.X, y);
+                à18(content, p.X, y);
             }
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
         }

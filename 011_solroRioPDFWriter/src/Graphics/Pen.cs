@@ -16,7 +16,7 @@ namespace solroRio.PDFWriter.Graphics {
             lineWidth=linewidth;
             lineStyle=linestyle;
             lineColor=linecolor;
-            za=name;
+            Name=name;
         }
 
         /// <summary>

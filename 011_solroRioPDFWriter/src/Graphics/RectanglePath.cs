@@ -97,12 +97,12 @@ namespace solroRio.PDFWriter.Graphics
         /// <summary>
         /// No artifact tagging happens here, unlike the other shapes.
         /// </summary>
-        internal override void WriteContent(ref PdfObjectBuilder builder, ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
             // Only the top y is flipped. How height is applied after flipping depends on Rect.
-            float invert_y = builder.InvertY(m_y);
+            float invert_y = builder.à489(m_y);
 
-            Rect(content, m_x, invert_y, m_width, m_height);
+            à273(content, m_x, invert_y, m_width, m_height);
         }
     }
 }

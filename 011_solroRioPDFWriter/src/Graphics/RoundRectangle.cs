@@ -9,6 +9,7 @@ namespace solroRio.PDFWriter.Graphics {
         private PDFColor lineColor;
         private LineStyle lineStyle;
         private float lineWidth;
+        private GraphicsMode graphicsMode;
 
         /// <summary>
         /// Creates and initializes a rounded rectangle with the specified
@@ -36,7 +37,7 @@ namespace solroRio.PDFWriter.Graphics {
             lineStyle=linestyle;
             fillColor=fillcolor;
             lineColor=linecolor;
-            base.j=mode;
+            graphicsMode=mode;
         }
 
         /// <summary>
@@ -81,12 +82,12 @@ namespace solroRio.PDFWriter.Graphics {
                 moduleList.structured=true;
                 // In tagged documents the rectangle is marked as decoration, so assistive tools
                 // skip it.
-                writer.à123("/Artifact BMC");
+                writer.WriteLine("/Artifact BMC");
             }
 
             // The same radius is used on both axes, which gives circular corners. For example, an
             // edge radius of 5 gives a 5 by 5 corner.
-            PathElement pathelement=à282( X,Y,Width,Height,EdgeRadiusX, EdgeRadiusY);
+            PathElement pathelement=CreateRoundRectangle( X,Y,Width,Height,EdgeRadiusX, EdgeRadiusY);
 
             pathelement.FillColor=fillColor;
             pathelement.LineColor=lineColor;
@@ -95,7 +96,7 @@ namespace solroRio.PDFWriter.Graphics {
             // Closing the path makes the outline end where it began, so no corner is left open
             // when it is stroked.
             pathelement.ClosePath=true;
-            pathelement.GraphicsMode=base.j;
+            pathelement.GraphicsMode=graphicsMode;
             // The fill and stroke settings are copied onto a fresh path each time it is written,
             // so changes to the properties between writes take effect.
             pathelement.à55(ref moduleList,ref writer);
@@ -103,7 +104,7 @@ namespace solroRio.PDFWriter.Graphics {
             if(tagArtifacts) {
                 // EMC closes only the BMC opened above, which keeps the marked-content operators
                 // balanced.
-                writer.à123("EMC");
+                writer.WriteLine("EMC");
                 moduleList.structured=false;
             }
         }

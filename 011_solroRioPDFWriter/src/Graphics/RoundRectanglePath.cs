@@ -133,14 +133,13 @@ namespace solroRio.PDFWriter.Graphics
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder builder,
-            ref PrimitiveWriter content)
+        internal override void à55(ref à88 builder, ref à14 content)
         {
-            bool enableIncTagging = builder.IsAutomaticTagging;
+            bool enableIncTagging = builder.à1216;
             if (enableIncTagging)
             {
                 builder.structured = true;
-                content.Add("/Artifact BMC");
+                content.WriteLine("/Artifact BMC");
             }
             // The path is built in page coordinates; PathElement flips y when it writes its own
             // content.
@@ -148,10 +147,10 @@ namespace solroRio.PDFWriter.Graphics
             // The path is closed so the last corner curve joins the starting point.
             path.ClosePath = true;
             path.GraphicsMode = solroRio.PDFWriter.GraphicsMode.None;
-            path.WriteContent(ref builder, ref content);
+            path.à55(ref builder, ref content);
             if (enableIncTagging)
             {
-                content.Add("EMC");
+                content.WriteLine("EMC");
                 builder.structured = false;
             }
         }

@@ -16,7 +16,7 @@ namespace solroRio.PDFWriter.Graphics {
         /// stack is left unbalanced.
         /// </summary>
         internal override void à55(ref à88 moduleList,ref à14 writer) {
-            writer.à123("q ");
+            writer.WriteLine("q ");
             // Records the save in the module list so that a RestoreState can tell whether a
             // matching save exists.
             moduleList.à284();
@@ -37,7 +37,7 @@ namespace solroRio.PDFWriter.Graphics {
             // With no recorded save, nothing is written, so an unmatched restore never emits a
             // stray "Q".
             if(moduleList.à1354.Count>0) {
-                writer.à123("Q ");
+                writer.WriteLine("Q ");
                 // Pops the save record to keep the recorded depth equal to the number of open "q"
                 // operators.
                 moduleList.à278();

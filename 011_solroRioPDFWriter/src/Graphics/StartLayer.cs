@@ -36,7 +36,7 @@ namespace solroRio.PDFWriter.Graphics {
             // The field is replaced with the layer returned by the module list, and that layer's
             // identifier is the one referenced in the BDC operator.
             pdfLayer=moduleList.AddLayer(pdfLayer);
-            writer.à123(String.Format("/OC /L{0} BDC",pdfLayer.à590));
+            writer.WriteLine(String.Format("/OC /L{0} BDC",pdfLayer.ObjectNumber));
         }
     }
 }

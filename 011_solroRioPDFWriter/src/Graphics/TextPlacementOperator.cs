@@ -37,10 +37,10 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				this.font.à122(this.text);
 				// Writes x, y and the encoded text followed by the PDF " operator.
-				output.à123(string.Format("{0} {1} {2} \"", new object[]
+				output.WriteLine(string.Format("{0} {1} {2} \"", new object[]
 				{
-					à7.à8(this.x, false),
-					à7.à8(this.y, false),
+					PdfNumberFormat.Format(this.x, false),
+					PdfNumberFormat.Format(this.y, false),
 					this.font.à131(this.text)
 				}));
 			}
