@@ -1071,7 +1071,7 @@ namespace solroRio.PDFWriter.Graphics
 			codeValues = null;
 		}
 
-		internal override void Draw(ref PdfPageContext page, ref ContentWriter writer, float textTop)
+		internal override void Draw(ref à88 page, ref à14 writer, float textTop)
 		{
 			float barX;
 			float barY;
@@ -1079,7 +1079,7 @@ namespace solroRio.PDFWriter.Graphics
 			int count;
 			barX = ((int)(quietZoneLeft + X));
 			barY = (int)page.ConvertY(GetBarTop());
-			GraphicsElement.ApplyFillColor(this.barColor, ref page, ref writer);
+			GraphicsElement.à87(this.barColor, ref page, ref writer);
 			count = codeValues.Length;
 			for (index = 0; index < count; index += 1)
 			{
@@ -1088,7 +1088,7 @@ namespace solroRio.PDFWriter.Graphics
 			this.DrawCodeText(ref page, ref writer, barY, textTop, null);
 		}
 
-		private float DrawPattern(ref PdfPageContext page, ref ContentWriter writer, string pattern, float x, float y)
+		private float DrawPattern(ref à88 page, ref à14 writer, string pattern, float x, float y)
 		{
 			float totalWidth;
 			float barWidth;
@@ -1099,8 +1099,8 @@ namespace solroRio.PDFWriter.Graphics
 				barWidth = this.GetBarWidth(pattern[index]);
 				if ((index % 2) == 0)
 				{
-					GraphicsElement.AppendRectangle((ContentStream)writer, x, y, barWidth, this.barHeight);
-					GraphicsElement.PaintPath(writer, GraphicsMode.fill, false);
+					GraphicsElement.à273(writer, x, y, barWidth, this.barHeight);
+					GraphicsElement.à393(writer, GraphicsMode.fill, false);
 				}
 				x += barWidth;
 				totalWidth += barWidth;

@@ -206,7 +206,7 @@ namespace solroRio.PDFWriter.Graphics
 		internal static void à576(float strokeOpacity, float fillOpacity, ref à88 page, ref à14 writer)
 		{
 			ExtGState state = page.à423(strokeOpacity, fillOpacity);
-			writer.WriteLine(string.Format("/{0} gs", state.PdfName));
+			writer.WriteLine(string.Format("/{0} gs", state.ObjectName));
 		}
 
 		// ---- colours and pens ----
@@ -264,7 +264,7 @@ namespace solroRio.PDFWriter.Graphics
 			if (color.Kind == ColorSpaceKind.Spot)
 			{
 				SeparationColorObject separation = page.AddSpotColor((SpotColor)color);
-				writer.WriteLine(string.Format("/{0} {1} {2} {3}", separation.PdfName, stroke ? "CS" : "cs", color.ToColorComponents(), stroke ? "SCN" : "scn"));
+				writer.WriteLine(string.Format("/{0} {1} {2} {3}", separation.ObjectName, stroke ? "CS" : "cs", color.ToColorComponents(), stroke ? "SCN" : "scn"));
 				return;
 			}
 			if (color.Kind == ColorSpaceKind.Pattern)
@@ -274,12 +274,12 @@ namespace solroRio.PDFWriter.Graphics
 				string components = patternColor.ToColorComponents();
 				if (patternColor.Color == null)
 				{
-					writer.WriteLine(string.Format("/Pattern {0} /{1} {2}", stroke ? "CS" : "cs", pattern.PdfName, stroke ? "SCN" : "scn"));
+					writer.WriteLine(string.Format("/Pattern {0} /{1} {2}", stroke ? "CS" : "cs", pattern.ObjectName, stroke ? "SCN" : "scn"));
 				}
 				else
 				{
 					PatternColorObject colorSpace = page.AddPatternColor(patternColor);
-					writer.WriteLine(string.Format("/{0} {1} {2} /{3} {4}", colorSpace.PdfName, stroke ? "CS" : "cs", components, pattern.PdfName, stroke ? "SCN" : "scn"));
+					writer.WriteLine(string.Format("/{0} {1} {2} /{3} {4}", colorSpace.ObjectName, stroke ? "CS" : "cs", components, pattern.ObjectName, stroke ? "SCN" : "scn"));
 				}
 				return;
 			}

@@ -14,7 +14,7 @@ namespace solroRio.PDFWriter.Graphics
 		{
 			_scheme = scheme;
 			_name = string.Format("Pc{0}", index);
-			_fromDocument = true;
+			IsNew = true;
 		}
 
 
@@ -23,7 +23,7 @@ namespace solroRio.PDFWriter.Graphics
 			return _scheme;
 		}
 
-		public override string PdfName
+		public override string ObjectName
 		{
 			get { return _name; }
 		}
@@ -33,49 +33,49 @@ namespace solroRio.PDFWriter.Graphics
 			SetDocument(doc);
 			// A nonzero number means the object is already registered, so calling again keeps the
 			// first number.
-			if (_num > 0) return;
-			_num = document.AllocateObjectNumber();
+			if (ObjectNumber > 0) return;
+			ObjectNumber = document.AllocateObjectNumber();
 		}
 
 
-		public override void PdfPrepare(ref PdfStream sw)
+		public override void Write(ref PdfStreamWriter sw)
 		{
 			string colorSpace = "/DeviceRGB";
-			if (_scheme.ColorspaceId == ColorSpaceKind.Grayscale)
+			if (_scheme.Kind == ColorSpaceKind.Grayscale)
 				colorSpace = "/DeviceGray";
-			else if (_scheme.ColorspaceId == ColorSpaceKind.CMYK)
+			else if (_scheme.Kind == ColorSpaceKind.CMYK)
 				colorSpace = "/DeviceCMYK";
-			else if (_scheme.ColorspaceId == ColorSpaceKind.Spot)
-				colorSpace = string.Format("{0} 0 R", separation._num);
+			else if (_scheme.Kind == ColorSpaceKind.Spot)
+				colorSpace = string.Format("{0} 0 R", separation.ObjectNumber);
 
-			document.SaveObjectOffset(_num, (int)sw.Position);
-			sw.Write(string.Format("{0} 0 obj", _num));
-			sw.Write(string.Format("[ /Pattern {0} ]", colorSpace));
-			sw.Write("endobj");
+			document.SetObjectOffset(ObjectNumber, (int)sw.Position);
+			sw.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			sw.WriteLine(string.Format("[ /Pattern {0} ]", colorSpace));
+			sw.WriteLine("endobj");
 		}
 
 		public override bool IsModified
 		{
 			get
 			{
-				return _isModified;
+				return base.IsModified;
 			}
 			set
 			{
-				_isModified = value;
+				base.IsModified = value;
 			}
 		}
 		
-		public override void PdfWrite(ref PdfStream sw)
+		public override void Close(ref PdfStreamWriter sw)
 		{
 			if (IsClosed) 
 				return;
 
 			// Only objects created for the document are written out here.
-			if (_fromDocument) 
-				PdfPrepare(ref sw);
+			if (IsNew) 
+				Write(ref sw);
 
-			_isRegistered = true;
+			closed = true;
 		}
 	}
 }

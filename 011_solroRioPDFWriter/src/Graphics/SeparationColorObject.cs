@@ -13,7 +13,7 @@ namespace solroRio.PDFWriter.Graphics
 		{
 			_spotColor = scheme;
 			_name = string.Format("Sc{0}", index);
-			_fromDocument = true;
+			IsNew = true;
 		}
 
 		internal SpotColor GetSpotColor()
@@ -21,7 +21,7 @@ namespace solroRio.PDFWriter.Graphics
 			return _spotColor;
 		}
 
-		public override string PdfName
+		public override string ObjectName
 		{
 			get { return _name; }
 		}
@@ -29,25 +29,25 @@ namespace solroRio.PDFWriter.Graphics
 		internal override void Register(DocumentBase doc)
 		{
 			SetDocument(doc);
-			if (_num > 0) 
+			if (ObjectNumber > 0) 
 				return;
 			
-			_num = document.AllocateObjectNumber();
-			// Reserves the number after this one for the tint function, which is given _num + 1
+			ObjectNumber = document.AllocateObjectNumber();
+			// Reserves the number after this one for the tint function, which is given ObjectNumber + 1
 			// below.
 			document.ReserveObjectNumbers(1);
 		}
 
-		public override void PdfPrepare(ref PdfStream sw)
+		public override void Write(ref PdfStreamWriter sw)
 		{
 			PdfEncryption encryption = document.encryption;
 			// Encryption keys depend on the object number, so they are set before anything is
 			// written.
-			if (encryption != null) encryption.SetObjectIds(_num, 0);
+			if (encryption != null) encryption.SetObjectIds(ObjectNumber, 0);
 			string colorSpace;
 			PDFFunction function;
 			PDFColor altColor = _spotColor.AlternateColor;
-			if (_spotColor.ColorspaceId == ColorSpaceKind.Grayscale)
+			if (_spotColor.AlternateColor.Kind == ColorSpaceKind.Grayscale)
 			{
 				colorSpace = "DeviceGray";
 				Grayscale gr = (Grayscale)altColor;
@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter.Graphics
 				function = new PDFType2Function(new float[]{0.0f, 1.0f}, null,new float[1]{0.0f}, 
 					new float[1]{gr.GrayLevel}, 1.0f);
 			}
-			else if (_spotColor.ColorspaceId == ColorSpaceKind.CMYK)
+			else if (_spotColor.AlternateColor.Kind == ColorSpaceKind.CMYK)
 			{
 				colorSpace = "DeviceCMYK";
 				CMYKColor cmyk = (CMYKColor)altColor;
@@ -70,37 +70,38 @@ namespace solroRio.PDFWriter.Graphics
 				function = new PDFType2Function(new float[]{0.0f, 1.0f}, null,new float[]{1.0f, 1.0f, 1.0f}, 
 					new float[]{rgb.R, rgb.G, rgb.B}, 1.0f);
 			}
-			function._num = _num + 1;
+			function.SetDocument(document);
+			function.ObjectNumber = ObjectNumber + 1;
 
-			document.SaveObjectOffset(_num, (int)sw.Position);
-			sw.Write(string.Format("{0} 0 obj", _num));
-			sw.Write(string.Format("[ /Separation /{0} /{1} {2} 0 R ]", 
-				PdfName, colorSpace, function._num));
-			sw.Write("endobj");
-			function.PdfPrepare(ref sw);
+			document.SetObjectOffset(ObjectNumber, (int)sw.Position);
+			sw.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			sw.WriteLine(string.Format("[ /Separation /{0} /{1} {2} 0 R ]", 
+				ObjectName, colorSpace, function.ObjectNumber));
+			sw.WriteLine("endobj");
+			function.Write(ref sw);
 
-			_isRegistered = true;
+			closed = true;
 		}
 
 		public override bool IsModified
 		{
 			get
 			{
-				return _isModified;
+				return base.IsModified;
 			}
 			set
 			{
-				_isModified = value;
+				base.IsModified = value;
 			}
 		}
 		
-		public override void PdfWrite(ref PdfStream sw)
+		public override void Close(ref PdfStreamWriter sw)
 		{
 			if (IsClosed) 
 				return;
 
 			// The object is written by PdfPrepare, not here.
-			_isRegistered = true;
+			closed = true;
 		}
 	}
 }

@@ -1,0 +1,310 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+
+namespace solroRio.PDFWriter.Graphics
+{
+	/// <summary>
+	/// The drawing surface of a page, form XObject, pattern or appearance: a list of elements
+	/// (paths, pens, text, images, layers, annotations) written in order into the content stream.
+	/// Coordinates are page coordinates: origin at the top left, y down.
+	/// </summary>
+	public class PDFGraphics
+	{
+		private Page page;
+		private List<GraphicsElement> elements = new List<GraphicsElement>();
+		private bool isOverlay;
+		private GraphicsViewport viewport;
+
+		public PDFGraphics(Page page)
+		{
+			this.page = page;
+		}
+
+		/// <summary>
+		/// The page drawn on; null for a template.
+		/// </summary>
+		internal Page à826
+		{
+			get { return this.page; }
+		}
+
+		/// <summary>
+		/// The elements in drawing order.
+		/// </summary>
+		public List<GraphicsElement> Elements
+		{
+			get { return this.elements; }
+		}
+
+		/// <summary>
+		/// Overlay graphics are drawn over the page's existing content.
+		/// </summary>
+		public bool IsOverlay
+		{
+			get { return this.isOverlay; }
+			set { this.isOverlay = value; }
+		}
+
+		/// <summary>
+		/// The visible part of the surface, when it does not start at the page origin.
+		/// </summary>
+		public GraphicsViewport Viewport
+		{
+			get { return this.viewport; }
+			set { this.viewport = value; }
+		}
+
+		public void SaveState()
+		{
+			this.elements.Add(new SaveState());
+		}
+
+		public void RestoreState()
+		{
+			this.elements.Add(new RestoreState());
+		}
+
+		public void StartLayer(PDFLayerBase layer)
+		{
+			this.elements.Add(new StartLayer(layer));
+		}
+
+		public void EndLayer()
+		{
+			this.elements.Add(new EndLayer());
+		}
+
+		/// <summary>
+		/// A rectangle with a solid 1 unit outline in lineColor and filled with fillColor
+		/// (Transparent for none), as mode says.
+		/// </summary>
+		public void DrawRectangle(float x, float y, float width, float height, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+		{
+			this.DrawRectangle(x, y, width, height, 1f, LineStyle.Solid, lineColor, fillColor, mode);
+		}
+
+		public void DrawRectangle(float x, float y, float width, float height, float lineWidth, LineStyle lineStyle, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+		{
+			this.elements.Add(new FilledRectangle(x, y, width, height, lineWidth, lineStyle, lineColor, fillColor, mode));
+		}
+
+		/// <summary>
+		/// Text with its baseline at (x, y).
+		/// </summary>
+		public void DrawString(float x, float y, string text, PDFColor color, PDFFont font, float size)
+		{
+			this.elements.Add(new TextElement(x, y, text, color, font, size));
+		}
+
+		public void DrawString(float x, float y, string text, PDFFont font, float size)
+		{
+			this.DrawString(x, y, text, PDFColor.Black, font, size);
+		}
+
+		/// <summary>
+		/// Link text at (x, y) (baseline), optionally underlined, with a link annotation over it
+		/// that opens uri.
+		/// </summary>
+		public void DrawLinkToURI(string uri, string text, PDFFont font, float size, PDFColor color, float x, float y, bool underline)
+		{
+			this.DrawString(x, y, text, color, font, size);
+			float width = font.GetTextWidth(text, size);
+			if (underline)
+			{
+				this.elements.Add(new Pen(size / 15f, LineStyle.Solid, color, null));
+				this.elements.Add(new LinePath(x, y + 1f, x + width, y + 1f, null));
+				this.elements.Add(new PaintPath(GraphicsMode.stroke));
+			}
+			this.elements.Add(new PdfLinkAnnot(new RectangleF(x, y - size, width, size * 1.2f), uri));
+		}
+
+		/// <summary>
+		/// A file attachment annotation holding the stream's bytes, shown as icon in the given
+		/// rectangle.
+		/// </summary>
+		public void DrawLinkToFileAttachment(string description, Stream data, FileAttachmentIcon icon, float x, float y, float width, float height)
+		{
+			this.elements.Add(new PdfFileAttachment(new RectangleF(x, y, width, height), data, description, icon));
+		}
+
+		/// <summary>
+		/// Draws a page as a form XObject into (x, y, width, height), turned by rotation degrees,
+		/// with the given opacity and a background colour (Transparent for none).
+		/// </summary>
+		public void DrawXObject(PageXObject xObject, float x, float y, float width, float height, float opacity, float rotation, PDFColor background)
+		{
+			if (background != null && background.Kind != ColorSpaceKind.Auto)
+			{
+				this.DrawRectangle(x, y, width, height, PDFColor.Transparent, background, GraphicsMode.fill);
+			}
+			this.elements.Add(new XObjectElement(xObject, x, y, width, height, opacity, rotation));
+		}
+
+		/// <summary>
+		/// Writes every element into writer, in order.
+		/// </summary>
+		internal void à55(ref à88 resources, ref à14 writer)
+		{
+			foreach (GraphicsElement element in this.elements)
+			{
+				element.à55(ref resources, ref writer);
+			}
+		}
+
+		/// <summary>
+		/// Paints the current path.
+		/// </summary>
+		private class PaintPath : GraphicsElement
+		{
+			private GraphicsMode mode;
+
+			internal PaintPath(GraphicsMode mode)
+			{
+				this.mode = mode;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				à393(writer, this.mode, false);
+			}
+		}
+
+		private class FilledRectangle : GraphicsElement
+		{
+			private float x, y, width, height, lineWidth;
+			private LineStyle lineStyle;
+			private PDFColor lineColor, fillColor;
+			private GraphicsMode mode;
+
+			internal FilledRectangle(float x, float y, float width, float height, float lineWidth, LineStyle lineStyle, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+			{
+				this.x = x;
+				this.y = y;
+				this.width = width;
+				this.height = height;
+				this.lineWidth = lineWidth;
+				this.lineStyle = lineStyle;
+				this.lineColor = lineColor;
+				this.fillColor = fillColor;
+				this.mode = mode;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				bool stroke = this.lineColor != null && this.lineColor.Kind != ColorSpaceKind.Auto && this.mode != GraphicsMode.None;
+				bool fill = this.fillColor != null && this.fillColor.Kind != ColorSpaceKind.Auto && this.mode == GraphicsMode.fill;
+				if (!stroke && !fill)
+				{
+					return;
+				}
+				writer.WriteLine("q");
+				if (stroke)
+				{
+					à93(this.lineWidth, this.lineColor, this.lineStyle, ref page, ref writer);
+				}
+				if (fill)
+				{
+					à87(this.fillColor, ref page, ref writer);
+				}
+				à273(writer, this.x, page.à489(this.y), this.width, this.height);
+				writer.WriteLine(fill && stroke ? "B" : (fill ? "f" : "S"));
+				writer.WriteLine("Q");
+			}
+		}
+
+		private class TextElement : GraphicsElement
+		{
+			private float x, y, size;
+			private string text;
+			private PDFColor color;
+			private PDFFont font;
+
+			internal TextElement(float x, float y, string text, PDFColor color, PDFFont font, float size)
+			{
+				this.x = x;
+				this.y = y;
+				this.text = text;
+				this.color = color;
+				this.font = font;
+				this.size = size;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				if (string.IsNullOrEmpty(this.text) || this.font == null)
+				{
+					return;
+				}
+				PDFFont resolved = page.à90(this.font);
+				string shown = this.text;
+				if (_isRTL(shown))
+				{
+					shown = à120(ref shown);
+					shown = à121(ref shown);
+				}
+				resolved.à122(shown);
+				writer.WriteLine("q");
+				à87(this.color, ref page, ref writer);
+				writer.WriteLine("BT");
+				à92(resolved, this.size, ref page, ref writer);
+				à580(writer, this.x, page.à489(this.y), 0f, resolved.à131(shown), true);
+				writer.WriteLine("ET");
+				writer.WriteLine("Q");
+			}
+		}
+
+		private class XObjectElement : GraphicsElement
+		{
+			private PageXObject xObject;
+			private float x, y, width, height, opacity, rotation;
+
+			internal XObjectElement(PageXObject xObject, float x, float y, float width, float height, float opacity, float rotation)
+			{
+				this.xObject = xObject;
+				this.x = x;
+				this.y = y;
+				this.width = width;
+				this.height = height;
+				this.opacity = opacity;
+				this.rotation = rotation;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				PageXObject registered = (PageXObject)page.à1333(this.xObject);
+				writer.WriteLine("q");
+				if (this.opacity < 1f)
+				{
+					à576(this.opacity, this.opacity, ref page, ref writer);
+				}
+				// The form's own box (BBox) is scaled into the target rectangle, whose lower-left
+				// corner is the origin of the drawing.
+				à391(this.x, page.à489(this.y + this.height), ref writer);
+				if (this.rotation != 0f)
+				{
+					à557(0f, 0f, 0f, 0f, this.rotation, ref page, ref writer);
+				}
+				à392(this.width / registered.Width, this.height / registered.Height, ref writer);
+				writer.WriteLine(string.Format("/{0} Do", registered.ObjectName));
+				writer.WriteLine("Q");
+			}
+		}
+	}
+
+	/// <summary>
+	/// The visible part of a drawing surface.
+	/// </summary>
+	public class GraphicsViewport
+	{
+		public PointF Origin;
+		public SizeF Size;
+
+		public GraphicsViewport(PointF origin, SizeF size)
+		{
+			this.Origin = origin;
+			this.Size = size;
+		}
+	}
+}
