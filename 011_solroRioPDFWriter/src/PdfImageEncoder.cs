@@ -74,7 +74,7 @@ namespace solroRio.PDFWriter
                     list.WriteRawByte(color.B);
                 }
             }
-            list.à162();
+            list.Compress();
             return list;
         }
 
@@ -124,8 +124,8 @@ namespace solroRio.PDFWriter
 
             // Monochrome output comes from BitmapBuilder and is already finished, so only the
             // other layouts get the closing call here; an empty result is left as it is.
-            if (result != null && result.à23 > 0L && bitmap.PixelFormat != PixelFormat.Format1bppIndexed)
-				result.à162();
+            if (result != null && result.Position > 0L && bitmap.PixelFormat != PixelFormat.Format1bppIndexed)
+				result.Compress();
 			return result;
 		}
 
@@ -246,11 +246,11 @@ namespace solroRio.PDFWriter
 			for (int j = 0; j < image.Height; j++)
 			{
 				offset -= paddedRowBytes;
-				result.b(bmpBytes, offset, position, rowBytes);
+				result.CopyFrom(bmpBytes, offset, position, rowBytes);
 				position += rowBytes;
 			}
-			if (result != null && result.à23 > 0L)
-				result.à162();
+			if (result != null && result.Position > 0L)
+				result.Compress();
 			return result;
 		}
 
@@ -429,7 +429,7 @@ namespace solroRio.PDFWriter
                                 result.WriteBytesWithLength(BitConverter.GetBytes(color.Blue), 2);
 								break;
                             case ColorSpace.CMYK:
-                                short[] cmyk = PDFColor.a(color.Red, color.Green, color.Blue);
+                                short[] cmyk = PDFColor.RgbToCmyk16(color.Red, color.Green, color.Blue);
                                 result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[0]), 2);
                                 result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[1]), 2);
                                 result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[2]), 2);
@@ -438,7 +438,7 @@ namespace solroRio.PDFWriter
                             case ColorSpace.GrayScale:
                                 // A plain average of the three channels, e.g. (300 + 600 + 900) /
                                 // 3 = 600. It is not weighted the way the 8-bit grey path through
-                                // PDFColor.b may be.
+                                // PDFColor.RgbToGray may be.
                                 byte[] grayscale = BitConverter.GetBytes((short)((color.Red + color.Green + color.Blue) / 3));
                                 result.WriteBytesWithLength(grayscale, 2);
                                 break;
@@ -528,12 +528,12 @@ namespace solroRio.PDFWriter
 					break;
 				case ColorSpace.CMYK:
 					{
-                        byte[] cmyk = PDFColor.a(red, green, blue);
+                        byte[] cmyk = PDFColor.RgbToCmyk(red, green, blue);
                         stream.WriteBytesWithLength(cmyk, PdfImageEncoder.QuadSize);
 						break;
 					}
 				case ColorSpace.GrayScale:
-					stream.WriteRawByte(PDFColor.b(red, green, blue));
+					stream.WriteRawByte(PDFColor.RgbToGray(red, green, blue));
 					break;
                 default:
                     break;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Drawing;
+using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter.Element
 {
@@ -41,8 +42,8 @@ namespace solroRio.PDFWriter.Element
         internal ImageXObject (int objectIndex, int indexImage,
 			DocumentBase doc, bool isMask, PDFImage maskImage, int imageWidth,	TFilterType compression) 
         {			
-            _idx = objectIndex;            
-            _res = String.Format(("I{0}"), indexImage);
+            ObjectNumber = objectIndex;            
+            r = String.Format(("I{0}"), indexImage);
             document = doc;
             _isMask = isMask;
             _imageMask = maskImage;			
@@ -54,8 +55,8 @@ namespace solroRio.PDFWriter.Element
         internal ImageXObject (int objectId, int resourceIndex, DocumentBase doc, bool mask, 
 			int width, int height, int components, int bitsPerComponent, byte[] imageBytes, int[] maskValue)
 		{
-            _idx = objectId;			
-            _res = String.Format(("I{0}"), resourceIndex);
+            ObjectNumber = objectId;			
+            r = String.Format(("I{0}"), resourceIndex);
             document = doc;
             _isMask = mask;
             _imageMask = null;
@@ -70,10 +71,10 @@ namespace solroRio.PDFWriter.Element
 			
 			if (components ==1 && bitsPerComponent ==1) 
 			{
-				BitReader flateFilter = BitmapBuilder.ConvertToBilvelBinaryImage(bytes, width, height);
+				à14 flateFilter = BitmapBuilder.ConvertToBilvelBinaryImage(bytes, width, height);
 				flateFilter.Invert();
 				//get bitmap.
-				byte[] values = flateFilter.Bytes;
+				byte[] values = flateFilter.Content;
 
 				this.SetCcittData(width,height, false, PDFImage.CCITTG4,	PDFImage.GrayComponents,values,maskValue);		
 				return;
@@ -134,41 +135,41 @@ namespace solroRio.PDFWriter.Element
 			}			
 		}
 
-        internal override void Initialise(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             this.SetDocument(doc);
-            if (this._idx >0) return;
-            this._idx = document.AllocateObjectNumber();
+            if (this.ObjectNumber >0) return;
+            this.ObjectNumber = document.AllocateObjectNumber();
             if  ((IsMask && (this.BitDepth ==1 || this.BitDepth >8))==false)
             {
                 if (this.IccProfile != null)
-                    this.IccProfile.Initialise(doc);
+                    this.IccProfile.Register(doc);
             }
         }
         
-		public override void WritePdf (ref PDFBuffer pdfBuf)
+		public override void Write(ref PdfStreamWriter pdfBuf)
         {
 			bool writeProfile = false;
 			
             if (RawData == null) return;            
                        
-            BitReader imgRead = new BitReader(this.RawData);
-            if (imgRead.Length >0 && !IsCompressed) imgRead.CompressFlate();
+            à14 imgRead = new à14(this.RawData, this.RawData.Length);
+            if (imgRead.Position >0 && !IsCompressed) imgRead.Compress();
 
             PdfEncryption encr = document.encryption;
             if (encr != null) 
-                encr.SetObjectIds(this._idx, 0);
+                encr.SetObjectIds(this.ObjectNumber, 0);
 
-            document.SetLocation(this._idx, (int)pdfBuf.Length);
-            pdfBuf.Append(String.Format("{0} 0 obj", this._idx));
+            document.SetObjectOffset(this.ObjectNumber, (int)pdfBuf.Length);
+            pdfBuf.Append(String.Format("{0} 0 obj", this.ObjectNumber));
             pdfBuf.Append("<<");
             pdfBuf.Append("/Type /XObject ");
             pdfBuf.Append("/Subtype /Image ");
             if (!this.IsMask)
-                pdfBuf.Append(String.Format("/Name /{0} ", base.Resource));
+                pdfBuf.Append(String.Format("/Name /{0} ", base.r));
             pdfBuf.Append(String.Format("/Width {0} ", this._width));
             pdfBuf.Append(String.Format("/Height {0} ", this._height));
-            pdfBuf.Append(String.Format("/Length {0} ", imgRead.Length));
+            pdfBuf.Append(String.Format("/Length {0} ", imgRead.Position));
 
 			if (_compression == TFilterType.CCITTG4)
 			{
@@ -215,9 +216,9 @@ namespace solroRio.PDFWriter.Element
 					writeProfile =(IsMask && (this.BitDepth ==1 || this.BitDepth >8))==false;
 					if (writeProfile)
 					{			
-                        string profile = (this.IccProfile != null) ? string.Format("[/ICCBased {0} 0 R] ", IccProfile._idx) : null;
+                        string profile = (this.IccProfile != null) ? string.Format("[/ICCBased {0} 0 R] ", IccProfile.ObjectNumber) : null;
 
-                        object parms = this.GetParameterValue(PDFImage.PARM_COLORSPACE);
+                        object parms = this.GetParameterValue(PDFImage.ColorSpaceKey);
                         if (parms != null)
                         {
                             if (parms is System.Array)
@@ -269,7 +270,7 @@ namespace solroRio.PDFWriter.Element
                     }
                     foreach (string key in Parameters.Keys)
                     {
-                        if (Helper.ContentsEquals(key, PDFImage.PARM_COLORSPACE, false) == false)
+                        if (Helper.ContentsEquals(key, PDFImage.ColorSpaceKey, false) == false)
                             pdfBuf.Append(String.Format("/{0} {1}", key, Parameters[key]));
                     }
 
@@ -279,17 +280,17 @@ namespace solroRio.PDFWriter.Element
 
             //If mask has been added as a png smask (ie. alpha), so needs to add as a soft mask rather than stencil
             if (this._imageMask != null)
-                pdfBuf.Append(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask._idx));
+                pdfBuf.Append(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask.ObjectNumber));
 			
 			pdfBuf.Append(">>");	
 			pdfBuf.WriteStringCrLf("stream");
             if (imgRead != null)
 			{	                
-				byte[] imgBytes = imgRead.Bytes;
-				int imgLen =  (int)imgRead.Length;					
+				byte[] imgBytes = imgRead.Buffer;
+				int imgLen =  (int)imgRead.Position;					
                 if (document.encryption != null)
                 {                    
-                    document.encryption.SetObjectIds(this._idx, 0);                              
+                    document.encryption.SetObjectIds(this.ObjectNumber, 0);                              
 					imgBytes =document.encryption.EncryptBytes(imgBytes, imgLen);				
                     pdfBuf.WriteBytesWithLength(imgBytes, imgBytes.Length);
                 }
@@ -297,13 +298,13 @@ namespace solroRio.PDFWriter.Element
                     pdfBuf.WriteBytesWithLength(imgBytes, imgLen);
             }			
             pdfBuf.WriteRawByte((byte)13);
-            pdfBuf.Append("");
+            pdfBuf.Append("endstream");
             pdfBuf.Append("endobj");         
 			imgRead =		 null;
 			RawData =	 null;
 
 			if (writeProfile && (this.IccProfile != null))
-				this.IccProfile.WritePdf(ref pdfBuf);			
+				this.IccProfile.Write(ref pdfBuf);			
         }       
 
         private object GetParameterValue(string key)

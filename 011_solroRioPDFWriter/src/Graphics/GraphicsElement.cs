@@ -20,7 +20,7 @@ namespace solroRio.PDFWriter.Graphics
 		/// </summary>
 		private const float Kappa = 0.5522848f;
 
-		public string Name
+		public virtual string Name
 		{
 			get { return this.name; }
 			set { this.name = value; }

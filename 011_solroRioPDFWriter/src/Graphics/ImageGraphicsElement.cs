@@ -43,7 +43,7 @@ namespace solroRio.PDFWriter.Graphics
                     PdfNumberFormat.Format(m_y, false)));
 
             // ResName must be registered in the page resources, or the Do operator has no target.
-            content.WriteLine(string.Format("/{0} Do", m_image.ResName));
+            content.WriteLine(string.Format("/{0} Do", m_image.r));
 
             content.WriteLine("Q ");
 

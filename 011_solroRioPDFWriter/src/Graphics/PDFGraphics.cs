@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using solroRio.PDFWriter.Element;
 
 namespace solroRio.PDFWriter.Graphics
 {
@@ -151,6 +152,82 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				element.à55(ref resources, ref writer);
 			}
+		}
+
+		/// <summary>
+		/// Writes "/Resources &lt;&lt; ... &gt;&gt;" naming every resource the content registered in
+		/// resources: fonts, ExtGStates, images and form XObjects, colour spaces (spot and
+		/// pattern colours), patterns, shadings and layers (Properties).
+		/// </summary>
+		internal static void WriteResources(PdfStreamWriter writer, à88 resources)
+		{
+			writer.WriteLine("/Resources << /ProcSet [/PDF /Text /ImageB /ImageC /ImageI]");
+			à593 list = resources.à599;
+			if (list.à23 > 0)
+			{
+				writer.Write("/Font <<");
+				for (int i = 0; i < list.à23; i++)
+				{
+					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFFont)list[i]).à167, list[i].ObjectNumber));
+				}
+				writer.WriteLine(" >>");
+			}
+			WriteNamed(writer, "ExtGState", resources.à597, null);
+			if (resources.à598.à23 > 0 || resources.à1539.à23 > 0)
+			{
+				writer.Write("/XObject <<");
+				for (int i = 0; i < resources.à598.à23; i++)
+				{
+					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFImage)resources.à598[i]).r, resources.à598[i].ObjectNumber));
+				}
+				for (int i = 0; i < resources.à1539.à23; i++)
+				{
+					writer.Write(string.Format(" /{0} {1} 0 R", resources.à1539[i].ObjectName, resources.à1539[i].ObjectNumber));
+				}
+				writer.WriteLine(" >>");
+			}
+			WriteNamed(writer, "ColorSpace", resources.à601, resources.à602);
+			WriteNamed(writer, "Pattern", resources.à605, resources.à604);
+			WriteNamed(writer, "Shading", resources.à603, null);
+			PDFLayers layers = resources.à600;
+			if (layers.Size > 0)
+			{
+				writer.Write("/Properties <<");
+				for (int i = 0; i < layers.Size; i++)
+				{
+					writer.Write(string.Format(" /L{0} {0} 0 R", layers[i].ObjectNumber));
+				}
+				writer.WriteLine(" >>");
+			}
+			writer.WriteLine(">>");
+		}
+
+		/// <summary>
+		/// One resource category: the objects of first and second under their names (ObjectName,
+		/// or Name for shadings and shading patterns, which name themselves that way).
+		/// </summary>
+		private static void WriteNamed(PdfStreamWriter writer, string category, à593 first, à593 second)
+		{
+			int count = first.à23 + (second != null ? second.à23 : 0);
+			if (count == 0)
+			{
+				return;
+			}
+			writer.Write("/" + category + " <<");
+			foreach (à593 list in new à593[] { first, second })
+			{
+				if (list == null)
+				{
+					continue;
+				}
+				for (int i = 0; i < list.à23; i++)
+				{
+					PdfObject item = list[i];
+					string resourceName = item.ObjectName ?? item.Name;
+					writer.Write(string.Format(" /{0} {1} 0 R", resourceName, item.ObjectNumber));
+				}
+			}
+			writer.WriteLine(" >>");
 		}
 
 		/// <summary>
