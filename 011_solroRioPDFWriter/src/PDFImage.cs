@@ -119,12 +119,12 @@ namespace solroRio.PDFWriter
 			this.dictionary = loaded.dictionary;
 			this.ObjectNumber = loaded.ObjectNumber;
 			this.generation = loaded.generation;
-			this.loaded = loaded;
+			this.loadedObject = loaded;
 			loaded.TryGetInt("Width", out this._width);
 			loaded.TryGetInt("Height", out this._height);
 		}
 
-		private PdfObject loaded;
+		private PdfObject loadedObject;
 
 		public int Width
 		{
@@ -192,7 +192,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal PdfObject e()
 		{
-			return this.loaded ?? this;
+			return this.loadedObject ?? this;
 		}
 
 		internal override void Register(DocumentBase doc)
@@ -313,9 +313,9 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			if (!this.IsNew && this.loaded != null)
+			if (!this.IsNew && this.loadedObject != null)
 			{
-				this.loaded.Write(ref writer);
+				this.loadedObject.Write(ref writer);
 				this.closed = true;
 				return;
 			}

@@ -91,12 +91,12 @@ namespace solroRio.PDFWriter
         /// build called after the object is bound to Document
         /// </summary>
         /// <param name="doc">document to which this object is bound</param>
-        internal override void BuildWhileBind(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             // The layer takes the document before the base build runs, so the base build and the
             // loop below see it through this.document.
             base.SetDocument(doc);
-            base.BuildWhileBind(doc);
+            base.Register(doc);
 
             //and build childs
             for (int k = 0; k < SubLayers.Size; k++)
@@ -116,7 +116,7 @@ namespace solroRio.PDFWriter
             // This hides the base SetDocument, so a call through a PDFLayerBase reference binds
             // and builds the whole subtree, while a call through a PdfObject reference reaches
             // only the base method.
-            BuildWhileBind(doc);
+            Register(doc);
         }
 
         /// <summary>
@@ -142,11 +142,11 @@ namespace solroRio.PDFWriter
         {
             get
             {
-                return base._isModified;
+                return base.IsModified;
             }
             set
             {
-                base._isModified = value;
+                base.IsModified = value;
             }
         }
 
@@ -154,16 +154,16 @@ namespace solroRio.PDFWriter
         /// preserialize object, formats it for output when needed
         /// </summary>
         /// <param name="writer">writer used for the output</param>
-        public override void PreSerialize(ref PdfStreamWriter writer)
+        public override void Close(ref PdfStreamWriter writer)
         {
             if (this.IsClosed)
                 return;
 
             // Only a hard-buffered layer is formatted here; otherwise nothing is written, whether
             // modified or not.
-            if (base._useHardBuffer)
+            if (this.IsNew)
             {
-                Format(ref writer);
+                Write(ref writer);
             }
             else
             {
@@ -174,7 +174,7 @@ namespace solroRio.PDFWriter
 
             // The layer is marked built even when nothing was formatted, but a closed layer
             // returns early and is left unmarked.
-            b_builded = true;
+            closed = true;
         }
     }
 }

@@ -16,6 +16,10 @@ namespace solroRio.PDFWriter
 		internal SeparationColorObject colorSpaceObject;
 		internal PDFColor colorSpace;
 		internal PDFFunction function;
+		/// <summary>
+		/// Only a referenced object is written out (Close).
+		/// </summary>
+		internal bool isReferenced;
 		#endregion
 
 		#region Private Members
@@ -122,27 +126,27 @@ namespace solroRio.PDFWriter
         {
             get
             {
-                return modified;
+                return base.IsModified;
             }
             set
             {
-                modified = value;
+                base.IsModified = value;
             }
         }
 		#endregion
 
 		#region Internal Methods
-		internal override void PrepareForSave(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
 			//now put the necessary info into the shade
             SetDocument(doc);
 
-            if (this._n > 0)
+            if (this.ObjectNumber > 0)
 			    return;
 
-			this._n = this.document.AllocateObjectNumber();
+			this.ObjectNumber = this.document.AllocateObjectNumber();
 
-            this.function.PrepareForSave(doc);
+            this.function.Register(doc);
 		}
 
 		/// <summary>
@@ -175,7 +179,7 @@ namespace solroRio.PDFWriter
 				}
 				else if (this.colorSpace.Kind == ColorSpaceKind.Spot)
 				{
-					cs = string.Format("{0} 0 R", this.colorSpaceObject._n);
+					cs = string.Format("{0} 0 R", this.colorSpaceObject.ObjectNumber);
 				}
 			}
 
@@ -236,7 +240,7 @@ namespace solroRio.PDFWriter
 		/// Registers the spot color of the shading once.
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
-		internal void EnsureSpotColor(ref PdfRawData pdf)
+		internal void EnsureSpotColor(ref à88 pdf)
 		{
 			if (this.colorSpaceObject == null && colorSpace.Kind == ColorSpaceKind.Spot)
 				this.colorSpaceObject = pdf.AddSpotColor((SpotColor)colorSpace);
@@ -248,11 +252,11 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="content">the content stream</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream content)
+		internal override void à55(ref à88 pdf, ref à14 content)
 		{
             pdf.AddShading(this);
             EnsureSpotColor(ref pdf);
-            content.Write(string.Format("/{0} sh", Name));
+            content.WriteLine(string.Format("/{0} sh", Name));
 		}
 
         /// <summary>
@@ -260,14 +264,14 @@ namespace solroRio.PDFWriter
         /// if it is referenced.
         /// </summary>
         /// <param name="pdf">the output containing the PDFDocument</param>
-        public override void Save(ref PdfOutput pdf)
+        public override void Close(ref PdfStreamWriter pdf)
         {
             if (this.IsClosed)
                 return;
             if (isReferenced)
-                this.PreSave(ref pdf);
+                this.Write(ref pdf);
 
-            saved = true;
+            closed = true;
         }
 		#endregion
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing.Drawing2D;
 using solroRio.PDFWriter.Element;
+using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter
 {
@@ -11,6 +12,10 @@ namespace solroRio.PDFWriter
 	{
 		#region Internal Members
 		internal PDFShading shading;
+		/// <summary>
+		/// Only a referenced object is written out (Close).
+		/// </summary>
+		internal bool isReferenced;
 
 		private string m_name;
 		#endregion
@@ -50,7 +55,7 @@ namespace solroRio.PDFWriter
 		/// Makes sure the spot color of the shading is registered.
 		/// </summary>
 		/// <param name="pdf">the content that uses the pattern</param>
-		internal void ApplyShading(ref PdfRawData pdf)
+		internal void ApplyShading(ref à88 pdf)
 		{
 			if(shading != null)
 				shading.EnsureSpotColor(ref pdf);
@@ -61,10 +66,10 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the pattern</param>
 		/// <param name="dummy">the Memory Stream that we need to make up into the pdf that is in turn used as part of the content stream of the PDF.</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream dummy)
+		internal override void à55(ref à88 pdf, ref à14 dummy)
 		{
 			if(this.shading != null)
-				this.shading.PrepareForSave(ref pdf, ref dummy);
+				this.shading.à55(ref pdf, ref dummy);
 		}
 
 		/// <summary>
@@ -72,20 +77,20 @@ namespace solroRio.PDFWriter
 		/// This is an internal method and shouldn't be called by the user.
 		/// </summary>
 		/// <param name="pdf">Object that we are to add the PDFColorShadingPattern to</param>
-		public override void PreSave(ref PdfOutput pdf)
+		public override void Write(ref PdfStreamWriter pdf)
 		{
-			this.document.OffsetTable(_n, (int)pdf.Length);
-			pdf.Write(string.Format("{0} 0 obj", _n));
-			pdf.Write("<<");
-			pdf.Write("/PatternType 2");
+			this.document.SetObjectOffset(ObjectNumber, (int)pdf.Position);
+			pdf.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			pdf.WriteLine("<<");
+			pdf.WriteLine("/PatternType 2");
 			if (this.shading.Transform != null)
-				pdf.Write(string.Format("/Matrix [{0}]", Helper.ToString(this.shading.Transform.Elements)));
+				pdf.WriteLine(string.Format("/Matrix {0}", PdfNumberFormat.FormatArray(this.shading.Transform.Elements)));
 			else
-				pdf.Write("/Matrix [1 0 0 1 0 0]");
-			pdf.Write(string.Format("/Shading {0} 0 R", this.shading._n));
-			pdf.Write(">>");
-			pdf.Write("endobj");
-			saved = true;			
+				pdf.WriteLine("/Matrix [1 0 0 1 0 0]");
+			pdf.WriteLine(string.Format("/Shading {0} 0 R", this.shading.ObjectNumber));
+			pdf.WriteLine(">>");
+			pdf.WriteLine("endobj");
+			closed = true;			
 		}
 		#endregion
 
@@ -97,11 +102,11 @@ namespace solroRio.PDFWriter
         {
             get
             {
-                return modified;
+                return base.IsModified;
             }
             set
             {
-                modified = value;
+                base.IsModified = value;
             }
         }
 		#endregion
@@ -112,16 +117,16 @@ namespace solroRio.PDFWriter
         /// if it is referenced.
         /// </summary>
         /// <param name="pdf">the output containing the PDFDocument</param>
-        public override void Save(ref PdfOutput pdf)
+        public override void Close(ref PdfStreamWriter pdf)
         {
             if (this.IsClosed)
                 return;
             //the object must be saved but it only needs to be written out
             //if it is being used.
             if (isReferenced)
-                this.PreSave(ref pdf);
+                this.Write(ref pdf);
 
-            saved = true;
+            closed = true;
         }
 		#endregion
 	}

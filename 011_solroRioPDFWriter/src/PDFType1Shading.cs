@@ -50,39 +50,39 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="dummy">Memorystream to convert to binary</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream dummy)
+		internal override void à55(ref à88 pdf, ref à14 dummy)
 		{
-			base.PrepareForSave(ref pdf, ref dummy);
+			base.à55(ref pdf, ref dummy);
 		}
 
 		/// <summary>
 		/// Writes a Type 1 shading to the PDF output.
 		/// </summary>
 		/// <param name="pdf">the output containing the PDFDocument</param>
-		public override void PreSave(ref PdfOutput pdf)
+		public override void Write(ref PdfStreamWriter pdf)
 		{
-			this.document.OffsetTable(_n, (int)pdf.Length);
-			pdf.Write(string.Format("{0} 0 obj", _n));
-			pdf.Write("<<");
-			pdf.Write(string.Format("/ShadingType {0}", this.shadingType));
-			pdf.Write(string.Format("/ColorSpace {0}", this.GetColorSpaceName()));
+			this.document.SetObjectOffset(ObjectNumber, (int)pdf.Position);
+			pdf.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			pdf.WriteLine("<<");
+			pdf.WriteLine(string.Format("/ShadingType {0}", this.shadingType));
+			pdf.WriteLine(string.Format("/ColorSpace {0}", this.GetColorSpaceName()));
 
 			if (m_Domain != null)
-				pdf.Write(string.Format("/Domain {0}", PDFHelper.GetCSValue(m_Domain)));
+				pdf.WriteLine(string.Format("/Domain {0}", PdfNumberFormat.FormatArray(m_Domain)));
 			if (m_TMatrix != null)
-				pdf.Write(string.Format("/Matrix {0}", PDFHelper.GetCSValue(m_TMatrix)));
+				pdf.WriteLine(string.Format("/Matrix {0}", PdfNumberFormat.FormatArray(m_TMatrix)));
 
-			pdf.Write(string.Format("/Function {0} 0 R", this.function._n));
+			pdf.WriteLine(string.Format("/Function {0} 0 R", this.function.ObjectNumber));
 
-			pdf.Write(">>");
-			pdf.Write("endobj");
+			pdf.WriteLine(">>");
+			pdf.WriteLine("endobj");
 
-			this.function.PreSave(ref pdf);
+			this.function.Write(ref pdf);
 
 			if (this.colorSpaceObject != null)
-				this.colorSpaceObject.PreSave(ref pdf);
+				this.colorSpaceObject.Write(ref pdf);
 
-			saved = true;
+			closed = true;
 		}
 		#endregion
 	}

@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="dummy">the content stream</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream dummy)
+		internal override void à55(ref à88 pdf, ref à14 dummy)
 		{
 			//we're flipping the drawn image here to match the coordinates
 			//from the original image.
@@ -71,8 +71,8 @@ namespace solroRio.PDFWriter
 				if(m_Coords.Length == 4)	axis = 3;
 				else if(m_Coords.Length == 6)	axis = 4;
 
-				m_Coords[yaxis] = pdf.ChangeYValue(m_Coords[yaxis]);
-				m_Coords[axis] = pdf.ChangeYValue(m_Coords[axis]);
+				m_Coords[yaxis] = pdf.à489(m_Coords[yaxis]);
+				m_Coords[axis] = pdf.à489(m_Coords[axis]);
 			}
 
 		}
@@ -81,30 +81,30 @@ namespace solroRio.PDFWriter
 		/// Writes a Type 2 shading to the PDF output.
 		/// </summary>
 		/// <param name="pdf">the output containing the PDFDocument</param>
-		public override void PreSave(ref PdfOutput pdf)
+		public override void Write(ref PdfStreamWriter pdf)
 		{
-			this.document.OffsetTable(_n, (int)pdf.Length);
-			pdf.Write(string.Format("{0} 0 obj", _n));
-			pdf.Write("<<");
-			pdf.Write(string.Format("/ShadingType {0}", this.shadingType));
-			pdf.Write(string.Format("/ColorSpace {0}", this.GetColorSpaceName()));
-			pdf.Write(string.Format("/Coords {0}", PDFHelper.GetCSValue(this.m_Coords)));
+			this.document.SetObjectOffset(ObjectNumber, (int)pdf.Position);
+			pdf.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			pdf.WriteLine("<<");
+			pdf.WriteLine(string.Format("/ShadingType {0}", this.shadingType));
+			pdf.WriteLine(string.Format("/ColorSpace {0}", this.GetColorSpaceName()));
+			pdf.WriteLine(string.Format("/Coords {0}", PdfNumberFormat.FormatArray(this.m_Coords)));
 			if (this.m_Domain != null)
-				pdf.Write(string.Format("/Domain {0}", PDFHelper.GetCSValue(m_Domain)));
-			pdf.Write(string.Format("/Function {0} 0 R", this.function._n));
+				pdf.WriteLine(string.Format("/Domain {0}", PdfNumberFormat.FormatArray(m_Domain)));
+			pdf.WriteLine(string.Format("/Function {0} 0 R", this.function.ObjectNumber));
 			if (this.m_Extend != null)
 			{
 				if (m_Extend[0] || m_Extend[1])
-					pdf.Write(string.Format("/Extend [{0} {1}]", m_Extend[0] ? "true" : "false", m_Extend[1] ? "true" : "false"));
+					pdf.WriteLine(string.Format("/Extend [{0} {1}]", m_Extend[0] ? "true" : "false", m_Extend[1] ? "true" : "false"));
 			}
-			pdf.Write(">>");
-			pdf.Write("endobj");
-			this.function.PreSave(ref pdf);
+			pdf.WriteLine(">>");
+			pdf.WriteLine("endobj");
+			this.function.Write(ref pdf);
 
 			if (colorSpaceObject != null)
-				colorSpaceObject.PreSave(ref pdf);
+				colorSpaceObject.Write(ref pdf);
 			
-			saved = true;
+			closed = true;
 		}
 		#endregion
 	}

@@ -69,27 +69,52 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// writes the type 3 function to the real pdf document object.
         /// </summary>
-        public override void PreSave(ref PdfOutput pdf)
+        public override void Write(ref PdfStreamWriter pdf)
         {
-            this.document.OffsetTable(_n, (int)pdf.Length);
-            pdf.Write(_n.ToString() + " 0 obj");
-            pdf.Write("<<");
-            pdf.Write(string.Format("/FunctionType {0}", _ft.ToString()));
-            pdf.Write(string.Format("/Domain {0}", PDFHelper.GetCSValue(Domain)));
+            this.document.SetObjectOffset(ObjectNumber, (int)pdf.Position);
+            pdf.WriteLine(ObjectNumber.ToString() + " 0 obj");
+            pdf.WriteLine("<<");
+            pdf.WriteLine(string.Format("/FunctionType {0}", _ft.ToString()));
+            pdf.WriteLine(string.Format("/Domain {0}", PdfNumberFormat.FormatArray(Domain)));
 
             if (this.Range != null)
-                pdf.Write(string.Format("/Range {0}", PDFHelper.GetCSValue(Range)));
+                pdf.WriteLine(string.Format("/Range {0}", PdfNumberFormat.FormatArray(Range)));
 
-            pdf.Write(string.Format("/Functions {0}", PDFHelper.GetCSValue(m_functions)));
+            pdf.WriteLine(string.Format("/Functions {0}", FunctionReferences(m_functions)));
 
-            pdf.Write(string.Format("/Bounds {0}", PDFHelper.GetCSValue(m_Bounds)));
-            pdf.Write(string.Format("/Encode {0}", PDFHelper.GetCSValue(m_Encode)));
+            pdf.WriteLine(string.Format("/Bounds {0}", PdfNumberFormat.FormatArray(m_Bounds)));
+            pdf.WriteLine(string.Format("/Encode {0}", PdfNumberFormat.FormatArray(m_Encode)));
 
-            pdf.Write(">>");
-            pdf.Write("endobj");
+            pdf.WriteLine(">>");
+            pdf.WriteLine("endobj");
 
-            saved = true;
+            closed = true;
+            foreach (PDFFunction function in this.m_functions)
+            {
+                function.Write(ref pdf);
+            }
+        }
 
+        internal override void Register(DocumentBase doc)
+        {
+            base.Register(doc);
+            foreach (PDFFunction function in this.m_functions)
+            {
+                function.Register(doc);
+            }
+        }
+    
+        /// <summary>
+        /// "[n 0 R ...]" of the functions.
+        /// </summary>
+        private static string FunctionReferences(PDFFunction[] functions)
+        {
+            System.Text.StringBuilder text = new System.Text.StringBuilder("[");
+            for (int i = 0; functions != null && i < functions.Length; i++)
+            {
+                text.Append(i > 0 ? " " : string.Empty).Append(functions[i].ObjectNumber).Append(" 0 R");
+            }
+            return text.Append(']').ToString();
         }
     }
 }

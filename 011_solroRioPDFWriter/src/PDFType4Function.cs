@@ -35,9 +35,9 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Writes the type 4 function to the pdf document
         /// </summary>
-        public override void PreSave(ref PdfOutput pdf)
+        public override void Write(ref PdfStreamWriter pdf)
         {
-            this.document.OffsetTable(_n, (int)pdf.Length);
+            this.document.SetObjectOffset(ObjectNumber, (int)pdf.Position);
 
             byte[] chArr = new byte[m_psString.Length];
             for (int i = 0; i < chArr.Length; ++i)
@@ -45,19 +45,19 @@ namespace solroRio.PDFWriter
                 chArr[i] = (byte)(m_psString[i]);
             }
 
-            MyMemoryStream reflatemem = new MyMemoryStream();
+            MemoryStreamWriter reflatemem = new MemoryStreamWriter();
             reflatemem.Write(chArr);
             reflatemem.SetReflate();
 
-            pdf.Write(string.Format("{0} 0 obj", _n.ToString()));
-            pdf.Write("<<");
-            pdf.Write(string.Format("/FunctionType {0}", _ft.ToString()));
-            pdf.Write(string.Format("/Domain {0}", PDFHelper.GetCSValue(Domain)));
-            pdf.Write(string.Format("/Range {0}", PDFHelper.GetCSValue(Range)));
-            pdf.Write(string.Format("/Length {0} ", reflatemem.Length));
+            pdf.WriteLine(string.Format("{0} 0 obj", ObjectNumber.ToString()));
+            pdf.WriteLine("<<");
+            pdf.WriteLine(string.Format("/FunctionType {0}", _ft.ToString()));
+            pdf.WriteLine(string.Format("/Domain {0}", PdfNumberFormat.FormatArray(Domain)));
+            pdf.WriteLine(string.Format("/Range {0}", PdfNumberFormat.FormatArray(Range)));
+            pdf.WriteLine(string.Format("/Length {0} ", reflatemem.Position));
             if (reflatemem.Compressed)
-                pdf.Write("/Filter /FlateDecode ");
-            pdf.Write(">>");
+                pdf.WriteLine("/Filter /FlateDecode ");
+            pdf.WriteLine(">>");
             pdf.WriteStringCrLf("stream");
 
 
@@ -65,22 +65,22 @@ namespace solroRio.PDFWriter
             if (reflatemem != null)
             {
                 byte[] dummyBuf = reflatemem.Buffer;
-                int dummyCount = (int)reflatemem.Length;
+                int dummyCount = (int)reflatemem.Position;
 
                 if (document.encryption != null)
                 {
-                    document.encryption.InitKey(_n, 0);
-                    dummyBuf = document.encryption.Encrypt(dummyBuf, dummyCount);
+                    document.encryption.SetObjectIds(ObjectNumber, 0);
+                    dummyBuf = document.encryption.EncryptBytes(dummyBuf, dummyCount);
                     pdf.WriteBytesWithLength(dummyBuf, dummyBuf.Length);
                 }
                 else
                     pdf.WriteBytesWithLength(dummyBuf, dummyCount);
             }
             pdf.WriteRawByte((byte)13);
-            pdf.Write("");
-            pdf.Write("endobj");
+            pdf.WriteLine("endstream");
+            pdf.WriteLine("endobj");
 
-            saved = true;
+            closed = true;
         }
     }
 }

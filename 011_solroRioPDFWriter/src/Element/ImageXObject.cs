@@ -160,56 +160,56 @@ namespace solroRio.PDFWriter.Element
             if (encr != null) 
                 encr.SetObjectIds(this.ObjectNumber, 0);
 
-            document.SetObjectOffset(this.ObjectNumber, (int)pdfBuf.Length);
-            pdfBuf.Append(String.Format("{0} 0 obj", this.ObjectNumber));
-            pdfBuf.Append("<<");
-            pdfBuf.Append("/Type /XObject ");
-            pdfBuf.Append("/Subtype /Image ");
+            document.SetObjectOffset(this.ObjectNumber, (int)pdfBuf.Position);
+            pdfBuf.WriteLine(String.Format("{0} 0 obj", this.ObjectNumber));
+            pdfBuf.WriteLine("<<");
+            pdfBuf.WriteLine("/Type /XObject ");
+            pdfBuf.WriteLine("/Subtype /Image ");
             if (!this.IsMask)
-                pdfBuf.Append(String.Format("/Name /{0} ", base.r));
-            pdfBuf.Append(String.Format("/Width {0} ", this._width));
-            pdfBuf.Append(String.Format("/Height {0} ", this._height));
-            pdfBuf.Append(String.Format("/Length {0} ", imgRead.Position));
+                pdfBuf.WriteLine(String.Format("/Name /{0} ", base.r));
+            pdfBuf.WriteLine(String.Format("/Width {0} ", this._width));
+            pdfBuf.WriteLine(String.Format("/Height {0} ", this._height));
+            pdfBuf.WriteLine(String.Format("/Length {0} ", imgRead.Position));
 
 			if (_compression == TFilterType.CCITTG4)
 			{
 				// CCITT filter
-				pdfBuf.Append("/Filter /CCITTFaxDecode ");
-				pdfBuf.Append("/ColorSpace /DeviceGray ");
-				pdfBuf.Append("/BitsPerComponent 1 ");
-				pdfBuf.Append("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
+				pdfBuf.WriteLine("/Filter /CCITTFaxDecode ");
+				pdfBuf.WriteLine("/ColorSpace /DeviceGray ");
+				pdfBuf.WriteLine("/BitsPerComponent 1 ");
+				pdfBuf.WriteLine("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
 			}
 			else 
 			{
 				if (_compression ==TFilterType.DCTDecode)
 				{
-					pdfBuf.Append("/Filter /DCTDecode ");
+					pdfBuf.WriteLine("/Filter /DCTDecode ");
 				}
 				else if (_compression == TFilterType.JPXDecode)
 				{
-					pdfBuf.Append("/Filter /JPXDecode ");
+					pdfBuf.WriteLine("/Filter /JPXDecode ");
 				} 
 				else if (imgRead.Compressed || IsCompressed)
 				{
 					// Use flate filter 			
-					pdfBuf.Append("/Filter /FlateDecode ");
+					pdfBuf.WriteLine("/Filter /FlateDecode ");
 				}
 	          
 				if (this.IsMask)
 				{
 					if (this.BitDepth ==1	|| this.BitDepth >255)
-						pdfBuf.Append("/ImageMask true "); 
+						pdfBuf.WriteLine("/ImageMask true "); 
 				}
 			
 				if (this.IsMask && InvertDecode)
-					pdfBuf.Append("/Decode [1 0] ");
+					pdfBuf.WriteLine("/Decode [1 0] ");
 
 				if ((Interpolate))
-					pdfBuf.Append("/Interpolate true "); 
+					pdfBuf.WriteLine("/Interpolate true "); 
 
 				if ((this.GetParameterValue(PDFImage.PARM_SMASK)==null) 
 					&& this.ColorKeyMask != null && !IsMask	 && _imageMask== null) 
-					pdfBuf.Append(String.Format("/Mask {0} ",  (object)PdfArrayFormatter.Format(ColorKeyMask)));
+					pdfBuf.WriteLine(String.Format("/Mask {0} ",  PdfNumberFormat.FormatArray(ColorKeyMask)));
 			
 				if (this.BitDepth <= 255)
 				{	
@@ -229,26 +229,26 @@ namespace solroRio.PDFWriter.Element
                                     // [Indexed indexType lookUpTable]
                                     pdfBuf.Write(String.Format("/ColorSpace[/Indexed {0} {1} ", (IccProfile != null) ? (object)profile : (object)arr[0], arr[1]));                                    
                                     PdfString.WriteName(ref pdfBuf, arr[2], encr);
-                                    pdfBuf.Append("]");
+                                    pdfBuf.WriteLine("]");
                                 }
                             }
                             else
-                                pdfBuf.Append(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
+                                pdfBuf.WriteLine(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
                         }
                         else if (this.IccProfile != null)
-                            pdfBuf.Append(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
+                            pdfBuf.WriteLine(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
                         else if (this.ComponentCount >0)
                         {
                             switch (this.ComponentCount)
                             {
                                 case 1: 
-                                    pdfBuf.Append("/ColorSpace /DeviceGray ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceGray ");
                                     break;
                                 case 3: 
-                                    pdfBuf.Append("/ColorSpace /DeviceRGB ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceRGB ");
                                     break;
                                 default:// 4
-                                    pdfBuf.Append("/ColorSpace /DeviceCMYK ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceCMYK ");
                                     break;
                             }
                         }				
@@ -258,31 +258,31 @@ namespace solroRio.PDFWriter.Element
                         switch (this.ComponentCount)
                         {
                             case 1: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.WriteLine("/Decode [1 0] ");
                                 break;
                             case 3: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0 1 0 1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.WriteLine("/Decode [1 0 1 0 1 0] ");
                                 break;
                             default:// 4
-                                pdfBuf.Append("/Decode [1 0 1 0 1 0 1 0] ");
+                                pdfBuf.WriteLine("/Decode [1 0 1 0 1 0 1 0] ");
                                 break;
                         }	
                     }
                     foreach (string key in Parameters.Keys)
                     {
-                        if (Helper.ContentsEquals(key, PDFImage.ColorSpaceKey, false) == false)
-                            pdfBuf.Append(String.Format("/{0} {1}", key, Parameters[key]));
+                        if (!string.Equals(key, PDFImage.ColorSpaceKey))
+                            pdfBuf.WriteLine(String.Format("/{0} {1}", key, Parameters[key]));
                     }
 
-					pdfBuf.Append(String.Format("/BitsPerComponent {0} ", this.BitDepth));
+					pdfBuf.WriteLine(String.Format("/BitsPerComponent {0} ", this.BitDepth));
 				}			
 			}
 
             //If mask has been added as a png smask (ie. alpha), so needs to add as a soft mask rather than stencil
             if (this._imageMask != null)
-                pdfBuf.Append(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask.ObjectNumber));
+                pdfBuf.WriteLine(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask.ObjectNumber));
 			
-			pdfBuf.Append(">>");	
+			pdfBuf.WriteLine(">>");	
 			pdfBuf.WriteStringCrLf("stream");
             if (imgRead != null)
 			{	                
@@ -298,8 +298,8 @@ namespace solroRio.PDFWriter.Element
                     pdfBuf.WriteBytesWithLength(imgBytes, imgLen);
             }			
             pdfBuf.WriteRawByte((byte)13);
-            pdfBuf.Append("endstream");
-            pdfBuf.Append("endobj");         
+            pdfBuf.WriteLine("endstream");
+            pdfBuf.WriteLine("endobj");         
 			imgRead =		 null;
 			RawData =	 null;
 
