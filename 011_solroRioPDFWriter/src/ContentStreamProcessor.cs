@@ -48,8 +48,8 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// The graphics state stack.
         /// </summary>
-        Stack<GraphicsState> stateStack;
-        GraphicsState graphicsState;
+        Stack<Graphics.GraphicsState> stateStack;
+        Graphics.GraphicsState graphicsState;
         Matrix2D textMatrix = new Matrix2D();
         Matrix2D textLineMatrix = new Matrix2D();
 
@@ -169,8 +169,8 @@ namespace solroRio.PDFWriter
             this.stream = null;
 
             // Initialize the stacks.
-            stateStack = new Stack<GraphicsState>();
-            graphicsState = new GraphicsState();
+            stateStack = new Stack<Graphics.GraphicsState>();
+            graphicsState = new Graphics.GraphicsState();
 
             // Flatten the resources.
             PdfDictionary resources = ToDictionary(currentPage.GetDictionaryItem("Resources"));
@@ -1546,13 +1546,13 @@ namespace solroRio.PDFWriter
                             }
                             if (this.graphicsState.h != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.h.à781();
+                                hashCode = 13 * hashCode + this.graphicsState.h.GetHashCode();
                             }
                         }
 
                         if (fill && this.graphicsState.j != null)
                         {
-                            hashCode = 13 * hashCode + this.graphicsState.j.à781();
+                            hashCode = 13 * hashCode + this.graphicsState.j.GetHashCode();
                         }
 
                         builder.à1824 = hashCode;
@@ -2359,7 +2359,7 @@ namespace solroRio.PDFWriter
                 var hashCode = 27;
                 if (this.graphicsState.j != null)
                 {
-                    hashCode = 13 * hashCode + this.graphicsState.j.à781();
+                    hashCode = 13 * hashCode + this.graphicsState.j.GetHashCode();
                 }
                 hashCode = 13 * hashCode + this.graphicsState.k.GetHashCode();
                 if (pdfFont != null)

@@ -294,13 +294,13 @@ namespace solroRio.PDFWriter
 				}
 				// The native processor may replace the stream through ref. It is tried first, and
 				// System.Drawing decoding is used only when it yields no image.
-				if (this.document.UseNativeImageProcessor && solroRio.PDFWriter.Element.b.a(ref stream, true))
+				if (this.document.UseNativeImageProcessor && solroRio.PDFWriter.Element.PngReader.CheckSignature(ref stream, true))
 				{
 					tVar = t.b;
 				}
 				if (tVar == t.b)
 				{
-					pDFImage = solroRio.PDFWriter.Element.b.a(hash, this.images.Count(), this.document, isInline, baseImage, imageOptions, ref stream, false);
+					pDFImage = solroRio.PDFWriter.Element.PngReader.LoadPng(hash, this.images.Count(), this.document, isInline, baseImage, imageOptions, ref stream, false);
 				}
 				if (pDFImage != null)
 				{
@@ -568,7 +568,7 @@ namespace solroRio.PDFWriter
 				PDFColor color = patternColor.Color;
 				// For a spot colour base, the separation is registered too, so it is written along
 				// with the pattern.
-				if (color != null && color.à694 == ColorSpaceKind.f)
+				if (color != null && color.Kind == ColorSpaceKind.Spot)
 				{
 					result.separation = this.AddSpotColor((SpotColor)color);
 				}

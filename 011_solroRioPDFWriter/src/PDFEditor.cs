@@ -2063,7 +2063,7 @@ namespace solroRio.PDFWriter
                 ((à588)stream).WriteRawByte((byte)(field3 & 255));
                 index++;
             }
-            stream.à162();
+            stream.Compress();
             base.trailer.SetDictionaryItem("Size", new PdfNumber(base.xrefTable.Count));
             output.à57(string.Format("{0} 0 obj", xrefObjectNumber));
             output.à57("<<");
@@ -2080,11 +2080,11 @@ namespace solroRio.PDFWriter
             }
             if (stream.Compressed)
             {
-                output.à130(string.Format("/Length {0} /Filter /FlateDecode ", stream.à23));
+                output.à130(string.Format("/Length {0} /Filter /FlateDecode ", stream.Length));
             }
             else
             {
-                output.à130(string.Format("/Length {0} ", stream.à23));
+                output.à130(string.Format("/Length {0} ", stream.Length));
             }
             PdfDictionary po = base.trailer.dictionary;
             po.OmitDelimiters =true;
@@ -2093,7 +2093,7 @@ namespace solroRio.PDFWriter
             po.OmitDelimiters = false;
             output.à57(">>");
             streamEncryption = null;
-            stream.b(output, xrefObjectNumber, streamEncryption);
+            stream.WriteStream(output, xrefObjectNumber, streamEncryption);
             output.à57("endobj");
             if (base.xrefType == XRefType.Stream)
             {

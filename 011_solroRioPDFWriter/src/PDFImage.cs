@@ -129,11 +129,13 @@ namespace solroRio.PDFWriter
 		public int Width
 		{
 			get { return this._width; }
+			internal set { this._width = value; }
 		}
 
 		public int Height
 		{
 			get { return this._height; }
+			internal set { this._height = value; }
 		}
 
 		internal bool IsMask

@@ -412,7 +412,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         /// <param name="pi">The pi.</param>
         /// <param name="stream">The stream.</param>
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref à14 stream)
         {
             this.document = pi.Document;
             // RectPadding holds the page height, which ToPdfRect uses to flip the top-down bound

@@ -28,12 +28,12 @@ namespace solroRio.PDFWriter
         }
 
 
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref Graphics.à14 stream)
         {
             // The page height is captured before the base call so that later coordinate flips use
             // this page.
             this.pageHeight = pi.PageHeight(0f);
-            base.SaveAsObject(ref pi, ref stream);
+            base.à55(ref pi, ref stream);
             if (pi.NeedPdfTaggedAnnots)
             {
                 // The structured flag is raised only while the struct element is being attached,

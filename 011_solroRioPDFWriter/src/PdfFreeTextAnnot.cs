@@ -117,13 +117,13 @@ namespace solroRio.PDFWriter
             freeTextAnnot.forecolor = this.forecolor;
             return freeTextAnnot;
         }
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref à14 stream)
         {
             // The page height is captured here because the callout Y values are flipped with it
             // when writing.
             this.pageHeight = pi.PageHeight(0f);
 
-            base.SaveAsObject(ref pi, ref stream);
+            base.à55(ref pi, ref stream);
             if (pi.NeedPdfTaggedAnnots)
             {
                 pi.structured = true;
@@ -232,7 +232,7 @@ namespace solroRio.PDFWriter
             sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, DateSupport.FormatFloat(this.fontSize, false)));
             // The color operator comes after the Tf operator on its own line.
             sb.Append("\r\n");
-            sb.Append(this.Forecolor.ToSetColorOptStrNoNewLine(false));
+            sb.Append(this.Forecolor.GetColorOperator(false));
 
             return sb.ToString();
         }

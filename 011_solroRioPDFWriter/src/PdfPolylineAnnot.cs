@@ -137,10 +137,10 @@ namespace solroRio.PDFWriter
             return result;
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
             this.pageHeight = lib.GetPGHeight(0f);
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (lib.Tagged)
             {

@@ -24,11 +24,11 @@ namespace solroRio.PDFWriter
             this.Icon = AnnotIcon.Note;
         }
 
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref Graphics.à14 stream)
         {
             // Unlike the Circle and FreeText types, this one does not capture the page height
             // before the base call.
-            base.SaveAsObject(ref pi, ref stream);
+            base.à55(ref pi, ref stream);
             if (pi.NeedPdfTaggedAnnots)
             {
                 pi.structured = true;

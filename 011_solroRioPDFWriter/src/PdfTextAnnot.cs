@@ -54,9 +54,9 @@ namespace solroRio.PDFWriter
         {
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (lib.Tagged)
             {

@@ -110,7 +110,7 @@ namespace solroRio.PDFWriter
             return result;
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
             bool renderToContent = lib.Tagged;
             if (renderToContent)
@@ -124,7 +124,7 @@ namespace solroRio.PDFWriter
                 this.quadPoints[5] = lib.GetPGHeight(this.quadPoints[5]);
                 this.quadPoints[7] = lib.GetPGHeight(this.quadPoints[7]);
             }
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (renderToContent)
             {

@@ -34,11 +34,11 @@ namespace solroRio.PDFWriter
         /// Writes the opening tag with an id attribute only when the id is non-empty. Nested page
         /// sets come first, then page areas, then the closing tag.
         /// </summary>
-        internal override void à130(ref à14 writer)
+        internal override void à130(ref Graphics.à14 writer)
         {
             // When there is no id, the tag still gets a trailing space, giving for example
             // "<pageSet >".
-            writer.b(string.Format("<{0} {1}>", this.Name, !Helper.à485(this.Id) ? ("id=\"" + this.Id + "\"") : string.Empty));
+            writer.WriteLine(string.Format("<{0} {1}>", this.Name, !Helper.à485(this.Id) ? ("id=\"" + this.Id + "\"") : string.Empty));
             if (this.PageSetItems.Count > 0)
             {
                 int num = this.PageSetItems.Count;
@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter
                     this.PageAreaItems[j].à130(ref writer);
                 }
             }
-            writer.b(string.Format("</{0}>", this.Name));
+            writer.WriteLine(string.Format("</{0}>", this.Name));
         }
     }
 }

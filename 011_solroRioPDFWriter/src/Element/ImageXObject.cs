@@ -15,6 +15,8 @@ namespace solroRio.PDFWriter.Element
 		protected bool Interpolate = false;
 		internal int Counter;
 		internal float Scale = 0;	
+		internal int DpiX;
+		internal int DpiY;
 		internal bool IsCompressed =	false;
 		internal bool InvertDecode =	false;
 		internal int ComponentCount = 0;

@@ -123,7 +123,7 @@ namespace solroRio.PDFWriter.Element
                     obj.Load(ref stream, disposeStream);
                     if (!obj.isValid)
                         return null;
-                    info = new ImageXObject(id, ln, doc, compress, img, intent, ImageType.Png);
+                    info = new ImageXObject(id, ln, doc, compress, img, intent, TFilterType.Flate);
 
                     info.Parameters = obj.Parameters;
                     info.IccProfile = obj.IccProfile;

@@ -114,7 +114,7 @@ namespace solroRio.PDFWriter.Form
 			document.ReserveObjectNumbers(1);
 		}
 
-		internal override void onBeforeSave(ref GraphicsState gs, ref GraphicsBuffer buffer)
+		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
 			if (Sorted)
 				Array.Sort(Items, System.Collections.Comparer.Default);
@@ -221,24 +221,24 @@ namespace solroRio.PDFWriter.Form
 			writeParent(ref f);
 		}
 
-		string formatDA(ref GraphicsState gs)
+		string formatDA(ref à88 gs)
 		{
 			var s = new StringBuilder();
 			this.m_font = GraphicsElement.SelectFont(m_font, m_fontsize, ref gs, ref s);
 
 			s.Append("\r\n");
-			s.Append(Forecolor.getPDFStroke(false));
+			s.Append(Forecolor.GetColorOperator(false));
 			return s.ToString();
 		}
 
 		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfFormatter frm)
 		{
-			GraphicsBuffer ge = composeGraphicsContents(this);
+			à14 ge = composeGraphicsContents(this);
 
 			writeAPStream(apN, encryption, ref ge, ref frm);
 		}
 
-		static GraphicsBuffer composeGraphicsContents(PdfListBox fld)
+		static à14 composeGraphicsContents(PdfListBox fld)
 		{
 			fld.normalize();
 			RectangleF bounds = fld.Bounds;
@@ -251,7 +251,7 @@ namespace solroRio.PDFWriter.Form
 			string[] items_tip = fld.ItemsTip;
 			string[] selItems = fld.SelectedItems;
 
-			GraphicsBuffer ge = new GraphicsBuffer();
+			à14 ge = new à14();
 			bounds = PdfField.SetAppearanceRotation(ref ge, fld.Rotation, bounds);
 
 			// Border / Background first
@@ -284,7 +284,7 @@ namespace solroRio.PDFWriter.Form
 					selectionActive = false;
 			}
 
-			foreColor = tcolor.getPDFStroke(false);
+			foreColor = tcolor.GetColorOperator(false);
 
 			var hasUnicode = fld.HasUTF8;
 			if (!hasUnicode)
@@ -381,26 +381,26 @@ namespace solroRio.PDFWriter.Form
 				}
 			}
 
-			ge.Append("/Tx BMC ");
-			ge.Append("q ");
+			ge.WriteLine("/Tx BMC ");
+			ge.WriteLine("q ");
 
 			// Clip
-			ge.Append(
+			ge.WriteLine(
 				string.Format("0 {0} {1} {2} re W n ",
 					fld.Pad,
 					NumberFormatter.floatToArtifexString(bounds.Width, false),
 					NumberFormatter.floatToArtifexString(bounds.Height, false)));
 
 			if (sbBg.Length > 0)
-				ge.Append(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
+				ge.WriteLine(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
 
 			if (sb.Length > 0)
-				ge.AppendRaw(sb.ToString());
+				ge.Write(sb.ToString());
 
-			ge.Append("Q");
-			ge.Append("EMC");
+			ge.WriteLine("Q");
+			ge.WriteLine("EMC");
 
-			ge.lockBuffer();
+			ge.Compress();
 
 			return ge;
 		}

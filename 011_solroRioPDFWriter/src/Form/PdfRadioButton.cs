@@ -178,7 +178,7 @@ namespace solroRio.PDFWriter.Form
 		internal override void refreshDictionary()
 		{ }
 
-		internal override void onBeforeSave(ref GraphicsState gs, ref GraphicsBuffer buffer)
+		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
 			if (gs.Doc.isIncremental)
 				this.generateFormFldApProps(ref gs, "RadioButton");
@@ -236,20 +236,20 @@ namespace solroRio.PDFWriter.Form
 			writeParent(ref f);
 		}
 
-		private GraphicsBuffer createRadioButtonElement(bool isChecked)
+		private à14 createRadioButtonElement(bool isChecked)
 		{
 
-			GraphicsBuffer ge = new GraphicsBuffer();
+			à14 ge = new à14();
 			float borderWidth = (BorderWidth > 0 ? BorderWidth : 1) * 0.75f;
 
 			float x = 0.0f;
 			float y = 0.0f;
 			float min = this.Bounds.Width / 2 - borderWidth;
 
-			ge.Append("q ");
+			ge.WriteLine("q ");
 
 			// Clipping path...
-			ge.Append(
+			ge.WriteLine(
 				string.Format("0 0 {0} {1} re W n ",
 					NumberFormatter.floatToArtifexString(Bounds.Width, false),
 					NumberFormatter.floatToArtifexString(Bounds.Height, false)));
@@ -259,8 +259,8 @@ namespace solroRio.PDFWriter.Form
 			y = Bounds.Height / 2;
 
 			// Add the radio glyph...
-			ge.Append(this.BorderColor.getPDFStroke(true));
-			ge.Append("0.50 w");
+			ge.WriteLine(this.BorderColor.GetColorOperator(true));
+			ge.WriteLine("0.50 w");
 
 			// Border...
 			GraphicsElement.Ellipse(ref ge, x, y, min, min, GraphicsMode.stroke);
@@ -273,22 +273,22 @@ namespace solroRio.PDFWriter.Form
 				y = Bounds.Height / 2;
 				min = min - 2;
 
-				ge.Append("");
-				ge.Append("");
+				ge.WriteLine("");
+				ge.WriteLine("");
 
-				ge.Append("0.50 w");
+				ge.WriteLine("0.50 w");
 				GraphicsElement.Ellipse(ref ge, x, y, min, min, GraphicsMode.fill);
 			}
 
-			ge.Append("Q");
-			ge.lockBuffer();
+			ge.WriteLine("Q");
+			ge.Compress();
 
 			return ge;
 
 		}
 		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfFormatter f)
 		{
-			GraphicsBuffer ge = createRadioButtonElement(true);
+			à14 ge = createRadioButtonElement(true);
 
 			writeAPStream(apRef, encryption, ref ge, ref f);
 

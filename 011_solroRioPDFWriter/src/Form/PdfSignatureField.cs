@@ -123,7 +123,7 @@ namespace solroRio.PDFWriter.Form
             {
                 if (bir)
                 {
-                    dwv = GraphicsElement.aup(ref dwv);
+                    dwv = GraphicsElement.à121(ref dwv);
                 }
 
                 bis.ams(dwv);
@@ -251,7 +251,7 @@ namespace solroRio.PDFWriter.Form
             StringBuilder stringBuilder = new StringBuilder();
 
             // load font
-            bis = GraphicsElement.aue(
+            bis = GraphicsElement.SelectFont(
                 bis,
                 biu,
                 ref resources,
@@ -259,7 +259,7 @@ namespace solroRio.PDFWriter.Form
 
             // write forecolor
             stringBuilder.Append("\r\n");
-            stringBuilder.Append(Forecolor.__n10d461b78cf6bf373f0082d3(false));
+            stringBuilder.Append(Forecolor.GetColorOperator(false));
 
             return stringBuilder.ToString();
         }

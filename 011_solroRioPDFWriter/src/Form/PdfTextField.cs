@@ -189,7 +189,7 @@ namespace solroRio.PDFWriter.Form
             if (_font != null && !Helper.IsNullOrTrimEmpty(_conversionString))
             {
                 if (_IsDecompress)
-                    _conversionString = GraphicsElement.GetConversionString(ref _conversionString);
+                    _conversionString = GraphicsElement.à120(ref _conversionString);
 
                 _font.PrepareString(_conversionString);
 
@@ -199,7 +199,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder writer, ref PrimitiveWriter resourceWriter)
+        internal override void à55(ref à88 writer, ref à14 resourceWriter)
         {
             // The /DA string must be ready before PrepareState and AddFormField run, because
             // Serialize writes it.
@@ -310,7 +310,7 @@ namespace solroRio.PDFWriter.Form
         {
             // The appearance uses the converted string prepared in PrepareState, and applies the
             // password and multiline flags.
-            PrimitiveWriter asFormXObjectWriter = PdfField.GetFormXObjectPrimitiveWriterOfAppearanceState(this, this._conversionString, Password, MultiLine, true);
+            à14 asFormXObjectWriter = PdfField.GetFormXObjectPrimitiveWriterOfAppearanceState(this, this._conversionString, Password, MultiLine, true);
             this.SerializeFormFormXObjectFinal(formFormXObjectOID, encryption, ref asFormXObjectWriter, ref writer);
         }
 

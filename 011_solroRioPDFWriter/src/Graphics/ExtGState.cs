@@ -1,8 +1,9 @@
 using System;
 using System.Text;
 using solroRio.PDFWriter.Element;
+using solroRio.PDFWriter.Graphics;
 
-namespace solroRio.PDFWriter.Graphics
+namespace solroRio.PDFWriter
 {
 	/// <summary>
 	/// A graphics state parameter dictionary (/Type /ExtGState), selected in content by
@@ -24,6 +25,78 @@ namespace solroRio.PDFWriter.Graphics
 		public ExtGState()
 		{
 			this.IsNew = true;
+		}
+
+		/// <summary>
+		/// A graphics state dictionary read from a PDF: its entries fill the properties.
+		/// </summary>
+		internal ExtGState(PdfObject loaded)
+		{
+			this.IsNew = false;
+			this.document = loaded.document;
+			this.dictionary = loaded.dictionary;
+			this.ObjectNumber = loaded.ObjectNumber;
+			float value;
+			int number;
+			if (PdfData.TryGetFloat(loaded.GetDictionaryItem("LW"), out value))
+			{
+				this.lineWidth = value;
+			}
+			if (PdfData.TryGetInt(loaded.GetDictionaryItem("LC"), out number))
+			{
+				this.lineCap = (LineCap)number;
+			}
+			if (PdfData.TryGetInt(loaded.GetDictionaryItem("LJ"), out number))
+			{
+				this.lineJoin = (LineJoin)number;
+			}
+			if (PdfData.TryGetFloat(loaded.GetDictionaryItem("ML"), out value))
+			{
+				this.miterLimit = value;
+			}
+			if (PdfData.TryGetFloat(loaded.GetDictionaryItem("CA"), out value))
+			{
+				this.StrokeOpacity = value;
+			}
+			if (PdfData.TryGetFloat(loaded.GetDictionaryItem("ca"), out value))
+			{
+				this.NoneStrokeOpacity = value;
+			}
+			PdfData blend = loaded.GetDictionaryItem("BM");
+			if (blend != null && blend.DataType == PdfDataType.Name)
+			{
+				BlendModes mode;
+				if (Enum.TryParse(blend.RawData.TrimStart('/'), out mode))
+				{
+					this.blendMode = mode;
+				}
+			}
+			PdfData intent = loaded.GetDictionaryItem("RI");
+			if (intent != null && intent.DataType == PdfDataType.Name)
+			{
+				RenderingIntents parsed;
+				if (Enum.TryParse(intent.RawData.TrimStart('/'), out parsed))
+				{
+					this.renderingIntent = parsed;
+				}
+			}
+			// /D [[dash array] phase]
+			PdfArray dash = loaded.GetDictionaryItem("D") as PdfArray;
+			if (dash != null && dash.Items.Count == 2 && dash.Items[0] is PdfArray)
+			{
+				PdfArray lengths = (PdfArray)dash.Items[0];
+				int[] dashArray = new int[lengths.Items.Count];
+				for (int i = 0; i < dashArray.Length; i++)
+				{
+					if (PdfData.TryGetFloat(lengths.Items[i], out value))
+					{
+						dashArray[i] = (int)value;
+					}
+				}
+				int phase;
+				PdfData.TryGetInt(dash.Items[1], out phase);
+				this.dashPattern = new LineDashStyle(dashArray, phase);
+			}
 		}
 
 		internal ExtGState(float strokeOpacity, float fillOpacity, DocumentBase document) : this()
@@ -135,9 +208,21 @@ namespace solroRio.PDFWriter.Graphics
 			return PdfNumberFormat.Format(value, false);
 		}
 
+		/// <summary>
+		/// Selects the state in the content ("/GSn gs"), registering it with the page.
+		/// </summary>
+		internal override void à55(ref à88 page, ref à14 writer)
+		{
+			ExtGState registered = page.à423(this);
+			if (registered != null)
+			{
+				writer.WriteLine(string.Format("/{0} gs", registered.ObjectName));
+			}
+		}
+
 		public override void Write(ref PdfStreamWriter writer)
 		{
-			if (this.closed)
+			if (this.closed || !this.IsNew)
 			{
 				return;
 			}

@@ -30,8 +30,8 @@ namespace solroRio.PDFWriter.Graphics
 			this.font = writer.à90(this.font);
 			if (this.font != null)
 			{
-				this.font.à122(this.text);
-				output.WriteLine(string.Format("{0} {1}", this.font.à131(this.text), this.suffix));
+				this.font.AddText(this.text);
+				output.WriteLine(string.Format("{0} {1}", this.font.ConvertString(this.text), this.suffix));
 			}
 		}
 	}

@@ -313,7 +313,7 @@ namespace solroRio.PDFWriter.Graphics
 			PDFFont resolved = page.à90(font);
 			if (resolved != null)
 			{
-				writer.WriteLine(string.Format("/{0} {1} Tf", resolved.à167, F(size)));
+				writer.WriteLine(string.Format("/{0} {1} Tf", resolved.ObjectName, F(size)));
 			}
 		}
 
@@ -326,7 +326,7 @@ namespace solroRio.PDFWriter.Graphics
 			PDFFont resolved = page.à90(font);
 			if (resolved != null)
 			{
-				text.Append(string.Format("/{0} {1} Tf", resolved.à167, F(size)));
+				text.Append(string.Format("/{0} {1} Tf", resolved.ObjectName, F(size)));
 			}
 			return resolved;
 		}

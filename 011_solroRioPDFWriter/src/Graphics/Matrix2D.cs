@@ -1,4 +1,4 @@
-namespace solroRio.PDFWriter.Graphics
+namespace solroRio.PDFWriter
 {
 	/// <summary>
 	/// An affine matrix [aaq aar 0; d e 0; g h 1] as PDF writes it ("a b c d e f"): a point

@@ -8,17 +8,17 @@ namespace solroRio.PDFWriter.Graphics
 	/// </summary>
 	public abstract class PDFColor
 	{
-		public static readonly PDFColor Transparent = new RGBColor(1f, 1f, 1f, ColorSpaceKind.Auto);
-		public static readonly PDFColor Black = new RGBColor(0f, 0f, 0f);
-		public static readonly PDFColor White = new RGBColor(1f, 1f, 1f);
-		public static readonly PDFColor Red = new RGBColor(1f, 0f, 0f);
-		public static readonly PDFColor Green = new RGBColor(0f, 128 / 255f, 0f);
-		public static readonly PDFColor Blue = new RGBColor(0f, 0f, 1f);
-		public static readonly PDFColor Yellow = new RGBColor(1f, 1f, 0f);
-		public static readonly PDFColor Gray = new RGBColor(128 / 255f, 128 / 255f, 128 / 255f);
-		public static readonly PDFColor DarkGray = new RGBColor(169 / 255f, 169 / 255f, 169 / 255f);
-		public static readonly PDFColor LightGray = new RGBColor(211 / 255f, 211 / 255f, 211 / 255f);
-		public static readonly PDFColor Lavender = new RGBColor(230 / 255f, 230 / 255f, 250 / 255f);
+		public static readonly RGBColor Transparent = new RGBColor(1f, 1f, 1f, ColorSpaceKind.Auto);
+		public static readonly RGBColor Black = new RGBColor(0f, 0f, 0f);
+		public static readonly RGBColor White = new RGBColor(1f, 1f, 1f);
+		public static readonly RGBColor Red = new RGBColor(1f, 0f, 0f);
+		public static readonly RGBColor Green = new RGBColor(0f, 128 / 255f, 0f);
+		public static readonly RGBColor Blue = new RGBColor(0f, 0f, 1f);
+		public static readonly RGBColor Yellow = new RGBColor(1f, 1f, 0f);
+		public static readonly RGBColor Gray = new RGBColor(128 / 255f, 128 / 255f, 128 / 255f);
+		public static readonly RGBColor DarkGray = new RGBColor(169 / 255f, 169 / 255f, 169 / 255f);
+		public static readonly RGBColor LightGray = new RGBColor(211 / 255f, 211 / 255f, 211 / 255f);
+		public static readonly RGBColor Lavender = new RGBColor(230 / 255f, 230 / 255f, 250 / 255f);
 
 		/// <summary>
 		/// The colour space the colour belongs to.

@@ -92,6 +92,28 @@ namespace solroRio.PDFWriter.Graphics
 		}
 
 		/// <summary>
+		/// A closed polygon through points, outlined in lineColor and filled with fillColor
+		/// (Transparent for none), as mode says.
+		/// </summary>
+		public void DrawPolygon(PointF[] points, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+		{
+			if (points == null || points.Length < 2)
+			{
+				return;
+			}
+			PathElement path = new PathElement(points[0].X, points[0].Y);
+			for (int i = 1; i < points.Length; i++)
+			{
+				path.SubPaths.Add(new LineSubPath(points[i].X, points[i].Y));
+			}
+			path.ClosePath = true;
+			path.LineColor = lineColor;
+			path.FillColor = fillColor;
+			path.GraphicsMode = mode;
+			this.elements.Add(path);
+		}
+
+		/// <summary>
 		/// Text with its baseline at (x, y).
 		/// </summary>
 		public void DrawString(float x, float y, string text, PDFColor color, PDFFont font, float size)
@@ -168,7 +190,7 @@ namespace solroRio.PDFWriter.Graphics
 				writer.Write("/Font <<");
 				for (int i = 0; i < list.à23; i++)
 				{
-					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFFont)list[i]).à167, list[i].ObjectNumber));
+					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFFont)list[i]).ObjectName, list[i].ObjectNumber));
 				}
 				writer.WriteLine(" >>");
 			}
@@ -321,12 +343,12 @@ namespace solroRio.PDFWriter.Graphics
 					shown = à120(ref shown);
 					shown = à121(ref shown);
 				}
-				resolved.à122(shown);
+				resolved.AddText(shown);
 				writer.WriteLine("q");
 				à87(this.color, ref page, ref writer);
 				writer.WriteLine("BT");
 				à92(resolved, this.size, ref page, ref writer);
-				à580(writer, this.x, page.à489(this.y), 0f, resolved.à131(shown), true);
+				à580(writer, this.x, page.à489(this.y), 0f, resolved.ConvertString(shown), true);
 				writer.WriteLine("ET");
 				writer.WriteLine("Q");
 			}

@@ -14,7 +14,9 @@ namespace solroRio.PDFWriter.Graphics
 		private bool compress;
 
 		/// <summary>
-		/// Takes the page's content streams; with compress the joined stream is Flate-encoded.
+		/// Takes the page's content streams (loaded from the page's document when the page was
+		/// read from a PDF) and its resources; a page of another document gets its resources
+		/// imported into document. With compress the joined stream is Flate-encoded.
 		/// </summary>
 		public PageXObject(Page page, DocumentBase document, bool compress)
 		{
@@ -25,7 +27,7 @@ namespace solroRio.PDFWriter.Graphics
 			PdfData data = page.GetDictionaryItem("Contents");
 			if (data is PdfObjectReference)
 			{
-				this.contents.Add(((PdfObjectReference)data).target);
+				this.AddContent((PdfObjectReference)data);
 			}
 			else if (data is PdfArray)
 			{
@@ -33,10 +35,53 @@ namespace solroRio.PDFWriter.Graphics
 				{
 					if (item is PdfObjectReference)
 					{
-						this.contents.Add(((PdfObjectReference)item).target);
+						this.AddContent((PdfObjectReference)item);
 					}
 				}
 			}
+			PdfData resources = page.GetDictionaryItem("Resources");
+			if (resources is PdfObjectReference)
+			{
+				PdfObject loaded = XRefReader.LoadObject(((PdfObjectReference)resources).ObjectNumber(), page.document);
+				resources = loaded != null ? loaded.dictionary : null;
+			}
+			PdfDictionary dictionary = resources as PdfDictionary;
+			if (dictionary != null && page.document != document && document is PDFEditor)
+			{
+				// Object numbers in the copy are renumbered into the target document.
+				dictionary = (PdfDictionary)dictionary.Clone();
+				PDFEditor editor = (PDFEditor)document;
+				PDFEditor.ImportObjectDictionary(ref editor, dictionary.Items, page.document);
+			}
+			this.resources = dictionary;
+		}
+
+		private PdfDictionary resources;
+
+		private void AddContent(PdfObjectReference reference)
+		{
+			PdfObject content = reference.target ?? XRefReader.LoadObject(reference.ObjectNumber(), this.page.document);
+			if (content != null)
+			{
+				this.contents.Add(content);
+			}
+		}
+
+		/// <summary>
+		/// The decoded bytes of a content stream.
+		/// </summary>
+		private byte[] ContentBytes(PdfObject content)
+		{
+			byte[] data = content.StreamBytes;
+			if (data == null && !content.IsNew)
+			{
+				data = PDFEditor.ReadStreamData(content.ObjectNumber, content, content.document, true, false);
+			}
+			if (data != null && content.dictionary != null && content.GetDictionaryItem("Filter") != null)
+			{
+				data = Helper.ApplyFilters(data, content.dictionary, content.document);
+			}
+			return data;
 		}
 
 		/// <summary>
@@ -72,7 +117,7 @@ namespace solroRio.PDFWriter.Graphics
 			à14 content = new à14();
 			foreach (PdfObject part in this.contents)
 			{
-				byte[] data = part != null ? part.StreamBytes : null;
+				byte[] data = part != null ? this.ContentBytes(part) : null;
 				if (data != null)
 				{
 					content.WriteBytes(data);
@@ -92,10 +137,10 @@ namespace solroRio.PDFWriter.Graphics
 			writer.WriteLine(string.Format("{0} 0 obj", this.ObjectNumber));
 			writer.WriteLine(string.Format("<< /Type /XObject /Subtype /Form /BBox [0 0 {0} {1}]",
 				PdfNumberFormat.Format(this.page.Width, false), PdfNumberFormat.Format(this.page.Height, false)));
-			PdfData resources = this.page.GetDictionaryItem("Resources");
-			if (resources != null)
+			if (this.resources != null)
 			{
 				writer.Write("/Resources ");
+				PdfData resources = this.resources;
 				resources.Write(ref writer, ref encryption);
 				writer.WriteLine();
 			}

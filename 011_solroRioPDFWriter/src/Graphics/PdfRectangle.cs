@@ -1,9 +1,10 @@
 using System.Drawing;
 
-namespace solroRio.PDFWriter.Graphics
+namespace solroRio.PDFWriter
 {
 	/// <summary>
-	/// A rectangle in PDF space: Left/Bottom is the lower-left corner, Right/Top the upper right.
+	/// A rectangle by its edges: Left &lt;= Right and Bottom &lt;= Top (for a rectangle in page
+	/// coordinates, y down, Bottom is the upper edge on the page).
 	/// </summary>
 	public class PdfRectangle
 	{
@@ -11,6 +12,10 @@ namespace solroRio.PDFWriter.Graphics
 		private float bottom;
 		private float right;
 		private float top;
+
+		public PdfRectangle()
+		{
+		}
 
 		public PdfRectangle(float left, float bottom, float right, float top)
 		{
@@ -42,13 +47,14 @@ namespace solroRio.PDFWriter.Graphics
 		public float Height { get { return this.top - this.bottom; } }
 
 		/// <summary>
-		/// "[l b r t]", grown by padding on every side.
+		/// "[l b r t]" in PDF space for a rectangle given in page coordinates (y down) on a page
+		/// pageHeight high: the y values are flipped.
 		/// </summary>
-		internal string ToPdfRect(float padding)
+		internal string ToPdfRect(float pageHeight)
 		{
 			return string.Format("[{0} {1} {2} {3}]",
-				PdfNumberFormat.Format(this.left - padding, false), PdfNumberFormat.Format(this.bottom - padding, false),
-				PdfNumberFormat.Format(this.right + padding, false), PdfNumberFormat.Format(this.top + padding, false));
+				PdfNumberFormat.Format(this.left, false), PdfNumberFormat.Format(pageHeight - this.top, false),
+				PdfNumberFormat.Format(this.right, false), PdfNumberFormat.Format(pageHeight - this.bottom, false));
 		}
 
 		internal RectangleF ToRectangleF()

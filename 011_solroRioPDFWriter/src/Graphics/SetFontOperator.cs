@@ -27,7 +27,7 @@ namespace solroRio.PDFWriter.Graphics
 			PDFFont resolvedFont = writer.à90(this.font);
 			if (resolvedFont != null && this.size > 0f)
 			{
-				output.WriteLine(string.Format("/{0} {1} Tf ", resolvedFont.à167, PdfNumberFormat.Format(this.size, false)));
+				output.WriteLine(string.Format("/{0} {1} Tf ", resolvedFont.ObjectName, PdfNumberFormat.Format(this.size, false)));
 			}
 		}
 	}

@@ -35,13 +35,13 @@ namespace solroRio.PDFWriter.Graphics
 			this.font = writer.à90(this.font);
 			if (this.font != null)
 			{
-				this.font.à122(this.text);
+				this.font.AddText(this.text);
 				// Writes x, y and the encoded text followed by the PDF " operator.
 				output.WriteLine(string.Format("{0} {1} {2} \"", new object[]
 				{
 					PdfNumberFormat.Format(this.x, false),
 					PdfNumberFormat.Format(this.y, false),
-					this.font.à131(this.text)
+					this.font.ConvertString(this.text)
 				}));
 			}
 		}
