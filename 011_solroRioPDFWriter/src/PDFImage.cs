@@ -44,7 +44,6 @@ namespace solroRio.PDFWriter
 
 		private à14 samples;
 		private bool jpeg;
-		private bool ccitt;
 		private int bitsPerComponent = 8;
 		private string colorSpaceName;
 		private Image source;
@@ -299,9 +298,8 @@ namespace solroRio.PDFWriter
 			this.bitsPerComponent = PdfImageEncoder.BitsPerComponent(bitmap.PixelFormat);
 			if (bitmap.PixelFormat == PixelFormat.Format1bppIndexed)
 			{
-				// Bilevel samples come CCITT G4 encoded (BitmapBuilder).
+				// Bilevel samples (BitmapBuilder): 0 black, 1 white, as the usual 1 bpp palette.
 				this.colorSpaceName = "/DeviceGray";
-				this.ccitt = true;
 			}
 			if (alpha != null)
 			{
@@ -344,10 +342,7 @@ namespace solroRio.PDFWriter
 			{
 				writer.WriteLine("/Filter /DCTDecode");
 			}
-			else if (this.ccitt)
-			{
-				writer.WriteLine(string.Format("/Filter /CCITTFaxDecode /DecodeParms << /K -1 /Columns {0} /Rows {1} >>", this._width, this._height));
-			}
+
 			else if (this.samples.Compressed)
 			{
 				writer.WriteLine("/Filter /FlateDecode");

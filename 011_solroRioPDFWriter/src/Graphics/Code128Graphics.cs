@@ -1078,7 +1078,7 @@ namespace solroRio.PDFWriter.Graphics
 			int index;
 			int count;
 			barX = ((int)(quietZoneLeft + X));
-			barY = (int)page.ConvertY(GetBarTop());
+			barY = (int)page.à489(GetBarTop());
 			GraphicsElement.à87(this.barColor, ref page, ref writer);
 			count = codeValues.Length;
 			for (index = 0; index < count; index += 1)

@@ -1,0 +1,31 @@
+using solroRio.PDFWriter.Graphics;
+
+namespace solroRio.PDFWriter
+{
+	/// <summary>
+	/// Builds the sample stream of a bilevel (1 bit per pixel) image.
+	/// </summary>
+	internal static class BitmapBuilder
+	{
+		/// <summary>
+		/// The packed rows (leftmost pixel in the most significant bit, (width + 7) / 8 bytes a
+		/// row, top row first) as a Flate-compressed sample stream.
+		/// </summary>
+		internal static à14 b(byte[] rows, int width, int height)
+		{
+			int rowBytes = (width + 7) / 8;
+			int count = rowBytes * height;
+			if (rows.Length < count)
+			{
+				count = rows.Length;
+			}
+			à14 result = new à14();
+			result.WriteBytesWithLength(rows, count);
+			if (count > 0)
+			{
+				result.Compress();
+			}
+			return result;
+		}
+	}
+}
