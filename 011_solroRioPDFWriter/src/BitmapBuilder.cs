@@ -27,5 +27,19 @@ namespace solroRio.PDFWriter
 			}
 			return result;
 		}
+
+		/// <summary>
+		/// The rows of a 1 bit per pixel image ((width + 7) / 8 bytes a row, as raw image samples
+		/// come) as an uncompressed sample stream; missing bytes stay 0.
+		/// </summary>
+		internal static à14 ConvertToBilvelBinaryImage(byte[] bytes, int width, int height)
+		{
+			int count = ((width + 7) / 8) * height;
+			byte[] rows = new byte[count];
+			System.Array.Copy(bytes, rows, System.Math.Min(count, bytes.Length));
+			à14 result = new à14();
+			result.WriteBytesWithLength(rows, count);
+			return result;
+		}
 	}
 }

@@ -52,6 +52,17 @@ namespace solroRio.PDFWriter.Graphics
 		}
 
 		/// <summary>
+		/// Flips every bit written so far (bilevel samples: black and white swap).
+		/// </summary>
+		internal void Invert()
+		{
+			for (int i = 0; i < this.size; i++)
+			{
+				this.buffer[i] = (byte)~this.buffer[i];
+			}
+		}
+
+		/// <summary>
 		/// Writes the "stream ... endstream" body to output, encrypted for the object when an
 		/// encryption is given. The dictionary before it gives Length (and the filter when
 		/// Compressed).
