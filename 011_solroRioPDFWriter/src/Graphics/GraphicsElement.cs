@@ -475,11 +475,24 @@ namespace solroRio.PDFWriter.Graphics
 			return result.ToString();
 		}
 
+		/// <summary>
+		/// True for a separator that stays inside a left-to-right run: a space between two Latin
+		/// letters, or number punctuation (. , : / -) between two digits.
+		/// </summary>
 		private static bool IsRunInner(string text, int index)
 		{
+			if (index <= 0 || index + 1 >= text.Length)
+			{
+				return false;
+			}
 			char ch = text[index];
-			return (ch == '.' || ch == ',' || ch == ':' || ch == '/' || ch == '-' || ch == ' ')
-				&& index > 0 && char.IsLetterOrDigit(text[index - 1]) && !IsRtlChar(text[index - 1]);
+			char before = text[index - 1];
+			char after = text[index + 1];
+			if (ch == ' ')
+			{
+				return char.IsLetter(before) && char.IsLetter(after) && !IsRtlChar(before) && !IsRtlChar(after);
+			}
+			return (ch == '.' || ch == ',' || ch == ':' || ch == '/' || ch == '-') && char.IsDigit(before) && char.IsDigit(after);
 		}
 
 		private static char Mirror(char ch)
