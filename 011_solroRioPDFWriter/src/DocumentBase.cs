@@ -170,7 +170,7 @@ namespace solroRio.PDFWriter
             graphics.IsOverlay = true;
             // Resets the graphics state first so that colours or transforms left by page content
             // do not affect the notice.
-            graphics.Elements.Add(new solroRio.PDFWriter.Graphics.GraphicsStateReset());
+            graphics.Elements.Add(new solroRio.PDFWriter.Graphics.ResetState());
             // A white 155 by 35 box sits under the text. The text lines are at y+15 and y+25, and
             // the link starts 60 units to the right on the second line.
             graphics.DrawRectangle(x, y, 155f, 35f, solroRio.PDFWriter.Graphics.PDFColor.White, solroRio.PDFWriter.Graphics.PDFColor.White, GraphicsMode.fill);
