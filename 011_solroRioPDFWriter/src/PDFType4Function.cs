@@ -46,8 +46,8 @@ namespace solroRio.PDFWriter
             }
 
             MemoryStreamWriter reflatemem = new MemoryStreamWriter();
-            reflatemem.Write(chArr);
-            reflatemem.SetReflate();
+            reflatemem.WriteBytes(chArr);
+            reflatemem.Compress();
 
             pdf.WriteLine(string.Format("{0} 0 obj", ObjectNumber.ToString()));
             pdf.WriteLine("<<");

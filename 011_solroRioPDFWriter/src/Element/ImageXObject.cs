@@ -230,7 +230,11 @@ namespace solroRio.PDFWriter.Element
                                 {
                                     // [Indexed indexType lookUpTable]
                                     pdfBuf.Write(String.Format("/ColorSpace[/Indexed {0} {1} ", (IccProfile != null) ? (object)profile : (object)arr[0], arr[1]));                                    
-                                    PdfString.WriteName(ref pdfBuf, arr[2], encr);
+                                    // The lookup table is a hex string, encrypted with the object's key.
+                                    byte[] lookup = PdfString.HexToBytes(arr[2]);
+                                    if (encr != null)
+                                        lookup = encr.EncryptBytes(lookup, lookup.Length);
+                                    pdfBuf.Write(PdfNumberFormat.FormatHex(lookup, lookup.Length));
                                     pdfBuf.WriteLine("]");
                                 }
                             }

@@ -185,24 +185,24 @@ namespace solroRio.PDFWriter.Graphics
 		{
 			writer.WriteLine("/Resources << /ProcSet [/PDF /Text /ImageB /ImageC /ImageI]");
 			à593 list = resources.à599;
-			if (list.à23 > 0)
+			if (list.Count > 0)
 			{
 				writer.Write("/Font <<");
-				for (int i = 0; i < list.à23; i++)
+				for (int i = 0; i < list.Count; i++)
 				{
 					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFFont)list[i]).ObjectName, list[i].ObjectNumber));
 				}
 				writer.WriteLine(" >>");
 			}
 			WriteNamed(writer, "ExtGState", resources.à597, null);
-			if (resources.à598.à23 > 0 || resources.à1539.à23 > 0)
+			if (resources.à598.Count > 0 || resources.à1539.Count > 0)
 			{
 				writer.Write("/XObject <<");
-				for (int i = 0; i < resources.à598.à23; i++)
+				for (int i = 0; i < resources.à598.Count; i++)
 				{
 					writer.Write(string.Format(" /{0} {1} 0 R", ((PDFImage)resources.à598[i]).r, resources.à598[i].ObjectNumber));
 				}
-				for (int i = 0; i < resources.à1539.à23; i++)
+				for (int i = 0; i < resources.à1539.Count; i++)
 				{
 					writer.Write(string.Format(" /{0} {1} 0 R", resources.à1539[i].ObjectName, resources.à1539[i].ObjectNumber));
 				}
@@ -230,7 +230,7 @@ namespace solroRio.PDFWriter.Graphics
 		/// </summary>
 		private static void WriteNamed(PdfStreamWriter writer, string category, à593 first, à593 second)
 		{
-			int count = first.à23 + (second != null ? second.à23 : 0);
+			int count = first.Count + (second != null ? second.Count : 0);
 			if (count == 0)
 			{
 				return;
@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter.Graphics
 				{
 					continue;
 				}
-				for (int i = 0; i < list.à23; i++)
+				for (int i = 0; i < list.Count; i++)
 				{
 					PdfObject item = list[i];
 					string resourceName = item.ObjectName ?? item.Name;
