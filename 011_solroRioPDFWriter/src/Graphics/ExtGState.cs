@@ -20,7 +20,6 @@ namespace solroRio.PDFWriter
 		private float miterLimit = -1f;
 		private LineDashStyle dashPattern;
 		private RenderingIntents? renderingIntent;
-		private string name;
 
 		public ExtGState()
 		{
@@ -139,20 +138,11 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
-		/// The resource name the content uses ("GS" and the number given by e).
-		/// </summary>
-		public override string ObjectName
-		{
-			get { return "GS" + this.name; }
-			set { }
-		}
-
-		/// <summary>
-		/// Sets the number part of the resource name.
+		/// Names the state for the content ("GS" and the number given).
 		/// </summary>
 		internal void e(string number)
 		{
-			this.name = number;
+			this.ObjectName = "GS" + number;
 		}
 
 		/// <summary>

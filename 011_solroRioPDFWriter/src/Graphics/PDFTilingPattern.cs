@@ -25,7 +25,6 @@ namespace solroRio.PDFWriter.Graphics
 		private TilingType tilingType;
 		private bool colored;
 		private PDFGraphics graphics;
-		private string name;
 
 		public PDFTilingPattern(float width, float height, float xStep, float yStep, TilingType tilingType, bool colored)
 		{
@@ -85,18 +84,12 @@ namespace solroRio.PDFWriter.Graphics
 			get { return this.colored; }
 		}
 
-		public override string ObjectName
-		{
-			get { return this.name; }
-			set { }
-		}
-
 		/// <summary>
 		/// Names the pattern by its index among the document's patterns.
 		/// </summary>
 		internal void e(int index)
 		{
-			this.name = "P" + (this.document != null ? this.document.fileId : string.Empty) + index.ToString();
+			this.ObjectName = "P" + (this.document != null ? this.document.fileId : string.Empty) + index.ToString();
 		}
 
 		public override void Write(ref PdfStreamWriter writer)

@@ -102,12 +102,6 @@ namespace solroRio.PDFWriter.Graphics
 			get { return this.page.Height; }
 		}
 
-		public override string ObjectName
-		{
-			get { return "Fx" + this.ObjectNumber; }
-			set { }
-		}
-
 		public override void Write(ref PdfStreamWriter writer)
 		{
 			if (this.closed)
