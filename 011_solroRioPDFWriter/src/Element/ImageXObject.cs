@@ -44,20 +44,26 @@ namespace solroRio.PDFWriter.Element
         internal ImageXObject (int objectIndex, int indexImage,
 			DocumentBase doc, bool isMask, PDFImage maskImage, int imageWidth,	TFilterType compression) 
         {			
-            ObjectNumber = objectIndex;            
+            // The first value is the source hash the image is found again by (PDFImage.e); the object
+            // number comes with Register.
+            q = objectIndex;            
             r = String.Format(("I{0}"), indexImage);
             document = doc;
             _isMask = isMask;
             _imageMask = maskImage;			
             
             _imageWidth = imageWidth;
+            // Kept for finding the image again with the same options (PDFImage.e).
+            w = isMask;
+            x = maskImage;
+            y = imageWidth;
 			this._compression =				compression;						        
         }        
 
         internal ImageXObject (int objectId, int resourceIndex, DocumentBase doc, bool mask, 
 			int width, int height, int components, int bitsPerComponent, byte[] imageBytes, int[] maskValue)
 		{
-            ObjectNumber = objectId;			
+            q = objectId;			
             r = String.Format(("I{0}"), resourceIndex);
             document = doc;
             _isMask = mask;
