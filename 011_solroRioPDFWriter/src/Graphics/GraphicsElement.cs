@@ -306,15 +306,17 @@ namespace solroRio.PDFWriter.Graphics
 		// ---- text ----
 
 		/// <summary>
-		/// Selects font and size ("/Fn size Tf"), registering the font with the page.
+		/// Selects font and size ("/Fn size Tf"), registering the font with the page; gives the
+		/// font as registered (null when it cannot be).
 		/// </summary>
-		internal static void à92(PDFFont font, float size, ref à88 page, ref à14 writer)
+		internal static PDFFont à92(PDFFont font, float size, ref à88 page, ref à14 writer)
 		{
 			PDFFont resolved = page.à90(font);
 			if (resolved != null)
 			{
 				writer.WriteLine(string.Format("/{0} {1} Tf", resolved.ObjectName, F(size)));
 			}
+			return resolved;
 		}
 
 		/// <summary>
@@ -332,11 +334,11 @@ namespace solroRio.PDFWriter.Graphics
 		}
 
 		/// <summary>
-		/// Sets character spacing "Tc", word spacing "Tw" and the text render mode "Tr".
+		/// Sets character spacing "Tc", text rise "Ts" and the text render mode "Tr".
 		/// </summary>
-		internal static void à129(float charSpacing, float wordSpacing, TextRenderMode mode, ref à88 page, ref à14 writer)
+		internal static void à129(float charSpacing, float rise, TextRenderMode mode, ref à88 page, ref à14 writer)
 		{
-			writer.WriteLine(string.Format("{0} Tc {1} Tw {2} Tr", F(charSpacing), F(wordSpacing), (int)mode));
+			writer.WriteLine(string.Format("{0} Tc {1} Ts {2} Tr", F(charSpacing), F(rise), (int)mode));
 		}
 
 		/// <summary>
