@@ -74,6 +74,14 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
+		/// True when the run is underlined or highlighted (it needs decorations drawn).
+		/// </summary>
+		internal bool à1320
+		{
+			get { return this.underline || (this.highlight != null && this.highlight.Kind != ColorSpaceKind.Auto); }
+		}
+
+		/// <summary>
 		/// Takes the font as registered with the page (the instance drawing uses from then on).
 		/// </summary>
 		internal void a(PDFFont resolved)

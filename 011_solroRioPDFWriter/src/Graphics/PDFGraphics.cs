@@ -140,7 +140,7 @@ namespace solroRio.PDFWriter.Graphics
 				this.elements.Add(new LinePath(x, y + 1f, x + width, y + 1f, null));
 				this.elements.Add(new PaintPath(GraphicsMode.stroke));
 			}
-			this.elements.Add(new PdfLinkAnnot(new RectangleF(x, y - size, width, size * 1.2f), uri));
+			this.elements.Add(new LinkElement(new RectangleF(x, y - size, width, size * 1.2f), uri, color, null, string.Empty, default(FileAttachmentIcon)));
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace solroRio.PDFWriter.Graphics
 		/// </summary>
 		public void DrawLinkToFileAttachment(string description, Stream data, FileAttachmentIcon icon, float x, float y, float width, float height)
 		{
-			this.elements.Add(new PdfFileAttachment(new RectangleF(x, y, width, height), data, description, icon));
+			this.elements.Add(new LinkElement(new RectangleF(x, y, width, height), null, null, data, description, icon));
 		}
 
 		/// <summary>
@@ -250,6 +250,47 @@ namespace solroRio.PDFWriter.Graphics
 				}
 			}
 			writer.WriteLine(" >>");
+		}
+
+		/// <summary>
+		/// A link annotation (to a URI) or a file attachment annotation over a rectangle (page
+		/// coordinates), made for the page it is drawn on.
+		/// </summary>
+		private class LinkElement : GraphicsElement
+		{
+			private RectangleF bounds;
+			private string uri;
+			private PDFColor color;
+			private Stream data;
+			private string description;
+			private FileAttachmentIcon icon;
+
+			internal LinkElement(RectangleF bounds, string uri, PDFColor color, Stream data, string description, FileAttachmentIcon icon)
+			{
+				this.bounds = bounds;
+				this.uri = uri;
+				this.color = color;
+				this.data = data;
+				this.description = description;
+				this.icon = icon;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				PdfAnnot annot;
+				if (this.uri != null)
+				{
+					URIAction action = new URIAction(page.à596, this.uri);
+					annot = new PdfLinkAnnot(page.à596, this.bounds, this.color ?? PDFColor.Black, 0, action, HighlightMode.None);
+				}
+				else
+				{
+					annot = new PdfFileAttachment(page.à596, this.bounds, this.data, this.description, this.icon);
+				}
+				// The annotation rectangle is flipped with the page height, as LineComposer's links.
+				annot.RectPadding = page.à489(0f);
+				page.AddAnnot(annot);
+			}
 		}
 
 		/// <summary>
