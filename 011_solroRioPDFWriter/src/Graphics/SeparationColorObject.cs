@@ -51,8 +51,8 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				colorSpace = "DeviceGray";
 				Grayscale gr = (Grayscale)altColor;
-				// Tint 0 maps to no ink and tint 1 to the full fallback colour.
-				function = new PDFType2Function(new float[]{0.0f, 1.0f}, null,new float[1]{0.0f}, 
+				// Tint 0 maps to no ink (gray level 1, white) and tint 1 to the full fallback colour.
+				function = new PDFType2Function(new float[]{0.0f, 1.0f}, null,new float[1]{1.0f}, 
 					new float[1]{gr.GrayLevel}, 1.0f);
 			}
 			else if (_spotColor.AlternateColor.Kind == ColorSpaceKind.CMYK)
