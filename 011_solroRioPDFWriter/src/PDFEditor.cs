@@ -3722,7 +3722,7 @@ namespace solroRio.PDFWriter
 
             if (resultCanvas.ElementCount > 0)
             {
-                tmpPage.Graphics.GetElements(true).Add(resultCanvas);
+                tmpPage.Graphics.Elements.Add(resultCanvas);
                 if (annotRef.Items.Count > 0)
                 {
                     tmpPage.Dictionary.AddOrUpdate(PdfKey.Annots, annotRef);
