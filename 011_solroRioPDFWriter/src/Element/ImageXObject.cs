@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.Drawing;
+using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter.Element
 {
@@ -14,6 +15,8 @@ namespace solroRio.PDFWriter.Element
 		protected bool Interpolate = false;
 		internal int Counter;
 		internal float Scale = 0;	
+		internal int DpiX;
+		internal int DpiY;
 		internal bool IsCompressed =	false;
 		internal bool InvertDecode =	false;
 		internal int ComponentCount = 0;
@@ -41,21 +44,27 @@ namespace solroRio.PDFWriter.Element
         internal ImageXObject (int objectIndex, int indexImage,
 			DocumentBase doc, bool isMask, PDFImage maskImage, int imageWidth,	TFilterType compression) 
         {			
-            _idx = objectIndex;            
-            _res = String.Format(("I{0}"), indexImage);
+            // The first value is the source hash the image is found again by (PDFImage.e); the object
+            // number comes with Register.
+            q = objectIndex;            
+            r = String.Format(("I{0}"), indexImage);
             document = doc;
             _isMask = isMask;
             _imageMask = maskImage;			
             
             _imageWidth = imageWidth;
+            // Kept for finding the image again with the same options (PDFImage.e).
+            w = isMask;
+            x = maskImage;
+            y = imageWidth;
 			this._compression =				compression;						        
         }        
 
         internal ImageXObject (int objectId, int resourceIndex, DocumentBase doc, bool mask, 
 			int width, int height, int components, int bitsPerComponent, byte[] imageBytes, int[] maskValue)
 		{
-            _idx = objectId;			
-            _res = String.Format(("I{0}"), resourceIndex);
+            q = objectId;			
+            r = String.Format(("I{0}"), resourceIndex);
             document = doc;
             _isMask = mask;
             _imageMask = null;
@@ -70,10 +79,10 @@ namespace solroRio.PDFWriter.Element
 			
 			if (components ==1 && bitsPerComponent ==1) 
 			{
-				BitReader flateFilter = BitmapBuilder.ConvertToBilvelBinaryImage(bytes, width, height);
+				à14 flateFilter = BitmapBuilder.ConvertToBilvelBinaryImage(bytes, width, height);
 				flateFilter.Invert();
 				//get bitmap.
-				byte[] values = flateFilter.Bytes;
+				byte[] values = flateFilter.Content;
 
 				this.SetCcittData(width,height, false, PDFImage.CCITTG4,	PDFImage.GrayComponents,values,maskValue);		
 				return;
@@ -134,90 +143,90 @@ namespace solroRio.PDFWriter.Element
 			}			
 		}
 
-        internal override void Initialise(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             this.SetDocument(doc);
-            if (this._idx >0) return;
-            this._idx = document.AllocateObjectNumber();
+            if (this.ObjectNumber >0) return;
+            this.ObjectNumber = document.AllocateObjectNumber();
             if  ((IsMask && (this.BitDepth ==1 || this.BitDepth >8))==false)
             {
                 if (this.IccProfile != null)
-                    this.IccProfile.Initialise(doc);
+                    this.IccProfile.Register(doc);
             }
         }
         
-		public override void WritePdf (ref PDFBuffer pdfBuf)
+		public override void Write(ref PdfStreamWriter pdfBuf)
         {
 			bool writeProfile = false;
 			
             if (RawData == null) return;            
                        
-            BitReader imgRead = new BitReader(this.RawData);
-            if (imgRead.Length >0 && !IsCompressed) imgRead.CompressFlate();
+            à14 imgRead = new à14(this.RawData, this.RawData.Length);
+            if (imgRead.Position >0 && !IsCompressed) imgRead.Compress();
 
             PdfEncryption encr = document.encryption;
             if (encr != null) 
-                encr.SetObjectIds(this._idx, 0);
+                encr.SetObjectIds(this.ObjectNumber, 0);
 
-            document.SetLocation(this._idx, (int)pdfBuf.Length);
-            pdfBuf.Append(String.Format("{0} 0 obj", this._idx));
-            pdfBuf.Append("<<");
-            pdfBuf.Append("/Type /XObject ");
-            pdfBuf.Append("/Subtype /Image ");
+            document.SetObjectOffset(this.ObjectNumber, (int)pdfBuf.Position);
+            pdfBuf.WriteLine(String.Format("{0} 0 obj", this.ObjectNumber));
+            pdfBuf.WriteLine("<<");
+            pdfBuf.WriteLine("/Type /XObject ");
+            pdfBuf.WriteLine("/Subtype /Image ");
             if (!this.IsMask)
-                pdfBuf.Append(String.Format("/Name /{0} ", base.Resource));
-            pdfBuf.Append(String.Format("/Width {0} ", this._width));
-            pdfBuf.Append(String.Format("/Height {0} ", this._height));
-            pdfBuf.Append(String.Format("/Length {0} ", imgRead.Length));
+                pdfBuf.WriteLine(String.Format("/Name /{0} ", base.r));
+            pdfBuf.WriteLine(String.Format("/Width {0} ", this._width));
+            pdfBuf.WriteLine(String.Format("/Height {0} ", this._height));
+            pdfBuf.WriteLine(String.Format("/Length {0} ", imgRead.Position));
 
 			if (_compression == TFilterType.CCITTG4)
 			{
 				// CCITT filter
-				pdfBuf.Append("/Filter /CCITTFaxDecode ");
-				pdfBuf.Append("/ColorSpace /DeviceGray ");
-				pdfBuf.Append("/BitsPerComponent 1 ");
-				pdfBuf.Append("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
+				pdfBuf.WriteLine("/Filter /CCITTFaxDecode ");
+				pdfBuf.WriteLine("/ColorSpace /DeviceGray ");
+				pdfBuf.WriteLine("/BitsPerComponent 1 ");
+				pdfBuf.WriteLine("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
 			}
 			else 
 			{
 				if (_compression ==TFilterType.DCTDecode)
 				{
-					pdfBuf.Append("/Filter /DCTDecode ");
+					pdfBuf.WriteLine("/Filter /DCTDecode ");
 				}
 				else if (_compression == TFilterType.JPXDecode)
 				{
-					pdfBuf.Append("/Filter /JPXDecode ");
+					pdfBuf.WriteLine("/Filter /JPXDecode ");
 				} 
 				else if (imgRead.Compressed || IsCompressed)
 				{
 					// Use flate filter 			
-					pdfBuf.Append("/Filter /FlateDecode ");
+					pdfBuf.WriteLine("/Filter /FlateDecode ");
 				}
 	          
 				if (this.IsMask)
 				{
 					if (this.BitDepth ==1	|| this.BitDepth >255)
-						pdfBuf.Append("/ImageMask true "); 
+						pdfBuf.WriteLine("/ImageMask true "); 
 				}
 			
 				if (this.IsMask && InvertDecode)
-					pdfBuf.Append("/Decode [1 0] ");
+					pdfBuf.WriteLine("/Decode [1 0] ");
 
 				if ((Interpolate))
-					pdfBuf.Append("/Interpolate true "); 
+					pdfBuf.WriteLine("/Interpolate true "); 
 
 				if ((this.GetParameterValue(PDFImage.PARM_SMASK)==null) 
 					&& this.ColorKeyMask != null && !IsMask	 && _imageMask== null) 
-					pdfBuf.Append(String.Format("/Mask {0} ",  (object)PdfArrayFormatter.Format(ColorKeyMask)));
+					pdfBuf.WriteLine(String.Format("/Mask {0} ",  PdfNumberFormat.FormatArray(ColorKeyMask)));
 			
 				if (this.BitDepth <= 255)
 				{	
 					writeProfile =(IsMask && (this.BitDepth ==1 || this.BitDepth >8))==false;
 					if (writeProfile)
 					{			
-                        string profile = (this.IccProfile != null) ? string.Format("[/ICCBased {0} 0 R] ", IccProfile._idx) : null;
+                        string profile = (this.IccProfile != null) ? string.Format("[/ICCBased {0} 0 R] ", IccProfile.ObjectNumber) : null;
 
-                        object parms = this.GetParameterValue(PDFImage.PARM_COLORSPACE);
+                        object parms = this.GetParameterValue(PDFImage.ColorSpaceKey);
                         if (parms != null)
                         {
                             if (parms is System.Array)
@@ -227,27 +236,31 @@ namespace solroRio.PDFWriter.Element
                                 {
                                     // [Indexed indexType lookUpTable]
                                     pdfBuf.Write(String.Format("/ColorSpace[/Indexed {0} {1} ", (IccProfile != null) ? (object)profile : (object)arr[0], arr[1]));                                    
-                                    PdfString.WriteName(ref pdfBuf, arr[2], encr);
-                                    pdfBuf.Append("]");
+                                    // The lookup table is a hex string, encrypted with the object's key.
+                                    byte[] lookup = PdfString.HexToBytes(arr[2]);
+                                    if (encr != null)
+                                        lookup = encr.EncryptBytes(lookup, lookup.Length);
+                                    pdfBuf.Write(PdfNumberFormat.FormatHex(lookup, lookup.Length));
+                                    pdfBuf.WriteLine("]");
                                 }
                             }
                             else
-                                pdfBuf.Append(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
+                                pdfBuf.WriteLine(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
                         }
                         else if (this.IccProfile != null)
-                            pdfBuf.Append(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
+                            pdfBuf.WriteLine(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
                         else if (this.ComponentCount >0)
                         {
                             switch (this.ComponentCount)
                             {
                                 case 1: 
-                                    pdfBuf.Append("/ColorSpace /DeviceGray ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceGray ");
                                     break;
                                 case 3: 
-                                    pdfBuf.Append("/ColorSpace /DeviceRGB ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceRGB ");
                                     break;
                                 default:// 4
-                                    pdfBuf.Append("/ColorSpace /DeviceCMYK ");
+                                    pdfBuf.WriteLine("/ColorSpace /DeviceCMYK ");
                                     break;
                             }
                         }				
@@ -257,39 +270,39 @@ namespace solroRio.PDFWriter.Element
                         switch (this.ComponentCount)
                         {
                             case 1: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.WriteLine("/Decode [1 0] ");
                                 break;
                             case 3: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0 1 0 1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.WriteLine("/Decode [1 0 1 0 1 0] ");
                                 break;
                             default:// 4
-                                pdfBuf.Append("/Decode [1 0 1 0 1 0 1 0] ");
+                                pdfBuf.WriteLine("/Decode [1 0 1 0 1 0 1 0] ");
                                 break;
                         }	
                     }
                     foreach (string key in Parameters.Keys)
                     {
-                        if (Helper.ContentsEquals(key, PDFImage.PARM_COLORSPACE, false) == false)
-                            pdfBuf.Append(String.Format("/{0} {1}", key, Parameters[key]));
+                        if (!string.Equals(key, PDFImage.ColorSpaceKey))
+                            pdfBuf.WriteLine(String.Format("/{0} {1}", key, Parameters[key]));
                     }
 
-					pdfBuf.Append(String.Format("/BitsPerComponent {0} ", this.BitDepth));
+					pdfBuf.WriteLine(String.Format("/BitsPerComponent {0} ", this.BitDepth));
 				}			
 			}
 
             //If mask has been added as a png smask (ie. alpha), so needs to add as a soft mask rather than stencil
             if (this._imageMask != null)
-                pdfBuf.Append(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask._idx));
+                pdfBuf.WriteLine(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask.ObjectNumber));
 			
-			pdfBuf.Append(">>");	
+			pdfBuf.WriteLine(">>");	
 			pdfBuf.WriteStringCrLf("stream");
             if (imgRead != null)
 			{	                
-				byte[] imgBytes = imgRead.Bytes;
-				int imgLen =  (int)imgRead.Length;					
+				byte[] imgBytes = imgRead.Buffer;
+				int imgLen =  (int)imgRead.Position;					
                 if (document.encryption != null)
                 {                    
-                    document.encryption.SetObjectIds(this._idx, 0);                              
+                    document.encryption.SetObjectIds(this.ObjectNumber, 0);                              
 					imgBytes =document.encryption.EncryptBytes(imgBytes, imgLen);				
                     pdfBuf.WriteBytesWithLength(imgBytes, imgBytes.Length);
                 }
@@ -297,13 +310,13 @@ namespace solroRio.PDFWriter.Element
                     pdfBuf.WriteBytesWithLength(imgBytes, imgLen);
             }			
             pdfBuf.WriteRawByte((byte)13);
-            pdfBuf.Append("");
-            pdfBuf.Append("endobj");         
+            pdfBuf.WriteLine("endstream");
+            pdfBuf.WriteLine("endobj");         
 			imgRead =		 null;
 			RawData =	 null;
 
 			if (writeProfile && (this.IccProfile != null))
-				this.IccProfile.WritePdf(ref pdfBuf);			
+				this.IccProfile.Write(ref pdfBuf);			
         }       
 
         private object GetParameterValue(string key)
