@@ -10,17 +10,17 @@ namespace solroRio.PDFWriter
 			this.IsAction = true;
 		}
 
-		public override void WriteStart(ref PdfWriter PDFStream)
+		public override void Write(ref PdfStreamWriter PDFStream)
 		{
 			// Record the offset before writing, so the cross-reference entry points at the
 			// object's first byte.
-			this.doc.InsertReference(this.ObjectNumber, (int)PDFStream.Position);
-			PDFStream.Write(string.Format("{0} 0 obj", (object) this.ObjectNumber));
-			PDFStream.Write("<<");
-			PDFStream.Write("/Type /Action ");
+			this.doc.SetObjectOffset(this.ObjectNumber, (int)PDFStream.Position);
+			PDFStream.WriteLine(string.Format("{0} 0 obj", (object) this.ObjectNumber));
+			PDFStream.WriteLine("<<");
+			PDFStream.WriteLine("/Type /Action ");
 		}
 
-		public override void MarkComplete(ref PdfWriter PDFStream)
+		public override void Close(ref PdfStreamWriter PDFStream)
 		{
 			// A closed object stays unchanged.
 			if (this.IsClosed)

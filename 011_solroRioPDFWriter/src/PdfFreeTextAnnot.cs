@@ -117,13 +117,13 @@ namespace solroRio.PDFWriter
             freeTextAnnot.forecolor = this.forecolor;
             return freeTextAnnot;
         }
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref à14 stream)
         {
             // The page height is captured here because the callout Y values are flipped with it
             // when writing.
             this.pageHeight = pi.PageHeight(0f);
 
-            base.SaveAsObject(ref pi, ref stream);
+            base.à55(ref pi, ref stream);
             if (pi.NeedPdfTaggedAnnots)
             {
                 pi.structured = true;
@@ -149,7 +149,7 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        public override void SaveAsObject(ref WriterStream writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             // This type never writes a popup, even when UsePopup is set.
             this.GetAnnotationsSetByUser(ref writer);
@@ -158,61 +158,61 @@ namespace solroRio.PDFWriter
             this.GetAppearance(ref writer, ref apDictionary);
             PdfEncryption bpi = this.document.encryption;
             if (bpi != null)
-                bpi.SetObjectIds(ObjectId, 0);
-            this.document.UpdateOffset(ObjectId, (int)writer.Position);
-            writer.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            writer.Write("<<");
+                bpi.SetObjectIds(ObjectNumber, 0);
+            this.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            writer.WriteLine("<<");
 
-            writer.Write("/Type /Annot ");
-            writer.Write("/Subtype /FreeText ");
+            writer.WriteLine("/Type /Annot ");
+            writer.WriteLine("/Subtype /FreeText ");
 
             // The callout is written only for the FreeTextCallout intent, and only with exactly
             // two or three points; any other count omits CL and LE.
             if (this.indent == FreeTextIndent.FreeText)
-                writer.Write("/IT /FreeText ");
+                writer.WriteLine("/IT /FreeText ");
             else
                 if (this.indent == FreeTextIndent.FreeTextCallout)
                 {
-                    writer.Write("/IT /FreeTextCallout ");
+                    writer.WriteLine("/IT /FreeTextCallout ");
                     if (this.calloutLines != null && (this.calloutLines.Length == 2 || this.calloutLines.Length == 3))
                     {
-                        writer.WriteRaw("/CL [ ");
+                        writer.Write("/CL [ ");
                         foreach (PointF p in this.calloutLines)
                         {
                             // Y is flipped against the page height; for example, with a page
                             // height of 792 and Y = 100, the written value is 692.
-                            writer.WriteRaw(string.Format("{0} {1} ", DateSupport.FormatFloat(p.X, false), DateSupport.FormatFloat(this.pageHeight - p.Y, false)));
+                            writer.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(p.X, false), PdfNumberFormat.Format(this.pageHeight - p.Y, false)));
                         }
-                        writer.Write("] ");
+                        writer.WriteLine("] ");
                         if (this.calloutLineCap != LineEndStyles.None)
-                            writer.WriteRaw(string.Format("/LE /{0} ", DateSupport.ConvertToString(this.calloutLineCap)));
+                            writer.Write(string.Format("/LE /{0} ", PdfNumberFormat.FormatName(this.calloutLineCap)));
                     }
                 }
                 else
                     if (this.indent == FreeTextIndent.FreeTextTypeWriter)
-                        writer.Write("/IT /FreeTextTypeWriter ");
+                        writer.WriteLine("/IT /FreeTextTypeWriter ");
 
             // Left alignment is the PDF default for Q, so it is omitted.
             if (this.alignment != TextAlignment.Left)
-                writer.WriteRaw(string.Format("/Q /{0} ", DateSupport.ConvertToString(this.alignment)));
+                writer.Write(string.Format("/Q /{0} ", PdfNumberFormat.FormatName(this.alignment)));
 
-            writer.WriteRaw("/DA ");
+            writer.Write("/DA ");
             // DA is built before WriteEntries, and building it may assign the font and size
             // fields.
-            PdfString.CreatePdfStrValue(ref writer, this.BuildDefaultAppearance(), bpi);
+            PdfString.WriteString(ref writer, this.BuildDefaultAppearance(), bpi);
 
             this.WriteEntries(ref writer, ref bpi);
 
 
             if (apDictionary.Items.Count > 0)
             {
-                writer.Write("/AP ");
-                apDictionary.SaveAsObject(ref writer,ref bpi);
+                writer.WriteLine("/AP ");
+                apDictionary.Write(ref writer,ref bpi);
             }
             if (this.document.isIncremental)
-                writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            writer.Write(">>");
-            writer.Write("endobj");
+                writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
         }
 
         internal string BuildDefaultAppearance()
@@ -229,10 +229,10 @@ namespace solroRio.PDFWriter
             // The font is replaced with the stored instance so that its Alias matches the resource
             // name.
             this.font = this.document.objectStore.AddFont(this.font);
-            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, DateSupport.FormatFloat(this.fontSize, false)));
+            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, PdfNumberFormat.Format(this.fontSize, false)));
             // The color operator comes after the Tf operator on its own line.
             sb.Append("\r\n");
-            sb.Append(this.Forecolor.ToSetColorOptStrNoNewLine(false));
+            sb.Append(this.Forecolor.GetColorOperator(false));
 
             return sb.ToString();
         }

@@ -100,10 +100,10 @@ namespace solroRio.PDFWriter
             return result;
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
             this.pageHeight = lib.GetPGHeight(0f);
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (lib.Tagged)
             {
@@ -137,7 +137,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             base.WriteAnnotBase(ref stream);
 
@@ -174,9 +174,9 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0, j = vertices.Length - 1; i < j; i += 2)
                 {
-                    stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[i], false), PdfFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
+                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(vertices[i], false), PdfNumberFormat.Format(pageHeight - vertices[i + 1], false)));
                 }
-                stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[0], false), PdfFormat.FormatNumber(pageHeight - vertices[1], false)));
+                stream.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(vertices[0], false), PdfNumberFormat.Format(pageHeight - vertices[1], false)));
                 stream.WriteLine("] ");
             }
 
@@ -185,7 +185,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream, ref encryption);
+                apDictionary.Write(ref stream, ref encryption);
             }
             if (document.isIncremental)
             {

@@ -137,10 +137,10 @@ namespace solroRio.PDFWriter
             return result;
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
             this.pageHeight = lib.GetPGHeight(0f);
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (lib.Tagged)
             {
@@ -174,7 +174,7 @@ namespace solroRio.PDFWriter
         /// 写入批注对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             base.WriteAnnotBase(ref stream);
 
@@ -206,20 +206,20 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0, j = vertices.Length - 1; i < j; i += 2)
                 {
-                    stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[i], false), PdfFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
+                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(vertices[i], false), PdfNumberFormat.Format(pageHeight - vertices[i + 1], false)));
                 }
                 stream.WriteLine("] ");
             }
             if (startLineCap != LineEndStyles.None || endLineCap != LineEndStyles.None)
             {
-                stream.Write(string.Format("/LE [/{0} /{1}] ", PdfFormat.FormatName(startLineCap), PdfFormat.FormatName(endLineCap)));
+                stream.Write(string.Format("/LE [/{0} /{1}] ", PdfNumberFormat.FormatName(startLineCap), PdfNumberFormat.FormatName(endLineCap)));
             }
             WriteAnnot(ref stream, ref encryption);
 
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream, ref encryption);
+                apDictionary.Write(ref stream, ref encryption);
             }
             if (document.isIncremental)
             {

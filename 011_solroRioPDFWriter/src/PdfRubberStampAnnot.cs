@@ -43,14 +43,14 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal override void AddToPage(ref Lib lib, ref PDF pdf)
+        internal override void à55(ref à88 lib, ref à14 pdf)
         {
             bool renderToContent = lib.Tagged;
             if (renderToContent)
             {
                 lib.structured = true;
             }
-            base.AddToPage(ref lib, ref pdf);
+            base.à55(ref lib, ref pdf);
 
             if (renderToContent)
             {
@@ -83,7 +83,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             PdfDictionary apDictionary=new PdfDictionary();
             this.WriteCommon(ref stream,ref apDictionary);
@@ -106,7 +106,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream,ref encryption);
+                apDictionary.Write(ref stream,ref encryption);
             }
             if (document.isIncremental)
             {

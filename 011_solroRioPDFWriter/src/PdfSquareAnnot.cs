@@ -24,11 +24,11 @@ namespace solroRio.PDFWriter
             this.Icon = AnnotIcon.Note;
         }
 
-        internal override void SaveAsObject(ref PdfInternals pi, ref ContentStream stream)
+        internal override void à55(ref à88 pi, ref Graphics.à14 stream)
         {
             // Unlike the Circle and FreeText types, this one does not capture the page height
             // before the base call.
-            base.SaveAsObject(ref pi, ref stream);
+            base.à55(ref pi, ref stream);
             if (pi.NeedPdfTaggedAnnots)
             {
                 pi.structured = true;
@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        public override void SaveAsObject(ref WriterStream writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             this.GetAnnotationsSetByUser(ref writer);
             // The popup is written ahead of the annotation, matching the number order allocated in
@@ -66,23 +66,23 @@ namespace solroRio.PDFWriter
             this.GetAppearance(ref writer, ref apDictionary);
             PdfEncryption bpi = this.document.encryption;
             if (bpi != null)
-                bpi.SetObjectIds(ObjectId, 0);
-            this.document.UpdateOffset(ObjectId, (int)writer.Position);
-            writer.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            writer.Write("<<");
-            writer.Write("/Type /Annot ");
-            writer.Write("/Subtype /Square ");
+                bpi.SetObjectIds(ObjectNumber, 0);
+            this.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            writer.WriteLine("<<");
+            writer.WriteLine("/Type /Annot ");
+            writer.WriteLine("/Subtype /Square ");
             this.WriteEntries(ref writer, ref bpi);
             if (apDictionary.Items.Count > 0)
             {
-                writer.Write("/AP ");
-                apDictionary.SaveAsObject(ref writer,ref bpi);
+                writer.WriteLine("/AP ");
+                apDictionary.Write(ref writer,ref bpi);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)
-                writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            writer.Write(">>");
-            writer.Write("endobj");
+                writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
         }
     }
 

@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter.Form
         private int[] m_anBorderDashArray;
         internal Page page;
         private AdditionalActions m_oAddActions;
-        internal FormFlags flags;
+        internal FieldFlags flags;
         internal PdfFields kids;
         internal string fieldName;
 		internal int fieldIndex;
@@ -116,11 +116,11 @@ namespace solroRio.PDFWriter.Form
             this.m_oAddActions = new AdditionalActions();
             if (A_2 != null)
             {
-                m_bIsNew = false;
+                isNew = false;
                 this.document = A_2.document;
                 this.dictionary = A_2.dictionary;
                 this.pendingOffset = A_2.pendingOffset;
-                base.SetObjectIds(A_2.RefNum, A_2.generation);
+                base.SetObjectIds(A_2.ObjectNumber, A_2.generation);
                 this.sourceObject = A_2;
                 // A loaded field has no border colour until /MK /BC is read. A new field starts
                 // with a light grey border.
@@ -128,7 +128,7 @@ namespace solroRio.PDFWriter.Form
             }
             else
             {
-                m_bIsNew = true;
+                isNew = true;
                 this.m_oBorderColor = new RGBColor(240, 240, 240);
             }
             kids = new PdfFields(this);
@@ -151,7 +151,7 @@ namespace solroRio.PDFWriter.Form
         {
             this.isRefreshed = true;
 
-            if (this.m_bIsNew)
+            if (this.isNew)
             {
                 return;
             }
@@ -202,7 +202,7 @@ namespace solroRio.PDFWriter.Form
             {
                 // A loaded field reads /DV from the dictionary every time. A new field returns its
                 // stored value, or an empty string when none is set.
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     return GetString(PdfKey.DV, true);
                 else if (m_szDefaultValue != null)
                     return m_szDefaultValue;
@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.DV, value, true);
                     isDirty = true;
@@ -229,7 +229,7 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     return GetString(PdfKey.TU, true);
                 else if (m_szToolTip != null)
                     return m_szToolTip;
@@ -239,7 +239,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     SetString(PdfKey.TU, value, true);
                 else
                     m_szToolTip = value;
@@ -252,16 +252,16 @@ namespace solroRio.PDFWriter.Form
         public bool Export
         {
             // Export is the inverse of the NoExport flag.
-            get { return (flags & FormFlags.NoExport) == 0; }
+            get { return (flags & FieldFlags.NoExport) == 0; }
 
             set
             {
                 if (!value) //not export
-                    flags |= FormFlags.NoExport;
+                    flags |= FieldFlags.NoExport;
                 else
-                    flags &= ~FormFlags.NoExport;
+                    flags &= ~FieldFlags.NoExport;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -272,16 +272,16 @@ namespace solroRio.PDFWriter.Form
         /// <remarks>Set this property to true and the field can't be edited any more.</remarks>
         public bool ReadOnly
         {
-            get { return (flags & FormFlags.ReadOnly) != 0; }
+            get { return (flags & FieldFlags.ReadOnly) != 0; }
 
             set
             {
                 if (value)
-                    flags |= FormFlags.ReadOnly;
+                    flags |= FieldFlags.ReadOnly;
                 else
-                    flags &= ~FormFlags.ReadOnly;
+                    flags &= ~FieldFlags.ReadOnly;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -291,16 +291,16 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         public bool Required
         {
-            get { return (flags & FormFlags.Required) != 0; }
+            get { return (flags & FieldFlags.Required) != 0; }
 
             set
             {
                 if (value)
-                    flags |= FormFlags.Required;
+                    flags |= FieldFlags.Required;
                 else
-                    flags &= ~FormFlags.Required;
+                    flags &= ~FieldFlags.Required;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -316,7 +316,7 @@ namespace solroRio.PDFWriter.Form
             set
             {
                 this.rightToLeft = value;
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     IsModified = true;
             }
         }
@@ -432,7 +432,7 @@ namespace solroRio.PDFWriter.Form
             get
             {
                 // For a loaded field, /V is read once and cached. The getter never returns null.
-                if ((!m_bIsNew) && (m_szValue == null))
+                if ((!isNew) && (m_szValue == null))
                     m_szValue = GetString(PdfKey.V, true);
 
                 if (m_szValue == null)
@@ -443,7 +443,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.V, value, true);
                     isDirty = true;
@@ -459,7 +459,7 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     PdfData oData = GetDictionaryItem(PdfKey.Rect);
                     if (oData != null && oData.DataType == PdfDataType.Array)
@@ -481,7 +481,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     // For a loaded field, an empty rectangle is ignored and the existing /Rect is
                     // kept.
@@ -584,9 +584,9 @@ namespace solroRio.PDFWriter.Form
         {
             SetDocument(doc);
             // An object number that is already assigned is kept. A new one is allocated only once.
-            if (RefNum > 0)
+            if (ObjectNumber > 0)
                 return;
-            RefNum = document.AllocateObjectNumber();
+            ObjectNumber = document.AllocateObjectNumber();
         }
 
         /// <summary>
@@ -623,7 +623,7 @@ namespace solroRio.PDFWriter.Form
                 return;
 
             this.EnsurePadding();
-            if (this.m_bIsNew)
+            if (this.isNew)
                 _writeNewObj(ref oWriter);
             else
             {
@@ -742,7 +742,7 @@ namespace solroRio.PDFWriter.Form
                     if (oAdditional != null)
                     {
                         oAdditional.AssignDocumentBase(document);
-                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.RefNum));
+                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.ObjectNumber));
                     }
                 }
                 oSB.Append(">>");
@@ -768,14 +768,14 @@ namespace solroRio.PDFWriter.Form
         internal string GetAppearanceText(ref GraphicsContext oGraphics)
         {
             StringBuilder szTmp = new StringBuilder();
-            // _beginText may return a different font instance, and it replaces the field's font.
-            this.font = GraphicsElement._beginText(this.font, this.fontSize, ref oGraphics, ref szTmp);
+            // SelectFont may return a different font instance, and it replaces the field's font.
+            this.font = GraphicsElement.SelectFont(this.font, this.fontSize, ref oGraphics, ref szTmp);
             szTmp.Append("\r\n");
-            szTmp.Append(this.Forecolor._toPdfStringVa(false));
+            szTmp.Append(this.Forecolor.GetColorOperator(false));
             return szTmp.ToString();
         }
 
-        internal static void DrawBackgroundAndBorder(ref ContentStreamWriter oWriter, PdfField field, RectangleF rect)
+        internal static void DrawBackgroundAndBorder(ref à14 oWriter, PdfField field, RectangleF rect)
         {
             PDFColor backcolor = field.m_oBackcolor;
             PDFColor borderColor = field.m_oBorderColor;
@@ -784,7 +784,7 @@ namespace solroRio.PDFWriter.Form
             int[] arrDashArray = field.m_anBorderDashArray;
             // Line width, dash and colours set for the border stay inside this q/Q pair. Without
             // it they would carry over into the text drawn afterwards.
-            oWriter._SetString("q ");
+            oWriter.WriteLine("q ");
             
             // The appearance stream has its own coordinate space starting at 0,0. The field's
             // position on the page does not apply here.
@@ -795,8 +795,8 @@ namespace solroRio.PDFWriter.Form
             if (backcolor != null && backcolor != PDFColor.Transparent)
             {
                 backcolor._toPdfString(ref oWriter, false);
-                GraphicsElement._appendRectangle((WriterHelper)oWriter, ownerRect.X, ownerRect.Height, ownerRect.Width, ownerRect.Height);
-                GraphicsElement._endPath(oWriter, GraphicsMode.fill, false);
+                GraphicsElement.à273(oWriter, ownerRect.X, ownerRect.Height, ownerRect.Width, ownerRect.Height);
+                GraphicsElement.à393(oWriter, GraphicsMode.fill, false);
             }
 
             if (border != FieldBorderStyle.None && borderWidth != 0)
@@ -805,13 +805,13 @@ namespace solroRio.PDFWriter.Form
                 {
                     if (border == FieldBorderStyle.Underline)
                     {
-                        oWriter._AppendText(string.Format("{0} w", PdfNumberFormat.Format(borderWidth)));
+                        oWriter.WriteLine(string.Format("{0} w", PdfNumberFormat.Format(borderWidth)));
                         borderColor._toPdfString(ref oWriter, true);
                         // The underline sits half a width above the bottom, so the lower edge of
                         // the stroke lies on y = 0 instead of being cut off.
-                        GraphicsElement._moveTo(oWriter, rect.X, borderWidth * 0.5f);
-                        GraphicsElement._appendLine(oWriter, rect.X + rect.Width, borderWidth * 0.5f);
-                        GraphicsElement._endPath(oWriter, GraphicsMode.stroke, false);
+                        GraphicsElement.à17(oWriter, rect.X, borderWidth * 0.5f);
+                        GraphicsElement.à18(oWriter, rect.X + rect.Width, borderWidth * 0.5f);
+                        GraphicsElement.à393(oWriter, GraphicsMode.stroke, false);
                     }
                     else
                     {
@@ -821,14 +821,14 @@ namespace solroRio.PDFWriter.Form
                             // still shows as dashed.
                             GraphicsElement._setDash(ref oWriter, (arrDashArray == null) ? new int[] { 3 } : arrDashArray);
                         }
-                        oWriter._AppendText(string.Format("{0} w", PdfNumberFormat.Format(borderWidth)));
+                        oWriter.WriteLine(string.Format("{0} w", PdfNumberFormat.Format(borderWidth)));
                         float fltBWidth = borderWidth * 0.5f;
                         borderColor._toPdfString(ref oWriter, true);
                         // The stroke is centred half a width inside each edge, so the full line
                         // width stays within the field box. Example: width 2 on 100x20 strokes a
                         // 98x18 frame that starts 1 unit in.
-                        GraphicsElement._appendRectangle((WriterHelper)oWriter, fltBWidth, ownerRect.Height - fltBWidth, ownerRect.Width - borderWidth, ownerRect.Height - borderWidth);
-                        GraphicsElement._endPath(oWriter, GraphicsMode.stroke, false);
+                        GraphicsElement.à273(oWriter, fltBWidth, ownerRect.Height - fltBWidth, ownerRect.Width - borderWidth, ownerRect.Height - borderWidth);
+                        GraphicsElement.à393(oWriter, GraphicsMode.stroke, false);
                         if (border == FieldBorderStyle.Beveled)
                         {
                             // Beveled uses a white highlight on the top-left and, on the
@@ -850,7 +850,7 @@ namespace solroRio.PDFWriter.Form
                     }
                 }
             }
-            oWriter._SetString("Q");
+            oWriter.WriteLine("Q");
         }
 
         /// <summary>
@@ -859,27 +859,27 @@ namespace solroRio.PDFWriter.Form
         /// second covers the bottom and right sides in the third colour. Example: width 1 on a
         /// 100x20 box gives an outer frame of 1..99 by 1..19 and an inner frame of 2..98 by 2..18.
         /// </summary>
-        private static void _draw3DEffect(ref ContentStreamWriter oWriter, RectangleF rect, float fltBorderWidth, PDFColor secondaryClr, PDFColor thirdClr)
+        private static void _draw3DEffect(ref à14 oWriter, RectangleF rect, float fltBorderWidth, PDFColor secondaryClr, PDFColor thirdClr)
         {
             secondaryClr._toPdfString(ref oWriter, false);
-            GraphicsElement._moveTo(oWriter, fltBorderWidth, fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth, rect.Height - fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth, rect.Height - fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth * 2, fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth, fltBorderWidth);
-            GraphicsElement._endPath(oWriter, GraphicsMode.fill, true);
+            GraphicsElement.à17(oWriter, fltBorderWidth, fltBorderWidth);
+            GraphicsElement.à18(oWriter, fltBorderWidth, rect.Height - fltBorderWidth);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth, rect.Height - fltBorderWidth);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, fltBorderWidth * 2, fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, fltBorderWidth, fltBorderWidth);
+            GraphicsElement.à393(oWriter, GraphicsMode.fill, true);
 
             thirdClr._toPdfString(ref oWriter, false);
-            GraphicsElement._moveTo(oWriter, fltBorderWidth, fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth, fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth, rect.Height - fltBorderWidth);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, rect.Width - fltBorderWidth * 2, fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth * 2, fltBorderWidth * 2);
-            GraphicsElement._appendLine(oWriter, fltBorderWidth, fltBorderWidth);
-            GraphicsElement._endPath(oWriter, GraphicsMode.fill, true);
+            GraphicsElement.à17(oWriter, fltBorderWidth, fltBorderWidth);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth, fltBorderWidth);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth, rect.Height - fltBorderWidth);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth * 2, rect.Height - fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, rect.Width - fltBorderWidth * 2, fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, fltBorderWidth * 2, fltBorderWidth * 2);
+            GraphicsElement.à18(oWriter, fltBorderWidth, fltBorderWidth);
+            GraphicsElement.à393(oWriter, GraphicsMode.fill, true);
         }
 
         private static RectangleF _getRotatedRect(RectangleF rect)
@@ -897,24 +897,24 @@ namespace solroRio.PDFWriter.Form
         /// a 20x100 box and "0 1 -1 0 100 0 cm", which sends (x, y) to (100 - y, x), so x 0..20 and
         /// y 0..100 land in 0..100 by 0..20.
         /// </summary>
-        internal static RectangleF ApplyRotation(ref ContentStreamWriter oWriter, PageRotate nRotation, RectangleF rect)
+        internal static RectangleF ApplyRotation(ref à14 oWriter, PageRotate nRotation, RectangleF rect)
         {
             switch (nRotation)
             {
                 case PageRotate.Angle90:
                     rect = _getRotatedRect(rect);
-                    oWriter._AppendText(string.Format("0 1 -1 0 {0} 0 cm", PdfNumberFormat.Format(rect.Height, false)));
+                    oWriter.WriteLine(string.Format("0 1 -1 0 {0} 0 cm", PdfNumberFormat.Format(rect.Height, false)));
                     break;
                 case PageRotate.Angle180:
                     // A half turn keeps the size and moves the origin to the opposite corner: (x,
                     // y) becomes (W - x, H - y).
-                    oWriter._AppendText(string.Format("-1 0 0 -1 {0} {1} cm", PdfNumberFormat.Format(rect.Width, false), PdfNumberFormat.Format(rect.Height, false)));
+                    oWriter.WriteLine(string.Format("-1 0 0 -1 {0} {1} cm", PdfNumberFormat.Format(rect.Width, false), PdfNumberFormat.Format(rect.Height, false)));
                     break;
                 case PageRotate.Angle270:
                     rect = _getRotatedRect(rect);
                     // The translation is rect.Width, which after the swap is the original height:
                     // for 100x20 this is "0 -1 1 0 0 20 cm", sending (x, y) to (y, 20 - x).
-                    oWriter._AppendText(string.Format("0 -1 1 0 0 {0} cm", PdfNumberFormat.Format(rect.Width, false)));
+                    oWriter.WriteLine(string.Format("0 -1 1 0 0 {0} cm", PdfNumberFormat.Format(rect.Width, false)));
                     break;
                 case PageRotate.Angle0:
                     break;
@@ -922,7 +922,7 @@ namespace solroRio.PDFWriter.Form
             return rect;
         }
 
-        internal static ContentStreamWriter BuildTextAppearance(PdfField field, string szValue, bool bPassword, bool bComb, bool bHideToolTip)
+        internal static à14 BuildTextAppearance(PdfField field, string szValue, bool bPassword, bool bComb, bool bHideToolTip)
         {
             field.EnsurePadding();
             RectangleF fieldRect = field.Bounds;
@@ -932,7 +932,7 @@ namespace solroRio.PDFWriter.Form
             // A value made only of whitespace is treated as empty.
             szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
-            ContentStreamWriter oWriter = new ContentStreamWriter();
+            à14 oWriter = new à14();
             // The rotation matrix has to be written before anything else so that the background,
             // border, clip and text all end up in the rotated space. From here on fieldRect holds
             // the rotated size.
@@ -940,14 +940,14 @@ namespace solroRio.PDFWriter.Form
             DrawBackgroundAndBorder(ref oWriter, field, fieldRect);
             // /Tx BMC marks the variable-text part of the stream. It must be closed by the EMC
             // after Q.
-            oWriter._SetString("/Tx BMC ");
-            oWriter._SetString("q ");
+            oWriter.WriteLine("/Tx BMC ");
+            oWriter.WriteLine("q ");
             // Clips to the field box so text that is too long cannot paint outside the field.
-            oWriter._SetString(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-            oWriter._SetString(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+            oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
+            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
             if (field.CharSpace > 0)
-                oWriter._SetString(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
-            oWriter._SetString(color._toPdfStringVa(false));
+                oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
+            oWriter.WriteLine(color.GetColorOperator(false));
             bool bRtlText = (field.rightToLeft) || GraphicsElement._isRTL(szValue);
             float fltXTm = field.Pad;
             // This is the first baseline. The text is top-aligned, with one ascent and the pad
@@ -969,7 +969,7 @@ namespace solroRio.PDFWriter.Form
             }
             else
             {
-                oWriter._SetString("BT");
+                oWriter.WriteLine("BT");
                 if (bHideToolTip && !bComb)
                 {
                     if (fieldRect.Height > fltFontSize)
@@ -1005,7 +1005,7 @@ namespace solroRio.PDFWriter.Form
                         if (bPassword)
                             szPartialValue = new string('*', szPart.Length);
                         else if (bRtlText)
-                            szPartialValue = GraphicsElement._reverseRtl(ref szPartialValue);
+                            szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                         if (Font != null)
                             szPartialValue = Font.GetPdfPrintString(szPartialValue);
@@ -1039,18 +1039,18 @@ namespace solroRio.PDFWriter.Form
 
                     // Tm sets an absolute position for each line, so errors do not build up from
                     // one line to the next.
-                    oWriter._SetString(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
-                    oWriter._SetString(string.Format("{0} Tj", szPartialValue));
+                    oWriter.WriteLine(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
+                    oWriter.WriteLine(string.Format("{0} Tj", szPartialValue));
                 }
-                oWriter._SetString("ET");
+                oWriter.WriteLine("ET");
             }
-            oWriter._SetString("Q");
-            oWriter._SetString("EMC");
-            oWriter._AppendStreamEOL();
+            oWriter.WriteLine("Q");
+            oWriter.WriteLine("EMC");
+            oWriter.WriteLine();
             return oWriter;
         }
 
-        internal static ContentStreamWriter BuildIconTextAppearance(PdfField field, string szValue, bool bPassword, bool bComb, bool bHideToolTip)
+        internal static à14 BuildIconTextAppearance(PdfField field, string szValue, bool bPassword, bool bComb, bool bHideToolTip)
         {
             field.EnsurePadding();
             RectangleF fieldRect = field.Bounds;
@@ -1059,7 +1059,7 @@ namespace solroRio.PDFWriter.Form
             PDFColor color = field.Forecolor;
             szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
-            ContentStreamWriter oWriter = new ContentStreamWriter();
+            à14 oWriter = new à14();
             fieldRect = ApplyRotation(ref oWriter, field.m_oRotation, fieldRect);
             DrawBackgroundAndBorder(ref oWriter, field, fieldRect);
 
@@ -1112,13 +1112,13 @@ namespace solroRio.PDFWriter.Form
             // there is no text.
             if (iconLayout != IconTextLayout.IconOnly && !Helper.IsNullOrWhiteSpace(szValue))
             {
-                oWriter._SetString("/Tx BMC ");
-                oWriter._SetString("q ");
-                oWriter._SetString(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-                oWriter._SetString(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+                oWriter.WriteLine("/Tx BMC ");
+                oWriter.WriteLine("q ");
+                oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
+                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
                 if (field.CharSpace > 0)
-                    oWriter._SetString(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
-                oWriter._SetString(color._toPdfStringVa(false));
+                    oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
+                oWriter.WriteLine(color.GetColorOperator(false));
                 bool bRtlText = (field.rightToLeft) || GraphicsElement._isRTL(szValue);
                 float fltXTm = field.Pad;
                 // The baseline is measured from the top of the text area. The pad is added only
@@ -1139,7 +1139,7 @@ namespace solroRio.PDFWriter.Form
                 }
                 else
                 {
-                    oWriter._SetString("BT");
+                    oWriter.WriteLine("BT");
 
                     string szPartialValue, szPart;
                     for (int i = 0; i < arrValues.Length; i++)
@@ -1156,7 +1156,7 @@ namespace solroRio.PDFWriter.Form
                             if (bPassword)
                                 szPartialValue = new string('*', szPart.Length);
                             else if (bRtlText)
-                                szPartialValue = GraphicsElement._reverseRtl(ref szPartialValue);
+                                szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                             if (Font != null)
                                 szPartialValue = Font.GetPdfPrintString(szPartialValue);
@@ -1184,21 +1184,21 @@ namespace solroRio.PDFWriter.Form
                         else
                             fltXTm = field.Pad;
 
-                        oWriter._SetString(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
-                        oWriter._SetString(string.Format("{0} Tj", szPartialValue));
+                        oWriter.WriteLine(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
+                        oWriter.WriteLine(string.Format("{0} Tj", szPartialValue));
                     }
-                    oWriter._SetString("ET");
+                    oWriter.WriteLine("ET");
                 }
 
-                oWriter._SetString("Q");
-                oWriter._SetString("EMC");
+                oWriter.WriteLine("Q");
+                oWriter.WriteLine("EMC");
             }
 
-            oWriter._AppendStreamEOL();
+            oWriter.WriteLine();
             return oWriter;
         }
 
-        internal static void DrawIcon(PDFImage icon, RectangleF iconRect, float fltHeight, float fltPad, ref ContentStreamWriter oWriter)
+        internal static void DrawIcon(PDFImage icon, RectangleF iconRect, float fltHeight, float fltPad, ref à14 oWriter)
         {
             // Scales the icon to fit inside its area less the pad on every side. Taking the
             // smaller ratio keeps the icon from overflowing either way.
@@ -1213,18 +1213,18 @@ namespace solroRio.PDFWriter.Form
             // bottom edge from the total height.
             float fltY = fltHeight - iconRect.Bottom + (iconRect.Height - icon.Height * fltRatioH) * 0.5f;
 
-            oWriter._SetString("q ");
-            oWriter._AppendText(string.Format("{0} 0 0 {1} {2} {3} cm ",
+            oWriter.WriteLine("q ");
+            oWriter.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ",
                 new object[] { PdfNumberFormat.Format(fltRatioW, false), 
                     PdfNumberFormat.Format(fltRatioH, false), 
                     PdfNumberFormat.Format(fltX, false), 
                     PdfNumberFormat.Format(fltY, false) }));
             // This name must match the XObject entry that WriteXObject adds to the resources.
-            oWriter._AppendText(string.Format("/{0} Do", IconResourceName));
-            oWriter._SetString("Q");
+            oWriter.WriteLine(string.Format("/{0} Do", IconResourceName));
+            oWriter.WriteLine("Q");
         }
 
-        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref ContentStreamWriter oAssocStream, ref WriterHelper oWriter)
+        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref à14 oAssocStream, ref WriterHelper oWriter)
         {
             // The file offset is recorded before "obj" is written, so the cross-reference entry
             // points to the start of the object.
@@ -1238,7 +1238,7 @@ namespace solroRio.PDFWriter.Form
             oWriter._SetString("/Matrix [1 0 0 1 0 0] ");
             // /Length must be the stored size. With encryption on, that is the encrypted length,
             // which can differ from the raw stream size.
-            int nStreamSize = (int)oAssocStream.EncryptionPosition;
+            int nStreamSize = (int)oAssocStream.Length;
             if (encryption != null && encryption.encryptionEnabled)
                 nStreamSize = encryption.GetEncryptedLength(nStreamSize);
             if (oAssocStream.Compressed)
@@ -1251,7 +1251,7 @@ namespace solroRio.PDFWriter.Form
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.RefNum));
+                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.ObjectNumber));
             if (icon != null)
                 oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
             oWriter._SetString(">>");
@@ -1261,7 +1261,7 @@ namespace solroRio.PDFWriter.Form
                 PdfNumberFormat.Format(this.Bounds.Width, false),
                 PdfNumberFormat.Format(this.Bounds.Height, false)));
             oWriter._SetString(">>");
-            oAssocStream.EndStreamSet(oWriter, nRefNum, encryption);
+            oAssocStream.WriteStream(oWriter, nRefNum, encryption);
             oWriter._SetString("endobj");
         }
 
@@ -1281,7 +1281,7 @@ namespace solroRio.PDFWriter.Form
             // Encryption is keyed on this field's object number while the field's own strings are
             // written.
             if (encryption != null)
-                encryption.SetObjectIds(this.RefNum, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
 
             int nRefNum = this.document.AllocateObjectNumber();
             _generateContent();
@@ -1316,12 +1316,12 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal void CopyTo(PdfField field)
         {
-            field.m_bIsNew = this.m_bIsNew;
+            field.isNew = this.isNew;
             field.m_szTitle = this.m_szTitle;
             field.document = this.document;
             field.dictionary = this.dictionary;
             field.pendingOffset = this.pendingOffset;
-            field.RefNum = this.RefNum;
+            field.ObjectNumber = this.ObjectNumber;
             field.generation = this.generation;
             field.m_szDefaultValue = this.m_szDefaultValue;
             field.m_szToolTip = this.m_szToolTip;
@@ -1356,7 +1356,7 @@ namespace solroRio.PDFWriter.Form
 
         internal PdfEntryList GetKids()
         {
-            return PdfForm._createFields(GetDictionaryItem("Kids"), m_bIsNew, document);
+            return PdfForm._createFields(GetDictionaryItem("Kids"), isNew, document);
         }
 
         /// <summary>
@@ -1387,7 +1387,7 @@ namespace solroRio.PDFWriter.Form
 
             if (oFont[this.font.ResourceNum] == null)
             {
-                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.RefNum, 0));
+                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.ObjectNumber, 0));
                 oForm.IsModified = true;
                 if (oParentObj != null)
                     oParentObj.IsModified = true;
@@ -1417,7 +1417,7 @@ namespace solroRio.PDFWriter.Form
 
             szBuilder.Append(string.Format("/{0} {1} Tf ", this.font.ResourceNum, PdfNumberFormat.Format(this.fontSize, false)));
             szBuilder.Append("\r\n");
-            szBuilder.Append(this.Forecolor._toPdfStringVa(false));
+            szBuilder.Append(this.Forecolor.GetColorOperator(false));
 
             return szBuilder.ToString();
         }
@@ -1534,7 +1534,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal virtual void _generateField()
         {
-            if (!this.m_bIsNew)
+            if (!this.isNew)
             {
                 int nFlag = (int)this.flags;
                 if (nFlag > 0)
@@ -1611,43 +1611,43 @@ namespace solroRio.PDFWriter.Form
             if (this.TryGetInt(PdfKey.Ff, out nAlign))
             {
                 if ((nAlign & FlagComb) != 0)
-                    this.flags |= FormFlags.Comb;
+                    this.flags |= FieldFlags.Comb;
                 if ((nAlign & FlagCombo) != 0)
-                    this.flags |= FormFlags.Combo;
+                    this.flags |= FieldFlags.Combo;
                 if ((nAlign & FlagCommitOnSelectionChange) != 0)
-                    this.flags |= FormFlags.CommitOnSelChange;
+                    this.flags |= FieldFlags.CommitOnSelChange;
                 if ((nAlign & FlagDoNotScroll) != 0)
-                    this.flags |= FormFlags.DoNotScroll;
+                    this.flags |= FieldFlags.DoNotScroll;
                 if ((nAlign & FlagDoNotSpellCheck) != 0)
-                    this.flags |= FormFlags.DoNotSpellCheck;
+                    this.flags |= FieldFlags.DoNotSpellCheck;
                 if ((nAlign & FlagEdit) != 0)
-                    this.flags |= FormFlags.Editable;
+                    this.flags |= FieldFlags.Edit;
                 if ((nAlign & FlagFileSelect) != 0)
-                    this.flags |= FormFlags.FileSelect;
+                    this.flags |= FieldFlags.FileSelect;
                 if ((nAlign & FlagMultiline) != 0)
-                    this.flags |= FormFlags.Multiline;
+                    this.flags |= FieldFlags.Multiline;
                 if ((nAlign & FlagMultiSelect) != 0)
-                    this.flags |= FormFlags.MultiSelect;
+                    this.flags |= FieldFlags.MultiSelect;
                 if ((nAlign & FlagNoExport) != 0)
-                    this.flags |= FormFlags.NoExport;
+                    this.flags |= FieldFlags.NoExport;
                 if ((nAlign & FlagNoToggleToOff) != 0)
-                    this.flags |= FormFlags.NoToggleToOff;
+                    this.flags |= FieldFlags.NoToggleToOff;
                 if ((nAlign & FlagPassword) != 0)
-                    this.flags |= FormFlags.Password;
+                    this.flags |= FieldFlags.Password;
                 if ((nAlign & FlagPushbutton) != 0)
-                    this.flags |= FormFlags.PushButton;
+                    this.flags |= FieldFlags.PushButton;
                 if ((nAlign & FlagRadio) != 0)
-                    this.flags |= FormFlags.Radio;
+                    this.flags |= FieldFlags.Radio;
                 if ((nAlign & FlagRichText) != 0)
-                    this.flags |= FormFlags.RichText;
+                    this.flags |= FieldFlags.RichText;
                 if ((nAlign & FlagReadOnly) != 0)
-                    this.flags |= FormFlags.ReadOnly;
+                    this.flags |= FieldFlags.ReadOnly;
                 if ((nAlign & FlagRequired) != 0)
-                    this.flags |= FormFlags.Required;
+                    this.flags |= FieldFlags.Required;
                 if ((nAlign & FlagRadioInUnison) != 0)
-                    this.flags |= FormFlags.RichText;
+                    this.flags |= FieldFlags.RichText;
                 if ((nAlign & FlagSort) != 0)
-                    this.flags |= FormFlags.Sort;
+                    this.flags |= FieldFlags.Sort;
             }
 
             string szDA = GetString(PdfKey.DA, false);
@@ -2118,19 +2118,19 @@ namespace solroRio.PDFWriter.Form
         internal static PdfArray ToColorArray(PDFColor color)
         {
             PdfArray colorArray = new PdfArray();
-            if (color.ColorSpaceType == ColorSpaceKind.Gray)
+            if (color.Kind == ColorSpaceKind.Grayscale)
             {
                 Grayscale gray = (Grayscale)color;
                 colorArray.Add(new PdfNumber(gray.GrayLevel.ToString(Helper.InvariantCulture)));
             }
-            else if (color.ColorSpaceType == ColorSpaceKind.Rgb)
+            else if (color.Kind == ColorSpaceKind.RGB)
             {
                 RGBColor rgb = (RGBColor)color;
                 colorArray.Add(new PdfNumber(rgb.R.ToString(Helper.InvariantCulture)));
                 colorArray.Add(new PdfNumber(rgb.G.ToString(Helper.InvariantCulture)));
                 colorArray.Add(new PdfNumber(rgb.B.ToString(Helper.InvariantCulture)));
             }
-            else if (color.ColorSpaceType == ColorSpaceKind.Cmyk)
+            else if (color.Kind == ColorSpaceKind.CMYK)
             {
                 CMYKColor cmyk = (CMYKColor)color;
                 colorArray.Add(new PdfNumber(cmyk.C.ToString(Helper.InvariantCulture)));

@@ -107,14 +107,14 @@ namespace solroRio.PDFWriter.Form
 		{
 			base.initFrmDoc(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;
 
 			base.initFromDoc(doc);
 			document.ReserveObjectNumbers(1);
 		}
 
-		internal override void onBeforeSave(ref GraphicsState gs, ref GraphicsBuffer buffer)
+		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
 			if (Sorted)
 				Array.Sort(Items, System.Collections.Comparer.Default);
@@ -130,81 +130,81 @@ namespace solroRio.PDFWriter.Form
 			gs.renderFormFld(this, true, true);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
 			int i;
-			int bref = ObjectIndex + 1;
+			int bref = ObjectNumber + 1;
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
 
-			f.write("/FT /Ch");
-			f.writeD("/T ");
-			PdfString.toString(ref f, this.Name, encryption);
+			f.WriteLine("/FT /Ch");
+			f.Write("/T ");
+			PdfString.WriteString(ref f, this.Name, encryption);
 
 			if (_selItems != null && _selItems.Length > 1)
 			{
 				int[] indices;
 				this.setVMultipleSel(_selItems, out indices);
 
-				f.writeD("/V [ ");
+				f.Write("/V [ ");
 				var n = _selItems.Length;
 				for (i = 0; i < n; i++)
-					PdfString.toString(ref f, _selItems[i], encryption, false);
-				f.write("]");
+					PdfString.WriteString(ref f, _selItems[i], encryption, false);
+				f.WriteLine("]");
 				if (indices != null && indices.Length > 0)
 				{
-					f.writeD("/I [ ");
+					f.Write("/I [ ");
 					n = indices.Length;
 					for (i = 0; i < n; i++)
-						f.writeD(string.Format("{0} ", indices[i]));
-					f.write("]");
+						f.Write(string.Format("{0} ", indices[i]));
+					f.WriteLine("]");
 				}
 			}
 			else
 			{
-				f.writeD("/V "); PdfString.toString(ref f, this.Value, encryption);
+				f.Write("/V "); PdfString.WriteString(ref f, this.Value, encryption);
 			}
-			f.writeD("/DV "); PdfString.toString(ref f, this.DefaultValue, encryption);
+			f.Write("/DV "); PdfString.WriteString(ref f, this.DefaultValue, encryption);
 
 			// Options
 			i = Items.Length;
 			// If any of the items to be displayed in a choice field are applicable text strings, 
 			// the Opt array shall be present.
-			f.writeD("/Opt [ ");
+			f.Write("/Opt [ ");
 			for (var j = 0; j < i; j++)
-				PdfString.toString(ref f, Items[j], encryption, false);
-			f.write("]");
+				PdfString.WriteString(ref f, Items[j], encryption, false);
+			f.WriteLine("]");
 
-			f.write(string.Format("/Ff {0} ", NumberFormatter.floatToArtifexString((int)this.Flag, false)));
+			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)this.Flag, false)));
 
 			// Tool tip
-			f.writeD("/TU ");
-			PdfString.toString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
+			f.Write("/TU ");
+			PdfString.WriteString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
 
-			f.writeD("/DA ");
-			PdfString.toString(ref f, m_da, encryption);
+			f.Write("/DA ");
+			PdfString.WriteString(ref f, m_da, encryption);
 
 			// Widget annotation
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
 			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+			f.WriteLine(string.Format("/Rect {0}",
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			// See 12.5.2: Annotation Dictionaries     (P. 391)
-			f.write(string.Format("/AP << /N {0} 0 R >>", bref));
+			f.WriteLine(string.Format("/AP << /N {0} 0 R >>", bref));
 
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write("/F 4");		// Need to specify interger
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine("/F 4");		// Need to specify interger
 
 			base.writeParent(ref f, null);
 			base.saveAdditionalActions(ref f, null);
@@ -212,33 +212,33 @@ namespace solroRio.PDFWriter.Form
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
 			writeAPStream(bref, encryption, ref f);
 			writeParent(ref f);
 		}
 
-		string formatDA(ref GraphicsState gs)
+		string formatDA(ref à88 gs)
 		{
 			var s = new StringBuilder();
 			this.m_font = GraphicsElement.SelectFont(m_font, m_fontsize, ref gs, ref s);
 
 			s.Append("\r\n");
-			s.Append(Forecolor.getPDFStroke(false));
+			s.Append(Forecolor.GetColorOperator(false));
 			return s.ToString();
 		}
 
-		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfFormatter frm)
+		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfStreamWriter frm)
 		{
-			GraphicsBuffer ge = composeGraphicsContents(this);
+			à14 ge = composeGraphicsContents(this);
 
 			writeAPStream(apN, encryption, ref ge, ref frm);
 		}
 
-		static GraphicsBuffer composeGraphicsContents(PdfListBox fld)
+		static à14 composeGraphicsContents(PdfListBox fld)
 		{
 			fld.normalize();
 			RectangleF bounds = fld.Bounds;
@@ -251,7 +251,7 @@ namespace solroRio.PDFWriter.Form
 			string[] items_tip = fld.ItemsTip;
 			string[] selItems = fld.SelectedItems;
 
-			GraphicsBuffer ge = new GraphicsBuffer();
+			à14 ge = new à14();
 			bounds = PdfField.SetAppearanceRotation(ref ge, fld.Rotation, bounds);
 
 			// Border / Background first
@@ -284,7 +284,7 @@ namespace solroRio.PDFWriter.Form
 					selectionActive = false;
 			}
 
-			foreColor = tcolor.getPDFStroke(false);
+			foreColor = tcolor.GetColorOperator(false);
 
 			var hasUnicode = fld.HasUTF8;
 			if (!hasUnicode)
@@ -306,10 +306,10 @@ namespace solroRio.PDFWriter.Form
 						{
 							// Selected
 							sbBg.Append(string.Format("{0} {1} {2} {3} re f\r\n",
-										NumberFormatter.floatToArtifexString(2),
-										NumberFormatter.floatToArtifexString((ypos - incr), false),
-										NumberFormatter.floatToArtifexString((bounds.Width - 4), false),
-										NumberFormatter.floatToArtifexString(incr, false)));
+										PdfNumberFormat.Format(2),
+										PdfNumberFormat.Format((ypos - incr), false),
+										PdfNumberFormat.Format((bounds.Width - 4), false),
+										PdfNumberFormat.Format(incr, false)));
 							hiLit = true;       // Highlighted selected
 							hasTextSel = true;
 							break;
@@ -336,7 +336,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					sb.Append(string.Format("/{0} {1} Tf \r\n",
-						font.internalName, NumberFormatter.floatToArtifexString(fsize, false)));
+						font.internalName, PdfNumberFormat.Format(fsize, false)));
 
 					if (fld.CharSpace > 0)
 						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
@@ -381,26 +381,26 @@ namespace solroRio.PDFWriter.Form
 				}
 			}
 
-			ge.Append("/Tx BMC ");
-			ge.Append("q ");
+			ge.WriteLine("/Tx BMC ");
+			ge.WriteLine("q ");
 
 			// Clip
-			ge.Append(
+			ge.WriteLine(
 				string.Format("0 {0} {1} {2} re W n ",
 					fld.Pad,
-					NumberFormatter.floatToArtifexString(bounds.Width, false),
-					NumberFormatter.floatToArtifexString(bounds.Height, false)));
+					PdfNumberFormat.Format(bounds.Width, false),
+					PdfNumberFormat.Format(bounds.Height, false)));
 
 			if (sbBg.Length > 0)
-				ge.Append(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
+				ge.WriteLine(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
 
 			if (sb.Length > 0)
-				ge.AppendRaw(sb.ToString());
+				ge.Write(sb.ToString());
 
-			ge.Append("Q");
-			ge.Append("EMC");
+			ge.WriteLine("Q");
+			ge.WriteLine("EMC");
 
-			ge.lockBuffer();
+			ge.Compress();
 
 			return ge;
 		}
@@ -426,7 +426,7 @@ namespace solroRio.PDFWriter.Form
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		public override void Close(ref PdfStreamWriter frm)
 		{
 			if (loaded && !m_acroFormModified)
 				return;
@@ -436,7 +436,7 @@ namespace solroRio.PDFWriter.Form
 
 			PdfEncryption encryption = document.encryption;
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
 			int apRef = document.AllocateObjectNumber();
 			refreshDictionary();

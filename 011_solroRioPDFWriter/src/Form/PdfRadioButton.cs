@@ -168,7 +168,7 @@ namespace solroRio.PDFWriter.Form
 		{
 			this.initFrmDoc(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;					// Only called once
 
 			base.initFromDoc(doc);
@@ -178,7 +178,7 @@ namespace solroRio.PDFWriter.Form
 		internal override void refreshDictionary()
 		{ }
 
-		internal override void onBeforeSave(ref GraphicsState gs, ref GraphicsBuffer buffer)
+		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
 			if (gs.Doc.isIncremental)
 				this.generateFormFldApProps(ref gs, "RadioButton");
@@ -186,81 +186,81 @@ namespace solroRio.PDFWriter.Form
 			gs.renderFormFld(this, false, true);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
-			int apRef = ObjectIndex + 1;
+			int apRef = ObjectNumber + 1;
 			// This is the start of the object.  We are also creating object contents
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
 			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
 
 			if (isOn == true)
-				f.write(string.Format("/AS /{0} ", Name));
+				f.WriteLine(string.Format("/AS /{0} ", Name));
 			else
-				f.write("/AS /Off");
+				f.WriteLine("/AS /Off");
 
 			// The first 3 items in border array represents...
 			//hcr // The Horizontal corner raidus, vcr - Vertical corner raidus
-			f.write("/Border [0 0 0]");
+			f.WriteLine("/Border [0 0 0]");
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+			f.WriteLine(string.Format("/Rect {0}",
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
-			f.write(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
+			f.WriteLine(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
 			this.writeParent(ref f, encryption);
 
-			f.write(string.Format("/Parent {0} 0 R", _group.ObjectIndex));
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write(string.Format("/F {0} ", NumberFormatter.floatToArtifexString(AnnotFlag)));
+			f.WriteLine(string.Format("/Parent {0} 0 R", _group.ObjectNumber));
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(AnnotFlag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
 			this.writeAPStream(apRef, encryption, ref f);
 			writeParent(ref f);
 		}
 
-		private GraphicsBuffer createRadioButtonElement(bool isChecked)
+		private à14 createRadioButtonElement(bool isChecked)
 		{
 
-			GraphicsBuffer ge = new GraphicsBuffer();
+			à14 ge = new à14();
 			float borderWidth = (BorderWidth > 0 ? BorderWidth : 1) * 0.75f;
 
 			float x = 0.0f;
 			float y = 0.0f;
 			float min = this.Bounds.Width / 2 - borderWidth;
 
-			ge.Append("q ");
+			ge.WriteLine("q ");
 
 			// Clipping path...
-			ge.Append(
+			ge.WriteLine(
 				string.Format("0 0 {0} {1} re W n ",
-					NumberFormatter.floatToArtifexString(Bounds.Width, false),
-					NumberFormatter.floatToArtifexString(Bounds.Height, false)));
+					PdfNumberFormat.Format(Bounds.Width, false),
+					PdfNumberFormat.Format(Bounds.Height, false)));
 
 			// The X and Y of the center of the appearance...
 			x = Bounds.Width / 2;
 			y = Bounds.Height / 2;
 
 			// Add the radio glyph...
-			ge.Append(this.BorderColor.getPDFStroke(true));
-			ge.Append("0.50 w");
+			ge.WriteLine(this.BorderColor.GetColorOperator(true));
+			ge.WriteLine("0.50 w");
 
 			// Border...
 			GraphicsElement.Ellipse(ref ge, x, y, min, min, GraphicsMode.stroke);
@@ -273,22 +273,22 @@ namespace solroRio.PDFWriter.Form
 				y = Bounds.Height / 2;
 				min = min - 2;
 
-				ge.Append("");
-				ge.Append("");
+				ge.WriteLine("");
+				ge.WriteLine("");
 
-				ge.Append("0.50 w");
+				ge.WriteLine("0.50 w");
 				GraphicsElement.Ellipse(ref ge, x, y, min, min, GraphicsMode.fill);
 			}
 
-			ge.Append("Q");
-			ge.lockBuffer();
+			ge.WriteLine("Q");
+			ge.Compress();
 
 			return ge;
 
 		}
-		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfFormatter f)
+		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfStreamWriter f)
 		{
-			GraphicsBuffer ge = createRadioButtonElement(true);
+			à14 ge = createRadioButtonElement(true);
 
 			writeAPStream(apRef, encryption, ref ge, ref f);
 
@@ -304,7 +304,7 @@ namespace solroRio.PDFWriter.Form
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		public override void Close(ref PdfStreamWriter frm)
 		{
 			updateProperties();
 		}

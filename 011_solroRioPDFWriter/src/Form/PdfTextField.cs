@@ -126,14 +126,14 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & TextFieldFlags.TX_Multiline) != 0;
+                return (_fieldFlag & FieldFlags.Multiline) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= TextFieldFlags.TX_Multiline;
+                    _fieldFlag |= FieldFlags.Multiline;
                 else
-                    _fieldFlag &= ~TextFieldFlags.TX_Multiline;
+                    _fieldFlag &= ~FieldFlags.Multiline;
 
                 // The modified flag is only raised for fields that are not loaded.
                 if (_IsLoaded == false)
@@ -148,14 +148,14 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & TextFieldFlags.TX_Password) != 0;
+                return (_fieldFlag & FieldFlags.Password) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= TextFieldFlags.TX_Password;
+                    _fieldFlag |= FieldFlags.Password;
                 else
-                    _fieldFlag &= ~TextFieldFlags.TX_Password;
+                    _fieldFlag &= ~FieldFlags.Password;
                 if (_IsLoaded == false)
                     IsModified = true;
             }
@@ -189,7 +189,7 @@ namespace solroRio.PDFWriter.Form
             if (_font != null && !Helper.IsNullOrTrimEmpty(_conversionString))
             {
                 if (_IsDecompress)
-                    _conversionString = GraphicsElement.GetConversionString(ref _conversionString);
+                    _conversionString = GraphicsElement.à120(ref _conversionString);
 
                 _font.PrepareString(_conversionString);
 
@@ -199,7 +199,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal override void WriteContent(ref PdfObjectBuilder writer, ref PrimitiveWriter resourceWriter)
+        internal override void à55(ref à88 writer, ref à14 resourceWriter)
         {
             // The /DA string must be ready before PrepareState and AddFormField run, because
             // Serialize writes it.
@@ -222,7 +222,7 @@ namespace solroRio.PDFWriter.Form
         /// Writes the field and widget dictionary, then its appearance XObject, then the form
         /// XObject. The appearance object number is fixed at _OID + 1.
         /// </summary>
-        public override void Serialize(ref PdfOutputWriter srcWriter)
+        public override void Write(ref PdfStreamWriter srcWriter)
         {
             PdfDictionary appearanceStatesDict = null;
             if (appearanceStates != null)
@@ -242,19 +242,19 @@ namespace solroRio.PDFWriter.Form
             }
             // The byte offset is recorded before "obj" is written, so the cross-reference points
             // at this object.
-            document.CacheObject(_OID, (int)srcWriter._CachedTotalBytes);
+            document.SetObjectOffset(_OID, (int)srcWriter.Position);
             srcWriter.WriteLine(string.Format("{0} 0 obj", _OID));//1 0 obj
             srcWriter.WriteLine("<<");//--<<
             srcWriter.WriteLine("/FT /Tx");//----/FT /Tx
             srcWriter.Write("/T ");//----/T 
-            PdfString.SerializePdfString(ref srcWriter, base.Name, encryption);
+            PdfString.WriteString(ref srcWriter, base.Name, encryption);
             srcWriter.Write("/V ");//----/V 
-            PdfString.SerializePdfString(ref srcWriter, Value, encryption);
-            srcWriter.WriteLine(string.Format("/Ff {0} ", FormatHelper.ToString((int)_fieldFlag)));//----/Ff 
+            PdfString.WriteString(ref srcWriter, Value, encryption);
+            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)_fieldFlag)));//----/Ff 
             srcWriter.Write("/TU ");//----/TU 
-            PdfString.SerializePdfString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
+            PdfString.WriteString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
             srcWriter.Write("/DA ");//----/DA 
-            PdfString.SerializePdfString(ref srcWriter, _AppearanceFont, encryption);
+            PdfString.WriteString(ref srcWriter, _AppearanceFont, encryption);
             // Only the m_maxLength field is written here. A limit added to the dictionary through
             // the MaxLength setter does not show up in this value.
             if (m_maxLength != 0)
@@ -287,9 +287,9 @@ namespace solroRio.PDFWriter.Form
             // Page coordinates have y pointing down and PDF has y pointing up. For example, a page
             // 800 high with Y=100 and Height=20 gives the rectangle from y 680 to 700.
             float y = OwnerPage.InvertY(this.Bounds.Y);
-            srcWriter.WriteLine(string.Format("/Rect {0}", FormatHelper.GetTlbrString(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
+            srcWriter.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
             srcWriter.WriteLine(string.Format("/P {0} 0 R", OwnerPage._OID));//----/P
-            srcWriter.WriteLine(string.Format("/F {0} ", FormatHelper.ToString(_annotFlags)));//----/F
+            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(_annotFlags)));//----/F
             InternalSerializeEx(ref srcWriter, encryption);
             SerializeAnnotationBase(ref srcWriter, encryption);
 
@@ -306,11 +306,11 @@ namespace solroRio.PDFWriter.Form
             SerializeFormXObject(ref srcWriter);
         }
 
-        internal override void CreateAndSerializeFormFormXObject(int formFormXObjectOID, PdfEncryption encryption, ref PdfOutputWriter writer)
+        internal override void CreateAndSerializeFormFormXObject(int formFormXObjectOID, PdfEncryption encryption, ref PdfStreamWriter writer)
         {
             // The appearance uses the converted string prepared in PrepareState, and applies the
             // password and multiline flags.
-            PrimitiveWriter asFormXObjectWriter = PdfField.GetFormXObjectPrimitiveWriterOfAppearanceState(this, this._conversionString, Password, MultiLine, true);
+            à14 asFormXObjectWriter = PdfField.GetFormXObjectPrimitiveWriterOfAppearanceState(this, this._conversionString, Password, MultiLine, true);
             this.SerializeFormFormXObjectFinal(formFormXObjectOID, encryption, ref asFormXObjectWriter, ref writer);
         }
 
