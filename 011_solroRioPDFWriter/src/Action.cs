@@ -6,15 +6,14 @@ namespace solroRio.PDFWriter
 	{
 		internal Action(DocumentBase Document)
 		{
-			this.doc = Document;
-			this.IsAction = true;
+			this.document = Document;
 		}
 
 		public override void Write(ref PdfStreamWriter PDFStream)
 		{
 			// Record the offset before writing, so the cross-reference entry points at the
 			// object's first byte.
-			this.doc.SetObjectOffset(this.ObjectNumber, (int)PDFStream.Position);
+			this.document.SetObjectOffset(this.ObjectNumber, (int)PDFStream.Position);
 			PDFStream.WriteLine(string.Format("{0} 0 obj", (object) this.ObjectNumber));
 			PDFStream.WriteLine("<<");
 			PDFStream.WriteLine("/Type /Action ");
@@ -25,18 +24,18 @@ namespace solroRio.PDFWriter
 			// A closed object stays unchanged.
 			if (this.IsClosed)
 				return;
-			this.onClosePending = true;
+			this.closed = true;
 		}
 
 		public override bool IsModified
 		{
 			get
 			{
-				return this.isModified;
+				return this.modified;
 			}
 			set
 			{
-				this.isModified = value;
+				this.modified = value;
 			}
 		}
     }

@@ -84,7 +84,7 @@ namespace solroRio.PDFWriter
             get { return ContentText; }
             set
             {
-                if (Helper.IsNullOrEmptyString(value))
+                if (string.IsNullOrEmpty(value))
                     value = string.Empty;
                 ContentText = value;
             }
@@ -98,7 +98,7 @@ namespace solroRio.PDFWriter
             get { return TitleText; }
             set
             {
-                if (Helper.IsNullOrEmptyString(value))
+                if (string.IsNullOrEmpty(value))
                     value = string.Empty;
                 TitleText = value;
             }
@@ -141,6 +141,54 @@ namespace solroRio.PDFWriter
         {
             get { return this.subject; }
             set { this.subject = value; }
+        }
+        /// <summary>
+        /// The constant opacity of the annotation (/CA), from 0 to 1.
+        /// </summary>
+        public float Opacity
+        {
+            get { return this.opacity; }
+            set { this.opacity = value; }
+        }
+        /// <summary>
+        /// The blend mode the annotation is meant to be drawn with.
+        /// </summary>
+        public BlendModes BlendModes
+        {
+            get { return this.blendMode; }
+            set { this.blendMode = value; }
+        }
+        /// <summary>
+        /// Gets or sets a value indicating whether this annotation is hidden (/F Hidden flag).
+        /// </summary>
+        public bool IsHidden
+        {
+            get { return (this.Flag & PdfAnnotBase.b) == PdfAnnotBase.b; }
+            set
+            {
+                if (value)
+                    this.Flag = this.Flag | PdfAnnotBase.b;
+                else
+                    this.Flag = this.Flag & ~(PdfAnnotBase.b);
+                if (!IsUsedDefaultAppreance)
+                    IsModified = true;
+            }
+        }
+        /// <summary>
+        /// Gets or sets a value indicating whether this annotation is printed (/F Print flag).
+        /// </summary>
+        public bool IsPrint
+        {
+            get { return (this.Flag & PdfAnnotBase.c) == PdfAnnotBase.c; }
+            set
+            {
+                if (value)
+                    this.Flag = this.Flag | PdfAnnotBase.c;
+                else
+                    this.Flag = this.Flag & ~(PdfAnnotBase.c);
+                if (!IsUsedDefaultAppreance)
+                    IsModified = true;
+            }
         }
         /// <summary>
         /// Gets or sets a value indicating whether this annotion is invisible.
@@ -363,10 +411,10 @@ namespace solroRio.PDFWriter
 
 
         /// <summary>
-        /// Clone copies field values shallowly, so the dash array and the color are shared with the
+        /// CopyTo copies field values shallowly, so the dash array and the color are shared with the
         /// copy, not duplicated.
         /// </summary>
-        internal virtual PdfAnnot Clone(PdfAnnot input)
+        internal virtual PdfAnnot CopyTo(PdfAnnot input)
         {
             input.ContentText = this.ContentText;
             input.TitleText = this.TitleText;
@@ -390,7 +438,7 @@ namespace solroRio.PDFWriter
             return input;
         }
 
-        internal override void SaveAsPDFObject(DocumentBase document)
+        internal override void Register(DocumentBase document)
         {
             this.SetDocument(document);
 
@@ -414,10 +462,10 @@ namespace solroRio.PDFWriter
         /// <param name="stream">The stream.</param>
         internal override void à55(ref à88 pi, ref à14 stream)
         {
-            this.document = pi.Document;
+            this.document = pi.à596;
             // RectPadding holds the page height, which ToPdfRect uses to flip the top-down bound
             // into PDF's bottom-up coordinates.
-            this.RectPadding = pi.PageHeight(0f);
+            this.RectPadding = pi.à489(0f);
             pi.AddAnnot(this);
         }
         /// <summary>
@@ -481,19 +529,19 @@ namespace solroRio.PDFWriter
                 Write(ref writer);
             }
 
-            IsClosed = true;
+            this.closed = true;
         }
 
         internal virtual void WriteEntries(ref PdfStreamWriter writer, ref PdfEncryption encryption)
         {
             writer.WriteLine(string.Format("/Rect {0}", this.BoundRect.ToPdfRect(this.RectPadding)));
             writer.WriteLine(string.Format("/C [{0}]", this.Color.ToColorComponents()));
-            if (!Helper.IsNullOrEmptyString(this.TitleText))
+            if (!string.IsNullOrEmpty(this.TitleText))
             {
                 writer.Write("/T ");
                 PdfString.WriteString(ref writer, this.TitleText, encryption);
             }
-            if (!Helper.IsNullOrEmptyString(this.ContentText))
+            if (!string.IsNullOrEmpty(this.ContentText))
             {
                 writer.Write("/Contents ");
                 PdfString.WriteString(ref writer, this.ContentText, encryption);

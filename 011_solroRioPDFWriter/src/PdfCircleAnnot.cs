@@ -21,8 +21,8 @@ namespace solroRio.PDFWriter
             Graphics.RGBColor color, bool open)
             : base(null, bound, color)
         {
-            this.Title = Helper.IsNullOrEmptyString(title) ? string.Empty : title;
-            this.Content = Helper.IsNullOrEmptyString(content) ? string.Empty : content;          
+            this.Title = string.IsNullOrEmpty(title) ? string.Empty : title;
+            this.Content = string.IsNullOrEmpty(content) ? string.Empty : content;          
             this.Open = open;
             this.Icon = AnnotIcon.Note;
         }
@@ -32,9 +32,9 @@ namespace solroRio.PDFWriter
         {
             // The page height is captured before the base call so that later coordinate flips use
             // this page.
-            this.pageHeight = pi.PageHeight(0f);
+            this.pageHeight = pi.à489(0f);
             base.à55(ref pi, ref stream);
-            if (pi.NeedPdfTaggedAnnots)
+            if (pi.à1216)
             {
                 // The structured flag is raised only while the struct element is being attached,
                 // and it is always reset to false afterwards.
@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter
                 // The element is added to the parent tree only once; a cacheIndex of -1 means it
                 // has not been registered yet.
                 if (this.StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = pi.Document.StructTreeRoot.AddToParentTree(this.StructElement); 
+                    this.cacheIndex = pi.à596.StructTreeRoot.AddToParentTree(this.StructElement); 
                 pi.structured = false;
             }
         }

@@ -34,8 +34,8 @@ namespace solroRio.PDFWriter
             calloutLineCap = LineEndStyles.None;
 
             Icon = AnnotIcon.Note;
-            Title = Helper.IsNullOrEmptyString(title) ? string.Empty : title;
-            Content = Helper.IsNullOrEmptyString(content) ? string.Empty : content;
+            Title = string.IsNullOrEmpty(title) ? string.Empty : title;
+            Content = string.IsNullOrEmpty(content) ? string.Empty : content;
             alignment = TextAlignment.Left;
             // The default font size is 9; BuildDefaultAppearance falls back to 10 only when the
             // size is zero or less.
@@ -104,9 +104,9 @@ namespace solroRio.PDFWriter
         /// </summary>
         /// <param name="input">The input.</param>
         /// <returns></returns>
-        internal override PdfAnnot Clone(PdfAnnot input)
+        internal override PdfAnnot CopyTo(PdfAnnot input)
         {
-            PdfFreeTextAnnot freeTextAnnot = (PdfFreeTextAnnot)base.Clone(input);
+            PdfFreeTextAnnot freeTextAnnot = (PdfFreeTextAnnot)base.CopyTo(input);
             freeTextAnnot.indent = this.indent;
             // The callout points array is shared with the clone, not copied.
             freeTextAnnot.calloutLines = this.calloutLines;
@@ -121,10 +121,10 @@ namespace solroRio.PDFWriter
         {
             // The page height is captured here because the callout Y values are flipped with it
             // when writing.
-            this.pageHeight = pi.PageHeight(0f);
+            this.pageHeight = pi.à489(0f);
 
             base.à55(ref pi, ref stream);
-            if (pi.NeedPdfTaggedAnnots)
+            if (pi.à1216)
             {
                 pi.structured = true;
                 if (this.StructElement == null)
@@ -141,7 +141,7 @@ namespace solroRio.PDFWriter
                 }
                 this.StructElement = pi.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = pi.Document.StructTreeRoot.AddToParentTree(this.StructElement); 
+                    this.cacheIndex = pi.à596.StructTreeRoot.AddToParentTree(this.StructElement); 
                 pi.structured = false;
             }
         }
@@ -223,13 +223,13 @@ namespace solroRio.PDFWriter
             StringBuilder sb = new StringBuilder();
 
             if (this.font == null)
-                this.font = this.document.GetFont();
+                this.font = this.document.GetDefaultFont();
             if (this.fontSize <= 0f)
                 this.fontSize = 10f;
-            // The font is replaced with the stored instance so that its Alias matches the resource
+            // The font is replaced with the stored instance so that its ObjectName matches the resource
             // name.
-            this.font = this.document.objectStore.AddFont(this.font);
-            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, PdfNumberFormat.Format(this.fontSize, false)));
+            this.font = this.document.objectStore.GetFont(this.font);
+            sb.Append(string.Format("/{0} {1} Tf ", this.font.ObjectName, PdfNumberFormat.Format(this.fontSize, false)));
             // The color operator comes after the Tf operator on its own line.
             sb.Append("\r\n");
             sb.Append(this.Forecolor.GetColorOperator(false));

@@ -55,8 +55,8 @@ namespace solroRio.PDFWriter
             : base(null,bound, color)
         {
             this.intent = annotIntent;
-            this.TitleText = Helper.IsNullOrWhiteSpace(title) ? string.Empty : title;
-            this.ContentText = Helper.IsNullOrWhiteSpace(content) ? string.Empty : content;
+            this.TitleText = string.IsNullOrWhiteSpace(title) ? string.Empty : title;
+            this.ContentText = string.IsNullOrWhiteSpace(content) ? string.Empty : content;
             this.vertices = vertices;
 
             this.Open = open;
@@ -91,9 +91,9 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal override PdfAnnot CreateReplyBase(PdfAnnot input)
+        internal override PdfAnnot CopyTo(PdfAnnot input)
         {
-            PdfPolygonAnnot result = (PdfPolygonAnnot)base.CreateReplyBase(input);
+            PdfPolygonAnnot result = (PdfPolygonAnnot)base.CopyTo(input);
             result.intent = this.intent;
             result.vertices = this.vertices;
             result.pageHeight = this.pageHeight;
@@ -102,10 +102,10 @@ namespace solroRio.PDFWriter
 
         internal override void à55(ref à88 lib, ref à14 pdf)
         {
-            this.pageHeight = lib.GetPGHeight(0f);
+            this.pageHeight = lib.à489(0f);
             base.à55(ref lib, ref pdf);
 
-            if (lib.Tagged)
+            if (lib.à1216)
             {
                 lib.structured = true;
                 if (this.StructElement == null)
@@ -128,7 +128,7 @@ namespace solroRio.PDFWriter
                 this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && cacheIndex == -1)
                 {
-                    this.cacheIndex = lib.Document.StructTreeRoot.AddKid(this.StructElement);
+                    this.cacheIndex = lib.à596.StructTreeRoot.AddKid(this.StructElement);
                 }
                 lib.structured = false;
             }
@@ -139,21 +139,21 @@ namespace solroRio.PDFWriter
         /// <param name="stream">Write</param>
         public override void Write(ref PdfStreamWriter stream)
         {
-            base.WriteAnnotBase(ref stream);
+            base.GetAnnotationsSetByUser(ref stream);
 
             this.WritePopup(ref stream);
 
             PdfDictionary apDictionary = new PdfDictionary();
-            this.WriteCommon(ref stream, ref apDictionary);
+            this.GetAppearance(ref stream, ref apDictionary);
 
             PdfEncryption encryption = document.encryption;
             if (encryption != null)
             {
-                encryption.SetObjectIds(this.Number, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
             }
 
-            document.WriteOffset(Number, (int)stream.CurrentOffset);
-            stream.WriteLine(string.Format("{0} 0 obj", Number));
+            document.SetObjectOffset(ObjectNumber, (int)stream.Position);
+            stream.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
             stream.WriteLine("<<");
             stream.WriteLine("/Type /Annot ");
             stream.WriteLine("/Subtype /Polygon ");
@@ -180,7 +180,7 @@ namespace solroRio.PDFWriter
                 stream.WriteLine("] ");
             }
 
-            WriteAnnot(ref stream, ref encryption);
+            WriteEntries(ref stream, ref encryption);
 
             if (apDictionary.Items.Count > 0)
             {

@@ -45,7 +45,7 @@ namespace solroRio.PDFWriter
 
         internal override void à55(ref à88 lib, ref à14 pdf)
         {
-            bool renderToContent = lib.Tagged;
+            bool renderToContent = lib.à1216;
             if (renderToContent)
             {
                 lib.structured = true;
@@ -73,7 +73,7 @@ namespace solroRio.PDFWriter
                 this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && cacheIndex == -1)
                 {
-                    this.cacheIndex = lib.Document.StructTreeRoot.AddKid(this.StructElement);
+                    this.cacheIndex = lib.à596.StructTreeRoot.AddKid(this.StructElement);
                 }
 
                 lib.structured = false;
@@ -86,22 +86,22 @@ namespace solroRio.PDFWriter
         public override void Write(ref PdfStreamWriter stream)
         {
             PdfDictionary apDictionary=new PdfDictionary();
-            this.WriteCommon(ref stream,ref apDictionary);
+            this.GetAppearance(ref stream, ref apDictionary);
             
             PdfEncryption encryption = document.encryption;
             if (encryption != null)
             {
-                encryption.SetObjectIds(this.Number, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
             }
 
-            document.WriteOffset(Number,(int)stream.CurrentOffset);
-            stream.WriteLine(string.Format("{0} 0 obj",Number));
+            document.SetObjectOffset(ObjectNumber,(int)stream.Position);
+            stream.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
             stream.WriteLine("<<");
             stream.WriteLine("/Type /Annot ");
             stream.WriteLine("/Subtype /Stamp");
             stream.WriteLine(string.Format("/Name /{0}", this.rubberStamp));
 
-            WriteAnnot(ref stream, ref encryption);
+            WriteEntries(ref stream, ref encryption);
 
             if (apDictionary.Items.Count > 0)
             {

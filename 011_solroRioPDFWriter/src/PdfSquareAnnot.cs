@@ -18,8 +18,8 @@ namespace solroRio.PDFWriter
             Graphics.RGBColor color, bool open)
             : base(null, bound, color)
         {
-            this.Title = Helper.IsNullOrEmptyString(title) ? string.Empty : title;
-            this.Content = Helper.IsNullOrEmptyString(content) ? string.Empty : content;            
+            this.Title = string.IsNullOrEmpty(title) ? string.Empty : title;
+            this.Content = string.IsNullOrEmpty(content) ? string.Empty : content;            
             this.Open = open;
             this.Icon = AnnotIcon.Note;
         }
@@ -29,7 +29,7 @@ namespace solroRio.PDFWriter
             // Unlike the Circle and FreeText types, this one does not capture the page height
             // before the base call.
             base.à55(ref pi, ref stream);
-            if (pi.NeedPdfTaggedAnnots)
+            if (pi.à1216)
             {
                 pi.structured = true;
                 if (this.StructElement == null)
@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
                 }
                 this.StructElement = pi.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = pi.Document.StructTreeRoot.AddToParentTree(this.StructElement); 
+                    this.cacheIndex = pi.à596.StructTreeRoot.AddToParentTree(this.StructElement); 
                 pi.structured = false;
             }
         }

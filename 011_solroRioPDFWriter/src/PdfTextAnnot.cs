@@ -31,8 +31,8 @@ namespace solroRio.PDFWriter
         public PdfTextAnnot(DocumentBase document, string title, string content, PdfRectangle bound, RGBColor color, bool open, AnnotIcon icon)
           : base(document, bound, color)
         {
-            this.TitleText = Helper.IsNullOrWhiteSpace(title) ? string.Empty : title;
-            this.ContentText = Helper.IsNullOrWhiteSpace(content) ? string.Empty : content;
+            this.TitleText = string.IsNullOrWhiteSpace(title) ? string.Empty : title;
+            this.ContentText = string.IsNullOrWhiteSpace(content) ? string.Empty : content;
             this.Open = open;
             this.Icon = icon;
         }
@@ -58,7 +58,7 @@ namespace solroRio.PDFWriter
         {
             base.à55(ref lib, ref pdf);
 
-            if (lib.Tagged)
+            if (lib.à1216)
             {
                 lib.structured = true;
                 if (this.StructElement == null)
@@ -80,7 +80,7 @@ namespace solroRio.PDFWriter
                 this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && cacheIndex == -1)
                 {
-                    this.cacheIndex = lib.Document.StructTreeRoot.AddKid(this.StructElement);
+                    this.cacheIndex = lib.à596.StructTreeRoot.AddKid(this.StructElement);
                 }
                 lib.structured = false;
             }
@@ -96,12 +96,12 @@ namespace solroRio.PDFWriter
 
             if (encryption != null)
             {
-                encryption.SetObjectIds(this.Number, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
             }
             base.Write(ref stream);
 
             stream.WriteLine("/Subtype /Text");
-            WriteAnnot(ref stream, ref encryption);
+            WriteEntries(ref stream, ref encryption);
 
             if (document.isIncremental)
             {
@@ -112,9 +112,9 @@ namespace solroRio.PDFWriter
             stream.WriteLine("endobj");
         }
 
-        internal override void WriteAnnot(ref PdfStreamWriter stream, ref PdfEncryption encryption)
+        internal override void WriteEntries(ref PdfStreamWriter stream, ref PdfEncryption encryption)
         {
-            base.WriteAnnot(ref stream, ref encryption);
+            base.WriteEntries(ref stream, ref encryption);
         }
     }
 

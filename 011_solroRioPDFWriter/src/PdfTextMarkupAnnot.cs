@@ -102,9 +102,9 @@ namespace solroRio.PDFWriter
             this.quadPoints = new float[] { this.BoundRect.Left, this.BoundRect.Bottom, this.BoundRect.Right, this.BoundRect.Bottom, this.BoundRect.Left, this.BoundRect.Top, this.BoundRect.Right, this.BoundRect.Top };
         }
 
-        internal override PdfAnnot CreateReplyBase(PdfAnnot input)
+        internal override PdfAnnot CopyTo(PdfAnnot input)
         {
-            PdfTextMarkupAnnot result = (PdfTextMarkupAnnot)base.CreateReplyBase(input);
+            PdfTextMarkupAnnot result = (PdfTextMarkupAnnot)base.CopyTo(input);
             result.textMarkup = this.textMarkup;
             result.quadPoints = this.quadPoints;
             return result;
@@ -112,17 +112,17 @@ namespace solroRio.PDFWriter
 
         internal override void à55(ref à88 lib, ref à14 pdf)
         {
-            bool renderToContent = lib.Tagged;
+            bool renderToContent = lib.à1216;
             if (renderToContent)
             {
                 lib.structured = true;
             }
             if (this.quadPoints != null && this.quadPoints.Length == 8)
             {
-                this.quadPoints[1] = lib.GetPGHeight(this.quadPoints[1]);
-                this.quadPoints[3] = lib.GetPGHeight(this.quadPoints[3]);
-                this.quadPoints[5] = lib.GetPGHeight(this.quadPoints[5]);
-                this.quadPoints[7] = lib.GetPGHeight(this.quadPoints[7]);
+                this.quadPoints[1] = lib.à489(this.quadPoints[1]);
+                this.quadPoints[3] = lib.à489(this.quadPoints[3]);
+                this.quadPoints[5] = lib.à489(this.quadPoints[5]);
+                this.quadPoints[7] = lib.à489(this.quadPoints[7]);
             }
             base.à55(ref lib, ref pdf);
 
@@ -147,7 +147,7 @@ namespace solroRio.PDFWriter
                 this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && cacheIndex == -1)
                 {
-                    this.cacheIndex = lib.Document.StructTreeRoot.AddKid(this.StructElement);
+                    this.cacheIndex = lib.à596.StructTreeRoot.AddKid(this.StructElement);
                 }
                 lib.structured = false;
             }
@@ -158,21 +158,21 @@ namespace solroRio.PDFWriter
         /// <param name="stream">Write</param>
         public override void Write(ref PdfStreamWriter stream)
         {
-            base.WriteAnnotBase(ref stream);
+            base.GetAnnotationsSetByUser(ref stream);
 
             this.WritePopup(ref stream);
 
             PdfDictionary apDictionary = new PdfDictionary();
-            this.WriteCommon(ref stream, ref apDictionary);
+            this.GetAppearance(ref stream, ref apDictionary);
 
             PdfEncryption encryption = document.encryption;
             if (encryption != null)
             {
-                encryption.SetObjectIds(this.Number, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
             }
 
-            document.WriteOffset(Number, (int)stream.CurrentOffset);
-            stream.WriteLine(string.Format("{0} 0 obj", Number));
+            document.SetObjectOffset(ObjectNumber, (int)stream.Position);
+            stream.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
             stream.WriteLine("<<");
             stream.WriteLine("/Type /Annot ");
             stream.WriteLine(string.Format("/Subtype /{0}", TextMarkup));
@@ -183,7 +183,7 @@ namespace solroRio.PDFWriter
                 stream.WriteLine(string.Format("/QuadPoints {0}", PdfNumberFormat.FormatArray(this.quadPoints)));
             }
 
-            WriteAnnot(ref stream, ref encryption);
+            WriteEntries(ref stream, ref encryption);
 
             if (apDictionary.Items.Count > 0)
             {

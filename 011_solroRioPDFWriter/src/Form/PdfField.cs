@@ -48,6 +48,7 @@ namespace solroRio.PDFWriter.Form
         internal static PdfName OffName = new PdfName(PdfKey.Off);
 		
 		private string m_szDefaultValue, m_szToolTip, m_szValue;
+        internal string m_szTitle;
         private RectangleF m_BoundingRect;
         private PDFColor m_oForecolor, m_oBackcolor, m_oBorderColor;
         private FieldBorderStyle m_oBorderStyle;
@@ -122,6 +123,7 @@ namespace solroRio.PDFWriter.Form
                 this.pendingOffset = A_2.pendingOffset;
                 base.SetObjectIds(A_2.ObjectNumber, A_2.generation);
                 this.sourceObject = A_2;
+                this.m_szTitle = GetString(PdfKey.T, true);
                 // A loaded field has no border colour until /MK /BC is read. A new field starts
                 // with a light grey border.
                 this.m_oBorderColor = null;
@@ -219,6 +221,23 @@ namespace solroRio.PDFWriter.Form
                 }
                 else
                     m_szDefaultValue = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the field's name (/T).
+        /// </summary>
+        public string Name
+        {
+            get { return m_szTitle ?? string.Empty; }
+            set
+            {
+                m_szTitle = value;
+                if (!this.isNew)
+                {
+                    SetString(PdfKey.T, value, true);
+                    IsModified = true;
+                }
             }
         }
 
@@ -580,7 +599,7 @@ namespace solroRio.PDFWriter.Form
             set { alignment = value; }
         }
 
-        internal override void _writePageMembers(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             SetDocument(doc);
             // An object number that is already assigned is kept. A new one is allocated only once.
@@ -594,7 +613,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         public override bool IsModified
         {
-            get { return m_bIsModified; }
+            get { return modified; }
 
             // Only true is acted on; setting false is ignored. The flag also goes to the source
             // object and to every ancestor, so the whole chain up to the root is rewritten.
@@ -602,7 +621,7 @@ namespace solroRio.PDFWriter.Form
             {
                 if (value)
                 {
-                    m_bIsModified = value;
+                    modified = value;
                     if (this.sourceObject != null)
                         sourceObject.IsModified = value;
 
@@ -624,7 +643,7 @@ namespace solroRio.PDFWriter.Form
 
             this.EnsurePadding();
             if (this.isNew)
-                _writeNewObj(ref oWriter);
+                Write(ref oWriter);
             else
             {
                 // A loaded field and its kids are written only when the field is marked modified.
@@ -636,16 +655,16 @@ namespace solroRio.PDFWriter.Form
                 }
             }
 
-            this.m_bIsClosed = true;
+            this.closed = true;
         }
 
         /// <summary>
         /// Only runs for tagged documents. The structure element is created once, and it is added
         /// to the parent tree only while cacheIndex is still -1.
         /// </summary>
-        internal void SetStructureElement(ref GraphicsContext oGraphics, string szTitle)
+        internal void SetStructureElement(ref à88 oGraphics, string szTitle)
         {
-            if (oGraphics.Document.isTagged)
+            if (oGraphics.à596.isTagged)
             {
                 if (StructElement == null)
                 {
@@ -656,7 +675,7 @@ namespace solroRio.PDFWriter.Form
 
                 StructElement = oGraphics.AttachStructElement(this, StructElement, true);
                 if (StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = oGraphics.Document.StructTreeRoot.AddToParentTree(StructElement);
+                    this.cacheIndex = oGraphics.à596.StructTreeRoot.AddToParentTree(StructElement);
             }
         }
 
@@ -765,7 +784,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal string GetAppearanceText(ref GraphicsContext oGraphics)
+        internal string GetAppearanceText(ref à88 oGraphics)
         {
             StringBuilder szTmp = new StringBuilder();
             // SelectFont may return a different font instance, and it replaces the field's font.
@@ -930,7 +949,7 @@ namespace solroRio.PDFWriter.Form
             float fltFontSize = field.fontSize;
             PDFColor color = field.Forecolor;
             // A value made only of whitespace is treated as empty.
-            szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
+            szValue = (!string.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
             à14 oWriter = new à14();
             // The rotation matrix has to be written before anything else so that the background,
@@ -996,7 +1015,7 @@ namespace solroRio.PDFWriter.Form
                     szPartialValue = szPart;
                     // A blank line still writes an empty string operand, so Tj stays valid and the
                     // line keeps its vertical step.
-                    if (Helper.IsNullOrWhiteSpace(szPartialValue))
+                    if (string.IsNullOrWhiteSpace(szPartialValue))
                         szPartialValue = "()";
                     else
                     {
@@ -1057,7 +1076,7 @@ namespace solroRio.PDFWriter.Form
             PDFFont Font = field.font;
             float fltFontSize = field.fontSize;
             PDFColor color = field.Forecolor;
-            szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
+            szValue = (!string.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
             à14 oWriter = new à14();
             fieldRect = ApplyRotation(ref oWriter, field.m_oRotation, fieldRect);
@@ -1076,7 +1095,7 @@ namespace solroRio.PDFWriter.Form
                 if (fltTmpH < fieldRect.Height / 2)
                     fltTmpH = fieldRect.Height / 2;
                 // The icon fills the whole field when there is no text to place.
-                if (iconLayout == IconTextLayout.IconOnly || Helper.IsNullOrWhiteSpace(szValue))
+                if (iconLayout == IconTextLayout.IconOnly || string.IsNullOrWhiteSpace(szValue))
                     iconRect = new RectangleF(0, 0, fieldRect.Width, fieldRect.Height);
                 else if (iconLayout == IconTextLayout.TextBelowIcon)
                 {
@@ -1110,7 +1129,7 @@ namespace solroRio.PDFWriter.Form
 
             // The text section, including its BMC/EMC, is left out completely for IconOnly or when
             // there is no text.
-            if (iconLayout != IconTextLayout.IconOnly && !Helper.IsNullOrWhiteSpace(szValue))
+            if (iconLayout != IconTextLayout.IconOnly && !string.IsNullOrWhiteSpace(szValue))
             {
                 oWriter.WriteLine("/Tx BMC ");
                 oWriter.WriteLine("q ");
@@ -1149,7 +1168,7 @@ namespace solroRio.PDFWriter.Form
 
                         szPart = arrValues[i];
                         szPartialValue = szPart;
-                        if (Helper.IsNullOrWhiteSpace(szPartialValue))
+                        if (string.IsNullOrWhiteSpace(szPartialValue))
                             szPartialValue = "()";
                         else
                         {
@@ -1425,7 +1444,7 @@ namespace solroRio.PDFWriter.Form
         internal bool TryGetStringArray(string sName, out string[] arrValues, bool unescape)
         {
             arrValues = null;
-            if (Helper.IsNullOrWhiteSpace(sName))
+            if (string.IsNullOrWhiteSpace(sName))
                 return false;
             return TryGetStringArray(GetDictionaryItem(sName), out arrValues, unescape);
         }
@@ -1458,7 +1477,7 @@ namespace solroRio.PDFWriter.Form
         internal bool TryGetIntArray(string name, out int[] arrValues)
         {
             arrValues = null;
-            if (Helper.IsNullOrWhiteSpace(name)) return false;
+            if (string.IsNullOrWhiteSpace(name)) return false;
             return TryGetIntArray(GetDictionaryItem(name), out arrValues);
         }
 
@@ -1502,7 +1521,7 @@ namespace solroRio.PDFWriter.Form
         internal void SetStringArray(string sName, string[] arrValues)
         {
             // A null or empty array is ignored, and the existing entry stays.
-            if (Helper.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
+            if (string.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
                 return;
             PdfArray array = new PdfArray();
             for (int i = 0; i < arrValues.Length; i++)
@@ -1513,7 +1532,7 @@ namespace solroRio.PDFWriter.Form
 
         internal void SetIntArray(string sName, int[] arrValues)
         {
-            if (Helper.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
+            if (string.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
                 return;
             PdfArray array = new PdfArray();
             for (int i = 0; i < arrValues.Length; i++)
@@ -1651,7 +1670,7 @@ namespace solroRio.PDFWriter.Form
             }
 
             string szDA = GetString(PdfKey.DA, false);
-            if (!Helper.IsNullOrWhiteSpace(szDA))
+            if (!string.IsNullOrWhiteSpace(szDA))
             {
                 PdfName oName = null;
                 int nFltFontSize = -1;
@@ -1686,7 +1705,7 @@ namespace solroRio.PDFWriter.Form
                         if (oStyle.DataType == PdfDataType.Name)
                         {
                             string buf = oStyle.RawData;
-                            if (!Helper.IsNullOrWhiteSpace(buf))
+                            if (!string.IsNullOrWhiteSpace(buf))
                             {
                                 if (buf.Equals("S"))
                                     this.m_oBorderStyle = FieldBorderStyle.Solid;
@@ -1921,7 +1940,7 @@ namespace solroRio.PDFWriter.Form
 
                 if (oData.DataType == PdfDataType.None)
                 {
-                    if (!Helper.IsNullOrWhiteSpace(oData.RawData))
+                    if (!string.IsNullOrWhiteSpace(oData.RawData))
                     {
                         PdfData oFirst, oSecond, oThird, oFourth;
                         if (oData.RawData.Equals("Tf"))
@@ -2010,7 +2029,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal static void SetAppearanceState(PdfField field, string szState)
         {
-            bool bOff = Helper.IsNullOrWhiteSpace(szState) || szState.Equals("Off");
+            bool bOff = string.IsNullOrWhiteSpace(szState) || szState.Equals("Off");
             PdfField oKid;
             bool bFound = false;
             for (int i = 0; i < field.kids.Size; i++)
@@ -2059,7 +2078,7 @@ namespace solroRio.PDFWriter.Form
         internal static PdfField CreateField(string szFieldType, int nFlags, Page oPage, DocumentBase oDocument, PdfObject oSource)
         {
             PdfField oField = null;
-            if (Helper.IsNullOrWhiteSpace(szFieldType))
+            if (string.IsNullOrWhiteSpace(szFieldType))
                 return new PdfFieldGroup(oPage, oDocument, oSource);
             if (szFieldType.Equals(PdfKey.Tx))
                 return new PdfTextField(oPage, oDocument, oSource);

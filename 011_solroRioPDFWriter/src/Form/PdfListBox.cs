@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter.Form
 					return;
 				}
 
-				if (!Helper.IsEmpty(value))
+				if (!string.IsNullOrEmpty(value))
 					this.setVMultipleSel(new string[] { value });
 				else
 					this.setVMultipleSel(null);
@@ -185,7 +185,7 @@ namespace solroRio.PDFWriter.Form
 
 			// Tool tip
 			f.Write("/TU ");
-			PdfString.WriteString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
+			PdfString.WriteString(ref f, string.IsNullOrEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
 
 			f.Write("/DA ");
 			PdfString.WriteString(ref f, m_da, encryption);
@@ -275,7 +275,7 @@ namespace solroRio.PDFWriter.Form
 			if (selectionActive == false)
 			{
 				string arNE = fld.SelectedItem;
-				if (Helper.IsEmpty(arNE) == false)
+				if (string.IsNullOrEmpty(arNE) == false)
 				{
 					selItems = new string[] { arNE };
 					selectionActive = true;
@@ -302,7 +302,7 @@ namespace solroRio.PDFWriter.Form
 				{
 					for (int j = 0; j < selItems.Length; j++)
 					{
-						if (Helper.IsEqual(items[i], selItems[j], true))
+						if ((string.Compare(items[i], selItems[j], true) == 0))
 						{
 							// Selected
 							sbBg.Append(string.Format("{0} {1} {2} {3} re f\r\n",
@@ -446,7 +446,7 @@ namespace solroRio.PDFWriter.Form
 			PdfDictionary ap = null;
 			PdfData apData = GetDictionaryItem(PdfKey.AP);
 			if (apData != null)
-				ap = Helper.getDictionary(apData, document, out apOwner);
+				ap = Helper.ResolveDictionary(apData, document, out apOwner);
 
 			if (ap != null)
 			{
@@ -501,7 +501,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					if (num < appStates.Length)
-						Helper.toResized(ref appStates, num);
+						Helper.TruncateStringArray(ref appStates, num);
 				}
 			}
 		}
@@ -545,11 +545,11 @@ namespace solroRio.PDFWriter.Form
 					for (int i = 0; i < appStates.Length; i++)
 					{
 						sItem = appStates[i];
-						if (!Helper.IsEmpty(sItem))
+						if (!string.IsNullOrEmpty(sItem))
 						{
 							for (int j = 0; j < items.Length; j++)
 							{
-								if (Helper.IsEqual(sItem, items[j], true))
+								if ((string.Compare(sItem, items[j], true) == 0))
 								{
 									indices[n] = j;     // found the index
 									n++;
@@ -559,7 +559,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					if (n < appStates.Length)
-						Helper.toResized(ref indices, n);
+						Helper.TruncateIntArray(ref indices, n);
 				}
 			}
 			else

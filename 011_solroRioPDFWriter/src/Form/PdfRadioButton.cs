@@ -96,14 +96,14 @@ namespace solroRio.PDFWriter.Form
 				if (IsNew == false)
 				{
 					var n = this.GetString(PdfKey.AS, false);
-					if (Helper.IsEmpty(n) == false)
+					if (string.IsNullOrEmpty(n) == false)
 					{
-						return (Helper.IsEqual(n, PdfKey.Off, false) == false);
+						return ((string.Compare(n, PdfKey.Off, false) == 0) == false);
 					}
 					else
 					{
 						n = this.GetString(PdfKey.V, false);
-						if (Helper.IsEmpty(n) == false && !Helper.IsEqual(n, PdfKey.Off, false))
+						if (string.IsNullOrEmpty(n) == false && !(string.Compare(n, PdfKey.Off, false) == 0))
 							return true;
 						else
 							return false;
@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter.Form
 							Dictionary<string, PdfData>.KeyCollection keys = ((PdfDictionary)n).Items.Keys;
 							foreach (string k in keys)
 							{
-								if (!Helper.IsEmpty(k) && k != "Off")
+								if (!string.IsNullOrEmpty(k) && k != "Off")
 									return k;
 							}
 						}

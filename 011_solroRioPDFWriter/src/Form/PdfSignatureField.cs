@@ -119,7 +119,7 @@ namespace solroRio.PDFWriter.Form
         {
             dwv = GetDisplayText();
 
-            if (bis != null && !Utilities.IsNullOrEmptyString(dwv))
+            if (bis != null && !string.IsNullOrEmpty(dwv))
             {
                 if (bir)
                 {
@@ -167,7 +167,7 @@ namespace solroRio.PDFWriter.Form
             if(signed) writer.Write(string.Format("/V {0} 0 R ", dwu.evb));
 
             // tooltip
-            if (false == Utilities.IsNullOrEmptyString(ToolTip))
+            if (false == string.IsNullOrEmpty(ToolTip))
             {
                 writer.Write("/TU ");
                 PdfString.WriteString(ref writer, ToolTip, repository);
@@ -270,7 +270,7 @@ namespace solroRio.PDFWriter.Form
             if (dwu == null)
                 return String.Empty;
             string signerDesc = dwu.SignerDescription;
-            signerDesc = (Utilities.IsNullOrEmptyString(signerDesc)
+            signerDesc = (string.IsNullOrEmpty(signerDesc)
                 ? GetDisplayText(dwu)
                 : signerDesc);
             return signerDesc;
@@ -285,10 +285,10 @@ namespace solroRio.PDFWriter.Form
             sb.Append("Digitally signed by ").Append(s.cpm()).Append('\n');
             sb.Append("Date: ").Append(s.Date.ToString("yyyy.MM.dd HH:mm:ss zzz"));
 
-            if (!Utilities.IsNullOrEmptyString(s.Reason))
+            if (!string.IsNullOrEmpty(s.Reason))
                 sb.Append('\n').Append("Reason: ").Append(s.Reason);
 
-            if (!Utilities.IsNullOrEmptyString(s.Location))
+            if (!string.IsNullOrEmpty(s.Location))
                 sb.Append('\n').Append("Location: ").Append(s.Location);
 
             return sb.ToString();

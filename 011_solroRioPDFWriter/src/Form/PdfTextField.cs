@@ -186,7 +186,7 @@ namespace solroRio.PDFWriter.Form
             // appearance stream get prepared.
             _conversionString = Value;
 
-            if (_font != null && !Helper.IsNullOrTrimEmpty(_conversionString))
+            if (_font != null && !string.IsNullOrWhiteSpace(_conversionString))
             {
                 if (_IsDecompress)
                     _conversionString = GraphicsElement.à120(ref _conversionString);
@@ -211,7 +211,7 @@ namespace solroRio.PDFWriter.Form
             // so the structure element has a description.
             if (writer._DocumentBase.isIncremental)
             {
-                if (Helper.IsNullOrTrimEmpty(ToolTip))
+                if (string.IsNullOrWhiteSpace(ToolTip))
                     ToolTip = "TextField";
                 TagElementBegin(ref writer, "TextField");
             }
@@ -252,7 +252,7 @@ namespace solroRio.PDFWriter.Form
             PdfString.WriteString(ref srcWriter, Value, encryption);
             srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)_fieldFlag)));//----/Ff 
             srcWriter.Write("/TU ");//----/TU 
-            PdfString.WriteString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
+            PdfString.WriteString(ref srcWriter, string.IsNullOrWhiteSpace(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
             srcWriter.Write("/DA ");//----/DA 
             PdfString.WriteString(ref srcWriter, _AppearanceFont, encryption);
             // Only the m_maxLength field is written here. A limit added to the dictionary through
