@@ -93,6 +93,22 @@ namespace solroRio.PDFWriter
         }
 
         /// <summary>
+        /// Gives the caller's appearance streams their object numbers in the document.
+        /// </summary>
+        internal void InitFormXObject(DocumentBase doc)
+        {
+            if (this.appearances == null)
+                return;
+            foreach (PdfAppearance appearance in this.appearances.Values)
+            {
+                if (appearance == null)
+                    continue;
+                appearance.SetDocument(doc);
+                appearance.Register(doc);
+            }
+        }
+
+        /// <summary>
         /// Writes the appearance streams the caller set, each as its own object, ahead of the
         /// annotation object that refers to them.
         /// </summary>

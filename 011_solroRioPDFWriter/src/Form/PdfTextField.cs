@@ -20,6 +20,16 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         private string _conversionString;
 
+        /// <summary>
+        /// The /DA string (font resource, size, colour) built when the field is placed on a page.
+        /// </summary>
+        private string _AppearanceFont;
+
+        /// <summary>
+        /// The /MaxLen of a new field (0: none).
+        /// </summary>
+        private int m_maxLength;
+
         internal PdfTextField(Page page, DocumentBase doc, PdfObject var)
             : base(page, doc, var)
         {
@@ -31,17 +41,17 @@ namespace solroRio.PDFWriter.Form
         /// printed output.
         /// </summary>
         internal PdfTextField(Page PDFPage, string name, string text, RectangleF Bounds, PDFFont font, float fontSize)
-            : base(PDFPage, PDFPage.PDFDoc, null)
+            : base(PDFPage, PDFPage.document, null)
         {
             base.Name = name;
             Value = text;
             this.Bounds = Bounds;
-            this._font = font;
-            this._fontSize = fontSize;
-            base.IsPrint = true;
+            this.font = font;
+            this.fontSize = fontSize;
+            base.Flag |= PdfAnnotBase.c;
         }
 
-        internal override string FormSubType
+        internal override string FieldType
         {
             get
             {
@@ -56,13 +66,13 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return this._font;
+                return this.font;
             }
             set
             {
-                this._font = value;
+                this.font = value;
                 // Marks the appearance as stale so it is rebuilt with the new font.
-                this._hasFontInfoOrValueChanged = true;
+                this.isDirty = true;
             }
         }
 
@@ -73,13 +83,13 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return this._fontSize;
+                return this.fontSize;
             }
             set
             {
-                this._fontSize = value;
+                this.fontSize = value;
                 // Marks the appearance as stale so it is rebuilt with the new size.
-                this._hasFontInfoOrValueChanged = true;
+                this.isDirty = true;
             }
         }
 
@@ -92,7 +102,7 @@ namespace solroRio.PDFWriter.Form
             {
                 // Before loading, the value is read from the field dictionary; 0 means no MaxLen
                 // entry was found.
-                if (_IsLoaded == false)
+                if (isNew == false)
                 {
                     int value = 0;
                     if (TryGetInt(PdfKey.MaxLen, out value))
@@ -111,8 +121,8 @@ namespace solroRio.PDFWriter.Form
                 // through this setter.
                 if (value > 0)
                 {
-                    if (_IsLoaded == false)
-                        base.Add(PdfKey.MaxLen, value);
+                    if (isNew == false)
+                        base.SetInt(PdfKey.MaxLen, value);
                     else
                         m_maxLength = value;
                 }
@@ -126,17 +136,17 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & FieldFlags.Multiline) != 0;
+                return (flags & FieldFlags.Multiline) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= FieldFlags.Multiline;
+                    flags |= FieldFlags.Multiline;
                 else
-                    _fieldFlag &= ~FieldFlags.Multiline;
+                    flags &= ~FieldFlags.Multiline;
 
                 // The modified flag is only raised for fields that are not loaded.
-                if (_IsLoaded == false)
+                if (isNew == false)
                     IsModified = true;
             }
         }
@@ -148,109 +158,109 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return (_fieldFlag & FieldFlags.Password) != 0;
+                return (flags & FieldFlags.Password) != 0;
             }
             set
             {
                 if (value)
-                    _fieldFlag |= FieldFlags.Password;
+                    flags |= FieldFlags.Password;
                 else
-                    _fieldFlag &= ~FieldFlags.Password;
-                if (_IsLoaded == false)
+                    flags &= ~FieldFlags.Password;
+                if (isNew == false)
                     IsModified = true;
             }
         }
 
-        internal override void Init(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             // The form XObject is set up first, even when the field already has an object number
             // and returns early.
             InitFormXObject(doc);
-            if (_OID > 0)
+            if (ObjectNumber > 0)
                 return;
 
-            base.Init(doc);
+            base.Register(doc);
 
             // With no appearance states, one extra object number is reserved; Serialize writes the
-            // appearance stream at _OID + 1.
-            if (appearanceStates == null)
+            // appearance stream at ObjectNumber + 1.
+            if (Appearances == null)
                 document.ReserveObjectNumbers(1);
         }
 
         /// <summary>
         /// 转换字符信息或字符内容
         /// </summary>
-        internal override void PrepareState()
+        internal override void _generateContent()
         {
             // The font must see every character that will be drawn, so the glyphs needed by the
             // appearance stream get prepared.
             _conversionString = Value;
 
-            if (_font != null && !string.IsNullOrWhiteSpace(_conversionString))
+            if (font != null && !string.IsNullOrWhiteSpace(_conversionString))
             {
-                if (_IsDecompress)
+                if (rightToLeft)
                     _conversionString = GraphicsElement.à120(ref _conversionString);
 
-                _font.PrepareString(_conversionString);
+                font.AddText(_conversionString);
 
                 // Password fields are drawn as asterisks, so that glyph is prepared as well.
                 if (Password)
-                    _font.PrepareString("*");
+                    font.AddText("*");
             }
         }
 
         internal override void à55(ref à88 writer, ref à14 resourceWriter)
         {
-            // The /DA string must be ready before PrepareState and AddFormField run, because
+            // The /DA string must be ready before _generateContent and AddFormField run, because
             // Serialize writes it.
-            _AppearanceFont = GetAppearanceFont(ref writer);
+            _AppearanceFont = GetAppearanceText(ref writer);
 
-            PrepareState();
+            _generateContent();
 
             // For incremental output the field is tagged, and a tooltip is given if none exists,
             // so the structure element has a description.
-            if (writer._DocumentBase.isIncremental)
+            if (writer.à596.isIncremental)
             {
                 if (string.IsNullOrWhiteSpace(ToolTip))
                     ToolTip = "TextField";
-                TagElementBegin(ref writer, "TextField");
+                SetStructureElement(ref writer, "TextField");
             }
             writer.AddFormField(this, true, true);
         }
 
         /// <summary>
         /// Writes the field and widget dictionary, then its appearance XObject, then the form
-        /// XObject. The appearance object number is fixed at _OID + 1.
+        /// XObject. The appearance object number is fixed at ObjectNumber + 1.
         /// </summary>
         public override void Write(ref PdfStreamWriter srcWriter)
         {
             PdfDictionary appearanceStatesDict = null;
-            if (appearanceStates != null)
+            if (Appearances != null)
             {
                 appearanceStatesDict = new PdfDictionary();
-                SerializeAppearanceState(ref srcWriter, ref appearanceStatesDict);
+                GetAppearance(ref srcWriter, ref appearanceStatesDict);
             }
 
-            int formFormXObjectOID = _OID + 1;
+            int formFormXObjectOID = ObjectNumber + 1;
 
             PdfEncryption encryption = document.encryption;
             if (encryption != null)
             {
                 // Strings below are encrypted with this object's id, so the id must be set before
                 // any string is written.
-                encryption.SetObjectIds(_OID, 0);
+                encryption.SetObjectIds(ObjectNumber, 0);
             }
             // The byte offset is recorded before "obj" is written, so the cross-reference points
             // at this object.
-            document.SetObjectOffset(_OID, (int)srcWriter.Position);
-            srcWriter.WriteLine(string.Format("{0} 0 obj", _OID));//1 0 obj
+            document.SetObjectOffset(ObjectNumber, (int)srcWriter.Position);
+            srcWriter.WriteLine(string.Format("{0} 0 obj", ObjectNumber));//1 0 obj
             srcWriter.WriteLine("<<");//--<<
             srcWriter.WriteLine("/FT /Tx");//----/FT /Tx
             srcWriter.Write("/T ");//----/T 
             PdfString.WriteString(ref srcWriter, base.Name, encryption);
             srcWriter.Write("/V ");//----/V 
             PdfString.WriteString(ref srcWriter, Value, encryption);
-            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)_fieldFlag)));//----/Ff 
+            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)flags)));//----/Ff 
             srcWriter.Write("/TU ");//----/TU 
             PdfString.WriteString(ref srcWriter, string.IsNullOrWhiteSpace(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
             srcWriter.Write("/DA ");//----/DA 
@@ -261,10 +271,10 @@ namespace solroRio.PDFWriter.Form
             {
                 srcWriter.WriteLine(string.Format("/MaxLen {0}", m_maxLength));//----[/MaxLen]
             }
-            srcWriter.WriteLine(string.Format("/Q {0}", PdfField.GetAlignCode(_horAlignment)));//----/Q
+            srcWriter.WriteLine(string.Format("/Q {0}", PdfField.GetAlignmentCode(alignment)));//----/Q
             srcWriter.WriteLine("/Type /Annot");//----/Type /Annot
             srcWriter.WriteLine("/Subtype /Widget");//----/Subtype /Widget
-            string ptFlagsAndBorderStyle = GetFlagsAndBorderStyle();
+            string ptFlagsAndBorderStyle = GetAdditionalActionsEntry();
             if (ptFlagsAndBorderStyle != null && ptFlagsAndBorderStyle.Length > 0)
             {
                 srcWriter.WriteLine(ptFlagsAndBorderStyle);//----[String] border此标记指定环绕注释矩形的绘制方式的特征
@@ -279,19 +289,19 @@ namespace solroRio.PDFWriter.Form
             {
                 // With no appearance states, /AP points at the stream written after this object,
                 // which uses the number reserved in Init.
-                int formApOID = _OID + 1;
+                int formApOID = ObjectNumber + 1;
                 srcWriter.WriteLine(string.Format("/AP << /N {0} 0 R >>", formApOID));
             }
 
 
             // Page coordinates have y pointing down and PDF has y pointing up. For example, a page
             // 800 high with Y=100 and Height=20 gives the rectangle from y 680 to 700.
-            float y = OwnerPage.InvertY(this.Bounds.Y);
+            float y = page.InvertY(this.Bounds.Y);
             srcWriter.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
-            srcWriter.WriteLine(string.Format("/P {0} 0 R", OwnerPage._OID));//----/P
-            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(_annotFlags)));//----/F
-            InternalSerializeEx(ref srcWriter, encryption);
-            SerializeAnnotationBase(ref srcWriter, encryption);
+            srcWriter.WriteLine(string.Format("/P {0} 0 R", page.ObjectNumber));//----/P
+            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(Flag)));//----/F
+            WriteAppearanceCharacteristics(ref srcWriter, encryption);
+            WriteBorderStyle(ref srcWriter, encryption);
 
             // /StructParent links the widget to the structure tag that WriteContent began.
             if (document.isIncremental)
@@ -301,24 +311,24 @@ namespace solroRio.PDFWriter.Form
             srcWriter.WriteLine("endobj");//--end object
             if (formFormXObjectOID > 0)
             {
-                CreateAndSerializeFormFormXObject(formFormXObjectOID, encryption, ref srcWriter);
+                _writeAppearance(formFormXObjectOID, encryption, ref srcWriter);
             }
-            SerializeFormXObject(ref srcWriter);
+            WriteAdditionalActions(ref srcWriter);
         }
 
-        internal override void CreateAndSerializeFormFormXObject(int formFormXObjectOID, PdfEncryption encryption, ref PdfStreamWriter writer)
+        internal override void _writeAppearance(int formFormXObjectOID, PdfEncryption encryption, ref PdfStreamWriter writer)
         {
-            // The appearance uses the converted string prepared in PrepareState, and applies the
+            // The appearance uses the converted string prepared in _generateContent, and applies the
             // password and multiline flags.
-            à14 asFormXObjectWriter = PdfField.GetFormXObjectPrimitiveWriterOfAppearanceState(this, this._conversionString, Password, MultiLine, true);
-            this.SerializeFormFormXObjectFinal(formFormXObjectOID, encryption, ref asFormXObjectWriter, ref writer);
+            à14 asFormXObjectWriter = PdfField.BuildTextAppearance(this, this._conversionString, Password, MultiLine, true);
+            this.WriteXObject(formFormXObjectOID, encryption, ref asFormXObjectWriter, ref writer);
         }
 
-        internal override PdfField CloneField()
+        internal override PdfField _asTreeChildNode()
         {
-            // A blank field is filled by the base Clone.
+            // A blank field is filled by the base CopyTo.
             PdfTextField textField = new PdfTextField(null, null, null);
-            base.Clone(textField);
+            base.CopyTo(textField);
             return textField;
         }
     }
