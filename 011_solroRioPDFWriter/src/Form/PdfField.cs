@@ -664,7 +664,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal void SetStructureElement(ref à88 oGraphics, string szTitle)
         {
-            if (oGraphics.à596.isTagged)
+            if (oGraphics.à596.isIncremental)
             {
                 if (StructElement == null)
                 {
@@ -963,7 +963,7 @@ namespace solroRio.PDFWriter.Form
             oWriter.WriteLine("q ");
             // Clips to the field box so text that is too long cannot paint outside the field.
             oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ObjectName, PdfNumberFormat.Format(fltFontSize, false)));
             if (field.CharSpace > 0)
                 oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
             oWriter.WriteLine(color.GetColorOperator(false));
@@ -983,7 +983,7 @@ namespace solroRio.PDFWriter.Form
                 oChunks.Add(new TextContent(szValue, style, bRtlText));
                 LineComposer oComposer = new LineComposer(oChunks, 0, 0, 0, 0, field.alignment, bRtlText);
                 oComposer.Compose(fieldRect.Width - 2 * fltPadX, style, false, true);
-                PageList oLines = oComposer.Lines();
+                PageList oLines = oComposer.Lines;
                 LineComposer.DrawLinesWithin(ref oWriter, ref Font, fieldRect.Height, oLines, 0, oLines.GetCount(), fltPadX, fltPadX, bRtlText);
             }
             else
@@ -1027,7 +1027,7 @@ namespace solroRio.PDFWriter.Form
                             szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                         if (Font != null)
-                            szPartialValue = Font.GetPdfPrintString(szPartialValue);
+                            szPartialValue = Font.ConvertString(szPartialValue);
                         else
                             szPartialValue = "(" + szPartialValue + ")";
                     }
@@ -1134,7 +1134,7 @@ namespace solroRio.PDFWriter.Form
                 oWriter.WriteLine("/Tx BMC ");
                 oWriter.WriteLine("q ");
                 oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ObjectName, PdfNumberFormat.Format(fltFontSize, false)));
                 if (field.CharSpace > 0)
                     oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
                 oWriter.WriteLine(color.GetColorOperator(false));
@@ -1153,7 +1153,7 @@ namespace solroRio.PDFWriter.Form
                     oChunks.Add(new TextContent(szValue, style, bRtlText));
                     LineComposer oComposer = new LineComposer(oChunks, 0, 0, 0, 0, field.alignment, bRtlText);
                     oComposer.Compose(fieldRect.Width - 2 * fltPadX, style, false, true);
-                    PageList oLines = oComposer.Lines();
+                    PageList oLines = oComposer.Lines;
                     LineComposer.DrawLinesWithin(ref oWriter, ref Font, fieldRect.Height, oLines, 0, oLines.GetCount(), fltPadX, fltPadX, bRtlText);
                 }
                 else
@@ -1178,7 +1178,7 @@ namespace solroRio.PDFWriter.Form
                                 szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                             if (Font != null)
-                                szPartialValue = Font.GetPdfPrintString(szPartialValue);
+                                szPartialValue = Font.ConvertString(szPartialValue);
                             else
                                 szPartialValue = "(" + szPartialValue + ")";
                         }
@@ -1247,7 +1247,7 @@ namespace solroRio.PDFWriter.Form
         {
             // The file offset is recorded before "obj" is written, so the cross-reference entry
             // points to the start of the object.
-            document._SetAssociatedInformation(nRefNum, (int)oWriter.EncryptionPosition);
+            document.SetObjectOffset(nRefNum, (int)oWriter.Position);
             oWriter._SetString(string.Format("{0} 0 obj", nRefNum));
             oWriter._SetString("<<");
             oWriter._SetString("/Type /XObject ");
@@ -1270,7 +1270,7 @@ namespace solroRio.PDFWriter.Form
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.ObjectNumber));
+                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ObjectName, font.ObjectNumber));
             if (icon != null)
                 oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
             oWriter._SetString(">>");
@@ -1404,9 +1404,9 @@ namespace solroRio.PDFWriter.Form
             PdfDictionary oFont = Helper.ResolveDictionary(oDrData, document, out oFontObj);
             if (oFont == null) return;
 
-            if (oFont[this.font.ResourceNum] == null)
+            if (oFont[this.font.ObjectName] == null)
             {
-                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.ObjectNumber, 0));
+                oFont.AddOrUpdate(this.font.ObjectName, new PdfObjectReference(this.font.ObjectNumber, 0));
                 oForm.IsModified = true;
                 if (oParentObj != null)
                     oParentObj.IsModified = true;
@@ -1429,12 +1429,12 @@ namespace solroRio.PDFWriter.Form
                 this.font = document.Form.DefaultFont;
             if (this.fontSize <= 0)
                 this.fontSize = document.Form.DefaultFontSize;
-            // AddFont may return the instance already stored in the document, and that instance
+            // GetFont may return the instance already stored in the document, and that instance
             // replaces the field's font.
-            this.font = document.objectStore.AddFont(this.font);
+            this.font = document.objectStore.GetFont(this.font);
             this.RegisterFont(this.font);
 
-            szBuilder.Append(string.Format("/{0} {1} Tf ", this.font.ResourceNum, PdfNumberFormat.Format(this.fontSize, false)));
+            szBuilder.Append(string.Format("/{0} {1} Tf ", this.font.ObjectName, PdfNumberFormat.Format(this.fontSize, false)));
             szBuilder.Append("\r\n");
             szBuilder.Append(this.Forecolor.GetColorOperator(false));
 
@@ -1932,7 +1932,7 @@ namespace solroRio.PDFWriter.Form
             nFontSize = -1;
             color = PDFColor.Black;
             PdfDataList oOperands = new PdfDataList();
-            while (oReader.Remaining() > 0)
+            while (oReader.GetPosition() + 1 < oReader.GetLength())
             {
                 PdfData oData = oParser.ParseValue();
                 if (oData == null)

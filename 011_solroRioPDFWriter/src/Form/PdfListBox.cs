@@ -28,7 +28,7 @@ namespace solroRio.PDFWriter.Form
 			RectangleF bounds, PDFFont font, float fsize) :
 			base(page, name, items, bounds, font, fsize)
 		{
-			IsPrint = true;
+			Flag |= PdfAnnotBase.c;
 		}
 		#endregion
 
@@ -65,7 +65,7 @@ namespace solroRio.PDFWriter.Form
 					this.setVMultipleSel(null);
 
 				this.IsModified = true;
-				m_acroFormModified = true;
+				isDirty = true;
 			}
 		}
 
@@ -96,21 +96,21 @@ namespace solroRio.PDFWriter.Form
 
 				this.setVMultipleSel(value);
 				this.IsModified = true;
-				m_acroFormModified = true;
+				isDirty = true;
 			}
 		}
 		#endregion
 
 		#region Methods...
 		// This is the first method to get called after the Field obj is constructed
-		internal override void initFromDoc(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
-			base.initFrmDoc(doc);
+			base.InitFormXObject(doc);
 
 			if (ObjectNumber > 0)
 				return;
 
-			base.initFromDoc(doc);
+			base.Register(doc);
 			document.ReserveObjectNumbers(1);
 		}
 
@@ -122,12 +122,12 @@ namespace solroRio.PDFWriter.Form
 			Value = DefaultValue = val;
 
 			m_da = this.formatDA(ref gs);
-			refreshDictionary();
+			_generateContent();
 
-			if (gs.Doc.isIncremental)
-				this.generateFormFldApProps(ref gs, "ListBox");
+			if (gs.à596.isIncremental)
+				this.SetStructureElement(ref gs, "ListBox");
 
-			gs.renderFormFld(this, true, true);
+			gs.AddFormField(this, true, true);
 		}
 
 		public override void Write(ref PdfStreamWriter f)
@@ -193,8 +193,7 @@ namespace solroRio.PDFWriter.Form
 			// Widget annotation
 			f.WriteLine("/Type /Annot");
 			f.WriteLine("/Subtype /Widget");
-			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
+			this.WriteAppearanceCharacteristics(ref f, encryption);
 
 			var ypos = Page.InvertY(Bounds.Y);
 			f.WriteLine(string.Format("/Rect {0}",
@@ -206,8 +205,8 @@ namespace solroRio.PDFWriter.Form
 			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
 			f.WriteLine("/F 4");		// Need to specify interger
 
-			base.writeParent(ref f, null);
-			base.saveAdditionalActions(ref f, null);
+			base.WriteBorderStyle(ref f, encryption);
+			{ string aa = base.GetAdditionalActionsEntry(); if (aa != null) f.WriteLine(aa); }
 
 			// A structure element to which the annotation belongs
 			// as a new entry
@@ -217,25 +216,25 @@ namespace solroRio.PDFWriter.Form
 			f.WriteLine(">>");
 			f.WriteLine("endobj");
 
-			writeAPStream(bref, encryption, ref f);
-			writeParent(ref f);
+			_writeAppearance(bref, encryption, ref f);
+			WriteAdditionalActions(ref f);
 		}
 
 		string formatDA(ref à88 gs)
 		{
 			var s = new StringBuilder();
-			this.m_font = GraphicsElement.SelectFont(m_font, m_fontsize, ref gs, ref s);
+			this.font = GraphicsElement.SelectFont(font, fontSize, ref gs, ref s);
 
 			s.Append("\r\n");
 			s.Append(Forecolor.GetColorOperator(false));
 			return s.ToString();
 		}
 
-		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfStreamWriter frm)
+		internal override void _writeAppearance(int apN, PdfEncryption encryption, ref PdfStreamWriter frm)
 		{
 			à14 ge = composeGraphicsContents(this);
 
-			writeAPStream(apN, encryption, ref ge, ref frm);
+			WriteXObject(apN, encryption, ref ge, ref frm);
 		}
 
 		static à14 composeGraphicsContents(PdfListBox fld)
@@ -243,8 +242,8 @@ namespace solroRio.PDFWriter.Form
 			fld.normalize();
 			RectangleF bounds = fld.Bounds;
 
-			PDFFont font = fld.m_font;
-			float fsize = fld.m_fontsize;
+			PDFFont font = fld.font;
+			float fsize = fld.fontSize;
 			PDFColor tcolor = fld.Forecolor;
 
 			string[] items = fld.Items;
@@ -252,10 +251,10 @@ namespace solroRio.PDFWriter.Form
 			string[] selItems = fld.SelectedItems;
 
 			à14 ge = new à14();
-			bounds = PdfField.SetAppearanceRotation(ref ge, fld.Rotation, bounds);
+			bounds = PdfField.ApplyRotation(ref ge, fld.Rotation, bounds);
 
 			// Border / Background first
-			PdfField.SetBackground(ref ge, fld, bounds);
+			PdfField.DrawBackgroundAndBorder(ref ge, fld, bounds);
 
 			StringBuilder sb = new StringBuilder();
 			StringBuilder sbBg = new StringBuilder();
@@ -286,7 +285,7 @@ namespace solroRio.PDFWriter.Form
 
 			foreColor = tcolor.GetColorOperator(false);
 
-			var hasUnicode = fld.HasUTF8;
+			var hasUnicode = GraphicsElement.hasUnicode(fld.Value);
 			if (!hasUnicode)
 				hasUnicode = hasUnicodeV(items);
 
@@ -336,7 +335,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					sb.Append(string.Format("/{0} {1} Tf \r\n",
-						font.internalName, PdfNumberFormat.Format(fsize, false)));
+						font.ObjectName, PdfNumberFormat.Format(fsize, false)));
 
 					if (fld.CharSpace > 0)
 						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
@@ -345,19 +344,19 @@ namespace solroRio.PDFWriter.Form
 						txt = GraphicsElement.encapUTF8(ref txt);
 
 					if (font != null)
-						txt = font.encodeText(txt);
+						txt = font.ConvertString(txt);
 					else
 						txt = "(" + txt + ")";
 
-					if (font != null && fld.m_talign != TextAlignment.Left && fld.m_talign != TextAlignment.Justify)
+					if (font != null && fld.alignment != TextAlignment.Left && fld.alignment != TextAlignment.Justify)
 					{
 						float x = fld.Pad;
 						float textWidth = font.GetTextWidth(itemTxt, fsize);
 						float avail = bounds.Width - 2f * fld.Pad;
 
-						if (fld.m_talign == TextAlignment.Right)
+						if (fld.alignment == TextAlignment.Right)
 							x = avail - textWidth;
-						else if (fld.m_talign == TextAlignment.Center)
+						else if (fld.alignment == TextAlignment.Center)
 							x = (avail - textWidth) / 2f;
 
 						if (x < fld.Pad || x > avail)
@@ -419,28 +418,28 @@ namespace solroRio.PDFWriter.Form
 			return res;
 		}
 
-		internal override PdfField getClone()
+		internal override PdfField _asTreeChildNode()
 		{
 			var clone = new PdfListBox(null, null, null);
-			base.getP(clone);
+			base.CopyTo(clone);
 			return clone;
 		}
 
-		public override void Close(ref PdfStreamWriter frm)
+		internal override void _InternalWriteObject(ref PdfStreamWriter frm)
 		{
-			if (loaded && !m_acroFormModified)
+			if (loaded && !isDirty)
 				return;
 
-			updateProperties();
-			this.SetString(PdfKey.DA, this.composeDA(), false);
+			_generateField();
+			this.SetString(PdfKey.DA, this.BuildDefaultAppearance(), false);
 
 			PdfEncryption encryption = document.encryption;
 			if (encryption != null)
 				encryption.SetObjectIds(ObjectNumber, 0);
 
 			int apRef = document.AllocateObjectNumber();
-			refreshDictionary();
-			writeAPStream(apRef, encryption, ref frm);
+			_generateContent();
+			_writeAppearance(apRef, encryption, ref frm);
 
 			Element.PdfObject apOwner = null;
 			PdfDictionary ap = null;
@@ -469,13 +468,13 @@ namespace solroRio.PDFWriter.Form
 
 			var v = GetDictionaryItem(PdfKey.I);
 			if (v != null && MultiSelect && v.DataType == PdfDataType.Array)
-				getSelOpts(v, out indices);
+				TryGetIntArray(v, out indices);
 
 			v = GetDictionaryItem(PdfKey.V);
 			if (v != null)
 			{
 				if (MultiSelect && v.DataType == PdfDataType.Array)
-					getAppearanceStates(v, out appStates, true);
+					TryGetStringArray(v, out appStates, true);
 				else
 					appStates = new string[] { PdfData.GetString(v, true) };
 			}
@@ -520,8 +519,8 @@ namespace solroRio.PDFWriter.Form
 
 			if (indices != null && indices.Length > 0)
 			{
-				setVI(PdfKey.V, appStates);
-				setVI(PdfKey.I, indices);
+				SetStringArray(PdfKey.V, appStates);
+				SetIntArray(PdfKey.I, indices);
 			}
 			else
 			{

@@ -37,14 +37,14 @@ namespace solroRio.PDFWriter.Form
 			// Apperance camouflage...
 			BorderColor = PDFColor.DarkGray;
 
-			IsPrint = true;
+			Flag |= PdfAnnotBase.c;
 		}
 		#endregion
 
 		#region Properties...
-		internal override string DefaultAppearance
+		internal override string FieldType
 		{
-			get { return string.Empty; }
+			get { return PdfKey.Btn; }
 		}
 
 		public override PDFFont Font
@@ -61,7 +61,7 @@ namespace solroRio.PDFWriter.Form
 
 		public override TextAlignment TextAlign
 		{
-			get { return this.m_talign; }
+			get { return this.alignment; }
 			set { }
 		}
 
@@ -77,8 +77,8 @@ namespace solroRio.PDFWriter.Form
 					this.SetDictionaryItem(PdfKey.V, val);
 					this.SetDictionaryItem(PdfKey.AS, val);
 
-					PdfField.setVAP(this, value);
-					this.m_acroFormModified = true;
+					PdfField.SetAppearanceState(this, value);
+					this.isDirty = true;
 				}
 				else
 					base.Value = value;
@@ -164,26 +164,26 @@ namespace solroRio.PDFWriter.Form
 
 		#region Methods...
 		// This is the first method to get called after the Field obj is constructed
-		internal override void initFromDoc(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
-			this.initFrmDoc(doc);
+			this.InitFormXObject(doc);
 
 			if (ObjectNumber > 0)
 				return;					// Only called once
 
-			base.initFromDoc(doc);
+			base.Register(doc);
 			document.ReserveObjectNumbers(2);
 		}
 
-		internal override void refreshDictionary()
+		internal override void _generateContent()
 		{ }
 
 		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
-			if (gs.Doc.isIncremental)
-				this.generateFormFldApProps(ref gs, "RadioButton");
+			if (gs.à596.isIncremental)
+				this.SetStructureElement(ref gs, "RadioButton");
 
-			gs.renderFormFld(this, false, true);
+			gs.AddFormField(this, false, true);
 		}
 
 		public override void Write(ref PdfStreamWriter f)
@@ -200,8 +200,7 @@ namespace solroRio.PDFWriter.Form
 			f.WriteLine("<<");
 			f.WriteLine("/Type /Annot");
 			f.WriteLine("/Subtype /Widget");
-			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
+			this.WriteAppearanceCharacteristics(ref f, encryption);
 
 			if (isOn == true)
 				f.WriteLine(string.Format("/AS /{0} ", Name));
@@ -218,11 +217,11 @@ namespace solroRio.PDFWriter.Form
 
 			f.WriteLine(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
-			this.writeParent(ref f, encryption);
+			this.WriteBorderStyle(ref f, encryption);
 
 			f.WriteLine(string.Format("/Parent {0} 0 R", _group.ObjectNumber));
 			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
-			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(AnnotFlag)));
+			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(Flag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
@@ -232,8 +231,8 @@ namespace solroRio.PDFWriter.Form
 			f.WriteLine(">>");
 			f.WriteLine("endobj");
 
-			this.writeAPStream(apRef, encryption, ref f);
-			writeParent(ref f);
+			this._writeAppearance(apRef, encryption, ref f);
+			WriteAdditionalActions(ref f);
 		}
 
 		private à14 createRadioButtonElement(bool isChecked)
@@ -286,27 +285,27 @@ namespace solroRio.PDFWriter.Form
 			return ge;
 
 		}
-		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfStreamWriter f)
+		internal override void _writeAppearance(int apRef, PdfEncryption encryption, ref PdfStreamWriter f)
 		{
 			à14 ge = createRadioButtonElement(true);
 
-			writeAPStream(apRef, encryption, ref ge, ref f);
+			WriteXObject(apRef, encryption, ref ge, ref f);
 
 			ge = createRadioButtonElement(false);
 
-			writeAPStream(apRef + 1, encryption, ref ge, ref f);
+			WriteXObject(apRef + 1, encryption, ref ge, ref f);
 		}
 
-		internal override PdfField getClone()
+		internal override PdfField _asTreeChildNode()
 		{
 			var clone = new PdfRadioButton(null, null, null);
-			base.getP(clone);
+			base.CopyTo(clone);
 			return clone;
 		}
 
-		public override void Close(ref PdfStreamWriter frm)
+		internal override void _InternalWriteObject(ref PdfStreamWriter frm)
 		{
-			updateProperties();
+			_generateField();
 		}
 		#endregion
 	}
