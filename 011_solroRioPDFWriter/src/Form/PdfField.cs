@@ -715,6 +715,13 @@ namespace solroRio.PDFWriter.Form
                 oWriter._InternalSetString(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
                     this.iconObjectNumber, (int)this.iconLayout));
             }
+            // A push button's caption.
+            PdfButton button = this as PdfButton;
+            if (button != null && button.Caption.Length > 0)
+            {
+                oWriter._InternalSetString(" /CA ");
+                PdfString.WriteString(ref oWriter, button.Caption, encryption);
+            }
 
             oWriter._SetString(">>");
         }

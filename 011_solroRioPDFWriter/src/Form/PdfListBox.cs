@@ -181,7 +181,7 @@ namespace solroRio.PDFWriter.Form
 				PdfString.WriteString(ref f, Items[j], encryption, false);
 			f.WriteLine("]");
 
-			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)this.Flag, false)));
+			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)this.flags, false)));
 
 			// Tool tip
 			f.Write("/TU ");

@@ -184,6 +184,9 @@ namespace solroRio.PDFWriter.Form
 				this.SetStructureElement(ref gs, "RadioButton");
 
 			gs.AddFormField(this, false, true);
+			// The group is the field of the buttons; the form lists it once.
+			if (_group != null)
+				gs.AddFormField(_group, true, false);
 		}
 
 		public override void Write(ref PdfStreamWriter f)
