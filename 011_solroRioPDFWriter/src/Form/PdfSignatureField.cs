@@ -11,6 +11,18 @@ namespace solroRio.PDFWriter.Form
     /// </summary>
     public partial class PdfSignatureField : PdfField
     {
+        private PDFDigitalSignature signature;
+
+        /// <summary>
+        /// The text shown in the appearance (the signer description).
+        /// </summary>
+        private string displayText;
+
+        /// <summary>
+        /// The /DA string built when the field is placed on a page.
+        /// </summary>
+        private string defaultAppearance;
+
         internal PdfSignatureField(Page page, DocumentBase doc, PdfObject template)
             : base(page, doc, template)
         {
@@ -31,12 +43,12 @@ namespace solroRio.PDFWriter.Form
             RectangleF bound,
             PDFFont font,
             float fontsize)
-            : base(page, page.adf, null)
+            : base(page, page.document, null)
         {
-            atw = name;
+            Name = name;
             Bounds = bound;
-            bis = font;
-            biu = fontsize;
+            this.font = font;
+            this.fontSize = fontsize;
 
         } // PdfSignatureField
 
@@ -56,11 +68,11 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return bis;
+                return font;
             }
             set
             {
-                bis = value;
+                font = value;
             }
         }
 
@@ -69,11 +81,11 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return biu;
+                return fontSize;
             }
             set
             {
-                biu = value;
+                fontSize = value;
             }
         }
 
@@ -85,62 +97,62 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                return dwu;
+                return signature;
             }
             set
             {
-                dwu = value;
-                adh = true;
+                signature = value;
+                IsModified = true;
             }
         }
 
         // ---------------------- public methods ----------------------  
 
-        internal override void RegisterObjects(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
-            adn(doc);
+            InitFormXObject(doc);
 
-            if (evb > 0)
+            if (ObjectNumber > 0)
             {
                 // The object is already written.
                 return;
             } // if
 
-            base.RegisterObjects(doc);
+            base.Register(doc);
 
-            if (bdx == null && IsSigned() && dwu.Visible)
+            if (Appearances == null && IsSigned() && signature.Visible)
             {
-                adf.abk(1);
+                document.ReserveObjectNumbers(1);
             } // if
 
-        } // RegisterObjects
+        } // Register
 
-        internal override void PrepareText()
+        internal override void _generateContent()
         {
-            dwv = GetDisplayText();
+            displayText = GetDisplayText();
 
-            if (bis != null && !string.IsNullOrEmpty(dwv))
+            if (font != null && !string.IsNullOrEmpty(displayText))
             {
-                if (bir)
+                if (rightToLeft)
                 {
-                    dwv = GraphicsElement.à121(ref dwv);
+                    displayText = GraphicsElement.à121(ref displayText);
                 }
 
-                bis.ams(dwv);
+                font.AddText(displayText);
             } // if
 
-        } //  PrepareText
+        } //  _generateContent
 
-        internal override void PrepareResources(ref PageResources resources, ref ImageDataType stream)
+        internal override void à55(ref à88 resources, ref à14 stream)
         {
-            bio = CreateDefaultAppearance(ref resources);
+            defaultAppearance = CreateDefaultAppearance(ref resources);
 
-            if (bdx == null)
+            if (Appearances == null)
             {
-                PrepareText();
+                _generateContent();
             } // if
 
-            resources.AddField(this, true, true);
+            resources.AddFormField(this, true, true);
         }
         /// <summary>
         /// Writes the contents of the object to the specified pdf writer.
@@ -150,12 +162,12 @@ namespace solroRio.PDFWriter.Form
         {
             bool signed = IsSigned();
             PdfDictionary dict = new PdfDictionary();
-            bea(ref writer, ref dict);
-            XRefTable repository = adf.zn;
-            if (repository != null) repository.aho(this.evb, 0);
+            GetAppearance(ref writer, ref dict);
+            PdfEncryption repository = document.encryption;
+            if (repository != null) repository.SetObjectIds(this.ObjectNumber, 0);
 
-            adf.SetObjectOffset(evb, (int)writer.Position);
-            writer.WriteLine(string.Format("{0} 0 obj", evb));
+            document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
             writer.WriteLine("<<");
             writer.WriteLine("/FT /Sig");
 
@@ -164,7 +176,7 @@ namespace solroRio.PDFWriter.Form
             PdfString.WriteString(ref writer, Name, repository);
             
             // reference to signature dictionary
-            if(signed) writer.Write(string.Format("/V {0} 0 R ", dwu.evb));
+            if(signed) writer.Write(string.Format("/V {0} 0 R ", signature.ObjectNumber));
 
             // tooltip
             if (false == string.IsNullOrEmpty(ToolTip))
@@ -175,14 +187,14 @@ namespace solroRio.PDFWriter.Form
 
             // default appearance
             writer.Write("/DA ");
-            PdfString.WriteString(ref writer, bio, repository);
+            PdfString.WriteString(ref writer, defaultAppearance, repository);
 
             // annotation
             writer.WriteLine("/Type /Annot");
             writer.WriteLine("/Subtype /Widget");
 
             // rectangle
-            float top = bik.InvertY(Bounds.Y);
+            float top = Page.InvertY(Bounds.Y);
             writer.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(
                 Bounds.X,
                 top - Bounds.Height,
@@ -190,7 +202,7 @@ namespace solroRio.PDFWriter.Form
                 top)));
 
             // identify page
-            writer.WriteLine(String.Format("/P {0} 0 R", bik.evb));
+            writer.WriteLine(String.Format("/P {0} 0 R", Page.ObjectNumber));
             // appearance flag
             writer.WriteLine(string.Format("/F {0}", (signed ? 132 : 4)));
 
@@ -204,15 +216,15 @@ namespace solroRio.PDFWriter.Form
             }
             // does default appearance, but field 
             // is already signed
-            else if (signed && dwu.Visible)
+            else if (signed && signature.Visible)
             {
                 // create and reference appearance stream
-                aeh = this.evb + 1;
+                aeh = this.ObjectNumber + 1;
                 writer.WriteLine(string.Format("/AP << /N {0} 0 R >>", aeh));
 
                 // write other dicts
-                bjg(ref writer, repository);
-                bjh(ref writer, repository);
+                WriteAppearanceCharacteristics(ref writer, repository);
+                WriteBorderStyle(ref writer, repository);
             }
             // user didn't supply appearance dict
             else
@@ -226,19 +238,19 @@ namespace solroRio.PDFWriter.Form
 
             // write appearance stream
             if (aeh > 0)
-                bjr(aeh, repository, ref writer);
+                _writeAppearance(aeh, repository, ref writer);
 
         } // WriteField
 
-        internal override void WriteAppearanceStream(int objectNumber, XRefTable repository, ref PdfStreamWriter writer)
+        internal override void _writeAppearance(int objectNumber, PdfEncryption repository, ref PdfStreamWriter writer)
         {
-            ImageDataType stream = bjq(this, dwv, false, true, false);
-            bjr(objectNumber, repository, ref stream, ref writer);
+            à14 stream = BuildTextAppearance(this, displayText, false, true, false);
+            WriteXObject(objectNumber, repository, ref stream, ref writer);
         }
 
         private bool IsSigned()
         {
-            if (dwu == null || dwu.X509Certificate == null)
+            if (signature == null || signature.X509Certificate == null)
             {
                 return false;
             }
@@ -246,14 +258,14 @@ namespace solroRio.PDFWriter.Form
 
         } // IsSigned
 
-        private string CreateDefaultAppearance(ref PageResources resources)
+        private string CreateDefaultAppearance(ref à88 resources)
         {
             StringBuilder stringBuilder = new StringBuilder();
 
             // load font
-            bis = GraphicsElement.SelectFont(
-                bis,
-                biu,
+            font = GraphicsElement.SelectFont(
+                font,
+                fontSize,
                 ref resources,
                 ref stringBuilder);
 
@@ -267,11 +279,11 @@ namespace solroRio.PDFWriter.Form
         private string GetDisplayText()
         {
 
-            if (dwu == null)
+            if (signature == null)
                 return String.Empty;
-            string signerDesc = dwu.SignerDescription;
+            string signerDesc = signature.SignerDescription;
             signerDesc = (string.IsNullOrEmpty(signerDesc)
-                ? GetDisplayText(dwu)
+                ? GetDisplayText(signature)
                 : signerDesc);
             return signerDesc;
         }
@@ -282,7 +294,7 @@ namespace solroRio.PDFWriter.Form
             if (s == null) return String.Empty;
 
             StringBuilder sb = new StringBuilder();
-            sb.Append("Digitally signed by ").Append(s.cpm()).Append('\n');
+            sb.Append("Digitally signed by ").Append(s.CNofCert).Append('\n');
             sb.Append("Date: ").Append(s.Date.ToString("yyyy.MM.dd HH:mm:ss zzz"));
 
             if (!string.IsNullOrEmpty(s.Reason))
@@ -304,22 +316,22 @@ namespace solroRio.PDFWriter.Form
             if (IsClosed) return;
 
 
-            if (!adi)
+            if (!isNew)
             {
                 if (IsModified)
                 {
                     // set the signed value
-                    if (dwu != null)
+                    if (signature != null)
                     {
-                        adm.AddOrUpdate("V", new PdfObjectReference(dwu.evb, 0));
+                        dictionary.AddOrUpdate("V", new PdfObjectReference(signature.ObjectNumber, 0));
                     }
 
                     // set the appearance dictionary
                     PdfDictionary aprDict = new PdfDictionary();
-                    bea(ref writer, ref aprDict);
+                    GetAppearance(ref writer, ref aprDict);
                     if (aprDict.Items.Count > 0)
                     {
-                        adm.AddOrUpdate("AP", aprDict);
+                        dictionary.AddOrUpdate("AP", aprDict);
                     }
                 }
             }
@@ -328,10 +340,10 @@ namespace solroRio.PDFWriter.Form
                 Write(ref writer);
             }
 
-            adg = true;
+            closed = true;
         }
 
-        internal override PdfField Clone()
+        internal override PdfField _asTreeChildNode()
         {
             return null;
         }
