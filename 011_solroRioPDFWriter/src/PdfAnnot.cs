@@ -561,7 +561,7 @@ namespace solroRio.PDFWriter
                 writer.WriteLine(string.Format("/Open {0}", PdfNumberFormat.FormatBool(this.open)));
             // Note is the default icon, so it is not written out.
             if (this.icon != AnnotIcon.Note)
-                writer.WriteLine(string.Format("/Name ({0})", this.icon.ToString()));
+                writer.WriteLine(string.Format("/Name /{0}", this.icon.ToString()));
 
             // A zero border width emits no BS entry, and no border is drawn.
             if (this.borderWidth > 0f)
