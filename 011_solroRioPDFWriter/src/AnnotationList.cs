@@ -42,9 +42,8 @@ namespace solroRio.PDFWriter
 
 		internal void CopyFrom(AnnotationList source)
 		{
-			// Copies into an array sized exactly to the count. This works even when the count is
-			// 0, because EnsureCapacity then doubles 0 slots to 0 and the next Add writes past the
-			// end.
+			// Copies into an array sized exactly to the count; EnsureCapacity grows it again on the
+			// next Add, also from 0 slots.
 			this.items = new ContentSource[source.GetCount()];
 			this.count = source.GetCount();
 			Array.Copy(source.items, this.items, this.count);
@@ -56,7 +55,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			ContentSource[] array = new ContentSource[2 * this.items.Length];
+			ContentSource[] array = new ContentSource[Math.Max(10, 2 * this.items.Length)];
 			Array.Copy(this.items, array, this.count);
 			this.items = array;
 		}

@@ -80,7 +80,7 @@ namespace solroRio.PDFWriter
                 this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && cacheIndex == -1)
                 {
-                    this.cacheIndex = lib.à596.StructTreeRoot.AddKid(this.StructElement);
+                    this.cacheIndex = lib.à596.StructTreeRoot.AddToParentTree(this.StructElement);
                 }
                 lib.structured = false;
             }

@@ -14,9 +14,13 @@ namespace solroRio.PDFWriter.Form
         {
         }
 
+        /// <summary>
+        /// A group has no field type (/FT) of its own: null, so its kids are not taken for widgets
+        /// of a typed field.
+        /// </summary>
         internal override string FieldType
         {
-            get { return string.Empty; }
+            get { return null; }
         }
 
         public override PDFFont Font

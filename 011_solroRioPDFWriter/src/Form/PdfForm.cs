@@ -14,6 +14,7 @@ namespace solroRio.PDFWriter.Form
         private float defaultFontSize = 10f;
         private XfaForm xfaForm;
         private bool xfaLoaded;
+        private bool inCatalog;
 
         /// <summary>
         /// Font entries (/DR /Font) a new form takes over from an imported form.
@@ -45,6 +46,18 @@ namespace solroRio.PDFWriter.Form
             this.dictionary = source.dictionary;
             this.pendingOffset = source.pendingOffset;
             this.SetObjectIds(source.ObjectNumber, source.generation);
+        }
+
+        /// <summary>
+        /// Marks a form whose dictionary is held directly in the catalog (/AcroForm &lt;&lt; ... &gt;&gt;):
+        /// it is no object of its own, and closing it updates that dictionary, written with the
+        /// catalog.
+        /// </summary>
+        internal void e()
+        {
+            this.isNew = false;
+            this.loaded = true;
+            this.inCatalog = true;
         }
 
         /// <summary>
@@ -264,6 +277,12 @@ namespace solroRio.PDFWriter.Form
                     refs.Add(new PdfObjectReference(this.fields[i].ObjectNumber, this.fields[i].generation));
             }
             this.dictionary.AddOrUpdate("Fields", refs);
+            if (this.inCatalog)
+            {
+                this.document.catalog.IsModified = true;
+                this.closed = true;
+                return;
+            }
 
             PdfEncryption encryption = this.document.encryption;
             if (encryption != null)
