@@ -129,6 +129,10 @@ namespace solroRio.PDFWriter
                 appearance.Register(this.document);
                 appearance.Write(ref writer);
             }
+            // Each appearance keyed the encryption on its own number; the annotation's strings
+            // that follow are keyed on the annotation's.
+            if (this.document != null && this.document.encryption != null)
+                this.document.encryption.SetObjectIds(this.ObjectNumber, 0);
         }
 
         /// <summary>
