@@ -566,11 +566,12 @@ namespace solroRio.PDFWriter
             // A zero border width emits no BS entry, and no border is drawn.
             if (this.borderWidth > 0f)
             {
-                // The dash array and its phase are written only when the dash array is non-empty;
-                // the phase follows directly after the closing bracket.
+                // The dash array is written only when it is non-empty. A border style dictionary
+                // holds no dash phase (it is taken as 0), so BorderPhase is not written.
                 string dashArray = this.borderDashArray != null && this.borderDashArray.Length > 0 ?
-                    string.Format(" /D [{0}]{1}", Helper.Join(" ", this.borderDashArray), this.borderPhase) : string.Empty;
-                writer.WriteLine(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.Format(this.borderWidth, false), PdfNumberFormat.FormatName(this.borderStyle), dashArray));
+                    string.Format(" /D {0}", PdfNumberFormat.FormatArray(this.borderDashArray)) : string.Empty;
+                // /S is the style's initial: S, D, B, I or U.
+                writer.WriteLine(string.Format("/BS << /W {0} /S /{1} {2}>>", PdfNumberFormat.Format(this.borderWidth, false), this.borderStyle.ToString().Substring(0, 1), dashArray));
             }
         }
     }

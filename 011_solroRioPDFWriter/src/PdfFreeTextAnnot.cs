@@ -194,7 +194,7 @@ namespace solroRio.PDFWriter
 
             // Left alignment is the PDF default for Q, so it is omitted.
             if (this.alignment != TextAlignment.Left)
-                writer.Write(string.Format("/Q /{0} ", PdfNumberFormat.FormatName(this.alignment)));
+                writer.Write(string.Format("/Q {0} ", (int)this.alignment));
 
             writer.Write("/DA ");
             // DA is built before WriteEntries, and building it may assign the font and size

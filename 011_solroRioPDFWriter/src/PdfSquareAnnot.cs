@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter
         {
             this.GetAnnotationsSetByUser(ref writer);
             // The popup is written ahead of the annotation, matching the number order allocated in
-            // SaveAsPDFObject.
+            // Register.
             this.WritePopup(ref writer);
 
             PdfDictionary apDictionary = new PdfDictionary();
