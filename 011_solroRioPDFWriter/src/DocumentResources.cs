@@ -461,11 +461,11 @@ namespace solroRio.PDFWriter
 				{
 					return null;
 				}
-				for (int index = 0; index < this.annots.Count(); index++)
+				for (int index = 0; index < this.annots.Count; index++)
 				{
-					if (this.annots.a(index) == annot)
+					if (this.annots[index] == annot)
 					{
-						return this.annots.a(index);
+						return this.annots[index];
 					}
 				}
 				annot.à811(this.document);

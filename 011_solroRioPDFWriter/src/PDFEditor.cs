@@ -1304,18 +1304,18 @@ namespace solroRio.PDFWriter
                                     }
                                 }
                                 PdfField field;
-                                if (parent != null && parent.à842 != null)
+                                if (parent != null && parent.FieldType != null)
                                 {
-                                    field = solroRio.PDFWriter.Form.PdfField.e(parent, page, this, pdfObject);
+                                    field = solroRio.PDFWriter.Form.PdfField.CreateFieldCopy(parent, page, this, pdfObject);
                                 }
                                 else
                                 {
-                                    field = solroRio.PDFWriter.Form.PdfField.e(acroFieldType, flagValue, page, this, pdfObject);
+                                    field = solroRio.PDFWriter.Form.PdfField.CreateField(acroFieldType, flagValue, page, this, pdfObject);
                                 }
 
-                                if (field != null && !field.au)
+                                if (field != null && !field.Excluded)
                                 {
-                                    field.à352();
+                                    field._setModified();
                                     fields.b(field);
                                     entry.Target = field;
                                     referencePdfData.target = field;
@@ -1339,7 +1339,7 @@ namespace solroRio.PDFWriter
                                             }
                                         }
                                     }
-                                    this.LoadFields(field.k(), field.al, field);
+                                    this.LoadFields(field.GetKids(), field.Kids, field);
                                 }
                             }
                         }
@@ -1946,7 +1946,7 @@ namespace solroRio.PDFWriter
                 return;
             }
             field.à606(ref output);
-            solroRio.PDFWriter.Form.PdfFields fields = field.al;
+            solroRio.PDFWriter.Form.PdfFields fields = field.Kids;
             if (fields == null)
             {
                 return;
@@ -2769,7 +2769,7 @@ namespace solroRio.PDFWriter
                 {
                     return null;
                 }
-                field.ai = page;
+                field.page = page;
                 source = field;
             }
             else if (source is PieceInfo)
@@ -2833,8 +2833,8 @@ namespace solroRio.PDFWriter
                     }
                     if (duplicateName)
                     {
-                        field.za = Helper.g(field.Name);
-                        ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.za, false, false, true));
+                        field.m_szTitle = Helper.g(field.Name);
+                        ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.m_szTitle, false, false, true));
                     }
                 }
             }
