@@ -18,8 +18,8 @@ namespace solroRio.PDFWriter
             Graphics.RGBColor color, bool open)
             : base(null, bound, color)
         {
-            this.Title = Helper.IsNullOrEmptyString(title) ? string.Empty : title;
-            this.Content = Helper.IsNullOrEmptyString(content) ? string.Empty : content;            
+            this.Title = string.IsNullOrEmpty(title) ? string.Empty : title;
+            this.Content = string.IsNullOrEmpty(content) ? string.Empty : content;            
             this.Open = open;
             this.Icon = AnnotIcon.Note;
         }
@@ -29,7 +29,7 @@ namespace solroRio.PDFWriter
             // Unlike the Circle and FreeText types, this one does not capture the page height
             // before the base call.
             base.à55(ref pi, ref stream);
-            if (pi.NeedPdfTaggedAnnots)
+            if (pi.à1216)
             {
                 pi.structured = true;
                 if (this.StructElement == null)
@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
                 }
                 this.StructElement = pi.AttachStructElement(this, this.StructElement, false);
                 if (this.StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = pi.Document.StructTreeRoot.AddToParentTree(this.StructElement); 
+                    this.cacheIndex = pi.à596.StructTreeRoot.AddToParentTree(this.StructElement); 
                 pi.structured = false;
             }
         }
@@ -55,34 +55,34 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        public override void SaveAsObject(ref WriterStream writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             this.GetAnnotationsSetByUser(ref writer);
             // The popup is written ahead of the annotation, matching the number order allocated in
-            // SaveAsPDFObject.
+            // Register.
             this.WritePopup(ref writer);
 
             PdfDictionary apDictionary = new PdfDictionary();
             this.GetAppearance(ref writer, ref apDictionary);
             PdfEncryption bpi = this.document.encryption;
             if (bpi != null)
-                bpi.SetObjectIds(ObjectId, 0);
-            this.document.UpdateOffset(ObjectId, (int)writer.Position);
-            writer.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            writer.Write("<<");
-            writer.Write("/Type /Annot ");
-            writer.Write("/Subtype /Square ");
+                bpi.SetObjectIds(ObjectNumber, 0);
+            this.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            writer.WriteLine("<<");
+            writer.WriteLine("/Type /Annot ");
+            writer.WriteLine("/Subtype /Square ");
             this.WriteEntries(ref writer, ref bpi);
             if (apDictionary.Items.Count > 0)
             {
-                writer.Write("/AP ");
-                apDictionary.SaveAsObject(ref writer,ref bpi);
+                writer.WriteLine("/AP ");
+                apDictionary.Write(ref writer,ref bpi);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)
-                writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            writer.Write(">>");
-            writer.Write("endobj");
+                writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
         }
     }
 

@@ -48,6 +48,7 @@ namespace solroRio.PDFWriter.Form
         internal static PdfName OffName = new PdfName(PdfKey.Off);
 		
 		private string m_szDefaultValue, m_szToolTip, m_szValue;
+        internal string m_szTitle;
         private RectangleF m_BoundingRect;
         private PDFColor m_oForecolor, m_oBackcolor, m_oBorderColor;
         private FieldBorderStyle m_oBorderStyle;
@@ -116,19 +117,20 @@ namespace solroRio.PDFWriter.Form
             this.m_oAddActions = new AdditionalActions();
             if (A_2 != null)
             {
-                m_bIsNew = false;
+                isNew = false;
                 this.document = A_2.document;
                 this.dictionary = A_2.dictionary;
                 this.pendingOffset = A_2.pendingOffset;
-                base.SetObjectIds(A_2.RefNum, A_2.generation);
+                base.SetObjectIds(A_2.ObjectNumber, A_2.generation);
                 this.sourceObject = A_2;
+                this.m_szTitle = GetString(PdfKey.T, true);
                 // A loaded field has no border colour until /MK /BC is read. A new field starts
                 // with a light grey border.
                 this.m_oBorderColor = null;
             }
             else
             {
-                m_bIsNew = true;
+                isNew = true;
                 this.m_oBorderColor = new RGBColor(240, 240, 240);
             }
             kids = new PdfFields(this);
@@ -151,7 +153,7 @@ namespace solroRio.PDFWriter.Form
         {
             this.isRefreshed = true;
 
-            if (this.m_bIsNew)
+            if (this.isNew)
             {
                 return;
             }
@@ -202,7 +204,7 @@ namespace solroRio.PDFWriter.Form
             {
                 // A loaded field reads /DV from the dictionary every time. A new field returns its
                 // stored value, or an empty string when none is set.
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     return GetString(PdfKey.DV, true);
                 else if (m_szDefaultValue != null)
                     return m_szDefaultValue;
@@ -212,7 +214,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.DV, value, true);
                     isDirty = true;
@@ -223,13 +225,30 @@ namespace solroRio.PDFWriter.Form
         }
 
         /// <summary>
+        /// Gets or sets the field's name (/T).
+        /// </summary>
+        public string Name
+        {
+            get { return m_szTitle ?? string.Empty; }
+            set
+            {
+                m_szTitle = value;
+                if (!this.isNew)
+                {
+                    SetString(PdfKey.T, value, true);
+                    IsModified = true;
+                }
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the field's tool-tip.
         /// </summary>
         public string ToolTip
         {
             get
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     return GetString(PdfKey.TU, true);
                 else if (m_szToolTip != null)
                     return m_szToolTip;
@@ -239,7 +258,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     SetString(PdfKey.TU, value, true);
                 else
                     m_szToolTip = value;
@@ -261,7 +280,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FieldFlags.NoExport;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -281,7 +300,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FieldFlags.ReadOnly;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -300,7 +319,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FieldFlags.Required;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -316,7 +335,7 @@ namespace solroRio.PDFWriter.Form
             set
             {
                 this.rightToLeft = value;
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     IsModified = true;
             }
         }
@@ -432,7 +451,7 @@ namespace solroRio.PDFWriter.Form
             get
             {
                 // For a loaded field, /V is read once and cached. The getter never returns null.
-                if ((!m_bIsNew) && (m_szValue == null))
+                if ((!isNew) && (m_szValue == null))
                     m_szValue = GetString(PdfKey.V, true);
 
                 if (m_szValue == null)
@@ -443,7 +462,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.V, value, true);
                     isDirty = true;
@@ -459,7 +478,7 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     PdfData oData = GetDictionaryItem(PdfKey.Rect);
                     if (oData != null && oData.DataType == PdfDataType.Array)
@@ -481,7 +500,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     // For a loaded field, an empty rectangle is ignored and the existing /Rect is
                     // kept.
@@ -580,13 +599,13 @@ namespace solroRio.PDFWriter.Form
             set { alignment = value; }
         }
 
-        internal override void _writePageMembers(DocumentBase doc)
+        internal override void Register(DocumentBase doc)
         {
             SetDocument(doc);
             // An object number that is already assigned is kept. A new one is allocated only once.
-            if (RefNum > 0)
+            if (ObjectNumber > 0)
                 return;
-            RefNum = document.AllocateObjectNumber();
+            ObjectNumber = document.AllocateObjectNumber();
         }
 
         /// <summary>
@@ -594,7 +613,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         public override bool IsModified
         {
-            get { return m_bIsModified; }
+            get { return modified; }
 
             // Only true is acted on; setting false is ignored. The flag also goes to the source
             // object and to every ancestor, so the whole chain up to the root is rewritten.
@@ -602,7 +621,7 @@ namespace solroRio.PDFWriter.Form
             {
                 if (value)
                 {
-                    m_bIsModified = value;
+                    modified = value;
                     if (this.sourceObject != null)
                         sourceObject.IsModified = value;
 
@@ -623,8 +642,8 @@ namespace solroRio.PDFWriter.Form
                 return;
 
             this.EnsurePadding();
-            if (this.m_bIsNew)
-                _writeNewObj(ref oWriter);
+            if (this.isNew)
+                Write(ref oWriter);
             else
             {
                 // A loaded field and its kids are written only when the field is marked modified.
@@ -636,16 +655,16 @@ namespace solroRio.PDFWriter.Form
                 }
             }
 
-            this.m_bIsClosed = true;
+            this.closed = true;
         }
 
         /// <summary>
         /// Only runs for tagged documents. The structure element is created once, and it is added
         /// to the parent tree only while cacheIndex is still -1.
         /// </summary>
-        internal void SetStructureElement(ref GraphicsContext oGraphics, string szTitle)
+        internal void SetStructureElement(ref à88 oGraphics, string szTitle)
         {
-            if (oGraphics.Document.isTagged)
+            if (oGraphics.à596.isIncremental)
             {
                 if (StructElement == null)
                 {
@@ -656,7 +675,7 @@ namespace solroRio.PDFWriter.Form
 
                 StructElement = oGraphics.AttachStructElement(this, StructElement, true);
                 if (StructElement != null && this.cacheIndex == -1)
-                    this.cacheIndex = oGraphics.Document.StructTreeRoot.AddToParentTree(StructElement);
+                    this.cacheIndex = oGraphics.à596.StructTreeRoot.AddToParentTree(StructElement);
             }
         }
 
@@ -695,6 +714,13 @@ namespace solroRio.PDFWriter.Form
             {
                 oWriter._InternalSetString(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
                     this.iconObjectNumber, (int)this.iconLayout));
+            }
+            // A push button's caption.
+            PdfButton button = this as PdfButton;
+            if (button != null && button.Caption.Length > 0)
+            {
+                oWriter._InternalSetString(" /CA ");
+                PdfString.WriteString(ref oWriter, button.Caption, encryption);
             }
 
             oWriter._SetString(">>");
@@ -742,7 +768,7 @@ namespace solroRio.PDFWriter.Form
                     if (oAdditional != null)
                     {
                         oAdditional.AssignDocumentBase(document);
-                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.RefNum));
+                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.ObjectNumber));
                     }
                 }
                 oSB.Append(">>");
@@ -765,7 +791,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal string GetAppearanceText(ref GraphicsContext oGraphics)
+        internal string GetAppearanceText(ref à88 oGraphics)
         {
             StringBuilder szTmp = new StringBuilder();
             // SelectFont may return a different font instance, and it replaces the field's font.
@@ -930,7 +956,7 @@ namespace solroRio.PDFWriter.Form
             float fltFontSize = field.fontSize;
             PDFColor color = field.Forecolor;
             // A value made only of whitespace is treated as empty.
-            szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
+            szValue = (!string.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
             à14 oWriter = new à14();
             // The rotation matrix has to be written before anything else so that the background,
@@ -944,7 +970,7 @@ namespace solroRio.PDFWriter.Form
             oWriter.WriteLine("q ");
             // Clips to the field box so text that is too long cannot paint outside the field.
             oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ObjectName, PdfNumberFormat.Format(fltFontSize, false)));
             if (field.CharSpace > 0)
                 oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
             oWriter.WriteLine(color.GetColorOperator(false));
@@ -964,7 +990,7 @@ namespace solroRio.PDFWriter.Form
                 oChunks.Add(new TextContent(szValue, style, bRtlText));
                 LineComposer oComposer = new LineComposer(oChunks, 0, 0, 0, 0, field.alignment, bRtlText);
                 oComposer.Compose(fieldRect.Width - 2 * fltPadX, style, false, true);
-                PageList oLines = oComposer.Lines();
+                PageList oLines = oComposer.Lines;
                 LineComposer.DrawLinesWithin(ref oWriter, ref Font, fieldRect.Height, oLines, 0, oLines.GetCount(), fltPadX, fltPadX, bRtlText);
             }
             else
@@ -996,7 +1022,7 @@ namespace solroRio.PDFWriter.Form
                     szPartialValue = szPart;
                     // A blank line still writes an empty string operand, so Tj stays valid and the
                     // line keeps its vertical step.
-                    if (Helper.IsNullOrWhiteSpace(szPartialValue))
+                    if (string.IsNullOrWhiteSpace(szPartialValue))
                         szPartialValue = "()";
                     else
                     {
@@ -1008,7 +1034,7 @@ namespace solroRio.PDFWriter.Form
                             szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                         if (Font != null)
-                            szPartialValue = Font.GetPdfPrintString(szPartialValue);
+                            szPartialValue = Font.ConvertString(szPartialValue);
                         else
                             szPartialValue = "(" + szPartialValue + ")";
                     }
@@ -1057,7 +1083,7 @@ namespace solroRio.PDFWriter.Form
             PDFFont Font = field.font;
             float fltFontSize = field.fontSize;
             PDFColor color = field.Forecolor;
-            szValue = (!Helper.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
+            szValue = (!string.IsNullOrWhiteSpace(szValue)) ? szValue : string.Empty;
             string[] arrValues = Helper.SplitLines(szValue);
             à14 oWriter = new à14();
             fieldRect = ApplyRotation(ref oWriter, field.m_oRotation, fieldRect);
@@ -1076,7 +1102,7 @@ namespace solroRio.PDFWriter.Form
                 if (fltTmpH < fieldRect.Height / 2)
                     fltTmpH = fieldRect.Height / 2;
                 // The icon fills the whole field when there is no text to place.
-                if (iconLayout == IconTextLayout.IconOnly || Helper.IsNullOrWhiteSpace(szValue))
+                if (iconLayout == IconTextLayout.IconOnly || string.IsNullOrWhiteSpace(szValue))
                     iconRect = new RectangleF(0, 0, fieldRect.Width, fieldRect.Height);
                 else if (iconLayout == IconTextLayout.TextBelowIcon)
                 {
@@ -1110,12 +1136,12 @@ namespace solroRio.PDFWriter.Form
 
             // The text section, including its BMC/EMC, is left out completely for IconOnly or when
             // there is no text.
-            if (iconLayout != IconTextLayout.IconOnly && !Helper.IsNullOrWhiteSpace(szValue))
+            if (iconLayout != IconTextLayout.IconOnly && !string.IsNullOrWhiteSpace(szValue))
             {
                 oWriter.WriteLine("/Tx BMC ");
                 oWriter.WriteLine("q ");
                 oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ObjectName, PdfNumberFormat.Format(fltFontSize, false)));
                 if (field.CharSpace > 0)
                     oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
                 oWriter.WriteLine(color.GetColorOperator(false));
@@ -1134,7 +1160,7 @@ namespace solroRio.PDFWriter.Form
                     oChunks.Add(new TextContent(szValue, style, bRtlText));
                     LineComposer oComposer = new LineComposer(oChunks, 0, 0, 0, 0, field.alignment, bRtlText);
                     oComposer.Compose(fieldRect.Width - 2 * fltPadX, style, false, true);
-                    PageList oLines = oComposer.Lines();
+                    PageList oLines = oComposer.Lines;
                     LineComposer.DrawLinesWithin(ref oWriter, ref Font, fieldRect.Height, oLines, 0, oLines.GetCount(), fltPadX, fltPadX, bRtlText);
                 }
                 else
@@ -1149,7 +1175,7 @@ namespace solroRio.PDFWriter.Form
 
                         szPart = arrValues[i];
                         szPartialValue = szPart;
-                        if (Helper.IsNullOrWhiteSpace(szPartialValue))
+                        if (string.IsNullOrWhiteSpace(szPartialValue))
                             szPartialValue = "()";
                         else
                         {
@@ -1159,7 +1185,7 @@ namespace solroRio.PDFWriter.Form
                                 szPartialValue = GraphicsElement.à121(ref szPartialValue);
 
                             if (Font != null)
-                                szPartialValue = Font.GetPdfPrintString(szPartialValue);
+                                szPartialValue = Font.ConvertString(szPartialValue);
                             else
                                 szPartialValue = "(" + szPartialValue + ")";
                         }
@@ -1228,7 +1254,7 @@ namespace solroRio.PDFWriter.Form
         {
             // The file offset is recorded before "obj" is written, so the cross-reference entry
             // points to the start of the object.
-            document._SetAssociatedInformation(nRefNum, (int)oWriter.EncryptionPosition);
+            document.SetObjectOffset(nRefNum, (int)oWriter.Position);
             oWriter._SetString(string.Format("{0} 0 obj", nRefNum));
             oWriter._SetString("<<");
             oWriter._SetString("/Type /XObject ");
@@ -1251,7 +1277,7 @@ namespace solroRio.PDFWriter.Form
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.RefNum));
+                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ObjectName, font.ObjectNumber));
             if (icon != null)
                 oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
             oWriter._SetString(">>");
@@ -1281,7 +1307,7 @@ namespace solroRio.PDFWriter.Form
             // Encryption is keyed on this field's object number while the field's own strings are
             // written.
             if (encryption != null)
-                encryption.SetObjectIds(this.RefNum, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
 
             int nRefNum = this.document.AllocateObjectNumber();
             _generateContent();
@@ -1316,12 +1342,12 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal void CopyTo(PdfField field)
         {
-            field.m_bIsNew = this.m_bIsNew;
+            field.isNew = this.isNew;
             field.m_szTitle = this.m_szTitle;
             field.document = this.document;
             field.dictionary = this.dictionary;
             field.pendingOffset = this.pendingOffset;
-            field.RefNum = this.RefNum;
+            field.ObjectNumber = this.ObjectNumber;
             field.generation = this.generation;
             field.m_szDefaultValue = this.m_szDefaultValue;
             field.m_szToolTip = this.m_szToolTip;
@@ -1356,7 +1382,7 @@ namespace solroRio.PDFWriter.Form
 
         internal PdfEntryList GetKids()
         {
-            return PdfForm._createFields(GetDictionaryItem("Kids"), m_bIsNew, document);
+            return PdfForm._createFields(GetDictionaryItem("Kids"), isNew, document);
         }
 
         /// <summary>
@@ -1385,9 +1411,9 @@ namespace solroRio.PDFWriter.Form
             PdfDictionary oFont = Helper.ResolveDictionary(oDrData, document, out oFontObj);
             if (oFont == null) return;
 
-            if (oFont[this.font.ResourceNum] == null)
+            if (oFont[this.font.ObjectName] == null)
             {
-                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.RefNum, 0));
+                oFont.AddOrUpdate(this.font.ObjectName, new PdfObjectReference(this.font.ObjectNumber, 0));
                 oForm.IsModified = true;
                 if (oParentObj != null)
                     oParentObj.IsModified = true;
@@ -1410,12 +1436,12 @@ namespace solroRio.PDFWriter.Form
                 this.font = document.Form.DefaultFont;
             if (this.fontSize <= 0)
                 this.fontSize = document.Form.DefaultFontSize;
-            // AddFont may return the instance already stored in the document, and that instance
+            // GetFont may return the instance already stored in the document, and that instance
             // replaces the field's font.
-            this.font = document.objectStore.AddFont(this.font);
+            this.font = document.objectStore.GetFont(this.font);
             this.RegisterFont(this.font);
 
-            szBuilder.Append(string.Format("/{0} {1} Tf ", this.font.ResourceNum, PdfNumberFormat.Format(this.fontSize, false)));
+            szBuilder.Append(string.Format("/{0} {1} Tf ", this.font.ObjectName, PdfNumberFormat.Format(this.fontSize, false)));
             szBuilder.Append("\r\n");
             szBuilder.Append(this.Forecolor.GetColorOperator(false));
 
@@ -1425,7 +1451,7 @@ namespace solroRio.PDFWriter.Form
         internal bool TryGetStringArray(string sName, out string[] arrValues, bool unescape)
         {
             arrValues = null;
-            if (Helper.IsNullOrWhiteSpace(sName))
+            if (string.IsNullOrWhiteSpace(sName))
                 return false;
             return TryGetStringArray(GetDictionaryItem(sName), out arrValues, unescape);
         }
@@ -1458,7 +1484,7 @@ namespace solroRio.PDFWriter.Form
         internal bool TryGetIntArray(string name, out int[] arrValues)
         {
             arrValues = null;
-            if (Helper.IsNullOrWhiteSpace(name)) return false;
+            if (string.IsNullOrWhiteSpace(name)) return false;
             return TryGetIntArray(GetDictionaryItem(name), out arrValues);
         }
 
@@ -1502,7 +1528,7 @@ namespace solroRio.PDFWriter.Form
         internal void SetStringArray(string sName, string[] arrValues)
         {
             // A null or empty array is ignored, and the existing entry stays.
-            if (Helper.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
+            if (string.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
                 return;
             PdfArray array = new PdfArray();
             for (int i = 0; i < arrValues.Length; i++)
@@ -1513,7 +1539,7 @@ namespace solroRio.PDFWriter.Form
 
         internal void SetIntArray(string sName, int[] arrValues)
         {
-            if (Helper.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
+            if (string.IsNullOrWhiteSpace(sName) || arrValues == null || arrValues.Length < 1)
                 return;
             PdfArray array = new PdfArray();
             for (int i = 0; i < arrValues.Length; i++)
@@ -1534,7 +1560,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal virtual void _generateField()
         {
-            if (!this.m_bIsNew)
+            if (!this.isNew)
             {
                 int nFlag = (int)this.flags;
                 if (nFlag > 0)
@@ -1651,7 +1677,7 @@ namespace solroRio.PDFWriter.Form
             }
 
             string szDA = GetString(PdfKey.DA, false);
-            if (!Helper.IsNullOrWhiteSpace(szDA))
+            if (!string.IsNullOrWhiteSpace(szDA))
             {
                 PdfName oName = null;
                 int nFltFontSize = -1;
@@ -1686,7 +1712,7 @@ namespace solroRio.PDFWriter.Form
                         if (oStyle.DataType == PdfDataType.Name)
                         {
                             string buf = oStyle.RawData;
-                            if (!Helper.IsNullOrWhiteSpace(buf))
+                            if (!string.IsNullOrWhiteSpace(buf))
                             {
                                 if (buf.Equals("S"))
                                     this.m_oBorderStyle = FieldBorderStyle.Solid;
@@ -1913,7 +1939,7 @@ namespace solroRio.PDFWriter.Form
             nFontSize = -1;
             color = PDFColor.Black;
             PdfDataList oOperands = new PdfDataList();
-            while (oReader.Remaining() > 0)
+            while (oReader.GetPosition() + 1 < oReader.GetLength())
             {
                 PdfData oData = oParser.ParseValue();
                 if (oData == null)
@@ -1921,7 +1947,7 @@ namespace solroRio.PDFWriter.Form
 
                 if (oData.DataType == PdfDataType.None)
                 {
-                    if (!Helper.IsNullOrWhiteSpace(oData.RawData))
+                    if (!string.IsNullOrWhiteSpace(oData.RawData))
                     {
                         PdfData oFirst, oSecond, oThird, oFourth;
                         if (oData.RawData.Equals("Tf"))
@@ -2010,7 +2036,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal static void SetAppearanceState(PdfField field, string szState)
         {
-            bool bOff = Helper.IsNullOrWhiteSpace(szState) || szState.Equals("Off");
+            bool bOff = string.IsNullOrWhiteSpace(szState) || szState.Equals("Off");
             PdfField oKid;
             bool bFound = false;
             for (int i = 0; i < field.kids.Size; i++)
@@ -2059,7 +2085,7 @@ namespace solroRio.PDFWriter.Form
         internal static PdfField CreateField(string szFieldType, int nFlags, Page oPage, DocumentBase oDocument, PdfObject oSource)
         {
             PdfField oField = null;
-            if (Helper.IsNullOrWhiteSpace(szFieldType))
+            if (string.IsNullOrWhiteSpace(szFieldType))
                 return new PdfFieldGroup(oPage, oDocument, oSource);
             if (szFieldType.Equals(PdfKey.Tx))
                 return new PdfTextField(oPage, oDocument, oSource);

@@ -28,7 +28,7 @@ namespace solroRio.PDFWriter.Form
 			RectangleF bounds, PDFFont font, float fsize) :
 			base(page, name, items, bounds, font, fsize)
 		{
-			IsPrint = true;
+			Flag |= PdfAnnotBase.c;
 		}
 		#endregion
 
@@ -59,13 +59,13 @@ namespace solroRio.PDFWriter.Form
 					return;
 				}
 
-				if (!Helper.IsEmpty(value))
+				if (!string.IsNullOrEmpty(value))
 					this.setVMultipleSel(new string[] { value });
 				else
 					this.setVMultipleSel(null);
 
 				this.IsModified = true;
-				m_acroFormModified = true;
+				isDirty = true;
 			}
 		}
 
@@ -96,21 +96,21 @@ namespace solroRio.PDFWriter.Form
 
 				this.setVMultipleSel(value);
 				this.IsModified = true;
-				m_acroFormModified = true;
+				isDirty = true;
 			}
 		}
 		#endregion
 
 		#region Methods...
 		// This is the first method to get called after the Field obj is constructed
-		internal override void initFromDoc(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
-			base.initFrmDoc(doc);
+			base.InitFormXObject(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;
 
-			base.initFromDoc(doc);
+			base.Register(doc);
 			document.ReserveObjectNumbers(1);
 		}
 
@@ -122,120 +122,119 @@ namespace solroRio.PDFWriter.Form
 			Value = DefaultValue = val;
 
 			m_da = this.formatDA(ref gs);
-			refreshDictionary();
+			_generateContent();
 
-			if (gs.Doc.isIncremental)
-				this.generateFormFldApProps(ref gs, "ListBox");
+			if (gs.à596.isIncremental)
+				this.SetStructureElement(ref gs, "ListBox");
 
-			gs.renderFormFld(this, true, true);
+			gs.AddFormField(this, true, true);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
 			int i;
-			int bref = ObjectIndex + 1;
+			int bref = ObjectNumber + 1;
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
 
-			f.write("/FT /Ch");
-			f.writeD("/T ");
-			PdfString.toString(ref f, this.Name, encryption);
+			f.WriteLine("/FT /Ch");
+			f.Write("/T ");
+			PdfString.WriteString(ref f, this.Name, encryption);
 
 			if (_selItems != null && _selItems.Length > 1)
 			{
 				int[] indices;
 				this.setVMultipleSel(_selItems, out indices);
 
-				f.writeD("/V [ ");
+				f.Write("/V [ ");
 				var n = _selItems.Length;
 				for (i = 0; i < n; i++)
-					PdfString.toString(ref f, _selItems[i], encryption, false);
-				f.write("]");
+					PdfString.WriteString(ref f, _selItems[i], encryption, false);
+				f.WriteLine("]");
 				if (indices != null && indices.Length > 0)
 				{
-					f.writeD("/I [ ");
+					f.Write("/I [ ");
 					n = indices.Length;
 					for (i = 0; i < n; i++)
-						f.writeD(string.Format("{0} ", indices[i]));
-					f.write("]");
+						f.Write(string.Format("{0} ", indices[i]));
+					f.WriteLine("]");
 				}
 			}
 			else
 			{
-				f.writeD("/V "); PdfString.toString(ref f, this.Value, encryption);
+				f.Write("/V "); PdfString.WriteString(ref f, this.Value, encryption);
 			}
-			f.writeD("/DV "); PdfString.toString(ref f, this.DefaultValue, encryption);
+			f.Write("/DV "); PdfString.WriteString(ref f, this.DefaultValue, encryption);
 
 			// Options
 			i = Items.Length;
 			// If any of the items to be displayed in a choice field are applicable text strings, 
 			// the Opt array shall be present.
-			f.writeD("/Opt [ ");
+			f.Write("/Opt [ ");
 			for (var j = 0; j < i; j++)
-				PdfString.toString(ref f, Items[j], encryption, false);
-			f.write("]");
+				PdfString.WriteString(ref f, Items[j], encryption, false);
+			f.WriteLine("]");
 
-			f.write(string.Format("/Ff {0} ", NumberFormatter.floatToArtifexString((int)this.Flag, false)));
+			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)this.flags, false)));
 
 			// Tool tip
-			f.writeD("/TU ");
-			PdfString.toString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
+			f.Write("/TU ");
+			PdfString.WriteString(ref f, string.IsNullOrEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
 
-			f.writeD("/DA ");
-			PdfString.toString(ref f, m_da, encryption);
+			f.Write("/DA ");
+			PdfString.WriteString(ref f, m_da, encryption);
 
 			// Widget annotation
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
-			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
+			this.WriteAppearanceCharacteristics(ref f, encryption);
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+			f.WriteLine(string.Format("/Rect {0}",
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			// See 12.5.2: Annotation Dictionaries     (P. 391)
-			f.write(string.Format("/AP << /N {0} 0 R >>", bref));
+			f.WriteLine(string.Format("/AP << /N {0} 0 R >>", bref));
 
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write("/F 4");		// Need to specify interger
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine("/F 4");		// Need to specify interger
 
-			base.writeParent(ref f, null);
-			base.saveAdditionalActions(ref f, null);
+			base.WriteBorderStyle(ref f, encryption);
+			{ string aa = base.GetAdditionalActionsEntry(); if (aa != null) f.WriteLine(aa); }
 
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
-			writeAPStream(bref, encryption, ref f);
-			writeParent(ref f);
+			_writeAppearance(bref, encryption, ref f);
+			WriteAdditionalActions(ref f);
 		}
 
 		string formatDA(ref à88 gs)
 		{
 			var s = new StringBuilder();
-			this.m_font = GraphicsElement.SelectFont(m_font, m_fontsize, ref gs, ref s);
+			this.font = GraphicsElement.SelectFont(font, fontSize, ref gs, ref s);
 
 			s.Append("\r\n");
 			s.Append(Forecolor.GetColorOperator(false));
 			return s.ToString();
 		}
 
-		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfFormatter frm)
+		internal override void _writeAppearance(int apN, PdfEncryption encryption, ref PdfStreamWriter frm)
 		{
 			à14 ge = composeGraphicsContents(this);
 
-			writeAPStream(apN, encryption, ref ge, ref frm);
+			WriteXObject(apN, encryption, ref ge, ref frm);
 		}
 
 		static à14 composeGraphicsContents(PdfListBox fld)
@@ -243,8 +242,8 @@ namespace solroRio.PDFWriter.Form
 			fld.normalize();
 			RectangleF bounds = fld.Bounds;
 
-			PDFFont font = fld.m_font;
-			float fsize = fld.m_fontsize;
+			PDFFont font = fld.font;
+			float fsize = fld.fontSize;
 			PDFColor tcolor = fld.Forecolor;
 
 			string[] items = fld.Items;
@@ -252,10 +251,10 @@ namespace solroRio.PDFWriter.Form
 			string[] selItems = fld.SelectedItems;
 
 			à14 ge = new à14();
-			bounds = PdfField.SetAppearanceRotation(ref ge, fld.Rotation, bounds);
+			bounds = PdfField.ApplyRotation(ref ge, fld.Rotation, bounds);
 
 			// Border / Background first
-			PdfField.SetBackground(ref ge, fld, bounds);
+			PdfField.DrawBackgroundAndBorder(ref ge, fld, bounds);
 
 			StringBuilder sb = new StringBuilder();
 			StringBuilder sbBg = new StringBuilder();
@@ -275,7 +274,7 @@ namespace solroRio.PDFWriter.Form
 			if (selectionActive == false)
 			{
 				string arNE = fld.SelectedItem;
-				if (Helper.IsEmpty(arNE) == false)
+				if (string.IsNullOrEmpty(arNE) == false)
 				{
 					selItems = new string[] { arNE };
 					selectionActive = true;
@@ -286,7 +285,7 @@ namespace solroRio.PDFWriter.Form
 
 			foreColor = tcolor.GetColorOperator(false);
 
-			var hasUnicode = fld.HasUTF8;
+			var hasUnicode = GraphicsElement.hasUnicode(fld.Value);
 			if (!hasUnicode)
 				hasUnicode = hasUnicodeV(items);
 
@@ -302,14 +301,14 @@ namespace solroRio.PDFWriter.Form
 				{
 					for (int j = 0; j < selItems.Length; j++)
 					{
-						if (Helper.IsEqual(items[i], selItems[j], true))
+						if ((string.Compare(items[i], selItems[j], true) == 0))
 						{
 							// Selected
 							sbBg.Append(string.Format("{0} {1} {2} {3} re f\r\n",
-										NumberFormatter.floatToArtifexString(2),
-										NumberFormatter.floatToArtifexString((ypos - incr), false),
-										NumberFormatter.floatToArtifexString((bounds.Width - 4), false),
-										NumberFormatter.floatToArtifexString(incr, false)));
+										PdfNumberFormat.Format(2),
+										PdfNumberFormat.Format((ypos - incr), false),
+										PdfNumberFormat.Format((bounds.Width - 4), false),
+										PdfNumberFormat.Format(incr, false)));
 							hiLit = true;       // Highlighted selected
 							hasTextSel = true;
 							break;
@@ -336,7 +335,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					sb.Append(string.Format("/{0} {1} Tf \r\n",
-						font.internalName, NumberFormatter.floatToArtifexString(fsize, false)));
+						font.ObjectName, PdfNumberFormat.Format(fsize, false)));
 
 					if (fld.CharSpace > 0)
 						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
@@ -345,19 +344,19 @@ namespace solroRio.PDFWriter.Form
 						txt = GraphicsElement.encapUTF8(ref txt);
 
 					if (font != null)
-						txt = font.encodeText(txt);
+						txt = font.ConvertString(txt);
 					else
 						txt = "(" + txt + ")";
 
-					if (font != null && fld.m_talign != TextAlignment.Left && fld.m_talign != TextAlignment.Justify)
+					if (font != null && fld.alignment != TextAlignment.Left && fld.alignment != TextAlignment.Justify)
 					{
 						float x = fld.Pad;
 						float textWidth = font.GetTextWidth(itemTxt, fsize);
 						float avail = bounds.Width - 2f * fld.Pad;
 
-						if (fld.m_talign == TextAlignment.Right)
+						if (fld.alignment == TextAlignment.Right)
 							x = avail - textWidth;
-						else if (fld.m_talign == TextAlignment.Center)
+						else if (fld.alignment == TextAlignment.Center)
 							x = (avail - textWidth) / 2f;
 
 						if (x < fld.Pad || x > avail)
@@ -388,8 +387,8 @@ namespace solroRio.PDFWriter.Form
 			ge.WriteLine(
 				string.Format("0 {0} {1} {2} re W n ",
 					fld.Pad,
-					NumberFormatter.floatToArtifexString(bounds.Width, false),
-					NumberFormatter.floatToArtifexString(bounds.Height, false)));
+					PdfNumberFormat.Format(bounds.Width, false),
+					PdfNumberFormat.Format(bounds.Height, false)));
 
 			if (sbBg.Length > 0)
 				ge.WriteLine(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
@@ -419,34 +418,34 @@ namespace solroRio.PDFWriter.Form
 			return res;
 		}
 
-		internal override PdfField getClone()
+		internal override PdfField _asTreeChildNode()
 		{
 			var clone = new PdfListBox(null, null, null);
-			base.getP(clone);
+			base.CopyTo(clone);
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		internal override void _InternalWriteObject(ref PdfStreamWriter frm)
 		{
-			if (loaded && !m_acroFormModified)
+			if (loaded && !isDirty)
 				return;
 
-			updateProperties();
-			this.SetString(PdfKey.DA, this.composeDA(), false);
+			_generateField();
+			this.SetString(PdfKey.DA, this.BuildDefaultAppearance(), false);
 
 			PdfEncryption encryption = document.encryption;
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
 			int apRef = document.AllocateObjectNumber();
-			refreshDictionary();
-			writeAPStream(apRef, encryption, ref frm);
+			_generateContent();
+			_writeAppearance(apRef, encryption, ref frm);
 
 			Element.PdfObject apOwner = null;
 			PdfDictionary ap = null;
 			PdfData apData = GetDictionaryItem(PdfKey.AP);
 			if (apData != null)
-				ap = Helper.getDictionary(apData, document, out apOwner);
+				ap = Helper.ResolveDictionary(apData, document, out apOwner);
 
 			if (ap != null)
 			{
@@ -469,13 +468,13 @@ namespace solroRio.PDFWriter.Form
 
 			var v = GetDictionaryItem(PdfKey.I);
 			if (v != null && MultiSelect && v.DataType == PdfDataType.Array)
-				getSelOpts(v, out indices);
+				TryGetIntArray(v, out indices);
 
 			v = GetDictionaryItem(PdfKey.V);
 			if (v != null)
 			{
 				if (MultiSelect && v.DataType == PdfDataType.Array)
-					getAppearanceStates(v, out appStates, true);
+					TryGetStringArray(v, out appStates, true);
 				else
 					appStates = new string[] { PdfData.GetString(v, true) };
 			}
@@ -501,7 +500,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					if (num < appStates.Length)
-						Helper.toResized(ref appStates, num);
+						Helper.TruncateStringArray(ref appStates, num);
 				}
 			}
 		}
@@ -520,8 +519,8 @@ namespace solroRio.PDFWriter.Form
 
 			if (indices != null && indices.Length > 0)
 			{
-				setVI(PdfKey.V, appStates);
-				setVI(PdfKey.I, indices);
+				SetStringArray(PdfKey.V, appStates);
+				SetIntArray(PdfKey.I, indices);
 			}
 			else
 			{
@@ -545,11 +544,11 @@ namespace solroRio.PDFWriter.Form
 					for (int i = 0; i < appStates.Length; i++)
 					{
 						sItem = appStates[i];
-						if (!Helper.IsEmpty(sItem))
+						if (!string.IsNullOrEmpty(sItem))
 						{
 							for (int j = 0; j < items.Length; j++)
 							{
-								if (Helper.IsEqual(sItem, items[j], true))
+								if ((string.Compare(sItem, items[j], true) == 0))
 								{
 									indices[n] = j;     // found the index
 									n++;
@@ -559,7 +558,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					if (n < appStates.Length)
-						Helper.toResized(ref indices, n);
+						Helper.TruncateIntArray(ref indices, n);
 				}
 			}
 			else

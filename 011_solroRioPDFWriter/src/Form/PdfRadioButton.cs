@@ -37,14 +37,14 @@ namespace solroRio.PDFWriter.Form
 			// Apperance camouflage...
 			BorderColor = PDFColor.DarkGray;
 
-			IsPrint = true;
+			Flag |= PdfAnnotBase.c;
 		}
 		#endregion
 
 		#region Properties...
-		internal override string DefaultAppearance
+		internal override string FieldType
 		{
-			get { return string.Empty; }
+			get { return PdfKey.Btn; }
 		}
 
 		public override PDFFont Font
@@ -61,7 +61,7 @@ namespace solroRio.PDFWriter.Form
 
 		public override TextAlignment TextAlign
 		{
-			get { return this.m_talign; }
+			get { return this.alignment; }
 			set { }
 		}
 
@@ -77,8 +77,8 @@ namespace solroRio.PDFWriter.Form
 					this.SetDictionaryItem(PdfKey.V, val);
 					this.SetDictionaryItem(PdfKey.AS, val);
 
-					PdfField.setVAP(this, value);
-					this.m_acroFormModified = true;
+					PdfField.SetAppearanceState(this, value);
+					this.isDirty = true;
 				}
 				else
 					base.Value = value;
@@ -96,14 +96,14 @@ namespace solroRio.PDFWriter.Form
 				if (IsNew == false)
 				{
 					var n = this.GetString(PdfKey.AS, false);
-					if (Helper.IsEmpty(n) == false)
+					if (string.IsNullOrEmpty(n) == false)
 					{
-						return (Helper.IsEqual(n, PdfKey.Off, false) == false);
+						return ((string.Compare(n, PdfKey.Off, false) == 0) == false);
 					}
 					else
 					{
 						n = this.GetString(PdfKey.V, false);
-						if (Helper.IsEmpty(n) == false && !Helper.IsEqual(n, PdfKey.Off, false))
+						if (string.IsNullOrEmpty(n) == false && !(string.Compare(n, PdfKey.Off, false) == 0))
 							return true;
 						else
 							return false;
@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter.Form
 							Dictionary<string, PdfData>.KeyCollection keys = ((PdfDictionary)n).Items.Keys;
 							foreach (string k in keys)
 							{
-								if (!Helper.IsEmpty(k) && k != "Off")
+								if (!string.IsNullOrEmpty(k) && k != "Off")
 									return k;
 							}
 						}
@@ -164,76 +164,78 @@ namespace solroRio.PDFWriter.Form
 
 		#region Methods...
 		// This is the first method to get called after the Field obj is constructed
-		internal override void initFromDoc(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
-			this.initFrmDoc(doc);
+			this.InitFormXObject(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;					// Only called once
 
-			base.initFromDoc(doc);
+			base.Register(doc);
 			document.ReserveObjectNumbers(2);
 		}
 
-		internal override void refreshDictionary()
+		internal override void _generateContent()
 		{ }
 
 		internal override void à55(ref à88 gs, ref à14 buffer)
 		{
-			if (gs.Doc.isIncremental)
-				this.generateFormFldApProps(ref gs, "RadioButton");
+			if (gs.à596.isIncremental)
+				this.SetStructureElement(ref gs, "RadioButton");
 
-			gs.renderFormFld(this, false, true);
+			gs.AddFormField(this, false, true);
+			// The group is the field of the buttons; the form lists it once.
+			if (_group != null)
+				gs.AddFormField(_group, true, false);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
-			int apRef = ObjectIndex + 1;
+			int apRef = ObjectNumber + 1;
 			// This is the start of the object.  We are also creating object contents
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
-			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
+			this.WriteAppearanceCharacteristics(ref f, encryption);
 
 			if (isOn == true)
-				f.write(string.Format("/AS /{0} ", Name));
+				f.WriteLine(string.Format("/AS /{0} ", Name));
 			else
-				f.write("/AS /Off");
+				f.WriteLine("/AS /Off");
 
 			// The first 3 items in border array represents...
 			//hcr // The Horizontal corner raidus, vcr - Vertical corner raidus
-			f.write("/Border [0 0 0]");
+			f.WriteLine("/Border [0 0 0]");
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+			f.WriteLine(string.Format("/Rect {0}",
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
-			f.write(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
+			f.WriteLine(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
-			this.writeParent(ref f, encryption);
+			this.WriteBorderStyle(ref f, encryption);
 
-			f.write(string.Format("/Parent {0} 0 R", _group.ObjectIndex));
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write(string.Format("/F {0} ", NumberFormatter.floatToArtifexString(AnnotFlag)));
+			f.WriteLine(string.Format("/Parent {0} 0 R", _group.ObjectNumber));
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(Flag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
-			this.writeAPStream(apRef, encryption, ref f);
-			writeParent(ref f);
+			this._writeAppearance(apRef, encryption, ref f);
+			WriteAdditionalActions(ref f);
 		}
 
 		private à14 createRadioButtonElement(bool isChecked)
@@ -251,8 +253,8 @@ namespace solroRio.PDFWriter.Form
 			// Clipping path...
 			ge.WriteLine(
 				string.Format("0 0 {0} {1} re W n ",
-					NumberFormatter.floatToArtifexString(Bounds.Width, false),
-					NumberFormatter.floatToArtifexString(Bounds.Height, false)));
+					PdfNumberFormat.Format(Bounds.Width, false),
+					PdfNumberFormat.Format(Bounds.Height, false)));
 
 			// The X and Y of the center of the appearance...
 			x = Bounds.Width / 2;
@@ -286,27 +288,27 @@ namespace solroRio.PDFWriter.Form
 			return ge;
 
 		}
-		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfFormatter f)
+		internal override void _writeAppearance(int apRef, PdfEncryption encryption, ref PdfStreamWriter f)
 		{
 			à14 ge = createRadioButtonElement(true);
 
-			writeAPStream(apRef, encryption, ref ge, ref f);
+			WriteXObject(apRef, encryption, ref ge, ref f);
 
 			ge = createRadioButtonElement(false);
 
-			writeAPStream(apRef + 1, encryption, ref ge, ref f);
+			WriteXObject(apRef + 1, encryption, ref ge, ref f);
 		}
 
-		internal override PdfField getClone()
+		internal override PdfField _asTreeChildNode()
 		{
 			var clone = new PdfRadioButton(null, null, null);
-			base.getP(clone);
+			base.CopyTo(clone);
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		internal override void _InternalWriteObject(ref PdfStreamWriter frm)
 		{
-			updateProperties();
+			_generateField();
 		}
 		#endregion
 	}
