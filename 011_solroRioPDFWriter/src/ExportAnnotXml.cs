@@ -15,7 +15,7 @@ namespace solroRio.PDFWriter
 	public class ExportAnnotXml
 	{
         /// <summary>
-        /// Used whenever DateFormat is set to a value Utilities.wn rejects.
+        /// Used whenever DateFormat is set to a value string.IsNullOrWhiteSpace rejects.
         /// </summary>
         private const string AnnotDateFormat = "yyyy-MM-dd h:mm";
         private string m_titleAttr;
@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
         {
             get { return m_dtFormat; }
             set {
-                if (Utilities.wn(value))
+                if (string.IsNullOrWhiteSpace(value))
                     value = AnnotDateFormat;
                 m_dtFormat = value; 
             }
@@ -118,7 +118,7 @@ namespace solroRio.PDFWriter
             PDFEditor pe = new PDFEditor();
             // ReadPdf is outside the try, so a read failure throws to the caller instead of
             // returning false.
-            if (!Utilities.wn(pdfPassword))
+            if (!string.IsNullOrWhiteSpace(pdfPassword))
             {
                 pe.ReadPdf(inputPdfFile, pdfPassword);
             }
@@ -161,7 +161,7 @@ namespace solroRio.PDFWriter
 	                           
 	                        }
 
-	                        List<AnnotGroup> xmlGroupAnnots = Utilities.xz(ref currentAnnots);
+	                        List<AnnotGroup> xmlGroupAnnots = Utilities.BuildAnnotGroups(ref currentAnnots);
 	                        
 	                        xmlWorker.WriteStartElement("Page");
                                 xmlWorker.WriteAttributeString("Index", outpageCount.ToString());
@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		private void WritePdfAnnotNode(string curPageNo, AnnotGroup annotation, int rootAnnotId, string rootAnnotContent, ref List<XmlAnnotKey> xmlAnnotKeys, ref XmlTextWriter xtw)
         {        	
-            PdfObject annotation1 = annotation.afg;
+            PdfObject annotation1 = annotation.Annot;
 
             // Must run before any attribute is written, because SEQ_NO and the reply parent id
             // read currentAnnotSQId.
@@ -230,22 +230,22 @@ namespace solroRio.PDFWriter
                        xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0) ? rootAnnotId.ToString() : string.Empty);
                        break;
                    case "IRT_CONTENT":
-                       xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0 && !Utilities.wn(rootAnnotContent)) ? rootAnnotContent.ToString() : string.Empty);
+                       xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0 && !string.IsNullOrWhiteSpace(rootAnnotContent)) ? rootAnnotContent.ToString() : string.Empty);
                        break;
                    // Any other key is read from the annotation dictionary and skipped when missing
                    // or empty. Dates are formatted with DateFormat, and an RT value of "R" is
                    // written as "ReplyTo".
                    default:
                        PdfData pDate = annotation1.GetDictionaryItem(xmlAnnotKey.AnnotKey);
-                       if (pDate != null && !Utilities.wn(pDate.RawData))
+                       if (pDate != null && !string.IsNullOrWhiteSpace(pDate.RawData))
                        {
                            if (xmlAnnotKey.AnnotKey == "CreationDate" || xmlAnnotKey.AnnotKey == "M")
                            {
-                               xtw.WriteAttributeString(xmlAnnotKey.ColumnName, DateUtil.acb(pDate.RawData).ToString(m_dtFormat));
+                               xtw.WriteAttributeString(xmlAnnotKey.ColumnName, PdfNumberFormat.ParseDate(pDate.RawData).ToString(m_dtFormat));
                            }
                            else
                            {
-                               string val = PdfData.vw(pDate, true);
+                               string val = PdfData.GetString(pDate, true);
                                val = (xmlAnnotKey.AnnotKey == "RT" && val == "R") ? "ReplyTo" : val;
                                xtw.WriteAttributeString(xmlAnnotKey.ColumnName, val);
                            }
@@ -253,16 +253,16 @@ namespace solroRio.PDFWriter
                        break;
                }
             }
-            List<AnnotGroup> childAnnotations = annotation.afh;
+            List<AnnotGroup> childAnnotations = annotation.ChildAnnots;
             if (childAnnotations != null && childAnnotations.Count > 0)
             {            	
                 // Children get this annotation's sequence number as their parent id. The parent
-                // content is replaced only when aff is set; otherwise the content passed in from
+                // content is replaced only when HasReplies is set; otherwise the content passed in from
                 // above is kept.
                 rootAnnotId = currentAnnotSQId;
-                if (annotation.aff)
+                if (annotation.HasReplies)
                 {
-                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.afg.adw("Contents", true), currentAnnotSQId);
+                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.Annot.GetString("Contents", true), currentAnnotSQId);
                 }
                 for (int m = childAnnotations.Count, i = 0; i < m; i++)
                 {

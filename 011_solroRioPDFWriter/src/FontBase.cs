@@ -135,15 +135,15 @@ namespace solroRio.PDFWriter
                     {
                         // The stream is read only if it is not already loaded, and the result is
                         // stored on the object for later calls.
-                        if (toUnicodeObj.streamData == null)
+                        if (toUnicodeObj.StreamBytes == null)
                         {
-                            toUnicodeObj.streamData = PDFEditor.ReadStreamData(toUnicodeObj.objectNumber, toUnicodeObj, document, true, true);
+                            toUnicodeObj.StreamBytes = PDFEditor.ReadStreamData(toUnicodeObj.ObjectNumber, toUnicodeObj, document, true, true);
                         }
                         // A ToUnicode stream that fails to parse leaves the font without a map, so
                         // DecodeCode returns null instead of failing the whole load.
                         try
                         {
-                            font.ToUnicodeMap = new CMapParser().Parse("", new ByteArrayReader(toUnicodeObj.streamData));
+                            font.ToUnicodeMap = new CMapParser().Parse("", new ByteArrayReader(toUnicodeObj.StreamBytes));
                         }
                         catch
                         {
@@ -181,7 +181,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     Flags = value;
                 }
@@ -190,7 +190,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     ItalicAngle = value;
                 }
@@ -199,7 +199,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     Ascent = value;
                 }
@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     Descent = value;
                 }
@@ -217,7 +217,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     Leading = value;
                 }
@@ -226,7 +226,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     CapHeight = value;
                 }
@@ -235,7 +235,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     XHeight = value;
                 }
@@ -244,7 +244,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     StemV = value;
                 }
@@ -253,7 +253,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     StemH = value;
                 }
@@ -262,7 +262,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     AvgWidth = value;
                 }
@@ -271,7 +271,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     MaxWidth = value;
                 }
@@ -280,7 +280,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     MissingWidth = value;
                 }

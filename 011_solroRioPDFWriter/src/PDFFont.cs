@@ -259,6 +259,12 @@ namespace solroRio.PDFWriter
             return result.Append(')').ToString();
         }
 
+        /// <summary>Width of a character at a font size (the line composer measures glyph by glyph).</summary>
+        internal float GetCharWidth(char ch, float fontSize)
+        {
+            return this.GetCharWidth(ch) * fontSize / 1000f;
+        }
+
         /// <summary>Width of a character in 1/1000 em.</summary>
         private float GetCharWidth(char ch)
         {

@@ -107,7 +107,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         private void LoadFontObject(ref PdfObject fontObject, ref DocumentBase document)
         {
-            this.ObjectNumber = fontObject.objectNumber;
+            this.ObjectNumber = fontObject.ObjectNumber;
             PdfData xmlChild = fontObject.dictionary["BaseFont"];
             if (xmlChild != null && xmlChild.DataType == PdfDataType.Name)
             {
@@ -122,7 +122,7 @@ namespace solroRio.PDFWriter
                 // A FirstChar or LastChar that fails to parse becomes -1, which makes the range
                 // check below fail for every code.
                 firstChar = -1;
-                if (!Helper.TryParse(xmlChild.RawData, out firstChar))
+                if (!Helper.TryParseInt(xmlChild.RawData, out firstChar))
                 {
                     firstChar = -1;
                 }
@@ -131,7 +131,7 @@ namespace solroRio.PDFWriter
             if (xmlChild != null && xmlChild.DataType == PdfDataType.Number)
             {
                 lastChar = -1;
-                if (!Helper.TryParse(xmlChild.RawData, out lastChar))
+                if (!Helper.TryParseInt(xmlChild.RawData, out lastChar))
                 {
                     lastChar = -1;
                 }
@@ -155,7 +155,7 @@ namespace solroRio.PDFWriter
                     {
                         // Entries that are null or fail to parse still add a width of 0, so the
                         // indexes stay aligned with FirstChar.
-                        Helper.TryParse(items[i].RawData, out width);
+                        Helper.TryParseInt(items[i].RawData, out width);
                     }
                     widths.Add(width);
                 }
@@ -224,7 +224,7 @@ namespace solroRio.PDFWriter
         }
         private void LoadFontObject(ref PdfObject fontObject, ref DocumentBase document)
         {
-            this.ObjectNumber = fontObject.objectNumber;
+            this.ObjectNumber = fontObject.ObjectNumber;
             PdfData xmlChild = fontObject.dictionary["BaseFont"];
             if (xmlChild != null && xmlChild.DataType == PdfDataType.Name)
             {
@@ -256,7 +256,7 @@ namespace solroRio.PDFWriter
                     if (xmlChild != null && xmlChild.DataType == PdfDataType.Number)
                     {
                         int value = 0;
-                        if (Helper.TryParse(xmlChild.RawData, out value))
+                        if (Helper.TryParseInt(xmlChild.RawData, out value))
                         {
                             this.defaultWidth = value;
                         }
@@ -316,7 +316,7 @@ namespace solroRio.PDFWriter
             if (data != null && data.DataType == PdfDataType.Number)
             {
                 int value = 0;
-                if (Helper.TryParse(data.RawData, out value))
+                if (Helper.TryParseInt(data.RawData, out value))
                 {
                     this.supplement = value;
                 }
@@ -379,7 +379,7 @@ namespace solroRio.PDFWriter
                 {
                     break;
                 }
-                if (!Helper.TryParse(data.RawData, out cid))
+                if (!Helper.TryParseInt(data.RawData, out cid))
                 {
                     break;
                 }
@@ -396,7 +396,7 @@ namespace solroRio.PDFWriter
                     for (int j = 0; j < childsCount; j++)
                     {
                         data = childs[j];
-                        if (data == null || data.DataType != PdfDataType.Number || !Helper.TryParse(data.RawData, out width))
+                        if (data == null || data.DataType != PdfDataType.Number || !Helper.TryParseFloat(data.RawData, out width))
                         {
                             // A bad width inside a sub-array ends only that sub-array, and the
                             // outer parse goes on.
@@ -413,7 +413,7 @@ namespace solroRio.PDFWriter
                 else
                 {
                     int lastCid = 0;
-                    if (data.DataType != PdfDataType.Number || i + 1 >= count || !Helper.TryParse(data.RawData, out lastCid))
+                    if (data.DataType != PdfDataType.Number || i + 1 >= count || !Helper.TryParseInt(data.RawData, out lastCid))
                     {
                         break;
                     }
@@ -422,7 +422,7 @@ namespace solroRio.PDFWriter
                     {
                         break;
                     }
-                    if (Helper.TryParse(data.RawData, out width))
+                    if (Helper.TryParseFloat(data.RawData, out width))
                     {
                         // Ranges with first greater than last are skipped without an error.
                         if (cid <= lastCid)
