@@ -611,7 +611,7 @@ namespace solroRio.PDFWriter
                     base.contentElement = new BookmarkRoot(this);
                     base.contentElement.IsNew = true;
                 }
-                return base.contentElement.e();
+                return base.contentElement.Bookmarks();
             }
         }
         #endregion
@@ -1430,7 +1430,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            Bookmarks nodes = base.contentElement.e();
+            Bookmarks nodes = base.contentElement.Bookmarks();
             PdfObjectReference reference = first;
             while ((reference != null) && (reference.ObjectNumber() < base.xrefTable.Count))
             {
@@ -1439,7 +1439,7 @@ namespace solroRio.PDFWriter
                 {
                     return;
                 }
-                nodes.a(aBookmark,true);
+                nodes.Add(aBookmark, true);
                 reference = aBookmark.GetObjectRef(PdfKey.Next);
             }
             return;
@@ -1469,7 +1469,7 @@ namespace solroRio.PDFWriter
                 {
                     return bookmark;
                 }
-                nodes.a(aBookmark, true);
+                nodes.Add(aBookmark, true);
                 reference = aBookmark.GetObjectRef(PdfKey.Next);
             }
             return bookmark;
@@ -2774,7 +2774,7 @@ namespace solroRio.PDFWriter
             }
             else if (source is PieceInfo)
             {
-                source = ((PieceInfo)source).e();
+                source = ((PieceInfo)source).Clone();
             }
             else if (source is PDFImage)
             {

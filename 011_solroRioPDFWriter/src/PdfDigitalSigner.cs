@@ -63,7 +63,7 @@ namespace solroRio.PDFWriter
         {
             // A null result from the conversion clears the current certificate rather than keeping
             // the previous one.
-            byte[] pfxData = Helper.ConvertToByte(ref pfxStream);
+            byte[] pfxData = Helper.ReadAllBytes(ref pfxStream);
             if (pfxData != null)
                 signingCertificate = new X509Certificate2(pfxData, password);
             else

@@ -84,76 +84,76 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Write PDF code
         /// </summary>
-        public override void à130(ref à588 á25)
+        public override void Write(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
-            base.document.à589(this.à590, (int)á25.à23);
+            base.document.SetObjectOffset(this.ObjectNumber, (int)á25.Position);
 
-            á25.à57(string.Format("{0} 0 obj", à590)); 
-            á25.à57("<<");
+            á25.WriteLine(string.Format("{0} 0 obj", ObjectNumber)); 
+            á25.WriteLine("<<");
 
-            á25.à57("/Filter /Standard");
+            á25.WriteLine("/Filter /Standard");
 
             Encryption encryption = base.document.SecurityManager.Encryption;
             if (encryption == Encryption.AES_256Bit)
             {
-                á25.à130("/OE <");
+                á25.Write("/OE <");
                 á25.WriteHex(this.ownerKeyEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à130("/UE <");
+                á25.Write("/UE <");
                 á25.WriteHex(this.userKeyEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à130("/Perms <");
+                á25.Write("/Perms <");
                 á25.WriteHex(this.permsEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à57("/Length 256");
+                á25.WriteLine("/Length 256");
 
-                á25.à57("/V 5");
-                á25.à57("/R 5");
-                á25.à57(string.Empty);
-                á25.à57(string.Empty);
-                á25.à57(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV3 /Length 32 >> >>"));
+                á25.WriteLine("/V 5");
+                á25.WriteLine("/R 5");
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV3 /Length 32 >> >>"));
             }
             else if (encryption == Encryption.AES_128Bit)
             {
-                á25.à57("/Length 128");
+                á25.WriteLine("/Length 128");
 
-                á25.à57("/V 4");
-                á25.à57("/R 4");
-                á25.à57(string.Empty);
-                á25.à57(string.Empty);
-                á25.à57(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV2 /Length 16 >> >>"));
+                á25.WriteLine("/V 4");
+                á25.WriteLine("/R 4");
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV2 /Length 16 >> >>"));
             }
             else if (encryption == Encryption.STANDARD_128Bit)
             {
-                á25.à57("/Length 128");
+                á25.WriteLine("/Length 128");
 
-                á25.à57("/V 2");
-                á25.à57("/R 3");
+                á25.WriteLine("/V 2");
+                á25.WriteLine("/R 3");
             }
             else
             {
-                á25.à57("/Length 40");
+                á25.WriteLine("/Length 40");
 
-                á25.à57("/V 1");
-                á25.à57("/R 2");
+                á25.WriteLine("/V 1");
+                á25.WriteLine("/R 2");
             }
 
-            á25.à130("/O <");
+            á25.Write("/O <");
             á25.WriteHex(this.ownerEntry);
-            á25.à57(">");
+            á25.WriteLine(">");
 
-            á25.à130("/U <");
+            á25.Write("/U <");
             á25.WriteHex(this.userEntry);
-            á25.à57(">");
+            á25.WriteLine(">");
 
-            á25.à57(string.Format("/P {0} ", permissions));
+            á25.WriteLine(string.Format("/P {0} ", permissions));
 
-            á25.à57(">>");
-            á25.à57("endobj");
+            á25.WriteLine(">>");
+            á25.WriteLine("endobj");
 #endif
         }
 
@@ -170,7 +170,7 @@ namespace solroRio.PDFWriter
             base.document = pdfSecurity.document;
             base.dictionary = pdfSecurity.dictionary;
             pendingOffset = pdfSecurity.pendingOffset;
-            base.SetObjectIds(pdfSecurity.à590, pdfSecurity.generation);
+            base.SetObjectIds(pdfSecurity.ObjectNumber, pdfSecurity.generation);
             sourceObject = pdfSecurity;
 
             rc4 = new Rc4Cipher();
@@ -180,10 +180,10 @@ namespace solroRio.PDFWriter
 
         public override bool IsModified
         {
-            get { return _à908; }
+            get { return modified; }
             set
             {
-                _à908 = value;
+                modified = value;
                 if (sourceObject != null)
                     sourceObject.IsModified = value;
             }
@@ -196,15 +196,15 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Write PDF code
         /// </summary>
-        public override void à606(ref à588 á25)
+        public override void Close(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
             if (IsClosed) 
                 return;
 
-            if (_à587)
-                this.à130(ref á25);
-            à607 = true;
+            if (isNew)
+                this.Write(ref á25);
+            closed = true;
 #endif
         }
 
@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter
 
         #region Properties
 
-        internal int ObjectNumber()
+        internal int CurrentObjectNumber()
         {
             return this.currentObjectNumber;
         }
@@ -456,17 +456,17 @@ namespace solroRio.PDFWriter
                         }
                     }
 
-                    this.SetDictionaryItem("O", new PdfString(Helper.g(ownerValue), true, true, false));
-                    this.SetDictionaryItem("U", new PdfString(Helper.g(userValue), true, true, false));
+                    this.SetDictionaryItem("O", new PdfString(Helper.BytesToHex(ownerValue), true, true, false));
+                    this.SetDictionaryItem("U", new PdfString(Helper.BytesToHex(userValue), true, true, false));
                     this.SetDictionaryItem("P", new PdfNumber(this.permissions.ToString()));
 
                     if (this.currentEncryption == Encryption.AES_256Bit)
                     {
-                        this.SetDictionaryItem("OE", new PdfString(Helper.g(ownerEncryptionKey), true, true, false));
-                        this.SetDictionaryItem("UE", new PdfString(Helper.g(userEncryptionKey), true, true, false));
-                        this.SetDictionaryItem("Perms", new PdfString(Helper.g(permsKey), true, true, false));
+                        this.SetDictionaryItem("OE", new PdfString(Helper.BytesToHex(ownerEncryptionKey), true, true, false));
+                        this.SetDictionaryItem("UE", new PdfString(Helper.BytesToHex(userEncryptionKey), true, true, false));
+                        this.SetDictionaryItem("Perms", new PdfString(Helper.BytesToHex(permsKey), true, true, false));
                     }
-                    _à908 = encrypt;
+                    modified = encrypt;
                 }
             }
 
@@ -493,7 +493,7 @@ namespace solroRio.PDFWriter
             {
                 // This check is to confirm that the opened PDF Document has useful 
                 // reference for decryption
-                if (!Helper.à616(base.GetString("Filter", false), "Standard", true))
+                if (!Helper.StringEquals(base.GetString("Filter", false), "Standard", true))
                 {
                     return;
                 }
@@ -534,7 +534,7 @@ namespace solroRio.PDFWriter
                 {
 
                     // This is done to confirm that the password entered by the user is correct
-                    this.passwordBytes = Helper.h(userPassword);
+                    this.passwordBytes = Helper.StringToBytes(userPassword);
                     // To check whether the password entered is User Password 
                     this.isUserPassword = this.VerifyUserKey(this.passwordBytes, this.userEntry, this.ownerEntry, this.permissions, documentID, this.revision, this.keyLength);
                     // To check whether the password entered is Owner Password 
@@ -593,7 +593,7 @@ namespace solroRio.PDFWriter
                 shaBer.TransformFinalBlock(uValueSalt, 0, uValueSalt.Length);
 
                 bool res;
-                if (Helper.a(shaBer.Hash, this.userEntry, 32))
+                if (Helper.BytesEqualPrefix(shaBer.Hash, this.userEntry, 32))
                 {
                     this.isUserPassword = true;
 
@@ -619,7 +619,7 @@ namespace solroRio.PDFWriter
                     shaBer.TransformBlock(oValueSalt, 0, oValueSalt.Length, null, 0);
                     shaBer.TransformFinalBlock(this.userEntry, 0, this.userEntry.Length);
 
-                    if (!Helper.a(shaBer.Hash, this.ownerEntry, 32))
+                    if (!Helper.BytesEqualPrefix(shaBer.Hash, this.ownerEntry, 32))
                     {
                         base.document.readErrors.e = true;
                         base.document.readErrors.f += "Password Not Valid";
@@ -839,11 +839,11 @@ namespace solroRio.PDFWriter
             byte[] key = this.ComputeOwnerHash(userPassword, ownerHash, permision, documentID, encode_type, value);
             if (encode_type == 2)
             {
-                return Helper.a(userHash, key);
+                return Helper.BytesEqual(userHash, key);
             }
             else if (encode_type == 3 || encode_type == 4)
             {
-                return Helper.a(userHash, key, 16);
+                return Helper.BytesEqualPrefix(userHash, key, 16);
             }
             return false;
         }
@@ -1031,11 +1031,11 @@ namespace solroRio.PDFWriter
 
         private byte[] PadPassword(string password)
         {
-            if (Helper.à485(password))
+            if (Helper.IsNullOrEmpty(password))
             {
                 return PasswordPadding;
             }
-            return PadPassword(Helper.h(password));
+            return PadPassword(Helper.StringToBytes(password));
         }
 
         internal void SetObjectIds(int objNum, int objGen)
@@ -1166,17 +1166,17 @@ namespace solroRio.PDFWriter
 
         internal string GetString(string b, bool utf8)
         {
-            if (Helper.à485(b)) return string.Empty;
-            if (utf8) b = PdfString.b(b);
-            var data = Helper.h(b);
-            return Helper.e(this.TransformData(data, data.Length));
+            if (Helper.IsNullOrEmpty(b)) return string.Empty;
+            if (utf8) b = PdfString.HexDecode(b);
+            var data = Helper.StringToBytes(b);
+            return Helper.BytesToLatin1String(this.TransformData(data, data.Length));
         }
 
         private byte[] ReadEntryBytes(string key)
         {
             PdfData pd = this.GetDictionaryItem(key);
             if (null == pd || pd.DataType != PdfDataType.String) return null;
-            return PdfString.a((PdfString)pd);
+            return PdfString.GetBytes((PdfString)pd);
         }
 
         private byte[] AesDecrypt(byte[] b, int count, byte[] key, int length)

@@ -10,16 +10,16 @@ namespace solroRio.PDFWriter
 		public PdfMarkInfo()
 		 : base()
 		{
-			this.isNewObject = true;
+			this.isNew = true;
 			base.dictionary = new PdfDictionary();
 		}
 
-		public override void WriteObject(ref PdfOutputStream writer)
+		public override void Write(ref PdfStreamWriter writer)
 		{
 			// The offset is taken before the "obj" header is written, so the cross-reference entry
 			// points at the header.
 			base.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
-			PdfEncryption encryption = base.document.Encryption;
+			PdfEncryption encryption = base.document.encryption;
 			writer.WriteLine(string.Format("{0} 0 obj", (object)ObjectNumber));
 			if (encryption != null)
 			{
@@ -33,7 +33,7 @@ namespace solroRio.PDFWriter
 
 		internal PdfMarkInfo(PdfObject original)
 		{
-			this.isNewObject = false;
+			this.isNew = false;
 			base.document = original.document;
 			base.dictionary = original.dictionary;
 			base.pendingOffset = original.pendingOffset;
@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
 		{
 			PdfMarkInfo pdfMarkInfo = new PdfMarkInfo()
 			{
-				isNewObject = this.isNewObject,
+				isNew = this.isNew,
 				document = base.document,
 				dictionary = (PdfDictionary)base.dictionary.Clone(),
 				pendingOffset = base.pendingOffset,
@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter
 			// The clone has no source, so changing its IsModified never reaches this object.
 			pdfMarkInfo.source = (PdfObject)null;
 			pdfMarkInfo.closed = false;
-			pdfMarkInfo.extraData = base.extraData;
+			pdfMarkInfo.StreamBytes = base.StreamBytes;
 			return pdfMarkInfo;
 		}
 
@@ -63,15 +63,15 @@ namespace solroRio.PDFWriter
 		{
 			get
 			{
-				if (!this.isModified)
+				if (!this.modified)
 				{
-					this.isModified = true;
+					this.modified = true;
 				}
-				return this.isModified;
+				return this.modified;
 			}
 			set
 			{
-				this.isModified = value;
+				this.modified = value;
 				if (this.source != null)
 				{
 					this.source.IsModified = value;
@@ -79,11 +79,11 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		public override void Close(ref PdfOutputStream writer)
+		public override void Close(ref PdfStreamWriter writer)
 		{
 			if (this.IsClosed)
 				return;
-			if (!this.isNewObject)
+			if (!this.isNew)
 			{
 				bool isModified = this.IsModified;
 			}

@@ -18,7 +18,7 @@ namespace solroRio.PDFWriter
             this.Parent = parent;
         }
 
-        internal abstract void à130(ref à14 writer);
+        internal abstract void WriteXml(ref MemoryStreamWriter writer);
         public string Id
         {
             get
@@ -65,7 +65,7 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// The base has no data node: the getter returns null and the setter discards its value.
         /// </summary>
-        internal virtual DataNodeWrapper à1924
+        internal virtual DataNodeWrapper DataNode
         {
             get
             {
@@ -76,7 +76,7 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal virtual string[] à1925
+        internal virtual string[] NameParts
         {
             get
             {

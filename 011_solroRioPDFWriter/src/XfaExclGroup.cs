@@ -37,18 +37,18 @@ namespace solroRio.PDFWriter
 				this.dataNode = value;
 			}
 		}
-		internal override string[] ItemValues
+		internal override string[] NameParts
 		{
 			get
 			{
 				return this.itemValues;
 			}
 		}
-		internal override void WriteXml(ref XmlTextBuffer writer)
+		internal override void WriteXml(ref MemoryStreamWriter writer)
 		{
 			string idAttribute = Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\"";
 			// A null or empty value writes an element with no content.
-			writer.Append(string.Format("<{0} {1}>{2}</{0}>", this.Name, idAttribute, Helper.IsNullOrEmpty(this.Value) ? string.Empty : Helper.EscapeXml(this.Value)));
+			writer.Write(string.Format("<{0} {1}>{2}</{0}>", this.Name, idAttribute, Helper.IsNullOrEmpty(this.Value) ? string.Empty : Helper.EscapeXml(this.Value)));
 		}
 	}
 }

@@ -44,20 +44,20 @@ namespace solroRio.PDFWriter
                 if (_value != value) Flagged = true;
                 _value = value;
 
-                if (_XfaValueEventHandler != null)
-                    _XfaValueEventHandler.SetValue(value);
+                if (DataNode != null)
+                    DataNode.SetValue(value);
             }
         }
 
-        internal override DataNodeWrapper _XfaValueEventHandler
+        internal override DataNodeWrapper DataNode
         {
             get => _xfaValueEvnHandler;
             set => _xfaValueEvnHandler = value;
         }
 
-        internal override string[] _ParentNameAndId => _parentNameAndId;
+        internal override string[] NameParts => _parentNameAndId;
 
-        internal override void CreateXml(ref TextWriterEx writer)
+        internal override void WriteXml(ref MemoryStreamWriter writer)
         {
             string id = Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\"";
 

@@ -282,7 +282,7 @@ namespace solroRio.PDFWriter.Form
             if (s == null) return String.Empty;
 
             StringBuilder sb = new StringBuilder();
-            sb.Append("Digitally signed by ").Append(s.cpm()).Append('\n');
+            sb.Append("Digitally signed by ").Append(s.CNofCert).Append('\n');
             sb.Append("Date: ").Append(s.Date.ToString("yyyy.MM.dd HH:mm:ss zzz"));
 
             if (!Utilities.IsNullOrEmptyString(s.Reason))
