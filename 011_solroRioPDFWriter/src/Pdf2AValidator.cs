@@ -1,3 +1,5 @@
+using solroRio.PDFWriter.Form;
+
 namespace solroRio.PDFWriter
 {
     /// <summary>

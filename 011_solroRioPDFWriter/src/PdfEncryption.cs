@@ -87,6 +87,8 @@ namespace solroRio.PDFWriter
         public override void Write(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
+            if (this.ObjectNumber == 0)
+                this.Register(base.document);
             base.document.SetObjectOffset(this.ObjectNumber, (int)á25.Position);
 
             á25.WriteLine(string.Format("{0} 0 obj", ObjectNumber)); 
@@ -113,8 +115,8 @@ namespace solroRio.PDFWriter
 
                 á25.WriteLine("/V 5");
                 á25.WriteLine("/R 5");
-                á25.WriteLine(string.Empty);
-                á25.WriteLine(string.Empty);
+                á25.WriteLine("/StmF /StdCF");
+                á25.WriteLine("/StrF /StdCF");
                 á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV3 /Length 32 >> >>"));
             }
             else if (encryption == Encryption.AES_128Bit)
@@ -123,8 +125,8 @@ namespace solroRio.PDFWriter
 
                 á25.WriteLine("/V 4");
                 á25.WriteLine("/R 4");
-                á25.WriteLine(string.Empty);
-                á25.WriteLine(string.Empty);
+                á25.WriteLine("/StmF /StdCF");
+                á25.WriteLine("/StrF /StdCF");
                 á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV2 /Length 16 >> >>"));
             }
             else if (encryption == Encryption.STANDARD_128Bit)

@@ -199,7 +199,7 @@ namespace solroRio.PDFWriter
             foreach (ushort part in date)
                 WriteUInt16(icc, part);
             WriteAscii(icc, "acsp");
-            icc.Write(new byte[24], 0, 24);      // platform, flags, manufacturer, model
+            icc.Write(new byte[16], 0, 16);      // platform, flags, manufacturer, model
             icc.Write(new byte[8], 0, 8);        // attributes
             WriteUInt32(icc, 0);                 // perceptual rendering intent
             WriteS15Fixed16(icc, 0.9642);        // D50 illuminant
