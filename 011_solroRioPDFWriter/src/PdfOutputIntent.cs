@@ -80,8 +80,6 @@ namespace solroRio.PDFWriter
         /// </summary>
         public override void Write(ref PdfStreamWriter writer)
         {
-            if (IsClosed)
-                return;
             Register(document);
             if (profile != null && profileNumber == 0)
             {

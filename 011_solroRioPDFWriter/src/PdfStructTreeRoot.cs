@@ -57,8 +57,6 @@ namespace solroRio.PDFWriter
 
         public override void Write(ref PdfStreamWriter writer)
         {
-            if (IsClosed)
-                return;
             Register(document);
             document.SetObjectOffset(ObjectNumber, (int)writer.Position);
             writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
@@ -136,8 +134,6 @@ namespace solroRio.PDFWriter
 
         public override void Write(ref PdfStreamWriter writer)
         {
-            if (IsClosed)
-                return;
             Register(document);
             PdfEncryption encryption = document.encryption;
             if (encryption != null)

@@ -98,8 +98,6 @@ namespace solroRio.PDFWriter
 
         public override void Write(ref PdfStreamWriter writer)
         {
-            if (IsClosed)
-                return;
             Register(document);
             Bookmarks.WriteDictionaryObject(ref writer, this);
             closed = true;
