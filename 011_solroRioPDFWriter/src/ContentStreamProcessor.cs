@@ -213,7 +213,7 @@ namespace solroRio.PDFWriter
 
             // The clipping region starts as the whole page box, a single four-corner polygon;
             // ApplyClipping later intersects it with every clipping path.
-            graphicsState.w = new List<List<IntPoint>> {
+            graphicsState.ClipPaths = new List<List<IntPoint>> {
                     new List<IntPoint> {
                    new IntPoint((double)pageBounds.Left, (double)pageBounds.Top)
                        , new IntPoint((double)pageBounds.Right, (double)pageBounds.Top)
@@ -293,14 +293,14 @@ namespace solroRio.PDFWriter
         private void TransformPoint(ref float x, ref float y, bool flip)
         {
             // Without a graphics state or current matrix the point is left untransformed.
-            if (graphicsState == null || graphicsState.z == null)
+            if (graphicsState == null || graphicsState.Matrix == null)
             {
                 return;
             }
-            var CTM = graphicsState.z;
+            var CTM = graphicsState.Matrix;
             // Matrix takes the six PDF matrix entries in the same a b c d e f order, so the point
             // is mapped from user space to device space.
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var matrix = new Matrix(CTM.A, CTM.B, CTM.C, CTM.D, CTM.E, CTM.F);
             var vertexes = new PointF[] { new PointF(x, y) };
             matrix.TransformPoints(vertexes);
             x = vertexes[0].X;
@@ -315,15 +315,15 @@ namespace solroRio.PDFWriter
         private void TransformVertexes(ref PointF[] vertexes, float width, float height, Matrix2D transform, bool flip)
         {
             // Fewer than two vertexes cannot form an outline, so the array is left as it is.
-            if (graphicsState == null || graphicsState.z == null || vertexes == null || vertexes.Length < 2)
+            if (graphicsState == null || graphicsState.Matrix == null || vertexes == null || vertexes.Length < 2)
             {
                 return;
             }
 
             // An extra transform is combined with the current matrix before mapping; the callers
             // here always pass null, so only the current matrix is used.
-            var CTM = transform != null ? Matrix2D.b(transform, graphicsState.z) : graphicsState.z;
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var CTM = transform != null ? Matrix2D.Multiply(transform, graphicsState.Matrix) : graphicsState.Matrix;
+            var matrix = new Matrix(CTM.A, CTM.B, CTM.C, CTM.D, CTM.E, CTM.F);
             // Images and forms are drawn in a unit square, so the pixel or box size is scaled down
             // to one unit and the y axis is inverted; the translate moves the top edge back to y
             // zero. For width 200 and height 100 the point (200, 100) maps to (1, 0) before the
@@ -389,7 +389,7 @@ namespace solroRio.PDFWriter
             ushort contentCount = (ushort)contentArray.Items.Count;
             // Lengths are rewritten when color codes are compared or when the page has more than
             // one content stream, because the streams are merged into one decoded buffer below.
-            bool fixContentLength = comparer.CompareColorCode != ColorOrder.None || contentCount > 1;
+            bool fixContentLength = comparer.CompareColorCode != CompareColorCode.None || contentCount > 1;
             byte[] contentBuffer = null;
             PdfObject contentObject = null;
             for (short i = 0; i < contentCount; i++)
@@ -408,11 +408,11 @@ namespace solroRio.PDFWriter
                     // Only streams not already decoded and with a positive Length are read; a
                     // stream whose Length is missing, zero or negative adds nothing to the page
                     // buffer.
-                    if (streamObject.à744 == null && streamObject.TryGetInt("Length", out streamLength) &&
+                    if (streamObject.StreamBytes == null && streamObject.TryGetInt("Length", out streamLength) &&
                     streamLength > 0)
                     {
                         // Decoding the stream into raw bytes. 
-                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.à590, streamObject, document,
+                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.ObjectNumber, streamObject, document,
                                      true, fixContentLength);
 
                         // Concats the each content byte array..
@@ -458,7 +458,7 @@ namespace solroRio.PDFWriter
             {
                 // All content of the page is kept on the first content stream found; the other
                 // streams were emptied above.
-                contentObject.à744 = contentBuffer;
+                contentObject.StreamBytes = contentBuffer;
                 if (fixContentLength)
                 {
                     // The first stream now holds the decoded, concatenated bytes, so its Length
@@ -753,9 +753,9 @@ namespace solroRio.PDFWriter
 
                         // add the PageImageInfo into collection.
                         var imageInfo = new PageImageInfo(objDic, this.graphicsState, vertexes);
-                        PageImageInfo.a(imageInfo);
-                        // Images whose value à1823 is zero are left out of the results.
-                        if (imageInfo.à1823 != 0)
+                        PageImageInfo.ComputeHash(imageInfo);
+                        // Images whose value MatchKey is zero are left out of the results.
+                        if (imageInfo.MatchKey != 0)
                         {
                             AddGraphicsInfo(imageInfo);
                         }
@@ -780,8 +780,8 @@ namespace solroRio.PDFWriter
 
                     // add the PageXObjectInfo into collection.
                     var formInfo = new PageXObjectInfo(objDic, this.graphicsState, vertexes);
-                    PageXObjectInfo.a(formInfo);
-                    if (formInfo.à1823 != 0)
+                    PageXObjectInfo.ComputeHash(formInfo);
+                    if (formInfo.MatchKey != 0)
                     {
                         AddGraphicsInfo(formInfo);
                     }
@@ -807,7 +807,7 @@ namespace solroRio.PDFWriter
             PdfData data, valued;
             PdfInlineImage inlineImage = new PdfInlineImage();
             PdfDictionary dic = inlineImage.dictionary;
-            à655 eiValue = inlineImage.a;
+            MemoryStreamWriter eiValue = inlineImage.ImageData;
             bool hasID = false;
             // Keys and values are read until the ID operator; a key whose value cannot be read
             // ends the dictionary.
@@ -847,8 +847,8 @@ namespace solroRio.PDFWriter
 
             // An inline image lacking W or H is skipped, but BI still counts as handled and no
             // data is read past ID.
-            if (!Helper.a(dic["W"], out pixelWidth)
-                || !Helper.a(dic["H"], out pixelHeight))
+            if (!Helper.TryGetFloat(dic["W"], out pixelWidth)
+                || !Helper.TryGetFloat(dic["H"], out pixelHeight))
             {
                 return true;
             }
@@ -870,11 +870,11 @@ namespace solroRio.PDFWriter
                 for (; !(c1 == 0x45 && c2 == 0x49 && this.parser.PeekIsEndOfLine())
                     && stream.Position + 1 <= this.stream.GetLength(); c1 = c2, c2 = this.stream.ReadByteValue())
                 {
-                    eiValue._à1399(c1);
+                    eiValue.WriteRawByte(c1);
                 }
 
                 // An inline image with no data bytes is not recorded.
-                if (eiValue.à23 > 0)
+                if (eiValue.Length > 0)
                 {
                     // Register this image at the given position.
                     var vertexes = new PointF[] { new PointF(0f, 0f)
@@ -885,7 +885,7 @@ namespace solroRio.PDFWriter
 
                     // add the PageInlineImageInfo into collection.
                     var imageInfo = new PageInlineImageInfo(inlineImage, graphicsState, vertexes);
-                    if (imageInfo.à1823 != 0)
+                    if (imageInfo.MatchKey != 0)
                     {
                         AddGraphicsInfo(imageInfo);
                     }
@@ -914,7 +914,7 @@ namespace solroRio.PDFWriter
                         {
                             // CS and cs keep the name of the colour space; the SC, sc, SCN and scn
                             // operators are consumed without changing the colour.
-                            this.graphicsState.x = (PdfName)data;
+                            this.graphicsState.StrokeColorSpace = (PdfName)data;
                         }
                     }
 
@@ -927,7 +927,7 @@ namespace solroRio.PDFWriter
                         data = this.operands[this.operands.Count - 1];
                         if (data != null && data.DataType == PdfDataType.Name)
                         {
-                            this.graphicsState.y = (PdfName)data;
+                            this.graphicsState.FillColorSpace = (PdfName)data;
                         }
                     }
 
@@ -947,12 +947,12 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value))
                         {
                             // G sets the stroking colour space x; g below also sets x rather than
                             // y, so after g the fill colour space name stays unchanged.
-                            this.graphicsState.x = new PdfName(PdfKey.DeviceGray);
-                            this.graphicsState.h = new Grayscale(value);
+                            this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceGray);
+                            this.graphicsState.StrokeColor = new Grayscale(value);
                         }
                     }
                     reset = true;
@@ -962,10 +962,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value))
                         {
-                            this.graphicsState.x = new PdfName(PdfKey.DeviceGray);
-                            this.graphicsState.j = new Grayscale(value);
+                            this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceGray);
+                            this.graphicsState.FillColor = new Grayscale(value);
                         }
                     }
                     reset = true;
@@ -975,16 +975,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 2)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 3], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 2], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 1], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
-                                    this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
-                                    this.graphicsState.h = new RGBColor(value, value2, value3);
+                                    this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceRGB);
+                                    this.graphicsState.StrokeColor = new RGBColor(value, value2, value3);
                                 }
                             }
                         }
@@ -995,16 +995,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 2)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 3], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 2], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 1], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
-                                    this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
-                                    this.graphicsState.j = new RGBColor(value, value2, value3);
+                                    this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceRGB);
+                                    this.graphicsState.FillColor = new RGBColor(value, value2, value3);
                                 }
                             }
                         }
@@ -1016,19 +1016,19 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value3))
                                 {
                                     float value4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out value4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value4))
                                     {
-                                        this.graphicsState.x = new PdfName(PdfKey.DeviceCMYK);
-                                        this.graphicsState.h = new CMYKColor(value, value2, value3, value4);
+                                        this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceCMYK);
+                                        this.graphicsState.StrokeColor = new CMYKColor(value, value2, value3, value4);
                                     }
                                 }
                             }
@@ -1040,21 +1040,21 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value3))
                                 {
                                     float value4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out value4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value4))
                                     {
                                         // Only k records the fill colour space in y; g and rg
                                         // leave it as it was.
-                                        this.graphicsState.y = new PdfName(PdfKey.DeviceCMYK);
-                                        this.graphicsState.j = new CMYKColor(value, value2, value3, value4);
+                                        this.graphicsState.FillColorSpace = new PdfName(PdfKey.DeviceCMYK);
+                                        this.graphicsState.FillColor = new CMYKColor(value, value2, value3, value4);
                                     }
                                 }
                             }
@@ -1100,7 +1100,7 @@ namespace solroRio.PDFWriter
                     {
                         // The new matrix is combined in front of the current one, so a cm nested
                         // inside another applies in the user space set by the outer matrix.
-                        this.graphicsState.z = Matrix2D.b(tmatrix, graphicsState.z);
+                        this.graphicsState.Matrix = Matrix2D.Multiply(tmatrix, graphicsState.Matrix);
                     }
                     reset = true;
                     break;
@@ -1109,9 +1109,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float line = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out line))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out line))
                         {
-                            this.graphicsState.a = line;
+                            this.graphicsState.LineWidth = line;
                         }
                     }
                     reset = true;
@@ -1121,9 +1121,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         int cap = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out cap))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out cap))
                         {
-                            this.graphicsState.b = Helper.c(cap);
+                            this.graphicsState.LineCap = Helper.ToLineCap(cap);
                         }
                     }
                     reset = true;
@@ -1133,9 +1133,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         int the = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out the))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out the))
                         {
-                            this.graphicsState.c = Helper.b(the);
+                            this.graphicsState.LineJoin = Helper.ToLineJoin(the);
                         }
                     }
                     reset = true;
@@ -1145,9 +1145,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float ML = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out ML))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out ML))
                         {
-                            this.graphicsState.d = ML;
+                            this.graphicsState.MiterLimit = ML;
                         }
                     }
                     reset = true;
@@ -1159,9 +1159,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float phase = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out phase))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out phase))
                         {
-                            this.graphicsState.d = phase;
+                            this.graphicsState.MiterLimit = phase;
                         }
                     }
                     reset = true;
@@ -1173,7 +1173,7 @@ namespace solroRio.PDFWriter
                         var name = this.operands[this.operands.Count - 1];
                         if (name != null && name.DataType == PdfDataType.Name)
                         {
-                            this.graphicsState.f = Helper.e(name.RawData);
+                            this.graphicsState.RenderingIntent = Helper.ParseRenderingIntent(name.RawData);
                         }
                     }
                     reset = true;
@@ -1184,9 +1184,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1 && this.operands.Count > 0)
                     {
                         int flatness = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out flatness))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out flatness))
                         {
-                            this.graphicsState.g = flatness;
+                            this.graphicsState.Flatness = flatness;
                         }
                     }
                     reset = true;
@@ -1254,42 +1254,42 @@ namespace solroRio.PDFWriter
             // parameters
             if (gs.GetDictionaryItem("LW") != null)
             {
-                this.graphicsState.a = gs.LineWidth;
+                this.graphicsState.LineWidth = gs.LineWidth;
             }
 
             if (gs.GetDictionaryItem("LC") != null)
             {
-                this.graphicsState.b = gs.LineCap;
+                this.graphicsState.LineCap = gs.LineCap;
             }
 
             if (gs.GetDictionaryItem("LJ") != null)
             {
-                this.graphicsState.c = gs.LineJoin;
+                this.graphicsState.LineJoin = gs.LineJoin;
             }
 
             if (gs.GetDictionaryItem("ML") != null)
             {
-                this.graphicsState.d = gs.MiterLimit;
+                this.graphicsState.MiterLimit = gs.MiterLimit;
             }
 
             if (gs.GetDictionaryItem("D") != null)
             {
-                this.graphicsState.e = gs.DashPattern;
+                this.graphicsState.DashPattern = gs.DashPattern;
             }
 
             if (gs.GetDictionaryItem("RI") != null)
             {
-                this.graphicsState.f = gs.RenderingIntent;
+                this.graphicsState.RenderingIntent = gs.RenderingIntent;
             }
 
             if (gs.GetDictionaryItem("CA") != null)
             {
-                this.graphicsState.m = gs.StrokeOpacity;
+                this.graphicsState.StrokeOpacity = gs.StrokeOpacity;
             }
 
             if (gs.GetDictionaryItem("ca") != null)
             {
-                this.graphicsState.n = gs.NoneStrokeOpacity;
+                this.graphicsState.FillOpacity = gs.NoneStrokeOpacity;
             }
 
             var fontData = gs.GetDictionaryItem("Font");
@@ -1328,16 +1328,16 @@ namespace solroRio.PDFWriter
                         }
 
                         // The font is set even when loading failed, in which case it becomes null.
-                        this.graphicsState.aa = newFt;
+                        this.graphicsState.Font = newFt;
                     }
 
                     data = fontArray.Items[1];
                     if (data != null && data.DataType == PdfDataType.Number)
                     {
                         float fontSize = 0f;
-                        if (Helper.a(data, out fontSize))
+                        if (Helper.TryGetFloat(data, out fontSize))
                         {
-                            this.graphicsState.k = fontSize;
+                            this.graphicsState.FontSize = fontSize;
                         }
                     }
                 }
@@ -1495,15 +1495,15 @@ namespace solroRio.PDFWriter
                 // has none, to the current stream position.
                 if (this.operandOffsets.Count > 0)
                 {
-                    ((PageGraphicsInfo)builder).a = this.baseOffset;
-                    ((PageGraphicsInfo)builder).b = this.operandOffsets[0];
-                    ((PageGraphicsInfo)builder).c = this.stream.Position;
+                    ((PageGraphicsInfo)builder).StreamIndex = this.baseOffset;
+                    ((PageGraphicsInfo)builder).StartOffset = this.operandOffsets[0];
+                    ((PageGraphicsInfo)builder).EndOffset = this.stream.Position;
                 }
                 else
                 {
-                    ((PageGraphicsInfo)builder).a = this.baseOffset;
-                    ((PageGraphicsInfo)builder).b = this.operatorOffset;
-                    ((PageGraphicsInfo)builder).c = this.stream.Position;
+                    ((PageGraphicsInfo)builder).StreamIndex = this.baseOffset;
+                    ((PageGraphicsInfo)builder).StartOffset = this.operatorOffset;
+                    ((PageGraphicsInfo)builder).EndOffset = this.stream.Position;
                 }
 
                 // A style hash is built only when path style is compared; zero means no style to
@@ -1535,36 +1535,36 @@ namespace solroRio.PDFWriter
                         int hashCode = 27;
                         if (stroke)
                         {
-                            hashCode = 13 * hashCode + this.graphicsState.a.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.b.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.c.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.d.GetHashCode();
-                            if (this.graphicsState.e != null)
+                            hashCode = 13 * hashCode + this.graphicsState.LineWidth.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.LineCap.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.LineJoin.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.MiterLimit.GetHashCode();
+                            if (this.graphicsState.DashPattern != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.e.DashArray.GetHashCode();
-                                hashCode = 13 * hashCode + this.graphicsState.e.Phase.GetHashCode();
+                                hashCode = 13 * hashCode + this.graphicsState.DashPattern.DashArray.GetHashCode();
+                                hashCode = 13 * hashCode + this.graphicsState.DashPattern.Phase.GetHashCode();
                             }
-                            if (this.graphicsState.h != null)
+                            if (this.graphicsState.StrokeColor != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.h.à781();
+                                hashCode = 13 * hashCode + this.graphicsState.StrokeColor.GetHashCode();
                             }
                         }
 
-                        if (fill && this.graphicsState.j != null)
+                        if (fill && this.graphicsState.FillColor != null)
                         {
-                            hashCode = 13 * hashCode + this.graphicsState.j.à781();
+                            hashCode = 13 * hashCode + this.graphicsState.FillColor.GetHashCode();
                         }
 
-                        builder.à1824 = hashCode;
+                        builder.FormatHash = hashCode;
                     }
                     else
                     {
-                        builder.à1824 = 0;
+                        builder.FormatHash = 0;
                     }
                 }
                 else
                 {
-                    builder.à1824 = 0;
+                    builder.FormatHash = 0;
                 }
             }
 
@@ -1598,7 +1598,7 @@ namespace solroRio.PDFWriter
             Clipper clipper = new Clipper(0);
             long scale = Clipper.Scale;
             clipper.AddPaths(subject, PolyType.ptSubject, true);
-            clipper.AddPaths(graphicsState.w, PolyType.ptClip, true);
+            clipper.AddPaths(graphicsState.ClipPaths, PolyType.ptClip, true);
             // When the intersection is empty or fails, the clip region stays unchanged.
             if (clipper.Execute(ClipType.ctIntersection, solution, PolyFillType.pftNonZero, PolyFillType.pftNonZero)
                 && solution != null && solution.Count > 0)
@@ -1618,7 +1618,7 @@ namespace solroRio.PDFWriter
 
                 // The new clip region replaces the old one and is saved and restored with the
                 // graphics state by q and Q.
-                graphicsState.w = solution;
+                graphicsState.ClipPaths = solution;
             }
         }
 
@@ -1637,10 +1637,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param2))
                             {
                                 TransformPoint(ref param1, ref param2, true);
 
@@ -1655,10 +1655,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param2))
                             {
                                 TransformPoint(ref param1, ref param2, true);
                                 this.AddOperation(new LineToOperation(param1, param2));
@@ -1672,22 +1672,22 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 5)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 6], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 6], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 5], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 5], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 4], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 3], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param4))
                                     {
                                         float param5 = 0f;
-                                        if (Helper.a(this.operands[this.operands.Count - 2], out param5))
+                                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param5))
                                         {
                                             float param6 = 0f;
-                                            if (Helper.a(this.operands[this.operands.Count - 1], out param6))
+                                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param6))
                                             {
                                                 TransformPoint(ref param1, ref param2, true);
                                                 TransformPoint(ref param3, ref param4, true);
@@ -1709,16 +1709,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         TransformPoint(ref param3, ref param4, true);
@@ -1735,16 +1735,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         TransformPoint(ref param3, ref param4, true);
@@ -1766,16 +1766,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         // The rectangle's width and height are sizes, not a point,
@@ -1808,15 +1808,15 @@ namespace solroRio.PDFWriter
                 case "BT":
                     this.inText = true;
                     // BT and ET reset both text matrices to the identity.
-                    textMatrix.b();
-                    textLineMatrix.b();
+                    textMatrix.Reset();
+                    textLineMatrix.Reset();
                     reset = true;
                     break;
 
                 case "ET":
                     this.inText = false;
-                    textMatrix.b();
-                    textLineMatrix.b();
+                    textMatrix.Reset();
+                    textLineMatrix.Reset();
                     reset = true;
                     break;
                 #endregion
@@ -1836,9 +1836,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float Th = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out Th))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Th))
                         {
-                            this.graphicsState.v = Th;
+                            this.graphicsState.HorizontalScaling = Th;
                         }
                     }
                     reset = true;
@@ -1848,9 +1848,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float TL = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out TL))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out TL))
                         {
-                            this.graphicsState.u = TL;
+                            this.graphicsState.Leading = TL;
                         }
                     }
                     reset = true;
@@ -1862,9 +1862,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float newTf = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out newTf))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out newTf))
                         {
-                            this.graphicsState.k = newTf;
+                            this.graphicsState.FontSize = newTf;
                         }
 
                         var data = (this.fontResources != null) ? this.operands[this.operands.Count - 2] : null;
@@ -1872,7 +1872,7 @@ namespace solroRio.PDFWriter
                         {
                             if (this.fontCache.ContainsKey(data.RawData))
                             {
-                                this.graphicsState.aa = this.fontCache[data.RawData];
+                                this.graphicsState.Font = this.fontCache[data.RawData];
                             }
                             else
                             {
@@ -1880,20 +1880,20 @@ namespace solroRio.PDFWriter
                                 if (dicItem != null && dicItem.DataType == PdfDataType.ObjRef)
                                 {
                                     FontBase ft = FontBase.LoadFont((PdfObjectReference)dicItem, ref this.document);
-                                    this.graphicsState.aa = ft;
+                                    this.graphicsState.Font = ft;
                                     // Loaded fonts are cached by resource name, even when loading
                                     // returns null.
                                     this.fontCache.Add(data.RawData, ft);
                                 }
                                 else
                                 {
-                                    this.graphicsState.aa = null;
+                                    this.graphicsState.Font = null;
                                 }
                             }
                         }
                         else
                         {
-                            this.graphicsState.aa = null;
+                            this.graphicsState.Font = null;
                         }
                     }
 
@@ -1904,40 +1904,40 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float Tmod = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out Tmod))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Tmod))
                         {
                             switch ((int)Tmod)
                             {
                                 case 0:
-                                    this.graphicsState.q = TextRenderMode.Fill;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.Fill;
                                     break;
 
                                 case 1:
-                                    this.graphicsState.q = TextRenderMode.Stroke;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.Stroke;
                                     break;
 
                                 case 2:
-                                    this.graphicsState.q = TextRenderMode.FillAndStroke;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.FillAndStroke;
                                     break;
 
                                 case 3:
-                                    this.graphicsState.q = TextRenderMode.NoFillAndStroke;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.NoFillAndStroke;
                                     break;
 
                                 case 4:
-                                    this.graphicsState.q = TextRenderMode.FillAndClip;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.FillAndClip;
                                     break;
 
                                 case 5:
-                                    this.graphicsState.q = TextRenderMode.StrokeAndClip;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.StrokeAndClip;
                                     break;
 
                                 case 6:
-                                    this.graphicsState.q = TextRenderMode.FillStrokeAndClip;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.FillStrokeAndClip;
                                     break;
 
                                 case 7:
-                                    this.graphicsState.q = TextRenderMode.Clip;
+                                    this.graphicsState.TextRenderMode = TextRenderMode.Clip;
                                     break;
                             }
                         }
@@ -1949,9 +1949,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float rise = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out rise))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out rise))
                         {
-                            this.graphicsState.p = rise;
+                            this.graphicsState.TextRise = rise;
                         }
                     }
                     reset = true;
@@ -1975,15 +1975,15 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float Tx = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out Tx))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out Tx))
                         {
                             float Ty = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out Ty))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Ty))
                             {
                                 // Td moves the start of the line by Tx and Ty in text space, and
                                 // that becomes the new line start.
                                 Matrix2D move1 = new Matrix2D(Tx, Ty);
-                                this.textMatrix = Matrix2D.b(move1, this.textLineMatrix);
+                                this.textMatrix = Matrix2D.Multiply(move1, this.textLineMatrix);
                                 this.textLineMatrix = this.textMatrix;
                             }
                         }
@@ -1995,16 +1995,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float Ty = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out Ty))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out Ty))
                         {
                             float Tx = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out Tx))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Tx))
                             {
                                 // TD sets the leading to minus its second operand, so a later T*
                                 // moves down by the same distance.
-                                this.graphicsState.u = -Tx;
+                                this.graphicsState.Leading = -Tx;
                                 Matrix2D move2 = new Matrix2D(Ty, Tx);
-                                this.textMatrix = Matrix2D.b(move2, this.textLineMatrix);
+                                this.textMatrix = Matrix2D.Multiply(move2, this.textLineMatrix);
                                 this.textLineMatrix = this.textMatrix;
                             }
                         }
@@ -2061,9 +2061,9 @@ namespace solroRio.PDFWriter
             float Tx = 0f;
             // T* moves to the next line by minus the leading. With a leading of 12 the line starts
             // 12 units lower.
-            float Ty = -this.graphicsState.u;
+            float Ty = -this.graphicsState.Leading;
             Matrix2D move = new Matrix2D(Tx, Ty);
-            this.textMatrix = Matrix2D.b(move, this.textLineMatrix);
+            this.textMatrix = Matrix2D.Multiply(move, this.textLineMatrix);
             this.textLineMatrix = this.textMatrix;
         }
 
@@ -2087,19 +2087,19 @@ namespace solroRio.PDFWriter
                         // Draw the text.
                         PageTextInfo textInfo = this.CreateTextInfo(ref text, width);
 
-                        if (textInfo.à1823 != 0)
+                        if (textInfo.MatchKey != 0)
                         {
                             if (this.operandOffsets.Count > 0)
                             {
-                                textInfo.a = this.baseOffset;
-                                textInfo.b = this.operandOffsets[0];
-                                textInfo.c = this.stream.Position;
+                                textInfo.StreamIndex = this.baseOffset;
+                                textInfo.StartOffset = this.operandOffsets[0];
+                                textInfo.EndOffset = this.stream.Position;
                             }
                             else
                             {
-                                textInfo.a = this.baseOffset;
-                                textInfo.b = this.operatorOffset;
-                                textInfo.c = this.stream.Position;
+                                textInfo.StreamIndex = this.baseOffset;
+                                textInfo.StartOffset = this.operatorOffset;
+                                textInfo.EndOffset = this.stream.Position;
                             }
 
                             AddGraphicsInfo(textInfo);
@@ -2118,7 +2118,7 @@ namespace solroRio.PDFWriter
         private void ShowTextArray()
         {
             // Horizontal scaling is kept as a percentage, with zero taken as 100 percent.
-            float zoomX = (this.graphicsState.v != 0f) ? this.graphicsState.v / 100f : 1f;
+            float zoomX = (this.graphicsState.HorizontalScaling != 0f) ? this.graphicsState.HorizontalScaling / 100f : 1f;
 
             if (this.operands.Count > 0)
             {
@@ -2151,12 +2151,12 @@ namespace solroRio.PDFWriter
                     else if (data.DataType == PdfDataType.Number)
                     {
                         num = 0f;
-                        if (Helper.a(data, out num))
+                        if (Helper.TryGetFloat(data, out num))
                         {
                             // A number in a TJ array moves the text back by thousandths of the
                             // font size. With -250 at size 12 and full scaling the move is 3 units
                             // to the right.
-                            width = -num / 1000f * this.graphicsState.k * zoomX;
+                            width = -num / 1000f * this.graphicsState.FontSize * zoomX;
                             total += width;
                         }
                     }
@@ -2168,19 +2168,19 @@ namespace solroRio.PDFWriter
                     // Draw the text.
                     PageTextInfo textInfo = this.CreateTextInfo(ref textString, total);
 
-                    if (textInfo.à1823 != 0)
+                    if (textInfo.MatchKey != 0)
                     {
                         if (this.operandOffsets.Count > 0)
                         {
-                            textInfo.a = this.baseOffset;
-                            textInfo.b = this.operandOffsets[0];
-                            textInfo.c = this.stream.Position;
+                            textInfo.StreamIndex = this.baseOffset;
+                            textInfo.StartOffset = this.operandOffsets[0];
+                            textInfo.EndOffset = this.stream.Position;
                         }
                         else
                         {
-                            textInfo.a = this.baseOffset;
-                            textInfo.b = this.operatorOffset;
-                            textInfo.c = this.stream.Position;
+                            textInfo.StreamIndex = this.baseOffset;
+                            textInfo.StartOffset = this.operatorOffset;
+                            textInfo.EndOffset = this.stream.Position;
                         }
 
                         AddGraphicsInfo(textInfo);
@@ -2201,9 +2201,9 @@ namespace solroRio.PDFWriter
             if (this.operands.Count > 0)
             {
                 float spacing = 0f;
-                if (Helper.a(this.operands[index], out spacing))
+                if (Helper.TryGetFloat(this.operands[index], out spacing))
                 {
-                    this.graphicsState.o = spacing;
+                    this.graphicsState.CharSpacing = spacing;
                 }
             }
         }
@@ -2217,9 +2217,9 @@ namespace solroRio.PDFWriter
             if (this.operands.Count > 0)
             {
                 float sapcing = 0f;
-                if (Helper.a(this.operands[index], out sapcing))
+                if (Helper.TryGetFloat(this.operands[index], out sapcing))
                 {
-                    this.graphicsState.t = sapcing;
+                    this.graphicsState.WordSpacing = sapcing;
                 }
             }
         }
@@ -2240,15 +2240,15 @@ namespace solroRio.PDFWriter
                 return;
             }
 
-            float zoomX = (this.graphicsState.v != 0f) ? this.graphicsState.v / 100f : 1f;
+            float zoomX = (this.graphicsState.HorizontalScaling != 0f) ? this.graphicsState.HorizontalScaling / 100f : 1f;
 
             // Get the Font Program.
-            var pdfFont = this.graphicsState.aa;
+            var pdfFont = this.graphicsState.Font;
             if (pdfFont != null)
             {
                 if (pdfFont.ToUnicodeMap != null)
                 {
-                    byte[] bytes = PdfString.a(pdfString);
+                    byte[] bytes = PdfString.GetBytes(pdfString);
                     StringBuilder textBuilder = new StringBuilder();
 
                     // A code is first read as one byte and, if that fails and a byte remains, as
@@ -2279,10 +2279,10 @@ namespace solroRio.PDFWriter
                                 float AWD = pdfFont.GetGlyphWidth(currentLetter, currentCode) / 1000f;
 
                                 // width of a ' ' character should be kept when drawing it.
-                                float ASWD = (currentLetter == 0x20) ? this.graphicsState.t : 0f;
+                                float ASWD = (currentLetter == 0x20) ? this.graphicsState.WordSpacing : 0f;
 
                                 // Calc the total width.
-                                width += (AWD * this.graphicsState.k + this.graphicsState.o + ASWD) * zoomX;
+                                width += (AWD * this.graphicsState.FontSize + this.graphicsState.CharSpacing + ASWD) * zoomX;
                             }
 
                             textBuilder.Append(currentChar);
@@ -2298,17 +2298,17 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                    text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
                     foreach (var currentChar in text.ToCharArray())
                     {
                         // Get width of the character from table.
                         float AWD = pdfFont.GetGlyphWidth(currentChar, currentChar) / 1000f;
 
                         // Gets a character spacing for computing text width.
-                        float ASWD = (currentChar == 0x20) ? this.graphicsState.t : 0f;
+                        float ASWD = (currentChar == 0x20) ? this.graphicsState.WordSpacing : 0f;
 
                         // Calc the total width.
-                        width += (AWD * this.graphicsState.k + this.graphicsState.o + ASWD) * zoomX;
+                        width += (AWD * this.graphicsState.FontSize + this.graphicsState.CharSpacing + ASWD) * zoomX;
                     }
                     return;
                 }
@@ -2316,7 +2316,7 @@ namespace solroRio.PDFWriter
             else
             {
                 // Without a font, text is still read, but its width stays zero.
-                text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
             }
         }
 
@@ -2328,11 +2328,11 @@ namespace solroRio.PDFWriter
         /// <returns>The rectangle of text block.</returns>
         private PageTextInfo CreateTextInfo(ref string textString, float width)
         {
-            var pdfFont = this.graphicsState.aa;
+            var pdfFont = this.graphicsState.Font;
             var left = 0f;
             // The box height is the font size scaled by the font, or the plain size when no font
             // is set.
-            var height = (pdfFont != null) ? pdfFont.ScaleByFontHeight(this.graphicsState.k) : this.graphicsState.k;
+            var height = (pdfFont != null) ? pdfFont.ScaleByFontHeight(this.graphicsState.FontSize) : this.graphicsState.FontSize;
             var top = 0f;
             var vertexes = new PointF[] {
                     new PointF(left, top), 
@@ -2342,8 +2342,8 @@ namespace solroRio.PDFWriter
 
             // The text matrix is combined with the current matrix, so the box follows both text
             // position and page transform.
-            var ctm = Matrix2D.b(this.textMatrix, this.graphicsState.z);
-            var matrix = new Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
+            var ctm = Matrix2D.Multiply(this.textMatrix, this.graphicsState.Matrix);
+            var matrix = new Matrix(ctm.A, ctm.B, ctm.C, ctm.D, ctm.E, ctm.F);
             matrix.TransformPoints(vertexes);
             for (int i = 0, c = vertexes.Length; i < c; i++)
             {
@@ -2357,11 +2357,11 @@ namespace solroRio.PDFWriter
                 // The format hash combines fill colour, size, font metrics and text state; it is
                 // set only when text format is compared.
                 var hashCode = 27;
-                if (this.graphicsState.j != null)
+                if (this.graphicsState.FillColor != null)
                 {
-                    hashCode = 13 * hashCode + this.graphicsState.j.à781();
+                    hashCode = 13 * hashCode + this.graphicsState.FillColor.GetHashCode();
                 }
-                hashCode = 13 * hashCode + this.graphicsState.k.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.FontSize.GetHashCode();
                 if (pdfFont != null)
                 {
                     hashCode = 13 * hashCode + pdfFont.FontType.GetHashCode();
@@ -2373,14 +2373,14 @@ namespace solroRio.PDFWriter
                     hashCode = 13 * hashCode + pdfFont.AvgWidth.GetHashCode();
                     hashCode = 13 * hashCode + pdfFont.MaxWidth.GetHashCode();
                 }
-                hashCode = 13 * hashCode + this.graphicsState.o.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.p.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.q.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.t.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.u.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.v.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.CharSpacing.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.TextRise.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.TextRenderMode.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.WordSpacing.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.Leading.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.HorizontalScaling.GetHashCode();
 
-                txtInfo.à1824 = hashCode;
+                txtInfo.FormatHash = hashCode;
             }
             return txtInfo;
         }
@@ -2392,7 +2392,7 @@ namespace solroRio.PDFWriter
         /// <param name="ty">Spacing in the vertical direction.</param>
         private void MoveTextPosition(float tx, float ty)
         {
-            var matrix = new Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
+            var matrix = new Matrix(this.textMatrix.A, this.textMatrix.B, this.textMatrix.C, this.textMatrix.D, this.textMatrix.E, this.textMatrix.F);
             // Translate applies in text space, so the next text starts after the width of the
             // shown text.
             matrix.Translate(tx, ty);

@@ -1014,7 +1014,7 @@ namespace solroRio.PDFWriter
             int strLen = givenStr.Length;
             for (int i = 0; i < strLen; i++)
             {
-                if (!Helper.IsWhiteSpace(givenStr[i])) return false;
+                if (!Helper.IsPdfWhitespace(givenStr[i])) return false;
             }
 
             return true;
@@ -1819,17 +1819,17 @@ namespace solroRio.PDFWriter
 
             // Each operator is wrapped in a space and a newline so it cannot fuse with the tokens
             // around it. A Transparent color gives null and inserts nothing for that state.
-            byte[] _modifyLeft_ColorOnFormat_Stroke = this.IsModifyColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsModifyColorCode.GetColorOperator(true) + _splj) : null;
-            byte[] _modifyRight_ColorOnFormat_Stroke = this.IsModifyColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsModifyColorCode.GetColorOperator(false) + _splj) : null;
+            byte[] _modifyLeft_ColorOnFormat_Stroke = this.IsModifyColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsModifyColorCode.GetColorOperator(true) + _splj) : null;
+            byte[] _modifyRight_ColorOnFormat_Stroke = this.IsModifyColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsModifyColorCode.GetColorOperator(false) + _splj) : null;
 
-            byte[] _equalLeft_ColorOnFormat_Stroke = this.IsEqualColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsEqualColorCode.GetColorOperator(true) + _splj) : null;
-            byte[] _equalRight_ColorOnFormat_Stroke = this.IsEqualColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsEqualColorCode.GetColorOperator(false) + _splj) : null;
+            byte[] _equalLeft_ColorOnFormat_Stroke = this.IsEqualColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsEqualColorCode.GetColorOperator(true) + _splj) : null;
+            byte[] _equalRight_ColorOnFormat_Stroke = this.IsEqualColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsEqualColorCode.GetColorOperator(false) + _splj) : null;
 
-            byte[] _addedLeft_ColorOnFormat_Stroke = this.IsAddColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsAddColorCode.GetColorOperator(true) + _splj) : null;
-            byte[] _addedRight_ColorOnFormat_Stroke = this.IsAddColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsAddColorCode.GetColorOperator(false) + _splj) : null;
+            byte[] _addedLeft_ColorOnFormat_Stroke = this.IsAddColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsAddColorCode.GetColorOperator(true) + _splj) : null;
+            byte[] _addedRight_ColorOnFormat_Stroke = this.IsAddColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsAddColorCode.GetColorOperator(false) + _splj) : null;
 
-            byte[] _deletedLeft_ColorOnFormat_Stroke = this.IsDeleteColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsDeleteColorCode.GetColorOperator(true) + _splj) : null;
-            byte[] _deletedRight_ColorOnFormat_Stroke = this.IsDeleteColorCode != PDFColor.Transparent ? Helper.ToBytes(_spl + this.IsDeleteColorCode.GetColorOperator(false) + _splj) : null;
+            byte[] _deletedLeft_ColorOnFormat_Stroke = this.IsDeleteColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsDeleteColorCode.GetColorOperator(true) + _splj) : null;
+            byte[] _deletedRight_ColorOnFormat_Stroke = this.IsDeleteColorCode != PDFColor.Transparent ? Helper.StringToBytes(_spl + this.IsDeleteColorCode.GetColorOperator(false) + _splj) : null;
 
             // All enables every kind. Otherwise each flag is tested on its own, so Text and
             // PathFill can be combined.
@@ -1849,14 +1849,14 @@ namespace solroRio.PDFWriter
             int bufLen = 1024;
             foreach (PdfObject part in pageObject.Contents)
             {
-                if (part.Data != null) bufLen += part.Data.Length;
+                if (part.StreamBytes != null) bufLen += part.StreamBytes.Length;
             }
 
-            ByteBuffer bfield = new ByteBuffer((int)(bufLen * 1.25F));
+            MemoryStreamWriter bfield = new MemoryStreamWriter((long)(bufLen * 1.25F));
 
             ushort bufIndx = 0;
 
-            byte[] _srcBuffer = pageObject.Contents[bufIndx].Data;
+            byte[] _srcBuffer = pageObject.Contents[bufIndx].StreamBytes;
             int _srcBufferCount = _srcBuffer.Length;
 
             bool _isText = false;
@@ -1876,7 +1876,7 @@ namespace solroRio.PDFWriter
                 {
                     if (trgBufIndx < _srcBufferCount)
                     {
-                        bfield.Write(_srcBuffer, trgBufIndx, (int)bfield.Length, (_srcBufferCount - trgBufIndx));
+                        bfield.WriteBytes(_srcBuffer, trgBufIndx, (_srcBufferCount - trgBufIndx));
                     }
                     trgBufIndx = 0;
 
@@ -1886,7 +1886,7 @@ namespace solroRio.PDFWriter
                     while (_srcBuffer == null && (bufIndx + 1) < pageObject.Contents.Count)
                     {
                         bufIndx = (ushort)(bufIndx + 1);
-                        _srcBuffer = pageObject.Contents[bufIndx].Data;
+                        _srcBuffer = pageObject.Contents[bufIndx].StreamBytes;
 
                         if (_srcBuffer != null)
                         {
@@ -1914,7 +1914,7 @@ namespace solroRio.PDFWriter
 
                     //write buff up to color information
                     _comparisonType = _graphics_info.State;
-                    bfield.Write(_srcBuffer, trgBufIndx, (int)bfield.Length, (_graphics_info.StartOffset - trgBufIndx));
+                    bfield.WriteBytes(_srcBuffer, trgBufIndx, (_graphics_info.StartOffset - trgBufIndx));
 
                     if (_comparisonType == CompareState.Equal)
                     {
@@ -1922,12 +1922,12 @@ namespace solroRio.PDFWriter
                         {
                             if (_equalLeft_ColorOnFormat_Stroke != null)
                             {
-                                bfield.Append(_equalLeft_ColorOnFormat_Stroke);
+                                bfield.WriteBytes(_equalLeft_ColorOnFormat_Stroke);
                             }
                         }
                         if ((isCheckPathFill || (_isText && isCheckText)) && _equalRight_ColorOnFormat_Stroke != null)
                         {
-                            bfield.Append(_equalRight_ColorOnFormat_Stroke);
+                            bfield.WriteBytes(_equalRight_ColorOnFormat_Stroke);
                         }
                     }
                     else if (_comparisonType == CompareState.Modified)
@@ -1936,12 +1936,12 @@ namespace solroRio.PDFWriter
                         {
                             if (_modifyLeft_ColorOnFormat_Stroke != null)
                             {
-                                bfield.Append(_modifyLeft_ColorOnFormat_Stroke);
+                                bfield.WriteBytes(_modifyLeft_ColorOnFormat_Stroke);
                             }
                         }
                         if ((isCheckPathFill || (_isText && isCheckText)) && _modifyRight_ColorOnFormat_Stroke != null)
                         {
-                            bfield.Append(_modifyRight_ColorOnFormat_Stroke);
+                            bfield.WriteBytes(_modifyRight_ColorOnFormat_Stroke);
                         }
                     }
                     else
@@ -1959,12 +1959,12 @@ namespace solroRio.PDFWriter
                             {
                                 if (_addedLeft_ColorOnFormat_Stroke != null)
                                 {
-                                    bfield.Append(_addedLeft_ColorOnFormat_Stroke);
+                                    bfield.WriteBytes(_addedLeft_ColorOnFormat_Stroke);
                                 }
                             }
                             if ((isCheckPathFill || (_isText && isCheckText)) && _addedRight_ColorOnFormat_Stroke != null)
                             {
-                                bfield.Append(_addedRight_ColorOnFormat_Stroke);
+                                bfield.WriteBytes(_addedRight_ColorOnFormat_Stroke);
                             }
                         }
                         else if (_comparisonType == CompareState.Deleted)
@@ -1973,14 +1973,14 @@ namespace solroRio.PDFWriter
                             {
                                 if (_deletedLeft_ColorOnFormat_Stroke != null)
                                 {
-                                    bfield.Append(_deletedLeft_ColorOnFormat_Stroke);
+                                    bfield.WriteBytes(_deletedLeft_ColorOnFormat_Stroke);
                                 }
                             }
                             if ((isCheckPathFill || (_isText && isCheckText)))
                             {
                                 if (_deletedRight_ColorOnFormat_Stroke != null)
                                 {
-                                    bfield.Append(_deletedRight_ColorOnFormat_Stroke);
+                                    bfield.WriteBytes(_deletedRight_ColorOnFormat_Stroke);
                                 }
                             }
                         }
@@ -1988,7 +1988,7 @@ namespace solroRio.PDFWriter
 
                     // EndOffset is inclusive, so the length is End - Start + 1. For example, Start
                     // 100 and End 149 copy 50 bytes, and the cursor moves to 150.
-                    bfield.Write(_srcBuffer, _graphics_info.StartOffset, (int)bfield.Length, ((_graphics_info.EndOffset - _graphics_info.StartOffset) + 1));
+                    bfield.WriteBytes(_srcBuffer, _graphics_info.StartOffset, ((_graphics_info.EndOffset - _graphics_info.StartOffset) + 1));
                     trgBufIndx = _graphics_info.StartOffset + ((_graphics_info.EndOffset - _graphics_info.StartOffset) + 1);
                 }
             }
@@ -1996,13 +1996,13 @@ namespace solroRio.PDFWriter
             // Copies whatever follows the last graphic in the final stream.
             if (trgBufIndx < _srcBufferCount)
             {
-                bfield.Write(_srcBuffer, trgBufIndx, (int)bfield.Length, (_srcBufferCount - trgBufIndx));
+                bfield.WriteBytes(_srcBuffer, trgBufIndx, (_srcBufferCount - trgBufIndx));
             }
 
             PdfResource buffer_object = new PdfResource(null);
 
-            ByteBuffer viewerBuff = Helper.Compress(bfield.Buffer, (int)bfield.Length);
-            buffer_object.Data = viewerBuff.Buffer;
+            MemoryStreamWriter viewerBuff = Helper.Compress(bfield.Buffer, (int)bfield.Length);
+            buffer_object.StreamBytes = viewerBuff.ToArray();
 
             buffer_object.SetDictionaryItem("Length", new PdfNumber((int)viewerBuff.Length));
             buffer_object.SetDictionaryItem("Filter", new PdfName("FlateDecode"));

@@ -26,7 +26,7 @@ namespace solroRio.PDFWriter
 		{
 			à88 resources = new à88(null, null, ref base.Document.objectStore);
 			bool modified = false;
-			this.reader = new ByteArrayReader(po.à744);
+			this.reader = new ByteArrayReader(po.StreamBytes);
 			à14 buffer = new à14();
 			string text = null;
 			string replacement = null;
@@ -45,10 +45,10 @@ namespace solroRio.PDFWriter
 				{
 					break;
 				}
-				if (Helper.f(c))
+				if (Helper.IsPdfWhitespace(c))
 				{
 					afterWhitespace = true;
-					((à588)buffer).WriteRawByte((byte)c);
+					((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 				}
 				else if (afterWhitespace && (c == 40 || c == 60))
 				{
@@ -70,7 +70,7 @@ namespace solroRio.PDFWriter
 					}
 					else
 					{
-						((à588)buffer).WriteRawByte((byte)c);
+						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 					}
 					afterWhitespace = false;
 				}
@@ -111,14 +111,14 @@ namespace solroRio.PDFWriter
 					}
 					else
 					{
-						((à588)buffer).WriteRawByte((byte)c);
+						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 					}
 					afterWhitespace = false;
 				}
 				else
 				{
 					afterWhitespace = false;
-					((à588)buffer).WriteRawByte((byte)c);
+					((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 				}
 				if (matched)
 				{
@@ -145,12 +145,12 @@ namespace solroRio.PDFWriter
 						if (font != null && fontSize > 0f)
 						{
 							font = resources.à90(font);
-							buffer.à123(string.Format(" /{0} {1} Tf ", font.à167, à7.à8(fontSize, false)));
+							buffer.à123(string.Format(" /{0} {1} Tf ", font.à167, PdfNumberFormat.Format(fontSize, false)));
 							font.à122(replacement);
 						}
 						if (splitLines && fontSize > 0f)
 						{
-							string[] parts = Helper.j(replacement);
+							string[] parts = Helper.SplitLines(replacement);
 							if (parts != null && parts.Length > 1)
 							{
 								int last = parts.Length - 1;
@@ -161,14 +161,14 @@ namespace solroRio.PDFWriter
 								{
 									for (int i = 0; i < last; i++)
 									{
-										lines.Append(string.Format(" <{0}> {1}", Helper.k(parts[i]), lineBreak));
+										lines.Append(string.Format(" <{0}> {1}", Helper.StringToHex(parts[i]), lineBreak));
 									}
 								}
 								else
 								{
 									for (int j = 0; j < last; j++)
 									{
-										lines.Append(string.Format(" ({0}) {1}", à7.e(parts[j]), lineBreak));
+										lines.Append(string.Format(" ({0}) {1}", PdfNumberFormat.EscapeString(parts[j]), lineBreak));
 									}
 								}
 								// The last line is left to be written with the original operator
@@ -178,11 +178,11 @@ namespace solroRio.PDFWriter
 						}
 						if (isHex)
 						{
-							replacement = (isArray ? "[<" : "<") + Helper.k(replacement) + (isArray ? ">]" : ">");
+							replacement = (isArray ? "[<" : "<") + Helper.StringToHex(replacement) + (isArray ? ">]" : ">");
 						}
 						else
 						{
-							replacement = (isArray ? "[(" : "(") + à7.e(replacement) + (isArray ? ")]" : ")");
+							replacement = (isArray ? "[(" : "(") + PdfNumberFormat.EscapeString(replacement) + (isArray ? ")]" : ")");
 						}
 						if (splitLines && lines.Length > 0)
 						{
@@ -228,7 +228,7 @@ namespace solroRio.PDFWriter
 				}
 				byte[] content = new byte[buffer.à23];
 				System.Array.Copy(buffer.à24, content, buffer.à23);
-				po.à744 = content;
+				po.StreamBytes = content;
 			}
 		}
 
@@ -362,9 +362,9 @@ namespace solroRio.PDFWriter
 				{
 					break;
 				}
-				if (!Helper.f(c))
+				if (!Helper.IsPdfWhitespace(c))
 				{
-					c = Helper.d(c);
+					c = Helper.GetHexValue(c);
 					if (c < 0)
 					{
 						stringBuilder.Length = 0;
@@ -414,7 +414,7 @@ namespace solroRio.PDFWriter
 						continue;
 					}
 					c = this.reader.ReadRawByte();
-					if (c != -1 && !Helper.f(c))
+					if (c != -1 && !Helper.IsPdfWhitespace(c))
 					{
 						continue;
 					}
@@ -424,7 +424,7 @@ namespace solroRio.PDFWriter
 				if (!isArray && (c == 39 || c == 34))
 				{
 					c = this.reader.ReadRawByte();
-					if (c == -1 || Helper.f(c))
+					if (c == -1 || Helper.IsPdfWhitespace(c))
 					{
 						result = true;
 						break;

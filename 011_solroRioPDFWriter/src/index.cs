@@ -543,19 +543,19 @@ namespace solroRio.PDFWriter {
 			Operations = new List<GraphicsOperation>();
 		}
 
-		internal override GraphicsKind à1820 {
+		internal override GraphicsKind Kind {
 			get {
 				return GraphicsKind.Path;
 			}
 		}
 
-		internal override PointF[] à1821 {
+		internal override PointF[] Vertices {
 			get {
 				return null;
 			}
 		}
 
-		internal override int à1824 {
+		internal override int FormatHash {
 			get {
 				return PathHash;
 			}
@@ -764,19 +764,19 @@ namespace solroRio.PDFWriter {
 			ComputeHash(this);
 		}
 
-		internal override GraphicsKind à1820 {
+		internal override GraphicsKind Kind {
 			get {
 				return GraphicsKind.InlineImage;
 			}
 		}
 
-		internal override PointF[] à1821 {
+		internal override PointF[] Vertices {
 			get {
 				return vertices;
 			}
 		}
 
-		internal override int à1822 {
+		internal override int ContentHash {
 			get {
 				return verticesHash;
 			}
@@ -785,7 +785,7 @@ namespace solroRio.PDFWriter {
 			}
 		}
 
-		internal override int à1823 {
+		internal override int MatchKey {
 			get {
 				return contentHash;
 			}
@@ -804,7 +804,7 @@ namespace solroRio.PDFWriter {
 			if (image == null) {
 				return;
 			}
-			PdfDictionary dictionary = image.o;
+			PdfDictionary dictionary = image.dictionary;
 			if (dictionary == null) {
 				return;
 			}
@@ -862,7 +862,7 @@ namespace solroRio.PDFWriter {
 				else {
 					// A non-name filter is resolved through the image into an array, and only its
 					// name entries are mixed in; other entries are skipped.
-					PdfArray filters = image.e(filter);
+					PdfArray filters = image.AsArray(filter);
 					if (filters != null && filters.Items.Count > 0) {
 						List<PdfData> items = filters.Items;
 						int count = items.Count;
@@ -875,22 +875,22 @@ namespace solroRio.PDFWriter {
 					}
 				}
 			}
-			if (image.a != null) {
-				hash = hash * 13 + image.a.à23.GetHashCode();
+			if (image.ImageData != null) {
+				hash = hash * 13 + image.ImageData.Length.GetHashCode();
 			}
 			// The content hash is stored before the vertices are checked, so it is set even when
 			// the vertices are null.
-			info.à1823 = hash;
-			if (info.à1821 == null) {
+			info.MatchKey = hash;
+			if (info.Vertices == null) {
 				return;
 			}
 			// The vertices hash restarts from 27 so that it stays independent of the content hash.
 			hash = 27;
-			int length = info.à1821.Length;
+			int length = info.Vertices.Length;
 			for (int j = 0; j < length; j++) {
-				hash = hash * 13 + info.à1821[j].GetHashCode();
+				hash = hash * 13 + info.Vertices[j].GetHashCode();
 			}
-			info.à1822 = hash;
+			info.ContentHash = hash;
 		}
 	}
 
@@ -910,19 +910,19 @@ namespace solroRio.PDFWriter {
 			ComputeHash(this);
 		}
 
-		internal override GraphicsKind à1820 {
+		internal override GraphicsKind Kind {
 			get {
 				return GraphicsKind.Text2;
 			}
 		}
 
-		internal override PointF[] à1821 {
+		internal override PointF[] Vertices {
 			get {
 				return vertices;
 			}
 		}
 
-		internal override int à1822 {
+		internal override int ContentHash {
 			get {
 				return verticesHash;
 			}
@@ -931,7 +931,7 @@ namespace solroRio.PDFWriter {
 			}
 		}
 
-		internal override int à1823 {
+		internal override int MatchKey {
 			get {
 				return contentHash;
 			}
@@ -940,7 +940,7 @@ namespace solroRio.PDFWriter {
 			}
 		}
 
-		internal override int à1824 {
+		internal override int FormatHash {
 			get {
 				return pathHash;
 			}
@@ -954,19 +954,19 @@ namespace solroRio.PDFWriter {
 		/// </summary>
 		public PointF BaselineStart {
 			get {
-				if (à1821 == null || à1821.Length != 4) {
+				if (Vertices == null || Vertices.Length != 4) {
 					return PointF.Empty;
 				}
-				return à1821[3];
+				return Vertices[3];
 			}
 		}
 
 		public PointF BaselineEnd {
 			get {
-				if (à1821 == null || à1821.Length != 4) {
+				if (Vertices == null || Vertices.Length != 4) {
 					return PointF.Empty;
 				}
-				return à1821[2];
+				return Vertices[2];
 			}
 		}
 
@@ -983,19 +983,19 @@ namespace solroRio.PDFWriter {
 		}
 
 		internal static void ComputeHash(PageTextInfo info) {
-			if (info.à1821 != null) {
+			if (info.Vertices != null) {
 				int hash = 27;
-				int length = info.à1821.Length;
+				int length = info.Vertices.Length;
 				for (int i = 0; i < length; i++) {
-					hash = hash * 13 + info.à1821[i].GetHashCode();
+					hash = hash * 13 + info.Vertices[i].GetHashCode();
 				}
-				info.à1822 = hash;
+				info.ContentHash = hash;
 			}
 			// The content hash is set only when Helper.à485 returns false for the text; otherwise
 			// it keeps its previous value.
 			if (!Helper.à485(info.Content)) {
 				int seed = 27;
-				info.à1823 = seed * 13 + info.Content.GetHashCode();
+				info.MatchKey = seed * 13 + info.Content.GetHashCode();
 			}
 		}
 
