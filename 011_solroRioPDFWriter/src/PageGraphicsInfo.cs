@@ -35,7 +35,7 @@ namespace solroRio.PDFWriter
 
         internal int EndOffset;
 
-        protected PageGraphicsInfo(GraphicsState state)
+        internal PageGraphicsInfo(GraphicsState state)
         {
             this.GraphicsState = state;
             this.State = CompareState.None;
