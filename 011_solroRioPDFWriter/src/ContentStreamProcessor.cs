@@ -213,7 +213,7 @@ namespace solroRio.PDFWriter
 
             // The clipping region starts as the whole page box, a single four-corner polygon;
             // ApplyClipping later intersects it with every clipping path.
-            graphicsState.ClipPaths = new List<List<IntPoint>> {
+            graphicsState.w = new List<List<IntPoint>> {
                     new List<IntPoint> {
                    new IntPoint((double)pageBounds.Left, (double)pageBounds.Top)
                        , new IntPoint((double)pageBounds.Right, (double)pageBounds.Top)
@@ -293,14 +293,14 @@ namespace solroRio.PDFWriter
         private void TransformPoint(ref float x, ref float y, bool flip)
         {
             // Without a graphics state or current matrix the point is left untransformed.
-            if (graphicsState == null || graphicsState.Matrix == null)
+            if (graphicsState == null || graphicsState.z == null)
             {
                 return;
             }
-            var CTM = graphicsState.Matrix;
+            var CTM = graphicsState.z;
             // Matrix takes the six PDF matrix entries in the same a b c d e f order, so the point
             // is mapped from user space to device space.
-            var matrix = new Matrix(CTM.A, CTM.B, CTM.C, CTM.D, CTM.E, CTM.F);
+            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             var vertexes = new PointF[] { new PointF(x, y) };
             matrix.TransformPoints(vertexes);
             x = vertexes[0].X;
@@ -315,15 +315,15 @@ namespace solroRio.PDFWriter
         private void TransformVertexes(ref PointF[] vertexes, float width, float height, Matrix2D transform, bool flip)
         {
             // Fewer than two vertexes cannot form an outline, so the array is left as it is.
-            if (graphicsState == null || graphicsState.Matrix == null || vertexes == null || vertexes.Length < 2)
+            if (graphicsState == null || graphicsState.z == null || vertexes == null || vertexes.Length < 2)
             {
                 return;
             }
 
             // An extra transform is combined with the current matrix before mapping; the callers
             // here always pass null, so only the current matrix is used.
-            var CTM = transform != null ? Matrix2D.Multiply(transform, graphicsState.Matrix) : graphicsState.Matrix;
-            var matrix = new Matrix(CTM.A, CTM.B, CTM.C, CTM.D, CTM.E, CTM.F);
+            var CTM = transform != null ? Matrix2D.b(transform, graphicsState.z) : graphicsState.z;
+            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             // Images and forms are drawn in a unit square, so the pixel or box size is scaled down
             // to one unit and the y axis is inverted; the translate moves the top edge back to y
             // zero. For width 200 and height 100 the point (200, 100) maps to (1, 0) before the
@@ -914,7 +914,7 @@ namespace solroRio.PDFWriter
                         {
                             // CS and cs keep the name of the colour space; the SC, sc, SCN and scn
                             // operators are consumed without changing the colour.
-                            this.graphicsState.StrokeColorSpace = (PdfName)data;
+                            this.graphicsState.x = (PdfName)data;
                         }
                     }
 
@@ -927,7 +927,7 @@ namespace solroRio.PDFWriter
                         data = this.operands[this.operands.Count - 1];
                         if (data != null && data.DataType == PdfDataType.Name)
                         {
-                            this.graphicsState.FillColorSpace = (PdfName)data;
+                            this.graphicsState.y = (PdfName)data;
                         }
                     }
 
@@ -951,8 +951,8 @@ namespace solroRio.PDFWriter
                         {
                             // G sets the stroking colour space x; g below also sets x rather than
                             // y, so after g the fill colour space name stays unchanged.
-                            this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceGray);
-                            this.graphicsState.StrokeColor = new Grayscale(value);
+                            this.graphicsState.x = new PdfName(PdfKey.DeviceGray);
+                            this.graphicsState.h = new Grayscale(value);
                         }
                     }
                     reset = true;
@@ -964,8 +964,8 @@ namespace solroRio.PDFWriter
                         float value = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value))
                         {
-                            this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceGray);
-                            this.graphicsState.FillColor = new Grayscale(value);
+                            this.graphicsState.x = new PdfName(PdfKey.DeviceGray);
+                            this.graphicsState.j = new Grayscale(value);
                         }
                     }
                     reset = true;
@@ -983,8 +983,8 @@ namespace solroRio.PDFWriter
                                 float value3 = 0f;
                                 if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
-                                    this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceRGB);
-                                    this.graphicsState.StrokeColor = new RGBColor(value, value2, value3);
+                                    this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
+                                    this.graphicsState.h = new RGBColor(value, value2, value3);
                                 }
                             }
                         }
@@ -1003,8 +1003,8 @@ namespace solroRio.PDFWriter
                                 float value3 = 0f;
                                 if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
-                                    this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceRGB);
-                                    this.graphicsState.FillColor = new RGBColor(value, value2, value3);
+                                    this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
+                                    this.graphicsState.j = new RGBColor(value, value2, value3);
                                 }
                             }
                         }
@@ -1027,8 +1027,8 @@ namespace solroRio.PDFWriter
                                     float value4 = 0f;
                                     if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value4))
                                     {
-                                        this.graphicsState.StrokeColorSpace = new PdfName(PdfKey.DeviceCMYK);
-                                        this.graphicsState.StrokeColor = new CMYKColor(value, value2, value3, value4);
+                                        this.graphicsState.x = new PdfName(PdfKey.DeviceCMYK);
+                                        this.graphicsState.h = new CMYKColor(value, value2, value3, value4);
                                     }
                                 }
                             }
@@ -1053,8 +1053,8 @@ namespace solroRio.PDFWriter
                                     {
                                         // Only k records the fill colour space in y; g and rg
                                         // leave it as it was.
-                                        this.graphicsState.FillColorSpace = new PdfName(PdfKey.DeviceCMYK);
-                                        this.graphicsState.FillColor = new CMYKColor(value, value2, value3, value4);
+                                        this.graphicsState.y = new PdfName(PdfKey.DeviceCMYK);
+                                        this.graphicsState.j = new CMYKColor(value, value2, value3, value4);
                                     }
                                 }
                             }
@@ -1100,7 +1100,7 @@ namespace solroRio.PDFWriter
                     {
                         // The new matrix is combined in front of the current one, so a cm nested
                         // inside another applies in the user space set by the outer matrix.
-                        this.graphicsState.Matrix = Matrix2D.Multiply(tmatrix, graphicsState.Matrix);
+                        this.graphicsState.z = Matrix2D.b(tmatrix, graphicsState.z);
                     }
                     reset = true;
                     break;
@@ -1111,7 +1111,7 @@ namespace solroRio.PDFWriter
                         float line = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out line))
                         {
-                            this.graphicsState.LineWidth = line;
+                            this.graphicsState.a = line;
                         }
                     }
                     reset = true;
@@ -1123,7 +1123,7 @@ namespace solroRio.PDFWriter
                         int cap = 0;
                         if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out cap))
                         {
-                            this.graphicsState.LineCap = Helper.ToLineCap(cap);
+                            this.graphicsState.b = Helper.ToLineCap(cap);
                         }
                     }
                     reset = true;
@@ -1135,7 +1135,7 @@ namespace solroRio.PDFWriter
                         int the = 0;
                         if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out the))
                         {
-                            this.graphicsState.LineJoin = Helper.ToLineJoin(the);
+                            this.graphicsState.c = Helper.ToLineJoin(the);
                         }
                     }
                     reset = true;
@@ -1147,7 +1147,7 @@ namespace solroRio.PDFWriter
                         float ML = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out ML))
                         {
-                            this.graphicsState.MiterLimit = ML;
+                            this.graphicsState.d = ML;
                         }
                     }
                     reset = true;
@@ -1161,7 +1161,7 @@ namespace solroRio.PDFWriter
                         float phase = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out phase))
                         {
-                            this.graphicsState.MiterLimit = phase;
+                            this.graphicsState.d = phase;
                         }
                     }
                     reset = true;
@@ -1173,7 +1173,7 @@ namespace solroRio.PDFWriter
                         var name = this.operands[this.operands.Count - 1];
                         if (name != null && name.DataType == PdfDataType.Name)
                         {
-                            this.graphicsState.RenderingIntent = Helper.ParseRenderingIntent(name.RawData);
+                            this.graphicsState.f = Helper.ParseRenderingIntent(name.RawData);
                         }
                     }
                     reset = true;
@@ -1186,7 +1186,7 @@ namespace solroRio.PDFWriter
                         int flatness = 0;
                         if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out flatness))
                         {
-                            this.graphicsState.Flatness = flatness;
+                            this.graphicsState.g = flatness;
                         }
                     }
                     reset = true;
@@ -1254,42 +1254,42 @@ namespace solroRio.PDFWriter
             // parameters
             if (gs.GetDictionaryItem("LW") != null)
             {
-                this.graphicsState.LineWidth = gs.LineWidth;
+                this.graphicsState.a = gs.LineWidth;
             }
 
             if (gs.GetDictionaryItem("LC") != null)
             {
-                this.graphicsState.LineCap = gs.LineCap;
+                this.graphicsState.b = gs.LineCap;
             }
 
             if (gs.GetDictionaryItem("LJ") != null)
             {
-                this.graphicsState.LineJoin = gs.LineJoin;
+                this.graphicsState.c = gs.LineJoin;
             }
 
             if (gs.GetDictionaryItem("ML") != null)
             {
-                this.graphicsState.MiterLimit = gs.MiterLimit;
+                this.graphicsState.d = gs.MiterLimit;
             }
 
             if (gs.GetDictionaryItem("D") != null)
             {
-                this.graphicsState.DashPattern = gs.DashPattern;
+                this.graphicsState.e = gs.DashPattern;
             }
 
             if (gs.GetDictionaryItem("RI") != null)
             {
-                this.graphicsState.RenderingIntent = gs.RenderingIntent;
+                this.graphicsState.f = gs.RenderingIntent;
             }
 
             if (gs.GetDictionaryItem("CA") != null)
             {
-                this.graphicsState.StrokeOpacity = gs.StrokeOpacity;
+                this.graphicsState.m = gs.StrokeOpacity;
             }
 
             if (gs.GetDictionaryItem("ca") != null)
             {
-                this.graphicsState.FillOpacity = gs.NoneStrokeOpacity;
+                this.graphicsState.n = gs.NoneStrokeOpacity;
             }
 
             var fontData = gs.GetDictionaryItem("Font");
@@ -1328,7 +1328,7 @@ namespace solroRio.PDFWriter
                         }
 
                         // The font is set even when loading failed, in which case it becomes null.
-                        this.graphicsState.Font = newFt;
+                        this.graphicsState.aa = newFt;
                     }
 
                     data = fontArray.Items[1];
@@ -1337,7 +1337,7 @@ namespace solroRio.PDFWriter
                         float fontSize = 0f;
                         if (Helper.TryGetFloat(data, out fontSize))
                         {
-                            this.graphicsState.FontSize = fontSize;
+                            this.graphicsState.k = fontSize;
                         }
                     }
                 }
@@ -1535,24 +1535,24 @@ namespace solroRio.PDFWriter
                         int hashCode = 27;
                         if (stroke)
                         {
-                            hashCode = 13 * hashCode + this.graphicsState.LineWidth.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.LineCap.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.LineJoin.GetHashCode();
-                            hashCode = 13 * hashCode + this.graphicsState.MiterLimit.GetHashCode();
-                            if (this.graphicsState.DashPattern != null)
+                            hashCode = 13 * hashCode + this.graphicsState.a.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.b.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.c.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.d.GetHashCode();
+                            if (this.graphicsState.e != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.DashPattern.DashArray.GetHashCode();
-                                hashCode = 13 * hashCode + this.graphicsState.DashPattern.Phase.GetHashCode();
+                                hashCode = 13 * hashCode + this.graphicsState.e.DashArray.GetHashCode();
+                                hashCode = 13 * hashCode + this.graphicsState.e.Phase.GetHashCode();
                             }
-                            if (this.graphicsState.StrokeColor != null)
+                            if (this.graphicsState.h != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.StrokeColor.GetHashCode();
+                                hashCode = 13 * hashCode + this.graphicsState.h.GetHashCode();
                             }
                         }
 
-                        if (fill && this.graphicsState.FillColor != null)
+                        if (fill && this.graphicsState.j != null)
                         {
-                            hashCode = 13 * hashCode + this.graphicsState.FillColor.GetHashCode();
+                            hashCode = 13 * hashCode + this.graphicsState.j.GetHashCode();
                         }
 
                         builder.FormatHash = hashCode;
@@ -1598,7 +1598,7 @@ namespace solroRio.PDFWriter
             Clipper clipper = new Clipper(0);
             long scale = Clipper.Scale;
             clipper.AddPaths(subject, PolyType.ptSubject, true);
-            clipper.AddPaths(graphicsState.ClipPaths, PolyType.ptClip, true);
+            clipper.AddPaths(graphicsState.w, PolyType.ptClip, true);
             // When the intersection is empty or fails, the clip region stays unchanged.
             if (clipper.Execute(ClipType.ctIntersection, solution, PolyFillType.pftNonZero, PolyFillType.pftNonZero)
                 && solution != null && solution.Count > 0)
@@ -1618,7 +1618,7 @@ namespace solroRio.PDFWriter
 
                 // The new clip region replaces the old one and is saved and restored with the
                 // graphics state by q and Q.
-                graphicsState.ClipPaths = solution;
+                graphicsState.w = solution;
             }
         }
 
@@ -1808,15 +1808,15 @@ namespace solroRio.PDFWriter
                 case "BT":
                     this.inText = true;
                     // BT and ET reset both text matrices to the identity.
-                    textMatrix.Reset();
-                    textLineMatrix.Reset();
+                    textMatrix.b();
+                    textLineMatrix.b();
                     reset = true;
                     break;
 
                 case "ET":
                     this.inText = false;
-                    textMatrix.Reset();
-                    textLineMatrix.Reset();
+                    textMatrix.b();
+                    textLineMatrix.b();
                     reset = true;
                     break;
                 #endregion
@@ -1838,7 +1838,7 @@ namespace solroRio.PDFWriter
                         float Th = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Th))
                         {
-                            this.graphicsState.HorizontalScaling = Th;
+                            this.graphicsState.v = Th;
                         }
                     }
                     reset = true;
@@ -1850,7 +1850,7 @@ namespace solroRio.PDFWriter
                         float TL = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out TL))
                         {
-                            this.graphicsState.Leading = TL;
+                            this.graphicsState.u = TL;
                         }
                     }
                     reset = true;
@@ -1864,7 +1864,7 @@ namespace solroRio.PDFWriter
                         float newTf = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out newTf))
                         {
-                            this.graphicsState.FontSize = newTf;
+                            this.graphicsState.k = newTf;
                         }
 
                         var data = (this.fontResources != null) ? this.operands[this.operands.Count - 2] : null;
@@ -1872,7 +1872,7 @@ namespace solroRio.PDFWriter
                         {
                             if (this.fontCache.ContainsKey(data.RawData))
                             {
-                                this.graphicsState.Font = this.fontCache[data.RawData];
+                                this.graphicsState.aa = this.fontCache[data.RawData];
                             }
                             else
                             {
@@ -1880,20 +1880,20 @@ namespace solroRio.PDFWriter
                                 if (dicItem != null && dicItem.DataType == PdfDataType.ObjRef)
                                 {
                                     FontBase ft = FontBase.LoadFont((PdfObjectReference)dicItem, ref this.document);
-                                    this.graphicsState.Font = ft;
+                                    this.graphicsState.aa = ft;
                                     // Loaded fonts are cached by resource name, even when loading
                                     // returns null.
                                     this.fontCache.Add(data.RawData, ft);
                                 }
                                 else
                                 {
-                                    this.graphicsState.Font = null;
+                                    this.graphicsState.aa = null;
                                 }
                             }
                         }
                         else
                         {
-                            this.graphicsState.Font = null;
+                            this.graphicsState.aa = null;
                         }
                     }
 
@@ -1909,35 +1909,35 @@ namespace solroRio.PDFWriter
                             switch ((int)Tmod)
                             {
                                 case 0:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.Fill;
+                                    this.graphicsState.q = TextRenderMode.Fill;
                                     break;
 
                                 case 1:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.Stroke;
+                                    this.graphicsState.q = TextRenderMode.Stroke;
                                     break;
 
                                 case 2:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.FillAndStroke;
+                                    this.graphicsState.q = TextRenderMode.FillAndStroke;
                                     break;
 
                                 case 3:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.NoFillAndStroke;
+                                    this.graphicsState.q = TextRenderMode.NoFillAndStroke;
                                     break;
 
                                 case 4:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.FillAndClip;
+                                    this.graphicsState.q = TextRenderMode.FillAndClip;
                                     break;
 
                                 case 5:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.StrokeAndClip;
+                                    this.graphicsState.q = TextRenderMode.StrokeAndClip;
                                     break;
 
                                 case 6:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.FillStrokeAndClip;
+                                    this.graphicsState.q = TextRenderMode.FillStrokeAndClip;
                                     break;
 
                                 case 7:
-                                    this.graphicsState.TextRenderMode = TextRenderMode.Clip;
+                                    this.graphicsState.q = TextRenderMode.Clip;
                                     break;
                             }
                         }
@@ -1951,7 +1951,7 @@ namespace solroRio.PDFWriter
                         float rise = 0f;
                         if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out rise))
                         {
-                            this.graphicsState.TextRise = rise;
+                            this.graphicsState.p = rise;
                         }
                     }
                     reset = true;
@@ -1983,7 +1983,7 @@ namespace solroRio.PDFWriter
                                 // Td moves the start of the line by Tx and Ty in text space, and
                                 // that becomes the new line start.
                                 Matrix2D move1 = new Matrix2D(Tx, Ty);
-                                this.textMatrix = Matrix2D.Multiply(move1, this.textLineMatrix);
+                                this.textMatrix = Matrix2D.b(move1, this.textLineMatrix);
                                 this.textLineMatrix = this.textMatrix;
                             }
                         }
@@ -2002,9 +2002,9 @@ namespace solroRio.PDFWriter
                             {
                                 // TD sets the leading to minus its second operand, so a later T*
                                 // moves down by the same distance.
-                                this.graphicsState.Leading = -Tx;
+                                this.graphicsState.u = -Tx;
                                 Matrix2D move2 = new Matrix2D(Ty, Tx);
-                                this.textMatrix = Matrix2D.Multiply(move2, this.textLineMatrix);
+                                this.textMatrix = Matrix2D.b(move2, this.textLineMatrix);
                                 this.textLineMatrix = this.textMatrix;
                             }
                         }
@@ -2061,9 +2061,9 @@ namespace solroRio.PDFWriter
             float Tx = 0f;
             // T* moves to the next line by minus the leading. With a leading of 12 the line starts
             // 12 units lower.
-            float Ty = -this.graphicsState.Leading;
+            float Ty = -this.graphicsState.u;
             Matrix2D move = new Matrix2D(Tx, Ty);
-            this.textMatrix = Matrix2D.Multiply(move, this.textLineMatrix);
+            this.textMatrix = Matrix2D.b(move, this.textLineMatrix);
             this.textLineMatrix = this.textMatrix;
         }
 
@@ -2118,7 +2118,7 @@ namespace solroRio.PDFWriter
         private void ShowTextArray()
         {
             // Horizontal scaling is kept as a percentage, with zero taken as 100 percent.
-            float zoomX = (this.graphicsState.HorizontalScaling != 0f) ? this.graphicsState.HorizontalScaling / 100f : 1f;
+            float zoomX = (this.graphicsState.v != 0f) ? this.graphicsState.v / 100f : 1f;
 
             if (this.operands.Count > 0)
             {
@@ -2156,7 +2156,7 @@ namespace solroRio.PDFWriter
                             // A number in a TJ array moves the text back by thousandths of the
                             // font size. With -250 at size 12 and full scaling the move is 3 units
                             // to the right.
-                            width = -num / 1000f * this.graphicsState.FontSize * zoomX;
+                            width = -num / 1000f * this.graphicsState.k * zoomX;
                             total += width;
                         }
                     }
@@ -2203,7 +2203,7 @@ namespace solroRio.PDFWriter
                 float spacing = 0f;
                 if (Helper.TryGetFloat(this.operands[index], out spacing))
                 {
-                    this.graphicsState.CharSpacing = spacing;
+                    this.graphicsState.o = spacing;
                 }
             }
         }
@@ -2219,7 +2219,7 @@ namespace solroRio.PDFWriter
                 float sapcing = 0f;
                 if (Helper.TryGetFloat(this.operands[index], out sapcing))
                 {
-                    this.graphicsState.WordSpacing = sapcing;
+                    this.graphicsState.t = sapcing;
                 }
             }
         }
@@ -2240,10 +2240,10 @@ namespace solroRio.PDFWriter
                 return;
             }
 
-            float zoomX = (this.graphicsState.HorizontalScaling != 0f) ? this.graphicsState.HorizontalScaling / 100f : 1f;
+            float zoomX = (this.graphicsState.v != 0f) ? this.graphicsState.v / 100f : 1f;
 
             // Get the Font Program.
-            var pdfFont = this.graphicsState.Font;
+            var pdfFont = this.graphicsState.aa;
             if (pdfFont != null)
             {
                 if (pdfFont.ToUnicodeMap != null)
@@ -2279,10 +2279,10 @@ namespace solroRio.PDFWriter
                                 float AWD = pdfFont.GetGlyphWidth(currentLetter, currentCode) / 1000f;
 
                                 // width of a ' ' character should be kept when drawing it.
-                                float ASWD = (currentLetter == 0x20) ? this.graphicsState.WordSpacing : 0f;
+                                float ASWD = (currentLetter == 0x20) ? this.graphicsState.t : 0f;
 
                                 // Calc the total width.
-                                width += (AWD * this.graphicsState.FontSize + this.graphicsState.CharSpacing + ASWD) * zoomX;
+                                width += (AWD * this.graphicsState.k + this.graphicsState.o + ASWD) * zoomX;
                             }
 
                             textBuilder.Append(currentChar);
@@ -2305,10 +2305,10 @@ namespace solroRio.PDFWriter
                         float AWD = pdfFont.GetGlyphWidth(currentChar, currentChar) / 1000f;
 
                         // Gets a character spacing for computing text width.
-                        float ASWD = (currentChar == 0x20) ? this.graphicsState.WordSpacing : 0f;
+                        float ASWD = (currentChar == 0x20) ? this.graphicsState.t : 0f;
 
                         // Calc the total width.
-                        width += (AWD * this.graphicsState.FontSize + this.graphicsState.CharSpacing + ASWD) * zoomX;
+                        width += (AWD * this.graphicsState.k + this.graphicsState.o + ASWD) * zoomX;
                     }
                     return;
                 }
@@ -2328,11 +2328,11 @@ namespace solroRio.PDFWriter
         /// <returns>The rectangle of text block.</returns>
         private PageTextInfo CreateTextInfo(ref string textString, float width)
         {
-            var pdfFont = this.graphicsState.Font;
+            var pdfFont = this.graphicsState.aa;
             var left = 0f;
             // The box height is the font size scaled by the font, or the plain size when no font
             // is set.
-            var height = (pdfFont != null) ? pdfFont.ScaleByFontHeight(this.graphicsState.FontSize) : this.graphicsState.FontSize;
+            var height = (pdfFont != null) ? pdfFont.ScaleByFontHeight(this.graphicsState.k) : this.graphicsState.k;
             var top = 0f;
             var vertexes = new PointF[] {
                     new PointF(left, top), 
@@ -2342,8 +2342,8 @@ namespace solroRio.PDFWriter
 
             // The text matrix is combined with the current matrix, so the box follows both text
             // position and page transform.
-            var ctm = Matrix2D.Multiply(this.textMatrix, this.graphicsState.Matrix);
-            var matrix = new Matrix(ctm.A, ctm.B, ctm.C, ctm.D, ctm.E, ctm.F);
+            var ctm = Matrix2D.b(this.textMatrix, this.graphicsState.z);
+            var matrix = new Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
             matrix.TransformPoints(vertexes);
             for (int i = 0, c = vertexes.Length; i < c; i++)
             {
@@ -2357,11 +2357,11 @@ namespace solroRio.PDFWriter
                 // The format hash combines fill colour, size, font metrics and text state; it is
                 // set only when text format is compared.
                 var hashCode = 27;
-                if (this.graphicsState.FillColor != null)
+                if (this.graphicsState.j != null)
                 {
-                    hashCode = 13 * hashCode + this.graphicsState.FillColor.GetHashCode();
+                    hashCode = 13 * hashCode + this.graphicsState.j.GetHashCode();
                 }
-                hashCode = 13 * hashCode + this.graphicsState.FontSize.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.k.GetHashCode();
                 if (pdfFont != null)
                 {
                     hashCode = 13 * hashCode + pdfFont.FontType.GetHashCode();
@@ -2373,12 +2373,12 @@ namespace solroRio.PDFWriter
                     hashCode = 13 * hashCode + pdfFont.AvgWidth.GetHashCode();
                     hashCode = 13 * hashCode + pdfFont.MaxWidth.GetHashCode();
                 }
-                hashCode = 13 * hashCode + this.graphicsState.CharSpacing.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.TextRise.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.TextRenderMode.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.WordSpacing.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.Leading.GetHashCode();
-                hashCode = 13 * hashCode + this.graphicsState.HorizontalScaling.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.o.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.p.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.q.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.t.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.u.GetHashCode();
+                hashCode = 13 * hashCode + this.graphicsState.v.GetHashCode();
 
                 txtInfo.FormatHash = hashCode;
             }
@@ -2392,7 +2392,7 @@ namespace solroRio.PDFWriter
         /// <param name="ty">Spacing in the vertical direction.</param>
         private void MoveTextPosition(float tx, float ty)
         {
-            var matrix = new Matrix(this.textMatrix.A, this.textMatrix.B, this.textMatrix.C, this.textMatrix.D, this.textMatrix.E, this.textMatrix.F);
+            var matrix = new Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
             // Translate applies in text space, so the next text starts after the width of the
             // shown text.
             matrix.Translate(tx, ty);

@@ -66,7 +66,7 @@ namespace solroRio.PDFWriter
 					}
 					else if (this.reader.GetPosition() > start)
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
+						buffer.CopyFrom(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
 					}
 					else
 					{
@@ -107,7 +107,7 @@ namespace solroRio.PDFWriter
 					}
 					else if (this.reader.GetPosition() > start)
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
+						buffer.CopyFrom(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
 					}
 					else
 					{
@@ -145,8 +145,8 @@ namespace solroRio.PDFWriter
 						if (font != null && fontSize > 0f)
 						{
 							font = resources.à90(font);
-							buffer.à123(string.Format(" /{0} {1} Tf ", font.à167, PdfNumberFormat.Format(fontSize, false)));
-							font.à122(replacement);
+							buffer.WriteLine(string.Format(" /{0} {1} Tf ", font.ResourceNum, PdfNumberFormat.Format(fontSize, false)));
+							font.AddText(replacement);
 						}
 						if (splitLines && fontSize > 0f)
 						{
@@ -189,15 +189,15 @@ namespace solroRio.PDFWriter
 							replacement = lines.ToString() + replacement;
 						}
 						int position = this.reader.GetPosition();
-						buffer.à130(replacement);
+						buffer.Write(replacement);
 						// Copies from just after the consumed string to the current position,
 						// keeping the operator bytes scanned by IsFollowedByShowOperator.
-						buffer.b(this.reader.ReadDouble(), end + 1, (int)buffer.à23, position - end);
+						buffer.CopyFrom(this.reader.ReadDouble(), end + 1, (int)buffer.Length, position - end);
 						modified = true;
 					}
 					else
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
+						buffer.CopyFrom(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
 					}
 					matched = false;
 					start = -1;
@@ -216,8 +216,8 @@ namespace solroRio.PDFWriter
 					base.CurrentPage.IsModified = true;
 				}
 				po.skipCache = true;
-				buffer.à162();
-				po.SetDictionaryItem("Length", new PdfNumber((int)buffer.à23));
+				buffer.Compress();
+				po.SetDictionaryItem("Length", new PdfNumber((int)buffer.Length));
 				if (buffer.Compressed)
 				{
 					po.SetDictionaryItem("Filter", new PdfName("FlateDecode"));
@@ -226,8 +226,8 @@ namespace solroRio.PDFWriter
 				{
 					po.dictionary.Remove("Filter");
 				}
-				byte[] content = new byte[buffer.à23];
-				System.Array.Copy(buffer.à24, content, buffer.à23);
+				byte[] content = new byte[buffer.Length];
+				System.Array.Copy(buffer.Buffer, content, buffer.Length);
 				po.StreamBytes = content;
 			}
 		}
