@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Threading;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Text;
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.Graphics;
@@ -300,7 +299,7 @@ namespace solroRio.PDFWriter
             var CTM = graphicsState.z;
             // Matrix takes the six PDF matrix entries in the same a b c d e f order, so the point
             // is mapped from user space to device space.
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             var vertexes = new PointF[] { new PointF(x, y) };
             matrix.TransformPoints(vertexes);
             x = vertexes[0].X;
@@ -323,7 +322,7 @@ namespace solroRio.PDFWriter
             // An extra transform is combined with the current matrix before mapping; the callers
             // here always pass null, so only the current matrix is used.
             var CTM = transform != null ? Matrix2D.b(transform, graphicsState.z) : graphicsState.z;
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             // Images and forms are drawn in a unit square, so the pixel or box size is scaled down
             // to one unit and the y axis is inverted; the translate moves the top edge back to y
             // zero. For width 200 and height 100 the point (200, 100) maps to (1, 0) before the
@@ -2343,7 +2342,7 @@ namespace solroRio.PDFWriter
             // The text matrix is combined with the current matrix, so the box follows both text
             // position and page transform.
             var ctm = Matrix2D.b(this.textMatrix, this.graphicsState.z);
-            var matrix = new Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
             matrix.TransformPoints(vertexes);
             for (int i = 0, c = vertexes.Length; i < c; i++)
             {
@@ -2392,7 +2391,7 @@ namespace solroRio.PDFWriter
         /// <param name="ty">Spacing in the vertical direction.</param>
         private void MoveTextPosition(float tx, float ty)
         {
-            var matrix = new Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
             // Translate applies in text space, so the next text starts after the width of the
             // shown text.
             matrix.Translate(tx, ty);

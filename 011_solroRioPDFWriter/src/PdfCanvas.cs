@@ -70,7 +70,7 @@ namespace solroRio.PDFWriter
         {
             for (int i = 0; i < this.commands.Count; i++)
             {
-                writer.à123(this.commands[i] + "\n");
+                writer.WriteLine(this.commands[i]);
             }
         }
     }
