@@ -1852,7 +1852,7 @@ namespace solroRio.PDFWriter
                 if (part.StreamBytes != null) bufLen += part.StreamBytes.Length;
             }
 
-            MemoryStreamWriter bfield = new MemoryStreamWriter((long)(bufLen * 1.25F));
+            MemoryStreamWriter bfield = new MemoryStreamWriter((int)(bufLen * 1.25F));
 
             ushort bufIndx = 0;
 
