@@ -145,7 +145,7 @@ namespace solroRio.PDFWriter
 						if (font != null && fontSize > 0f)
 						{
 							font = resources.à90(font);
-							buffer.WriteLine(string.Format(" /{0} {1} Tf ", font.ResourceNum, PdfNumberFormat.Format(fontSize, false)));
+							buffer.WriteLine(string.Format(" /{0} {1} Tf ", font.ObjectName, PdfNumberFormat.Format(fontSize, false)));
 							font.AddText(replacement);
 						}
 						if (splitLines && fontSize > 0f)
