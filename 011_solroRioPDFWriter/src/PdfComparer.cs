@@ -366,7 +366,7 @@ namespace solroRio.PDFWriter
             string leftSide = "LeftSide - NO MATCH";
             string rightSide = "RightSide - NO MATCH";
 
-            PDFFont fontText = this.outputDocument.GetStandardFont();
+            PDFFont fontText = this.outputDocument.GetDefaultFont();
             outputGraphics.DrawString(srcIndX + 15, srcIndY + 25,
             leftSide, PDFColor.Red, fontText, 12);
 
@@ -680,7 +680,7 @@ namespace solroRio.PDFWriter
 
             if (isNoMatch)
             {
-                PDFFont fontText = this.outputDocument.GetStandardFont();
+                PDFFont fontText = this.outputDocument.GetDefaultFont();
                 outputGraphics.DrawString(srcIndX + 15, srcIndY + 25,
                 leftSide, PDFColor.Red, fontText, 12);
 
@@ -2001,7 +2001,7 @@ namespace solroRio.PDFWriter
 
             PdfResource buffer_object = new PdfResource(null);
 
-            MemoryStreamWriter viewerBuff = Helper.Compress(bfield.Buffer, (int)bfield.Length);
+            MemoryStreamWriter viewerBuff = Helper.CompressBytes(bfield.Buffer, (int)bfield.Length);
             buffer_object.StreamBytes = viewerBuff.ToArray();
 
             buffer_object.SetDictionaryItem("Length", new PdfNumber((int)viewerBuff.Length));
