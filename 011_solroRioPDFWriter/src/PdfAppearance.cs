@@ -61,11 +61,11 @@ namespace solroRio.PDFWriter
 
             à88 context = new à88(this);
             à14 content = new à14();
-            foreach (GraphicsElement element in this.Graphics.Elements)
+            this.Graphics.à55(ref context, ref content);
+            if (this.document.Compress)
             {
-                element.à55(ref context, ref content);
+                content.Compress();
             }
-            content.Compress();
 
             PdfEncryption encryption = this.document.encryption;
             if (encryption != null)
@@ -82,34 +82,11 @@ namespace solroRio.PDFWriter
             writer.WriteLine(this.ObjectNumber + " 0 obj");
             writer.Write("<</Type /XObject /Subtype /Form /FormType 1 /Matrix [1 0 0 1 0 0] ");
             writer.Write("/BBox " + PdfNumberFormat.FormatRect(0f, 0f, this.width, this.height) + " ");
-            writer.Write("/Resources <</ProcSet [/PDF /Text /ImageC /ImageB]");
-            WriteResourceList(ref writer, "Font", context.à599);
-            WriteResourceList(ref writer, "ExtGState", context.à597);
-            WriteResourceList(ref writer, "XObject", context.à598);
-            writer.Write(">> ");
-            writer.Write(content.Compressed ? "/Filter /FlateDecode " : string.Empty);
-            writer.WriteLine("/Length " + length + ">>");
+            PDFGraphics.WriteResources(writer, context);
+            writer.WriteLine((content.Compressed ? "/Filter /FlateDecode " : string.Empty) + "/Length " + length + ">>");
             content.WriteStream(writer, this.ObjectNumber, encryption);
             writer.WriteLine("endobj");
             this.closed = true;
-        }
-
-        /// <summary>
-        /// Writes "/Key << /Name n 0 R ... >>" for a non-empty list of resource objects.
-        /// </summary>
-        private static void WriteResourceList(ref PdfStreamWriter writer, string key, à593 resources)
-        {
-            if (resources == null || resources.Count == 0)
-            {
-                return;
-            }
-            writer.Write("/" + key + " <<");
-            for (int i = 0; i < resources.Count; i++)
-            {
-                PdfObject resource = resources[i];
-                writer.Write(" /" + resource.ObjectName + " " + resource.ObjectNumber + " 0 R");
-            }
-            writer.Write(" >>");
         }
     }
 }

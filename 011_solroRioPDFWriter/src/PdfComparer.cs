@@ -2002,7 +2002,7 @@ namespace solroRio.PDFWriter
             PdfResource buffer_object = new PdfResource(null);
 
             MemoryStreamWriter viewerBuff = Helper.CompressBytes(bfield.Buffer, (int)bfield.Length);
-            buffer_object.StreamBytes = viewerBuff.ToArray();
+            buffer_object.StreamBytes = viewerBuff.Content;
 
             buffer_object.SetDictionaryItem("Length", new PdfNumber((int)viewerBuff.Length));
             buffer_object.SetDictionaryItem("Filter", new PdfName("FlateDecode"));
