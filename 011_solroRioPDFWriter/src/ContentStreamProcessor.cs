@@ -473,7 +473,10 @@ namespace solroRio.PDFWriter
                 {
                     Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 
-                    ByteArrayReader parserStack = new ByteArrayReader(contentBuffer);
+                    // A single stream left as stored (no colour codes to insert) is still encoded,
+                    // so it is parsed through its own filters.
+                    ByteArrayReader parserStack = new ByteArrayReader(fixContentLength ? contentBuffer
+                        : Helper.ApplyFilters(contentBuffer, contentObject.dictionary, document));
                     // Any exception during parsing is swallowed, so a damaged stream yields
                     // whatever was collected before the failure instead of aborting the page.
                     ProcessContent(ref parserStack, 0);
