@@ -210,7 +210,7 @@ namespace solroRio.PDFWriter
 			if (modified)
 			{
 				bool isModified = base.CurrentPage.IsModified;
-				Page.e(ref this.Document, ref base.CurrentPage.o, ref resources, ref isModified);
+				Page.MergeResources(ref this.Document, ref base.CurrentPage.dictionary, ref resources, ref isModified);
 				if (isModified)
 				{
 					base.CurrentPage.IsModified = true;
