@@ -756,7 +756,7 @@ namespace solroRio.PDFWriter
                         // add the PageImageInfo into collection.
                         var imageInfo = new PageImageInfo(objDic, this.graphicsState, vertexes);
                         PageImageInfo.ComputeHash(imageInfo);
-                        // Images whose value MatchKey is zero are left out of the results.
+                        // Images whose MatchKey is zero are left out of the results.
                         if (imageInfo.MatchKey != 0)
                         {
                             AddGraphicsInfo(imageInfo);
