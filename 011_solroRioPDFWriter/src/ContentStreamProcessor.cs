@@ -537,7 +537,7 @@ namespace solroRio.PDFWriter
                 else if (data.DataType == PdfDataType.None)
                 {
                     // An empty operator name does nothing and leaves the operand stack untouched.
-                    if (!Helper.à485(data.RawData))
+                    if (!Helper.IsNullOrEmpty(data.RawData))
                     {
                         // The order of the handlers depends on the current context only to try the
                         // likely family first; each operator name belongs to one handler, so the
@@ -2084,7 +2084,7 @@ namespace solroRio.PDFWriter
                     float width = 0f;
                     this.DecodeString((PdfString)data, out text, out width);
 
-                    if (!Helper.à485(text))
+                    if (!Helper.IsNullOrEmpty(text))
                     {
                         // Draw the text.
                         PageTextInfo textInfo = this.CreateTextInfo(ref text, width);
@@ -2144,7 +2144,7 @@ namespace solroRio.PDFWriter
                         string text = string.Empty;
                         float textWidth = 0f;
                         this.DecodeString((PdfString)data, out text, out textWidth);
-                        if (!Helper.à485(text))
+                        if (!Helper.IsNullOrEmpty(text))
                         {
                             textBuilder.Append(text);
                             total += textWidth;
@@ -2165,7 +2165,7 @@ namespace solroRio.PDFWriter
                 }
 
                 var textString = textBuilder.ToString();
-                if (!Helper.à485(textString))
+                if (!Helper.IsNullOrEmpty(textString))
                 {
                     // Draw the text.
                     PageTextInfo textInfo = this.CreateTextInfo(ref textString, total);
@@ -2237,7 +2237,7 @@ namespace solroRio.PDFWriter
             text = string.Empty;
             width = 0f;
 
-            if (pdfString == null || Helper.à485(pdfString.RawData))
+            if (pdfString == null || Helper.IsNullOrEmpty(pdfString.RawData))
             {
                 return;
             }

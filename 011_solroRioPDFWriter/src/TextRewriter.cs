@@ -60,7 +60,7 @@ namespace solroRio.PDFWriter
 					end = this.reader.GetPosition();
 					// A string counts only if non-empty and its show operator follows; otherwise
 					// the source bytes are copied through unchanged.
-					if (!Helper.à485(text) && this.IsFollowedByShowOperator(isArray))
+					if (!Helper.IsNullOrEmpty(text) && this.IsFollowedByShowOperator(isArray))
 					{
 						matched = true;
 					}
@@ -93,7 +93,7 @@ namespace solroRio.PDFWriter
 						{
 							isHex = (c == 60);
 							text = (isHex ? this.ReadHexString() : this.ReadLiteralString());
-							if (!Helper.à485(text))
+							if (!Helper.IsNullOrEmpty(text))
 							{
 								arrayText.Append(text);
 							}
@@ -101,7 +101,7 @@ namespace solroRio.PDFWriter
 					}
 					end = this.reader.GetPosition();
 					text = arrayText.ToString();
-					if (depth == -1 && !Helper.à485(text) && this.IsFollowedByShowOperator(isArray))
+					if (depth == -1 && !Helper.IsNullOrEmpty(text) && this.IsFollowedByShowOperator(isArray))
 					{
 						matched = true;
 					}

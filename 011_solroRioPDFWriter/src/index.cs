@@ -991,9 +991,9 @@ namespace solroRio.PDFWriter {
 				}
 				info.ContentHash = hash;
 			}
-			// The content hash is set only when Helper.à485 returns false for the text; otherwise
+			// The content hash is set only when the text is not empty (Helper.IsNullOrEmpty); otherwise
 			// it keeps its previous value.
-			if (!Helper.à485(info.Content)) {
+			if (!Helper.IsNullOrEmpty(info.Content)) {
 				int seed = 27;
 				info.MatchKey = seed * 13 + info.Content.GetHashCode();
 			}
