@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Threading;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Text;
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.Graphics;
@@ -300,7 +299,7 @@ namespace solroRio.PDFWriter
             var CTM = graphicsState.z;
             // Matrix takes the six PDF matrix entries in the same a b c d e f order, so the point
             // is mapped from user space to device space.
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             var vertexes = new PointF[] { new PointF(x, y) };
             matrix.TransformPoints(vertexes);
             x = vertexes[0].X;
@@ -323,7 +322,7 @@ namespace solroRio.PDFWriter
             // An extra transform is combined with the current matrix before mapping; the callers
             // here always pass null, so only the current matrix is used.
             var CTM = transform != null ? Matrix2D.b(transform, graphicsState.z) : graphicsState.z;
-            var matrix = new Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
             // Images and forms are drawn in a unit square, so the pixel or box size is scaled down
             // to one unit and the y axis is inverted; the translate moves the top edge back to y
             // zero. For width 200 and height 100 the point (200, 100) maps to (1, 0) before the
@@ -408,11 +407,11 @@ namespace solroRio.PDFWriter
                     // Only streams not already decoded and with a positive Length are read; a
                     // stream whose Length is missing, zero or negative adds nothing to the page
                     // buffer.
-                    if (streamObject.à744 == null && streamObject.TryGetInt("Length", out streamLength) &&
+                    if (streamObject.StreamBytes == null && streamObject.TryGetInt("Length", out streamLength) &&
                     streamLength > 0)
                     {
                         // Decoding the stream into raw bytes. 
-                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.à590, streamObject, document,
+                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.ObjectNumber, streamObject, document,
                                      true, fixContentLength);
 
                         // Concats the each content byte array..
@@ -458,7 +457,7 @@ namespace solroRio.PDFWriter
             {
                 // All content of the page is kept on the first content stream found; the other
                 // streams were emptied above.
-                contentObject.à744 = contentBuffer;
+                contentObject.StreamBytes = contentBuffer;
                 if (fixContentLength)
                 {
                     // The first stream now holds the decoded, concatenated bytes, so its Length
@@ -474,7 +473,10 @@ namespace solroRio.PDFWriter
                 {
                     Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
 
-                    ByteArrayReader parserStack = new ByteArrayReader(contentBuffer);
+                    // A single stream left as stored (no colour codes to insert) is still encoded,
+                    // so it is parsed through its own filters.
+                    ByteArrayReader parserStack = new ByteArrayReader(fixContentLength ? contentBuffer
+                        : Helper.ApplyFilters(contentBuffer, contentObject.dictionary, document));
                     // Any exception during parsing is swallowed, so a damaged stream yields
                     // whatever was collected before the failure instead of aborting the page.
                     ProcessContent(ref parserStack, 0);
@@ -535,7 +537,7 @@ namespace solroRio.PDFWriter
                 else if (data.DataType == PdfDataType.None)
                 {
                     // An empty operator name does nothing and leaves the operand stack untouched.
-                    if (!Helper.à485(data.RawData))
+                    if (!Helper.IsNullOrEmpty(data.RawData))
                     {
                         // The order of the handlers depends on the current context only to try the
                         // likely family first; each operator name belongs to one handler, so the
@@ -753,9 +755,9 @@ namespace solroRio.PDFWriter
 
                         // add the PageImageInfo into collection.
                         var imageInfo = new PageImageInfo(objDic, this.graphicsState, vertexes);
-                        PageImageInfo.a(imageInfo);
-                        // Images whose value à1823 is zero are left out of the results.
-                        if (imageInfo.à1823 != 0)
+                        PageImageInfo.ComputeHash(imageInfo);
+                        // Images whose MatchKey is zero are left out of the results.
+                        if (imageInfo.MatchKey != 0)
                         {
                             AddGraphicsInfo(imageInfo);
                         }
@@ -780,8 +782,8 @@ namespace solroRio.PDFWriter
 
                     // add the PageXObjectInfo into collection.
                     var formInfo = new PageXObjectInfo(objDic, this.graphicsState, vertexes);
-                    PageXObjectInfo.a(formInfo);
-                    if (formInfo.à1823 != 0)
+                    PageXObjectInfo.ComputeHash(formInfo);
+                    if (formInfo.MatchKey != 0)
                     {
                         AddGraphicsInfo(formInfo);
                     }
@@ -807,7 +809,7 @@ namespace solroRio.PDFWriter
             PdfData data, valued;
             PdfInlineImage inlineImage = new PdfInlineImage();
             PdfDictionary dic = inlineImage.dictionary;
-            à655 eiValue = inlineImage.a;
+            MemoryStreamWriter eiValue = inlineImage.ImageData;
             bool hasID = false;
             // Keys and values are read until the ID operator; a key whose value cannot be read
             // ends the dictionary.
@@ -847,8 +849,8 @@ namespace solroRio.PDFWriter
 
             // An inline image lacking W or H is skipped, but BI still counts as handled and no
             // data is read past ID.
-            if (!Helper.a(dic["W"], out pixelWidth)
-                || !Helper.a(dic["H"], out pixelHeight))
+            if (!Helper.TryGetFloat(dic["W"], out pixelWidth)
+                || !Helper.TryGetFloat(dic["H"], out pixelHeight))
             {
                 return true;
             }
@@ -870,11 +872,11 @@ namespace solroRio.PDFWriter
                 for (; !(c1 == 0x45 && c2 == 0x49 && this.parser.PeekIsEndOfLine())
                     && stream.Position + 1 <= this.stream.GetLength(); c1 = c2, c2 = this.stream.ReadByteValue())
                 {
-                    eiValue._à1399(c1);
+                    eiValue.WriteRawByte(c1);
                 }
 
                 // An inline image with no data bytes is not recorded.
-                if (eiValue.à23 > 0)
+                if (eiValue.Length > 0)
                 {
                     // Register this image at the given position.
                     var vertexes = new PointF[] { new PointF(0f, 0f)
@@ -885,7 +887,7 @@ namespace solroRio.PDFWriter
 
                     // add the PageInlineImageInfo into collection.
                     var imageInfo = new PageInlineImageInfo(inlineImage, graphicsState, vertexes);
-                    if (imageInfo.à1823 != 0)
+                    if (imageInfo.MatchKey != 0)
                     {
                         AddGraphicsInfo(imageInfo);
                     }
@@ -947,7 +949,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value))
                         {
                             // G sets the stroking colour space x; g below also sets x rather than
                             // y, so after g the fill colour space name stays unchanged.
@@ -962,7 +964,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value))
                         {
                             this.graphicsState.x = new PdfName(PdfKey.DeviceGray);
                             this.graphicsState.j = new Grayscale(value);
@@ -975,13 +977,13 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 2)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 3], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 2], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 1], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
                                     this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
                                     this.graphicsState.h = new RGBColor(value, value2, value3);
@@ -995,13 +997,13 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 2)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 3], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 2], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 1], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value3))
                                 {
                                     this.graphicsState.x = new PdfName(PdfKey.DeviceRGB);
                                     this.graphicsState.j = new RGBColor(value, value2, value3);
@@ -1016,16 +1018,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value3))
                                 {
                                     float value4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out value4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value4))
                                     {
                                         this.graphicsState.x = new PdfName(PdfKey.DeviceCMYK);
                                         this.graphicsState.h = new CMYKColor(value, value2, value3, value4);
@@ -1040,16 +1042,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float value = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out value))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out value))
                         {
                             float value2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out value2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out value2))
                             {
                                 float value3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out value3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out value3))
                                 {
                                     float value4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out value4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out value4))
                                     {
                                         // Only k records the fill colour space in y; g and rg
                                         // leave it as it was.
@@ -1109,7 +1111,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float line = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out line))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out line))
                         {
                             this.graphicsState.a = line;
                         }
@@ -1121,9 +1123,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         int cap = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out cap))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out cap))
                         {
-                            this.graphicsState.b = Helper.c(cap);
+                            this.graphicsState.b = Helper.ToLineCap(cap);
                         }
                     }
                     reset = true;
@@ -1133,9 +1135,9 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         int the = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out the))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out the))
                         {
-                            this.graphicsState.c = Helper.b(the);
+                            this.graphicsState.c = Helper.ToLineJoin(the);
                         }
                     }
                     reset = true;
@@ -1145,7 +1147,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float ML = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out ML))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out ML))
                         {
                             this.graphicsState.d = ML;
                         }
@@ -1159,7 +1161,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float phase = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out phase))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out phase))
                         {
                             this.graphicsState.d = phase;
                         }
@@ -1173,7 +1175,7 @@ namespace solroRio.PDFWriter
                         var name = this.operands[this.operands.Count - 1];
                         if (name != null && name.DataType == PdfDataType.Name)
                         {
-                            this.graphicsState.f = Helper.e(name.RawData);
+                            this.graphicsState.f = Helper.ParseRenderingIntent(name.RawData);
                         }
                     }
                     reset = true;
@@ -1184,7 +1186,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1 && this.operands.Count > 0)
                     {
                         int flatness = 0;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out flatness))
+                        if (Helper.TryGetInt(this.operands[this.operands.Count - 1], out flatness))
                         {
                             this.graphicsState.g = flatness;
                         }
@@ -1335,7 +1337,7 @@ namespace solroRio.PDFWriter
                     if (data != null && data.DataType == PdfDataType.Number)
                     {
                         float fontSize = 0f;
-                        if (Helper.a(data, out fontSize))
+                        if (Helper.TryGetFloat(data, out fontSize))
                         {
                             this.graphicsState.k = fontSize;
                         }
@@ -1495,15 +1497,15 @@ namespace solroRio.PDFWriter
                 // has none, to the current stream position.
                 if (this.operandOffsets.Count > 0)
                 {
-                    ((PageGraphicsInfo)builder).a = this.baseOffset;
-                    ((PageGraphicsInfo)builder).b = this.operandOffsets[0];
-                    ((PageGraphicsInfo)builder).c = this.stream.Position;
+                    ((PageGraphicsInfo)builder).StreamIndex = this.baseOffset;
+                    ((PageGraphicsInfo)builder).StartOffset = this.operandOffsets[0];
+                    ((PageGraphicsInfo)builder).EndOffset = this.stream.Position;
                 }
                 else
                 {
-                    ((PageGraphicsInfo)builder).a = this.baseOffset;
-                    ((PageGraphicsInfo)builder).b = this.operatorOffset;
-                    ((PageGraphicsInfo)builder).c = this.stream.Position;
+                    ((PageGraphicsInfo)builder).StreamIndex = this.baseOffset;
+                    ((PageGraphicsInfo)builder).StartOffset = this.operatorOffset;
+                    ((PageGraphicsInfo)builder).EndOffset = this.stream.Position;
                 }
 
                 // A style hash is built only when path style is compared; zero means no style to
@@ -1555,16 +1557,16 @@ namespace solroRio.PDFWriter
                             hashCode = 13 * hashCode + this.graphicsState.j.GetHashCode();
                         }
 
-                        builder.à1824 = hashCode;
+                        builder.FormatHash = hashCode;
                     }
                     else
                     {
-                        builder.à1824 = 0;
+                        builder.FormatHash = 0;
                     }
                 }
                 else
                 {
-                    builder.à1824 = 0;
+                    builder.FormatHash = 0;
                 }
             }
 
@@ -1637,10 +1639,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param2))
                             {
                                 TransformPoint(ref param1, ref param2, true);
 
@@ -1655,10 +1657,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param2))
                             {
                                 TransformPoint(ref param1, ref param2, true);
                                 this.AddOperation(new LineToOperation(param1, param2));
@@ -1672,22 +1674,22 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 5)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 6], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 6], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 5], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 5], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 4], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 3], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param4))
                                     {
                                         float param5 = 0f;
-                                        if (Helper.a(this.operands[this.operands.Count - 2], out param5))
+                                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param5))
                                         {
                                             float param6 = 0f;
-                                            if (Helper.a(this.operands[this.operands.Count - 1], out param6))
+                                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param6))
                                             {
                                                 TransformPoint(ref param1, ref param2, true);
                                                 TransformPoint(ref param3, ref param4, true);
@@ -1709,16 +1711,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         TransformPoint(ref param3, ref param4, true);
@@ -1735,16 +1737,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         TransformPoint(ref param3, ref param4, true);
@@ -1766,16 +1768,16 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 3)
                     {
                         float param1 = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 4], out param1))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 4], out param1))
                         {
                             float param2 = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 3], out param2))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 3], out param2))
                             {
                                 float param3 = 0f;
-                                if (Helper.a(this.operands[this.operands.Count - 2], out param3))
+                                if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out param3))
                                 {
                                     float param4 = 0f;
-                                    if (Helper.a(this.operands[this.operands.Count - 1], out param4))
+                                    if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out param4))
                                     {
                                         TransformPoint(ref param1, ref param2, true);
                                         // The rectangle's width and height are sizes, not a point,
@@ -1836,7 +1838,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float Th = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out Th))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Th))
                         {
                             this.graphicsState.v = Th;
                         }
@@ -1848,7 +1850,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float TL = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out TL))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out TL))
                         {
                             this.graphicsState.u = TL;
                         }
@@ -1862,7 +1864,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float newTf = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out newTf))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out newTf))
                         {
                             this.graphicsState.k = newTf;
                         }
@@ -1904,7 +1906,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float Tmod = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out Tmod))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Tmod))
                         {
                             switch ((int)Tmod)
                             {
@@ -1949,7 +1951,7 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 0)
                     {
                         float rise = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 1], out rise))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out rise))
                         {
                             this.graphicsState.p = rise;
                         }
@@ -1975,10 +1977,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float Tx = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out Tx))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out Tx))
                         {
                             float Ty = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out Ty))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Ty))
                             {
                                 // Td moves the start of the line by Tx and Ty in text space, and
                                 // that becomes the new line start.
@@ -1995,10 +1997,10 @@ namespace solroRio.PDFWriter
                     if (this.operands.Count > 1)
                     {
                         float Ty = 0f;
-                        if (Helper.a(this.operands[this.operands.Count - 2], out Ty))
+                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 2], out Ty))
                         {
                             float Tx = 0f;
-                            if (Helper.a(this.operands[this.operands.Count - 1], out Tx))
+                            if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out Tx))
                             {
                                 // TD sets the leading to minus its second operand, so a later T*
                                 // moves down by the same distance.
@@ -2082,24 +2084,24 @@ namespace solroRio.PDFWriter
                     float width = 0f;
                     this.DecodeString((PdfString)data, out text, out width);
 
-                    if (!Helper.à485(text))
+                    if (!Helper.IsNullOrEmpty(text))
                     {
                         // Draw the text.
                         PageTextInfo textInfo = this.CreateTextInfo(ref text, width);
 
-                        if (textInfo.à1823 != 0)
+                        if (textInfo.MatchKey != 0)
                         {
                             if (this.operandOffsets.Count > 0)
                             {
-                                textInfo.a = this.baseOffset;
-                                textInfo.b = this.operandOffsets[0];
-                                textInfo.c = this.stream.Position;
+                                textInfo.StreamIndex = this.baseOffset;
+                                textInfo.StartOffset = this.operandOffsets[0];
+                                textInfo.EndOffset = this.stream.Position;
                             }
                             else
                             {
-                                textInfo.a = this.baseOffset;
-                                textInfo.b = this.operatorOffset;
-                                textInfo.c = this.stream.Position;
+                                textInfo.StreamIndex = this.baseOffset;
+                                textInfo.StartOffset = this.operatorOffset;
+                                textInfo.EndOffset = this.stream.Position;
                             }
 
                             AddGraphicsInfo(textInfo);
@@ -2142,7 +2144,7 @@ namespace solroRio.PDFWriter
                         string text = string.Empty;
                         float textWidth = 0f;
                         this.DecodeString((PdfString)data, out text, out textWidth);
-                        if (!Helper.à485(text))
+                        if (!Helper.IsNullOrEmpty(text))
                         {
                             textBuilder.Append(text);
                             total += textWidth;
@@ -2151,7 +2153,7 @@ namespace solroRio.PDFWriter
                     else if (data.DataType == PdfDataType.Number)
                     {
                         num = 0f;
-                        if (Helper.a(data, out num))
+                        if (Helper.TryGetFloat(data, out num))
                         {
                             // A number in a TJ array moves the text back by thousandths of the
                             // font size. With -250 at size 12 and full scaling the move is 3 units
@@ -2163,24 +2165,24 @@ namespace solroRio.PDFWriter
                 }
 
                 var textString = textBuilder.ToString();
-                if (!Helper.à485(textString))
+                if (!Helper.IsNullOrEmpty(textString))
                 {
                     // Draw the text.
                     PageTextInfo textInfo = this.CreateTextInfo(ref textString, total);
 
-                    if (textInfo.à1823 != 0)
+                    if (textInfo.MatchKey != 0)
                     {
                         if (this.operandOffsets.Count > 0)
                         {
-                            textInfo.a = this.baseOffset;
-                            textInfo.b = this.operandOffsets[0];
-                            textInfo.c = this.stream.Position;
+                            textInfo.StreamIndex = this.baseOffset;
+                            textInfo.StartOffset = this.operandOffsets[0];
+                            textInfo.EndOffset = this.stream.Position;
                         }
                         else
                         {
-                            textInfo.a = this.baseOffset;
-                            textInfo.b = this.operatorOffset;
-                            textInfo.c = this.stream.Position;
+                            textInfo.StreamIndex = this.baseOffset;
+                            textInfo.StartOffset = this.operatorOffset;
+                            textInfo.EndOffset = this.stream.Position;
                         }
 
                         AddGraphicsInfo(textInfo);
@@ -2201,7 +2203,7 @@ namespace solroRio.PDFWriter
             if (this.operands.Count > 0)
             {
                 float spacing = 0f;
-                if (Helper.a(this.operands[index], out spacing))
+                if (Helper.TryGetFloat(this.operands[index], out spacing))
                 {
                     this.graphicsState.o = spacing;
                 }
@@ -2217,7 +2219,7 @@ namespace solroRio.PDFWriter
             if (this.operands.Count > 0)
             {
                 float sapcing = 0f;
-                if (Helper.a(this.operands[index], out sapcing))
+                if (Helper.TryGetFloat(this.operands[index], out sapcing))
                 {
                     this.graphicsState.t = sapcing;
                 }
@@ -2235,7 +2237,7 @@ namespace solroRio.PDFWriter
             text = string.Empty;
             width = 0f;
 
-            if (pdfString == null || Helper.à485(pdfString.RawData))
+            if (pdfString == null || Helper.IsNullOrEmpty(pdfString.RawData))
             {
                 return;
             }
@@ -2248,7 +2250,7 @@ namespace solroRio.PDFWriter
             {
                 if (pdfFont.ToUnicodeMap != null)
                 {
-                    byte[] bytes = PdfString.a(pdfString);
+                    byte[] bytes = PdfString.GetBytes(pdfString);
                     StringBuilder textBuilder = new StringBuilder();
 
                     // A code is first read as one byte and, if that fails and a byte remains, as
@@ -2298,7 +2300,7 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                    text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
                     foreach (var currentChar in text.ToCharArray())
                     {
                         // Get width of the character from table.
@@ -2316,7 +2318,7 @@ namespace solroRio.PDFWriter
             else
             {
                 // Without a font, text is still read, but its width stays zero.
-                text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
             }
         }
 
@@ -2343,7 +2345,7 @@ namespace solroRio.PDFWriter
             // The text matrix is combined with the current matrix, so the box follows both text
             // position and page transform.
             var ctm = Matrix2D.b(this.textMatrix, this.graphicsState.z);
-            var matrix = new Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(ctm.aaq, ctm.aar, ctm.d, ctm.e, ctm.g, ctm.h);
             matrix.TransformPoints(vertexes);
             for (int i = 0, c = vertexes.Length; i < c; i++)
             {
@@ -2380,7 +2382,7 @@ namespace solroRio.PDFWriter
                 hashCode = 13 * hashCode + this.graphicsState.u.GetHashCode();
                 hashCode = 13 * hashCode + this.graphicsState.v.GetHashCode();
 
-                txtInfo.à1824 = hashCode;
+                txtInfo.FormatHash = hashCode;
             }
             return txtInfo;
         }
@@ -2392,7 +2394,7 @@ namespace solroRio.PDFWriter
         /// <param name="ty">Spacing in the vertical direction.</param>
         private void MoveTextPosition(float tx, float ty)
         {
-            var matrix = new Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
+            var matrix = new System.Drawing.Drawing2D.Matrix(this.textMatrix.aaq, this.textMatrix.aar, this.textMatrix.d, this.textMatrix.e, this.textMatrix.g, this.textMatrix.h);
             // Translate applies in text space, so the next text starts after the width of the
             // shown text.
             matrix.Translate(tx, ty);
