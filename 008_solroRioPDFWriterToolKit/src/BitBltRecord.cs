@@ -64,7 +64,7 @@ namespace solroRio.PDFWriter.ToolKit
 
                     if (decoder.IsDecoded)
                     {
-                        decoder.aev.__nfbb74947fb84ef33883e2caa();
+                        decoder.ImageData.__nfbb74947fb84ef33883e2caa();
                         image = decoder;
                     }
                 }
@@ -90,7 +90,7 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            PDFImage pdfImage = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(DibInfo.Width, DibInfo.Height, image.aev, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.DeviceRGB);
+            PDFImage pdfImage = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.DeviceRGB);
             solroRio.PDFWriter.__n5e23d0d5a5223045153cede9 writer = renderer.ht;
 
             writer.__n8f39e744b9112d4f5df7a506("q ");

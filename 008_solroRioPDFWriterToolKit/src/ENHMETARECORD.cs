@@ -761,14 +761,14 @@ namespace solroRio.PDFWriter.ToolKit
                 return; // nothing to render
             if (emf.ActiveBrush != null)
             {
-                emf.ActiveBrush.WriteChord(this);
+                emf.ActiveBrush.Add(this);
                 return;
             }
             GraphicsMode og = GraphicsMode.None;
 
             if (!emf.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref emf))
             {
-                og |= GraphicsMode.Stroke;
+                og |= GraphicsMode.stroke;
             }
             GraphicsHelper.DrawArcByPoints(ref emf.Target,
                 Bounds,

@@ -11,13 +11,26 @@ namespace solroRio.PDFWriter.ToolKit
 		Lab,
 		Pattern,
 		Shading,
-		Custom
+		Custom,
+		// EMF+ object types (the object readers' Kind).
+		Brush,
+		Pen,
+		Path,
+		Region,
+		Image,
+		Font,
+		StringFormat
 	}
 	internal enum AnchorPosition
 	{
 		Top,
 		Bottom,
 		Left,
-		Right
+		Right,
+		// Shapes GraphicsHelper.DrawArc draws: an open arc, a chord (closed arc), a pie (wedge from the centre), a whole ellipse.
+		Arc,
+		Chord,
+		Pie,
+		Ellipse
 	}
 }

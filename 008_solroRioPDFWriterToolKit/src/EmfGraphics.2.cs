@@ -73,11 +73,11 @@ namespace solroRio.PDFWriter.ToolKit
             // being drawn now. The current position is not touched.
             if (renderer.ActivePen != null)
             {
-                renderer.ActivePen.AddRecord(this);
+                renderer.ActivePen.Add(this);
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.Writer;
+            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
 
             bool isPath = false;
             // Stroke state is set up only outside a path bracket. Inside a bracket, the segments
@@ -102,7 +102,7 @@ namespace solroRio.PDFWriter.ToolKit
             // filled, even when a brush is selected.
             if (!renderer.IsPathActive & isPath)
             {
-                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.Outline, false);
+                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.stroke, false);
             }
         }
     }
@@ -202,11 +202,11 @@ namespace solroRio.PDFWriter.ToolKit
             // replayed when the path is filled.
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.Writer;
+            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
 
             bool isPath = false;
             if (!renderer.IsPathActive && 
@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter.ToolKit
                 // separate outline.
                 if (!renderer.IsPathActive & isPath)
                 {
-                    EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.Outline, false);
+                    EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.stroke, false);
                 }
             }
         }
@@ -343,11 +343,11 @@ namespace solroRio.PDFWriter.ToolKit
             // replayed when the path is filled.
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.Writer;
+            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
 
             // The mode collects outline and fill as flags, so a polygon can be both stroked and
             // filled, either one alone, or neither.
@@ -356,11 +356,11 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
 
@@ -945,12 +945,12 @@ namespace solroRio.PDFWriter.ToolKit
                     renderer.TryHandleObject(renderer.ActivePen);
                 }
                 renderer.ActivePen = new PaintObject();
-                renderer.ActivePen.AddRecord(this);
+                renderer.ActivePen.Add(this);
                 return;
             }
             // Outside a path bracket, the move is written straight to the page, flipped into page
             // y.
-            solroRio.PDFWriter.Graphics.GraphicsElement.MoveTo((solroRio.PDFWriter.PdfContentWriter)renderer.Writer,
+            solroRio.PDFWriter.Graphics.GraphicsElement.MoveTo((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
                 this.Position.X, renderer.InvertY(this.Position.Y)
             );
         }
@@ -1076,7 +1076,7 @@ namespace solroRio.PDFWriter.ToolKit
             // it replays in order when the path is painted.
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
             // A PDF content stream can only concatenate matrices; it cannot replace the current
@@ -1090,7 +1090,7 @@ namespace solroRio.PDFWriter.ToolKit
                 inverse.IsInvertible)
             {
                 inverse.Invert();
-                ((solroRio.PDFWriter.PdfContentWriter)renderer.Writer).ConcatMatrix(GraphicsHelper.FormatMatrix(inverse.Elements));
+                ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(inverse.Elements));
             }
 
             // The page's y axis runs opposite to the metafile's, so the record's matrix is
@@ -1110,7 +1110,7 @@ namespace solroRio.PDFWriter.ToolKit
             // inverts exactly what was concatenated here.
             renderer.CurrentState.Transform = transform;
 
-            ((solroRio.PDFWriter.PdfContentWriter)renderer.Writer).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
+            ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
         }
     }
 
@@ -1173,7 +1173,7 @@ namespace solroRio.PDFWriter.ToolKit
             // it replays in order when the path is painted.
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1220,11 +1220,11 @@ namespace solroRio.PDFWriter.ToolKit
                     current.IsInvertible)
                 {
                     current.Invert();
-                    ((solroRio.PDFWriter.PdfContentWriter)renderer.Writer).ConcatMatrix(GraphicsHelper.FormatMatrix(current.Elements));
+                    ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(current.Elements));
                 }
                 renderer.CurrentState.Transform = transform;
 
-                ((solroRio.PDFWriter.PdfContentWriter)renderer.Writer).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
+                ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
             }
         }
     }
@@ -1585,7 +1585,7 @@ namespace solroRio.PDFWriter.ToolKit
         {
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1594,16 +1594,16 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
             // An ellipse has no radials, so empty points are passed and the anchor selects a full
             // ellipse.
-            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, Point.Empty, Point.Empty, AnchorPosition.ELLIPSE);
+            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, Point.Empty, Point.Empty, AnchorPosition.Ellipse);
             if (!renderer.IsPathActive)
             {
                 EmfRendererBase.SetGraphicsMode(ref renderer, eActivePath, false);
@@ -1650,7 +1650,7 @@ namespace solroRio.PDFWriter.ToolKit
         {
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1659,16 +1659,16 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
             // Only the top edge is flipped into page y. The width and height are passed through
             // unchanged.
-            solroRio.PDFWriter.Graphics.GraphicsElement.AppendRectangle((solroRio.PDFWriter.PdfContentWriter)renderer.Writer,
+            solroRio.PDFWriter.Graphics.GraphicsElement.AppendRectangle((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
                 this.Bounds.X,
                 renderer.InvertY(this.Bounds.Y),
                 this.Bounds.Width,
@@ -1723,7 +1723,7 @@ namespace solroRio.PDFWriter.ToolKit
         {
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1732,11 +1732,11 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
 
@@ -1748,7 +1748,7 @@ namespace solroRio.PDFWriter.ToolKit
                 this.Bounds.Height,
                 this.CornerSize.Width,
                 this.CornerSize.Height
-            ).RenderPath(ref renderer.Canvas, ref renderer.Writer);
+            ).RenderPath(ref renderer.hr, ref renderer.ht);
 
             if (!renderer.IsPathActive)
             {
@@ -1808,7 +1808,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1817,15 +1817,15 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
 
-            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, this.StartPoint, this.EndPoint, AnchorPosition.CHORD);
+            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, this.StartPoint, this.EndPoint, AnchorPosition.Chord);
             if (!renderer.IsPathActive)
             {
                 EmfRendererBase.SetGraphicsMode(ref renderer, eActivePath, true);
@@ -1885,7 +1885,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
             if (renderer.ActiveBrush != null)
             {
-                renderer.ActiveBrush.AddRecord(this);
+                renderer.ActiveBrush.Add(this);
                 return;
             }
 
@@ -1894,15 +1894,15 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Outline;
+                    eActivePath |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    eActivePath |= GraphicsMode.Fill;
+                    eActivePath |= GraphicsMode.fill;
                 }
             }
 
-            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, this.StartPoint, this.EndPoint, AnchorPosition.PIE);
+            GraphicsHelper.DrawArcByPoints(ref renderer.Target, this.Bounds, this.StartPoint, this.EndPoint, AnchorPosition.Pie);
             if (!renderer.IsPathActive)
             {
                 EmfRendererBase.SetGraphicsMode(ref renderer, eActivePath, false);
@@ -1952,10 +1952,10 @@ namespace solroRio.PDFWriter.ToolKit
             // page.
             if (renderer.ActivePen != null)
             {
-                renderer.ActivePen.AddRecord(this);
+                renderer.ActivePen.Add(this);
                 return;
             }
-            solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)renderer.Writer,
+            solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
                     this.Position.X, renderer.InvertY(this.Position.Y)
                 );
         }
@@ -2193,8 +2193,8 @@ namespace solroRio.PDFWriter.ToolKit
             renderer.ActiveBrush = null;
             // Fill is requested together with the renderer's stored mode, which decides the fill
             // rule used for the path.
-            GraphicsMode eActivePath = GraphicsHelper.EnsureAdvancedMode(renderer.BkMode, GraphicsMode.Fill);
-            EmfParser.PaintPath(ref renderer, path, eActivePath, renderer.HasPendingPath);
+            GraphicsMode eActivePath = GraphicsHelper.EnsureAdvancedMode(renderer.BkMode, GraphicsMode.fill);
+            EmfParser.PlayRecords(ref renderer, path, eActivePath, renderer.HasPendingPath);
         }
     }
 }

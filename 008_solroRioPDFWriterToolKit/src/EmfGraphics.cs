@@ -263,6 +263,8 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 // Any failure, including a file that cannot be opened, gives false. The metafile
                 // is disposed before returning.
+                // The record walker reads the bytes (MetafileEnumerator).
+                metafileData = File.ReadAllBytes(fileName);
                 using (Metafile metafile = new Metafile(fileName))
                 {
                     result = ParseMetafile(metafile);
@@ -282,7 +284,8 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                using (Metafile metafile = new Metafile(inputstream))
+                metafileData = ReadAllBytes(inputstream);
+                using (Metafile metafile = new Metafile(new MemoryStream(metafileData)))
                 {
                     result = ParseMetafile(metafile);
                 }
@@ -293,6 +296,18 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             return result;
+        }
+
+        /// <summary>
+        /// The rest of the stream from its current position.
+        /// </summary>
+        internal static byte[] ReadAllBytes(Stream input)
+        {
+            using (MemoryStream copy = new MemoryStream())
+            {
+                input.CopyTo(copy);
+                return copy.ToArray();
+            }
         }
 
         /// <summary>
@@ -307,10 +322,10 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 WmfGraphics wmf = new WmfGraphics(this);
 
-                if (wmf.Parse(metafile))
+                if (wmf.PlayMetafile(metafile))
                 {
-                    template = wmf.Template;
-                    content = wmf.Content;
+                    template = wmf.hr;
+                    content = wmf.ht;
                     return true;
                 }
 
@@ -321,10 +336,10 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 EmfParser emf = new EmfParser(this);
 
-                if (emf.Parse(metafile))
+                if (emf.PlayMetafile(metafile))
                 {
-                    template = emf.Template;
-                    content = emf.Content;
+                    template = emf.hr;
+                    content = emf.ht;
                     return true;
                 }
 

@@ -43,7 +43,7 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (renderer.ActiveBrush != null)
                 {
-                    renderer.ActiveBrush.xc(this);
+                    renderer.ActiveBrush.Add(this);
                 }
                 else
                 {

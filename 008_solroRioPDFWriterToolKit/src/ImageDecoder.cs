@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Text;
+using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter.ToolKit
 {
@@ -16,7 +17,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 		internal ImageDecoder()
 		{
-			ImageData = new RawImage();
+			ImageData = new à14();
 			AlphaValues = null;
 			TransparentIndex = -1;
 			IsDecoded = false;
@@ -84,7 +85,7 @@ namespace solroRio.PDFWriter.ToolKit
 				}
 				hexData.Append(">\n");
 				InlineData = hexData.ToString();
-				ImageData = new RawImage(rgbData);
+				ImageData = new à14(rgbData, rgbData.Length);
 				IsDecoded = true;
 				return;
 			}
@@ -111,7 +112,7 @@ namespace solroRio.PDFWriter.ToolKit
 					}
 					position += width;
 				}
-				ImageData = new RawImage(rgbData);
+				ImageData = new à14(rgbData, rgbData.Length);
 				IsDecoded = true;
 				return;
 			}
@@ -144,7 +145,7 @@ namespace solroRio.PDFWriter.ToolKit
 							AlphaValues[pixelIndex] = constantAlpha;
 						}
 					}
-					ImageData = new RawImage(rgbData);
+					ImageData = new à14(rgbData, rgbData.Length);
 					IsDecoded = true;
 					return;
 				}
@@ -173,7 +174,7 @@ namespace solroRio.PDFWriter.ToolKit
 							AlphaValues[pixelIndex] = (byte)alpha;
 						}
 					}
-					ImageData = new RawImage(rgbData);
+					ImageData = new à14(rgbData, rgbData.Length);
 					IsDecoded = true;
 					return;
 				}
@@ -201,7 +202,7 @@ namespace solroRio.PDFWriter.ToolKit
 						AlphaValues[index] = (byte)alpha;
 					}
 				}
-				ImageData = new RawImage(blendedData);
+				ImageData = new à14(blendedData, blendedData.Length);
 				IsDecoded = true;
 				return;
 			}

@@ -165,8 +165,8 @@ namespace solroRio.PDFWriter.ToolKit
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			// Only y is inverted because the picture's y axis grows downward while the PDF axis
 			// grows upward.
-			GraphicsElement.LineTo((PdfContentWriter)gi.Writer, (float)p.X, gi.InvertY(p.Y));
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+			GraphicsElement.LineTo((PdfContentWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.stroke, false);
 		}
 	
 	}
@@ -206,7 +206,7 @@ namespace solroRio.PDFWriter.ToolKit
 		internal override void Apply(ref EmfRendererBase gi)
 		{
 			Point p = MovePoint;
-			GraphicsElement.MoveTo((PdfContentWriter)gi.Writer, (float)p.X, gi.InvertY(p.Y));
+			GraphicsElement.MoveTo((PdfContentWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
 		}
 	
 	}
@@ -268,8 +268,8 @@ namespace solroRio.PDFWriter.ToolKit
 				return;
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
-			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ArcStart, ArcEnd, AnchorPosition.ARC);  // draw the open curve
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ArcStart, ArcEnd, AnchorPosition.Arc);  // draw the open curve
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.stroke, false);
 		}
 	}
 
@@ -314,8 +314,8 @@ namespace solroRio.PDFWriter.ToolKit
 			// Both pen and brush are set up first so that the closing mode can stroke the outline
 			// and fill the inside with the even-odd rule.
 			EmfRendererBase.TryFillWithBrush(ref gi);
-			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, Point.Empty, Point.Empty, AnchorPosition.ELLIPSE);
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, Point.Empty, Point.Empty, AnchorPosition.Ellipse);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
 		}
 
 	}
@@ -372,8 +372,8 @@ namespace solroRio.PDFWriter.ToolKit
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
-			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, PieStart, PieEnd, AnchorPosition.PIE);
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, PieStart, PieEnd, AnchorPosition.Pie);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
 		}
 
 	}
@@ -418,10 +418,10 @@ namespace solroRio.PDFWriter.ToolKit
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
-			GraphicsElement.DrawRectangle((PdfContentWriter)gi.Writer, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
+			GraphicsElement.DrawRectangle((PdfContentWriter)gi.ht, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
 			// Unlike the arc shapes, a rectangle passes true here, and so do round rectangles,
 			// polygons and poly-polygons.
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
 		}
 	}
 
@@ -478,9 +478,9 @@ namespace solroRio.PDFWriter.ToolKit
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
 			RoundRectangle rr = RoundRectangle.Create((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, (float)roundness.Width, (float)roundness.Height);
-			rr.RenderPath (ref gi.Document, ref gi.Writer);
+			rr.RenderPath (ref gi.hr, ref gi.ht);
 
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
 		}
 
 	}
@@ -539,14 +539,14 @@ namespace solroRio.PDFWriter.ToolKit
 		internal override void Apply(ref EmfRendererBase gi)
 		{
 			Color color = PixelColor;
-			PdfWriterBase p = gi.Writer;
+			PdfWriterBase p = gi.ht;
 			((PdfContentWriter)p).SpecialCommand("q ");
 			((Graphics.PDFColor)new RGBColor(color)).DoElement(ref p, false);
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			// A pixel is drawn as a small filled square of 0.2 units on each side, at the inverted
 			// position.
 			GraphicsElement.DrawRectangle((PdfContentWriter)p, (float)PixelX, gi.InvertY(PixelY), (float)0.2, (float)0.2);
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.FILL, true);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.fill, true);
 			((PdfContentWriter)p).SpecialCommand("Q ");
 		}
 	}
@@ -665,7 +665,7 @@ namespace solroRio.PDFWriter.ToolKit
 			if ((PolygonPoints == null) || (PolygonCount < 1) || (PolygonCount > PolygonPoints.Length))
 				return;
 
-			PdfWriterBase p = gi.Writer;
+			PdfWriterBase p = gi.ht;
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
@@ -682,7 +682,7 @@ namespace solroRio.PDFWriter.ToolKit
 				GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
 			}
 		
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
 		}
 	}
 
@@ -725,7 +725,7 @@ namespace solroRio.PDFWriter.ToolKit
 			if ((PolylinePoints == null) || (PolylineCount < 1) || (PolylineCount > PolylinePoints.Length))
 				return;
 
-			PdfWriterBase p = gi.Writer;
+			PdfWriterBase p = gi.ht;
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 
@@ -739,7 +739,7 @@ namespace solroRio.PDFWriter.ToolKit
 			}
 
 			// A polyline is only stroked and never filled, so no brush is set up.
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAW, false);
+			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.stroke, false);
 		}
 	}
 
@@ -915,8 +915,8 @@ namespace solroRio.PDFWriter.ToolKit
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
-			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ChordStart, ChordEnd, AnchorPosition.CHORD);
-			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, false);
+			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ChordStart, ChordEnd, AnchorPosition.Chord);
+			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
 		}
 	}
 
@@ -1050,7 +1050,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 		internal override void Apply(ref EmfRendererBase gi)
 		{
-			PdfWriterBase p = gi.Writer;
+			PdfWriterBase p = gi.ht;
 			if ((PolyPoints == null) || 
 				(PolyPointCounts == null) ||
 				(PolyPointCounts.Length < 1) ||
@@ -1084,7 +1084,7 @@ namespace solroRio.PDFWriter.ToolKit
 				}
 
 				// Each sub-polygon is painted on its own after its path is built.
-				EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.DRAWFILL_EVENODD, true);
+				EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
 			}
 		}
 	}	

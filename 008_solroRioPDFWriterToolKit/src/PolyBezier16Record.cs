@@ -1,13 +1,13 @@
 namespace solroRio.PDFWriter.ToolKit
 {
-    internal class PolyBezier16Record : PolyBezier16Base
+    internal class PolyBezier16Record : PolyBezierRecord
     {
         internal PolyBezier16Record()
         : base(MetaRecordType.EMR_POLYBEZIER16)
         {
         }
 
-        internal override bool Read(int tagID, int len, ref EmfRendererBase renderer)
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
         {
             EmfReader reader = renderer.Reader;
 
@@ -15,14 +15,14 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                xg = reader.ReadRectangle();
-                xh = reader.ReadUIntAsInt();
+                Bounds = reader.ReadRectangle();
+                PointCount = reader.ReadUIntAsInt();
 
-                if (xh < 0 || xh > (len - 20) / 4)
+                if (PointCount < 0 || PointCount > (len - 20) / 4)
                 {
                     return false;
                 }
-                xi = reader.ReadPointSArray(xh);
+                Points = reader.ReadPointSArray(PointCount);
                 result = true;
             }
             catch

@@ -1,13 +1,13 @@
 namespace solroRio.PDFWriter.ToolKit
 {
-    internal class PolyBezierTo16Record : PolyBezierTo16Base
+    internal class PolyBezierTo16Record : PolyBezierToRecord
     {
         internal PolyBezierTo16Record()
         : base(MetaRecordType.EMR_POLYBEZIERTO16)
         {
         }
 
-        internal override bool Read(int tagID, int len, ref EmfRendererBase renderer)
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
         {
             EmfReader reader = renderer.Reader;
 
@@ -15,14 +15,14 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                xp = reader.ReadRectangle();
-                xq = reader.ReadUIntAsInt();
+                Bounds = reader.ReadRectangle();
+                PointCount = reader.ReadUIntAsInt();
 
-                if (xq < 0 || xq > (len - 20) / 4)
+                if (PointCount < 0 || PointCount > (len - 20) / 4)
                 {
                     return false;
                 }
-                xr = reader.ReadPointSArray(xq);
+                Points = reader.ReadPointSArray(PointCount);
                 result = true;
             }
             catch

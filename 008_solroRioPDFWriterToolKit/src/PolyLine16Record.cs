@@ -1,13 +1,13 @@
 namespace solroRio.PDFWriter.ToolKit
 {
-    internal class PolyLine16Record : PolyLine16Base
+    internal class PolyLine16Record : PolylineRecord2
     {
         internal PolyLine16Record()
         : base(MetaRecordType.EMR_POLYLINE16)
         {
         }
 
-        internal override bool Read(int tagID, int len, ref EmfRendererBase renderer)
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
         {
             EmfReader reader = renderer.Reader;
 
@@ -15,14 +15,14 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                xm = reader.ReadRectangle();
-                xn = reader.ReadUIntAsInt();
+                Bounds = reader.ReadRectangle();
+                PointCount = reader.ReadUIntAsInt();
 
-                if (xn < 0 || xn > (len - 20) / 4)
+                if (PointCount < 0 || PointCount > (len - 20) / 4)
                 {
                     return false;
                 }
-                xo = reader.ReadPointSArray(xn);
+                Points = reader.ReadPointSArray(PointCount);
                 result = true;
             }
             catch

@@ -1,13 +1,13 @@
 namespace solroRio.PDFWriter.ToolKit
 {
-    internal class PolyPolygon16Record : PolyPolygon16Base
+    internal class PolyPolygon16Record : PolygonRecord2
     {
         internal PolyPolygon16Record()
         : base(MetaRecordType.EMR_POLYPOLYGON16)
         {
         }
 
-        internal override bool Read(int tagID, int len, ref EmfRendererBase renderer)
+        internal override bool TryRead(int tagID, int len, ref EmfRendererBase renderer)
         {
             EmfReader reader = renderer.Reader;
 
@@ -15,14 +15,14 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                xj = reader.ReadRectangle();
-                xk = reader.ReadUIntAsInt();
+                Bounds = reader.ReadRectangle();
+                PointCount = reader.ReadUIntAsInt();
 
-                if (xk < 0 || xk > (len - 20) / 4)
+                if (PointCount < 0 || PointCount > (len - 20) / 4)
                 {
                     return false;
                 }
-                xl = reader.ReadPointSArray(xk);
+                Points = reader.ReadPointSArray(PointCount);
                 result = true;
             }
             catch

@@ -37,8 +37,8 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             renderer.ActiveBrush = null;
-            GraphicsMode mode = GraphicsHelper.EnsureAdvancedMode(renderer.BkMode, GraphicsMode.GM_ADVANCED);
-            EmfParser.wt(ref renderer, path, mode,renderer.HasPendingPath);
+            GraphicsMode mode = GraphicsHelper.EnsureAdvancedMode(renderer.BkMode, GraphicsMode.stroke);
+            EmfParser.PlayRecords(ref renderer, path, mode,renderer.HasPendingPath);
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.Runtime.InteropServices;
+using solroRio.PDFWriter.Graphics;
 namespace solroRio.PDFWriter.ToolKit
 {
 	internal class LogFont {
@@ -367,23 +368,23 @@ namespace solroRio.PDFWriter.ToolKit
 		}
 		internal float OriginX {
 			get {
-				return Target.uh;
+				return Target.width;
 			}
 			set {
-				Target.uh = value;
+				Target.width = value;
 			}
 		}
 		internal float OriginY {
 			get {
-				return Target.ui;
+				return Target.height;
 			}
 			set {
-				Target.ui = value;
+				Target.height = value;
 			}
 		}
 		internal bool IsBitmapDevice {
 			get {
-				return Target.um;
+				return Target.embedFont;
 			}
 		}
 		internal PenObject Pen {
@@ -921,8 +922,8 @@ namespace solroRio.PDFWriter.ToolKit
 		internal static GraphicsMode EnsureAdvancedMode(int b, GraphicsMode m)
 		{
 			if (b == 2) {
-				if ((m & GraphicsMode.Advanced) != GraphicsMode.Advanced) {
-					m |= GraphicsMode.Advanced;
+				if ((m & GraphicsMode.evenodd) != GraphicsMode.evenodd) {
+					m |= GraphicsMode.evenodd;
 				}
 			}
 			return m;
@@ -1049,26 +1050,26 @@ namespace solroRio.PDFWriter.ToolKit
 			float top = m.Top;
 			float num = (left + right) / 2f;
 			float num2 = (bottom + top) / 2f;
-			// A pie is always drawn here as a full 360 degree ellipse, and the caller's start and
+			// An ellipse is always drawn here as a full 360 degree arc, and the caller's start and
 			// sweep angles are ignored.
-			if (y == AnchorPosition.Pie) {
+			if (y == AnchorPosition.Ellipse) {
 				n = 0f;
 				x = 360f;
 			}
-			PDFWriter.__n5e23d0d5a5223045153cede9 pDF = b.ug;
+			PDFWriter.__n5e23d0d5a5223045153cede9 pDF = b.content;
 			float[][] array = BuildArcCurves(left, bottom, right, top, n, x);
 			if (array != null) {
 				if (array.Length >= 1) {
 					float[] array2 = array[0];
 					float x2;
 					float y2;
-					// A chord path starts at the centre and draws a line to the arc start, so the
+					// A pie path starts at the centre and draws a line to the arc start, so the
 					// closing line back to (x2, y2) ends at the centre. Every other anchor starts
 					// on the arc itself.
-					if (y == AnchorPosition.Chord) {
+					if (y == AnchorPosition.Pie) {
 						// Y values go through InvertY because the metafile y axis points down,
 						// while the PDF y axis points up.
-						PDFWriter.Graphics.GraphicsElement.__nd169a7746f6ab332e57cc9fc((PDFWriter.PdfContentWriter)b.ug, num, b.InvertY(num2));
+						PDFWriter.Graphics.GraphicsElement.__nd169a7746f6ab332e57cc9fc((PDFWriter.PdfContentWriter)b.content, num, b.InvertY(num2));
 						PDFWriter.Graphics.GraphicsElement.__n15bfa9b55740a27e7b6a5619((PDFWriter.PdfContentWriter)pDF, array2[0], b.InvertY(array2[1]));
 						x2 = num;
 						y2 = num2;
@@ -1082,10 +1083,10 @@ namespace solroRio.PDFWriter.ToolKit
 						array2 = array[i];
 						PDFWriter.Graphics.GraphicsElement.__n64aea6d38dbc20c70eab384a((PDFWriter.PdfContentWriter)pDF, array2[2], b.InvertY(array2[3]), array2[4], b.InvertY(array2[5]), array2[6], b.InvertY(array2[7]));
 					}
-					// Only chord and closed-arc paths are closed back to their first point. An
+					// Only pie and chord paths are closed back to their first point. An
 					// open arc ends at the last curve point.
-					if (y == AnchorPosition.Chord || y == AnchorPosition.ClosedArc) {
-						PDFWriter.Graphics.GraphicsElement.__n15bfa9b55740a27e7b6a5619((PDFWriter.PdfContentWriter)b.ug, x2, b.InvertY(y2));
+					if (y == AnchorPosition.Pie || y == AnchorPosition.Chord) {
+						PDFWriter.Graphics.GraphicsElement.__n15bfa9b55740a27e7b6a5619((PDFWriter.PdfContentWriter)b.content, x2, b.InvertY(y2));
 					}
 				}
 			}
@@ -1100,7 +1101,7 @@ namespace solroRio.PDFWriter.ToolKit
 			float num2 = (bottom + top) / 2f;
 			float num3;
 			float num4;
-			if (y == AnchorPosition.Pie) {
+			if (y == AnchorPosition.Ellipse) {
 				num3 = 0f;
 				num4 = 360f;
 			} else {

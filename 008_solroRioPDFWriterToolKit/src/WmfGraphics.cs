@@ -47,9 +47,10 @@ namespace solroRio.PDFWriter.ToolKit
 			bool bret = false;//默认失败
 			try
 			{
+				Target.metafileData = File.ReadAllBytes(fileName);
 				using (Metafile m = new Metafile(fileName))
 				{
-					bret = ReadEmf(m);
+					bret = PlayMetafile(m);
 				}
 			}
 			catch
@@ -68,9 +69,10 @@ namespace solroRio.PDFWriter.ToolKit
 			bool bret = false;//默认失败
 			try
 			{
-				using (Metafile m = new Metafile(inputstream))
+				Target.metafileData = EmfGraphics.ReadAllBytes(inputstream);
+				using (Metafile m = new Metafile(new MemoryStream(Target.metafileData)))
 				{
-					bret = ReadEmf(m);
+					bret = PlayMetafile(m);
 				}
 			}
 			catch
@@ -82,7 +84,7 @@ namespace solroRio.PDFWriter.ToolKit
 		}
 
 
-		internal override unsafe bool ReadEmf(Metafile m)
+		internal override unsafe bool PlayMetafile(Metafile m)
 		{
 			// Defaults are reset on every read so that state left over from an earlier metafile
 			// does not carry into this one.
@@ -97,12 +99,12 @@ namespace solroRio.PDFWriter.ToolKit
 					using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
 					{
 						Reader = new PointerMetafileReader();
-						OutputData = new MemOutput();
+						ht = new MemOutput();
 
 						// The output starts from the empty graphics state, which the watermark
 						// block also uses below.
-						OutputData.AddFreeContext(solroRio.PDFWriter.Graphics.GraphicsState._emptyState);
-						_page = new PageTemplateElement((IPageTemplate)Target);
+						ht.AddFreeContext(solroRio.PDFWriter.Graphics.GraphicsState._emptyState);
+						hr = new PageTemplateElement((IPageTemplate)Target);
 
 						MetafileHeader head = m.GetMetafileHeader();
 						// The scale changes only when both resolutions exceed 72 dpi. For example,
@@ -129,12 +131,11 @@ namespace solroRio.PDFWriter.ToolKit
 
 						// This moves the origin up by the drawing height so that shapes drawn
 						// below it fall on the page.
-						OutputData.AddToPage(string.Format("1 0 0 1 0 {0} cm ", solroRio.PDFWriter.GeometryUtils.NumberToPdfText(OriginY, false)));
+						ht.AddToPage(string.Format("1 0 0 1 0 {0} cm ", solroRio.PDFWriter.GeometryUtils.NumberToPdfText(OriginY, false)));
 
 
-						g.EnumerateMetafile(
-							  m,
-							  new PointF(0, 0),
+						MetafileEnumerator.EnumerateMetafile(
+							  Target.metafileData,
 							  delegate(EmfPlusRecordType type, int flags, int dataSize, IntPtr data, System.Drawing.Imaging.PlayRecordCallback callback_data)
 							  {
 								  MetaRecordHandler rect1 = null;
@@ -272,12 +273,12 @@ namespace solroRio.PDFWriter.ToolKit
 
 
 						
-						solroRio.PDFWriter.Graphics.GraphicsElement.AddToPath(Target.Document.GetGraphics(), 10, ref _page, ref OutputData);
+						solroRio.PDFWriter.Graphics.GraphicsElement.AddToPath(Target.Document.GetGraphics(), 10, ref hr, ref ht);
 
 						// The watermark text is built by joining the fragments in this index
 						// order, not array order, after the empty graphics state; any change to
 						// the array must keep each index's content.
-						OutputData.AddToPage(solroRio.PDFWriter.Graphics.GraphicsState._emptyState + 
+						ht.AddToPage(solroRio.PDFWriter.Graphics.GraphicsState._emptyState + 
 												pdfText[6] + 
 												pdfText[8] +
 												pdfText[2] +

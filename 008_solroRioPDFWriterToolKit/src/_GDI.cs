@@ -321,7 +321,7 @@ namespace solroRio.PDFWriter.ToolKit {
             base.ApplyPen(ref emf);
             string ps = GraphicsHelper.GetDashPattern(PenStyle, ItemCodes);
             if (ps != null && ps.Length > 0) {
-                ((PdfContentWriter)emf.HighLevelGraphicsContext).AppendEMFCommand(ps);
+                ((PdfContentWriter)emf.ht).AppendEMFCommand(ps);
             }
         }
     }

@@ -115,7 +115,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// Renders the whole metafile onto a fresh page writer. It returns false if anything
         /// throws. Output already written to the writer is not rolled back.
         /// </summary>
-        internal override bool __n04bbaf7162312aa7eca57b6a(Metafile metafile)
+        internal override bool PlayMetafile(Metafile metafile)
         {
             InitializeDefaults();
             try
@@ -125,12 +125,12 @@ namespace solroRio.PDFWriter.ToolKit
                 {
                     Reader = new PointerMetafileReader();
                     ht = new __n5e23d0d5a5223045153cede9();
-                    Target.ug = ht;
+                    Target.content = ht;
                     // Starts the writer with the graphics state value that is also used again
                     // before the overlay.
                     ht.__n5c001518461b03b0385688df(Graphics.GraphicsState.__nb17a82ef8ffe93a2ecf7f39d);
                     hr = new PageTemplateElement(Target);
-                    Target.uf = hr;
+                    Target.template = hr;
                     if (false == IsInTextObject)
                     {
                         MetafileHeader header = metafile.GetMetafileHeader();
@@ -162,9 +162,8 @@ namespace solroRio.PDFWriter.ToolKit
                     // The callback's return value controls enumeration. Returning false stops the
                     // remaining records from being played, so a single failed TryRead ends the
                     // page at that point.
-                    canvas.EnumerateMetafile(
-                        metafile,
-                        new PointF(0.0f, 0.0f),
+                    MetafileEnumerator.EnumerateMetafile(
+                        Target.metafileData,
                         delegate(EmfPlusRecordType type, int flags, int dataSize, IntPtr data, PlayRecordCallback callback_data)
                         {
                             MetaRecordHandler record = null;
@@ -440,9 +439,8 @@ namespace solroRio.PDFWriter.ToolKit
                 using (System.Drawing.Graphics canvas = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     Reader = new PointerMetafileReader();
-                    canvas.EnumerateMetafile(
-                        metafile,
-                        new PointF(0.0f, 0.0f),
+                    MetafileEnumerator.EnumerateMetafile(
+                        Target.metafileData,
                         delegate(EmfPlusRecordType type, int flags, int dataSize, IntPtr data, PlayRecordCallback callback_data)
                         {
                             bool result = true;
@@ -465,10 +463,10 @@ namespace solroRio.PDFWriter.ToolKit
                                             {
                                                 // LogFont is overwritten here even when the derived
                                                 // scale is rejected.
-                                                LogFont = fontRecord.FontData.aam;
+                                                LogFont = fontRecord.FontData.LogFont;
                                                 if (LogFont != null)
                                                 {
-                                                    float scale = (float)LogFont.fq / 8.0f;
+                                                    float scale = (float)LogFont.Height / 8.0f;
                                                     // A zero or negative height keeps the current
                                                     // scales. Enumeration still stops.
                                                     if (scale > 0.0f)
@@ -512,8 +510,8 @@ namespace solroRio.PDFWriter.ToolKit
                 {
                     renderer.IsPathActive = true;
                     // Mode is a flag set. Either bit, both, or neither may be present.
-                    bool outline = (mode & GraphicsMode.Outline) == GraphicsMode.Outline;
-                    bool fill = (mode & GraphicsMode.Fill) == GraphicsMode.Fill;
+                    bool outline = (mode & GraphicsMode.stroke) == GraphicsMode.stroke;
+                    bool fill = (mode & GraphicsMode.fill) == GraphicsMode.fill;
                     if (outline && fill)
                     {
                         renderer.TextRenderingMode = TextRenderMode.Stroke;
@@ -574,7 +572,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// Hands the pen's collected records to the brush and drops the pen. penPending is set even
         /// when no brush accepts them, in which case those records are discarded.
         /// </summary>
-        internal override void __nef78edabeb1d3193fb4cf30a()
+        internal override void CloseFigure()
         {
             if (activePen == null)
             {
@@ -732,7 +730,7 @@ namespace solroRio.PDFWriter.ToolKit
             // skips the call.
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
-                mode |= GraphicsMode.Outline;
+                mode |= GraphicsMode.stroke;
             }
 
             // The first point is the start. Each following triple is two control points and an end
@@ -816,11 +814,11 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    mode |= GraphicsMode.Outline;
+                    mode |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    mode |= GraphicsMode.Fill;
+                    mode |= GraphicsMode.fill;
                 }
             }
 
@@ -916,7 +914,7 @@ namespace solroRio.PDFWriter.ToolKit
 
             if (false == renderer.IsPathActive && outline)
             {
-                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.Outline, false);
+                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.stroke, false);
             }
         }
     }
@@ -968,7 +966,7 @@ namespace solroRio.PDFWriter.ToolKit
             GraphicsMode mode = 0;
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
-                mode |= GraphicsMode.Outline;
+                mode |= GraphicsMode.stroke;
             }
 
             // Continues from the current point, so there is no initial move and triples start at

@@ -27,7 +27,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// Walks the records of the metafile held in <paramref name="bytes"/> (an EMF or a WMF file, as read from disk) and calls
         /// <paramref name="callback"/> for each, as Graphics.EnumerateMetafile would. Returns false when the bytes are no metafile.
         /// </summary>
-        internal static bool EnumerateMetafile(byte[] bytes, Graphics.EnumerateMetafileProc callback)
+        internal static bool EnumerateMetafile(byte[] bytes, System.Drawing.Graphics.EnumerateMetafileProc callback)
         {
             if (bytes == null || bytes.Length < 8 || callback == null)
                 return false;
@@ -48,7 +48,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
         }
 
-        private static void WalkEmf(byte[] bytes, IntPtr start, Graphics.EnumerateMetafileProc callback)
+        private static void WalkEmf(byte[] bytes, IntPtr start, System.Drawing.Graphics.EnumerateMetafileProc callback)
         {
             int pos = 0;
             while (pos + 8 <= bytes.Length)
@@ -87,7 +87,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
         }
 
-        private static bool WalkWmf(byte[] bytes, IntPtr start, Graphics.EnumerateMetafileProc callback)
+        private static bool WalkWmf(byte[] bytes, IntPtr start, System.Drawing.Graphics.EnumerateMetafileProc callback)
         {
             int pos = 0;
             if ((uint)ReadInt32(bytes, 0) == PlaceableKey)
@@ -117,7 +117,7 @@ namespace solroRio.PDFWriter.ToolKit
             return true;
         }
 
-        private static bool Call(Graphics.EnumerateMetafileProc callback, int type, int flags, int dataSize, IntPtr start, int offset)
+        private static bool Call(System.Drawing.Graphics.EnumerateMetafileProc callback, int type, int flags, int dataSize, IntPtr start, int offset)
         {
             IntPtr data = dataSize > 0 ? new IntPtr(start.ToInt64() + offset) : IntPtr.Zero;
             return callback((EmfPlusRecordType)type, flags, dataSize, data, null);
