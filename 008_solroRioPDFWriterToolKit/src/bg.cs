@@ -355,6 +355,72 @@ namespace solroRio.PDFWriter.ToolKit
                                 case EmfPlusRecordType.EmfAlphaBlend:
                                     record = new AlphaBlendRecord();
                                     break;
+                                case EmfPlusRecordType.EmfRoundArc:
+                                    record = new ArcRecord2();
+                                    break;
+                                case EmfPlusRecordType.EmfAngleArc:
+                                    record = new AngleArcRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfPolyDraw:
+                                    record = new PolyDrawRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfPolyDraw16:
+                                    record = new PolyDraw16Record();
+                                    break;
+                                case EmfPlusRecordType.EmfGradientFill:
+                                    record = new GradientFillRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetPixelV:
+                                    record = new SetPixelVRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfWidenPath:
+                                    record = new WidenPathRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfFlattenPath:
+                                    record = new FlattenPathRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfExcludeClipRect:
+                                    record = new ExcludeClipRectRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfExtSelectClipRgn:
+                                    record = new ExtSelectClipRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfOffsetClipRgn:
+                                    record = new OffsetClipRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetMetaRgn:
+                                    record = new SetMetaRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfScaleWindowExtEx:
+                                    record = new ScaleWindowExtRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfScaleViewportExtEx:
+                                    record = new ScaleViewportExtRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetBrushOrgEx:
+                                    record = new SetBrushOrgRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetStretchBltMode:
+                                    record = new SetStretchBltModeRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetMapperFlags:
+                                    record = new SetMapperFlagsRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetIcmMode:
+                                    record = new SetIcmModeRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSelectPalette:
+                                    record = new SelectPaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfRealizePalette:
+                                    record = new RealizePaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfResizePalette:
+                                    record = new ResizePaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfEof:
+                                    record = new EofRecord();
+                                    break;
                                 case EmfPlusRecordType.EmfHeader:
                                     {
                                         break;
