@@ -71,7 +71,7 @@ namespace solroRio.PDFWriter.ToolKit
 
                     if (decoder.IsDecoded)
                     {
-                        decoder.ImageData.__nfbb74947fb84ef33883e2caa();
+                        decoder.ImageData.Compress();
                         image = decoder;
                     }
                 }
@@ -97,13 +97,13 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            PDFImage pdfImage = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.DeviceRGB);
-            solroRio.PDFWriter.__n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            PDFImage pdfImage = renderer.hr.à163(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.RGB);
+            solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
-            writer.__n8f39e744b9112d4f5df7a506("q ");
-            writer.__n8f39e744b9112d4f5df7a506(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(width), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(height), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(DestX), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(renderer.InvertY(height), false)}));
-            writer.__n8f39e744b9112d4f5df7a506(string.Format("/{0} Do", pdfImage.__nb958492ba83e0e97c6c82c99));
-            writer.__n8f39e744b9112d4f5df7a506("Q ");
+            writer.WriteLine("q ");
+            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(DestX), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(height), false)}));
+            writer.WriteLine(string.Format("/{0} Do", pdfImage.ObjectName));
+            writer.WriteLine("Q ");
         }
     }
 }

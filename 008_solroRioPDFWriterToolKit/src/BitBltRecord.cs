@@ -64,7 +64,7 @@ namespace solroRio.PDFWriter.ToolKit
 
                     if (decoder.IsDecoded)
                     {
-                        decoder.ImageData.__nfbb74947fb84ef33883e2caa();
+                        decoder.ImageData.Compress();
                         image = decoder;
                     }
                 }
@@ -90,18 +90,18 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            PDFImage pdfImage = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.DeviceRGB);
-            solroRio.PDFWriter.__n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            PDFImage pdfImage = renderer.hr.à163(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.RGB);
+            solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
-            writer.__n8f39e744b9112d4f5df7a506("q ");
+            writer.WriteLine("q ");
 
             if (transform != null && !transform.IsIdentity)
             {
-                writer.__n8f39e744b9112d4f5df7a506(GraphicsHelper.FormatMatrix(transform.Elements));
+                writer.WriteLine(GraphicsHelper.FormatMatrix(transform.Elements));
             }
 
-            writer.__n8f39e744b9112d4f5df7a506(string.Format("/{0} Do", pdfImage.__nb958492ba83e0e97c6c82c99));
-            writer.__n8f39e744b9112d4f5df7a506("Q ");
+            writer.WriteLine(string.Format("/{0} Do", pdfImage.ObjectName));
+            writer.WriteLine("Q ");
         }
     }
 }

@@ -42,7 +42,7 @@ namespace solroRio.PDFWriter.ToolKit
 
                 if (decoder.IsDecoded)
                 {
-                    decoder.ImageData.__nfbb74947fb84ef33883e2caa();
+                    decoder.ImageData.Compress();
                     PatternImage = decoder;
                 }
 
@@ -75,14 +75,14 @@ namespace solroRio.PDFWriter.ToolKit
                 PDFColoredTilingPattern pattern = new PDFColoredTilingPattern(16, 16, 16, 16, TilingType.ColoredTiling);
 
 
-                PDFImage image = renderer.hr.__nb0a9bb7c73b2b805a6f272b3(PatternBitmap.Width, PatternBitmap.Height, PatternImage.ImageData, PatternImage.AlphaValues, PatternImage.TransparentIndex, PatternImage.InlineData, ColorSpace.DeviceRGB);
+                PDFImage image = renderer.hr.à163(PatternBitmap.Width, PatternBitmap.Height, PatternImage.ImageData, PatternImage.AlphaValues, PatternImage.TransparentIndex, PatternImage.InlineData, ColorSpace.RGB);
                 
                 
                 pattern.Graphics.Elements.Add(new ImageGraphicsElement(0, 0, 16, 16, image));
                 Pattern = new PatternColor(pattern);
             }
 
-            GraphicsElement.__n6020cacdd4021f52ab2784b8(Pattern, ref renderer.hr, ref renderer.ht);
+            GraphicsElement.à87(Pattern, ref renderer.hr, ref renderer.ht);
         }
     }
 }

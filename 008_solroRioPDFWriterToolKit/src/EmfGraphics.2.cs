@@ -77,7 +77,7 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
+            solroRio.PDFWriter.Graphics.à14 pdfWriter = renderer.ht;
 
             bool isPath = false;
             // Stroke state is set up only outside a path bracket. Inside a bracket, the segments
@@ -93,7 +93,7 @@ namespace solroRio.PDFWriter.ToolKit
             for (int i1 = 0; i1 < PointCount; i1++)
             {
                 Point pt = Points[i1];
-                solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)pdfWriter,
+                solroRio.PDFWriter.Graphics.GraphicsElement.à18((solroRio.PDFWriter.PdfStreamWriter)pdfWriter,
                     pt.X, renderer.InvertY(pt.Y)
                 );
             }
@@ -206,7 +206,7 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
+            solroRio.PDFWriter.Graphics.à14 pdfWriter = renderer.ht;
 
             bool isPath = false;
             if (!renderer.IsPathActive && 
@@ -226,14 +226,14 @@ namespace solroRio.PDFWriter.ToolKit
                     continue;
                 }
                 Point pt = PolyPoints[i][0];
-                solroRio.PDFWriter.Graphics.GraphicsElement.MoveTo((solroRio.PDFWriter.PdfContentWriter)pdfWriter,
+                solroRio.PDFWriter.Graphics.GraphicsElement.à17((solroRio.PDFWriter.PdfStreamWriter)pdfWriter,
                     pt.X, renderer.InvertY(pt.Y)
                 );
 
                 for (int i1 = 1; i1 < pi; i1++)
                 {
                     pt = PolyPoints[i][i1];
-                    solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)pdfWriter,
+                    solroRio.PDFWriter.Graphics.GraphicsElement.à18((solroRio.PDFWriter.PdfStreamWriter)pdfWriter,
                         pt.X, renderer.InvertY(pt.Y)
                     );
                 }
@@ -347,7 +347,7 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            solroRio.PDFWriter.PdfPageWriter pdfWriter = renderer.ht;
+            solroRio.PDFWriter.Graphics.à14 pdfWriter = renderer.ht;
 
             // The mode collects outline and fill as flags, so a polygon can be both stroked and
             // filled, either one alone, or neither.
@@ -375,14 +375,14 @@ namespace solroRio.PDFWriter.ToolKit
                     continue;
                 }
                 Point pt = PolyPoints[i][0];
-                solroRio.PDFWriter.Graphics.GraphicsElement.MoveTo((solroRio.PDFWriter.PdfContentWriter)pdfWriter,
+                solroRio.PDFWriter.Graphics.GraphicsElement.à17((solroRio.PDFWriter.PdfStreamWriter)pdfWriter,
                     pt.X, renderer.InvertY(pt.Y)
                 );
 
                 for (int i1 = 1; i1 < pi; i1++)
                 {
                     pt = PolyPoints[i][i1];
-                    solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)pdfWriter,
+                    solroRio.PDFWriter.Graphics.GraphicsElement.à18((solroRio.PDFWriter.PdfStreamWriter)pdfWriter,
                         pt.X, renderer.InvertY(pt.Y)
                     );
                 }
@@ -950,7 +950,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
             // Outside a path bracket, the move is written straight to the page, flipped into page
             // y.
-            solroRio.PDFWriter.Graphics.GraphicsElement.MoveTo((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
+            solroRio.PDFWriter.Graphics.GraphicsElement.à17((solroRio.PDFWriter.PdfStreamWriter)renderer.ht,
                 this.Position.X, renderer.InvertY(this.Position.Y)
             );
         }
@@ -1090,7 +1090,7 @@ namespace solroRio.PDFWriter.ToolKit
                 inverse.IsInvertible)
             {
                 inverse.Invert();
-                ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(inverse.Elements));
+                ((solroRio.PDFWriter.PdfStreamWriter)renderer.ht).WriteLine(GraphicsHelper.FormatMatrix(inverse.Elements));
             }
 
             // The page's y axis runs opposite to the metafile's, so the record's matrix is
@@ -1110,7 +1110,7 @@ namespace solroRio.PDFWriter.ToolKit
             // inverts exactly what was concatenated here.
             renderer.CurrentState.Transform = transform;
 
-            ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
+            ((solroRio.PDFWriter.PdfStreamWriter)renderer.ht).WriteLine(GraphicsHelper.FormatMatrix(transform.Elements));
         }
     }
 
@@ -1220,11 +1220,11 @@ namespace solroRio.PDFWriter.ToolKit
                     current.IsInvertible)
                 {
                     current.Invert();
-                    ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(current.Elements));
+                    ((solroRio.PDFWriter.PdfStreamWriter)renderer.ht).WriteLine(GraphicsHelper.FormatMatrix(current.Elements));
                 }
                 renderer.CurrentState.Transform = transform;
 
-                ((solroRio.PDFWriter.PdfContentWriter)renderer.ht).ConcatMatrix(GraphicsHelper.FormatMatrix(transform.Elements));
+                ((solroRio.PDFWriter.PdfStreamWriter)renderer.ht).WriteLine(GraphicsHelper.FormatMatrix(transform.Elements));
             }
         }
     }
@@ -1668,7 +1668,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
             // Only the top edge is flipped into page y. The width and height are passed through
             // unchanged.
-            solroRio.PDFWriter.Graphics.GraphicsElement.AppendRectangle((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
+            solroRio.PDFWriter.Graphics.GraphicsElement.à273((solroRio.PDFWriter.PdfStreamWriter)renderer.ht,
                 this.Bounds.X,
                 renderer.InvertY(this.Bounds.Y),
                 this.Bounds.Width,
@@ -1955,7 +1955,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActivePen.Add(this);
                 return;
             }
-            solroRio.PDFWriter.Graphics.GraphicsElement.LineTo((solroRio.PDFWriter.PdfContentWriter)renderer.ht,
+            solroRio.PDFWriter.Graphics.GraphicsElement.à18((solroRio.PDFWriter.PdfStreamWriter)renderer.ht,
                     this.Position.X, renderer.InvertY(this.Position.Y)
                 );
         }

@@ -89,11 +89,11 @@ namespace solroRio.PDFWriter.ToolKit
             get { return scaleY; }
         }
 
-        public override void Write(ref PdfContentWriter writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             // The offset is taken before the first byte, so the cross-reference points at the
             // "obj" line.
-            Document.RegisterOffset(ObjectNumber, (int)writer.Length);
+            Document.SetObjectOffset(ObjectNumber, (int)writer.Position);
 
             writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
             writer.WriteLine("<<");
@@ -104,11 +104,11 @@ namespace solroRio.PDFWriter.ToolKit
             // The box runs from the origin to width and height. With an identity matrix, no
             // scaling happens here.
             writer.WriteLine(string.Format("/BBox {0} ",
-                PdfUtility.FormatRectangle(0f, 0f, width, height)));
+                PdfNumberFormat.FormatRect(0f, 0f, width, height)));
 
             WriteResources(ref template, ref writer);
 
-            PdfObjectList annotations = template.Annotations;
+            à593 annotations = template.à594;
 
             if (annotations.Count > 0)
             {
@@ -116,10 +116,10 @@ namespace solroRio.PDFWriter.ToolKit
 
                 for (int i = 0; i < annotations.Count; i++)
                 {
-                    writer.Append(string.Format("{0} 0 R ", annotations[i].ObjectNumber));
+                    writer.Write(string.Format("{0} 0 R ", annotations[i].ObjectNumber));
                 }
 
-                writer.Append("] ");
+                writer.Write("] ");
             }
 
             // Compression must happen before /Length is written, so the length matches the stored
@@ -129,21 +129,21 @@ namespace solroRio.PDFWriter.ToolKit
             if (content.Compressed)
             {
                 writer.Write(string.Format("/Length {0} /Filter /FlateDecode ",
-                    ((PdfContentWriter)content).Length));
+                    content.Length));
             }
             else
             {
-                writer.Write(string.Format("/Length {0} ", ((PdfContentWriter)content).Length));
+                writer.Write(string.Format("/Length {0} ", content.Length));
             }
 
             writer.WriteLine(">>");
 
-            content.WriteStream(writer, ObjectNumber, base.GetDocument());
+            content.WriteStream(writer, ObjectNumber, base.GetDocument().encryption);
 
             writer.WriteLine("endobj");
         }
 
-        private static void WriteResourceList(PdfObjectList list, ref PdfContentWriter writer)
+        private static void WriteResourceList(à593 list, ref PdfStreamWriter writer)
         {
             PdfObject item;
 
@@ -151,7 +151,7 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 item = list[i];
 
-                writer.WriteLine(string.Format("/{0} {1} 0 R ", item.ResourceName, item.ObjectNumber));
+                writer.WriteLine(string.Format("/{0} {1} 0 R ", item.ObjectName, item.ObjectNumber));
             }
         }
 
@@ -159,12 +159,12 @@ namespace solroRio.PDFWriter.ToolKit
         /// Each category is written only when it is non-empty. ColorSpace merges the regular and
         /// spot lists, and Pattern merges the tiling and shading lists.
         /// </summary>
-        internal static void WriteResources(ref PageTemplateElement template, ref PdfContentWriter writer)
+        internal static void WriteResources(ref à88 template, ref PdfStreamWriter writer)
         {
             writer.WriteLine("/Resources <<");
             writer.WriteLine("/ProcSet[/PDF/Text/ImageC]");
 
-            PdfObjectList list = template.ExtGStates;
+            à593 list = template.à597;
 
             if (list.Count > 0)
             {
@@ -173,7 +173,7 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(">>");
             }
 
-            list = template.XObjects;
+            list = template.à598;
 
             if (list.Count > 0)
             {
@@ -182,7 +182,7 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(">>");
             }
 
-            list = template.Fonts;
+            list = template.à599;
 
             if (list.Count > 0)
             {
@@ -191,7 +191,7 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(">>");
             }
 
-            PDFLayers layers = template.Layers;
+            PDFLayers layers = template.à600;
 
             if (layers.Size > 0)
             {
@@ -207,15 +207,15 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(">>");
             }
 
-            if (template.ColorSpaces.Count > 0 || template.SpotColorSpaces.Count > 0)
+            if (template.à602.Count > 0 || template.à601.Count > 0)
             {
                 writer.WriteLine("/ColorSpace << ");
-                WriteResourceList(template.ColorSpaces, ref writer);
-                WriteResourceList(template.SpotColorSpaces, ref writer);
+                WriteResourceList(template.à602, ref writer);
+                WriteResourceList(template.à601, ref writer);
                 writer.WriteLine(">>");
             }
 
-            list = template.Shadings;
+            list = template.à603;
 
             if (list.Count > 0)
             {
@@ -224,11 +224,11 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(">>");
             }
 
-            if (template.TilingPatterns.Count > 0 || template.ShadingPatterns.Count > 0)
+            if (template.à605.Count > 0 || template.à604.Count > 0)
             {
                 writer.WriteLine("/Pattern << ");
-                WriteResourceList(template.TilingPatterns, ref writer);
-                WriteResourceList(template.ShadingPatterns, ref writer);
+                WriteResourceList(template.à605, ref writer);
+                WriteResourceList(template.à604, ref writer);
                 writer.WriteLine(">>");
             }
 
@@ -244,7 +244,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// <summary>
         /// Does nothing once closed. Written is set even when WriteOnClose is false.
         /// </summary>
-        public override void Close(ref PdfContentWriter writer)
+        public override void Close(ref PdfStreamWriter writer)
         {
             if (base.IsClosed)
                 return;

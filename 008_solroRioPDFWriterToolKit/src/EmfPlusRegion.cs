@@ -65,16 +65,16 @@ namespace solroRio.PDFWriter.ToolKit
 
                     pf = p[0];
 
-                    GraphicsElement.MoveTo((PdfContentWriter)(b.Content), pf.X, b.InvertY(pf.Y));
+                    GraphicsElement.à17((PdfStreamWriter)(b.Content), pf.X, b.InvertY(pf.Y));
 
                     for (int i = 1; i < count; i++)
                     {
                         pf = p[i];
 
-                        GraphicsElement.LineTo((PdfContentWriter)(b.Content), pf.X, b.InvertY(pf.Y));
+                        GraphicsElement.à18((PdfStreamWriter)(b.Content), pf.X, b.InvertY(pf.Y));
                     }
 
-                    GraphicsElement.Fill((PdfContentWriter)(b.Content), b.CombineMode, true);
+                    GraphicsElement.à393((PdfStreamWriter)(b.Content), b.CombineMode, true);
                 }
             }
         }

@@ -51,7 +51,7 @@ namespace solroRio.PDFWriter.ToolKit {
 			if (this.Font == null) {
 				this.Font = b.currentResource.getFont (name, fontStyle, b.settings.fontMap);
 			}
-			GraphicsElement.setFont (Font, PointSize, ref b.currentResource, ref b.cb);
+			GraphicsElement.à92(Font, PointSize, ref b.currentResource, ref b.cb);
 			return;
 		}
 	}

@@ -1,13 +1,13 @@
 namespace solroRio.PDFWriter.ToolKit
 {
-	public class InvertingPageTemplate : PageTemplateElement
+	public class InvertingPageTemplate : à88
 	{
 		public InvertingPageTemplate(IPageTemplate pageTemplate)
 			: base(pageTemplate)
 		{
 		}
 
-		public override float NegateCoordinate(float b)
+		public override float à489(float b)
 		{
 			return -1f * b;
 		}

@@ -165,7 +165,7 @@ namespace solroRio.PDFWriter.ToolKit
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			// Only y is inverted because the picture's y axis grows downward while the PDF axis
 			// grows upward.
-			GraphicsElement.LineTo((PdfContentWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
+			GraphicsElement.à18((PdfStreamWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
 			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.stroke, false);
 		}
 	
@@ -206,7 +206,7 @@ namespace solroRio.PDFWriter.ToolKit
 		internal override void Apply(ref EmfRendererBase gi)
 		{
 			Point p = MovePoint;
-			GraphicsElement.MoveTo((PdfContentWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
+			GraphicsElement.à17((PdfStreamWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
 		}
 	
 	}
@@ -418,7 +418,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
-			GraphicsElement.DrawRectangle((PdfContentWriter)gi.ht, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
+			GraphicsElement.à273((PdfStreamWriter)gi.ht, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
 			// Unlike the arc shapes, a rectangle passes true here, and so do round rectangles,
 			// polygons and poly-polygons.
 			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
@@ -539,15 +539,15 @@ namespace solroRio.PDFWriter.ToolKit
 		internal override void Apply(ref EmfRendererBase gi)
 		{
 			Color color = PixelColor;
-			PdfWriterBase p = gi.ht;
-			((PdfContentWriter)p).SpecialCommand("q ");
-			((Graphics.PDFColor)new RGBColor(color)).DoElement(ref p, false);
+			à14 p = gi.ht;
+			((PdfStreamWriter)p).WriteLine("q ");
+			((Graphics.PDFColor)new RGBColor(color))._toPdfString(ref p, false);
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			// A pixel is drawn as a small filled square of 0.2 units on each side, at the inverted
 			// position.
-			GraphicsElement.DrawRectangle((PdfContentWriter)p, (float)PixelX, gi.InvertY(PixelY), (float)0.2, (float)0.2);
+			GraphicsElement.à273((PdfStreamWriter)p, (float)PixelX, gi.InvertY(PixelY), (float)0.2, (float)0.2);
 			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.fill, true);
-			((PdfContentWriter)p).SpecialCommand("Q ");
+			((PdfStreamWriter)p).WriteLine("Q ");
 		}
 	}
 
@@ -584,7 +584,7 @@ namespace solroRio.PDFWriter.ToolKit
 				catch
 				{
 					//for those non unicode files. convert it raw
-					Text.Text = AsciiText.RawConvert(chars);
+					Text.Text = Helper.à134(chars);
 				}
 
 			
@@ -665,7 +665,7 @@ namespace solroRio.PDFWriter.ToolKit
 			if ((PolygonPoints == null) || (PolygonCount < 1) || (PolygonCount > PolygonPoints.Length))
 				return;
 
-			PdfWriterBase p = gi.ht;
+			à14 p = gi.ht;
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
@@ -675,11 +675,11 @@ namespace solroRio.PDFWriter.ToolKit
 			// it.
 			point = PolygonPoints[0];
 		 
-			GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			GraphicsElement.à17((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 			for (i=1; i<PolygonCount; ++i)
 			{
 				point = PolygonPoints[i];
-				GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+				GraphicsElement.à18((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 			}
 		
 			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
@@ -725,17 +725,17 @@ namespace solroRio.PDFWriter.ToolKit
 			if ((PolylinePoints == null) || (PolylineCount < 1) || (PolylineCount > PolylinePoints.Length))
 				return;
 
-			PdfWriterBase p = gi.ht;
+			à14 p = gi.ht;
 
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 
 			point = PolylinePoints[0];
 
-			GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+			GraphicsElement.à17((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 			for (i=1; i<PolylineCount; ++i)
 			{
 				point = PolylinePoints[i];
-				GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+				GraphicsElement.à18((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 			}
 
 			// A polyline is only stroked and never filled, so no brush is set up.
@@ -976,7 +976,7 @@ namespace solroRio.PDFWriter.ToolKit
 				catch
 				{
 					//for those non unicode files.  Convert it raw
-					ExtText.Text = AsciiText.RawConvert(chars);
+					ExtText.Text = Helper.à134(chars);
 				}
 
 				result = true;
@@ -1050,7 +1050,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 		internal override void Apply(ref EmfRendererBase gi)
 		{
-			PdfWriterBase p = gi.ht;
+			à14 p = gi.ht;
 			if ((PolyPoints == null) || 
 				(PolyPointCounts == null) ||
 				(PolyPointCounts.Length < 1) ||
@@ -1076,11 +1076,11 @@ namespace solroRio.PDFWriter.ToolKit
 					continue;
 				point = PolyPoints[j] [0];
 			
-				GraphicsElement.MoveTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+				GraphicsElement.à17((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 				for (i=1; i<points; ++i)
 				{
 					point = PolyPoints[j] [i];
-					GraphicsElement.LineTo((PdfContentWriter)p, (float)point.X, gi.InvertY(point.Y));
+					GraphicsElement.à18((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 				}
 
 				// Each sub-polygon is painted on its own after its path is built.

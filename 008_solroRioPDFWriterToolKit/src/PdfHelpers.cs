@@ -55,15 +55,15 @@ namespace solroRio.PDFWriter.ToolKit
 		/// <summary>
 		/// Maps the join to the PDF "j" operator (0 miter, 1 round, 2 bevel); other values fall back to round.
 		/// </summary>
-		internal static string GetLineJoinOperator(LineJoin lineJoin)
+		internal static string GetLineJoinOperator(System.Drawing.Drawing2D.LineJoin lineJoin)
 		{
 			switch (lineJoin)
 			{
-				case LineJoin.Miter:
+				case System.Drawing.Drawing2D.LineJoin.Miter:
 					return "0 j ";
-				case LineJoin.Round:
+				case System.Drawing.Drawing2D.LineJoin.Round:
 					return "1 j ";
-				case LineJoin.Bevel:
+				case System.Drawing.Drawing2D.LineJoin.Bevel:
 					return "2 j ";
 			}
 			return "1 j ";
@@ -72,15 +72,15 @@ namespace solroRio.PDFWriter.ToolKit
 		/// <summary>
 		/// Maps the cap to the PDF "J" operator (0 butt, 1 round, 2 square); other values fall back to round.
 		/// </summary>
-		internal static string GetLineCapOperator(LineCap lineCap)
+		internal static string GetLineCapOperator(System.Drawing.Drawing2D.LineCap lineCap)
 		{
 			switch (lineCap)
 			{
-				case LineCap.Flat:
+				case System.Drawing.Drawing2D.LineCap.Flat:
 					return "0 J ";
-				case LineCap.Round:
+				case System.Drawing.Drawing2D.LineCap.Round:
 					return "1 J ";
-				case LineCap.Square:
+				case System.Drawing.Drawing2D.LineCap.Square:
 					return "2 J ";
 			}
 			return "1 J ";

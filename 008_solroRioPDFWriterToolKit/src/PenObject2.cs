@@ -40,10 +40,10 @@ namespace solroRio.PDFWriter.ToolKit
 				if ((penCommands & 0x0001) == 0x0001)
 					br.ReadBytes (24);
 				if ((penCommands & 0x0002) == 0x0002)
-					sb.Append (PdfHelpers.GetLineCapOperator (((LineCap) br.ReadInt32())));
+					sb.Append (PdfHelpers.GetLineCapOperator (((System.Drawing.Drawing2D.LineCap) br.ReadInt32())));
 
 				if ((penCommands & 0x0004) == 0x0004) br.ReadInt32();
-				if ((penCommands & 0x0008) == 0x0008) sb.Append (PdfHelpers.GetLineJoinOperator ((LineJoin) br.ReadUInt32()));
+				if ((penCommands & 0x0008) == 0x0008) sb.Append (PdfHelpers.GetLineJoinOperator ((System.Drawing.Drawing2D.LineJoin) br.ReadUInt32()));
 				if ((penCommands & 0x0010) == 0x0010) sb.Append (String.Format ("{0} M ", br.ReadFloat()));
 
 				DashStyle dashStyle = DashStyle.Solid;
@@ -101,9 +101,9 @@ namespace solroRio.PDFWriter.ToolKit
 			// Transparent strokes are skipped, and so is a pen that is already the current one,
 			// which avoids writing the same stroke state twice.
 			if (color == System.Drawing.Color.Transparent || (object) b.graphicsState.Pen == (object) this) return;
-			PdfOutputStream cb = b.cb;
-			GraphicsElement.setLineColor (this.width, new RGBColor (color), ref b.currentResource, ref cb);
-			((PdfContentWriter) cb).setLineDash (this.penCmds);
+			à14 cb = b.cb;
+			GraphicsElement.à93(this.width, new RGBColor (color), ref b.currentResource, ref cb);
+			((PdfStreamWriter) cb).WriteLine(this.penCmds);
 			b.graphicsState.Pen = this;
 			return;
 		}

@@ -79,10 +79,10 @@ namespace solroRio.PDFWriter.ToolKit
 		internal void ApplyFont(ref EmfRendererBase b)
 		{
 			if (pdfFont == null) {
-				pdfFont = b.hr.__nb9445b54ab27fc9e86d2607f(FaceName, GetFontStyle(), b.IsBitmapDevice);
+				pdfFont = b.hr.à90(FaceName, GetFontStyle(), b.IsBitmapDevice);
 			}
 			b.Font = pdfFont;
-			PDFWriter.Graphics.GraphicsElement.__n437ba98d5ab3aa771233677b(pdfFont, Height, ref b.hr, ref b.ht);
+			PDFWriter.Graphics.GraphicsElement.à92(pdfFont, Height, ref b.hr, ref b.ht);
 		}
 	}
 	internal abstract class EmfReader
@@ -248,7 +248,7 @@ namespace solroRio.PDFWriter.ToolKit
 			try {
 				text = Encoding.Unicode.GetString(bytes);
 			} catch {
-				text = solroRio.PDFWriter.AsciiText.__nba8dbf108960a62165fccc15(bytes);
+				text = solroRio.PDFWriter.Helper.à134(bytes);
 			}
 			if (m && text != null && text.Length > 0) {
 				num = text.Length;
@@ -334,7 +334,7 @@ namespace solroRio.PDFWriter.ToolKit
 		private int polyFillMode = 1;
 		private PDFWriter.Graphics.PDFColor fillColor = PDFWriter.Graphics.PDFColor.Black;
 		private Color backColor = Color.Transparent;
-		private PDFFont font = new PDFFont(StandardFonts.HELVETICA, FontStyle.Regular);
+		private PDFFont font = new PDFFont(StandardFonts.Helvetica, FontStyle.Regular);
 		public EmfRendererBase(EmfGraphics b)
 		{
 			CurrentPoint = PointF.Empty;
@@ -359,7 +359,7 @@ namespace solroRio.PDFWriter.ToolKit
 			pendingCount = 0;
 			fillColor = PDFWriter.Graphics.PDFColor.Black;
 			backColor = Color.Transparent;
-			TextRenderingMode = TextRenderMode.FillText;
+			TextRenderingMode = TextRenderMode.Fill;
 			CurrentState = new GraphicsStateData();
 			stateStack = new Stack();
 			IsPathActive = false;
@@ -613,8 +613,8 @@ namespace solroRio.PDFWriter.ToolKit
 		internal void Restore()
 		{
 			if (stateStack.Count > 0) {
-				((PDFWriter.PdfContentWriter)ht).__n8f39e744b9112d4f5df7a506("Q ");
-				hr.__n34d3153f50c119e3a5ed997f();
+				((PDFWriter.PdfStreamWriter)ht).WriteLine("Q ");
+				hr.à278();
 				CurrentState = (GraphicsStateData)stateStack.Pop();
 			}
 		}
@@ -623,8 +623,8 @@ namespace solroRio.PDFWriter.ToolKit
 		/// </summary>
 		internal void Save()
 		{
-			((PDFWriter.PdfContentWriter)ht).__n8f39e744b9112d4f5df7a506("q ");
-			hr.__n8f0706a84c3844e6c9e1a427();
+			((PDFWriter.PdfStreamWriter)ht).WriteLine("q ");
+			hr.à284();
 			stateStack.Push(CurrentState.Clone());
 		}
 		internal void ResetState()
@@ -671,7 +671,7 @@ namespace solroRio.PDFWriter.ToolKit
 				}
 				if (!empty.IsEmpty) {
 					CurrentState.Transform.Translate(empty.X, empty.Y);
-					PDFWriter.Graphics.GraphicsElement.__n6024a333434684c3b22fc15e(empty.X, empty.Y, ref ht);
+					PDFWriter.Graphics.GraphicsElement.à391(empty.X, empty.Y, ref ht);
 				}
 				if (!ViewportExtent.IsEmpty) {
 					if (WindowExtent.Width > 0) {
@@ -679,7 +679,7 @@ namespace solroRio.PDFWriter.ToolKit
 							float num = (float)ViewportExtent.Width / (float)WindowExtent.Width;
 							float num2 = (float)ViewportExtent.Height / (float)WindowExtent.Height;
 							CurrentState.Transform.Scale(num, num2);
-							PDFWriter.Graphics.GraphicsElement.__n6a1718a1ab624c8595c31e7c(num, num2, ref ht);
+							PDFWriter.Graphics.GraphicsElement.à392(num, num2, ref ht);
 						}
 					}
 				}
@@ -773,7 +773,7 @@ namespace solroRio.PDFWriter.ToolKit
 				}
 			}
 			if (pDFColor != null) {
-				PDFWriter.Graphics.GraphicsElement.__n6020cacdd4021f52ab2784b8(pDFColor, ref b.hr, ref b.ht);
+				PDFWriter.Graphics.GraphicsElement.à87(pDFColor, ref b.hr, ref b.ht);
 				result = true;
 			} else if (b.Brush != null) {
 				b.Brush.ApplyBrush(ref b);
@@ -783,7 +783,7 @@ namespace solroRio.PDFWriter.ToolKit
 		}
 		internal static void SetGraphicsMode(ref EmfRendererBase b, GraphicsMode m, bool n)
 		{
-			PDFWriter.Graphics.GraphicsElement.__n28fb28962797398c1cd2ee97((PDFWriter.PdfContentWriter)b.ht, m, n);
+			PDFWriter.Graphics.GraphicsElement.à393((PDFWriter.PdfStreamWriter)b.ht, m, n);
 		}
 	}
 	internal class BrushObject {
@@ -806,9 +806,9 @@ namespace solroRio.PDFWriter.ToolKit
 		internal void ApplyBrush(ref EmfRendererBase b)
 		{
 			if (BrushStyle == 0) {
-				PDFWriter.Graphics.GraphicsElement.__n6020cacdd4021f52ab2784b8(new PDFWriter.Graphics.RGBColor(BrushColor), ref b.hr, ref b.ht);
+				PDFWriter.Graphics.GraphicsElement.à87(new PDFWriter.Graphics.RGBColor(BrushColor), ref b.hr, ref b.ht);
 			} else if (BrushStyle != 1) {
-				PDFWriter.Graphics.GraphicsElement.__n6020cacdd4021f52ab2784b8(new PDFWriter.Graphics.RGBColor(BrushColor), ref b.hr, ref b.ht);
+				PDFWriter.Graphics.GraphicsElement.à87(new PDFWriter.Graphics.RGBColor(BrushColor), ref b.hr, ref b.ht);
 			}
 		}
 	}
@@ -833,11 +833,11 @@ namespace solroRio.PDFWriter.ToolKit
 		internal virtual void ApplyPen(ref EmfRendererBase b)
 		{
 			if (PenWidth != 0) {
-				PDFWriter.__n5e23d0d5a5223045153cede9 p = b.ht;
-				PDFWriter.Graphics.GraphicsElement.__nbb91f0697b18478a37bb94cc(PenWidth, new PDFWriter.Graphics.RGBColor(PenColor), ref b.hr, ref p);
-				((PDFWriter.PdfContentWriter)p).__n5c001518461b03b0385688df(GraphicsHelper.GetLineCap(PenStyle));
-				((PDFWriter.PdfContentWriter)p).__n5c001518461b03b0385688df(GraphicsHelper.GetLineJoin(PenStyle));
-				((PDFWriter.PdfContentWriter)p).__n5c001518461b03b0385688df(string.Format("{0} M", b.MiterLimit));
+				Graphics.à14 p = b.ht;
+				PDFWriter.Graphics.GraphicsElement.à93(PenWidth, new PDFWriter.Graphics.RGBColor(PenColor), ref b.hr, ref p);
+				((PDFWriter.PdfStreamWriter)p).WriteLine(GraphicsHelper.GetLineCap(PenStyle));
+				((PDFWriter.PdfStreamWriter)p).WriteLine(GraphicsHelper.GetLineJoin(PenStyle));
+				((PDFWriter.PdfStreamWriter)p).WriteLine(string.Format("{0} M", b.MiterLimit));
 			}
 		}
 	}
@@ -938,12 +938,12 @@ namespace solroRio.PDFWriter.ToolKit
 				if (m.Length == 6) {
 					return string.Format("{0} {1} {2} {3} {4} {5} cm", new object[]
 					{
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[0], true),
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[1], true),
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[2], true),
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[3], true),
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[4], true),
-						solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(m[5], true)
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[0], true),
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[1], true),
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[2], true),
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[3], true),
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[4], true),
+						solroRio.PDFWriter.PdfNumberFormat.Format(m[5], true)
 					});
 				}
 			}
@@ -1056,7 +1056,7 @@ namespace solroRio.PDFWriter.ToolKit
 				n = 0f;
 				x = 360f;
 			}
-			PDFWriter.__n5e23d0d5a5223045153cede9 pDF = b.content;
+			Graphics.à14 pDF = b.content;
 			float[][] array = BuildArcCurves(left, bottom, right, top, n, x);
 			if (array != null) {
 				if (array.Length >= 1) {
@@ -1069,24 +1069,24 @@ namespace solroRio.PDFWriter.ToolKit
 					if (y == AnchorPosition.Pie) {
 						// Y values go through InvertY because the metafile y axis points down,
 						// while the PDF y axis points up.
-						PDFWriter.Graphics.GraphicsElement.__nd169a7746f6ab332e57cc9fc((PDFWriter.PdfContentWriter)b.content, num, b.InvertY(num2));
-						PDFWriter.Graphics.GraphicsElement.__n15bfa9b55740a27e7b6a5619((PDFWriter.PdfContentWriter)pDF, array2[0], b.InvertY(array2[1]));
+						PDFWriter.Graphics.GraphicsElement.à17((PDFWriter.PdfStreamWriter)b.content, num, b.InvertY(num2));
+						PDFWriter.Graphics.GraphicsElement.à18((PDFWriter.PdfStreamWriter)pDF, array2[0], b.InvertY(array2[1]));
 						x2 = num;
 						y2 = num2;
 					} else {
-						PDFWriter.Graphics.GraphicsElement.__nd169a7746f6ab332e57cc9fc((PDFWriter.PdfContentWriter)pDF, array2[0], b.InvertY(array2[1]));
+						PDFWriter.Graphics.GraphicsElement.à17((PDFWriter.PdfStreamWriter)pDF, array2[0], b.InvertY(array2[1]));
 						x2 = array2[0];
 						y2 = array2[1];
 					}
 					int num3 = array.Length;
 					for (int i = 0; i < num3; i++) {
 						array2 = array[i];
-						PDFWriter.Graphics.GraphicsElement.__n64aea6d38dbc20c70eab384a((PDFWriter.PdfContentWriter)pDF, array2[2], b.InvertY(array2[3]), array2[4], b.InvertY(array2[5]), array2[6], b.InvertY(array2[7]));
+						PDFWriter.Graphics.GraphicsElement.à19((PDFWriter.PdfStreamWriter)pDF, array2[2], b.InvertY(array2[3]), array2[4], b.InvertY(array2[5]), array2[6], b.InvertY(array2[7]));
 					}
 					// Only pie and chord paths are closed back to their first point. An
 					// open arc ends at the last curve point.
 					if (y == AnchorPosition.Pie || y == AnchorPosition.Chord) {
-						PDFWriter.Graphics.GraphicsElement.__n15bfa9b55740a27e7b6a5619((PDFWriter.PdfContentWriter)b.content, x2, b.InvertY(y2));
+						PDFWriter.Graphics.GraphicsElement.à18((PDFWriter.PdfStreamWriter)b.content, x2, b.InvertY(y2));
 					}
 				}
 			}

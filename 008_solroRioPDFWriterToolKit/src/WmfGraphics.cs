@@ -99,12 +99,12 @@ namespace solroRio.PDFWriter.ToolKit
 					using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(b))
 					{
 						Reader = new PointerMetafileReader();
-						ht = new MemOutput();
+						ht = new Graphics.à14();
 
 						// The output starts from the empty graphics state, which the watermark
 						// block also uses below.
-						ht.AddFreeContext(solroRio.PDFWriter.Graphics.GraphicsState._emptyState);
-						hr = new PageTemplateElement((IPageTemplate)Target);
+						ht.WriteLine(solroRio.PDFWriter.Graphics.GraphicsState.ab);
+						hr = new à88((IPageTemplate)Target);
 
 						MetafileHeader head = m.GetMetafileHeader();
 						// The scale changes only when both resolutions exceed 72 dpi. For example,
@@ -131,7 +131,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 						// This moves the origin up by the drawing height so that shapes drawn
 						// below it fall on the page.
-						ht.AddToPage(string.Format("1 0 0 1 0 {0} cm ", solroRio.PDFWriter.GeometryUtils.NumberToPdfText(OriginY, false)));
+						ht.WriteLine(string.Format("1 0 0 1 0 {0} cm ", solroRio.PDFWriter.PdfNumberFormat.Format(OriginY, false)));
 
 
 						MetafileEnumerator.EnumerateMetafile(
@@ -273,12 +273,12 @@ namespace solroRio.PDFWriter.ToolKit
 
 
 						
-						solroRio.PDFWriter.Graphics.GraphicsElement.AddToPath(Target.Document.GetGraphics(), 10, ref hr, ref ht);
+						solroRio.PDFWriter.Graphics.GraphicsElement.à92(Target.Document.GetDefaultFont(), 10, ref hr, ref ht);
 
 						// The watermark text is built by joining the fragments in this index
 						// order, not array order, after the empty graphics state; any change to
 						// the array must keep each index's content.
-						ht.AddToPage(solroRio.PDFWriter.Graphics.GraphicsState._emptyState + 
+						ht.WriteLine(solroRio.PDFWriter.Graphics.GraphicsState.ab + 
 												pdfText[6] + 
 												pdfText[8] +
 												pdfText[2] +

@@ -259,7 +259,7 @@ namespace solroRio.PDFWriter.ToolKit {
             Options2 = emf.ReadUIntAsInt();
             ClipBounds = emf.ReadRectangle();
             emf.ReadUIntAsInt(); // offDx
-            Text = solroRio.PDFWriter.AsciiText.GetString(emf.ReadBytes(nChars));
+            Text = solroRio.PDFWriter.Helper.à134(emf.ReadBytes(nChars));
             if (nChars % 4 != 0) {
                 for (int i = 0; i < (4 - (nChars % 4)); i++) {
                     emf.ReadByte();
@@ -321,7 +321,7 @@ namespace solroRio.PDFWriter.ToolKit {
             base.ApplyPen(ref emf);
             string ps = GraphicsHelper.GetDashPattern(PenStyle, ItemCodes);
             if (ps != null && ps.Length > 0) {
-                ((PdfContentWriter)emf.ht).AppendEMFCommand(ps);
+                ((PdfStreamWriter)emf.ht).WriteLine(ps);
             }
         }
     }

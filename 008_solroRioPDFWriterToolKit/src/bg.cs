@@ -124,12 +124,12 @@ namespace solroRio.PDFWriter.ToolKit
                 using (System.Drawing.Graphics canvas = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     Reader = new PointerMetafileReader();
-                    ht = new __n5e23d0d5a5223045153cede9();
+                    ht = new à14();
                     Target.content = ht;
                     // Starts the writer with the graphics state value that is also used again
                     // before the overlay.
-                    ht.__n5c001518461b03b0385688df(Graphics.GraphicsState.__nb17a82ef8ffe93a2ecf7f39d);
-                    hr = new PageTemplateElement(Target);
+                    ht.WriteLine(Graphics.GraphicsState.ab);
+                    hr = new à88(Target);
                     Target.template = hr;
                     if (false == IsInTextObject)
                     {
@@ -153,10 +153,10 @@ namespace solroRio.PDFWriter.ToolKit
                     // Writes a PDF translation by OriginY, the metafile height when the bounds
                     // were valid. The handlers pass every Y through InvertY, which works together
                     // with this shift.
-                    ht.__n8f39e744b9112d4f5df7a506(
+                    ht.WriteLine(
                             string.Format(
                                     "1 0 0 1 0 {0} cm ",
-                                    __nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(OriginY, false)
+                                    PdfNumberFormat.Format(OriginY, false)
                                 )
                         );
                     // The callback's return value controls enumeration. Returning false stops the
@@ -453,13 +453,13 @@ namespace solroRio.PDFWriter.ToolKit
                             return result;
                         }
                     );
-                    GraphicsElement.__n437ba98d5ab3aa771233677b(Target.Document.__n631980045a0e42a4d4f3c60d(), 10.0f, ref hr, ref ht);
+                    GraphicsElement.à92(Target.Document.GetDefaultFont(), 10.0f, ref hr, ref ht);
                     // The overlay is written after all records and before the pending state is
                     // closed, so it sits inside any state still open. The index order here defines
                     // the text. Keep it in step with the static constructor.
-                    ht.__n8f39e744b9112d4f5df7a506(
+                    ht.WriteLine(
                             string.Concat(
-                                        GraphicsState.__nb17a82ef8ffe93a2ecf7f39d,
+                                        GraphicsState.ab,
                                         overlayParts[8],
                                         overlayParts[7],
                                         overlayParts[10],
@@ -479,7 +479,7 @@ namespace solroRio.PDFWriter.ToolKit
                     if (IsRecordPending)
                     {
                         IsRecordPending = false;
-                        ht.__n8f39e744b9112d4f5df7a506("Q ");
+                        ht.WriteLine("Q ");
                     }
                 }
                 succeeded = true;
@@ -580,7 +580,7 @@ namespace solroRio.PDFWriter.ToolKit
                     bool fill = (mode & GraphicsMode.fill) == GraphicsMode.fill;
                     if (outline && fill)
                     {
-                        renderer.TextRenderingMode = TextRenderMode.Stroke;
+                        renderer.TextRenderingMode = TextRenderMode.FillAndStroke;
                     }
                     // The pen is set up before the brush. This is the same order the single-record
                     // handlers use.
@@ -620,7 +620,7 @@ namespace solroRio.PDFWriter.ToolKit
         {
             if (ActiveBrush != null && false == moveIssued)
             {
-                GraphicsElement.__nd169a7746f6ab332e57cc9fc(ht, x, y);
+                GraphicsElement.à17(ht, x, y);
                 moveIssued = true;
             }
         }
@@ -789,7 +789,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             // While a path is active the pen is not touched at all, because the short-circuit
@@ -803,7 +803,7 @@ namespace solroRio.PDFWriter.ToolKit
             // point. With 7 points, curves start at indexes 1 and 4. Trailing points that do not
             // complete a triple are ignored, and a single point only moves.
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -813,7 +813,7 @@ namespace solroRio.PDFWriter.ToolKit
                 Point pt1 = Points[i];
                 Point pt2 = Points[i + 1];
                 Point pt3 = Points[i + 2];
-                GraphicsElement.__n64aea6d38dbc20c70eab384a(
+                GraphicsElement.à19(
                                 writer,
                                 pt1.X,
                                 renderer.InvertY(pt1.Y),
@@ -873,7 +873,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             if (false == renderer.IsPathActive)
@@ -889,7 +889,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -899,7 +899,7 @@ namespace solroRio.PDFWriter.ToolKit
             for (int i = 1; i < PointCount; i++)
             {
                 pt = Points[i];
-                GraphicsElement.__n15bfa9b55740a27e7b6a5619(
+                GraphicsElement.à18(
                                 writer,
                                 pt.X,
                                 renderer.InvertY(pt.Y)
@@ -955,7 +955,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
             bool outline = false;
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
@@ -963,7 +963,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -971,7 +971,7 @@ namespace solroRio.PDFWriter.ToolKit
             for (int i = 1; i < PointCount; i++)
             {
                 pt = Points[i];
-                GraphicsElement.__n15bfa9b55740a27e7b6a5619(
+                GraphicsElement.à18(
                                 writer,
                                 pt.X,
                                 renderer.InvertY(pt.Y)
@@ -1027,7 +1027,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActivePen.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
@@ -1042,7 +1042,7 @@ namespace solroRio.PDFWriter.ToolKit
                 Point pt1 = Points[i];
                 Point pt2 = Points[i + 1];
                 Point pt3 = Points[i + 2];
-                GraphicsElement.__n64aea6d38dbc20c70eab384a(
+                GraphicsElement.à19(
                                 writer,
                                 pt1.X,
                                 renderer.InvertY(pt1.Y),

@@ -158,7 +158,7 @@ namespace solroRio.PDFWriter.ToolKit
             bounds = reader.ReadRectangle();
             frame = reader.ReadRectangle();
 
-            signature = solroRio.PDFWriter.AsciiText.__nba8dbf108960a62165fccc15(reader.ReadBytes(4));
+            signature = solroRio.PDFWriter.Helper.à134(reader.ReadBytes(4));
 
             int version = reader.ReadUIntAsInt();
 
@@ -223,7 +223,7 @@ namespace solroRio.PDFWriter.ToolKit
 
         internal void Draw(ref EmfRendererBase renderer)
         {
-            solroRio.PDFWriter.__n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
             if (Text == null || Text.Length == 0)
             {
@@ -231,7 +231,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             string text = Text;
-            solroRio.PDFWriter.Graphics.GraphicsState state = renderer.hr.__n9395dfc48829a492ce289f69;
+            solroRio.PDFWriter.Graphics.GraphicsState state = renderer.hr.à113;
 
             if (renderer.LogFont != null)
             {
@@ -246,23 +246,23 @@ namespace solroRio.PDFWriter.ToolKit
             float height = 0;
             float textWidth = 0;
 
-            if (state.__ne560318ea1453bfef1c7a066 > 0 && font != null)
+            if (state.k > 0 && font != null)
             {
-                ascent = font.GetAscent(state.__ne560318ea1453bfef1c7a066);
-                descent = font.GetDescent(state.__ne560318ea1453bfef1c7a066);
-                height = font.Height(state.__ne560318ea1453bfef1c7a066);
-                textWidth = font.GetTextWidth(Text, state.__ne560318ea1453bfef1c7a066);
+                ascent = font.GetAscent(state.k);
+                descent = font.GetDescent(state.k);
+                height = font.Height(state.k);
+                textWidth = font.GetTextWidth(Text, state.k);
             }
 
             if (height > 0 && ((Options2 & 2) == 2))
             {
-                solroRio.PDFWriter.Graphics.PDFColor previousColor = state.__n102a19d5c3521723c0f13953;
-                solroRio.PDFWriter.Graphics.GraphicsElement.__n4a693eb9401f68713b9cfdaf(Origin.X, Origin.Y, textWidth, height, new solroRio.PDFWriter.Graphics.RGBColor(renderer.BackColor), ref renderer.hr, ref renderer.ht);
+                solroRio.PDFWriter.Graphics.PDFColor previousColor = state.j;
+                solroRio.PDFWriter.Graphics.GraphicsElement.à117(Origin.X, Origin.Y, textWidth, height, new solroRio.PDFWriter.Graphics.RGBColor(renderer.BackColor), ref renderer.hr, ref renderer.ht);
 
                 if (!object.ReferenceEquals(previousColor, null))
                 {
-                    previousColor.__nd427140acfa9f324230769c9(ref writer);
-                    state.__n102a19d5c3521723c0f13953 = previousColor;
+                    previousColor._toPdfString(ref writer, false);
+                    state.j = previousColor;
                 }
             }
 
@@ -279,14 +279,14 @@ namespace solroRio.PDFWriter.ToolKit
 
             if (escapeText)
             {
-                text = solroRio.PDFWriter.Graphics.GraphicsElement.__ncd6baf734d7048a3f144bf48(ref text);
-                text = solroRio.PDFWriter.Graphics.GraphicsElement.__n8fafc14011d52566db52ec34(ref text);
+                text = solroRio.PDFWriter.Graphics.GraphicsElement.à120(ref text);
+                text = solroRio.PDFWriter.Graphics.GraphicsElement.à121(ref text);
             }
 
-            font.__nbc0ac803a1eb7b721976473a(text);
-            writer.__n8f39e744b9112d4f5df7a506("q ");
+            font.AddText(text);
+            writer.WriteLine("q ");
 
-            renderer.FillColor.__nd427140acfa9f324230769c9(ref writer);
+            renderer.FillColor._toPdfString(ref writer, false);
 
             float offsetX = 0, offsetY = 0, originX = Origin.X, originY = Origin.Y;
 
@@ -331,7 +331,7 @@ namespace solroRio.PDFWriter.ToolKit
                 float sin = (float)System.Math.Sin(angle);
                 float cos = (float)System.Math.Cos(angle);
 
-                writer.__n8f39e744b9112d4f5df7a506(string.Format("{0} {1} {2} {0} {3} {4} cm", new object[]{solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(cos, false), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(sin, false), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(-sin, false), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(originX, false), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(originY, false)}));
+                writer.WriteLine(string.Format("{0} {1} {2} {0} {3} {4} cm", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(cos, false), solroRio.PDFWriter.PdfNumberFormat.Format(sin, false), solroRio.PDFWriter.PdfNumberFormat.Format(-sin, false), solroRio.PDFWriter.PdfNumberFormat.Format(originX, false), solroRio.PDFWriter.PdfNumberFormat.Format(originY, false)}));
             }
             else
             {
@@ -339,20 +339,20 @@ namespace solroRio.PDFWriter.ToolKit
                 offsetY = offsetY + originY;
             }
 
-            writer.__n8f39e744b9112d4f5df7a506("BT");
-            writer.__n8f39e744b9112d4f5df7a506(string.Format("{0} {1} Td", solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(offsetX, false), solroRio.PDFWriter.__nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(offsetY, false)));
+            writer.WriteLine("BT");
+            writer.WriteLine(string.Format("{0} {1} Td", solroRio.PDFWriter.PdfNumberFormat.Format(offsetX, false), solroRio.PDFWriter.PdfNumberFormat.Format(offsetY, false)));
 
-            if (renderer.TextRenderingMode == solroRio.PDFWriter.Graphics.TextRenderMode.FillText)
+            if (renderer.TextRenderingMode == solroRio.PDFWriter.TextRenderMode.Fill)
             {
-                solroRio.PDFWriter.Graphics.GraphicsElement.__nc99aef31b5bbb568821fbd77(0.0f, 0.0f, solroRio.PDFWriter.Graphics.TextRenderMode.FillText, ref renderer.hr, ref renderer.ht);
+                solroRio.PDFWriter.Graphics.GraphicsElement.à129(0.0f, 0.0f, solroRio.PDFWriter.TextRenderMode.Fill, ref renderer.hr, ref renderer.ht);
             }
-            else if (renderer.TextRenderingMode == solroRio.PDFWriter.Graphics.TextRenderMode.StrokeText)
+            else if (renderer.TextRenderingMode == solroRio.PDFWriter.TextRenderMode.Stroke)
             {
-                solroRio.PDFWriter.Graphics.GraphicsElement.__nc99aef31b5bbb568821fbd77(0.0f, 0.0f, solroRio.PDFWriter.Graphics.TextRenderMode.StrokeText, ref renderer.hr, ref renderer.ht);
+                solroRio.PDFWriter.Graphics.GraphicsElement.à129(0.0f, 0.0f, solroRio.PDFWriter.TextRenderMode.Stroke, ref renderer.hr, ref renderer.ht);
             }
 
-            writer.__n8f39e744b9112d4f5df7a506(string.Format("{0} Tj", font.__ne576aeb77a020ce53eac7e72(text)));
-            writer.__n8f39e744b9112d4f5df7a506("ET Q ");
+            writer.WriteLine(string.Format("{0} Tj", font.ConvertString(text)));
+            writer.WriteLine("ET Q ");
         }
     }
 }
