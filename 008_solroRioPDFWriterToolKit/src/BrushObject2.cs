@@ -23,7 +23,7 @@ namespace solroRio.PDFWriter.ToolKit {
 		/// Callers must handle null.
 		/// </summary>
 		internal static BrushObject2 ReadBrush (byte objID, ref EmfPlusParser b) {
-			EmfReader br = b.br;
+			EmfReader br = b.Reader;
 			BrushObject2 brush = null;
 			try {
 				br.ReadUInt32();
@@ -58,7 +58,7 @@ namespace solroRio.PDFWriter.ToolKit {
 						break;
 					case 3:
 						brush = new EmfPlusPathGradientBrush (objID);
-						((EmfPlusPathGradientBrush) brush).RawData = b.getRecordData();
+						((EmfPlusPathGradientBrush) brush).RawData = b.ReadRawData();
 						break;
 					case 4:
 						brush = EmfPlusLinearGradientBrush.ReadBrush3 (objID, ref b);

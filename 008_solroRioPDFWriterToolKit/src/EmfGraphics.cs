@@ -352,8 +352,8 @@ namespace solroRio.PDFWriter.ToolKit
 
                 if (emfPlus.Parse(metafile))
                 {
-                    template = emfPlus.Template;
-                    content = emfPlus.Content;
+                    template = emfPlus.currentResource;
+                    content = emfPlus.cb;
                     return true;
                 }
 

@@ -65,16 +65,16 @@ namespace solroRio.PDFWriter.ToolKit
 
                     pf = p[0];
 
-                    GraphicsElement.à17((PdfStreamWriter)(b.Content), pf.X, b.InvertY(pf.Y));
+                    GraphicsElement.à17((PdfStreamWriter)(b.cb), pf.X, b.InvertY(pf.Y));
 
                     for (int i = 1; i < count; i++)
                     {
                         pf = p[i];
 
-                        GraphicsElement.à18((PdfStreamWriter)(b.Content), pf.X, b.InvertY(pf.Y));
+                        GraphicsElement.à18((PdfStreamWriter)(b.cb), pf.X, b.InvertY(pf.Y));
                     }
 
-                    GraphicsElement.à393((PdfStreamWriter)(b.Content), b.CombineMode, true);
+                    GraphicsElement.à393((PdfStreamWriter)(b.cb), b.CombineMode, true);
                 }
             }
         }

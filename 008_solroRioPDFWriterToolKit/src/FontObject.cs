@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter.ToolKit {
 		/// Returns null when any read fails. Callers must handle null.
 		/// </summary>
 		internal static FontObject ReadFont (byte objID, ref EmfPlusParser b) {
-			EmfReader br = b.br;
+			EmfReader br = b.Reader;
 			FontObject font = new FontObject (objID);
 			try {
 				br.ReadUInt32();
@@ -49,7 +49,7 @@ namespace solroRio.PDFWriter.ToolKit {
 		/// </summary>
 		internal override void Render (ref EmfPlusParser b) {
 			if (this.Font == null) {
-				this.Font = b.currentResource.getFont (name, fontStyle, b.settings.fontMap);
+				this.Font = b.currentResource.à90 (name, fontStyle, b.Target.embedFont);
 			}
 			GraphicsElement.à92(Font, PointSize, ref b.currentResource, ref b.cb);
 			return;

@@ -21,7 +21,7 @@ namespace solroRio.PDFWriter.ToolKit {
 		/// give null.
 		/// </summary>
 		internal static ImageObject ReadImage (byte objID, ref EmfPlusParser b) {
-			EmfReader br = b.br;
+			EmfReader br = b.Reader;
 			ImageObject imgObj = null;
 			try {
 				br.ReadUInt32();

@@ -26,7 +26,7 @@ namespace solroRio.PDFWriter.ToolKit
 		/// bit is set. Skipping a read for a set bit shifts every later field.
 		/// </summary>
 		internal static PenObject2 ReadPen (byte objID, ref EmfPlusParser b) {
-			EmfReader br = b.br;
+			EmfReader br = b.Reader;
 			PenObject2 pen = new PenObject2 (objID);
 			try {
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
