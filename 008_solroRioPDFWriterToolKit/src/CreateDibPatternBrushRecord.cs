@@ -72,7 +72,7 @@ namespace solroRio.PDFWriter.ToolKit
                     return;
                 }
 
-                PDFColoredTilingPattern pattern = new PDFColoredTilingPattern(16, 16, 16, 16, TilingType.ColoredTiling);
+                PDFTilingPattern pattern = new PDFTilingPattern(16, 16, 16, 16, TilingType.ConstantSpacing);
 
 
                 PDFImage image = renderer.hr.à163(PatternBitmap.Width, PatternBitmap.Height, PatternImage.ImageData, PatternImage.AlphaValues, PatternImage.TransparentIndex, PatternImage.InlineData, ColorSpace.RGB);

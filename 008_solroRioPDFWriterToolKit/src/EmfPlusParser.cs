@@ -42,6 +42,12 @@ namespace solroRio.PDFWriter.ToolKit
 		internal float pageScale;
 		/// <summary>How a region's outlines are painted (filled for FillRegion).</summary>
 		internal GraphicsMode CombineMode;
+		/// <summary>
+		/// Every drawing is wrapped in "q ... Q", so graphics-state changes a brush makes (opacity) end with it.
+		/// </summary>
+		internal bool wrapStateSaves = true;
+		/// <summary>Hatch tiles already made, by style and colours, so one drawing shares them.</summary>
+		internal Dictionary<string, PDFTilingPattern> tilingPatterns;
 
 		private EmfPlusRecord[] objects;
 		private Stack<SavedState> savedStates;
@@ -87,6 +93,7 @@ namespace solroRio.PDFWriter.ToolKit
 			objects = new EmfPlusRecord[ObjectTableSize];
 			savedStates = new Stack<SavedState>();
 			graphicsState = new GraphicsState();
+			tilingPatterns = new Dictionary<string, PDFTilingPattern>();
 			pendingObject = null;
 			pendingFilled = 0;
 			pageUnit = UnitType.Pixel;
