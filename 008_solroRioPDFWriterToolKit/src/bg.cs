@@ -418,6 +418,14 @@ namespace solroRio.PDFWriter.ToolKit
                                 case EmfPlusRecordType.EmfResizePalette:
                                     record = new ResizePaletteRecord();
                                     break;
+                                case EmfPlusRecordType.EmfIntersectClipRect:
+                                    // EMR_INTERSECTCLIPRECT shares its number (30) with META_SAVEDC, under which the handler is declared.
+                                    record = new SaveDcRecord3();
+                                    break;
+                                case EmfPlusRecordType.EmfExtFloodFill:
+                                    // EMR_EXTFLOODFILL shares its number (53) with META_REALIZEPALETTE, under which the handler is declared.
+                                    record = new MetaSetPixelRecord();
+                                    break;
                                 case EmfPlusRecordType.EmfEof:
                                     record = new EofRecord();
                                     break;
