@@ -467,7 +467,7 @@ namespace solroRio.PDFWriter.ToolKit
                     // the text. Keep it in step with the static constructor.
                     ht.WriteLine(
                             string.Concat(
-                                        GraphicsState.ab,
+                                        Graphics.GraphicsState.ab,
                                         overlayParts[8],
                                         overlayParts[7],
                                         overlayParts[10],
