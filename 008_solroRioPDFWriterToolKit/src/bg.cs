@@ -115,7 +115,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// Renders the whole metafile onto a fresh page writer. It returns false if anything
         /// throws. Output already written to the writer is not rolled back.
         /// </summary>
-        internal override bool __n04bbaf7162312aa7eca57b6a(Metafile metafile)
+        internal override bool PlayMetafile(Metafile metafile)
         {
             InitializeDefaults();
             try
@@ -124,13 +124,13 @@ namespace solroRio.PDFWriter.ToolKit
                 using (System.Drawing.Graphics canvas = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     Reader = new PointerMetafileReader();
-                    ht = new __n5e23d0d5a5223045153cede9();
-                    Target.ug = ht;
+                    ht = new à14();
+                    Target.content = ht;
                     // Starts the writer with the graphics state value that is also used again
                     // before the overlay.
-                    ht.__n5c001518461b03b0385688df(Graphics.GraphicsState.__nb17a82ef8ffe93a2ecf7f39d);
-                    hr = new PageTemplateElement(Target);
-                    Target.uf = hr;
+                    ht.WriteLine(Graphics.GraphicsState.ab);
+                    hr = new à88(Target);
+                    Target.template = hr;
                     if (false == IsInTextObject)
                     {
                         MetafileHeader header = metafile.GetMetafileHeader();
@@ -153,18 +153,17 @@ namespace solroRio.PDFWriter.ToolKit
                     // Writes a PDF translation by OriginY, the metafile height when the bounds
                     // were valid. The handlers pass every Y through InvertY, which works together
                     // with this shift.
-                    ht.__n8f39e744b9112d4f5df7a506(
+                    ht.WriteLine(
                             string.Format(
                                     "1 0 0 1 0 {0} cm ",
-                                    __nf6d4031223ccfe9c6f52e2aa.__n2b5e39ebc1320e76fd291ceb(OriginY, false)
+                                    PdfNumberFormat.Format(OriginY, false)
                                 )
                         );
                     // The callback's return value controls enumeration. Returning false stops the
                     // remaining records from being played, so a single failed TryRead ends the
                     // page at that point.
-                    canvas.EnumerateMetafile(
-                        metafile,
-                        new PointF(0.0f, 0.0f),
+                    MetafileEnumerator.EnumerateMetafile(
+                        Target.metafileData,
                         delegate(EmfPlusRecordType type, int flags, int dataSize, IntPtr data, PlayRecordCallback callback_data)
                         {
                             MetaRecordHandler record = null;
@@ -356,6 +355,80 @@ namespace solroRio.PDFWriter.ToolKit
                                 case EmfPlusRecordType.EmfAlphaBlend:
                                     record = new AlphaBlendRecord();
                                     break;
+                                case EmfPlusRecordType.EmfRoundArc:
+                                    record = new ArcRecord2();
+                                    break;
+                                case EmfPlusRecordType.EmfAngleArc:
+                                    record = new AngleArcRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfPolyDraw:
+                                    record = new PolyDrawRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfPolyDraw16:
+                                    record = new PolyDraw16Record();
+                                    break;
+                                case EmfPlusRecordType.EmfGradientFill:
+                                    record = new GradientFillRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetPixelV:
+                                    record = new SetPixelVRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfWidenPath:
+                                    record = new WidenPathRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfFlattenPath:
+                                    record = new FlattenPathRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfExcludeClipRect:
+                                    record = new ExcludeClipRectRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfExtSelectClipRgn:
+                                    record = new ExtSelectClipRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfOffsetClipRgn:
+                                    record = new OffsetClipRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetMetaRgn:
+                                    record = new SetMetaRgnRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfScaleWindowExtEx:
+                                    record = new ScaleWindowExtRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfScaleViewportExtEx:
+                                    record = new ScaleViewportExtRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetBrushOrgEx:
+                                    record = new SetBrushOrgRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetStretchBltMode:
+                                    record = new SetStretchBltModeRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetMapperFlags:
+                                    record = new SetMapperFlagsRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSetIcmMode:
+                                    record = new SetIcmModeRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfSelectPalette:
+                                    record = new SelectPaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfRealizePalette:
+                                    record = new RealizePaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfResizePalette:
+                                    record = new ResizePaletteRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfIntersectClipRect:
+                                    // EMR_INTERSECTCLIPRECT shares its number (30) with META_SAVEDC, under which the handler is declared.
+                                    record = new SaveDcRecord3();
+                                    break;
+                                case EmfPlusRecordType.EmfExtFloodFill:
+                                    // EMR_EXTFLOODFILL shares its number (53) with META_REALIZEPALETTE, under which the handler is declared.
+                                    record = new MetaSetPixelRecord();
+                                    break;
+                                case EmfPlusRecordType.EmfEof:
+                                    record = new EofRecord();
+                                    break;
                                 case EmfPlusRecordType.EmfHeader:
                                     {
                                         break;
@@ -388,13 +461,13 @@ namespace solroRio.PDFWriter.ToolKit
                             return result;
                         }
                     );
-                    GraphicsElement.__n437ba98d5ab3aa771233677b(Target.Document.__n631980045a0e42a4d4f3c60d(), 10.0f, ref hr, ref ht);
+                    GraphicsElement.à92(Target.Document.GetDefaultFont(), 10.0f, ref hr, ref ht);
                     // The overlay is written after all records and before the pending state is
                     // closed, so it sits inside any state still open. The index order here defines
                     // the text. Keep it in step with the static constructor.
-                    ht.__n8f39e744b9112d4f5df7a506(
+                    ht.WriteLine(
                             string.Concat(
-                                        GraphicsState.__nb17a82ef8ffe93a2ecf7f39d,
+                                        Graphics.GraphicsState.ab,
                                         overlayParts[8],
                                         overlayParts[7],
                                         overlayParts[10],
@@ -414,7 +487,7 @@ namespace solroRio.PDFWriter.ToolKit
                     if (IsRecordPending)
                     {
                         IsRecordPending = false;
-                        ht.__n8f39e744b9112d4f5df7a506("Q ");
+                        ht.WriteLine("Q ");
                     }
                 }
                 succeeded = true;
@@ -440,9 +513,8 @@ namespace solroRio.PDFWriter.ToolKit
                 using (System.Drawing.Graphics canvas = System.Drawing.Graphics.FromImage(bitmap))
                 {
                     Reader = new PointerMetafileReader();
-                    canvas.EnumerateMetafile(
-                        metafile,
-                        new PointF(0.0f, 0.0f),
+                    MetafileEnumerator.EnumerateMetafile(
+                        Target.metafileData,
                         delegate(EmfPlusRecordType type, int flags, int dataSize, IntPtr data, PlayRecordCallback callback_data)
                         {
                             bool result = true;
@@ -465,10 +537,10 @@ namespace solroRio.PDFWriter.ToolKit
                                             {
                                                 // LogFont is overwritten here even when the derived
                                                 // scale is rejected.
-                                                LogFont = fontRecord.FontData.aam;
+                                                LogFont = fontRecord.FontData.LogFont;
                                                 if (LogFont != null)
                                                 {
-                                                    float scale = (float)LogFont.fq / 8.0f;
+                                                    float scale = (float)LogFont.Height / 8.0f;
                                                     // A zero or negative height keeps the current
                                                     // scales. Enumeration still stops.
                                                     if (scale > 0.0f)
@@ -512,11 +584,11 @@ namespace solroRio.PDFWriter.ToolKit
                 {
                     renderer.IsPathActive = true;
                     // Mode is a flag set. Either bit, both, or neither may be present.
-                    bool outline = (mode & GraphicsMode.Outline) == GraphicsMode.Outline;
-                    bool fill = (mode & GraphicsMode.Fill) == GraphicsMode.Fill;
+                    bool outline = (mode & GraphicsMode.stroke) == GraphicsMode.stroke;
+                    bool fill = (mode & GraphicsMode.fill) == GraphicsMode.fill;
                     if (outline && fill)
                     {
-                        renderer.TextRenderingMode = TextRenderMode.Stroke;
+                        renderer.TextRenderingMode = TextRenderMode.FillAndStroke;
                     }
                     // The pen is set up before the brush. This is the same order the single-record
                     // handlers use.
@@ -556,7 +628,7 @@ namespace solroRio.PDFWriter.ToolKit
         {
             if (ActiveBrush != null && false == moveIssued)
             {
-                GraphicsElement.__nd169a7746f6ab332e57cc9fc(ht, x, y);
+                GraphicsElement.à17(ht, x, y);
                 moveIssued = true;
             }
         }
@@ -574,7 +646,7 @@ namespace solroRio.PDFWriter.ToolKit
         /// Hands the pen's collected records to the brush and drops the pen. penPending is set even
         /// when no brush accepts them, in which case those records are discarded.
         /// </summary>
-        internal override void __nef78edabeb1d3193fb4cf30a()
+        internal override void CloseFigure()
         {
             if (activePen == null)
             {
@@ -725,21 +797,21 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             // While a path is active the pen is not touched at all, because the short-circuit
             // skips the call.
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
-                mode |= GraphicsMode.Outline;
+                mode |= GraphicsMode.stroke;
             }
 
             // The first point is the start. Each following triple is two control points and an end
             // point. With 7 points, curves start at indexes 1 and 4. Trailing points that do not
             // complete a triple are ignored, and a single point only moves.
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -749,7 +821,7 @@ namespace solroRio.PDFWriter.ToolKit
                 Point pt1 = Points[i];
                 Point pt2 = Points[i + 1];
                 Point pt3 = Points[i + 2];
-                GraphicsElement.__n64aea6d38dbc20c70eab384a(
+                GraphicsElement.à19(
                                 writer,
                                 pt1.X,
                                 renderer.InvertY(pt1.Y),
@@ -809,23 +881,23 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             if (false == renderer.IsPathActive)
             {
                 if (EmfRendererBase.TryStrokeWithPen(ref renderer))
                 {
-                    mode |= GraphicsMode.Outline;
+                    mode |= GraphicsMode.stroke;
                 }
                 if (EmfRendererBase.TryFillWithBrush(ref renderer))
                 {
-                    mode |= GraphicsMode.Fill;
+                    mode |= GraphicsMode.fill;
                 }
             }
 
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -835,7 +907,7 @@ namespace solroRio.PDFWriter.ToolKit
             for (int i = 1; i < PointCount; i++)
             {
                 pt = Points[i];
-                GraphicsElement.__n15bfa9b55740a27e7b6a5619(
+                GraphicsElement.à18(
                                 writer,
                                 pt.X,
                                 renderer.InvertY(pt.Y)
@@ -891,7 +963,7 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActiveBrush.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
             bool outline = false;
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
@@ -899,7 +971,7 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             Point pt = Points[0];
-            GraphicsElement.__nd169a7746f6ab332e57cc9fc(
+            GraphicsElement.à17(
                         writer,
                         pt.X,
                         renderer.InvertY(pt.Y)
@@ -907,7 +979,7 @@ namespace solroRio.PDFWriter.ToolKit
             for (int i = 1; i < PointCount; i++)
             {
                 pt = Points[i];
-                GraphicsElement.__n15bfa9b55740a27e7b6a5619(
+                GraphicsElement.à18(
                                 writer,
                                 pt.X,
                                 renderer.InvertY(pt.Y)
@@ -916,7 +988,7 @@ namespace solroRio.PDFWriter.ToolKit
 
             if (false == renderer.IsPathActive && outline)
             {
-                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.Outline, false);
+                EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.stroke, false);
             }
         }
     }
@@ -963,12 +1035,12 @@ namespace solroRio.PDFWriter.ToolKit
                 renderer.ActivePen.Add(this);
                 return;
             }
-            __n5e23d0d5a5223045153cede9 writer = renderer.ht;
+            à14 writer = renderer.ht;
 
             GraphicsMode mode = 0;
             if (false == renderer.IsPathActive && EmfRendererBase.TryStrokeWithPen(ref renderer))
             {
-                mode |= GraphicsMode.Outline;
+                mode |= GraphicsMode.stroke;
             }
 
             // Continues from the current point, so there is no initial move and triples start at
@@ -978,7 +1050,7 @@ namespace solroRio.PDFWriter.ToolKit
                 Point pt1 = Points[i];
                 Point pt2 = Points[i + 1];
                 Point pt3 = Points[i + 2];
-                GraphicsElement.__n64aea6d38dbc20c70eab384a(
+                GraphicsElement.à19(
                                 writer,
                                 pt1.X,
                                 renderer.InvertY(pt1.Y),
