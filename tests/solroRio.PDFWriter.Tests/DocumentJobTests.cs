@@ -1,0 +1,346 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Hosting;
+using solroRio.PDFWriter;
+using solroRio.PDFWriter.Graphics;
+using Xunit;
+
+// Issue 9's jobs 1-7 through the public API: objects, a document drawn and saved every way, its settings and fonts, re-read by
+// the library's own reader and checked with poppler-utils (pdftotext, pdftoppm, pdffonts, pdfinfo). Every page carries the
+// trial notice (PLAN.md): the text checks expect it beside the drawn text.
+public class DocumentJobTests
+{
+	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+
+	static string Tool(string name, string args)
+	{
+		var info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+		using (var p = Process.Start(info))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.StandardError.ReadToEnd();
+			p.WaitForExit();
+			Assert.True(p.ExitCode == 0, name + " failed on " + args);
+			return output;
+		}
+	}
+
+	static string Save(byte[] pdf)
+	{
+		string file = Path.Combine(Path.GetTempPath(), "pdfjob-" + Guid.NewGuid().ToString("N") + ".pdf");
+		File.WriteAllBytes(file, pdf);
+		return file;
+	}
+
+	static string Text(string file, int page)
+	{
+		return Tool("pdftotext", string.Format("-f {0} -l {0} \"{1}\" -", page, file));
+	}
+
+	// Page n rendered in grey at 18 dpi (a quarter of a point a pixel): width, height, pixels.
+	static byte[] Render(string file, int page, out int width, out int height)
+	{
+		string root = file + "-" + page;
+		Tool("pdftoppm", string.Format("-gray -r 18 -singlefile -f {0} -l {0} \"{1}\" \"{2}\"", page, file, root));
+		byte[] pgm = File.ReadAllBytes(root + ".pgm");
+		string[] head = Latin1.GetString(pgm, 0, 20).Split(new[] { ' ', '\n' }, 5);
+		width = int.Parse(head[1]);
+		height = int.Parse(head[2]);
+		return pgm.Skip(pgm.Length - width * height).ToArray();
+	}
+
+	static byte Pixel(byte[] gray, int width, float x, float y)
+	{
+		return gray[(int)(y / 4) * width + (int)(x / 4)];
+	}
+
+	static Document TwoPages(string first, string second)
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var a4 = new Page(PageSize.A4);
+		doc.Pages.Add(a4);
+		a4.Graphics.DrawString(72, 72, first, new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+		var landscape = new Page(842, 595);
+		doc.Pages.Add(landscape);
+		landscape.Graphics.DrawString(72, 72, second, new PDFFont(StandardFonts.TimesRoman, FontStyle.Bold), 12);
+		return doc;
+	}
+
+	// Dictionary, array, name, number and the three string forms, byte for byte.
+	[Fact]
+	public void ObjectsSerialiseByteForByte()
+	{
+		var box = new PdfArray();
+		box.Add(new PdfNumber(0));
+		box.Add(new PdfNumber(612));
+		var dict = new PdfDictionary();
+		dict.Add("Type", new PdfName("Page"));
+		dict.Add("Box", box);
+		dict.Add("T", new PdfString("a(b)\\c\r\n"));
+		dict.Add("H", new PdfString("0A1B", true));
+		dict.Add("U", new PdfString("\u00C4\u20AC", false, false, true));
+		PdfStreamWriter writer = new MemoryStreamWriter();
+		PdfEncryption encryption = null;
+		dict.Write(ref writer, ref encryption);
+		Assert.Equal("<<\n/Type /Page\n/Box [0 612]\n/T (a\\(b\\)\\\\c\\r\\n)\n/H <0A1B>\n/U <FEFF00C420AC>\n>>\n",
+			Latin1.GetString(((MemoryStreamWriter)writer).Content));
+	}
+
+	// Jobs 1, 5 (standard and embedded TrueType text), 7: two pages of two sizes with text, shapes, paths, a spot colour, a
+	// tiling pattern, a shading and a layer; Generate() gives a file whose xref points at each object, that the library's
+	// reader re-opens, and that poppler reads and renders.
+	[Fact]
+	public void DrawnDocumentReadsBackAndRenders()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		doc.Title = "Drawn";
+		var helvetica = new PDFFont(StandardFonts.Helvetica, FontStyle.Regular);
+		var sans = new PDFFont(new Font("Liberation Sans", 12f), true);
+		var layer = new PDFLayer("Notes");
+		doc.Layers.Add(layer);
+
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		PDFGraphics g = page.Graphics;
+		g.DrawString(72, 72, "Standard Helvetica line", helvetica, 12);
+		g.DrawString(72, 100, "Embedded Liberation line", PDFColor.Blue, sans, 12);
+		g.DrawRectangle(300, 100, 100, 100, PDFColor.Black, PDFColor.Black, GraphicsMode.fill);
+		g.DrawRectangle(300, 240, 100, 60, PDFColor.Transparent, new SpotColor("Gold", new CMYKColor(0f, 0.2f, 0.8f, 0f)), GraphicsMode.fill);
+		var pattern = new PDFTilingPattern(8, 8, 8, 8, TilingType.ConstantSpacing);
+		pattern.Graphics.DrawRectangle(0, 0, 4, 4, PDFColor.Red, PDFColor.Red, GraphicsMode.fill);
+		g.DrawRectangle(300, 320, 100, 60, PDFColor.Black, new PatternColor(pattern), GraphicsMode.fill);
+		g.DrawPolygon(new[] { new PointF(72, 300), new PointF(200, 300), new PointF(136, 380) }, PDFColor.Green, PDFColor.Transparent, GraphicsMode.stroke);
+		var curve = new PathElement(72, 420) { LineColor = PDFColor.Red, GraphicsMode = GraphicsMode.stroke };
+		curve.SubPaths.Add(new CurveToSubPath(200, 420, 136, 360));
+		g.Elements.Add(curve);
+		g.Elements.Add(new solroRio.PDFWriter.Graphics.Pen(2f, LineStyle.Solid, PDFColor.Blue, "pen"));
+		g.Elements.Add(new LinePath(72, 450, 500, 450, "line"));
+		g.Elements.Add(new EllipsePath(72, 470, 120, 60, "ellipse"));
+		g.Elements.Add(new BezierPath(220, 470, 260, 530, 320, 470, 360, 530, "bezier"));
+		g.StartLayer(layer);
+		g.DrawString(72, 600, "Layered note", helvetica, 12);
+		g.EndLayer();
+
+		var landscape = new Page(842, 595);
+		doc.Pages.Add(landscape);
+		var function = new PDFType2Function(new[] { 0f, 1f }, null, new[] { 1f, 0f, 0f }, new[] { 0f, 0f, 1f }, 1f);
+		landscape.Graphics.Elements.Add(new PDFType2Shading(new RGBColor(0f, 0f, 0f), new[] { 0f, 0f, 842f, 0f }, new[] { 0f, 1f }, function, new[] { true, true }));
+		landscape.Graphics.DrawString(72, 72, "Landscape page", helvetica, 12);
+
+		byte[] pdf = doc.Generate();
+		string raw = Latin1.GetString(pdf);
+		Assert.StartsWith("%PDF-", raw);
+
+		// Classic xref: every in-use entry's offset starts that object's "n 0 obj" line; the trailer's /Size covers them.
+		int xref = int.Parse(Regex.Match(raw, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
+		Assert.Equal("xref", raw.Substring(xref, 4));
+		string table = raw.Substring(xref, raw.IndexOf("trailer", xref) - xref);
+		int number = 0, used = 0;
+		foreach (string line in table.Split('\n').Skip(1).Select(l => l.Trim()).Where(l => l.Length > 0))
+		{
+			string[] parts = line.Split(' ');
+			if (parts.Length == 2) { number = int.Parse(parts[0]); continue; }
+			if (parts[2] == "n")
+			{
+				Assert.StartsWith(number + " 0 obj", raw.Substring(int.Parse(parts[0]), 20));
+				used++;
+			}
+			number++;
+		}
+		Assert.True(used > 10);
+		Assert.Equal(number, int.Parse(Regex.Match(raw.Substring(xref), @"/Size (\d+)").Groups[1].Value));
+		Assert.Contains("/Root", raw.Substring(xref));
+
+		// Resources of jobs 5 and 7 in the file.
+		Assert.Contains("/BaseFont /Helvetica", raw);
+		Assert.Contains("/FontFile2", raw);
+		Assert.Contains("/Separation /Gold", raw);
+		Assert.Contains("/PatternType 1", raw);
+		Assert.Contains("/ShadingType 2", raw);
+		Assert.Contains(" sh", raw);
+		Assert.Contains("/OCProperties", raw);
+		Assert.Contains("BDC", raw);
+
+		// The library's own reader.
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(pdf)));
+		Assert.Equal(2, editor.PageCount);
+		Assert.Equal(595f, editor.GetPage(1).Width, 0);
+		Assert.Equal(842f, editor.GetPage(2).Width, 0);
+		Assert.Equal("Drawn", editor.Title);
+
+		string file = Save(pdf);
+		string text1 = Text(file, 1);
+		foreach (string s in new[] { "Standard Helvetica line", "Embedded Liberation line", "Layered note" })
+		{
+			Assert.Contains(s, text1);
+			text1 = text1.Replace(s, "");
+		}
+		string text2 = Text(file, 2);
+		Assert.Contains("Landscape page", text2);
+		// The trial notice is on every page beside the drawn text.
+		Assert.Matches("[A-Za-z]", text1);
+		Assert.Matches("[A-Za-z]", text2.Replace("Landscape page", ""));
+
+		string fonts = Tool("pdffonts", "\"" + file + "\"");
+		Assert.Contains("Helvetica", fonts);
+		Assert.Matches(@"[A-Z]{6}\+LiberationSans\s+CID TrueType.*yes\s+yes", fonts);
+
+		int w, h;
+		byte[] gray = Render(file, 1, out w, out h);
+		Assert.True(h > w);
+		Assert.True(Pixel(gray, w, 350, 150) < 64);   // the black rectangle
+		Assert.True(Pixel(gray, w, 350, 270) < 250);  // the spot colour
+		Assert.True(Pixel(gray, w, 500, 150) > 200);  // paper beside it
+		gray = Render(file, 2, out w, out h);
+		Assert.True(w > h);
+		Assert.True(Pixel(gray, w, 800, 550) < 200);  // the shading fills the page
+	}
+
+	// Job 2: the same document through Generate(file), Generate(Stream), Generate(HttpResponse, name, inline); job 3: the
+	// single-pass writer. Each output re-reads with both pages and their text.
+	[Fact]
+	public void SavesEveryWayAndSinglePass()
+	{
+		string file = Path.Combine(Path.GetTempPath(), "pdfjob-" + Guid.NewGuid().ToString("N") + ".pdf");
+		TwoPages("Saved to file", "Second page").Generate(file);
+		var stream = new MemoryStream();
+		TwoPages("Saved to stream", "Second page").Generate(stream);
+
+		var request = new CapturingRequest();
+		var context = new HttpContext(request);
+		context.ApplicationInstance = new HttpApplication();
+		HttpContext.Current = context;
+		TwoPages("Sent as response", "Second page").Generate(context.Response, "report", true);
+		Assert.Equal("application/pdf", context.Response.ContentType);
+		context.Response.Flush();
+		HttpContext.Current = null;
+
+		var single = new MemoryStream();
+		var doc = new Document();
+		doc.SetSinglePassWriter(single);
+		var first = new Page(PageSize.Letter);
+		doc.Pages.Add(first);
+		first.Graphics.DrawString(72, 72, "Written in one pass", new PDFFont(StandardFonts.Courier, FontStyle.Regular), 12);
+		var second = new Page(PageSize.A5);
+		doc.Pages.Add(second);
+		second.Graphics.DrawString(72, 72, "Second page", new PDFFont(StandardFonts.Courier, FontStyle.Regular), 12);
+		doc.Close();
+
+		var outputs = new[]
+		{
+			Tuple.Create(File.ReadAllBytes(file), "Saved to file"),
+			Tuple.Create(stream.ToArray(), "Saved to stream"),
+			Tuple.Create(request.Body.ToArray(), "Sent as response"),
+			Tuple.Create(single.ToArray(), "Written in one pass"),
+		};
+		foreach (var output in outputs)
+		{
+			var editor = new PDFEditor();
+			Assert.True(editor.ReadPdf(new MemoryStream(output.Item1)), output.Item2);
+			Assert.Equal(2, editor.PageCount);
+			string saved = Save(output.Item1);
+			Assert.Contains(output.Item2, Text(saved, 1));
+			Assert.Contains("Second page", Text(saved, 2));
+		}
+		Assert.Contains("inline", request.Headers);
+	}
+
+	// Job 4: document settings appear in the file and in pdfinfo; Compress switches the content streams to Flate.
+	[Fact]
+	public void DocumentSettingsAppearInFile()
+	{
+		var doc = TwoPages("Settings", "Second page");
+		doc.Title = "The title";
+		doc.Author = "An author";
+		doc.Subject = "A subject";
+		doc.Keywords = "one two";
+		doc.Creator = "A creator";
+		doc.CreationDate = new DateTime(2020, 5, 17, 10, 30, 0);
+		doc.AddCustomProperty("Department", "Testing");
+		doc.PageMode = PageMode.UseOutlines;
+		doc.HideToolbar = true;
+		doc.FitWindow = true;
+		doc.Version = PDFVersion.PDF15;
+		doc.OpenActionJavaScript = "app.alert('opened');";
+		byte[] pdf = doc.Generate();
+		string raw = Latin1.GetString(pdf);
+		Assert.StartsWith("%PDF-1.5", raw);
+		Assert.Contains("/PageMode /UseOutlines", raw);
+		Assert.Matches(@"/HideToolbar\s+true", raw);
+		Assert.Matches(@"/FitWindow\s+true", raw);
+		Assert.Contains("/JavaScript", raw);
+		Assert.Contains("app.alert", raw);
+		Assert.Contains("/CreationDate (D:20200517103000", raw);
+		Assert.Contains("/Department (Testing)", raw);
+		Assert.DoesNotContain("/FlateDecode", raw);
+
+		string info = Tool("pdfinfo", "\"" + Save(pdf) + "\"");
+		foreach (string line in new[] { "The title", "An author", "A subject", "one two", "A creator", "1.5" })
+			Assert.Contains(line, info);
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(pdf)));
+		Assert.Equal("An author", editor.Author);
+
+		var compressed = TwoPages("Settings", "Second page");
+		compressed.Compress = true;
+		byte[] small = compressed.Generate();
+		Assert.Contains("/FlateDecode", Latin1.GetString(small));
+		Assert.Contains("Settings", Text(Save(small), 1));
+	}
+
+	// Job 5: standard widths and metrics, a TrueType font measured and embedded, a CJK font written as its CID font.
+	[Fact]
+	public void FontsMeasureAndEmbed()
+	{
+		var helvetica = new PDFFont(StandardFonts.Helvetica, FontStyle.Regular);
+		Assert.Equal(22.78f, helvetica.GetTextWidth("Hello", 10), 2);   // H 722, e 556, l 222, l 222, o 556
+		Assert.Equal(18f, new PDFFont(StandardFonts.Courier, FontStyle.Regular).GetTextWidth("abc", 10), 2);
+		Assert.True(new PDFFont(StandardFonts.Helvetica, FontStyle.Bold).GetTextWidth("Hello", 10) > 22.78f);
+		Assert.True(helvetica.GetAscent(10) > 6f && helvetica.GetAscent(10) < 8f);
+		Assert.True(helvetica.GetDescent(10) > 1.5f && helvetica.GetDescent(10) < 2.5f);
+
+		var sans = new PDFFont(new Font("Liberation Sans", 12f), true);
+		Assert.Equal(helvetica.GetTextWidth("Hello", 10), sans.GetTextWidth("Hello", 10), 1);   // metric-compatible faces
+		var cjk = new PDFFont(StandardFonts.STSongLight, FontStyle.Regular);
+		Assert.True(cjk.GetTextWidth("\u4E2D\u6587", 10) > 0f);
+
+		var doc = new Document();
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Subset text", sans, 12);
+		page.Graphics.DrawString(72, 100, "\u4E2D\u6587", cjk, 12);
+		string file = Save(doc.Generate());
+		string fonts = Tool("pdffonts", "\"" + file + "\"");
+		Assert.Matches(@"[A-Z]{6}\+LiberationSans\s+CID TrueType.*yes\s+yes", fonts);
+		Assert.Contains("STSong-Light", fonts);
+		Assert.Contains("Subset text", Text(file, 1));
+	}
+
+	// Receives what the response sends.
+	class CapturingRequest : SimpleWorkerRequest
+	{
+		public readonly MemoryStream Body = new MemoryStream();
+		public string Headers = "";
+
+		public CapturingRequest() : base("/", Path.GetTempPath(), "report.aspx", "", TextWriter.Null) { }
+
+		public override void SendResponseFromMemory(byte[] data, int length)
+		{
+			Body.Write(data, 0, length);
+		}
+
+		public override void SendUnknownResponseHeader(string name, string value)
+		{
+			Headers += name + ": " + value + "\n";
+		}
+	}
+}
