@@ -176,6 +176,19 @@ public class DocumentJobTests
 		Assert.Equal(595f, editor.GetPage(1).Width, 0);
 		Assert.Equal(842f, editor.GetPage(2).Width, 0);
 		Assert.Equal("Drawn", editor.Title);
+		// Its fonts as the reader loads them: Helvetica a standard Type1; the TrueType a Type0 whose CID font has /W widths
+		// and a descriptor with the embedded /FontFile2.
+		solroRio.PDFWriter.Element.PdfObject loaded;
+		PdfDictionary resources = Helper.ResolveDictionary(editor.GetPage(1).dictionary["Resources"], editor, out loaded);
+		PdfDictionary fontList = Helper.ResolveDictionary(resources["Font"], editor, out loaded);
+		var fontDicts = fontList.Items.Values.Select(f => Helper.ResolveDictionary(f, editor, out loaded)).ToList();
+		Func<PdfDictionary, string, string> name = (d, key) => d[key] == null ? "" : d[key].RawData.TrimStart('/');
+		Assert.Contains(fontDicts, d => name(d, "BaseFont") == "Helvetica" && name(d, "Subtype") == "Type1");
+		PdfDictionary type0 = fontDicts.First(d => name(d, "BaseFont").EndsWith("+LiberationSans"));
+		Assert.Equal("Type0", name(type0, "Subtype"));
+		PdfDictionary cidFont = Helper.ResolveDictionary(Helper.ResolveArray(type0["DescendantFonts"], editor, out loaded).Items[0], editor, out loaded);
+		Assert.NotNull(cidFont["W"]);
+		Assert.NotNull(Helper.ResolveDictionary(cidFont["FontDescriptor"], editor, out loaded)["FontFile2"]);
 
 		string file = Save(pdf);
 		string text1 = Text(file, 1);
