@@ -10,7 +10,7 @@ namespace solroRio.PDFWriter
 			this.IsAction = true;
 		}
 
-		public override void WriteStart(ref PdfWriter PDFStream)
+		public override void Write(ref PdfStreamWriter PDFStream)
 		{
 			// Record the offset before writing, so the cross-reference entry points at the
 			// object's first byte.
@@ -20,7 +20,7 @@ namespace solroRio.PDFWriter
 			PDFStream.Write("/Type /Action ");
 		}
 
-		public override void MarkComplete(ref PdfWriter PDFStream)
+		public override void Close(ref PdfStreamWriter PDFStream)
 		{
 			// A closed object stays unchanged.
 			if (this.IsClosed)

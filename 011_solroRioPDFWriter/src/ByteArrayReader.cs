@@ -70,13 +70,13 @@ namespace solroRio.PDFWriter
 		/// An out-of-range request writes nothing, silently. With a length of 10, offset 8 and
 		/// length 3 are skipped.
 		/// </summary>
-		internal override void CopyRangeTo(à588 writer, int offset, int length)
+		internal override void CopyRangeTo(PdfStreamWriter writer, int offset, int length)
 		{
 			if (offset < 0 || offset > this.GetLength() - 1 || offset + length > this.GetLength())
 			{
 				return;
 			}
-			writer.à584(this.buffer, offset, length);
+			writer.WriteBytes(this.buffer, offset, length);
 		}
 
 		internal ByteArrayReader(byte[] data)

@@ -807,7 +807,7 @@ namespace solroRio.PDFWriter
             PdfData data, valued;
             PdfInlineImage inlineImage = new PdfInlineImage();
             PdfDictionary dic = inlineImage.dictionary;
-            à655 eiValue = inlineImage.a;
+            MemoryStreamWriter eiValue = inlineImage.a;
             bool hasID = false;
             // Keys and values are read until the ID operator; a key whose value cannot be read
             // ends the dictionary.
@@ -870,11 +870,11 @@ namespace solroRio.PDFWriter
                 for (; !(c1 == 0x45 && c2 == 0x49 && this.parser.PeekIsEndOfLine())
                     && stream.Position + 1 <= this.stream.GetLength(); c1 = c2, c2 = this.stream.ReadByteValue())
                 {
-                    eiValue._à1399(c1);
+                    eiValue.WriteRawByte(c1);
                 }
 
                 // An inline image with no data bytes is not recorded.
-                if (eiValue.à23 > 0)
+                if (eiValue.Length > 0)
                 {
                     // Register this image at the given position.
                     var vertexes = new PointF[] { new PointF(0f, 0f)
@@ -2248,7 +2248,7 @@ namespace solroRio.PDFWriter
             {
                 if (pdfFont.ToUnicodeMap != null)
                 {
-                    byte[] bytes = PdfString.a(pdfString);
+                    byte[] bytes = PdfString.GetBytes(pdfString);
                     StringBuilder textBuilder = new StringBuilder();
 
                     // A code is first read as one byte and, if that fails and a byte remains, as
@@ -2298,7 +2298,7 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                    text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
                     foreach (var currentChar in text.ToCharArray())
                     {
                         // Get width of the character from table.
@@ -2316,7 +2316,7 @@ namespace solroRio.PDFWriter
             else
             {
                 // Without a font, text is still read, but its width stays zero.
-                text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
+                text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
             }
         }
 

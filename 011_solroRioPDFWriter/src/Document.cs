@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter
             DocumentBase.WritePdfResponse(response, Content, filename, IsInline, headers);
         }
                         
-        void Output(IOutputStream stream)
+        void Output(PdfStreamWriter stream)
         {
 			// The invariant culture keeps numbers in the PDF syntax written with a dot as the
 			// decimal separator, whatever the server locale is. The finally block restores the

@@ -35,7 +35,7 @@ namespace solroRio.PDFWriter
         internal XRefTable xrefTable;
         internal int previousXRefOffset;
         internal bool singlePassMode;
-        internal PdfOutputWriter writer;
+        internal PdfStreamWriter writer;
         internal XRefReader StringHelper;
         private PdfAValidator pdfAValidator;
         private ComformanceLevel conformanceLevel;
@@ -670,7 +670,7 @@ namespace solroRio.PDFWriter
         /// The startxref value written at the end is the output position taken here, before
         /// anything of the table is written.
         /// </summary>
-        internal void WriteXRefTable(PdfOutputWriter output, int excludedObject, int xrefStreamOffset, List<int> updatedObjects, bool incremental)
+        internal void WriteXRefTable(PdfStreamWriter output, int excludedObject, int xrefStreamOffset, List<int> updatedObjects, bool incremental)
         {
             XrefEntry entry;
             long startXref = output.Position;
@@ -778,7 +778,7 @@ namespace solroRio.PDFWriter
                 {
                     // Prev points to the previous xref section so that readers can follow the
                     // chain of incremental updates.
-                    output.WriteLine(string.Format("/Prev {0} ", NumberFormatter.Format(this.previousXRefOffset)));
+                    output.WriteLine(string.Format("/Prev {0} ", PdfNumberFormat.Format(this.previousXRefOffset)));
                 }
                 output.WriteLine(DocumentBase.encodedStrings[55]);
             }
@@ -803,7 +803,7 @@ namespace solroRio.PDFWriter
             output.WriteLine(DocumentBase.encodedStrings[84]);
             // The offset is written through the float formatter, so offsets too large to be held
             // exactly as a float may lose precision.
-            output.WriteLine(NumberFormatter.Format((float)(startXref), false));
+            output.WriteLine(PdfNumberFormat.Format((float)(startXref), false));
             output.WriteLine(DocumentBase.encodedStrings[80]);
         }
         /// <summary>

@@ -419,7 +419,7 @@ namespace solroRio.PDFWriter
 			// objects list.
 			if (this.document.IsSinglePassMode)
 			{
-				image.à130(ref this.document.writer);
+				image.Write(ref this.document.writer);
 				return;
 			}
 			this.objects.Add(image);
@@ -443,7 +443,7 @@ namespace solroRio.PDFWriter
 			this.xObjects.Add(obj);
 			if (this.document.IsSinglePassMode)
 			{
-				obj.à130(ref this.document.writer);
+				obj.Write(ref this.document.writer);
 			}
 			else
 			{

@@ -241,7 +241,7 @@ namespace solroRio.PDFWriter
                        {
                            if (xmlAnnotKey.AnnotKey == "CreationDate" || xmlAnnotKey.AnnotKey == "M")
                            {
-                               xtw.WriteAttributeString(xmlAnnotKey.ColumnName, DateUtil.acb(pDate.RawData).ToString(m_dtFormat));
+                               xtw.WriteAttributeString(xmlAnnotKey.ColumnName, PdfNumberFormat.ParseDate(pDate.RawData).ToString(m_dtFormat));
                            }
                            else
                            {

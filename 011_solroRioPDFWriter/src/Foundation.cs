@@ -90,20 +90,20 @@ namespace solroRio.PDFWriter
 		/// Writes only the body after the base header; base.Write must come first because it
 		/// records the offset and opens the dictionary.
 		/// </summary>
-		public override void Write(ref à588 writer)
+		public override void Write(ref PdfStreamWriter writer)
 		{
 			base.Write (ref writer);
 			// A hide action hides by default, so /H false is emitted only to show the target.
 			if (!this.visible)
 			{
-				writer.à57(string.Format("/S/Hide/T {0} 0 R", this.target.ObjectNumber));
+				writer.WriteLine(string.Format("/S/Hide/T {0} 0 R", this.target.ObjectNumber));
 			}
 			else
 			{
-				writer.à57(string.Format("/S/Hide/H false/T {0} 0 R", this.target.ObjectNumber));
+				writer.WriteLine(string.Format("/S/Hide/H false/T {0} 0 R", this.target.ObjectNumber));
 			}
-			writer.à57(">>");
-			writer.à57("endobj");
+			writer.WriteLine(">>");
+			writer.WriteLine("endobj");
 		}
         
 		private solroRio.PDFWriter.Element.PdfObject target;
@@ -137,20 +137,20 @@ namespace solroRio.PDFWriter
 			base.Register (doc);
 		}
 
-		public override void Write(ref à588 writer)
+		public override void Write(ref PdfStreamWriter writer)
 		{
 			// The byte offset is recorded before the header line is written, so it points at the
 			// object's start.
-			this.document.à589(ObjectNumber, (int) writer.à23);
-			writer.à57(string.Format("{0} 0 obj", ObjectNumber));
-			writer.à57("<<");
-			writer.à57("/Type /Action ");
+			this.document.à589(ObjectNumber, (int) writer.Length);
+			writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			writer.WriteLine("<<");
+			writer.WriteLine("/Type /Action ");
 		}
 
 		/// <summary>
 		/// Closing only sets the flag; a second call does nothing.
 		/// </summary>
-		public override void Close(ref à588 writer)
+		public override void Close(ref PdfStreamWriter writer)
 		{
 			if (IsClosed)
 			{

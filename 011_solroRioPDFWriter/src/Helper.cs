@@ -438,7 +438,7 @@ namespace solroRio.PDFWriter
             {
                 return string.Empty;
             }
-            return string.Format("{0} {1} {2} {3} {4} {5}", new object[] { à7.à8(matrix[0], true), à7.à8(matrix[1], true), à7.à8(matrix[2], true), à7.à8(matrix[3], true), à7.à8(matrix[4], true), à7.à8(matrix[5], true) });
+            return string.Format("{0} {1} {2} {3} {4} {5}", new object[] { PdfNumberFormat.Format(matrix[0], true), PdfNumberFormat.Format(matrix[1], true), PdfNumberFormat.Format(matrix[2], true), PdfNumberFormat.Format(matrix[3], true), PdfNumberFormat.Format(matrix[4], true), PdfNumberFormat.Format(matrix[5], true) });
         }
 
         /// <summary>
@@ -716,9 +716,9 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal static à655 CompressBytes(byte[] data, int count)
+        internal static MemoryStreamWriter CompressBytes(byte[] data, int count)
         {
-            à655 output = new à655(4192L);
+            MemoryStreamWriter output = new MemoryStreamWriter(4192L);
             ZDeflaterOutputStream outputStream = new ZDeflaterOutputStream(output, DocumentBase.CompressionLevel);
             outputStream.Write(data, 0, count);
             outputStream.Finish();
@@ -729,10 +729,10 @@ namespace solroRio.PDFWriter
         /// Runs every object's body through ApplyFilters and writes the results into one deflate
         /// stream, one after another. Null or empty bodies are skipped.
         /// </summary>
-        internal static à655 CompressObjects(ref List<solroRio.PDFWriter.Element.PdfObject> objects)
+        internal static MemoryStreamWriter CompressObjects(ref List<solroRio.PDFWriter.Element.PdfObject> objects)
         {
             byte[] buffer;
-            à655 output = new à655(4192L);
+            MemoryStreamWriter output = new MemoryStreamWriter(4192L);
             ZDeflaterOutputStream outputStream = new ZDeflaterOutputStream(output, DocumentBase.CompressionLevel);
             foreach (solroRio.PDFWriter.Element.PdfObject obj in objects)
             {

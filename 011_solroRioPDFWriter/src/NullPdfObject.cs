@@ -9,7 +9,7 @@ namespace solroRio.PDFWriter
         #endregion
 
         #region Public Methods
-        public override void PreSave(ref PdfOutput pdf) { }
+        public override void Write(ref PdfStreamWriter pdf) { }
         #endregion
 
         #region Public Properties
@@ -27,7 +27,7 @@ namespace solroRio.PDFWriter
         #endregion
 
         #region Internal Methods
-        public override void Save(ref PdfOutput pdf)
+        public override void Close(ref PdfStreamWriter pdf)
         {
             if (this.IsClosed)
                 return;

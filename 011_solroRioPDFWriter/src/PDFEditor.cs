@@ -535,7 +535,7 @@ namespace solroRio.PDFWriter
                     }
                     else
                     {
-                        return (à7.f(this.info.GetString(PdfKey.CreationDate, false)));
+                        return (PdfNumberFormat.f(this.info.GetString(PdfKey.CreationDate, false)));
                     }
                 }
                 return now;
@@ -551,7 +551,7 @@ namespace solroRio.PDFWriter
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.CreationDate, à7.a(value), false);
+                        this.info.SetString(PdfKey.CreationDate, PdfNumberFormat.a(value), false);
                     }
                 }
             }
@@ -573,7 +573,7 @@ namespace solroRio.PDFWriter
                     }
                     else
                     {
-                        return (à7.f(this.info.GetString(PdfKey.ModDate, false)));
+                        return (PdfNumberFormat.f(this.info.GetString(PdfKey.ModDate, false)));
                     }
                 }
                 return now;
@@ -589,7 +589,7 @@ namespace solroRio.PDFWriter
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.ModDate, à7.a(value), false);
+                        this.info.SetString(PdfKey.ModDate, PdfNumberFormat.a(value), false);
                     }
                 }
             }
@@ -1003,7 +1003,7 @@ namespace solroRio.PDFWriter
                 {
                     base.documentId = idBytes;
                 }
-                PdfString.a(base.trailer.GetDictionaryItem("ID"));
+                PdfString.KeepUnencrypted(base.trailer.GetDictionaryItem("ID"));
                 
                 base.encryption = this.LoadEncryption(password);
                 if (this.readErrors.EncryptorError)
@@ -1147,8 +1147,8 @@ namespace solroRio.PDFWriter
                 this.SecurityManager = new SecurityManager();
             }
             PdfEncryption item = new PdfEncryption(pdfObject);
-            PdfString.a(item.GetDictionaryItem("O"));
-            PdfString.a(item.GetDictionaryItem("U"));
+            PdfString.KeepUnencrypted(item.GetDictionaryItem("O"));
+            PdfString.KeepUnencrypted(item.GetDictionaryItem("U"));
             base.xrefTable.wh(encryptRef.ObjectNumber()).Target = item;
             item.ApplySecurity(password, base.documentId);
             return item;
@@ -1506,10 +1506,10 @@ namespace solroRio.PDFWriter
         ///<param name="incrementalUpdate">update incrementally</param>
         public byte[] SavePDF(bool incrementalUpdate)
         {
-            à655 memoryOutput = new à655();
+            MemoryStreamWriter memoryOutput = new MemoryStreamWriter();
             this.Save(memoryOutput, incrementalUpdate);
-            memoryOutput.c();
-            return memoryOutput.à24;
+            memoryOutput.Flush();
+            return memoryOutput.Buffer;
         }
 
         ///<summary>
@@ -1561,7 +1561,7 @@ namespace solroRio.PDFWriter
         ///<param name="incrementalUpdate">update incrementally</param>
         public void SavePDF(Stream output, bool incrementalUpdate)
         {
-            à588 outputStream = new StreamOutputStream(output);
+            PdfStreamWriter outputStream = new StreamOutputStream(output);
             this.Save(outputStream, incrementalUpdate);
         }
 
@@ -1620,7 +1620,7 @@ namespace solroRio.PDFWriter
             DocumentBase.WritePdfResponse(response, buffer, filename, IsInline, headers);
         }
 
-        private void Save(à588 output, bool incrementalUpdate)
+        private void Save(PdfStreamWriter output, bool incrementalUpdate)
         {
             CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
             try
@@ -1665,9 +1665,9 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    output.à57("%PDF-" + base.GetVersionString());
-                    output.à57("%\u00e2\u00e3\u00cf\u00d3");
-                    output.à57('%' + solroRio.PDFWriter.w.c(
+                    output.WriteLine("%PDF-" + base.GetVersionString());
+                    output.WriteLine("%\u00e2\u00e3\u00cf\u00d3");
+                    output.WriteLine('%' + solroRio.PDFWriter.w.c(
                         headerParts[0] + headerParts[5] + headerParts[1] + headerParts[2] + headerParts[4] + headerParts[6] + headerParts[3]));
                 }
                 
@@ -1691,7 +1691,7 @@ namespace solroRio.PDFWriter
                     base.encryption.encryptionEnabled = true;
                     base.encryption.SetString(this.SecurityManager.k, this.SecurityManager.j, flag3);
 
-                    base.encryption.à606(ref output);
+                    base.encryption.Close(ref output);
 
                     base.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(base.encryption.à590, ((solroRio.PDFWriter.Element.PdfObject)base.encryption).generation));
                 }
@@ -1712,12 +1712,12 @@ namespace solroRio.PDFWriter
                 if (base.digitalSignature != null)
                 {
                     base.digitalSignature.à811(this);
-                    base.digitalSignature.à130(ref output);
+                    base.digitalSignature.Write(ref output);
                 }
 
                 if ((this.info != null) && this.info.IsNew)
                 {
-                    this.info.à606(ref output);
+                    this.info.Close(ref output);
 
                     base.trailer.SetDictionaryItem("Info", new PdfObjectReference(this.info));
                 }
@@ -1730,12 +1730,12 @@ namespace solroRio.PDFWriter
                     context = pageList.a(i);
                     if (context.CurrentPage != null)
                     {
-                        context.CurrentPage.à606(ref output);
+                        context.CurrentPage.Close(ref output);
                         if (tmpPages != context.PageTree)
                         {
                             if (tmpPages != null)
                             {
-                                tmpPages.à606(ref output);
+                                tmpPages.Close(ref output);
                             }
                             tmpPages = context.PageTree;
                         }
@@ -1743,9 +1743,9 @@ namespace solroRio.PDFWriter
                 }
                 if (tmpPages != null)
                 {
-                    tmpPages.à606(ref output);
+                    tmpPages.Close(ref output);
                 }
-                base.pages.à606(ref output);
+                base.pages.Close(ref output);
 
                 if (this.Form != null)
                 {
@@ -1787,7 +1787,7 @@ namespace solroRio.PDFWriter
                         {
                             this.WriteField(Fields[i], ref output);
                         }
-                        base.form.à606(ref output);
+                        base.form.Close(ref output);
                         if (base.form.IsNew || (base.catalog.GetDictionaryItem(PdfKey.AcroForm) == null))
                         {
                             base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.à590, base.form.generation));
@@ -1798,18 +1798,18 @@ namespace solroRio.PDFWriter
 
                 if (base.contentElement != null)
                 {
-                    base.contentElement.à606(ref output);
+                    base.contentElement.Close(ref output);
                     if (base.contentElement.IsNew || (base.catalog.GetDictionaryItem(PdfKey.Outlines) == null))
                     {
                         base.catalog.SetDictionaryItem(PdfKey.Outlines, new PdfObjectReference(base.contentElement.à590, base.contentElement.generation));
                     }
                 }
 
-                base.catalog.à606(ref output);
+                base.catalog.Close(ref output);
                 à593 resourceObjects = base.objectStore.GetObjects();
                 for (int i = 0; i < resourceObjects.à23; i++ )
                 {
-                    resourceObjects[i].à606(ref output);
+                    resourceObjects[i].Close(ref output);
                 }
                 count = base.xrefTable.Count;
                 for (int num4 = 1; num4 < count; num4++)
@@ -1828,7 +1828,7 @@ namespace solroRio.PDFWriter
                         {
                             if (!po.à834)
                             {
-                                po.à606(ref output);
+                                po.Close(ref output);
                             }
                             this.WriteObject(po, num4, entry, output, flag3);
                             if (list != null)
@@ -1910,7 +1910,7 @@ namespace solroRio.PDFWriter
                 }
                 if (base.digitalSignature != null)
                 {
-                    base.digitalSignature.à606(ref output);
+                    base.digitalSignature.Close(ref output);
                 }
             }
             catch
@@ -1939,13 +1939,13 @@ namespace solroRio.PDFWriter
             }
         }
 
-        private void WriteField(PdfField field, ref à588 output)
+        private void WriteField(PdfField field, ref PdfStreamWriter output)
         {
             if (field == null)
             {
                 return;
             }
-            field.à606(ref output);
+            field.Close(ref output);
             solroRio.PDFWriter.Form.PdfFields fields = field.al;
             if (fields == null)
             {
@@ -1972,7 +1972,7 @@ namespace solroRio.PDFWriter
         ///<param name="objectNumbers">numbers of the objects to be listed</param>
         ///<param name="incrementalUpdate">incrementally update</param>
         ///<returns>number of the cross-reference stream object</returns>
-        internal int WriteXrefStream(à588 output, List<int> objectNumbers, bool incrementalUpdate)
+        internal int WriteXrefStream(PdfStreamWriter output, List<int> objectNumbers, bool incrementalUpdate)
         {
             XRefTable table;
             StringBuilder sb=null;
@@ -2013,7 +2013,7 @@ namespace solroRio.PDFWriter
             {
                 table = base.xrefTable;
             }
-            startOffset = (int)output.à23;
+            startOffset = (int)output.Length;
             xrefObjectNumber = this.AllocateObjectNumberAt(startOffset);
             offsetWidth = 4;
             mask = 0xff000000;
@@ -2053,53 +2053,53 @@ namespace solroRio.PDFWriter
                     field2 = item.GetStreamIndex();
                     field3 = item.GetObjectNumber();
                 }
-                ((à588)stream).WriteRawByte((byte)entryType);
+                ((PdfStreamWriter)stream).WriteRawByte((byte)entryType);
                 int m = offsetWidth;
                 while ((m = (m - 1)) >= 0)
                 {
-                    ((à588)stream).WriteRawByte((byte)((field2 >> (8 * m)) & 255));
+                    ((PdfStreamWriter)stream).WriteRawByte((byte)((field2 >> (8 * m)) & 255));
                 }
-                ((à588)stream).WriteRawByte((byte)((field3 >> 8) & 255));
-                ((à588)stream).WriteRawByte((byte)(field3 & 255));
+                ((PdfStreamWriter)stream).WriteRawByte((byte)((field3 >> 8) & 255));
+                ((PdfStreamWriter)stream).WriteRawByte((byte)(field3 & 255));
                 index++;
             }
             stream.à162();
             base.trailer.SetDictionaryItem("Size", new PdfNumber(base.xrefTable.Count));
-            output.à57(string.Format("{0} 0 obj", xrefObjectNumber));
-            output.à57("<<");
-            output.à57("/Type /XRef ");
-            output.à57(string.Format("/W [1 {0} 2]", offsetWidth));
+            output.WriteLine(string.Format("{0} 0 obj", xrefObjectNumber));
+            output.WriteLine("<<");
+            output.WriteLine("/Type /XRef ");
+            output.WriteLine(string.Format("/W [1 {0} 2]", offsetWidth));
             if (incrementalUpdate)
             {
-                output.à57(string.Format("/Prev {0} ", à7.à8(base.previousXRefOffset)));
-                output.à57(string.Format("/Index [{0}]", sb.ToString()));
+                output.WriteLine(string.Format("/Prev {0} ", PdfNumberFormat.Format(base.previousXRefOffset)));
+                output.WriteLine(string.Format("/Index [{0}]", sb.ToString()));
             }
             else
             {
-                output.à57(string.Format("/Index [0 {0}]", base.xrefTable.Count));
+                output.WriteLine(string.Format("/Index [0 {0}]", base.xrefTable.Count));
             }
             if (stream.Compressed)
             {
-                output.à130(string.Format("/Length {0} /Filter /FlateDecode ", stream.à23));
+                output.Write(string.Format("/Length {0} /Filter /FlateDecode ", stream.Length));
             }
             else
             {
-                output.à130(string.Format("/Length {0} ", stream.à23));
+                output.Write(string.Format("/Length {0} ", stream.Length));
             }
             PdfDictionary po = base.trailer.dictionary;
             po.OmitDelimiters =true;
-            po.à637(ref output, ref this.encryption);
+            po.Write(ref output, ref this.encryption);
 
             po.OmitDelimiters = false;
-            output.à57(">>");
+            output.WriteLine(">>");
             streamEncryption = null;
             stream.b(output, xrefObjectNumber, streamEncryption);
-            output.à57("endobj");
+            output.WriteLine("endobj");
             if (base.xrefType == XRefType.Stream)
             {
-                output.à57("startxref");
-                output.à57(à7.à8(startOffset));
-                output.à57("%%EOF");
+                output.WriteLine("startxref");
+                output.WriteLine(PdfNumberFormat.Format(startOffset));
+                output.WriteLine("%%EOF");
             }
             return xrefObjectNumber;
         }
@@ -2112,7 +2112,7 @@ namespace solroRio.PDFWriter
         ///<param name="entry">cross-reference entry of the object</param>
         ///<param name="output">output stream</param>
         ///<param name="encryptionChanged">whether the encryption has been newly set up</param>
-        internal void WriteObject(PdfObject pdfObject, int objectNumber, XrefEntry entry, à588 output, bool encryptionChanged)
+        internal void WriteObject(PdfObject pdfObject, int objectNumber, XrefEntry entry, PdfStreamWriter output, bool encryptionChanged)
         {
             if (pdfObject == null)
             {
@@ -2134,13 +2134,13 @@ namespace solroRio.PDFWriter
                     return;
                 }
             }
-            entry.Offset = (int)output.à23;
+            entry.Offset = (int)output.Length;
             if (pdfObject.IsModified && pdfObject is PdfObjStream)
             {
-                pdfObject.à130(ref output);
+                pdfObject.Write(ref output);
                 return;
             }
-            output.à57(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
+            output.WriteLine(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
             type =  pdfObject.GetString("Type", false);
             if (!((type == "XRef") || (type == "Metadata")))
             {
@@ -2156,7 +2156,7 @@ namespace solroRio.PDFWriter
             }
             if (pdfObject.à755 != null)
             {
-                pdfObject.à755.à637(ref output, ref encryption);
+                pdfObject.à755.Write(ref output, ref encryption);
             }
             else if (pdfObject.dictionary != null)
             {
@@ -2174,8 +2174,8 @@ namespace solroRio.PDFWriter
 
                 if (flag2 && (base.encryption != null && base.encryption.à590 == pdfObject.à590))
                 {
-                    pdfObject.dictionary.à637(ref output, ref encryption);
-                    output.à57("endobj");
+                    pdfObject.dictionary.Write(ref output, ref encryption);
+                    output.WriteLine("endobj");
                     return;
                 }
                 if (flag2 || pdfObject.à834 || pdfObject.skipCache)
@@ -2185,10 +2185,10 @@ namespace solroRio.PDFWriter
                     {
                         if (pdfObject.à955)
                         {
-                            output.à57("<</Length 0>>");
+                            output.WriteLine("<</Length 0>>");
                             output.WriteStringCrLf("stream");
-                            output.à57(string.Empty);
-                            output.à57("endobj");
+                            output.WriteLine(string.Empty);
+                            output.WriteLine("endobj");
                             return;
                         }
 
@@ -2213,22 +2213,22 @@ namespace solroRio.PDFWriter
                                     pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
                                 }
                             }
-                            pdfObject.dictionary.à637(ref output, ref encryption);
+                            pdfObject.dictionary.Write(ref output, ref encryption);
                             output.WriteStringCrLf("stream");
                             output.WriteBytesWithLength(buffer, buffer.Length);
                             output.WriteRawByte((byte)13);
-                            output.à57(string.Empty);
-                            output.à57("endobj");
+                            output.WriteLine(string.Empty);
+                            output.WriteLine("endobj");
                             return;
                         }
-                        pdfObject.dictionary.à637(ref output, ref encryption);
+                        pdfObject.dictionary.Write(ref output, ref encryption);
                         output.WriteStringCrLf("stream");
-                        output.à57(string.Empty);
-                        output.à57("endobj");
+                        output.WriteLine(string.Empty);
+                        output.WriteLine("endobj");
                         return;
                     }
                 }
-                pdfObject.dictionary.à637(ref output, ref encryption);
+                pdfObject.dictionary.Write(ref output, ref encryption);
             }
             if (pdfObject.à834 || pdfObject.IsNew)
             {
@@ -2236,7 +2236,7 @@ namespace solroRio.PDFWriter
                 {
                     output.WriteRawByte((byte)13);
                 }
-                output.à57("endobj");
+                output.WriteLine("endobj");
                 return;
             }
             this.reader.Seek(pdfObject.pendingOffset);
@@ -2249,7 +2249,7 @@ namespace solroRio.PDFWriter
         ///<param name="objectNumber">number of the object</param>
         ///<param name="entry">cross-reference entry of the object</param>
         ///<param name="output">output stream</param>
-        private void CopyObject(int objectNumber, XrefEntry entry, à588 output)
+        private void CopyObject(int objectNumber, XrefEntry entry, PdfStreamWriter output)
         {
             if ((entry == null) || (entry.GetObjectNumber() == -1))
             {
@@ -2266,11 +2266,11 @@ namespace solroRio.PDFWriter
                 return;
             }
             this.reader.Seek(entry.GetObjectNumber());
-            entry.Offset = (int)output.à23;
+            entry.Offset = (int)output.Length;
             this.CopyUntilEndObj(output);
         }
 
-        private void CopyUntilEndObj(à588 output)
+        private void CopyUntilEndObj(PdfStreamWriter output)
         {
             int num;
             while ((num = this.reader.ReadRawByte()) != -1)
@@ -2409,7 +2409,7 @@ namespace solroRio.PDFWriter
                 {
                     if (data.IsHex)
                     {
-                        str = PdfString.b(data.RawData);
+                        str = PdfString.HexDecode(data.RawData);
                     }
                     else
                     {
@@ -2515,7 +2515,7 @@ namespace solroRio.PDFWriter
             int num = (editor.form != null) ? editor.form.Fields.Size : 0;
             bool flag = editor.documentMode == EditorMode.c;
 
-            string hashCode = à7.à8(sourceDocument.GetHashCode());
+            string hashCode = PdfNumberFormat.Format(sourceDocument.GetHashCode());
             if (!editor.loadedPdfPages.ContainsKey(hashCode))
             {
                 entries = new XrefEntry[sourceDocument.xrefTable.Count];
@@ -2586,7 +2586,7 @@ namespace solroRio.PDFWriter
                         PdfDictionary defaultResources = PdfForm.e(sourceForm, sourceDocument);
                         if (defaultResources != null)
                         {
-                            defaultResources = (PdfDictionary)defaultResources.à364();
+                            defaultResources = (PdfDictionary)defaultResources.Clone();
                             ImportDictionaryItems(ref page, ref editor, defaultResources.Items, ref sourceDocument, ref entries);
                             PdfDictionary dictionary6;
                             if (tmpForm.IsNew)
@@ -2764,7 +2764,7 @@ namespace solroRio.PDFWriter
             }
             else if (source is PdfField)
             {
-                field = ((PdfField)source).à364();
+                field = ((PdfField)source).Clone();
                 if (field == null)
                 {
                     return null;
@@ -2930,7 +2930,7 @@ namespace solroRio.PDFWriter
         private static void GetImportedEntries(ref PDFEditor editor, ref DocumentBase sourceDocument,out XrefEntry[] entries)
         {
             entries = null;
-            string key = à7.à8(sourceDocument.GetHashCode());
+            string key = PdfNumberFormat.Format(sourceDocument.GetHashCode());
             if (!editor.loadedPdfPages.ContainsKey(key))
             {
                 entries = new XrefEntry[sourceDocument.xrefTable.Count];
@@ -2961,18 +2961,18 @@ namespace solroRio.PDFWriter
                 return null;
             }
             byte[] result = null;
-            à655 rawData = document.StringHelper.IsEndOfLine( pdfObject.pendingOffset );
-            if ((rawData != null) && (rawData.à23 > 0L))
+            MemoryStreamWriter rawData = document.StringHelper.IsEndOfLine( pdfObject.pendingOffset );
+            if ((rawData != null) && (rawData.Length > 0L))
             {
                 rawData.b();
                 if ((document.encryption != null) && !document.encryption.IsNew)
                 {
-                    result = document.encryption.EncryptObjectData(objectNumber, pdfObject.generation, rawData.à24, (int)rawData.à23, decrypt);
+                    result = document.encryption.EncryptObjectData(objectNumber, pdfObject.generation, rawData.Buffer, (int)rawData.Length, decrypt);
                 }
                 else
                 {
-                    result = new byte[rawData.à23];
-                    Array.Copy(rawData.à24, result, (int)rawData.à23);
+                    result = new byte[rawData.Length];
+                    Array.Copy(rawData.Buffer, result, (int)rawData.Length);
                 }
             }
             if (decode)
@@ -3520,7 +3520,7 @@ namespace solroRio.PDFWriter
 
             byte[] value = new byte[maxSignLength];
             Array.Copy(signBytes, 0, value, 0, signBytes.Length);
-            value = Helper.à586(à7.a(value));
+            value = Helper.à586(PdfNumberFormat.a(value));
             fileStream.Position = signInsertIndex;
             fileStream.Write(value, 0, value.Length);
         }

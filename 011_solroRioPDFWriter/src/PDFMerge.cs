@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter
         private bool _initialized;
         private bool _isEncrypted;
         private bool _isModifySignature;
-        private ITextWriter _currWriter;
+        private PdfStreamWriter _currWriter;
         private CultureInfo currentCulture;
         internal string doubleClickHint = "Double Click on icon to open the Merged (embedded) XFA Form.";
 

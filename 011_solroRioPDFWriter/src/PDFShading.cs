@@ -248,7 +248,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="content">the content stream</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream content)
+		internal override void PrepareForSave(ref PdfRawData pdf, ref MemoryStreamWriter content)
 		{
             pdf.AddShading(this);
             EnsureSpotColor(ref pdf);
@@ -260,7 +260,7 @@ namespace solroRio.PDFWriter
         /// if it is referenced.
         /// </summary>
         /// <param name="pdf">the output containing the PDFDocument</param>
-        public override void Save(ref PdfOutput pdf)
+        public override void Save(ref PdfStreamWriter pdf)
         {
             if (this.IsClosed)
                 return;

@@ -61,7 +61,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the pattern</param>
 		/// <param name="dummy">the Memory Stream that we need to make up into the pdf that is in turn used as part of the content stream of the PDF.</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream dummy)
+		internal override void PrepareForSave(ref PdfRawData pdf, ref MemoryStreamWriter dummy)
 		{
 			if(this.shading != null)
 				this.shading.PrepareForSave(ref pdf, ref dummy);
@@ -72,7 +72,7 @@ namespace solroRio.PDFWriter
 		/// This is an internal method and shouldn't be called by the user.
 		/// </summary>
 		/// <param name="pdf">Object that we are to add the PDFColorShadingPattern to</param>
-		public override void PreSave(ref PdfOutput pdf)
+		public override void PreSave(ref PdfStreamWriter pdf)
 		{
 			this.document.OffsetTable(_n, (int)pdf.Length);
 			pdf.Write(string.Format("{0} 0 obj", _n));
@@ -112,7 +112,7 @@ namespace solroRio.PDFWriter
         /// if it is referenced.
         /// </summary>
         /// <param name="pdf">the output containing the PDFDocument</param>
-        public override void Save(ref PdfOutput pdf)
+        public override void Save(ref PdfStreamWriter pdf)
         {
             if (this.IsClosed)
                 return;

@@ -50,7 +50,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="dummy">Memorystream to convert to binary</param>
-		internal override void PrepareForSave(ref PdfRawData pdf, ref MyMemoryStream dummy)
+		internal override void PrepareForSave(ref PdfRawData pdf, ref MemoryStreamWriter dummy)
 		{
 			base.PrepareForSave(ref pdf, ref dummy);
 		}
@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter
 		/// Writes a Type 1 shading to the PDF output.
 		/// </summary>
 		/// <param name="pdf">the output containing the PDFDocument</param>
-		public override void PreSave(ref PdfOutput pdf)
+		public override void PreSave(ref PdfStreamWriter pdf)
 		{
 			this.document.OffsetTable(_n, (int)pdf.Length);
 			pdf.Write(string.Format("{0} 0 obj", _n));

@@ -69,7 +69,7 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// writes the type 3 function to the real pdf document object.
         /// </summary>
-        public override void PreSave(ref PdfOutput pdf)
+        public override void PreSave(ref PdfStreamWriter pdf)
         {
             this.document.OffsetTable(_n, (int)pdf.Length);
             pdf.Write(_n.ToString() + " 0 obj");

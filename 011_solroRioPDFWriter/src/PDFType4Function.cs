@@ -35,7 +35,7 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Writes the type 4 function to the pdf document
         /// </summary>
-        public override void PreSave(ref PdfOutput pdf)
+        public override void PreSave(ref PdfStreamWriter pdf)
         {
             this.document.OffsetTable(_n, (int)pdf.Length);
 
@@ -45,7 +45,7 @@ namespace solroRio.PDFWriter
                 chArr[i] = (byte)(m_psString[i]);
             }
 
-            MyMemoryStream reflatemem = new MyMemoryStream();
+            MemoryStreamWriter reflatemem = new MemoryStreamWriter();
             reflatemem.Write(chArr);
             reflatemem.SetReflate();
 

@@ -124,14 +124,14 @@ namespace solroRio.PDFWriter
                 // from and written to the CreationDate dictionary entry.
                 if (IsUsedDefaultAppreance)
                     return createDate;
-                return DateSupport.ConvertToDateTime(GetString(PdfKey.CreationDate, false));
+                return PdfNumberFormat.ConvertToDateTime(GetString(PdfKey.CreationDate, false));
             }
             set
             {
                 if (IsUsedDefaultAppreance)
                     createDate = value;
                 else
-                    SetString(PdfKey.CreationDate, DateSupport.ConvertToString(value), false);
+                    SetString(PdfKey.CreationDate, PdfNumberFormat.ConvertToString(value), false);
             }
         }
         /// <summary>
@@ -424,7 +424,7 @@ namespace solroRio.PDFWriter
         /// Writes the popup annotation.
         /// </summary>
         /// <param name="sw">The s.</param>
-        internal void WritePopup(ref WriterStream sw)
+        internal void WritePopup(ref PdfStreamWriter sw)
         {
             if (!this.usePopup)
                 return;
@@ -443,7 +443,7 @@ namespace solroRio.PDFWriter
         /// Performs the specified sw.
         /// </summary>
         /// <param name="sw">The sw.</param>
-        public override void SaveAsObject(ref WriterStream sw)
+        public override void Write(ref PdfStreamWriter sw)
         {
             // Under a conformance level without a popup, the flags are forced back to Print only,
             // and any user-set flags are discarded.
@@ -468,7 +468,7 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The sw.</param>
-        public override void Save(ref WriterStream writer)
+        public override void Close(ref PdfStreamWriter writer)
         {
 
             if (this.IsClosed)
@@ -478,25 +478,25 @@ namespace solroRio.PDFWriter
             // annotation is closed so it is written at most once.
             if (IsUsedDefaultAppreance)
             {
-                SaveAsObject(ref writer);
+                Write(ref writer);
             }
 
             IsClosed = true;
         }
 
-        internal virtual void WriteEntries(ref WriterStream writer, ref PdfEncryption encryption)
+        internal virtual void WriteEntries(ref PdfStreamWriter writer, ref PdfEncryption encryption)
         {
             writer.Write(string.Format("/Rect {0}", this.BoundRect.ToPdfRect(this.RectPadding)));
             writer.Write(string.Format("/C [{0}]", this.Color.ToColorComponents()));
             if (!Helper.IsNullOrEmptyString(this.TitleText))
             {
                 writer.WriteRaw("/T ");
-                PdfString.CreatePdfStrValue(ref writer, this.TitleText, encryption);
+                PdfString.WriteString(ref writer, this.TitleText, encryption);
             }
             if (!Helper.IsNullOrEmptyString(this.ContentText))
             {
                 writer.WriteRaw("/Contents ");
-                PdfString.CreatePdfStrValue(ref writer, this.ContentText, encryption);
+                PdfString.WriteString(ref writer, this.ContentText, encryption);
             }
 
             // A flag value of 0 is left out, since 0 is already the PDF default.
@@ -506,11 +506,11 @@ namespace solroRio.PDFWriter
             // CA is written only for partial opacity; a value of 1 is the default, and 0 is
             // skipped.
             if (opacity < 1f && Opacity > 0f)
-                writer.Write(string.Format("/CA {0}", DateSupport.FormatFloat(opacity, false)));
+                writer.Write(string.Format("/CA {0}", PdfNumberFormat.FormatFloat(opacity, false)));
             if (base.Layers != null && base.Layers.Count > 0)
                 writer.Write(string.Format("/OC {0} 0 R", ObjectId + 1));
             if (this.open)
-                writer.Write(string.Format("/Open {0}", DateSupport.ConvertToString(this.open)));
+                writer.Write(string.Format("/Open {0}", PdfNumberFormat.ConvertToString(this.open)));
             // Note is the default icon, so it is not written out.
             if (this.icon != AnnotIcon.Note)
                 writer.Write(string.Format("/Name ({0})", this.icon.ToString()));
@@ -522,7 +522,7 @@ namespace solroRio.PDFWriter
                 // the phase follows directly after the closing bracket.
                 string dashArray = this.borderDashArray != null && this.borderDashArray.Length > 0 ?
                     string.Format(" /D [{0}]{1}", Helper.Join(" ", this.borderDashArray), this.borderPhase) : string.Empty;
-                writer.Write(string.Format("/BS << /W {0} /S {1} {2}>>", DateSupport.FormatFloat(this.borderWidth, false), DateSupport.ConvertToString(this.borderStyle), dashArray));
+                writer.Write(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.FormatFloat(this.borderWidth, false), PdfNumberFormat.ConvertToString(this.borderStyle), dashArray));
             }
         }
     }

@@ -59,12 +59,12 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		internal override void à637(ref à588 writer, ref PdfEncryption encryption)
+		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
-			writer.à130(this.BoolValue ? PdfBool.TrueText : PdfBool.FalseText);
+			writer.Write(this.BoolValue ? PdfBool.TrueText : PdfBool.FalseText);
 		}
 
-		internal override PdfData à364()
+		internal override PdfData Clone()
 		{
 			return new PdfBool(base.RawData);
 		}

@@ -688,7 +688,7 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		public override void OnClose(ref PdfStreamWriter stream)
+		public override void Close(ref PdfStreamWriter stream)
 		{
 			if (IsClosed)
 			{
@@ -701,9 +701,9 @@ namespace solroRio.PDFWriter
 				{
 					encryption.SetObjectIds(ObjectNumber, 0);
 				}
-				PdfStreamWriter buffer = new PdfMemoryStreamWriter();
+				PdfStreamWriter buffer = new MemoryStreamWriter();
 				WriteOCProperties(ref buffer, ref encryption);
-				base.dictionary.AddOrUpdate("OCProperties", new PdfBytes(((PdfMemoryStreamWriter)buffer).Buffer, (int)buffer.Position));
+				base.dictionary.AddOrUpdate("OCProperties", new PdfBytes(((MemoryStreamWriter)buffer).Buffer, (int)buffer.Position));
 				PDFLayerBase layer;
 				for (int index = 0; index < Layers.Size; index++)
 				{

@@ -68,7 +68,7 @@ namespace solroRio.PDFWriter
         /// Saves as object. (Only for internal use)
         /// </summary>
         /// <param name="sw">The sw.</param>
-        public override void SaveAsObject(ref WriterStream sw)
+        public override void Write(ref PdfStreamWriter sw)
         {
             this.GetAnnotationsSetByUser(ref sw);
             // The popup is written before this object, and its number was allocated right after
@@ -92,7 +92,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 sw.Write("/AP ");
-                apDictionary.SaveAsObject(ref sw, ref encryption);
+                apDictionary.Write(ref sw, ref encryption);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)

@@ -68,37 +68,37 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		internal override void à637(ref à588 writer, ref PdfEncryption encryption)
+		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
 			// OmitDelimiters writes only the entries, without "<<" and ">>".
 			if (!this.OmitDelimiters)
 			{
-				writer.à57("<<");
+				writer.WriteLine("<<");
 			}
 			if (this.items.Count > 0)
 			{
 				foreach (string current in this.items.Keys)
 				{
-					writer.à130(string.Format("/{0} ", current));
+					writer.Write(string.Format("/{0} ", current));
 					// A null value stored under a key would throw here.
-					this.items[current].à637(ref writer, ref encryption);
-					writer.à57();
+					this.items[current].Write(ref writer, ref encryption);
+					writer.WriteLine();
 				}
 			}
 			if (!this.OmitDelimiters)
 			{
-				writer.à57(">>");
+				writer.WriteLine(">>");
 			}
 		}
 
-		internal override PdfData à364()
+		internal override PdfData Clone()
 		{
 			PdfDictionary pdfDictionary = new PdfDictionary();
 			foreach (string current in this.items.Keys)
 			{
 				PdfData pdfData = this.items[current];
 				// Deep copy; null values stay null.
-				pdfDictionary.Add(current, (pdfData != null) ? pdfData.à364() : pdfData);
+				pdfDictionary.Add(current, (pdfData != null) ? pdfData.Clone() : pdfData);
 			}
 			return pdfDictionary;
 		}

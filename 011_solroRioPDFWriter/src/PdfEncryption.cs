@@ -84,76 +84,76 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Write PDF code
         /// </summary>
-        public override void à130(ref à588 á25)
+        public override void Write(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
-            base.document.à589(this.à590, (int)á25.à23);
+            base.document.à589(this.à590, (int)á25.Length);
 
-            á25.à57(string.Format("{0} 0 obj", à590)); 
-            á25.à57("<<");
+            á25.WriteLine(string.Format("{0} 0 obj", à590)); 
+            á25.WriteLine("<<");
 
-            á25.à57("/Filter /Standard");
+            á25.WriteLine("/Filter /Standard");
 
             Encryption encryption = base.document.SecurityManager.Encryption;
             if (encryption == Encryption.AES_256Bit)
             {
-                á25.à130("/OE <");
+                á25.Write("/OE <");
                 á25.WriteHex(this.ownerKeyEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à130("/UE <");
+                á25.Write("/UE <");
                 á25.WriteHex(this.userKeyEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à130("/Perms <");
+                á25.Write("/Perms <");
                 á25.WriteHex(this.permsEntry);
-                á25.à57(">");
+                á25.WriteLine(">");
 
-                á25.à57("/Length 256");
+                á25.WriteLine("/Length 256");
 
-                á25.à57("/V 5");
-                á25.à57("/R 5");
-                á25.à57(string.Empty);
-                á25.à57(string.Empty);
-                á25.à57(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV3 /Length 32 >> >>"));
+                á25.WriteLine("/V 5");
+                á25.WriteLine("/R 5");
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV3 /Length 32 >> >>"));
             }
             else if (encryption == Encryption.AES_128Bit)
             {
-                á25.à57("/Length 128");
+                á25.WriteLine("/Length 128");
 
-                á25.à57("/V 4");
-                á25.à57("/R 4");
-                á25.à57(string.Empty);
-                á25.à57(string.Empty);
-                á25.à57(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV2 /Length 16 >> >>"));
+                á25.WriteLine("/V 4");
+                á25.WriteLine("/R 4");
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Empty);
+                á25.WriteLine(string.Format("/CF << /StdCF << /AuthEvent /DocOpen /CFM /AESV2 /Length 16 >> >>"));
             }
             else if (encryption == Encryption.STANDARD_128Bit)
             {
-                á25.à57("/Length 128");
+                á25.WriteLine("/Length 128");
 
-                á25.à57("/V 2");
-                á25.à57("/R 3");
+                á25.WriteLine("/V 2");
+                á25.WriteLine("/R 3");
             }
             else
             {
-                á25.à57("/Length 40");
+                á25.WriteLine("/Length 40");
 
-                á25.à57("/V 1");
-                á25.à57("/R 2");
+                á25.WriteLine("/V 1");
+                á25.WriteLine("/R 2");
             }
 
-            á25.à130("/O <");
+            á25.Write("/O <");
             á25.WriteHex(this.ownerEntry);
-            á25.à57(">");
+            á25.WriteLine(">");
 
-            á25.à130("/U <");
+            á25.Write("/U <");
             á25.WriteHex(this.userEntry);
-            á25.à57(">");
+            á25.WriteLine(">");
 
-            á25.à57(string.Format("/P {0} ", permissions));
+            á25.WriteLine(string.Format("/P {0} ", permissions));
 
-            á25.à57(">>");
-            á25.à57("endobj");
+            á25.WriteLine(">>");
+            á25.WriteLine("endobj");
 #endif
         }
 
@@ -196,14 +196,14 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Write PDF code
         /// </summary>
-        public override void à606(ref à588 á25)
+        public override void Close(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
             if (IsClosed) 
                 return;
 
             if (_à587)
-                this.à130(ref á25);
+                this.Write(ref á25);
             à607 = true;
 #endif
         }
@@ -1167,7 +1167,7 @@ namespace solroRio.PDFWriter
         internal string GetString(string b, bool utf8)
         {
             if (Helper.à485(b)) return string.Empty;
-            if (utf8) b = PdfString.b(b);
+            if (utf8) b = PdfString.HexDecode(b);
             var data = Helper.h(b);
             return Helper.e(this.TransformData(data, data.Length));
         }
@@ -1176,7 +1176,7 @@ namespace solroRio.PDFWriter
         {
             PdfData pd = this.GetDictionaryItem(key);
             if (null == pd || pd.DataType != PdfDataType.String) return null;
-            return PdfString.a((PdfString)pd);
+            return PdfString.GetBytes((PdfString)pd);
         }
 
         private byte[] AesDecrypt(byte[] b, int count, byte[] key, int length)

@@ -149,7 +149,7 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        public override void SaveAsObject(ref WriterStream writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             // This type never writes a popup, even when UsePopup is set.
             this.GetAnnotationsSetByUser(ref writer);
@@ -181,11 +181,11 @@ namespace solroRio.PDFWriter
                         {
                             // Y is flipped against the page height; for example, with a page
                             // height of 792 and Y = 100, the written value is 692.
-                            writer.WriteRaw(string.Format("{0} {1} ", DateSupport.FormatFloat(p.X, false), DateSupport.FormatFloat(this.pageHeight - p.Y, false)));
+                            writer.WriteRaw(string.Format("{0} {1} ", PdfNumberFormat.FormatFloat(p.X, false), PdfNumberFormat.FormatFloat(this.pageHeight - p.Y, false)));
                         }
                         writer.Write("] ");
                         if (this.calloutLineCap != LineEndStyles.None)
-                            writer.WriteRaw(string.Format("/LE /{0} ", DateSupport.ConvertToString(this.calloutLineCap)));
+                            writer.WriteRaw(string.Format("/LE /{0} ", PdfNumberFormat.ConvertToString(this.calloutLineCap)));
                     }
                 }
                 else
@@ -194,12 +194,12 @@ namespace solroRio.PDFWriter
 
             // Left alignment is the PDF default for Q, so it is omitted.
             if (this.alignment != TextAlignment.Left)
-                writer.WriteRaw(string.Format("/Q /{0} ", DateSupport.ConvertToString(this.alignment)));
+                writer.WriteRaw(string.Format("/Q /{0} ", PdfNumberFormat.ConvertToString(this.alignment)));
 
             writer.WriteRaw("/DA ");
             // DA is built before WriteEntries, and building it may assign the font and size
             // fields.
-            PdfString.CreatePdfStrValue(ref writer, this.BuildDefaultAppearance(), bpi);
+            PdfString.WriteString(ref writer, this.BuildDefaultAppearance(), bpi);
 
             this.WriteEntries(ref writer, ref bpi);
 
@@ -207,7 +207,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 writer.Write("/AP ");
-                apDictionary.SaveAsObject(ref writer,ref bpi);
+                apDictionary.Write(ref writer,ref bpi);
             }
             if (this.document.isIncremental)
                 writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
@@ -229,7 +229,7 @@ namespace solroRio.PDFWriter
             // The font is replaced with the stored instance so that its Alias matches the resource
             // name.
             this.font = this.document.objectStore.AddFont(this.font);
-            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, DateSupport.FormatFloat(this.fontSize, false)));
+            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, PdfNumberFormat.FormatFloat(this.fontSize, false)));
             // The color operator comes after the Tf operator on its own line.
             sb.Append("\r\n");
             sb.Append(this.Forecolor.ToSetColorOptStrNoNewLine(false));

@@ -14,7 +14,7 @@ namespace solroRio.PDFWriter
 			base.dictionary = new PdfDictionary();
 		}
 
-		public override void WriteObject(ref PdfOutputStream writer)
+		public override void Write(ref PdfStreamWriter writer)
 		{
 			// The offset is taken before the "obj" header is written, so the cross-reference entry
 			// points at the header.
@@ -79,7 +79,7 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		public override void Close(ref PdfOutputStream writer)
+		public override void Close(ref PdfStreamWriter writer)
 		{
 			if (this.IsClosed)
 				return;

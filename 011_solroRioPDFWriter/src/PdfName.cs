@@ -16,20 +16,20 @@ namespace solroRio.PDFWriter
 		/// An empty name writes nothing unless WriteEmptySlash is set, in which case a bare "/" is
 		/// written.
 		/// </summary>
-		internal override void à637(ref à588 writer, ref PdfEncryption encryption)
+		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
 			if (!Helper.à485(base.RawData))
 			{
-				writer.à130("/" + base.RawData);
+				writer.Write("/" + base.RawData);
 				return;
 			}
 			if (this.WriteEmptySlash)
 			{
-				writer.à130("/");
+				writer.Write("/");
 			}
 		}
 
-		internal override PdfData à364()
+		internal override PdfData Clone()
 		{
 			return new PdfName(base.RawData)
 			{

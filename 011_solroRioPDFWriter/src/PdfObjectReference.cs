@@ -48,11 +48,11 @@ namespace solroRio.PDFWriter
 		/// <summary>
 		/// Writes nothing when the object number is 0 or less, e.g. an unlinked reference.
 		/// </summary>
-		internal override void à637(ref à588 writer, ref PdfEncryption encryption)
+		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
 			if (this.ObjectNumber() > 0)
 			{
-				writer.à130(string.Format("{0} {1} R", this.ObjectNumber(), this.GenerationNumber()));
+				writer.Write(string.Format("{0} {1} R", this.ObjectNumber(), this.GenerationNumber()));
 			}
 		}
 
@@ -65,7 +65,7 @@ namespace solroRio.PDFWriter
 		/// <summary>
 		/// The copy keeps the same target object.
 		/// </summary>
-		internal override PdfData à364()
+		internal override PdfData Clone()
 		{
 			return new PdfObjectReference(this.objectNumber, this.generationNumber)
 			{

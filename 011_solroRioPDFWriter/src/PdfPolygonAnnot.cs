@@ -137,7 +137,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             base.WriteAnnotBase(ref stream);
 
@@ -174,9 +174,9 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0, j = vertices.Length - 1; i < j; i += 2)
                 {
-                    stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[i], false), PdfFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
+                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatNumber(vertices[i], false), PdfNumberFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
                 }
-                stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[0], false), PdfFormat.FormatNumber(pageHeight - vertices[1], false)));
+                stream.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatNumber(vertices[0], false), PdfNumberFormat.FormatNumber(pageHeight - vertices[1], false)));
                 stream.WriteLine("] ");
             }
 
@@ -185,7 +185,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream, ref encryption);
+                apDictionary.Write(ref stream, ref encryption);
             }
             if (document.isIncremental)
             {

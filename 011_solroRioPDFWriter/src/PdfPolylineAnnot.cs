@@ -174,7 +174,7 @@ namespace solroRio.PDFWriter
         /// 写入批注对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             base.WriteAnnotBase(ref stream);
 
@@ -206,20 +206,20 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0, j = vertices.Length - 1; i < j; i += 2)
                 {
-                    stream.Write(string.Format("{0} {1} ", PdfFormat.FormatNumber(vertices[i], false), PdfFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
+                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatNumber(vertices[i], false), PdfNumberFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
                 }
                 stream.WriteLine("] ");
             }
             if (startLineCap != LineEndStyles.None || endLineCap != LineEndStyles.None)
             {
-                stream.Write(string.Format("/LE [/{0} /{1}] ", PdfFormat.FormatName(startLineCap), PdfFormat.FormatName(endLineCap)));
+                stream.Write(string.Format("/LE [/{0} /{1}] ", PdfNumberFormat.FormatName(startLineCap), PdfNumberFormat.FormatName(endLineCap)));
             }
             WriteAnnot(ref stream, ref encryption);
 
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream, ref encryption);
+                apDictionary.Write(ref stream, ref encryption);
             }
             if (document.isIncremental)
             {

@@ -83,7 +83,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             PdfDictionary apDictionary=new PdfDictionary();
             this.WriteCommon(ref stream,ref apDictionary);
@@ -106,7 +106,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream,ref encryption);
+                apDictionary.Write(ref stream,ref encryption);
             }
             if (document.isIncremental)
             {

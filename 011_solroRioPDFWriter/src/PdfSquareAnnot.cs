@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter
         /// Save the annotation and appearance informations to the writer stream.
         /// </summary>
         /// <param name="writer">The writer.</param>
-        public override void SaveAsObject(ref WriterStream writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             this.GetAnnotationsSetByUser(ref writer);
             // The popup is written ahead of the annotation, matching the number order allocated in
@@ -76,7 +76,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 writer.Write("/AP ");
-                apDictionary.SaveAsObject(ref writer,ref bpi);
+                apDictionary.Write(ref writer,ref bpi);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)

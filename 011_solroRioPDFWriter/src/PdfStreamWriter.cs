@@ -95,5 +95,26 @@ namespace solroRio.PDFWriter
         {
             this.WriteBytes(Helper.a(ref data));
         }
+
+        /// <summary>
+        /// Appends count bytes of data, starting at offset in data.
+        /// </summary>
+        internal void WriteBytes(byte[] data, int offset, int count)
+        {
+            if (offset == 0)
+            {
+                WriteBytesAt(data, (int)this.Position, count);
+                return;
+            }
+            byte[] part = new byte[count];
+            Array.Copy(data, offset, part, 0, count);
+            WriteBytesAt(part, (int)this.Position, count);
+        }
+
+        // The other names the library's files use for the same writes.
+        public void Append(string data) { this.Write(data); }
+        public void AppendLine(string data) { this.WriteLine(data); }
+        public void WriteString(string data) { this.Write(data); }
+        public long Length { get { return this.Position; } }
     }
 }

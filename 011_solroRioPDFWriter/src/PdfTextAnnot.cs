@@ -90,7 +90,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             PdfEncryption encryption = document.encryption;
 
@@ -98,7 +98,7 @@ namespace solroRio.PDFWriter
             {
                 encryption.SetObjectIds(this.Number, 0);
             }
-            base.WriteObject(ref stream);
+            base.Write(ref stream);
 
             stream.WriteLine("/Subtype /Text");
             WriteAnnot(ref stream, ref encryption);
@@ -123,13 +123,13 @@ namespace solroRio.PDFWriter
     /// </summary>
     public class PdfInlineImage : Element.PdfObject
     {
-        internal PdfBuffer ImageData;
+        internal MemoryStreamWriter ImageData;
         /// <summary>
         /// 构造函数
         /// </summary>
         public PdfInlineImage()
         {
-            this.ImageData = new PdfBuffer();
+            this.ImageData = new MemoryStreamWriter();
             this.dictionary = new PdfDictionary();
         }
     }

@@ -156,7 +156,7 @@ namespace solroRio.PDFWriter
         /// 写入对象
         /// </summary>
         /// <param name="stream">Write</param>
-        public override void WriteObject(ref PdfStreamWriter stream)
+        public override void Write(ref PdfStreamWriter stream)
         {
             base.WriteAnnotBase(ref stream);
 
@@ -180,7 +180,7 @@ namespace solroRio.PDFWriter
 
             if (this.quadPoints != null && this.quadPoints.Length == 8)
             {
-                stream.WriteLine(string.Format("/QuadPoints {0}", PdfFormat.FormatArray(this.quadPoints)));
+                stream.WriteLine(string.Format("/QuadPoints {0}", PdfNumberFormat.FormatArray(this.quadPoints)));
             }
 
             WriteAnnot(ref stream, ref encryption);
@@ -188,7 +188,7 @@ namespace solroRio.PDFWriter
             if (apDictionary.Items.Count > 0)
             {
                 stream.WriteLine("/AP ");
-                apDictionary.WriteObject(ref stream, ref encryption);
+                apDictionary.Write(ref stream, ref encryption);
             }
             if (document.isIncremental)
             {

@@ -120,15 +120,15 @@ namespace solroRio.PDFWriter
         }
 
         /// <summary>
-        /// Writes this PdfObject to a PdfWriter
+        /// Writes this PdfObject to a PdfStreamWriter
         /// </summary>
-        /// <param name="writer">PdfWriter</param>
-        public override void BeforeWriteToStream(ref PdfStreamWriter writer)
+        /// <param name="writer">PdfStreamWriter</param>
+        public override void Write(ref PdfStreamWriter writer)
         {
             //Update des Streams
             byte[] content=null;
             int size = 0;
-            PdfBuffer buffer = CreateBuffer(this);
+            MemoryStreamWriter buffer = CreateBuffer(this);
             if (buffer.Length > 0)
             {
                 content = buffer.Content;
@@ -203,10 +203,10 @@ namespace solroRio.PDFWriter
         }
 
         /// <summary>
-        /// Call before this PdfObject is written to a PdfWriter
+        /// Call before this PdfObject is written to a PdfStreamWriter
         /// </summary>
-        /// <param name="writer">PdfWriter</param>
-        public override void BeforeClose(ref PdfStreamWriter writer)
+        /// <param name="writer">PdfStreamWriter</param>
+        public override void Close(ref PdfStreamWriter writer)
         {
             if (IsClosed)
             {
@@ -228,7 +228,7 @@ namespace solroRio.PDFWriter
             return Helper.EscapeXml(s);
         }
 
-        private static PdfBuffer CreateBuffer(PdfXMPMetaData object_)
+        private static MemoryStreamWriter CreateBuffer(PdfXMPMetaData object_)
         {
             PdfXMPBasicSchema basic = object_._xmpBasicSchema;
             PdfSchema schema = object_._schema;
@@ -236,7 +236,7 @@ namespace solroRio.PDFWriter
             PdfASchema pdfa = object_._pdfASchema;
             PdfZUGFeRDSchema zugferd = object_._zugferdSchema;
             
-            PdfBuffer buffer = new PdfBuffer();
+            MemoryStreamWriter buffer = new MemoryStreamWriter();
             if (schema == null && dc == null && pdfa == null)
             {
                 return buffer;
@@ -249,8 +249,8 @@ namespace solroRio.PDFWriter
             {
                 buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">");
                 buffer.WriteString(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
-                buffer.WriteString(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", DateFormatter.EncodeDateTime(basic.CreateDate)));
-                buffer.WriteString(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", DateFormatter.EncodeDateTime(basic.ModifyDate)));
+                buffer.WriteString(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", PdfNumberFormat.EncodeDateTime(basic.CreateDate)));
+                buffer.WriteString(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", PdfNumberFormat.EncodeDateTime(basic.ModifyDate)));
                 buffer.WriteString("</rdf:Description>");
             }
 
@@ -290,7 +290,7 @@ namespace solroRio.PDFWriter
                 {
                     buffer.WriteString(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
                 }
-                buffer.WriteString(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", DateFormatter.EncodeDateTime(dc.Date)));
+                buffer.WriteString(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", PdfNumberFormat.EncodeDateTime(dc.Date)));
                 if (!Helper.IsNullOrEmpty(dc.Identifier))
                 {
                     buffer.WriteString(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));

@@ -19,7 +19,7 @@ namespace solroRio.PDFWriter
         internal abstract int ReadRawByte();
         internal abstract void Seek(int offset);
         internal abstract void Close();
-        internal abstract void CopyRangeTo(à588 destination, int start, int count);
+        internal abstract void CopyRangeTo(PdfStreamWriter destination, int start, int count);
         #endregion
         #region [public] (Constructor)(1): ReaderBase()
 

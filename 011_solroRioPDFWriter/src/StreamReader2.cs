@@ -62,7 +62,7 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal override void CopyRangeTo(à588 destination, int start, int count)
+        internal override void CopyRangeTo(PdfStreamWriter destination, int start, int count)
         {
             if (start < 0 || start > this.GetLength() - 1 || start + count > this.GetLength())
             {
@@ -74,7 +74,7 @@ namespace solroRio.PDFWriter
             int offset = 0;
             while ((read = this.stream.Read(array, 0, array.Length)) > 0)
             {
-                destination.à584(array, offset, read);
+                destination.WriteBytes(array, offset, read);
                 offset += read;
             }
         }

@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter
             this.Position = -1;
         }
 
-        internal override void CopyRangeTo(à588 destination, int start, int count)
+        internal override void CopyRangeTo(PdfStreamWriter destination, int start, int count)
         {
             throw new NotSupportedException();
         }

@@ -433,7 +433,7 @@ namespace solroRio.PDFWriter
             if (m == null || m.Length != 6)
                 return string.Empty;
             
-            return string.Format ("{0} {1} {2} {3} {4} {5}", DateUtil.RealNumberToString (m [0], true), DateUtil.RealNumberToString (m [1], true),DateUtil.RealNumberToString (m [2], true), DateUtil.RealNumberToString (m [3], true),DateUtil.RealNumberToString (m [4], true), DateUtil.RealNumberToString (m [5], true) );
+            return string.Format ("{0} {1} {2} {3} {4} {5}", PdfNumberFormat.RealNumberToString (m [0], true), PdfNumberFormat.RealNumberToString (m [1], true),PdfNumberFormat.RealNumberToString (m [2], true), PdfNumberFormat.RealNumberToString (m [3], true),PdfNumberFormat.RealNumberToString (m [4], true), PdfNumberFormat.RealNumberToString (m [5], true) );
         }
 
         internal static RectangleF ToRectangleF (PdfArray rect)
@@ -698,9 +698,9 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal static OutputBuffer Deflate (byte[] a, int length)
+        internal static MemoryStreamWriter Deflate (byte[] a, int length)
         {
-            OutputBuffer ms = new OutputBuffer (4192);
+            MemoryStreamWriter ms = new MemoryStreamWriter (4192);
             ZDeflaterOutputStream zOut = new ZDeflaterOutputStream(ms, DocumentBase.CompressionLevel);
 
             zOut.Write(a, 0, length);
@@ -709,9 +709,9 @@ namespace solroRio.PDFWriter
             return ms;
         }
 
-        internal static OutputBuffer Deflate (ref List<PdfObject> contList)
+        internal static MemoryStreamWriter Deflate (ref List<PdfObject> contList)
         {
-            OutputBuffer ms = new OutputBuffer (4192);
+            MemoryStreamWriter ms = new MemoryStreamWriter (4192);
             ZDeflaterOutputStream zOut = new ZDeflaterOutputStream(ms, DocumentBase.CompressionLevel);
             int size = contList.Count;
             byte [] rawBuff;

@@ -1139,7 +1139,7 @@ namespace solroRio.PDFWriter
                 this.SourcePdfObject.skipCache = true;
 
                 this.SourcePdfObject.dictionary.Items.Clear();
-                PdfStreamBuffer buffer = new PdfStreamBuffer();
+                MemoryStreamWriter buffer = new MemoryStreamWriter();
 
                 if (this.UsesFullDocument)
                 {
@@ -1205,7 +1205,7 @@ namespace solroRio.PDFWriter
         /// generated from the element tree, in the fixed order of fields, areas, exclGroups,
         /// subforms, subform sets, and then page areas.
         /// </summary>
-        internal override void WriteXml(ref PdfStreamBuffer buffer)
+        internal override void WriteXml(ref MemoryStreamWriter buffer)
         {
             if (this.datasetsNode != null)
             {
@@ -1512,7 +1512,7 @@ namespace solroRio.PDFWriter
         #endregion Properties
 
         #region Internal Methods
-        internal override void WriteXml(ref PdfStreamBuffer buffer)
+        internal override void WriteXml(ref MemoryStreamWriter buffer)
         {
             // Name and Id are inserted into the XML without escaping. With an empty Id, the tag is
             // written with a trailing space, as in "<name >".
@@ -1625,7 +1625,7 @@ namespace solroRio.PDFWriter
         #endregion Properties
 
         #region Internal Methods
-        internal override void WriteXml(ref PdfStreamBuffer buffer)
+        internal override void WriteXml(ref MemoryStreamWriter buffer)
         {
             buffer.Append(string.Format("<{0} {1}>", Name, Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\""));
 

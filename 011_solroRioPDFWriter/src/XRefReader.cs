@@ -630,9 +630,9 @@ namespace solroRio.PDFWriter
             return reference;
         }
 
-        internal à655 IsEndOfLine(int offset)
+        internal MemoryStreamWriter IsEndOfLine(int offset)
         {
-            à655 buffer = new à655();
+            MemoryStreamWriter buffer = new MemoryStreamWriter();
             if (offset < 1)
             {
                 return null;
@@ -967,14 +967,14 @@ namespace solroRio.PDFWriter
                 {
                     return null;
                 }
-                à655 buffer = reader.IsEndOfLine(pdfObject.pendingOffset);
-                if (buffer == null || buffer.à23 == 0L)
+                MemoryStreamWriter buffer = reader.IsEndOfLine(pdfObject.pendingOffset);
+                if (buffer == null || buffer.Length == 0L)
                 {
                     return null;
                 }
                 buffer.b();
-                byte[] array = new byte[buffer.à23];
-                System.Array.Copy(buffer.à24, array, buffer.à23);
+                byte[] array = new byte[buffer.Length];
+                System.Array.Copy(buffer.Buffer, array, buffer.Length);
                 PdfEncryption encryption = document.encryption;
                 if (encryption != null && decrypt)
                 {

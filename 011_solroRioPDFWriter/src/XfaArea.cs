@@ -53,7 +53,7 @@ namespace solroRio.PDFWriter
 				return this.SubFormSetItems;
 			}
 		}
-		internal override void WriteXml(ref XmlTextBuffer writer)
+		internal override void WriteXml(ref MemoryStreamWriter writer)
 		{
 			// When Id is null or empty the id attribute is omitted, but the tag still gets a
 			// trailing space: "<name >".

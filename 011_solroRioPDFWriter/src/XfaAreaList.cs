@@ -42,7 +42,7 @@ namespace solroRio.PDFWriter
             }
         }
 
-        protected override object[] à618
+        protected override object[] Items
         {
             get
             {
@@ -54,29 +54,29 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Capacity doubles whenever the count reaches the array length, for example from 10 to 20.
         /// </summary>
-        protected override void à619()
+        protected override void EnsureCapacity()
         {
-            if (this.à617 >= this.items.Length)
+            if (this.ItemCount >= this.items.Length)
             {
                 XfaArea[] larger = new XfaArea[2 * this.items.Length];
-                Array.Copy(this.items, larger, this.à617);
+                Array.Copy(this.items, larger, this.ItemCount);
                 this.items = larger;
             }
         }
 
         internal void AddArea(XfaArea area)
         {
-            base.à25(area);
+            base.Add(area);
         }
 
         internal void InsertArea(int index, XfaArea area)
         {
-            base.à620(index, area);
+            base.Insert(index, area);
         }
 
         public int IndexOf(XfaArea xfaArea)
         {
-            return base.à621(xfaArea);
+            return base.IndexOf(xfaArea);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace solroRio.PDFWriter
             this.Parent = parent;
         }
 
-        internal abstract void à130(ref à14 writer);
+        internal abstract void WriteXml(ref MemoryStreamWriter writer);
         public string Id
         {
             get

@@ -44,7 +44,7 @@ namespace solroRio.PDFWriter
 				return this.itemValues;
 			}
 		}
-		internal override void WriteXml(ref XmlTextBuffer writer)
+		internal override void WriteXml(ref MemoryStreamWriter writer)
 		{
 			string idAttribute = Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\"";
 			// A null or empty value writes an element with no content.

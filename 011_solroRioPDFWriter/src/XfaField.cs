@@ -57,7 +57,7 @@ namespace solroRio.PDFWriter
 
         internal override string[] _ParentNameAndId => _parentNameAndId;
 
-        internal override void CreateXml(ref TextWriterEx writer)
+        internal override void WriteXml(ref MemoryStreamWriter writer)
         {
             string id = Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\"";
 

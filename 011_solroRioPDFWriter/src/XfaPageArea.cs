@@ -45,7 +45,7 @@ namespace solroRio.PDFWriter
 				return this.SubFormItems;
 			}
 		}
-		internal override void WriteXml(ref XmlTextBuffer writer)
+		internal override void WriteXml(ref MemoryStreamWriter writer)
 		{
 			// When Id is null or empty the id attribute is left out, but the space stays, so the
 			// tag reads "<name >".

@@ -34,7 +34,7 @@ namespace solroRio.PDFWriter
         /// Writes the opening tag with an id attribute only when the id is non-empty. Nested page
         /// sets come first, then page areas, then the closing tag.
         /// </summary>
-        internal override void à130(ref à14 writer)
+        internal override void WriteXml(ref MemoryStreamWriter writer)
         {
             // When there is no id, the tag still gets a trailing space, giving for example
             // "<pageSet >".
@@ -44,7 +44,7 @@ namespace solroRio.PDFWriter
                 int num = this.PageSetItems.Count;
                 for (int i = 0; i < num; i++)
                 {
-                    this.PageSetItems[i].à130(ref writer);
+                    this.PageSetItems[i].WriteXml(ref writer);
                 }
             }
             if (this.PageAreaItems.Count > 0)
@@ -52,7 +52,7 @@ namespace solroRio.PDFWriter
                 int num2 = this.PageAreaItems.Count;
                 for (int j = 0; j < num2; j++)
                 {
-                    this.PageAreaItems[j].à130(ref writer);
+                    this.PageAreaItems[j].WriteXml(ref writer);
                 }
             }
             writer.b(string.Format("</{0}>", this.Name));

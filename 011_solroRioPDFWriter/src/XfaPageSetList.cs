@@ -47,7 +47,7 @@ namespace solroRio.PDFWriter
         /// Exposes the typed backing array to the base class; the array itself is handed out, not a
         /// copy.
         /// </summary>
-        protected override object[] à618
+        protected override object[] Items
         {
             get
             {
@@ -60,29 +60,29 @@ namespace solroRio.PDFWriter
         /// Called before the base adds an item. When the stored count reaches capacity, the array
         /// doubles (10, 20, 40...) and the used slots are copied across.
         /// </summary>
-        protected override void à619()
+        protected override void EnsureCapacity()
         {
-            if (this.à617 >= this.items.Length)
+            if (this.ItemCount >= this.items.Length)
             {
                 XfaPageSet[] larger = new XfaPageSet[2 * this.items.Length];
-                Array.Copy(this.items, larger, this.à617);
+                Array.Copy(this.items, larger, this.ItemCount);
                 this.items = larger;
             }
         }
 
         internal void AddPageSet(XfaPageSet pageSet)
         {
-            base.à25(pageSet);
+            base.Add(pageSet);
         }
 
         internal void InsertPageSet(int index, XfaPageSet pageSet)
         {
-            base.à620(index, pageSet);
+            base.Insert(index, pageSet);
         }
 
         public int IndexOf(XfaPageSet xfaPageSet)
         {
-            return base.à621(xfaPageSet);
+            return base.IndexOf(xfaPageSet);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
         /// Must return the field that à619 replaces, otherwise the base class keeps working on the
         /// old, smaller array.
         /// </summary>
-        protected override object[] à618
+        protected override object[] Items
         {
             get
             {
@@ -59,29 +59,29 @@ namespace solroRio.PDFWriter
         /// Grows the array before an insert when it is full. Copying only the used slots avoids
         /// reading past the count.
         /// </summary>
-        protected override void à619()
+        protected override void EnsureCapacity()
         {
-            if (this.à617 >= this.items.Length)
+            if (this.ItemCount >= this.items.Length)
             {
                 XfaSubForm[] larger = new XfaSubForm[2 * this.items.Length];
-                Array.Copy(this.items, larger, this.à617);
+                Array.Copy(this.items, larger, this.ItemCount);
                 this.items = larger;
             }
         }
 
         internal void AddSubForm(XfaSubForm subForm)
         {
-            base.à25(subForm);
+            base.Add(subForm);
         }
 
         internal void InsertSubForm(int index, XfaSubForm subForm)
         {
-            base.à620(index, subForm);
+            base.Insert(index, subForm);
         }
 
         public int IndexOf(XfaSubForm xfaSubForm)
         {
-            return base.à621(xfaSubForm);
+            return base.IndexOf(xfaSubForm);
         }
     }
 }

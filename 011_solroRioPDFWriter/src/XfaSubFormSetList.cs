@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
         /// The base class reads and writes through this array, so it must always be the current
         /// backing array.
         /// </summary>
-        protected override object[] à618
+        protected override object[] Items
         {
             get
             {
@@ -59,29 +59,29 @@ namespace solroRio.PDFWriter
         /// Doubles capacity once the count fills the array, so 10 slots become 20 and the existing
         /// items keep their positions.
         /// </summary>
-        protected override void à619()
+        protected override void EnsureCapacity()
         {
-            if (this.à617 >= this.items.Length)
+            if (this.ItemCount >= this.items.Length)
             {
                 XfaSubFormSet[] larger = new XfaSubFormSet[2 * this.items.Length];
-                Array.Copy(this.items, larger, this.à617);
+                Array.Copy(this.items, larger, this.ItemCount);
                 this.items = larger;
             }
         }
 
         internal void AddSubFormSet(XfaSubFormSet subFormSet)
         {
-            base.à25(subFormSet);
+            base.Add(subFormSet);
         }
 
         internal void InsertSubFormSet(int index, XfaSubFormSet subFormSet)
         {
-            base.à620(index, subFormSet);
+            base.Insert(index, subFormSet);
         }
 
         public int IndexOf(XfaSubFormSet xfaSubFormSet)
         {
-            return base.à621(xfaSubFormSet);
+            return base.IndexOf(xfaSubFormSet);
         }
     }
 }

@@ -146,7 +146,7 @@ namespace solroRio.PDFWriter.Element
             }
         }
         
-		public override void WritePdf (ref PDFBuffer pdfBuf)
+		public override void WritePdf (ref PdfStreamWriter pdfBuf)
         {
 			bool writeProfile = false;
 			
@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter.Element
 
 				if ((this.GetParameterValue(PDFImage.PARM_SMASK)==null) 
 					&& this.ColorKeyMask != null && !IsMask	 && _imageMask== null) 
-					pdfBuf.Append(String.Format("/Mask {0} ",  (object)PdfArrayFormatter.Format(ColorKeyMask)));
+					pdfBuf.Append(String.Format("/Mask {0} ",  (object)PdfNumberFormat.Format(ColorKeyMask)));
 			
 				if (this.BitDepth <= 255)
 				{	

@@ -3,7 +3,7 @@ namespace solroRio.PDFWriter.Element
 {
 	public abstract class PdfObject: solroRio.PDFWriter.Graphics.GraphicsElement
 	{
-		public virtual void Close(ref à588 writer)
+		public virtual void Close(ref PdfStreamWriter writer)
 		{
 		}
 
@@ -98,7 +98,7 @@ namespace solroRio.PDFWriter.Element
 			}
 		}
 
-		public virtual void Write(ref à588 writer)
+		public virtual void Write(ref PdfStreamWriter writer)
 		{
 		}
 
@@ -365,10 +365,10 @@ namespace solroRio.PDFWriter.Element
 		internal void SetRectangle(string key, float x1, float y1, float x2, float y2)
 		{
 			PdfArray array = new PdfArray();
-			array.Items.Add(new PdfNumber(à7.à8(x1, false)));
-			array.Items.Add(new PdfNumber(à7.à8(y1, false)));
-			array.Items.Add(new PdfNumber(à7.à8(x2, false)));
-			array.Items.Add(new PdfNumber(à7.à8(y2, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(x1, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(y1, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(x2, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(y2, false)));
 			this.SetDictionaryItem(key, array);
 		}
 

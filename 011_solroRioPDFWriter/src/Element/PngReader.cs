@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter.Element
                                 // chunk is skipped.
                                 bytesRead = 0;
                                 int paletteLength = len;
-                                ByteBuffer palette = new ByteBuffer();
+                                MemoryStreamWriter palette = new MemoryStreamWriter();
                                 while (len > 0)
                                 {
                                     bytesRead = myStream.Read(buffer, 0, Math.Min(len, buffer.Length));
@@ -231,7 +231,7 @@ namespace solroRio.PDFWriter.Element
                                 // Three bytes per entry, so the highest index is entries minus
                                 // one; 768 bytes give 256 entries and index 255.
                                 int maxIndex = paletteLength / 3 - 1;
-                                Parameters[PDFImage.ColorSpaceKey] = ImageXObject.MakeStringArray(baseColor, maxIndex.ToString(), PdfConverter.ToPdfString(palette.Buffer, (int)palette.Length));
+                                Parameters[PDFImage.ColorSpaceKey] = ImageXObject.MakeStringArray(baseColor, maxIndex.ToString(), PdfNumberFormat.ToPdfString(palette.Buffer, (int)palette.Length));
                                 myHasPalette = true;
                             }
                             else
@@ -735,7 +735,7 @@ namespace solroRio.PDFWriter.Element
                 string g = @"";
                 string r = @"";
                 if (myGamma != 1.0f)
-                    g = "/Gamma [" + PdfConverter.FormatNumber(myGamma, false) + " " + PdfConverter.FormatNumber(myGamma, false) + " " + PdfConverter.FormatNumber(myGamma, false) + "]";
+                    g = "/Gamma [" + PdfNumberFormat.FormatNumber(myGamma, false) + " " + PdfNumberFormat.FormatNumber(myGamma, false) + " " + PdfNumberFormat.FormatNumber(myGamma, false) + "]";
 
                 // Each primary gets a luminance from the xy chromaticities. Its column of the
                 // matrix is X = Y·x/y and Z = Y·(1−x−y)/y, so red at (0.64, 0.33) gives X/Y ≈
@@ -755,8 +755,8 @@ namespace solroRio.PDFWriter.Element
                     float XW = XC + XF + XI;
                     float YW = 1;
                     float ZW = XD + XG + XJ;
-                    Xw = @"/WhitePoint [" + PdfConverter.FormatNumber(XW, false) + " " + PdfConverter.FormatNumber(YW, false) + " " + PdfConverter.FormatNumber(ZW, false) + "]";
-                    r = @"/Matrix [" + PdfConverter.FormatNumber(XC, false) + " " + PdfConverter.FormatNumber(XB, false) + " " + PdfConverter.FormatNumber(XD, false) + " " + PdfConverter.FormatNumber(XF, false) + " " + PdfConverter.FormatNumber(XE, false) + " " + PdfConverter.FormatNumber(XG, false) + " " + PdfConverter.FormatNumber(XI, false) + " " + PdfConverter.FormatNumber(XH, false) + " " + PdfConverter.FormatNumber(XJ, false) + "]";
+                    Xw = @"/WhitePoint [" + PdfNumberFormat.FormatNumber(XW, false) + " " + PdfNumberFormat.FormatNumber(YW, false) + " " + PdfNumberFormat.FormatNumber(ZW, false) + "]";
+                    r = @"/Matrix [" + PdfNumberFormat.FormatNumber(XC, false) + " " + PdfNumberFormat.FormatNumber(XB, false) + " " + PdfNumberFormat.FormatNumber(XD, false) + " " + PdfNumberFormat.FormatNumber(XF, false) + " " + PdfNumberFormat.FormatNumber(XE, false) + " " + PdfNumberFormat.FormatNumber(XG, false) + " " + PdfNumberFormat.FormatNumber(XI, false) + " " + PdfNumberFormat.FormatNumber(XH, false) + " " + PdfNumberFormat.FormatNumber(XJ, false) + "]";
 
                 }
                 return "[/CalRGB <<" + Xw + " " + g + " " + r + ">>]";

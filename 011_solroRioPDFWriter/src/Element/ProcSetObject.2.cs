@@ -38,7 +38,7 @@ namespace solroRio.PDFWriter.Element
 		/**
 		 * Do the main writing of data
 		 */
-		public override void WriteBody(ref PdfWriter _stream)
+		public override void Write(ref PdfStreamWriter _stream)
 		{
 			// The offset is taken before the header is written, so the cross-reference entry
 			// points at "N 0 obj". The generation is always 0.
@@ -61,7 +61,7 @@ namespace solroRio.PDFWriter.Element
 			}
 		}
 		
-		public override void Emit(ref PdfWriter _stream)
+		public override void Close(ref PdfStreamWriter _stream)
 		{
 			// A closed object is left untouched, including its written flag.
 			if (IsClosed)
@@ -72,7 +72,7 @@ namespace solroRio.PDFWriter.Element
 			// Emit writes nothing but still marks the object written.
 			if (_isNew)
 			{
-				WriteBody(ref _stream);
+				Write(ref _stream);
 			}
 			_isWritten = true;
 		}

@@ -12,7 +12,7 @@ namespace solroRio.PDFWriter.Element
         }
 
 
-        public override void CreateXml(ref IndentedTextWriter writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             // The byte offset is recorded before the object header, so the cross-reference points
             // at the header line.
@@ -31,13 +31,13 @@ namespace solroRio.PDFWriter.Element
             set { m_IsModified = value; }
         }
 
-        public override void Close(ref IndentedTextWriter writer)
+        public override void Close(ref PdfStreamWriter writer)
         {
             // Guards against writing the object a second time.
             if (IsClosed)
                 return;
             if (m_IsIndirectObject)
-                this.CreateXml(ref writer);
+                this.Write(ref writer);
             m_IsClosed = true;
         }
     }

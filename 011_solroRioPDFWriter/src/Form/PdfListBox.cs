@@ -130,7 +130,7 @@ namespace solroRio.PDFWriter.Form
 			gs.renderFormFld(this, true, true);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
 			int i;
 			int bref = ObjectIndex + 1;
@@ -145,7 +145,7 @@ namespace solroRio.PDFWriter.Form
 
 			f.write("/FT /Ch");
 			f.writeD("/T ");
-			PdfString.toString(ref f, this.Name, encryption);
+			PdfString.WriteString(ref f, this.Name, encryption);
 
 			if (_selItems != null && _selItems.Length > 1)
 			{
@@ -155,7 +155,7 @@ namespace solroRio.PDFWriter.Form
 				f.writeD("/V [ ");
 				var n = _selItems.Length;
 				for (i = 0; i < n; i++)
-					PdfString.toString(ref f, _selItems[i], encryption, false);
+					PdfString.WriteString(ref f, _selItems[i], encryption, false);
 				f.write("]");
 				if (indices != null && indices.Length > 0)
 				{
@@ -168,9 +168,9 @@ namespace solroRio.PDFWriter.Form
 			}
 			else
 			{
-				f.writeD("/V "); PdfString.toString(ref f, this.Value, encryption);
+				f.writeD("/V "); PdfString.WriteString(ref f, this.Value, encryption);
 			}
-			f.writeD("/DV "); PdfString.toString(ref f, this.DefaultValue, encryption);
+			f.writeD("/DV "); PdfString.WriteString(ref f, this.DefaultValue, encryption);
 
 			// Options
 			i = Items.Length;
@@ -178,17 +178,17 @@ namespace solroRio.PDFWriter.Form
 			// the Opt array shall be present.
 			f.writeD("/Opt [ ");
 			for (var j = 0; j < i; j++)
-				PdfString.toString(ref f, Items[j], encryption, false);
+				PdfString.WriteString(ref f, Items[j], encryption, false);
 			f.write("]");
 
-			f.write(string.Format("/Ff {0} ", NumberFormatter.floatToArtifexString((int)this.Flag, false)));
+			f.write(string.Format("/Ff {0} ", PdfNumberFormat.floatToArtifexString((int)this.Flag, false)));
 
 			// Tool tip
 			f.writeD("/TU ");
-			PdfString.toString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
+			PdfString.WriteString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
 
 			f.writeD("/DA ");
-			PdfString.toString(ref f, m_da, encryption);
+			PdfString.WriteString(ref f, m_da, encryption);
 
 			// Widget annotation
 			f.write("/Type /Annot");
@@ -198,7 +198,7 @@ namespace solroRio.PDFWriter.Form
 
 			var ypos = Page.InvertY(Bounds.Y);
 			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			// See 12.5.2: Annotation Dictionaries     (P. 391)
 			f.write(string.Format("/AP << /N {0} 0 R >>", bref));
@@ -231,7 +231,7 @@ namespace solroRio.PDFWriter.Form
 			return s.ToString();
 		}
 
-		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfFormatter frm)
+		internal override void writeAPStream(int apN, PdfEncryption encryption, ref PdfStreamWriter frm)
 		{
 			GraphicsBuffer ge = composeGraphicsContents(this);
 
@@ -306,10 +306,10 @@ namespace solroRio.PDFWriter.Form
 						{
 							// Selected
 							sbBg.Append(string.Format("{0} {1} {2} {3} re f\r\n",
-										NumberFormatter.floatToArtifexString(2),
-										NumberFormatter.floatToArtifexString((ypos - incr), false),
-										NumberFormatter.floatToArtifexString((bounds.Width - 4), false),
-										NumberFormatter.floatToArtifexString(incr, false)));
+										PdfNumberFormat.floatToArtifexString(2),
+										PdfNumberFormat.floatToArtifexString((ypos - incr), false),
+										PdfNumberFormat.floatToArtifexString((bounds.Width - 4), false),
+										PdfNumberFormat.floatToArtifexString(incr, false)));
 							hiLit = true;       // Highlighted selected
 							hasTextSel = true;
 							break;
@@ -336,7 +336,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					sb.Append(string.Format("/{0} {1} Tf \r\n",
-						font.internalName, NumberFormatter.floatToArtifexString(fsize, false)));
+						font.internalName, PdfNumberFormat.floatToArtifexString(fsize, false)));
 
 					if (fld.CharSpace > 0)
 						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
@@ -388,8 +388,8 @@ namespace solroRio.PDFWriter.Form
 			ge.Append(
 				string.Format("0 {0} {1} {2} re W n ",
 					fld.Pad,
-					NumberFormatter.floatToArtifexString(bounds.Width, false),
-					NumberFormatter.floatToArtifexString(bounds.Height, false)));
+					PdfNumberFormat.floatToArtifexString(bounds.Width, false),
+					PdfNumberFormat.floatToArtifexString(bounds.Height, false)));
 
 			if (sbBg.Length > 0)
 				ge.Append(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));
@@ -426,7 +426,7 @@ namespace solroRio.PDFWriter.Form
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		public override void Close(ref PdfStreamWriter frm)
 		{
 			if (loaded && !m_acroFormModified)
 				return;

@@ -186,7 +186,7 @@ namespace solroRio.PDFWriter.Form
 			gs.renderFormFld(this, false, true);
 		}
 
-		public override void write(ref PdfFormatter f)
+		public override void Write(ref PdfStreamWriter f)
 		{
 			int apRef = ObjectIndex + 1;
 			// This is the start of the object.  We are also creating object contents
@@ -214,7 +214,7 @@ namespace solroRio.PDFWriter.Form
 
 			var ypos = Page.InvertY(Bounds.Y);
 			f.write(string.Format("/Rect {0}",
-				NumberFormatter.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			f.write(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
@@ -222,7 +222,7 @@ namespace solroRio.PDFWriter.Form
 
 			f.write(string.Format("/Parent {0} 0 R", _group.ObjectIndex));
 			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write(string.Format("/F {0} ", NumberFormatter.floatToArtifexString(AnnotFlag)));
+			f.write(string.Format("/F {0} ", PdfNumberFormat.floatToArtifexString(AnnotFlag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
@@ -251,8 +251,8 @@ namespace solroRio.PDFWriter.Form
 			// Clipping path...
 			ge.Append(
 				string.Format("0 0 {0} {1} re W n ",
-					NumberFormatter.floatToArtifexString(Bounds.Width, false),
-					NumberFormatter.floatToArtifexString(Bounds.Height, false)));
+					PdfNumberFormat.floatToArtifexString(Bounds.Width, false),
+					PdfNumberFormat.floatToArtifexString(Bounds.Height, false)));
 
 			// The X and Y of the center of the appearance...
 			x = Bounds.Width / 2;
@@ -286,7 +286,7 @@ namespace solroRio.PDFWriter.Form
 			return ge;
 
 		}
-		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfFormatter f)
+		internal override void writeAPStream(int apRef, PdfEncryption encryption, ref PdfStreamWriter f)
 		{
 			GraphicsBuffer ge = createRadioButtonElement(true);
 
@@ -304,7 +304,7 @@ namespace solroRio.PDFWriter.Form
 			return clone;
 		}
 
-		internal override void onAfterSave(ref PdfFormatter frm)
+		public override void Close(ref PdfStreamWriter frm)
 		{
 			updateProperties();
 		}

@@ -146,7 +146,7 @@ namespace solroRio.PDFWriter.Form
         /// Writes the contents of the object to the specified pdf writer.
         /// </summary>
         /// <param name="writer">The pdf writer to be used.</param>
-        public override void WriteField(ref PdfWriter writer)
+        public override void Write(ref PdfStreamWriter writer)
         {
             bool signed = IsSigned();
             PdfDictionary dict = new PdfDictionary();
@@ -161,7 +161,7 @@ namespace solroRio.PDFWriter.Form
 
             // name
             writer.afl("/T ");
-            PdfString.aii(ref writer, Name, repository);
+            PdfString.WriteString(ref writer, Name, repository);
             
             // reference to signature dictionary
             if(signed) writer.afl(string.Format("/V {0} 0 R ", dwu.evb));
@@ -170,12 +170,12 @@ namespace solroRio.PDFWriter.Form
             if (false == Utilities.IsNullOrEmptyString(ToolTip))
             {
                 writer.afl("/TU ");
-                PdfString.aii(ref writer, ToolTip, repository);
+                PdfString.WriteString(ref writer, ToolTip, repository);
             }
 
             // default appearance
             writer.afl("/DA ");
-            PdfString.aii(ref writer, bio, repository);
+            PdfString.WriteString(ref writer, bio, repository);
 
             // annotation
             writer.afn("/Type /Annot");
@@ -183,7 +183,7 @@ namespace solroRio.PDFWriter.Form
 
             // rectangle
             float top = bik.InvertY(Bounds.Y);
-            writer.afn(string.Format("/Rect {0}", DateUtil.acc(
+            writer.afn(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(
                 Bounds.X,
                 top - Bounds.Height,
                 Bounds.Right,
@@ -230,7 +230,7 @@ namespace solroRio.PDFWriter.Form
 
         } // WriteField
 
-        internal override void WriteAppearanceStream(int objectNumber, XRefTable repository, ref PdfWriter writer)
+        internal override void WriteAppearanceStream(int objectNumber, XRefTable repository, ref PdfStreamWriter writer)
         {
             ImageDataType stream = bjq(this, dwv, false, true, false);
             bjr(objectNumber, repository, ref stream, ref writer);
@@ -298,7 +298,7 @@ namespace solroRio.PDFWriter.Form
         /// <summary>
         /// Closes the object and writes it to the target document.
         /// </summary>
-        public override void Close(ref PdfWriter writer)
+        public override void Close(ref PdfStreamWriter writer)
         {
             // already closed
             if (IsClosed) return;
@@ -325,7 +325,7 @@ namespace solroRio.PDFWriter.Form
             }
             else // has been added to a page in the document
             {
-                WriteField(ref writer);
+                Write(ref writer);
             }
 
             adg = true;

@@ -222,7 +222,7 @@ namespace solroRio.PDFWriter.Form
         /// Writes the field and widget dictionary, then its appearance XObject, then the form
         /// XObject. The appearance object number is fixed at _OID + 1.
         /// </summary>
-        public override void Serialize(ref PdfOutputWriter srcWriter)
+        public override void Write(ref PdfStreamWriter srcWriter)
         {
             PdfDictionary appearanceStatesDict = null;
             if (appearanceStates != null)
@@ -247,14 +247,14 @@ namespace solroRio.PDFWriter.Form
             srcWriter.WriteLine("<<");//--<<
             srcWriter.WriteLine("/FT /Tx");//----/FT /Tx
             srcWriter.Write("/T ");//----/T 
-            PdfString.SerializePdfString(ref srcWriter, base.Name, encryption);
+            PdfString.WriteString(ref srcWriter, base.Name, encryption);
             srcWriter.Write("/V ");//----/V 
-            PdfString.SerializePdfString(ref srcWriter, Value, encryption);
-            srcWriter.WriteLine(string.Format("/Ff {0} ", FormatHelper.ToString((int)_fieldFlag)));//----/Ff 
+            PdfString.WriteString(ref srcWriter, Value, encryption);
+            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.ToString((int)_fieldFlag)));//----/Ff 
             srcWriter.Write("/TU ");//----/TU 
-            PdfString.SerializePdfString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
+            PdfString.WriteString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
             srcWriter.Write("/DA ");//----/DA 
-            PdfString.SerializePdfString(ref srcWriter, _AppearanceFont, encryption);
+            PdfString.WriteString(ref srcWriter, _AppearanceFont, encryption);
             // Only the m_maxLength field is written here. A limit added to the dictionary through
             // the MaxLength setter does not show up in this value.
             if (m_maxLength != 0)
@@ -287,9 +287,9 @@ namespace solroRio.PDFWriter.Form
             // Page coordinates have y pointing down and PDF has y pointing up. For example, a page
             // 800 high with Y=100 and Height=20 gives the rectangle from y 680 to 700.
             float y = OwnerPage.InvertY(this.Bounds.Y);
-            srcWriter.WriteLine(string.Format("/Rect {0}", FormatHelper.GetTlbrString(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
+            srcWriter.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.GetTlbrString(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
             srcWriter.WriteLine(string.Format("/P {0} 0 R", OwnerPage._OID));//----/P
-            srcWriter.WriteLine(string.Format("/F {0} ", FormatHelper.ToString(_annotFlags)));//----/F
+            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.ToString(_annotFlags)));//----/F
             InternalSerializeEx(ref srcWriter, encryption);
             SerializeAnnotationBase(ref srcWriter, encryption);
 
@@ -306,7 +306,7 @@ namespace solroRio.PDFWriter.Form
             SerializeFormXObject(ref srcWriter);
         }
 
-        internal override void CreateAndSerializeFormFormXObject(int formFormXObjectOID, PdfEncryption encryption, ref PdfOutputWriter writer)
+        internal override void CreateAndSerializeFormFormXObject(int formFormXObjectOID, PdfEncryption encryption, ref PdfStreamWriter writer)
         {
             // The appearance uses the converted string prepared in PrepareState, and applies the
             // password and multiline flags.

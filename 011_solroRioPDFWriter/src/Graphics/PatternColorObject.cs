@@ -38,7 +38,7 @@ namespace solroRio.PDFWriter.Graphics
 		}
 
 
-		public override void PdfPrepare(ref PdfStream sw)
+		public override void PdfPrepare(ref PdfStreamWriter sw)
 		{
 			string colorSpace = "/DeviceRGB";
 			if (_scheme.ColorspaceId == ColorSpaceKind.Grayscale)
@@ -66,7 +66,7 @@ namespace solroRio.PDFWriter.Graphics
 			}
 		}
 		
-		public override void PdfWrite(ref PdfStream sw)
+		public override void PdfWrite(ref PdfStreamWriter sw)
 		{
 			if (IsClosed) 
 				return;

@@ -38,7 +38,7 @@ namespace solroRio.PDFWriter.Graphics
 			document.ReserveObjectNumbers(1);
 		}
 
-		public override void PdfPrepare(ref PdfStream sw)
+		public override void PdfPrepare(ref PdfStreamWriter sw)
 		{
 			PdfEncryption encryption = document.encryption;
 			// Encryption keys depend on the object number, so they are set before anything is
@@ -94,7 +94,7 @@ namespace solroRio.PDFWriter.Graphics
 			}
 		}
 		
-		public override void PdfWrite(ref PdfStream sw)
+		public override void PdfWrite(ref PdfStreamWriter sw)
 		{
 			if (IsClosed) 
 				return;

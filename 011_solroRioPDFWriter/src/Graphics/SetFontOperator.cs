@@ -27,7 +27,7 @@ namespace solroRio.PDFWriter.Graphics
 			PDFFont resolvedFont = writer.à90(this.font);
 			if (resolvedFont != null && this.size > 0f)
 			{
-				output.à123(string.Format("/{0} {1} Tf ", resolvedFont.à167, à7.à8(this.size, false)));
+				output.à123(string.Format("/{0} {1} Tf ", resolvedFont.à167, PdfNumberFormat.Format(this.size, false)));
 			}
 		}
 	}

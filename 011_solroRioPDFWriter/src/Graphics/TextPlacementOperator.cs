@@ -5,7 +5,7 @@ namespace solroRio.PDFWriter.Graphics
 		private string text;
 		private PDFFont font;
 		/// <summary>
-		/// Coordinates are formatted through à7.à8 before writing, the same call used for the font
+		/// Coordinates are formatted through PdfNumberFormat.Format before writing, the same call used for the font
 		/// size in SetFontOperator.
 		/// </summary>
 		private float x;
@@ -39,8 +39,8 @@ namespace solroRio.PDFWriter.Graphics
 				// Writes x, y and the encoded text followed by the PDF " operator.
 				output.à123(string.Format("{0} {1} {2} \"", new object[]
 				{
-					à7.à8(this.x, false),
-					à7.à8(this.y, false),
+					PdfNumberFormat.Format(this.x, false),
+					PdfNumberFormat.Format(this.y, false),
 					this.font.à131(this.text)
 				}));
 			}
