@@ -14,10 +14,10 @@ namespace solroRio.PDFWriter
 		{
 			// Record the offset before writing, so the cross-reference entry points at the
 			// object's first byte.
-			this.doc.InsertReference(this.ObjectNumber, (int)PDFStream.Position);
-			PDFStream.Write(string.Format("{0} 0 obj", (object) this.ObjectNumber));
-			PDFStream.Write("<<");
-			PDFStream.Write("/Type /Action ");
+			this.doc.SetObjectOffset(this.ObjectNumber, (int)PDFStream.Position);
+			PDFStream.WriteLine(string.Format("{0} 0 obj", (object) this.ObjectNumber));
+			PDFStream.WriteLine("<<");
+			PDFStream.WriteLine("/Type /Action ");
 		}
 
 		public override void Close(ref PdfStreamWriter PDFStream)

@@ -412,7 +412,7 @@ namespace solroRio.PDFWriter
                     streamLength > 0)
                     {
                         // Decoding the stream into raw bytes. 
-                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.à590, streamObject, document,
+                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.ObjectNumber, streamObject, document,
                                      true, fixContentLength);
 
                         // Concats the each content byte array..

@@ -269,9 +269,9 @@ namespace solroRio.PDFWriter
                 string version = GetVersionString();
                 ExtractEncryptionDictionary(ref version);
 
-                stream.Write("%PDF-" + version);
-                stream.Write("%âãÏÓ");
-                stream.Write("%PDF-Writer.NET solroRio Ltd.");
+                stream.WriteLine("%PDF-" + version);
+                stream.WriteLine("%âãÏÓ");
+                stream.WriteLine("%PDF-Writer.NET solroRio Ltd.");
 
             
 				if (digitalSignature != null)
@@ -417,7 +417,7 @@ namespace solroRio.PDFWriter
             writer = new StreamOutputStream(stream);
         }
 
-        internal override void FlushContentStream()
+        internal override void Prepare()
         {
             // This runs at most once per document, and only in single-pass mode. It writes the
             // header through the resource dictionary. Pages are only bound here and are written in
@@ -441,9 +441,9 @@ namespace solroRio.PDFWriter
                 string version = GetVersionString();
                 ExtractEncryptionDictionary(ref version);
 
-                writer.Write("%PDF-" + version);
-                writer.Write("%âãÏÓ");
-                writer.Write("%PDF-Writer.NET solroRio Ltd.");
+                writer.WriteLine("%PDF-" + version);
+                writer.WriteLine("%âãÏÓ");
+                writer.WriteLine("%PDF-Writer.NET solroRio Ltd.");
 
                 if (digitalSignature != null)
                 {

@@ -762,11 +762,11 @@ namespace solroRio.PDFWriter
             {
                 output.WriteLine("<<");
                 output.WriteLine(string.Format("/Size {0} ", this.xrefTable.Count));
-                output.WriteLine(string.Format("/Root {0} 0 R ", this.catalog.ObjectId));
-                output.WriteLine(string.Format("/Info {0} 0 R ", this.info.ObjectId));
+                output.WriteLine(string.Format("/Root {0} 0 R ", this.catalog.ObjectNumber));
+                output.WriteLine(string.Format("/Info {0} 0 R ", this.info.ObjectNumber));
                 if (this.encryption != null)
                 {
-                    output.WriteLine(string.Format("/Encrypt {0} 0 R ", this.encryption.ObjectId));
+                    output.WriteLine(string.Format("/Encrypt {0} 0 R ", this.encryption.ObjectNumber));
                 }
                 // The same document id is written as both elements of the ID array.
                 output.Write(DocumentBase.encodedStrings[85]);
@@ -798,7 +798,7 @@ namespace solroRio.PDFWriter
                         this.trailer.SetDictionaryItem(PdfKey.XRefStm, new PdfNumber(xrefStreamOffset));
                     }
                 }
-                this.trailer.dictionary.WriteTo(ref output, ref this.encryption);
+                this.trailer.dictionary.Write(ref output, ref this.encryption);
             }
             output.WriteLine(DocumentBase.encodedStrings[84]);
             // The offset is written through the float formatter, so offsets too large to be held

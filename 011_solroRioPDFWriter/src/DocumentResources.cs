@@ -157,7 +157,7 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
-		/// The cached default font is registered again when it has no object number (à590 == 0) or
+		/// The cached default font is registered again when it has no object number (ObjectNumber == 0) or
 		/// belongs to another document. This lets the shared default instance from DocumentBase be
 		/// reused across documents.
 		/// </summary>
@@ -167,7 +167,7 @@ namespace solroRio.PDFWriter
 			{
 				this.defaultFont = DocumentBase.GetDefaultFontFor(this.document.ComformanceLevel);
 			}
-			if (this.defaultFont.à590 == 0 || this.defaultFont.document != this.document)
+			if (this.defaultFont.ObjectNumber == 0 || this.defaultFont.document != this.document)
 			{
 				this.RegisterFont(ref this.defaultFont);
 			}
@@ -180,7 +180,7 @@ namespace solroRio.PDFWriter
 			{
 				this.defaultBarcodeFont = DocumentBase.GetDefaultBarcodeFontFor(this.document.ComformanceLevel);
 			}
-			if (this.defaultBarcodeFont.à590 == 0 || this.defaultBarcodeFont.document != this.document)
+			if (this.defaultBarcodeFont.ObjectNumber == 0 || this.defaultBarcodeFont.document != this.document)
 			{
 				this.RegisterFont(ref this.defaultBarcodeFont);
 			}
@@ -193,7 +193,7 @@ namespace solroRio.PDFWriter
 			{
 				this.defaultCheckFont = DocumentBase.GetDefaultCheckFontFor(this.document.ComformanceLevel);
 			}
-			if (this.defaultCheckFont.à590 == 0 || this.defaultCheckFont.document != this.document)
+			if (this.defaultCheckFont.ObjectNumber == 0 || this.defaultCheckFont.document != this.document)
 			{
 				this.RegisterFont(ref this.defaultCheckFont);
 			}
@@ -431,7 +431,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		public PdfObject AddObject(PdfObject obj)
 		{
-			for (int index = 0; index < this.xObjects.à23; index++)
+			for (int index = 0; index < this.xObjects.Count; index++)
 			{
 				if (this.xObjects[index] == obj)
 				{
@@ -439,7 +439,7 @@ namespace solroRio.PDFWriter
 				}
 			}
 			obj.à811(this.document);
-			obj.à167 = string.Format("X{0}{1}", this.document.fileId, this.xObjects.à23);
+			obj.à167 = string.Format("X{0}{1}", this.document.fileId, this.xObjects.Count);
 			this.xObjects.Add(obj);
 			if (this.document.IsSinglePassMode)
 			{
@@ -673,7 +673,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		public void DisposeObjects()
 		{
-			int count = this.objects.à23;
+			int count = this.objects.Count;
 			for (int index = 0; index < count; index++)
 			{
 				PdfObject pdfObject = this.objects[index];

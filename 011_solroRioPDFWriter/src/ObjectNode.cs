@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter
 
         internal int ObjectNumber
         {
-            get { return this.pdfObject.ObjectId; }
+            get { return this.pdfObject.ObjectNumber; }
         }
     }
 }

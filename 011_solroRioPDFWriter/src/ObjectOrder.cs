@@ -22,7 +22,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal int ObjectNumber
         {
-            get { return this.pdfObject.ObjectId; }
+            get { return this.pdfObject.ObjectNumber; }
         }
 
         public int CompareTo(ObjectOrder other)

@@ -306,7 +306,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.c;
+                        return this.info.Title;
                     }
                     else
                     {
@@ -322,7 +322,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.c = value;
+                        this.info.Title = value;
                     }
                     else
                     {
@@ -343,7 +343,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.d;
+                        return this.info.Author;
                     }
                     else
                     {
@@ -358,7 +358,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.d = value;
+                        this.info.Author = value;
                     }
                     else
                     {
@@ -379,7 +379,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.alt;
+                        return this.info.Subject;
                     }
                     else
                     {
@@ -395,7 +395,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.alt = value;
+                        this.info.Subject = value;
                     }
                     else
                     {
@@ -417,7 +417,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.f;
+                        return this.info.Keywords;
                     }
                     else
                     {
@@ -432,7 +432,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.f = value;
+                        this.info.Keywords = value;
                     }
                     else
                     {
@@ -455,7 +455,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.g;
+                        return this.info.Creator;
                     }
                     else
                     {
@@ -471,7 +471,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.g = value;
+                        this.info.Creator = value;
                     }
                     else
                     {
@@ -493,7 +493,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.h;
+                        return this.info.Producer;
                     }
                     else
                     {
@@ -509,7 +509,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.h = value;
+                        this.info.Producer = value;
                     }
                     else
                     {
@@ -531,11 +531,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.i;
+                        return this.info.CreationDate;
                     }
                     else
                     {
-                        return (PdfNumberFormat.f(this.info.GetString(PdfKey.CreationDate, false)));
+                        return (PdfNumberFormat.ParseDate(this.info.GetString(PdfKey.CreationDate, false)));
                     }
                 }
                 return now;
@@ -547,11 +547,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.i = value;
+                        this.info.CreationDate = value;
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.CreationDate, PdfNumberFormat.a(value), false);
+                        this.info.SetString(PdfKey.CreationDate, PdfNumberFormat.FormatDate(value), false);
                     }
                 }
             }
@@ -569,11 +569,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.j;
+                        return this.info.ModDate;
                     }
                     else
                     {
-                        return (PdfNumberFormat.f(this.info.GetString(PdfKey.ModDate, false)));
+                        return (PdfNumberFormat.ParseDate(this.info.GetString(PdfKey.ModDate, false)));
                     }
                 }
                 return now;
@@ -585,11 +585,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.j = value;
+                        this.info.ModDate = value;
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.ModDate, PdfNumberFormat.a(value), false);
+                        this.info.SetString(PdfKey.ModDate, PdfNumberFormat.FormatDate(value), false);
                     }
                 }
             }
@@ -663,7 +663,7 @@ namespace solroRio.PDFWriter
 
         #region overrided methods
 
-        internal override void à1551()
+        internal override void Prepare()
         {
 
         }
@@ -677,7 +677,7 @@ namespace solroRio.PDFWriter
         {
             if (this.info != null)
             {
-                this.info.e(key, value);
+                this.info.AddUserProperty(key, value);
             }
         }
         #endregion
@@ -766,7 +766,7 @@ namespace solroRio.PDFWriter
             {
                 return null;
             }
-            XrefEntry entry = base.xrefTable.wh(reference.ObjectNumber());
+            XrefEntry entry = base.xrefTable.GetEntry(reference.ObjectNumber());
             if (entry == null)
             {
                 return null;
@@ -990,7 +990,7 @@ namespace solroRio.PDFWriter
                     return false;
                 }
 
-                byte[] idBytes = base.trailer.e();
+                byte[] idBytes = base.trailer.GetDocumentId();
                 if (idBytes == null)
                 {
                     PdfArray pairValue = new PdfArray();
@@ -1069,7 +1069,7 @@ namespace solroRio.PDFWriter
 
         private PdfCatalog LoadCatalog()
         {
-            PdfObjectReference rootRef = base.trailer.m();
+            PdfObjectReference rootRef = base.trailer.RootRef();
             if (rootRef == null || rootRef.ObjectNumber() > base.xrefTable.Count)
             {
                 return null;
@@ -1108,7 +1108,7 @@ namespace solroRio.PDFWriter
         private PdfInfo LoadInfo()
         {
             PdfInfo item = null;
-            PdfObjectReference infoRef = base.trailer.l();
+            PdfObjectReference infoRef = base.trailer.InfoRef();
             if ((infoRef == null) || (infoRef.ObjectNumber() > base.xrefTable.Count))
             {
                 item = null;
@@ -1131,7 +1131,7 @@ namespace solroRio.PDFWriter
 
         private PdfEncryption LoadEncryption(string password)
         {
-            PdfObjectReference encryptRef = base.trailer.j();
+            PdfObjectReference encryptRef = base.trailer.EncryptRef();
             if (encryptRef == null || encryptRef.ObjectNumber() > base.xrefTable.Count)
             {
                 return null;
@@ -1149,7 +1149,7 @@ namespace solroRio.PDFWriter
             PdfEncryption item = new PdfEncryption(pdfObject);
             PdfString.KeepUnencrypted(item.GetDictionaryItem("O"));
             PdfString.KeepUnencrypted(item.GetDictionaryItem("U"));
-            base.xrefTable.wh(encryptRef.ObjectNumber()).Target = item;
+            base.xrefTable.GetEntry(encryptRef.ObjectNumber()).Target = item;
             item.ApplySecurity(password, base.documentId);
             return item;
         }
@@ -1167,7 +1167,7 @@ namespace solroRio.PDFWriter
                     if (pdfObject != null)
                     {
                         form = new PdfForm(pdfObject);
-                        base.xrefTable.wh(formRef.ObjectNumber()).Target = form;
+                        base.xrefTable.GetEntry(formRef.ObjectNumber()).Target = form;
                     }
                 }
                 if (pdfObject == null)
@@ -1264,7 +1264,7 @@ namespace solroRio.PDFWriter
                 referencePdfData = fieldRefs.a(i);
                 if (referencePdfData != null && referencePdfData.target == null && referencePdfData.ObjectNumber() <= base.xrefTable.Count )
                 {
-                    XrefEntry entry = base.xrefTable.wh(referencePdfData.ObjectNumber());
+                    XrefEntry entry = base.xrefTable.GetEntry(referencePdfData.ObjectNumber());
                     if (entry != null)
                     {
                         solroRio.PDFWriter.Element.PdfObject pdfObject = XRefReader.LoadObject(referencePdfData.ObjectNumber(), this);
@@ -1287,9 +1287,9 @@ namespace solroRio.PDFWriter
                                     {
                                         PdfObjectReference reference = (PdfObjectReference)referenceData;
                                         page = this.FindPageByAnnotReference(referencePdfData.ObjectNumber());
-                                        if ((page != null) && (reference.ObjectNumber() != page.à590))
+                                        if ((page != null) && (reference.ObjectNumber() != page.ObjectNumber))
                                         {
-                                            reference.SetReference(page.à590, page.generation);
+                                            reference.SetReference(page.ObjectNumber, page.generation);
                                             pdfObject.IsModified = true;
                                         }
                                     }
@@ -1372,7 +1372,7 @@ namespace solroRio.PDFWriter
                         {
                             PdfObjectReference referenceData = (PdfObjectReference)data;
                             if ((referenceData.ObjectNumber() <= document.xrefTable.Count
-                                && (document.xrefTable.wh(referenceData.ObjectNumber()) != null)))
+                                && (document.xrefTable.GetEntry(referenceData.ObjectNumber()) != null)))
                             {
                                 solroRio.PDFWriter.Element.PdfObject pdfObject
                                     = XRefReader.LoadObject(referenceData.ObjectNumber(), document);
@@ -1383,8 +1383,8 @@ namespace solroRio.PDFWriter
                                     solroRio.PDFWriter.PdfKey.Sig, false)
                                ) )
                                 {
-                                    document.xrefTable.b(referenceData.ObjectNumber(), null);
-                                    document.xrefTable.b(item.à590, null);
+                                    document.xrefTable.SetEntry(referenceData.ObjectNumber(), null);
+                                    document.xrefTable.SetEntry(item.ObjectNumber, null);
                                     Fields.RemoveAt(num);
                                     continue;
                                 }
@@ -1454,7 +1454,7 @@ namespace solroRio.PDFWriter
                 return null;
             }
             Bookmark bookmark = new Bookmark(pdfObject);
-            XrefEntry entry = document.xrefTable.wh(reference.ObjectNumber());
+            XrefEntry entry = document.xrefTable.GetEntry(reference.ObjectNumber());
             if (entry == null)
             {
                 return null;
@@ -1651,7 +1651,7 @@ namespace solroRio.PDFWriter
                 }
                 if ((this.info != null) && !incrementalUpdate)
                 {
-                    this.Creator = this.info.g;
+                    this.Creator = this.info.Creator;
                 }
 
                 if ((base.xrefTable == null) || (base.xrefTable.Count < 1))
@@ -1693,7 +1693,7 @@ namespace solroRio.PDFWriter
 
                     base.encryption.Close(ref output);
 
-                    base.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(base.encryption.à590, ((solroRio.PDFWriter.Element.PdfObject)base.encryption).generation));
+                    base.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(base.encryption.ObjectNumber, ((solroRio.PDFWriter.Element.PdfObject)base.encryption).generation));
                 }
 
                 else
@@ -1703,9 +1703,9 @@ namespace solroRio.PDFWriter
                     if (base.encryption != null)
                     {
                         base.encryption.encryptionEnabled = false;
-                        if (base.encryption.à590 < count)
+                        if (base.encryption.ObjectNumber < count)
                         {
-                            base.xrefTable.b(base.encryption.à590, null);
+                            base.xrefTable.SetEntry(base.encryption.ObjectNumber, null);
                         }
                     }
                 }
@@ -1790,7 +1790,7 @@ namespace solroRio.PDFWriter
                         base.form.Close(ref output);
                         if (base.form.IsNew || (base.catalog.GetDictionaryItem(PdfKey.AcroForm) == null))
                         {
-                            base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.à590, base.form.generation));
+                            base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.ObjectNumber, base.form.generation));
                         }
                     }
 
@@ -1801,13 +1801,13 @@ namespace solroRio.PDFWriter
                     base.contentElement.Close(ref output);
                     if (base.contentElement.IsNew || (base.catalog.GetDictionaryItem(PdfKey.Outlines) == null))
                     {
-                        base.catalog.SetDictionaryItem(PdfKey.Outlines, new PdfObjectReference(base.contentElement.à590, base.contentElement.generation));
+                        base.catalog.SetDictionaryItem(PdfKey.Outlines, new PdfObjectReference(base.contentElement.ObjectNumber, base.contentElement.generation));
                     }
                 }
 
                 base.catalog.Close(ref output);
                 à593 resourceObjects = base.objectStore.GetObjects();
-                for (int i = 0; i < resourceObjects.à23; i++ )
+                for (int i = 0; i < resourceObjects.Count; i++ )
                 {
                     resourceObjects[i].Close(ref output);
                 }
@@ -1815,7 +1815,7 @@ namespace solroRio.PDFWriter
                 for (int num4 = 1; num4 < count; num4++)
                 {
                     
-                    entry = base.xrefTable.wh(num4);
+                    entry = base.xrefTable.GetEntry(num4);
                     if (((entry == null || entry.Dirty || (entry.HasStreamIndex() || entry.IsEmptyEntry()))))
                     {
                         continue;
@@ -1897,7 +1897,7 @@ namespace solroRio.PDFWriter
                 else if (base.xrefType == XRefType.Hybrid)
                 {
                     int xrefStreamIndex = this.WriteXrefStream(output,null,false);
-                    int tableCount = base.xrefTable.wh(xrefStreamIndex).Offset;
+                    int tableCount = base.xrefTable.GetEntry(xrefStreamIndex).Offset;
                     this.WriteXRefTable(output, xrefStreamIndex, tableCount, null, false);
                 }
                 else if (base.xrefType == XRefType.Table)
@@ -1995,7 +1995,7 @@ namespace solroRio.PDFWriter
                 sb = new StringBuilder();
                 foreach (int number in objectNumbers)
                 {
-                    table.b(base.xrefTable.wh(number));
+                    table.AddEntry(base.xrefTable.GetEntry(number));
                     if ((first + count) == number)
                     {
                         count++;
@@ -2147,7 +2147,7 @@ namespace solroRio.PDFWriter
                 encryption = base.encryption;
                 if (encryption != null && encryption.encryptionEnabled)
                 {
-                    encryption.SetObjectIds(pdfObject.à590, pdfObject.generation);
+                    encryption.SetObjectIds(pdfObject.ObjectNumber, pdfObject.generation);
                 }
             }
             else
@@ -2172,7 +2172,7 @@ namespace solroRio.PDFWriter
                     flag2 = false;
                 }
 
-                if (flag2 && (base.encryption != null && base.encryption.à590 == pdfObject.à590))
+                if (flag2 && (base.encryption != null && base.encryption.ObjectNumber == pdfObject.ObjectNumber))
                 {
                     pdfObject.dictionary.Write(ref output, ref encryption);
                     output.WriteLine("endobj");
@@ -2199,7 +2199,7 @@ namespace solroRio.PDFWriter
                         }
                         else
                         {
-                            buffer = ReadStreamData(pdfObject.à590,
+                            buffer = ReadStreamData(pdfObject.ObjectNumber,
                                 pdfObject, pdfObject.document, encryptionChanged, false);
                         }
                         if (buffer != null && buffer.Length != 0)
@@ -2472,7 +2472,7 @@ namespace solroRio.PDFWriter
                         num = ((PdfObjectReference)data).ObjectNumber();
                         if (num < document.xrefTable.Count)
                         {
-                            XrefEntry entry = document.xrefTable.wh(num);
+                            XrefEntry entry = document.xrefTable.GetEntry(num);
                             if (entry != null && entry.Target != null)
                             {
                                 list.Add(entry.Target);
@@ -2526,9 +2526,9 @@ namespace solroRio.PDFWriter
                 entries = editor.loadedPdfPages[hashCode];
             }
 
-            if (page.à590 > -1 && page.à590 < entries.Length)
+            if (page.ObjectNumber > -1 && page.ObjectNumber < entries.Length)
             {
-                entry = entries[page.à590];
+                entry = entries[page.ObjectNumber];
                 if (((entry != null) && (entry.Target != null)) && (entry.Target is Page))
                 {
                     Page importedPage = (Page)entry.Target;
@@ -2544,16 +2544,16 @@ namespace solroRio.PDFWriter
             page.IsNew = false;
             page.à834 = true;
             page.IsModified = true;
-            if (page.à590 < entries.Length)
+            if (page.ObjectNumber < entries.Length)
             {
-                entry = new XrefEntry(page.à590, page.generation);
+                entry = new XrefEntry(page.ObjectNumber, page.generation);
                 entry.Target = page;
-                entries[page.à590] = entry;
+                entries[page.ObjectNumber] = entry;
             }
-            page.à590 = editor.AllocateObjectNumber();
+            page.ObjectNumber = editor.AllocateObjectNumber();
             page.document = editor;
             page.generation = 0;
-            entry = ((DocumentBase)editor).xrefTable.wh(page.à590);
+            entry = ((DocumentBase)editor).xrefTable.GetEntry(page.ObjectNumber);
             entry.Target = page;
             if (editor.xrefTable != null)
             {
@@ -2573,7 +2573,7 @@ namespace solroRio.PDFWriter
 
             if (parent != null)
             {
-                page.SetDictionaryItem(PdfKey.Parent, new PdfObjectReference(parent.à590, parent.generation));
+                page.SetDictionaryItem(PdfKey.Parent, new PdfObjectReference(parent.ObjectNumber, parent.generation));
             }
             PdfForm tmpForm = editor.form;
             if (!flag)
@@ -2723,7 +2723,7 @@ namespace solroRio.PDFWriter
                     if (entry != null && entry.Target != null)
                     {
                         source = entry.Target;
-                        reference.SetReference(source.à590, source.generation);
+                        reference.SetReference(source.ObjectNumber, source.generation);
                         return source;
                     }
                 }
@@ -2733,9 +2733,9 @@ namespace solroRio.PDFWriter
                     return source;
                 }
             }
-            else if (source != null && source.à590 < entries.Length)
+            else if (source != null && source.ObjectNumber < entries.Length)
             {
-                entry = entries[source.à590];
+                entry = entries[source.ObjectNumber];
                 if (entry != null && entry.Target != null && entry.Target == source)
                 {
                     return source;
@@ -2755,7 +2755,7 @@ namespace solroRio.PDFWriter
             }
 
             PdfField field = null;
-            int originalNumber = source.à590;
+            int originalNumber = source.ObjectNumber;
             if (source is PdfResource)
             {
                 byte[] data = source.à744;
@@ -2787,19 +2787,19 @@ namespace solroRio.PDFWriter
 
             source.à834 = true;
             source.document = editor;
-            if (source.à590 < entries.Length)
+            if (source.ObjectNumber < entries.Length)
             {
-                entry = new XrefEntry(source.à590, source.generation);
+                entry = new XrefEntry(source.ObjectNumber, source.generation);
                 entry.Target = source;
-                entries[source.à590] = entry;
+                entries[source.ObjectNumber] = entry;
             }
-            source.à590 = editor.AllocateObjectNumber();
+            source.ObjectNumber = editor.AllocateObjectNumber();
             source.generation = 0;
-            entry = ((DocumentBase)editor).xrefTable.wh(source.à590);
+            entry = ((DocumentBase)editor).xrefTable.GetEntry(source.ObjectNumber);
             entry.Target = source;
             if (reference != null)
             {
-                reference.SetReference(source.à590, source.generation);
+                reference.SetReference(source.ObjectNumber, source.generation);
             }
             if (editor.xrefTable != null)
             {
@@ -2815,7 +2815,7 @@ namespace solroRio.PDFWriter
                     bool duplicateName = false;
                     for (int i = 0; i < sourceForm.Fields.Size; i++)
                     {
-                        if (sourceForm.Fields[i].à590 == originalNumber)
+                        if (sourceForm.Fields[i].ObjectNumber == originalNumber)
                         {
                             targetForm.Fields.b(field);
                             PdfField existing = null;
@@ -3069,10 +3069,10 @@ namespace solroRio.PDFWriter
                         DocumentBase document = page.document;
                         AddAnnotObjects(ref annots, ref items, ref document, ref uniqueAnnots);
                     }
-                    else if (!uniqueAnnots.ContainsKey(obj.à590))
+                    else if (!uniqueAnnots.ContainsKey(obj.ObjectNumber))
                     {
                         annots.Add(obj);
-                        uniqueAnnots.Add(obj.à590, true);
+                        uniqueAnnots.Add(obj.ObjectNumber, true);
                     }
                 }
             }
@@ -3101,7 +3101,7 @@ namespace solroRio.PDFWriter
                         if (obj != null)
                         {
                             annots.Add(obj);
-                            uniqueAnnots.Add(obj.à590, true);
+                            uniqueAnnots.Add(obj.ObjectNumber, true);
                         }
                     }
                 }
@@ -3124,13 +3124,13 @@ namespace solroRio.PDFWriter
             bool foundAnnot = false;
             for (int j = 0, o = removeAnnots.Count; j < o; j++)
             {
-                int reference = removeAnnots[j].à590;
+                int reference = removeAnnots[j].ObjectNumber;
                 int i = 0;
                 while (i < pageAnnots.Count)
                 {
                     bool removeItem = false;
                     solroRio.PDFWriter.Element.PdfObject obj = pageAnnots[i];
-                    if (obj.à590 == reference)
+                    if (obj.ObjectNumber == reference)
                     {
                         removeItem = true;
                     }
@@ -3520,7 +3520,7 @@ namespace solroRio.PDFWriter
 
             byte[] value = new byte[maxSignLength];
             Array.Copy(signBytes, 0, value, 0, signBytes.Length);
-            value = Helper.à586(PdfNumberFormat.a(value));
+            value = Helper.à586(PdfNumberFormat.FormatDate(value));
             fileStream.Position = signInsertIndex;
             fileStream.Write(value, 0, value.Length);
         }
@@ -3880,7 +3880,7 @@ namespace solroRio.PDFWriter
             //document openaction, document AA
             if (base.catalog != null && ((solroRio.PDFWriter.Element.PdfObject)base.catalog).dictionary != null)
             {
-                documentVisitedDict.Add(base.catalog.à590, true);
+                documentVisitedDict.Add(base.catalog.ObjectNumber, true);
                 Dictionary<string, PdfData> docItems = ((solroRio.PDFWriter.Element.PdfObject)base.catalog).dictionary.Items;
                 
                 if (docItems.TryGetValue("OpenAction", out data) && data != null)
@@ -3946,9 +3946,9 @@ namespace solroRio.PDFWriter
             for (int i = 1, o = this.PageCount; i <= o; i++)
             {
                 Page page = this.GetPage(i);
-                if (!page.IsNew && !(documentVisitedDict.ContainsKey(page.à590)))
+                if (!page.IsNew && !(documentVisitedDict.ContainsKey(page.ObjectNumber)))
                 {
-                    documentVisitedDict.Add(page.à590, true);
+                    documentVisitedDict.Add(page.ObjectNumber, true);
                     Dictionary<string, PdfData> pageItems = page.dictionary.Items;
                     data = null;
                     //page AA
@@ -3996,11 +3996,11 @@ namespace solroRio.PDFWriter
                 for (int i = 0, o = fields.Size; i <o; i++)
                 {
                     solroRio.PDFWriter.Form.PdfField tmpField = fields[i];
-                    if (!tmpField.IsNew && !documentVisitedDict.ContainsKey(tmpField.à590)) 
+                    if (!tmpField.IsNew && !documentVisitedDict.ContainsKey(tmpField.ObjectNumber)) 
                     {
                         if (((solroRio.PDFWriter.Element.PdfObject)tmpField).dictionary != null)
                         {
-                            documentVisitedDict.Add(tmpField.à590, true);
+                            documentVisitedDict.Add(tmpField.ObjectNumber, true);
                             this.RemoveObjectActions(tmpField, ref documentVisitedDict, ref javascriptActionDict, removeOption);
                         }
                     }
@@ -4010,7 +4010,7 @@ namespace solroRio.PDFWriter
             //javascript action objects are marked so they are not written
             foreach (int pdfRefIndex in javascriptActionDict.Keys)
             {
-                base.xrefTable.wh(pdfRefIndex).Dirty = true;
+                base.xrefTable.GetEntry(pdfRefIndex).Dirty = true;
             }
         }
 
@@ -4069,9 +4069,9 @@ namespace solroRio.PDFWriter
                 {
                     solroRio.PDFWriter.Element.PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)annots).ObjectNumber(),this);
 
-                    if (obj != null && obj.dictionary != null && !visited.ContainsKey(obj.à590))
+                    if (obj != null && obj.dictionary != null && !visited.ContainsKey(obj.ObjectNumber))
                     {
-                        visited.Add(obj.à590, true);
+                        visited.Add(obj.ObjectNumber, true);
 
                         this.RemoveObjectActions(obj, ref visited, ref javascriptActions, removeOption);
                     }
@@ -4169,13 +4169,13 @@ namespace solroRio.PDFWriter
             }
             
             //detect document exclude change
-            if (javascriptActions.ContainsKey(obj.à590))
+            if (javascriptActions.ContainsKey(obj.ObjectNumber))
             {
                 return new System.Tuple<bool, bool>(true,false);
             }
             
 
-            if (visited.ContainsKey(obj.à590))
+            if (visited.ContainsKey(obj.ObjectNumber))
             {
                 return null;
             }
@@ -4212,7 +4212,7 @@ namespace solroRio.PDFWriter
                         changed = true;
                         if (owner != null)
                         {
-                            javascriptActions.Add(owner.à590, true);
+                            javascriptActions.Add(owner.ObjectNumber, true);
                         }
                     }
                 }

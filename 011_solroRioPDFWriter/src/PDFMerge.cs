@@ -65,14 +65,14 @@ namespace solroRio.PDFWriter
             Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 
             Document.CreateNewDocument();
-            Document.xrefTable = new ObjectList();
+            Document.xrefTable = new à593();
             Document.SecurityManager = SecurityManager;
             Document.DigitalSignature = DigitalSignature;
 
             _currWriter = new StreamOutputStream(outputStream);
             _isEncrypted = (Document.encryption != null);
 
-            Document.Creator = Document.info.creatorName;
+            Document.Creator = Document.info.Creator;
 
             Document.objectStore = new DocumentResources(Document);
             // The header, encryption and signature setup only happen when the cross-reference list
@@ -113,7 +113,7 @@ namespace solroRio.PDFWriter
                     // The encryption dictionary is written before any page, and the trailer gets
                     // an Encrypt reference to it.
                     Document.encryption.Write(ref _currWriter);
-                    Document.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(Document.encryption.ItemNumber, ((PdfObject)Document.encryption).generation));
+                    Document.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(Document.encryption.ObjectNumber, ((PdfObject)Document.encryption).generation));
                 }
                 // The signature is linked and its content written here, and its final part is
                 // written in Close after the cross-reference data.
@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter
                 return; // ** Could not parse the file **
             }
 
-            ObjectList list = Document.xrefTable;
+            à593 list = Document.xrefTable;
 
             // Pages are 1-based in GetPage, so the loop runs from 1 to Count inclusive.
             for (int i = 1; i <= editor.Pages.Count; i++)
@@ -320,7 +320,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         private void RegisterPendingObjects()
         {
-            ObjectList pendingList = Document.xrefTable;
+            à593 pendingList = Document.xrefTable;
             int count = pendingList.Count;
             if (count == 0)
                 return;
@@ -328,10 +328,10 @@ namespace solroRio.PDFWriter
             for (int i = 0; i < count; i++)
             {
                 PdfObject pdfObject = pendingList[i];
-                if (pdfObject != null && pdfObject.ItemNumber <= ((DocumentBase)Document).xrefTable.Count)
+                if (pdfObject != null && pdfObject.ObjectNumber <= ((DocumentBase)Document).xrefTable.Count)
                 {
-                    XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(pdfObject.ItemNumber);
-                    Document.WriteObject(pdfObject, pdfObject.ItemNumber, entry, _currWriter, _isModifySignature);
+                    XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(pdfObject.ObjectNumber);
+                    Document.WriteObject(pdfObject, pdfObject.ObjectNumber, entry, _currWriter, _isModifySignature);
                 }
             }
             pendingList.Clear();
@@ -355,7 +355,7 @@ namespace solroRio.PDFWriter
                 return;
 
             PdfObjectReference outlinesRef = (PdfObjectReference)data;
-            ObjectList pdfObjects = Document.xrefTable;
+            à593 pdfObjects = Document.xrefTable;
             pdfObjects.Clear();
 
             PDFEditor.ImportObjectReference(ref pdfEditor, outlinesRef, editor);
@@ -397,8 +397,8 @@ namespace solroRio.PDFWriter
                             PdfObjectReference objRef = (PdfObjectReference)data;
                             // Children of this source's root are re-parented to the first source's
                             // root.
-                            if (objRef.ObjectNumber() == outlines.ItemNumber)
-                                objRef.SetReference(fLastOutline.ItemNumber, fLastOutline.generation);
+                            if (objRef.ObjectNumber() == outlines.ObjectNumber)
+                                objRef.SetReference(fLastOutline.ObjectNumber, fLastOutline.generation);
                         }
                     }
                 }
@@ -442,7 +442,7 @@ namespace solroRio.PDFWriter
             // viewer open with the outline pane.
             if (createNew)
             {
-                ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("Outlines", new PdfObjectReference(fLastOutline.ItemNumber, fLastOutline.generation));
+                ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("Outlines", new PdfObjectReference(fLastOutline.ObjectNumber, fLastOutline.generation));
                 ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("PageMode", new PdfName("UseOutlines"));
             }
         }
@@ -541,8 +541,8 @@ namespace solroRio.PDFWriter
 
         private void AddObjectForWriting(PdfObject pdfObject)
         {
-            XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(pdfObject.ItemNumber);
-            Document.WriteObject(pdfObject, pdfObject.ItemNumber, entry, _currWriter, _isModifySignature);
+            XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(pdfObject.ObjectNumber);
+            Document.WriteObject(pdfObject, pdfObject.ObjectNumber, entry, _currWriter, _isModifySignature);
         }
 
         #endregion
@@ -555,7 +555,7 @@ namespace solroRio.PDFWriter
             // Resource objects gathered during the merge are written first, then info, object 2,
             // the page tree, the outlines and the catalog. Everything must be written before the
             // cross-reference data so its offsets are known.
-            ObjectList pendingList = Document.objectStore.GetObjects();
+            à593 pendingList = Document.objectStore.GetObjects();
 
             for (int i = 0; i < pendingList.Count; i++)
             {
@@ -564,7 +564,7 @@ namespace solroRio.PDFWriter
 
             AddObjectForWriting(Document.info);
 
-            XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(2);
+            XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(2);
             // Object 2 is taken from its entry if loaded, otherwise resolved from the source.
             PdfObject obj = entry.Target != null ? entry.Target : XRefReader.LoadObjectResolved(2, Document, false);
 
@@ -593,7 +593,7 @@ namespace solroRio.PDFWriter
                 // In hybrid mode the cross-reference stream is written first, and its object
                 // number and offset go into the table that follows.
                 int temp = Document.WriteXrefStream(_currWriter, null, false);
-                int tempOffset = ((DocumentBase)Document).xrefTable.FindObject(temp).Offset;
+                int tempOffset = ((DocumentBase)Document).xrefTable.GetEntry(temp).Offset;
                 Document.WriteXRefTable(_currWriter, temp, tempOffset, null, false);
             }
             else if (Document.xrefType == XRefType.Table)

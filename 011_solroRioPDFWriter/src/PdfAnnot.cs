@@ -395,11 +395,11 @@ namespace solroRio.PDFWriter
             this.SetDocument(document);
 
             // Object numbers are allocated only once; calling this again keeps the earlier ids.
-            if (base.ObjectId > 0)
+            if (base.ObjectNumber > 0)
                 return;
-            base.ObjectId = this.document.AllocateObjectNumber();
+            base.ObjectNumber = this.document.AllocateObjectNumber();
             // The layer's OC object takes the next number after this one, which is why
-            // WriteEntries emits ObjectId + 1 as the /OC reference.
+            // WriteEntries emits ObjectNumber + 1 as the /OC reference.
             if (base.Layers != null && base.Layers.Count > 0)
                 base.LayerObjId = this.document.AllocateObjectNumberAt(1);
             // The popup also takes a slot at offset 1, so it can collide with the layer number
@@ -428,15 +428,15 @@ namespace solroRio.PDFWriter
         {
             if (!this.usePopup)
                 return;
-            this.document.UpdateOffset(this.popupObjectNumber, (int)sw.Position);
-            sw.Write(string.Format("{0} 0 obj", this.popupObjectNumber));
-            sw.Write("<<");
-            sw.Write("/Type /Annot ");
-            sw.Write("/Subtype /Popup ");
-            sw.Write(string.Format("/Parent {0} 0 R", ObjectId));
-            sw.Write(string.Format("/Open {0} ", this.isOpenPopup ? "true" : "false"));
-            sw.Write(">>");
-            sw.Write("endobj");
+            this.document.SetObjectOffset(this.popupObjectNumber, (int)sw.Position);
+            sw.WriteLine(string.Format("{0} 0 obj", this.popupObjectNumber));
+            sw.WriteLine("<<");
+            sw.WriteLine("/Type /Annot ");
+            sw.WriteLine("/Subtype /Popup ");
+            sw.WriteLine(string.Format("/Parent {0} 0 R", ObjectNumber));
+            sw.WriteLine(string.Format("/Open {0} ", this.isOpenPopup ? "true" : "false"));
+            sw.WriteLine(">>");
+            sw.WriteLine("endobj");
         }
 
         /// <summary>
@@ -452,10 +452,10 @@ namespace solroRio.PDFWriter
             GetAnnotationsSetByUser(ref sw);
             if (usePopup)
                 WritePopup(ref sw);
-            this.document.UpdateOffset(ObjectId, (int)sw.Position);
-            sw.Write(string.Format("{0} 0 obj", ObjectId));
-            sw.Write("<<");
-            sw.Write("/Type /Annot ");
+            this.document.SetObjectOffset(ObjectNumber, (int)sw.Position);
+            sw.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+            sw.WriteLine("<<");
+            sw.WriteLine("/Type /Annot ");
         }
 
 
@@ -486,34 +486,34 @@ namespace solroRio.PDFWriter
 
         internal virtual void WriteEntries(ref PdfStreamWriter writer, ref PdfEncryption encryption)
         {
-            writer.Write(string.Format("/Rect {0}", this.BoundRect.ToPdfRect(this.RectPadding)));
-            writer.Write(string.Format("/C [{0}]", this.Color.ToColorComponents()));
+            writer.WriteLine(string.Format("/Rect {0}", this.BoundRect.ToPdfRect(this.RectPadding)));
+            writer.WriteLine(string.Format("/C [{0}]", this.Color.ToColorComponents()));
             if (!Helper.IsNullOrEmptyString(this.TitleText))
             {
-                writer.WriteRaw("/T ");
+                writer.Write("/T ");
                 PdfString.WriteString(ref writer, this.TitleText, encryption);
             }
             if (!Helper.IsNullOrEmptyString(this.ContentText))
             {
-                writer.WriteRaw("/Contents ");
+                writer.Write("/Contents ");
                 PdfString.WriteString(ref writer, this.ContentText, encryption);
             }
 
             // A flag value of 0 is left out, since 0 is already the PDF default.
             if (Flag != 0)
-                writer.Write(string.Format("/F {0}", Flag));
+                writer.WriteLine(string.Format("/F {0}", Flag));
 
             // CA is written only for partial opacity; a value of 1 is the default, and 0 is
             // skipped.
             if (opacity < 1f && Opacity > 0f)
-                writer.Write(string.Format("/CA {0}", PdfNumberFormat.FormatFloat(opacity, false)));
+                writer.WriteLine(string.Format("/CA {0}", PdfNumberFormat.FormatFloat(opacity, false)));
             if (base.Layers != null && base.Layers.Count > 0)
-                writer.Write(string.Format("/OC {0} 0 R", ObjectId + 1));
+                writer.WriteLine(string.Format("/OC {0} 0 R", ObjectNumber + 1));
             if (this.open)
-                writer.Write(string.Format("/Open {0}", PdfNumberFormat.ConvertToString(this.open)));
+                writer.WriteLine(string.Format("/Open {0}", PdfNumberFormat.ConvertToString(this.open)));
             // Note is the default icon, so it is not written out.
             if (this.icon != AnnotIcon.Note)
-                writer.Write(string.Format("/Name ({0})", this.icon.ToString()));
+                writer.WriteLine(string.Format("/Name ({0})", this.icon.ToString()));
 
             // A zero border width emits no BS entry, and no border is drawn.
             if (this.borderWidth > 0f)
@@ -522,7 +522,7 @@ namespace solroRio.PDFWriter
                 // the phase follows directly after the closing bracket.
                 string dashArray = this.borderDashArray != null && this.borderDashArray.Length > 0 ?
                     string.Format(" /D [{0}]{1}", Helper.Join(" ", this.borderDashArray), this.borderPhase) : string.Empty;
-                writer.Write(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.FormatFloat(this.borderWidth, false), PdfNumberFormat.ConvertToString(this.borderStyle), dashArray));
+                writer.WriteLine(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.FormatFloat(this.borderWidth, false), PdfNumberFormat.ConvertToString(this.borderStyle), dashArray));
             }
         }
     }

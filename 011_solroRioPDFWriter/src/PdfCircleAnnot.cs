@@ -79,26 +79,26 @@ namespace solroRio.PDFWriter
             this.GetAppearance(ref sw, ref apDictionary);
             PdfEncryption encryption = this.document.encryption;
             if (encryption != null)
-                encryption.SetObjectIds(ObjectId, 0);
+                encryption.SetObjectIds(ObjectNumber, 0);
             // The xref offset is recorded at the exact position where the "obj" header starts.
-            this.document.UpdateOffset(ObjectId, (int)sw.Position);
-            sw.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            sw.Write("<<");
-            sw.Write("/Type /Annot ");
-            sw.Write("/Subtype /Circle ");
+            this.document.SetObjectOffset(ObjectNumber, (int)sw.Position);
+            sw.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            sw.WriteLine("<<");
+            sw.WriteLine("/Type /Annot ");
+            sw.WriteLine("/Subtype /Circle ");
             this.WriteEntries(ref sw, ref encryption);
             // RD is zero, meaning the drawn circle fills the whole Rect with no inner margin.
-            sw.Write("/RD [0 0 0 0] ");
+            sw.WriteLine("/RD [0 0 0 0] ");
             if (apDictionary.Items.Count > 0)
             {
-                sw.Write("/AP ");
+                sw.WriteLine("/AP ");
                 apDictionary.Write(ref sw, ref encryption);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)
-                sw.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            sw.Write(">>");
-            sw.Write("endobj");
+                sw.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            sw.WriteLine(">>");
+            sw.WriteLine("endobj");
         }
     }
 

@@ -87,9 +87,9 @@ namespace solroRio.PDFWriter
         public override void Write(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
-            base.document.à589(this.à590, (int)á25.Length);
+            base.document.SetObjectOffset(this.ObjectNumber, (int)á25.Length);
 
-            á25.WriteLine(string.Format("{0} 0 obj", à590)); 
+            á25.WriteLine(string.Format("{0} 0 obj", ObjectNumber)); 
             á25.WriteLine("<<");
 
             á25.WriteLine("/Filter /Standard");
@@ -170,7 +170,7 @@ namespace solroRio.PDFWriter
             base.document = pdfSecurity.document;
             base.dictionary = pdfSecurity.dictionary;
             pendingOffset = pdfSecurity.pendingOffset;
-            base.SetObjectIds(pdfSecurity.à590, pdfSecurity.generation);
+            base.SetObjectIds(pdfSecurity.ObjectNumber, pdfSecurity.generation);
             sourceObject = pdfSecurity;
 
             rc4 = new Rc4Cipher();

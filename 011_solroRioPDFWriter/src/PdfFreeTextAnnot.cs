@@ -158,45 +158,45 @@ namespace solroRio.PDFWriter
             this.GetAppearance(ref writer, ref apDictionary);
             PdfEncryption bpi = this.document.encryption;
             if (bpi != null)
-                bpi.SetObjectIds(ObjectId, 0);
-            this.document.UpdateOffset(ObjectId, (int)writer.Position);
-            writer.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            writer.Write("<<");
+                bpi.SetObjectIds(ObjectNumber, 0);
+            this.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            writer.WriteLine("<<");
 
-            writer.Write("/Type /Annot ");
-            writer.Write("/Subtype /FreeText ");
+            writer.WriteLine("/Type /Annot ");
+            writer.WriteLine("/Subtype /FreeText ");
 
             // The callout is written only for the FreeTextCallout intent, and only with exactly
             // two or three points; any other count omits CL and LE.
             if (this.indent == FreeTextIndent.FreeText)
-                writer.Write("/IT /FreeText ");
+                writer.WriteLine("/IT /FreeText ");
             else
                 if (this.indent == FreeTextIndent.FreeTextCallout)
                 {
-                    writer.Write("/IT /FreeTextCallout ");
+                    writer.WriteLine("/IT /FreeTextCallout ");
                     if (this.calloutLines != null && (this.calloutLines.Length == 2 || this.calloutLines.Length == 3))
                     {
-                        writer.WriteRaw("/CL [ ");
+                        writer.Write("/CL [ ");
                         foreach (PointF p in this.calloutLines)
                         {
                             // Y is flipped against the page height; for example, with a page
                             // height of 792 and Y = 100, the written value is 692.
-                            writer.WriteRaw(string.Format("{0} {1} ", PdfNumberFormat.FormatFloat(p.X, false), PdfNumberFormat.FormatFloat(this.pageHeight - p.Y, false)));
+                            writer.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatFloat(p.X, false), PdfNumberFormat.FormatFloat(this.pageHeight - p.Y, false)));
                         }
-                        writer.Write("] ");
+                        writer.WriteLine("] ");
                         if (this.calloutLineCap != LineEndStyles.None)
-                            writer.WriteRaw(string.Format("/LE /{0} ", PdfNumberFormat.ConvertToString(this.calloutLineCap)));
+                            writer.Write(string.Format("/LE /{0} ", PdfNumberFormat.ConvertToString(this.calloutLineCap)));
                     }
                 }
                 else
                     if (this.indent == FreeTextIndent.FreeTextTypeWriter)
-                        writer.Write("/IT /FreeTextTypeWriter ");
+                        writer.WriteLine("/IT /FreeTextTypeWriter ");
 
             // Left alignment is the PDF default for Q, so it is omitted.
             if (this.alignment != TextAlignment.Left)
-                writer.WriteRaw(string.Format("/Q /{0} ", PdfNumberFormat.ConvertToString(this.alignment)));
+                writer.Write(string.Format("/Q /{0} ", PdfNumberFormat.ConvertToString(this.alignment)));
 
-            writer.WriteRaw("/DA ");
+            writer.Write("/DA ");
             // DA is built before WriteEntries, and building it may assign the font and size
             // fields.
             PdfString.WriteString(ref writer, this.BuildDefaultAppearance(), bpi);
@@ -206,13 +206,13 @@ namespace solroRio.PDFWriter
 
             if (apDictionary.Items.Count > 0)
             {
-                writer.Write("/AP ");
+                writer.WriteLine("/AP ");
                 apDictionary.Write(ref writer,ref bpi);
             }
             if (this.document.isIncremental)
-                writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            writer.Write(">>");
-            writer.Write("endobj");
+                writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
         }
 
         internal string BuildDefaultAppearance()

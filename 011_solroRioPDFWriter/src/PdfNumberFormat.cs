@@ -201,6 +201,40 @@ namespace solroRio.PDFWriter
 			return text.Append('>').ToString();
 		}
 
+		/// <summary>
+		/// Escapes the characters a PDF literal string cannot hold as they are: parentheses,
+		/// backslash and line ends.
+		/// </summary>
+		internal static string EscapeString(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return string.Empty;
+			}
+			StringBuilder escaped = new StringBuilder(text.Length + 8);
+			foreach (char c in text)
+			{
+				switch (c)
+				{
+					case '(':
+					case ')':
+					case '\\':
+						escaped.Append('\\').Append(c);
+						break;
+					case '\r':
+						escaped.Append("\\r");
+						break;
+					case '\n':
+						escaped.Append("\\n");
+						break;
+					default:
+						escaped.Append(c);
+						break;
+				}
+			}
+			return escaped.ToString();
+		}
+
 		internal static string FormatBool(bool value)
 		{
 			return value ? "true" : "false";

@@ -31,7 +31,7 @@ namespace solroRio.PDFWriter
 		{
 			if (this.objectNumber == -1 && this.target != null)
 			{
-				return this.target.à590;
+				return this.target.ObjectNumber;
 			}
 			return this.objectNumber;
 		}

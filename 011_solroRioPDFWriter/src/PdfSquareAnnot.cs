@@ -66,23 +66,23 @@ namespace solroRio.PDFWriter
             this.GetAppearance(ref writer, ref apDictionary);
             PdfEncryption bpi = this.document.encryption;
             if (bpi != null)
-                bpi.SetObjectIds(ObjectId, 0);
-            this.document.UpdateOffset(ObjectId, (int)writer.Position);
-            writer.Write(string.Format("{0} {1} obj", ObjectId, "0"));
-            writer.Write("<<");
-            writer.Write("/Type /Annot ");
-            writer.Write("/Subtype /Square ");
+                bpi.SetObjectIds(ObjectNumber, 0);
+            this.document.SetObjectOffset(ObjectNumber, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} {1} obj", ObjectNumber, "0"));
+            writer.WriteLine("<<");
+            writer.WriteLine("/Type /Annot ");
+            writer.WriteLine("/Subtype /Square ");
             this.WriteEntries(ref writer, ref bpi);
             if (apDictionary.Items.Count > 0)
             {
-                writer.Write("/AP ");
+                writer.WriteLine("/AP ");
                 apDictionary.Write(ref writer,ref bpi);
             }
             // StructParent is written only for incremental saves.
             if (this.document.isIncremental)
-                writer.Write(string.Format("/StructParent {0} ", this.cacheIndex));
-            writer.Write(">>");
-            writer.Write("endobj");
+                writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
         }
     }
 

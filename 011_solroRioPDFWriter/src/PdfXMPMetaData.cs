@@ -138,16 +138,16 @@ namespace solroRio.PDFWriter
             PdfEncryption cs = document.Crypt;
             if (cs != null)
             {
-                cs.SetObjectIds(this.ObjectID,0);
+                cs.SetObjectIds(this.ObjectNumber,0);
                 if (size > 0)
                 {
                     content = document.Crypt.EncryptBytes(content, size);
                     size = content.Length;
                 }
             }
-            this.document.SetLocal(this.ObjectID, (int)writer.Length);
+            this.document.SetObjectOffset(this.ObjectNumber, (int)writer.Length);
             //Write the Object
-            writer.WriteLine(String.Format("{0} 0 obj",this.ObjectID));
+            writer.WriteLine(String.Format("{0} 0 obj",this.ObjectNumber));
             writer.WriteLine("<<");
             writer.WriteLine("/Type /Metadata");
             writer.WriteLine("/SubType /XML");
@@ -173,7 +173,7 @@ namespace solroRio.PDFWriter
             this.document = origObject.document;
             this.dictionary = origObject.dictionary;
             pendingOffset = origObject.pendingOffset;
-            SetObjectIds(origObject.ObjectID, origObject.generation);
+            SetObjectIds(origObject.ObjectNumber, origObject.generation);
             _oldvalue = origObject;
         }
 
@@ -184,7 +184,7 @@ namespace solroRio.PDFWriter
             clone.document = this.document;
             clone.dictionary = (PdfDictionary)this.dictionary.Clone();
             clone.pendingOffset = this.pendingOffset;
-            clone.SetObjectIds(this.ObjectID, this.generation);
+            clone.SetObjectIds(this.ObjectNumber, this.generation);
 
             clone._oldvalue = null;
             clone.IsClosed = false;

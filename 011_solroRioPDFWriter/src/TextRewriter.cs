@@ -168,7 +168,7 @@ namespace solroRio.PDFWriter
 								{
 									for (int j = 0; j < last; j++)
 									{
-										lines.Append(string.Format(" ({0}) {1}", PdfNumberFormat.e(parts[j]), lineBreak));
+										lines.Append(string.Format(" ({0}) {1}", PdfNumberFormat.EscapeString(parts[j]), lineBreak));
 									}
 								}
 								// The last line is left to be written with the original operator
@@ -182,7 +182,7 @@ namespace solroRio.PDFWriter
 						}
 						else
 						{
-							replacement = (isArray ? "[(" : "(") + PdfNumberFormat.e(replacement) + (isArray ? ")]" : ")");
+							replacement = (isArray ? "[(" : "(") + PdfNumberFormat.EscapeString(replacement) + (isArray ? ")]" : ")");
 						}
 						if (splitLines && lines.Length > 0)
 						{

@@ -1198,7 +1198,7 @@ namespace solroRio.PDFWriter
                 {
                     po = pageAnnots[i];
 
-                    if (irtObjId == po.ObjId)
+                    if (irtObjId == po.ObjectNumber)
                     {
                         p = po;
                         break;
@@ -1243,7 +1243,7 @@ namespace solroRio.PDFWriter
                 {
                     po2 = FindReferencedAnnot(pd, ref pageAnnots);
 
-                    irtAnnotObjID = po2 != null ? po2.ObjId : -1;
+                    irtAnnotObjID = po2 != null ? po2.ObjectNumber : -1;
                 }
 
                 unsortedIrtAnnots.Add(new AnnotationIrtEntry(po1, irtAnnotObjID));
@@ -1300,14 +1300,14 @@ namespace solroRio.PDFWriter
                 {
                     if (!foundIrtHead)
                     {
-                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjId)
+                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjectNumber)
                             continue;
                         else
                             foundIrtHead = true;
                     }
                     else
                     {
-                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjId)
+                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjectNumber)
                             break;
                     }
 

@@ -234,7 +234,7 @@ namespace solroRio.PDFWriter
             {
                 this.document.trailer = pdfTrailer;
             }
-            int previous = pdfTrailer.n();
+            int previous = pdfTrailer.PreviousOffset();
             if (previous > 0)
             {
                 this.ReadXRefTable(previous, false);
@@ -268,27 +268,27 @@ namespace solroRio.PDFWriter
             {
                 for (int i = objectNumber - this.document.xrefTable.Count + 1; i > 0; i--)
                 {
-                    this.document.xrefTable.b((XrefEntry)null);
+                    this.document.xrefTable.AddEntry(null);
                 }
             }
             if (overwrite)
             {
-                this.document.xrefTable.b(objectNumber, entry);
+                this.document.xrefTable.SetEntry(objectNumber, entry);
                 return;
             }
             if (this.document.xrefType == XRefType.Hybrid)
             {
-                XrefEntry existing = this.document.xrefTable.wh(objectNumber);
+                XrefEntry existing = this.document.xrefTable.GetEntry(objectNumber);
                 if (existing == null)
                 {
-                    this.document.xrefTable.b(objectNumber, entry);
+                    this.document.xrefTable.SetEntry(objectNumber, entry);
                     return;
                 }
                 if (fromStream)
                 {
                     if (existing.IsEmptyEntry() && !existing.IsInUse())
                     {
-                        this.document.xrefTable.b(objectNumber, entry);
+                        this.document.xrefTable.SetEntry(objectNumber, entry);
                         return;
                     }
                 }
@@ -298,9 +298,9 @@ namespace solroRio.PDFWriter
                     return;
                 }
             }
-            else if (this.document.xrefTable.wh(objectNumber) == null)
+            else if (this.document.xrefTable.GetEntry(objectNumber) == null)
             {
-                this.document.xrefTable.b(objectNumber, entry);
+                this.document.xrefTable.SetEntry(objectNumber, entry);
             }
         }
 
@@ -448,7 +448,7 @@ namespace solroRio.PDFWriter
                     }
                 }
             }
-            this.SetXrefEntry(PdfObject.à590, new XrefEntry(), true, false);
+            this.SetXrefEntry(PdfObject.ObjectNumber, new XrefEntry(), true, false);
             if (this.document.trailer == null && this.document.xrefType != XRefType.Hybrid && PdfObject.GetDictionaryItem("Root") != null)
             {
                 PdfTrailer pdfTrailer = new PdfTrailer(this.document, false);
@@ -556,7 +556,7 @@ namespace solroRio.PDFWriter
             {
                 return false;
             }
-            XrefEntry entry = this.document.xrefTable.wh(objectNumber);
+            XrefEntry entry = this.document.xrefTable.GetEntry(objectNumber);
             return entry != null && entry.GetObjectNumber() == -1;
         }
 
@@ -566,7 +566,7 @@ namespace solroRio.PDFWriter
             {
                 return -1;
             }
-            XrefEntry entry = this.document.xrefTable.wh(objectNumber);
+            XrefEntry entry = this.document.xrefTable.GetEntry(objectNumber);
             if (entry == null || entry.Dirty)
             {
                 return -1;
@@ -768,7 +768,7 @@ namespace solroRio.PDFWriter
         {
             if (objectNumber > 0 && document != null && objectNumber < document.xrefTable.Count)
             {
-                XrefEntry entry = document.xrefTable.wh(objectNumber);
+                XrefEntry entry = document.xrefTable.GetEntry(objectNumber);
                 if (entry != null && !entry.Dirty && !entry.IsEmptyEntry())
                 {
                     if (entry.Target != null)
@@ -834,7 +834,7 @@ namespace solroRio.PDFWriter
             {
                 return null;
             }
-            XrefEntry entry = document.xrefTable.wh(objectNumber);
+            XrefEntry entry = document.xrefTable.GetEntry(objectNumber);
             if (entry == null || entry.Dirty || entry.IsEmptyEntry() || entry.HasStreamIndex())
             {
                 return null;
@@ -917,7 +917,7 @@ namespace solroRio.PDFWriter
             }
 
             PdfObjStream PdfObjStream = new PdfObjStream(document);
-            PdfObjStream.SetObjectIds(PdfObject.à590, PdfObject.generation);
+            PdfObjStream.SetObjectIds(PdfObject.ObjectNumber, PdfObject.generation);
             PdfObjStream.dictionary = PdfObject.dictionary;
             PdfObjStream.pendingOffset = PdfObject.pendingOffset;
             PdfResource PdfResource = null;
@@ -978,7 +978,7 @@ namespace solroRio.PDFWriter
                 PdfEncryption encryption = document.encryption;
                 if (encryption != null && decrypt)
                 {
-                    array = encryption.EncryptObjectData(pdfObject.à590, pdfObject.generation, array, array.Length, true);
+                    array = encryption.EncryptObjectData(pdfObject.ObjectNumber, pdfObject.generation, array, array.Length, true);
                 }
                 return Helper.a(array, pdfObject.dictionary, document);
             }

@@ -246,7 +246,7 @@ namespace solroRio.PDFWriter
 		public PdfObject à1333(PdfObject obj)
 		{
 			obj = this.resources.AddObject(obj);
-			for (int index = 0; index < this.xObjects.à23; index++)
+			for (int index = 0; index < this.xObjects.Count; index++)
 			{
 				if (this.xObjects[index] == obj)
 				{
@@ -260,7 +260,7 @@ namespace solroRio.PDFWriter
 		public PDFFont à90(PDFFont requested)
 		{
 			PDFFont font = this.resources.GetFont(requested);
-			for (int index = 0; index < this.fonts.à23; index++)
+			for (int index = 0; index < this.fonts.Count; index++)
 			{
 				if (this.fonts[index] == font)
 				{
@@ -274,7 +274,7 @@ namespace solroRio.PDFWriter
 		public PDFFont à90(string fontName, FontStyle style, bool embed)
 		{
 			PDFFont font = this.resources.FindOrCreateFont(fontName, style, embed);
-			for (int index = 0; index < this.fonts.à23; index++)
+			for (int index = 0; index < this.fonts.Count; index++)
 			{
 				if (this.fonts[index] == font)
 				{
@@ -299,7 +299,7 @@ namespace solroRio.PDFWriter
 
 		private ExtGState AddExtGStateToPage(ExtGState state)
 		{
-			for (int index = 0; index < this.extGStates.à23; index++)
+			for (int index = 0; index < this.extGStates.Count; index++)
 			{
 				if (this.extGStates[index] == state)
 				{
@@ -350,7 +350,7 @@ namespace solroRio.PDFWriter
 				}
 				if (image.r == null || image.r == string.Empty)
 				{
-					image.r = string.Format("I{0}{1}", this.à596.fileId, this.images.à23);
+					image.r = string.Format("I{0}{1}", this.à596.fileId, this.images.Count);
 				}
 			}
 			if (register)
@@ -370,7 +370,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			for (int index = 0; index < this.images.à23; index++)
+			for (int index = 0; index < this.images.Count; index++)
 			{
 				if (this.images[index] == image)
 				{
@@ -383,7 +383,7 @@ namespace solroRio.PDFWriter
 		internal PdfAnnot AddAnnot(PdfAnnot annot)
 		{
 			PdfAnnot pdfAnnot = this.resources.AddAnnot(annot);
-			for (int index = 0; index < this.annots.à23; index++)
+			for (int index = 0; index < this.annots.Count; index++)
 			{
 				if (this.annots[index] == pdfAnnot)
 				{
@@ -427,7 +427,7 @@ namespace solroRio.PDFWriter
 		internal SeparationColorObject AddSpotColor(SpotColor spotColor)
 		{
 			SeparationColorObject separation = this.resources.AddSpotColor(spotColor);
-			for (int index = 0; index < this.spotColors.à23; index++)
+			for (int index = 0; index < this.spotColors.Count; index++)
 			{
 				if (this.spotColors[index] == (PdfObject)separation)
 				{
@@ -441,7 +441,7 @@ namespace solroRio.PDFWriter
 		internal PatternColorObject AddPatternColor(PatternColor patternColor)
 		{
 			PatternColorObject pattern = this.resources.AddPatternColor(patternColor);
-			for (int index = 0; index < this.patternColors.à23; index++)
+			for (int index = 0; index < this.patternColors.Count; index++)
 			{
 				if (this.patternColors[index] == (PdfObject)pattern)
 				{
@@ -455,7 +455,7 @@ namespace solroRio.PDFWriter
 		internal PDFShading AddShading(PDFShading shading)
 		{
 			shading = this.resources.AddShading(shading);
-			for (int index = 0; index < this.shadings.à23; index++)
+			for (int index = 0; index < this.shadings.Count; index++)
 			{
 				if (this.shadings[index] == shading)
 				{
@@ -469,7 +469,7 @@ namespace solroRio.PDFWriter
 		public PDFShadingPattern à1385(PDFShading shading)
 		{
 			PDFShadingPattern pDFShadingPattern = this.resources.AddShadingPattern(shading);
-			for (int index = 0; index < this.shadingPatterns.à23; index++)
+			for (int index = 0; index < this.shadingPatterns.Count; index++)
 			{
 				if (this.shadingPatterns[index] == pDFShadingPattern)
 				{
@@ -483,7 +483,7 @@ namespace solroRio.PDFWriter
 		internal PDFTilingPattern AddTilingPattern(PDFTilingPattern pattern)
 		{
 			pattern = this.resources.AddTilingPattern(pattern);
-			for (int index = 0; index < this.tilingPatterns.à23; index++)
+			for (int index = 0; index < this.tilingPatterns.Count; index++)
 			{
 				if (this.tilingPatterns[index] == pattern)
 				{

@@ -36,7 +36,7 @@ namespace solroRio.PDFWriter
 			{
 				PdfObject pdfObject = this.items[index];
 				// Assumes no null slots below count, which Add guarantees.
-				if (objectNumber == pdfObject.à590)
+				if (objectNumber == pdfObject.ObjectNumber)
 				{
 					this.RemoveAt(index);
 					return pdfObject;
@@ -78,7 +78,7 @@ namespace solroRio.PDFWriter
 			}
 		}
 
-		public int à23
+		public int Count
 		{
 			get
 			{

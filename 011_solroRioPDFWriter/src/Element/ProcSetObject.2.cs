@@ -32,8 +32,8 @@ namespace solroRio.PDFWriter.Element
 	{
 		internal ProcSetObject(Document _doc)
 		{
-			_rdoc=_doc;
-			_isNew = true;
+			document=_doc;
+			isNew = true;
 		}
 		/**
 		 * Do the main writing of data
@@ -41,8 +41,13 @@ namespace solroRio.PDFWriter.Element
 		public override void Write(ref PdfStreamWriter _stream)
 		{
 			// The offset is taken before the header is written, so the cross-reference entry
-			// points at "N 0 obj". The generation is always 0.
-			_rdoc.SetObjectOffset(ObjectNumber,(int)_stream.Position);
+			// points at "N 0 obj". The generation is always 0. The number is taken on the first
+			// write, so the object never overwrites entry 0, the head of the free list.
+			if (ObjectNumber == 0)
+			{
+				Register(document);
+			}
+			document.SetObjectOffset(ObjectNumber,(int)_stream.Position);
 			_stream.WriteLine(string.Format("{0} 0 obj",ObjectNumber));
 			// This set is fixed whatever the content uses, and ImageB and ImageI are never listed.
 			_stream.WriteLine("[/PDF /Text /ImageC]");
@@ -53,11 +58,11 @@ namespace solroRio.PDFWriter.Element
 			get
 			{
 				// IsModified only stores the flag; Emit and WriteBody never read it.
-				return _isModified;
+				return base.IsModified;
 			}
 			set
 			{
-				_isModified = value;
+				base.IsModified = value;
 			}
 		}
 		
@@ -70,11 +75,11 @@ namespace solroRio.PDFWriter.Element
 			}
 			// The body is written only for objects created new, as the constructor sets. Otherwise
 			// Emit writes nothing but still marks the object written.
-			if (_isNew)
+			if (isNew)
 			{
 				Write(ref _stream);
 			}
-			_isWritten = true;
+			closed = true;
 		}
 	}
 }

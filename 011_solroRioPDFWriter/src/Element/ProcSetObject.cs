@@ -16,7 +16,7 @@ namespace solroRio.PDFWriter.Element
         {
             // The byte offset is recorded before the object header, so the cross-reference points
             // at the header line.
-            document.CreateRef(ID, (int)writer.Position);
+            document.SetObjectOffset(ID, (int)writer.Position);
             writer.WriteLine(string.Format("{0} 0 obj", ID));
 
             writer.WriteLine("[/PDF /Text /ImageC]");

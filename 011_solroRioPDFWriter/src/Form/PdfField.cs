@@ -120,7 +120,7 @@ namespace solroRio.PDFWriter.Form
                 this.document = A_2.document;
                 this.dictionary = A_2.dictionary;
                 this.pendingOffset = A_2.pendingOffset;
-                base.SetObjectIds(A_2.RefNum, A_2.generation);
+                base.SetObjectIds(A_2.ObjectNumber, A_2.generation);
                 this.sourceObject = A_2;
                 // A loaded field has no border colour until /MK /BC is read. A new field starts
                 // with a light grey border.
@@ -584,9 +584,9 @@ namespace solroRio.PDFWriter.Form
         {
             SetDocument(doc);
             // An object number that is already assigned is kept. A new one is allocated only once.
-            if (RefNum > 0)
+            if (ObjectNumber > 0)
                 return;
-            RefNum = document.AllocateObjectNumber();
+            ObjectNumber = document.AllocateObjectNumber();
         }
 
         /// <summary>
@@ -742,7 +742,7 @@ namespace solroRio.PDFWriter.Form
                     if (oAdditional != null)
                     {
                         oAdditional.AssignDocumentBase(document);
-                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.RefNum));
+                        oSB.Append(string.Format("/{0} {1} 0 R ", oAdditional.Type, oAdditional.Action.ObjectNumber));
                     }
                 }
                 oSB.Append(">>");
@@ -1251,7 +1251,7 @@ namespace solroRio.PDFWriter.Form
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.RefNum));
+                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.ObjectNumber));
             if (icon != null)
                 oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
             oWriter._SetString(">>");
@@ -1281,7 +1281,7 @@ namespace solroRio.PDFWriter.Form
             // Encryption is keyed on this field's object number while the field's own strings are
             // written.
             if (encryption != null)
-                encryption.SetObjectIds(this.RefNum, 0);
+                encryption.SetObjectIds(this.ObjectNumber, 0);
 
             int nRefNum = this.document.AllocateObjectNumber();
             _generateContent();
@@ -1321,7 +1321,7 @@ namespace solroRio.PDFWriter.Form
             field.document = this.document;
             field.dictionary = this.dictionary;
             field.pendingOffset = this.pendingOffset;
-            field.RefNum = this.RefNum;
+            field.ObjectNumber = this.ObjectNumber;
             field.generation = this.generation;
             field.m_szDefaultValue = this.m_szDefaultValue;
             field.m_szToolTip = this.m_szToolTip;
@@ -1387,7 +1387,7 @@ namespace solroRio.PDFWriter.Form
 
             if (oFont[this.font.ResourceNum] == null)
             {
-                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.RefNum, 0));
+                oFont.AddOrUpdate(this.font.ResourceNum, new PdfObjectReference(this.font.ObjectNumber, 0));
                 oForm.IsModified = true;
                 if (oParentObj != null)
                     oParentObj.IsModified = true;

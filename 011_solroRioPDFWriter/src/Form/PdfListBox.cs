@@ -107,7 +107,7 @@ namespace solroRio.PDFWriter.Form
 		{
 			base.initFrmDoc(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;
 
 			base.initFromDoc(doc);
@@ -133,18 +133,18 @@ namespace solroRio.PDFWriter.Form
 		public override void Write(ref PdfStreamWriter f)
 		{
 			int i;
-			int bref = ObjectIndex + 1;
+			int bref = ObjectNumber + 1;
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
 
-			f.write("/FT /Ch");
-			f.writeD("/T ");
+			f.WriteLine("/FT /Ch");
+			f.Write("/T ");
 			PdfString.WriteString(ref f, this.Name, encryption);
 
 			if (_selItems != null && _selItems.Length > 1)
@@ -152,59 +152,59 @@ namespace solroRio.PDFWriter.Form
 				int[] indices;
 				this.setVMultipleSel(_selItems, out indices);
 
-				f.writeD("/V [ ");
+				f.Write("/V [ ");
 				var n = _selItems.Length;
 				for (i = 0; i < n; i++)
 					PdfString.WriteString(ref f, _selItems[i], encryption, false);
-				f.write("]");
+				f.WriteLine("]");
 				if (indices != null && indices.Length > 0)
 				{
-					f.writeD("/I [ ");
+					f.Write("/I [ ");
 					n = indices.Length;
 					for (i = 0; i < n; i++)
-						f.writeD(string.Format("{0} ", indices[i]));
-					f.write("]");
+						f.Write(string.Format("{0} ", indices[i]));
+					f.WriteLine("]");
 				}
 			}
 			else
 			{
-				f.writeD("/V "); PdfString.WriteString(ref f, this.Value, encryption);
+				f.Write("/V "); PdfString.WriteString(ref f, this.Value, encryption);
 			}
-			f.writeD("/DV "); PdfString.WriteString(ref f, this.DefaultValue, encryption);
+			f.Write("/DV "); PdfString.WriteString(ref f, this.DefaultValue, encryption);
 
 			// Options
 			i = Items.Length;
 			// If any of the items to be displayed in a choice field are applicable text strings, 
 			// the Opt array shall be present.
-			f.writeD("/Opt [ ");
+			f.Write("/Opt [ ");
 			for (var j = 0; j < i; j++)
 				PdfString.WriteString(ref f, Items[j], encryption, false);
-			f.write("]");
+			f.WriteLine("]");
 
-			f.write(string.Format("/Ff {0} ", PdfNumberFormat.floatToArtifexString((int)this.Flag, false)));
+			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.floatToArtifexString((int)this.Flag, false)));
 
 			// Tool tip
-			f.writeD("/TU ");
+			f.Write("/TU ");
 			PdfString.WriteString(ref f, Helper.IsEmpty(this.ToolTip) ? "ListBox" : this.ToolTip, encryption);
 
-			f.writeD("/DA ");
+			f.Write("/DA ");
 			PdfString.WriteString(ref f, m_da, encryption);
 
 			// Widget annotation
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
 			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
+			f.WriteLine(string.Format("/Rect {0}",
 				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			// See 12.5.2: Annotation Dictionaries     (P. 391)
-			f.write(string.Format("/AP << /N {0} 0 R >>", bref));
+			f.WriteLine(string.Format("/AP << /N {0} 0 R >>", bref));
 
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write("/F 4");		// Need to specify interger
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine("/F 4");		// Need to specify interger
 
 			base.writeParent(ref f, null);
 			base.saveAdditionalActions(ref f, null);
@@ -212,10 +212,10 @@ namespace solroRio.PDFWriter.Form
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
 			writeAPStream(bref, encryption, ref f);
 			writeParent(ref f);
@@ -436,7 +436,7 @@ namespace solroRio.PDFWriter.Form
 
 			PdfEncryption encryption = document.encryption;
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
 			int apRef = document.AllocateObjectNumber();
 			refreshDictionary();

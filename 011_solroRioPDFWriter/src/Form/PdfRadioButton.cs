@@ -168,7 +168,7 @@ namespace solroRio.PDFWriter.Form
 		{
 			this.initFrmDoc(doc);
 
-			if (ObjectIndex > 0)
+			if (ObjectNumber > 0)
 				return;					// Only called once
 
 			base.initFromDoc(doc);
@@ -188,49 +188,49 @@ namespace solroRio.PDFWriter.Form
 
 		public override void Write(ref PdfStreamWriter f)
 		{
-			int apRef = ObjectIndex + 1;
+			int apRef = ObjectNumber + 1;
 			// This is the start of the object.  We are also creating object contents
 			PdfEncryption encryption = document.encryption;
 
 			if (encryption != null)
-				encryption.SetObjectIds(ObjectIndex, 0);
+				encryption.SetObjectIds(ObjectNumber, 0);
 
-			document.updateXRef(ObjectIndex, (int)f.BytesWritten);
-			f.write(string.Format("{0} 0 obj", ObjectIndex));
-			f.write("<<");
-			f.write("/Type /Annot");
-			f.write("/Subtype /Widget");
+			document.SetObjectOffset(ObjectNumber, (int)f.Position);
+			f.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
+			f.WriteLine("<<");
+			f.WriteLine("/Type /Annot");
+			f.WriteLine("/Subtype /Widget");
 			string rotn = this.annotRotationString();
-			if (rotn != null && rotn.Length > 0) f.write(rotn);
+			if (rotn != null && rotn.Length > 0) f.WriteLine(rotn);
 
 			if (isOn == true)
-				f.write(string.Format("/AS /{0} ", Name));
+				f.WriteLine(string.Format("/AS /{0} ", Name));
 			else
-				f.write("/AS /Off");
+				f.WriteLine("/AS /Off");
 
 			// The first 3 items in border array represents...
 			//hcr // The Horizontal corner raidus, vcr - Vertical corner raidus
-			f.write("/Border [0 0 0]");
+			f.WriteLine("/Border [0 0 0]");
 
 			var ypos = Page.InvertY(Bounds.Y);
-			f.write(string.Format("/Rect {0}",
+			f.WriteLine(string.Format("/Rect {0}",
 				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
-			f.write(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
+			f.WriteLine(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
 			this.writeParent(ref f, encryption);
 
-			f.write(string.Format("/Parent {0} 0 R", _group.ObjectIndex));
-			f.write(string.Format("/P {0} 0 R", Page.ObjectIndex));
-			f.write(string.Format("/F {0} ", PdfNumberFormat.floatToArtifexString(AnnotFlag)));
+			f.WriteLine(string.Format("/Parent {0} 0 R", _group.ObjectNumber));
+			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
+			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.floatToArtifexString(AnnotFlag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
 			if (document.isIncremental)
-				f.write(string.Format("/StructParent {0} ", this.cacheIndex));
+				f.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
 
-			f.write(">>");
-			f.write("endobj");
+			f.WriteLine(">>");
+			f.WriteLine("endobj");
 
 			this.writeAPStream(apRef, encryption, ref f);
 			writeParent(ref f);

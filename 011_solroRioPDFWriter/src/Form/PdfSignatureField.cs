@@ -154,52 +154,52 @@ namespace solroRio.PDFWriter.Form
             XRefTable repository = adf.zn;
             if (repository != null) repository.aho(this.evb, 0);
 
-            adf.abl(evb, (int)writer.evi);
-            writer.afn(string.Format("{0} 0 obj", evb));
-            writer.afn("<<");
-            writer.afn("/FT /Sig");
+            adf.SetObjectOffset(evb, (int)writer.Position);
+            writer.WriteLine(string.Format("{0} 0 obj", evb));
+            writer.WriteLine("<<");
+            writer.WriteLine("/FT /Sig");
 
             // name
-            writer.afl("/T ");
+            writer.Write("/T ");
             PdfString.WriteString(ref writer, Name, repository);
             
             // reference to signature dictionary
-            if(signed) writer.afl(string.Format("/V {0} 0 R ", dwu.evb));
+            if(signed) writer.Write(string.Format("/V {0} 0 R ", dwu.evb));
 
             // tooltip
             if (false == Utilities.IsNullOrEmptyString(ToolTip))
             {
-                writer.afl("/TU ");
+                writer.Write("/TU ");
                 PdfString.WriteString(ref writer, ToolTip, repository);
             }
 
             // default appearance
-            writer.afl("/DA ");
+            writer.Write("/DA ");
             PdfString.WriteString(ref writer, bio, repository);
 
             // annotation
-            writer.afn("/Type /Annot");
-            writer.afn("/Subtype /Widget");
+            writer.WriteLine("/Type /Annot");
+            writer.WriteLine("/Subtype /Widget");
 
             // rectangle
             float top = bik.InvertY(Bounds.Y);
-            writer.afn(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(
+            writer.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(
                 Bounds.X,
                 top - Bounds.Height,
                 Bounds.Right,
                 top)));
 
             // identify page
-            writer.afn(String.Format("/P {0} 0 R", bik.evb));
+            writer.WriteLine(String.Format("/P {0} 0 R", bik.evb));
             // appearance flag
-            writer.afn(string.Format("/F {0}", (signed ? 132 : 4)));
+            writer.WriteLine(string.Format("/F {0}", (signed ? 132 : 4)));
 
             int aeh = 0;  // appearance stream reference
 
             // user supplied appearance dictionary
             if (dict.Items.Count > 0)
             {
-                writer.afn("/AP ");
+                writer.WriteLine("/AP ");
                 dict.Write(ref writer, ref repository);
             }
             // does default appearance, but field 
@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter.Form
             {
                 // create and reference appearance stream
                 aeh = this.evb + 1;
-                writer.afn(string.Format("/AP << /N {0} 0 R >>", aeh));
+                writer.WriteLine(string.Format("/AP << /N {0} 0 R >>", aeh));
 
                 // write other dicts
                 bjg(ref writer, repository);
@@ -218,11 +218,11 @@ namespace solroRio.PDFWriter.Form
             else
             {
                 // create MK dict with no inner props
-                writer.afn("/MK <<>>");
+                writer.WriteLine("/MK <<>>");
             }
 
-            writer.afn(">>");
-            writer.afn("endobj");
+            writer.WriteLine(">>");
+            writer.WriteLine("endobj");
 
             // write appearance stream
             if (aeh > 0)

@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter.Form
             }
             // The byte offset is recorded before "obj" is written, so the cross-reference points
             // at this object.
-            document.CacheObject(_OID, (int)srcWriter._CachedTotalBytes);
+            document.SetObjectOffset(_OID, (int)srcWriter.Position);
             srcWriter.WriteLine(string.Format("{0} 0 obj", _OID));//1 0 obj
             srcWriter.WriteLine("<<");//--<<
             srcWriter.WriteLine("/FT /Tx");//----/FT /Tx
