@@ -412,7 +412,7 @@ namespace solroRio.PDFWriter
                     streamLength > 0)
                     {
                         // Decoding the stream into raw bytes. 
-                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.ObjectNumber, streamObject, document,
+                        byte[] rawBytes = PDFEditor.ReadStreamData(streamObject.à590, streamObject, document,
                                      true, fixContentLength);
 
                         // Concats the each content byte array..
@@ -807,7 +807,7 @@ namespace solroRio.PDFWriter
             PdfData data, valued;
             PdfInlineImage inlineImage = new PdfInlineImage();
             PdfDictionary dic = inlineImage.dictionary;
-            MemoryStreamWriter eiValue = inlineImage.a;
+            à655 eiValue = inlineImage.a;
             bool hasID = false;
             // Keys and values are read until the ID operator; a key whose value cannot be read
             // ends the dictionary.
@@ -870,11 +870,11 @@ namespace solroRio.PDFWriter
                 for (; !(c1 == 0x45 && c2 == 0x49 && this.parser.PeekIsEndOfLine())
                     && stream.Position + 1 <= this.stream.GetLength(); c1 = c2, c2 = this.stream.ReadByteValue())
                 {
-                    eiValue.WriteRawByte(c1);
+                    eiValue._à1399(c1);
                 }
 
                 // An inline image with no data bytes is not recorded.
-                if (eiValue.Length > 0)
+                if (eiValue.à23 > 0)
                 {
                     // Register this image at the given position.
                     var vertexes = new PointF[] { new PointF(0f, 0f)
@@ -2248,7 +2248,7 @@ namespace solroRio.PDFWriter
             {
                 if (pdfFont.ToUnicodeMap != null)
                 {
-                    byte[] bytes = PdfString.GetBytes(pdfString);
+                    byte[] bytes = PdfString.a(pdfString);
                     StringBuilder textBuilder = new StringBuilder();
 
                     // A code is first read as one byte and, if that fails and a byte remains, as
@@ -2298,7 +2298,7 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
+                    text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
                     foreach (var currentChar in text.ToCharArray())
                     {
                         // Get width of the character from table.
@@ -2316,7 +2316,7 @@ namespace solroRio.PDFWriter
             else
             {
                 // Without a font, text is still read, but its width stays zero.
-                text = (pdfString.IsHex) ? PdfString.HexDecode(pdfString.RawData) : pdfString.RawData;
+                text = (pdfString.IsHex) ? PdfString.b(pdfString.RawData) : pdfString.RawData;
             }
         }
 

@@ -129,7 +129,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		private void RegisterFont(ref PDFFont font)
 		{
-			font.à811(this.document);
+			font.Register(this.document);
 			font.e(this.fonts.Count());
 			this.fonts.Add(font);
 			this.objects.Add(font);
@@ -225,7 +225,7 @@ namespace solroRio.PDFWriter
 						return this.extGStates.a(index);
 					}
 				}
-				state.à811(this.document);
+				state.Register(this.document);
 				// The name is the index as a string, so the first state is "0", the next "1", and
 				// so on.
 				state.e(this.extGStates.Count().ToString());
@@ -412,7 +412,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			image.à811(this.document);
+			image.Register(this.document);
 			image.à1207(this.images.Count());
 			this.images.Add(image);
 			// In single-pass mode the image is written out immediately and is not kept in the
@@ -438,8 +438,8 @@ namespace solroRio.PDFWriter
 					return obj;
 				}
 			}
-			obj.à811(this.document);
-			obj.à167 = string.Format("X{0}{1}", this.document.fileId, this.xObjects.Count);
+			obj.Register(this.document);
+			obj.ObjectName = string.Format("X{0}{1}", this.document.fileId, this.xObjects.Count);
 			this.xObjects.Add(obj);
 			if (this.document.IsSinglePassMode)
 			{
@@ -468,7 +468,7 @@ namespace solroRio.PDFWriter
 						return this.annots.a(index);
 					}
 				}
-				annot.à811(this.document);
+				annot.Register(this.document);
 				this.annots.Add(annot);
 				this.objects.Add(annot);
 			}
@@ -483,7 +483,7 @@ namespace solroRio.PDFWriter
 				{
 					return;
 				}
-				field.à811(this.document);
+				field.Register(this.document);
 				if (addToForm && this.GetFields() != null)
 				{
 					this.fields.b(field);
@@ -535,7 +535,7 @@ namespace solroRio.PDFWriter
 					}
 				}
 				result = new SeparationColorObject(spotColor, this.spotColors.Count());
-				result.à811(this.document);
+				result.Register(this.document);
 				this.spotColors.Add(result);
 				this.objects.Add(result);
 			}
@@ -562,7 +562,7 @@ namespace solroRio.PDFWriter
 					}
 				}
 				result = new PatternColorObject(patternColor.Color, this.patternColors.Count());
-				result.à811(this.document);
+				result.Register(this.document);
 				this.patternColors.Add(result);
 				this.objects.Add(result);
 				PDFColor color = patternColor.Color;
@@ -588,7 +588,7 @@ namespace solroRio.PDFWriter
 						return this.shadings.a(index);
 					}
 				}
-				shading.à811(this.document);
+				shading.Register(this.document);
 				shading.SetName(this.shadings.Count());
 				this.shadings.Add(shading);
 				this.objects.Add(shading);
@@ -614,7 +614,7 @@ namespace solroRio.PDFWriter
 				}
 				shading = this.AddShading(shading);
 				pDFShadingPattern = new PDFShadingPattern(shading);
-				pDFShadingPattern.à811(this.document);
+				pDFShadingPattern.Register(this.document);
 				pDFShadingPattern.SetName(this.shadingPatterns.Count());
 				this.shadingPatterns.Add(pDFShadingPattern);
 				this.objects.Add(pDFShadingPattern);
@@ -633,7 +633,7 @@ namespace solroRio.PDFWriter
 						return this.tilingPatterns.a(index);
 					}
 				}
-				pattern.à811(this.document);
+				pattern.Register(this.document);
 				pattern.e(this.tilingPatterns.Count());
 				this.tilingPatterns.Add(pattern);
 				this.objects.Add(pattern);
@@ -649,7 +649,7 @@ namespace solroRio.PDFWriter
 		{
 			if (element != null)
 			{
-				element.à811(this.document);
+				element.Register(this.document);
 				this.objects.Add(element);
 			}
 			return element;

@@ -409,7 +409,7 @@ namespace solroRio.PDFWriter
                             // rendered as text in _dateFormat rather than stored as Excel dates.
                             if (columnDefination == "CreationDate" || columnDefination == "M")
                             {
-                                string formattedDateStr = PdfNumberFormat.ParsePdfDate(pdfData.RawData).ToString(_dateFormat);
+                                string formattedDateStr = PdfNumberFormat.ParseDate(pdfData.RawData).ToString(_dateFormat);
                                 InsertCellText(ref cell, formattedDateStr);
                             }
                             else

@@ -141,7 +141,7 @@ namespace solroRio.PDFWriter
 		{
 			// The byte offset is recorded before the header line is written, so it points at the
 			// object's start.
-			this.document.SetObjectOffset(ObjectNumber, (int) writer.Length);
+			this.document.SetObjectOffset(ObjectNumber, (int) writer.Position);
 			writer.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
 			writer.WriteLine("<<");
 			writer.WriteLine("/Type /Action ");

@@ -736,7 +736,7 @@ namespace solroRio.PDFWriter
             ZDeflaterOutputStream outputStream = new ZDeflaterOutputStream(output, DocumentBase.CompressionLevel);
             foreach (solroRio.PDFWriter.Element.PdfObject obj in objects)
             {
-                buffer = ApplyFilters(obj.à744, obj.dictionary, obj.document);
+                buffer = ApplyFilters(obj.StreamBytes, obj.dictionary, obj.document);
                 if ((buffer != null) && (buffer.Length != 0))
                 {
                     outputStream.Write(buffer, 0, buffer.Length);
@@ -1091,7 +1091,7 @@ namespace solroRio.PDFWriter
                 solroRio.PDFWriter.Element.PdfObject parmsObject = XRefReader.LoadObject(((PdfObjectReference)decodeParms).ObjectNumber(), document);
                 if (parmsObject != null)
                 {
-                    decodeParms = (parmsObject.à755 != null) ? parmsObject.à755 : parmsObject.dictionary;
+                    decodeParms = (parmsObject.Data != null) ? parmsObject.Data : parmsObject.dictionary;
                 }
             }
             // Each branch decodes the original data and overwrites buffer, so the result comes
@@ -1213,9 +1213,9 @@ namespace solroRio.PDFWriter
                     if (reference.ObjectNumber() < document.xrefTable.Count)
                     {
                         resolved = XRefReader.LoadObject(reference.ObjectNumber(), document);
-                        if (((resolved != null) && (resolved.à755 != null)) && (resolved.à755.DataType == PdfDataType.Array))
+                        if (((resolved != null) && (resolved.Data != null)) && (resolved.Data.DataType == PdfDataType.Array))
                         {
-                            array = (PdfArray)resolved.à755;
+                            array = (PdfArray)resolved.Data;
                         }
                     }
                 }

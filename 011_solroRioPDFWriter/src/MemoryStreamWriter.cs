@@ -34,6 +34,14 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
+		/// The number of bytes held (the same as Position: a memory writer always appends).
+		/// </summary>
+		public long Length
+		{
+			get { return this.size; }
+		}
+
+		/// <summary>
 		/// The backing array; only the first Length bytes are data.
 		/// </summary>
 		public byte[] Buffer
@@ -72,16 +80,6 @@ namespace solroRio.PDFWriter
 			this.EnsureCapacity(this.size);
 			this.buffer[this.size] = value;
 			this.size++;
-		}
-
-		public void Write(byte[] data)
-		{
-			this.WriteBytes(data);
-		}
-
-		public void Write(byte[] data, int count)
-		{
-			this.WriteBytesWithLength(data, count);
 		}
 
 		internal override void WriteBytesAt(byte[] data, int position, int length)
@@ -133,11 +131,6 @@ namespace solroRio.PDFWriter
 			Array.Copy(old, 0, this.buffer, 0, this.size);
 		}
 
-		public byte[] ToArray()
-		{
-			return this.Content;
-		}
-
 		/// <summary>
 		/// Drops at most one trailing end-of-line byte.
 		/// </summary>
@@ -152,7 +145,7 @@ namespace solroRio.PDFWriter
 		/// <summary>
 		/// Replaces the content by its Flate-compressed form (once) and marks it Compressed.
 		/// </summary>
-		public void SetReflate()
+		public void Compress()
 		{
 			if (this.compressed)
 			{
@@ -162,19 +155,6 @@ namespace solroRio.PDFWriter
 			this.buffer = deflated.buffer;
 			this.size = deflated.size;
 			this.compressed = true;
-		}
-
-		/// <summary>
-		/// Ends the writing of a stream body: the content is compressed.
-		/// </summary>
-		public void Finish()
-		{
-			this.SetReflate();
-		}
-
-		public void Compress()
-		{
-			this.SetReflate();
 		}
 
 		/// <summary>

@@ -1051,7 +1051,7 @@ namespace solroRio.PDFWriter
                         RemoveSignatureFields(this.Form, this);
                         this.Form.dictionary.Remove("SigFlags");
                     }
-                    this.Form.à834 = true;
+                    this.Form.changed = true;
                 }
                 base.info = this.LoadInfo();
                 flag = true;
@@ -1216,9 +1216,9 @@ namespace solroRio.PDFWriter
                         if (item.DataType == PdfDataType.ObjRef)
                         {
                             solroRio.PDFWriter.Element.PdfObject pdfObject = XRefReader.LoadObject(((PdfObjectReference)item).ObjectNumber(), this);
-                            if (pdfObject.à755 != null && pdfObject.à755 is PdfArray)
+                            if (pdfObject.Data != null && pdfObject.Data is PdfArray)
                             {
-                                array = (PdfArray)pdfObject.à755;
+                                array = (PdfArray)pdfObject.Data;
                             }
                         }
                     }
@@ -1681,7 +1681,7 @@ namespace solroRio.PDFWriter
                     if (base.encryption == null)
                     {
                         base.encryption = new PdfEncryption(this);
-                        base.encryption.à811(this);
+                        base.encryption.Register(this);
                         flag3 = true;
                     }
                     else
@@ -1711,7 +1711,7 @@ namespace solroRio.PDFWriter
                 }
                 if (base.digitalSignature != null)
                 {
-                    base.digitalSignature.à811(this);
+                    base.digitalSignature.Register(this);
                     base.digitalSignature.Write(ref output);
                 }
 
@@ -1824,9 +1824,9 @@ namespace solroRio.PDFWriter
                     po = entry.Target;
                     if (po != null)
                     {
-                        if (((po.IsModified || po.à834) || po.skipCache))
+                        if (((po.IsModified || po.changed) || po.skipCache))
                         {
-                            if (!po.à834)
+                            if (!po.changed)
                             {
                                 po.Close(ref output);
                             }
@@ -2013,7 +2013,7 @@ namespace solroRio.PDFWriter
             {
                 table = base.xrefTable;
             }
-            startOffset = (int)output.Length;
+            startOffset = (int)output.Position;
             xrefObjectNumber = this.AllocateObjectNumberAt(startOffset);
             offsetWidth = 4;
             mask = 0xff000000;
@@ -2121,7 +2121,7 @@ namespace solroRio.PDFWriter
 
             string type;
             PdfEncryption encryption;
-            if (!pdfObject.à834 && !pdfObject.skipCache && !pdfObject.IsNew)
+            if (!pdfObject.changed && !pdfObject.skipCache && !pdfObject.IsNew)
             {
                 this.reader.Seek(entry.GetObjectNumber());
                 string tmpStr = null;
@@ -2134,7 +2134,7 @@ namespace solroRio.PDFWriter
                     return;
                 }
             }
-            entry.Offset = (int)output.Length;
+            entry.Offset = (int)output.Position;
             if (pdfObject.IsModified && pdfObject is PdfObjStream)
             {
                 pdfObject.Write(ref output);
@@ -2154,16 +2154,16 @@ namespace solroRio.PDFWriter
             {
                 encryption = null;
             }
-            if (pdfObject.à755 != null)
+            if (pdfObject.Data != null)
             {
-                pdfObject.à755.Write(ref output, ref encryption);
+                pdfObject.Data.Write(ref output, ref encryption);
             }
             else if (pdfObject.dictionary != null)
             {
                 bool flag2;
                 if ((encryption != null)
                     && (this.GetVersionString() || (!this.SecurityManager.UseEncryption 
-                    || pdfObject.à834)))
+                    || pdfObject.changed)))
                 {
                     flag2 = true;
                 }
@@ -2178,12 +2178,12 @@ namespace solroRio.PDFWriter
                     output.WriteLine("endobj");
                     return;
                 }
-                if (flag2 || pdfObject.à834 || pdfObject.skipCache)
+                if (flag2 || pdfObject.changed || pdfObject.skipCache)
                 {
                     int num = 0;
                     if (pdfObject.TryGetInt("Length", out num))
                     {
-                        if (pdfObject.à955)
+                        if (pdfObject.contentStripped)
                         {
                             output.WriteLine("<</Length 0>>");
                             output.WriteStringCrLf("stream");
@@ -2193,9 +2193,9 @@ namespace solroRio.PDFWriter
                         }
 
                         byte[] buffer;
-                        if (pdfObject.à834 || pdfObject.skipCache)
+                        if (pdfObject.changed || pdfObject.skipCache)
                         {
-                            buffer = pdfObject.à744;
+                            buffer = pdfObject.StreamBytes;
                         }
                         else
                         {
@@ -2230,9 +2230,9 @@ namespace solroRio.PDFWriter
                 }
                 pdfObject.dictionary.Write(ref output, ref encryption);
             }
-            if (pdfObject.à834 || pdfObject.IsNew)
+            if (pdfObject.changed || pdfObject.IsNew)
             {
-                if (pdfObject.à755 != null)
+                if (pdfObject.Data != null)
                 {
                     output.WriteRawByte((byte)13);
                 }
@@ -2266,7 +2266,7 @@ namespace solroRio.PDFWriter
                 return;
             }
             this.reader.Seek(entry.GetObjectNumber());
-            entry.Offset = (int)output.Length;
+            entry.Offset = (int)output.Position;
             this.CopyUntilEndObj(output);
         }
 
@@ -2486,17 +2486,17 @@ namespace solroRio.PDFWriter
 
         private static void SetContentStripped(ref Page page, bool stripped, ref PDFEditor editor, bool force)
         {
-            if ((!page.à834 || (page.à955 == stripped))
-                || !force && !page.à955)
+            if ((!page.changed || (page.contentStripped == stripped))
+                || !force && !page.contentStripped)
             {
                 return;
             }
-            page.à955 = stripped;
+            page.contentStripped = stripped;
             List<PdfObject> list = GetContentObjects(ref page, ref editor);
             int j=list.Count;
             for (int i = 0; i < j; i++)
             {
-                list[i].à955 = stripped;
+                list[i].contentStripped = stripped;
             }
         }
 
@@ -2532,7 +2532,7 @@ namespace solroRio.PDFWriter
                 if (((entry != null) && (entry.Target != null)) && (entry.Target is Page))
                 {
                     Page importedPage = (Page)entry.Target;
-                    if (!stripContent && importedPage.à955)
+                    if (!stripContent && importedPage.contentStripped)
                     {
                         SetContentStripped(ref importedPage, stripContent, ref editor, false);
                     }
@@ -2542,7 +2542,7 @@ namespace solroRio.PDFWriter
             
             page = (Page)page.e();
             page.IsNew = false;
-            page.à834 = true;
+            page.changed = true;
             page.IsModified = true;
             if (page.ObjectNumber < entries.Length)
             {
@@ -2758,9 +2758,9 @@ namespace solroRio.PDFWriter
             int originalNumber = source.ObjectNumber;
             if (source is PdfResource)
             {
-                byte[] data = source.à744;
-                source = ((PdfResource)source).e();
-                source.à744 = data;
+                byte[] data = source.StreamBytes;
+                source = ((PdfResource)source).Clone();
+                source.StreamBytes = data;
             }
             else if (source is PdfField)
             {
@@ -2785,7 +2785,7 @@ namespace solroRio.PDFWriter
                 return source;
             }
 
-            source.à834 = true;
+            source.changed = true;
             source.document = editor;
             if (source.ObjectNumber < entries.Length)
             {
@@ -2841,15 +2841,15 @@ namespace solroRio.PDFWriter
 
             if (source.dictionary != null)
             {
-                if (source.à744 == null)
+                if (source.StreamBytes == null)
                 {
-                    source.à744 = ReadStreamData(originalNumber, source, sourceDocument, true, false);
+                    source.StreamBytes = ReadStreamData(originalNumber, source, sourceDocument, true, false);
                 }
                 ImportDictionaryItems(ref page, ref editor, source.dictionary.Items, ref sourceDocument, ref entries);
             }
-            if (source.à755 != null && source.à755.DataType == PdfDataType.Array)
+            if (source.Data != null && source.Data.DataType == PdfDataType.Array)
             {
-                ImportListItems(ref page, ref editor, ((PdfArray)source.à755).Items, ref sourceDocument, ref entries);
+                ImportListItems(ref page, ref editor, ((PdfArray)source.Data).Items, ref sourceDocument, ref entries);
             }
             return source;
         }
@@ -2964,7 +2964,7 @@ namespace solroRio.PDFWriter
             MemoryStreamWriter rawData = document.StringHelper.IsEndOfLine( pdfObject.pendingOffset );
             if ((rawData != null) && (rawData.Length > 0L))
             {
-                rawData.b();
+                rawData.TrimEndOfLine();
                 if ((document.encryption != null) && !document.encryption.IsNew)
                 {
                     result = document.encryption.EncryptObjectData(objectNumber, pdfObject.generation, rawData.Buffer, (int)rawData.Length, decrypt);
@@ -3063,9 +3063,9 @@ namespace solroRio.PDFWriter
                 PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)tmpData).ObjectNumber(), page.document);
                 if (obj != null && !(obj is PdfField))
                 {
-                    if (obj.à755 != null && obj.à755 is PdfArray)
+                    if (obj.Data != null && obj.Data is PdfArray)
                     {
-                        List<PdfData> items = ((PdfArray)obj.à755).Items;
+                        List<PdfData> items = ((PdfArray)obj.Data).Items;
                         DocumentBase document = page.document;
                         AddAnnotObjects(ref annots, ref items, ref document, ref uniqueAnnots);
                     }
@@ -3246,9 +3246,9 @@ namespace solroRio.PDFWriter
 
                 if (sourceObj != null && !(sourceObj is PdfField))
                 {
-                    if (sourceObj.à755 != null && sourceObj.à755 is PdfArray)
+                    if (sourceObj.Data != null && sourceObj.Data is PdfArray)
                     {
-                        List<PdfData> items = ((PdfArray)sourceObj.à755).Items;
+                        List<PdfData> items = ((PdfArray)sourceObj.Data).Items;
                         for (int m = 0; m < items.Count; m++)
                         {
                             destAnnotsArray.Add(items[m]);
@@ -4025,9 +4025,9 @@ namespace solroRio.PDFWriter
             else if (data.DataType == PdfDataType.ObjRef)
             {
                 solroRio.PDFWriter.Element.PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)data).ObjectNumber(),this);
-                if (obj.à755 != null && obj.à755 is PdfArray)
+                if (obj.Data != null && obj.Data is PdfArray)
                 {
-                    dataArrayResult = (PdfArray)obj.à755;
+                    dataArrayResult = (PdfArray)obj.Data;
                 }
             }
 

@@ -79,16 +79,16 @@ namespace solroRio.PDFWriter
             // already holds at least one entry; otherwise _initialized stays false.
             if (((DocumentBase)Document).xrefTable != null && ((DocumentBase)Document).xrefTable.Count >= 1)
             {
-                _currWriter.WriteString("%PDF-" + ((DocumentBase)Document).GetVersionString());
+                _currWriter.Write("%PDF-" + ((DocumentBase)Document).GetVersionString());
                 // A comment line of four bytes above 127 right after the version line, the usual
                 // PDF marker that tells readers the file holds binary data.
-                _currWriter.WriteString("%" + (char)226 + (char)227 + (char)207 + (char)211);
+                _currWriter.Write("%" + (char)226 + (char)227 + (char)207 + (char)211);
 
                 Document.Compress = true;
 
                 // A second header comment line, built by joining the stored parts in the order 5,
                 // 4, 3, 6, 0, 2, 1 and passing them through FixString.
-                _currWriter.WriteString("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
+                _currWriter.Write("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
                 // Encryption is set up when the security manager asks for it, even if the document
                 // had no encryption object before.
                 if (Document.SecurityManager != null && Document.SecurityManager.UseEncryption)
@@ -98,7 +98,7 @@ namespace solroRio.PDFWriter
                     if (Document.encryption == null)
                     {
                         Document.encryption = new PdfEncryption(Document);
-                        Document.encryption.LinkWithDocument(Document);
+                        Document.encryption.SetDocument(Document);
                         isNew = true;
                     }
                     else
@@ -119,8 +119,8 @@ namespace solroRio.PDFWriter
                 // written in Close after the cross-reference data.
                 if (((DocumentBase)Document).digitalSignature != null)
                 {
-                    ((DocumentBase)Document).digitalSignature.LinkWithDocument(Document);
-                    ((DocumentBase)Document).digitalSignature.WriteContent(ref _currWriter);
+                    ((DocumentBase)Document).digitalSignature.SetDocument(Document);
+                    ((DocumentBase)Document).digitalSignature.Write(ref _currWriter);
                 }
                 _initialized = true;
             }
@@ -233,8 +233,8 @@ namespace solroRio.PDFWriter
                 }
 
                 Document.AddPage(page);
-                page.LinkWithDocument(Document);
-                page.WriteContent(ref _currWriter);
+                page.SetDocument(Document);
+                page.Write(ref _currWriter);
                 
                 if (canClose)
                     editor.Close();
@@ -559,7 +559,7 @@ namespace solroRio.PDFWriter
 
             for (int i = 0; i < pendingList.Count; i++)
             {
-                pendingList[i].WriteContent(ref _currWriter);
+                pendingList[i].Write(ref _currWriter);
             }
 
             AddObjectForWriting(Document.info);

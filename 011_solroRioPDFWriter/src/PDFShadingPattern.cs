@@ -74,7 +74,7 @@ namespace solroRio.PDFWriter
 		/// <param name="pdf">Object that we are to add the PDFColorShadingPattern to</param>
 		public override void PreSave(ref PdfStreamWriter pdf)
 		{
-			this.document.OffsetTable(_n, (int)pdf.Length);
+			this.document.OffsetTable(_n, (int)pdf.Position);
 			pdf.Write(string.Format("{0} 0 obj", _n));
 			pdf.Write("<<");
 			pdf.Write("/PatternType 2");

@@ -83,7 +83,7 @@ namespace solroRio.PDFWriter
 		/// <param name="pdf">the output containing the PDFDocument</param>
 		public override void PreSave(ref PdfStreamWriter pdf)
 		{
-			this.document.OffsetTable(_n, (int)pdf.Length);
+			this.document.OffsetTable(_n, (int)pdf.Position);
 			pdf.Write(string.Format("{0} 0 obj", _n));
 			pdf.Write("<<");
 			pdf.Write(string.Format("/ShadingType {0}", this.shadingType));

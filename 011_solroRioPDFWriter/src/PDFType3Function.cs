@@ -71,7 +71,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         public override void PreSave(ref PdfStreamWriter pdf)
         {
-            this.document.OffsetTable(_n, (int)pdf.Length);
+            this.document.OffsetTable(_n, (int)pdf.Position);
             pdf.Write(_n.ToString() + " 0 obj");
             pdf.Write("<<");
             pdf.Write(string.Format("/FunctionType {0}", _ft.ToString()));

@@ -37,7 +37,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         public override void PreSave(ref PdfStreamWriter pdf)
         {
-            this.document.OffsetTable(_n, (int)pdf.Length);
+            this.document.OffsetTable(_n, (int)pdf.Position);
 
             byte[] chArr = new byte[m_psString.Length];
             for (int i = 0; i < chArr.Length; ++i)
@@ -47,7 +47,7 @@ namespace solroRio.PDFWriter
 
             MemoryStreamWriter reflatemem = new MemoryStreamWriter();
             reflatemem.Write(chArr);
-            reflatemem.SetReflate();
+            reflatemem.Compress();
 
             pdf.Write(string.Format("{0} 0 obj", _n.ToString()));
             pdf.Write("<<");

@@ -124,14 +124,14 @@ namespace solroRio.PDFWriter
                 // from and written to the CreationDate dictionary entry.
                 if (IsUsedDefaultAppreance)
                     return createDate;
-                return PdfNumberFormat.ConvertToDateTime(GetString(PdfKey.CreationDate, false));
+                return PdfNumberFormat.ParseDate(GetString(PdfKey.CreationDate, false));
             }
             set
             {
                 if (IsUsedDefaultAppreance)
                     createDate = value;
                 else
-                    SetString(PdfKey.CreationDate, PdfNumberFormat.ConvertToString(value), false);
+                    SetString(PdfKey.CreationDate, PdfNumberFormat.FormatDate(value), false);
             }
         }
         /// <summary>
@@ -461,8 +461,8 @@ namespace solroRio.PDFWriter
 
         public override bool IsModified
         {
-            get { return _isModified; }
-            set { _isModified = value; }
+            get { return modified; }
+            set { modified = value; }
         }
         /// <summary>
         /// Save the annotation and appearance informations to the writer stream.
@@ -506,11 +506,11 @@ namespace solroRio.PDFWriter
             // CA is written only for partial opacity; a value of 1 is the default, and 0 is
             // skipped.
             if (opacity < 1f && Opacity > 0f)
-                writer.WriteLine(string.Format("/CA {0}", PdfNumberFormat.FormatFloat(opacity, false)));
+                writer.WriteLine(string.Format("/CA {0}", PdfNumberFormat.Format(opacity, false)));
             if (base.Layers != null && base.Layers.Count > 0)
                 writer.WriteLine(string.Format("/OC {0} 0 R", ObjectNumber + 1));
             if (this.open)
-                writer.WriteLine(string.Format("/Open {0}", PdfNumberFormat.ConvertToString(this.open)));
+                writer.WriteLine(string.Format("/Open {0}", PdfNumberFormat.FormatBool(this.open)));
             // Note is the default icon, so it is not written out.
             if (this.icon != AnnotIcon.Note)
                 writer.WriteLine(string.Format("/Name ({0})", this.icon.ToString()));
@@ -522,7 +522,7 @@ namespace solroRio.PDFWriter
                 // the phase follows directly after the closing bracket.
                 string dashArray = this.borderDashArray != null && this.borderDashArray.Length > 0 ?
                     string.Format(" /D [{0}]{1}", Helper.Join(" ", this.borderDashArray), this.borderPhase) : string.Empty;
-                writer.WriteLine(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.FormatFloat(this.borderWidth, false), PdfNumberFormat.ConvertToString(this.borderStyle), dashArray));
+                writer.WriteLine(string.Format("/BS << /W {0} /S {1} {2}>>", PdfNumberFormat.Format(this.borderWidth, false), PdfNumberFormat.FormatName(this.borderStyle), dashArray));
             }
         }
     }

@@ -48,7 +48,7 @@ namespace solroRio.PDFWriter
 			// keeps the copy inside the array's bounds.
 			if (this.data != null && this.data.Length >= this.length)
 			{
-				writer.WriteData(this.data, (int)writer.Position, this.length);
+				writer.WriteBytesAt(this.data, (int)writer.Position, this.length);
 			}
 		}
 

@@ -676,11 +676,11 @@ namespace solroRio.PDFWriter
 		{
 			get
 			{
-				return _isModified;
+				return modified;
 			}
 			set
 			{
-				_isModified = value;
+				modified = value;
 				if (sourceObject != null)
 				{
 					sourceObject.IsModified = value;

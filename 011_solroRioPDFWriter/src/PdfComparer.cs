@@ -1852,7 +1852,7 @@ namespace solroRio.PDFWriter
                 if (part.Data != null) bufLen += part.Data.Length;
             }
 
-            MemoryStreamWriter bfield = new MemoryStreamWriter((int)(bufLen * 1.25F));
+            ByteBuffer bfield = new ByteBuffer((int)(bufLen * 1.25F));
 
             ushort bufIndx = 0;
 
@@ -2001,7 +2001,7 @@ namespace solroRio.PDFWriter
 
             PdfResource buffer_object = new PdfResource(null);
 
-            MemoryStreamWriter viewerBuff = Helper.Compress(bfield.Buffer, (int)bfield.Length);
+            ByteBuffer viewerBuff = Helper.Compress(bfield.Buffer, (int)bfield.Length);
             buffer_object.Data = viewerBuff.Buffer;
 
             buffer_object.SetDictionaryItem("Length", new PdfNumber((int)viewerBuff.Length));

@@ -65,7 +65,7 @@ namespace solroRio.PDFWriter
 		{
 			if (DataType == PdfDataType.None && !Helper.IsEmpty(RawData))
 			{
-				writer.WriteString(RawData);
+				writer.Write(RawData);
 			}
 		}
 

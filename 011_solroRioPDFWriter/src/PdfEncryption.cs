@@ -87,7 +87,7 @@ namespace solroRio.PDFWriter
         public override void Write(ref PdfStreamWriter á25)
         {
 #if !ReadOnly
-            base.document.SetObjectOffset(this.ObjectNumber, (int)á25.Length);
+            base.document.SetObjectOffset(this.ObjectNumber, (int)á25.Position);
 
             á25.WriteLine(string.Format("{0} 0 obj", ObjectNumber)); 
             á25.WriteLine("<<");

@@ -181,11 +181,11 @@ namespace solroRio.PDFWriter
                         {
                             // Y is flipped against the page height; for example, with a page
                             // height of 792 and Y = 100, the written value is 692.
-                            writer.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatFloat(p.X, false), PdfNumberFormat.FormatFloat(this.pageHeight - p.Y, false)));
+                            writer.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(p.X, false), PdfNumberFormat.Format(this.pageHeight - p.Y, false)));
                         }
                         writer.WriteLine("] ");
                         if (this.calloutLineCap != LineEndStyles.None)
-                            writer.Write(string.Format("/LE /{0} ", PdfNumberFormat.ConvertToString(this.calloutLineCap)));
+                            writer.Write(string.Format("/LE /{0} ", PdfNumberFormat.FormatName(this.calloutLineCap)));
                     }
                 }
                 else
@@ -194,7 +194,7 @@ namespace solroRio.PDFWriter
 
             // Left alignment is the PDF default for Q, so it is omitted.
             if (this.alignment != TextAlignment.Left)
-                writer.Write(string.Format("/Q /{0} ", PdfNumberFormat.ConvertToString(this.alignment)));
+                writer.Write(string.Format("/Q /{0} ", PdfNumberFormat.FormatName(this.alignment)));
 
             writer.Write("/DA ");
             // DA is built before WriteEntries, and building it may assign the font and size
@@ -229,7 +229,7 @@ namespace solroRio.PDFWriter
             // The font is replaced with the stored instance so that its Alias matches the resource
             // name.
             this.font = this.document.objectStore.AddFont(this.font);
-            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, PdfNumberFormat.FormatFloat(this.fontSize, false)));
+            sb.Append(string.Format("/{0} {1} Tf ", this.font.Alias, PdfNumberFormat.Format(this.fontSize, false)));
             // The color operator comes after the Tf operator on its own line.
             sb.Append("\r\n");
             sb.Append(this.Forecolor.ToSetColorOptStrNoNewLine(false));

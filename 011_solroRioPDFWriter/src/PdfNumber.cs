@@ -32,7 +32,7 @@ namespace solroRio.PDFWriter
 		{
 			if (!Helper.IsEmpty(RawData))
 			{
-				writer.WriteString(RawData);
+				writer.Write(RawData);
 			}
 		}
 

@@ -7,9 +7,9 @@ namespace solroRio.PDFWriter
 {
 	/// <summary>
 	/// Writes numbers, dates, rectangles and arrays in PDF syntax, always with a '.' separator.
-	/// The files of the library reach it under several class names (à7, PdfConverter,
-	/// NumberFormatter, PdfFormat, NumberFormat, FormatHelper, DateUtil, DateSupport, DateFormatter,
-	/// PdfArrayFormatter); their callers point here, and the member names they use are kept below.
+	/// The files of the library named it in several ways (à7, PdfConverter, NumberFormatter,
+	/// PdfFormat, NumberFormat, FormatHelper, DateUtil, DateSupport, DateFormatter,
+	/// PdfArrayFormatter); their call sites point here.
 	/// </summary>
 	internal static class PdfNumberFormat
 	{
@@ -244,27 +244,5 @@ namespace solroRio.PDFWriter
 		{
 			return degrees * (float)(Math.PI / 180);
 		}
-
-		// The member names the library's files call, kept as forwarders.
-		internal static string FormatNumber(float value, bool precise) { return Format(value, precise); }
-		internal static string FormatNumber(float value) { return Format(value); }
-		internal static string FormatNumber(int value) { return Format(value); }
-		internal static string FormatFloat(float value, bool precise) { return Format(value, precise); }
-		internal static string RealNumberToString(float value, bool precise) { return Format(value, precise); }
-		internal static string floatToArtifexString(float value, bool precise) { return Format(value, precise); }
-		internal static string floatToArtifexString(float value) { return Format(value); }
-		internal static string floatToArtifexString(int value) { return Format(value); }
-		internal static string Number(float value) { return Format(value); }
-		internal static string ToString(float value, bool precise) { return Format(value, precise); }
-		internal static string ToString(int value) { return Format(value); }
-		internal static string GetTlbrString(float x1, float y1, float x2, float y2) { return FormatRect(x1, y1, x2, y2); }
-		internal static string GetRectangleCoords(float x1, float y1, float x2, float y2) { return FormatRect(x1, y1, x2, y2); }
-		internal static DateTime ParsePdfDate(string text) { return ParseDate(text); }
-		internal static DateTime ConvertToDateTime(string text) { return ParseDate(text); }
-		internal static string ConvertToString(DateTime date) { return FormatDate(date); }
-		internal static string ConvertToString(bool value) { return FormatBool(value); }
-		internal static string ConvertToString(Enum value) { return FormatName(value); }
-		internal static string EncodeDateTime(DateTime date) { return FormatXmpDate(date); }
-		internal static string ToPdfString(byte[] data, int count) { return FormatHex(data, count); }
 	}
 }

@@ -189,7 +189,7 @@ namespace solroRio.PDFWriter
                 encryption.SetObjectIds(this.Number, 0);
             }
 
-            document.WriteOffset(Number, (int)stream.CurrentOffset);
+            document.WriteOffset(Number, (int)stream.Position);
             stream.WriteLine(string.Format("{0} 0 obj", Number));
             stream.WriteLine("<<");
             stream.WriteLine("/Type /Annot ");
@@ -206,7 +206,7 @@ namespace solroRio.PDFWriter
 
                 for (int i = 0, j = vertices.Length - 1; i < j; i += 2)
                 {
-                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.FormatNumber(vertices[i], false), PdfNumberFormat.FormatNumber(pageHeight - vertices[i + 1], false)));
+                    stream.Write(string.Format("{0} {1} ", PdfNumberFormat.Format(vertices[i], false), PdfNumberFormat.Format(pageHeight - vertices[i + 1], false)));
                 }
                 stream.WriteLine("] ");
             }

@@ -110,11 +110,5 @@ namespace solroRio.PDFWriter
             Array.Copy(data, offset, part, 0, count);
             WriteBytesAt(part, (int)this.Position, count);
         }
-
-        // The other names the library's files use for the same writes.
-        public void Append(string data) { this.Write(data); }
-        public void AppendLine(string data) { this.WriteLine(data); }
-        public void WriteString(string data) { this.Write(data); }
-        public long Length { get { return this.Position; } }
     }
 }

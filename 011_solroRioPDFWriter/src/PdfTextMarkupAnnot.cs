@@ -171,7 +171,7 @@ namespace solroRio.PDFWriter
                 encryption.SetObjectIds(this.Number, 0);
             }
 
-            document.WriteOffset(Number, (int)stream.CurrentOffset);
+            document.WriteOffset(Number, (int)stream.Position);
             stream.WriteLine(string.Format("{0} 0 obj", Number));
             stream.WriteLine("<<");
             stream.WriteLine("/Type /Annot ");

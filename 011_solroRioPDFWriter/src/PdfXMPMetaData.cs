@@ -145,7 +145,7 @@ namespace solroRio.PDFWriter
                     size = content.Length;
                 }
             }
-            this.document.SetObjectOffset(this.ObjectNumber, (int)writer.Length);
+            this.document.SetObjectOffset(this.ObjectNumber, (int)writer.Position);
             //Write the Object
             writer.WriteLine(String.Format("{0} 0 obj",this.ObjectNumber));
             writer.WriteLine("<<");
@@ -198,8 +198,8 @@ namespace solroRio.PDFWriter
         /// </value>
         public override bool IsModified
         {
-            get { if (!_isModified) _isModified = true; return _isModified; }
-            set { _isModified = value; if (_oldvalue != null) _oldvalue.IsModified = value; }
+            get { if (!modified) modified = true; return modified; }
+            set { modified = value; if (_oldvalue != null) _oldvalue.IsModified = value; }
         }
 
         /// <summary>
@@ -241,149 +241,149 @@ namespace solroRio.PDFWriter
             {
                 return buffer;
             }
-            buffer.WriteString("<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
-            buffer.WriteString("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\">");
-            buffer.WriteString("<rdf:RDF xmlns:rdf =\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">");
+            buffer.Write("<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
+            buffer.Write("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\">");
+            buffer.Write("<rdf:RDF xmlns:rdf =\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">");
 
             if (basic != null)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">");
-                buffer.WriteString(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
-                buffer.WriteString(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", PdfNumberFormat.EncodeDateTime(basic.CreateDate)));
-                buffer.WriteString(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", PdfNumberFormat.EncodeDateTime(basic.ModifyDate)));
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">");
+                buffer.Write(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
+                buffer.Write(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", PdfNumberFormat.FormatXmpDate(basic.CreateDate)));
+                buffer.Write(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", PdfNumberFormat.FormatXmpDate(basic.ModifyDate)));
+                buffer.Write("</rdf:Description>");
             }
 
             if (schema != null)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdf=\"http://ns.adobe.com/pdf/1.3/\">");
-                buffer.WriteString(String.Format("<pdf:Keywords>{0}</pdf:Keywords>", AddString(schema.Keywords)));
-                buffer.WriteString(String.Format("<pdf:Copyright>{0}</pdf:Copyright>", AddString(schema.Copyright)));
-                buffer.WriteString(String.Format("<pdf:Producer>{0}</pdf:Producer>", AddString(schema.Producer)));
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:pdf=\"http://ns.adobe.com/pdf/1.3/\">");
+                buffer.Write(String.Format("<pdf:Keywords>{0}</pdf:Keywords>", AddString(schema.Keywords)));
+                buffer.Write(String.Format("<pdf:Copyright>{0}</pdf:Copyright>", AddString(schema.Copyright)));
+                buffer.Write(String.Format("<pdf:Producer>{0}</pdf:Producer>", AddString(schema.Producer)));
+                buffer.Write("</rdf:Description>");
             }
 
             if (dc != null)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">");
-                buffer.WriteString(String.Format("<dc:title><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:title>", AddString(dc.Title)));
-                buffer.WriteString(String.Format("<dc:creator><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:creator>", AddString(dc.Creator)));
-                buffer.WriteString(String.Format("<dc:format>{0}</dc:format>", AddString(dc.Format)));
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">");
+                buffer.Write(String.Format("<dc:title><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:title>", AddString(dc.Title)));
+                buffer.Write(String.Format("<dc:creator><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:creator>", AddString(dc.Creator)));
+                buffer.Write(String.Format("<dc:format>{0}</dc:format>", AddString(dc.Format)));
 
                 if (!Helper.IsNullOrEmpty(dc.Subject))
                 {
-                    buffer.WriteString(String.Format("<dc:subject><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:subject>", AddString(dc.Subject)));
+                    buffer.Write(String.Format("<dc:subject><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:subject>", AddString(dc.Subject)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Description))
                 {
-                    buffer.WriteString(String.Format("<dc:description><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:description>", AddString(dc.Description)));
+                    buffer.Write(String.Format("<dc:description><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:description>", AddString(dc.Description)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Publisher))
                 {
-                    buffer.WriteString(String.Format("<dc:publisher><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:publisher>", AddString(dc.Publisher)));
+                    buffer.Write(String.Format("<dc:publisher><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:publisher>", AddString(dc.Publisher)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Contributor))
                 {
-                    buffer.WriteString(String.Format("<dc:contributor><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:contributor>", AddString(dc.Contributor)));
+                    buffer.Write(String.Format("<dc:contributor><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:contributor>", AddString(dc.Contributor)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Type))
                 {
-                    buffer.WriteString(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
+                    buffer.Write(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
                 }
-                buffer.WriteString(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", PdfNumberFormat.EncodeDateTime(dc.Date)));
+                buffer.Write(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", PdfNumberFormat.FormatXmpDate(dc.Date)));
                 if (!Helper.IsNullOrEmpty(dc.Identifier))
                 {
-                    buffer.WriteString(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));
+                    buffer.Write(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Source))
                 {
-                    buffer.WriteString(String.Format("<dc:source>{0}</dc:source>", AddString(dc.Source)));
+                    buffer.Write(String.Format("<dc:source>{0}</dc:source>", AddString(dc.Source)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Language))
                 {
-                    buffer.WriteString(String.Format("<dc:language><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:language>", AddString(dc.Language)));
+                    buffer.Write(String.Format("<dc:language><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:language>", AddString(dc.Language)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Relation))
                 {
-                    buffer.WriteString(String.Format("<dc:relation><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:relation>", AddString(dc.Relation)));
+                    buffer.Write(String.Format("<dc:relation><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:relation>", AddString(dc.Relation)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Coverage))
                 {
-                    buffer.WriteString(String.Format("<dc:coverage>{0}</dc:coverage>", AddString(dc.Coverage)));
+                    buffer.Write(String.Format("<dc:coverage>{0}</dc:coverage>", AddString(dc.Coverage)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Rights))
                 {
-                    buffer.WriteString(String.Format("<dc:rights><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:rights>", AddString(dc.Rights)));
+                    buffer.Write(String.Format("<dc:rights><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:rights>", AddString(dc.Rights)));
                 }
 
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("</rdf:Description>");
             }
 
             if (pdfa != null)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfaid=\"http://www.aiim.org/pdfa/ns/id/\">");
-                buffer.WriteString(String.Format("<pdfaid:part>{0}</pdfaid:part>",pdfa.Part));
-                buffer.WriteString(String.Format("<pdfaid:conformance>{0}</pdfaid:conformance>",pdfa.Conformance));
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:pdfaid=\"http://www.aiim.org/pdfa/ns/id/\">");
+                buffer.Write(String.Format("<pdfaid:part>{0}</pdfaid:part>",pdfa.Part));
+                buffer.Write(String.Format("<pdfaid:conformance>{0}</pdfaid:conformance>",pdfa.Conformance));
+                buffer.Write("</rdf:Description>");
             }
 
             if (object_.document != null && object_.document.ComformanceLevel == ComformanceLevel.PDFUA)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfuaid=\"http://www.aiim.org/pdfua/ns/id/\">");
-                buffer.WriteString("<pdfuaid:part>1</pdfuaid:part>");
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:pdfuaid=\"http://www.aiim.org/pdfua/ns/id/\">");
+                buffer.Write("<pdfuaid:part>1</pdfuaid:part>");
+                buffer.Write("</rdf:Description>");
             }
 
             if (zugferd != null)
             {
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:zf=\"urn:ferd:pdfa:invoice:1p0#\">");
-                buffer.WriteString(String.Format("<zf:ConformanceLevel>{0}</zf:ConformanceLevel>", zugferd.Conformance));
-                buffer.WriteString(String.Format("<zf:DocumentFileName>{0}</zf:DocumentFileName>", zugferd.DocumentFileName));
-                buffer.WriteString("<zf:DocumentType>INVOICE</zf:DocumentType>");
-                buffer.WriteString("<zf:Version>1.0</zf:Version>");
-                buffer.WriteString("</rdf:Description>");
-                buffer.WriteString("<rdf:Description rdf:about=\"\" xmlns:pdfaExtension=\"http://www.aiim.org/pdfa/ns/extension/\"  xmlns:pdfaSchema=\"http://www.aiim.org/pdfa/ns/schema#\" xmlns:pdfaProperty=\"http://www.aiim.org/pdfa/ns/property#\">");
-                buffer.WriteString("<pdfaExtension:schemas>");
-                buffer.WriteString("<rdf:Bag>");
-                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteString("<pdfaSchema:schema>ZUGFeRD PDFA Extension Schema</pdfaSchema:schema>");
-                buffer.WriteString("<pdfaSchema:namespaceURI>urn:ferd:pdfa:invoice:1p0#</pdfaSchema:namespaceURI>");
-                buffer.WriteString("<pdfaSchema:prefix>zf</pdfaSchema:prefix>");
-                buffer.WriteString("<pdfaSchema:property>");
-                buffer.WriteString("<rdf:Seq>");
-                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteString("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
-                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
-                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
-                buffer.WriteString("<pdfaProperty:description>name of the embedded XML invoice file</pdfaProperty:description>");
-                buffer.WriteString(Helper.NewLine);
-                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteString("<pdfaProperty:name>DocumentType</pdfaProperty:name>");
-                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
-                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
-                buffer.WriteString("<pdfaProperty:description>INVOICE</pdfaProperty:description>");
-                buffer.WriteString(Helper.NewLine);
-                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteString("<pdfaProperty:name>Version</pdfaProperty:name>");
-                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
-                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
-                buffer.WriteString("<pdfaProperty:description>The actual version of the ZUGFeRD data</pdfaProperty:description>");
-                buffer.WriteString(Helper.NewLine);
-                buffer.WriteString("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteString("<pdfaProperty:name>ConformanceLevel</pdfaProperty:name>");
-                buffer.WriteString("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
-                buffer.WriteString("<pdfaProperty:category>external</pdfaProperty:category>");
-                buffer.WriteString("<pdfaProperty:description>The conformance level of the ZUGFeRD data</pdfaProperty:description>");
-                buffer.WriteString(Helper.NewLine);
-                buffer.WriteString("</rdf:Seq>");
-                buffer.WriteString("</pdfaSchema:property>");
-                buffer.WriteString("<pdfaSchema:valueType>");
-                buffer.WriteString("<rdf:Seq/>");
-                buffer.WriteString("</pdfaSchema:valueType>");
-                buffer.WriteString(Helper.NewLine);
-                buffer.WriteString("</rdf:Bag>");
-                buffer.WriteString("</pdfaExtension:schemas>");
-                buffer.WriteString("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:zf=\"urn:ferd:pdfa:invoice:1p0#\">");
+                buffer.Write(String.Format("<zf:ConformanceLevel>{0}</zf:ConformanceLevel>", zugferd.Conformance));
+                buffer.Write(String.Format("<zf:DocumentFileName>{0}</zf:DocumentFileName>", zugferd.DocumentFileName));
+                buffer.Write("<zf:DocumentType>INVOICE</zf:DocumentType>");
+                buffer.Write("<zf:Version>1.0</zf:Version>");
+                buffer.Write("</rdf:Description>");
+                buffer.Write("<rdf:Description rdf:about=\"\" xmlns:pdfaExtension=\"http://www.aiim.org/pdfa/ns/extension/\"  xmlns:pdfaSchema=\"http://www.aiim.org/pdfa/ns/schema#\" xmlns:pdfaProperty=\"http://www.aiim.org/pdfa/ns/property#\">");
+                buffer.Write("<pdfaExtension:schemas>");
+                buffer.Write("<rdf:Bag>");
+                buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.Write("<pdfaSchema:schema>ZUGFeRD PDFA Extension Schema</pdfaSchema:schema>");
+                buffer.Write("<pdfaSchema:namespaceURI>urn:ferd:pdfa:invoice:1p0#</pdfaSchema:namespaceURI>");
+                buffer.Write("<pdfaSchema:prefix>zf</pdfaSchema:prefix>");
+                buffer.Write("<pdfaSchema:property>");
+                buffer.Write("<rdf:Seq>");
+                buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.Write("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
+                buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.Write("<pdfaProperty:description>name of the embedded XML invoice file</pdfaProperty:description>");
+                buffer.Write(Helper.NewLine);
+                buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.Write("<pdfaProperty:name>DocumentType</pdfaProperty:name>");
+                buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.Write("<pdfaProperty:description>INVOICE</pdfaProperty:description>");
+                buffer.Write(Helper.NewLine);
+                buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.Write("<pdfaProperty:name>Version</pdfaProperty:name>");
+                buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.Write("<pdfaProperty:description>The actual version of the ZUGFeRD data</pdfaProperty:description>");
+                buffer.Write(Helper.NewLine);
+                buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
+                buffer.Write("<pdfaProperty:name>ConformanceLevel</pdfaProperty:name>");
+                buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
+                buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
+                buffer.Write("<pdfaProperty:description>The conformance level of the ZUGFeRD data</pdfaProperty:description>");
+                buffer.Write(Helper.NewLine);
+                buffer.Write("</rdf:Seq>");
+                buffer.Write("</pdfaSchema:property>");
+                buffer.Write("<pdfaSchema:valueType>");
+                buffer.Write("<rdf:Seq/>");
+                buffer.Write("</pdfaSchema:valueType>");
+                buffer.Write(Helper.NewLine);
+                buffer.Write("</rdf:Bag>");
+                buffer.Write("</pdfaExtension:schemas>");
+                buffer.Write("</rdf:Description>");
             }
 
             

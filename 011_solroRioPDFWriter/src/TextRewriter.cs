@@ -48,7 +48,7 @@ namespace solroRio.PDFWriter
 				if (Helper.f(c))
 				{
 					afterWhitespace = true;
-					((PdfStreamWriter)buffer).WriteRawByte((byte)c);
+					((à588)buffer).WriteRawByte((byte)c);
 				}
 				else if (afterWhitespace && (c == 40 || c == 60))
 				{
@@ -66,11 +66,11 @@ namespace solroRio.PDFWriter
 					}
 					else if (this.reader.GetPosition() > start)
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
+						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
 					}
 					else
 					{
-						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
+						((à588)buffer).WriteRawByte((byte)c);
 					}
 					afterWhitespace = false;
 				}
@@ -107,18 +107,18 @@ namespace solroRio.PDFWriter
 					}
 					else if (this.reader.GetPosition() > start)
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
+						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
 					}
 					else
 					{
-						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
+						((à588)buffer).WriteRawByte((byte)c);
 					}
 					afterWhitespace = false;
 				}
 				else
 				{
 					afterWhitespace = false;
-					((PdfStreamWriter)buffer).WriteRawByte((byte)c);
+					((à588)buffer).WriteRawByte((byte)c);
 				}
 				if (matched)
 				{
@@ -145,7 +145,7 @@ namespace solroRio.PDFWriter
 						if (font != null && fontSize > 0f)
 						{
 							font = resources.à90(font);
-							buffer.à123(string.Format(" /{0} {1} Tf ", font.à167, PdfNumberFormat.Format(fontSize, false)));
+							buffer.à123(string.Format(" /{0} {1} Tf ", font.à167, à7.à8(fontSize, false)));
 							font.à122(replacement);
 						}
 						if (splitLines && fontSize > 0f)
@@ -168,7 +168,7 @@ namespace solroRio.PDFWriter
 								{
 									for (int j = 0; j < last; j++)
 									{
-										lines.Append(string.Format(" ({0}) {1}", PdfNumberFormat.EscapeString(parts[j]), lineBreak));
+										lines.Append(string.Format(" ({0}) {1}", à7.e(parts[j]), lineBreak));
 									}
 								}
 								// The last line is left to be written with the original operator
@@ -182,22 +182,22 @@ namespace solroRio.PDFWriter
 						}
 						else
 						{
-							replacement = (isArray ? "[(" : "(") + PdfNumberFormat.EscapeString(replacement) + (isArray ? ")]" : ")");
+							replacement = (isArray ? "[(" : "(") + à7.e(replacement) + (isArray ? ")]" : ")");
 						}
 						if (splitLines && lines.Length > 0)
 						{
 							replacement = lines.ToString() + replacement;
 						}
 						int position = this.reader.GetPosition();
-						buffer.Write(replacement);
+						buffer.à130(replacement);
 						// Copies from just after the consumed string to the current position,
 						// keeping the operator bytes scanned by IsFollowedByShowOperator.
-						buffer.b(this.reader.ReadDouble(), end + 1, (int)buffer.Length, position - end);
+						buffer.b(this.reader.ReadDouble(), end + 1, (int)buffer.à23, position - end);
 						modified = true;
 					}
 					else
 					{
-						buffer.b(this.reader.ReadDouble(), start, (int)buffer.Length, this.reader.GetPosition() - start + 1);
+						buffer.b(this.reader.ReadDouble(), start, (int)buffer.à23, this.reader.GetPosition() - start + 1);
 					}
 					matched = false;
 					start = -1;
@@ -217,7 +217,7 @@ namespace solroRio.PDFWriter
 				}
 				po.skipCache = true;
 				buffer.à162();
-				po.SetDictionaryItem("Length", new PdfNumber((int)buffer.Length));
+				po.SetDictionaryItem("Length", new PdfNumber((int)buffer.à23));
 				if (buffer.Compressed)
 				{
 					po.SetDictionaryItem("Filter", new PdfName("FlateDecode"));
@@ -226,8 +226,8 @@ namespace solroRio.PDFWriter
 				{
 					po.dictionary.Remove("Filter");
 				}
-				byte[] content = new byte[buffer.Length];
-				System.Array.Copy(buffer.Buffer, content, buffer.Length);
+				byte[] content = new byte[buffer.à23];
+				System.Array.Copy(buffer.à24, content, buffer.à23);
 				po.à744 = content;
 			}
 		}

@@ -433,7 +433,7 @@ namespace solroRio.PDFWriter
             if (m == null || m.Length != 6)
                 return string.Empty;
             
-            return string.Format ("{0} {1} {2} {3} {4} {5}", PdfNumberFormat.RealNumberToString (m [0], true), PdfNumberFormat.RealNumberToString (m [1], true),PdfNumberFormat.RealNumberToString (m [2], true), PdfNumberFormat.RealNumberToString (m [3], true),PdfNumberFormat.RealNumberToString (m [4], true), PdfNumberFormat.RealNumberToString (m [5], true) );
+            return string.Format ("{0} {1} {2} {3} {4} {5}", PdfNumberFormat.Format(m [0], true), PdfNumberFormat.Format(m [1], true),PdfNumberFormat.Format(m [2], true), PdfNumberFormat.Format(m [3], true),PdfNumberFormat.Format(m [4], true), PdfNumberFormat.Format(m [5], true) );
         }
 
         internal static RectangleF ToRectangleF (PdfArray rect)
@@ -1064,7 +1064,7 @@ namespace solroRio.PDFWriter
                 PdfObject ppo = CrossReferenceReader.LoadObject(((PdfObjectReference)(object)pd).Id, doc);
 
                 if (ppo != null)
-                    pd = ppo.PDData != null ? ppo.PDData : ppo.PDDictionary;
+                    pd = ppo.Data != null ? ppo.Data : ppo.dictionary;
             }
 
             string filter;		
@@ -1146,8 +1146,8 @@ namespace solroRio.PDFWriter
                     {
                         po = CrossReferenceReader.LoadObject(pref.Id, doc);
 
-                        if (po != null && po.PDDictionary != null)
-                            pdDict = po.PDDictionary;
+                        if (po != null && po.dictionary != null)
+                            pdDict = po.dictionary;
                     }
                 }
             }
@@ -1172,8 +1172,8 @@ namespace solroRio.PDFWriter
                     {
                         po = CrossReferenceReader.LoadObject (pref.Id, doc);
 
-                        if (po != null && po.PDData != null && po.PDData.DataType == PdfValueKind.Array)
-                            pdArray = (PdfArray) po.PDData;
+                        if (po != null && po.Data != null && po.Data.DataType == PdfValueKind.Array)
+                            pdArray = (PdfArray) po.Data;
                     }
                 }
             }

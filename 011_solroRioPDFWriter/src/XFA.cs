@@ -181,9 +181,9 @@ namespace solroRio.PDFWriter
                     byte[] data = null;
                     // An empty or missing datasets stream is passed on as null. LoadDatasets then
                     // returns at once and leaves every field without a data node.
-                    if (datasetsObject != null && datasetsObject.StreamData != null && datasetsObject.StreamData.Length > 0)
+                    if (datasetsObject != null && datasetsObject.StreamBytes != null && datasetsObject.StreamBytes.Length > 0)
                     {
-                        data = datasetsObject.StreamData;
+                        data = datasetsObject.StreamBytes;
                     }
                     form.LoadDatasets(ref data);
                     // AcroForm is assigned last, so it stays null on every path that returns
@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter
             XfaForm form = null;
             try
             {
-                byte[] data = xfaObject.StreamData;
+                byte[] data = xfaObject.StreamBytes;
                 if (data == null || data.Length == 0)
                 {
                     return null;
@@ -1153,25 +1153,25 @@ namespace solroRio.PDFWriter
                     XmlElement rootElement = this.Document.DocumentElement;
                     // Only the root's namespace declaration is written, in its default or prefixed
                     // form. Its other attributes are not written.
-                    buffer.Append(string.Format("<{0} {1}>", rootElement.Name,
+                    buffer.Write(string.Format("<{0} {1}>", rootElement.Name,
                         Helper.IsNullOrEmpty(rootElement.NamespaceURI) ? string.Empty : Helper.IsNullOrEmpty(rootElement.Prefix) ? "xmlns=\"" + rootElement.NamespaceURI + "\"" : "xmlns:" + rootElement.Prefix + "=\"" + rootElement.NamespaceURI + "\""));
                     for (int n = 0; n < rootElement.ChildNodes.Count; n++)
                     {
-                        buffer.Append(rootElement.ChildNodes[n].OuterXml);
+                        buffer.Write(rootElement.ChildNodes[n].OuterXml);
                     }
 
                     // The datasets are appended after the copied children, because the datasets
                     // node was detached from the root during parsing.
                     WriteXml(ref buffer);
 
-                    buffer.Append(string.Format("</{0}>", rootElement.Name));
+                    buffer.Write(string.Format("</{0}>", rootElement.Name));
                 }
                 else
                 {
                     WriteXml(ref buffer);
                 }
 
-                buffer.Finish();
+                buffer.Compress();
 
                 // Length is taken from the buffer after Finish, so it counts the compressed bytes
                 // when compression was applied.
@@ -1194,7 +1194,7 @@ namespace solroRio.PDFWriter
                     data = buffer.Buffer;
                 }
 
-                this.SourcePdfObject.StreamData = data;
+                this.SourcePdfObject.StreamBytes = data;
             }
             #endregion xfaPDF STREAM
         }
@@ -1209,7 +1209,7 @@ namespace solroRio.PDFWriter
         {
             if (this.datasetsNode != null)
             {
-                buffer.Append(this.datasetsNode.OuterXml);
+                buffer.Write(this.datasetsNode.OuterXml);
                 return;
             }
 
@@ -1516,7 +1516,7 @@ namespace solroRio.PDFWriter
         {
             // Name and Id are inserted into the XML without escaping. With an empty Id, the tag is
             // written with a trailing space, as in "<name >".
-            buffer.Append(string.Format("<{0} {1}>", Name, Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\""));
+            buffer.Write(string.Format("<{0} {1}>", Name, Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\""));
 
             if (this.FieldList.Count > 0)
             {
@@ -1572,7 +1572,7 @@ namespace solroRio.PDFWriter
                 }
             }
 
-            buffer.Append(string.Format("</{0}>", Name));
+            buffer.Write(string.Format("</{0}>", Name));
         }
         #endregion Internal Methods
     }
@@ -1627,7 +1627,7 @@ namespace solroRio.PDFWriter
         #region Internal Methods
         internal override void WriteXml(ref MemoryStreamWriter buffer)
         {
-            buffer.Append(string.Format("<{0} {1}>", Name, Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\""));
+            buffer.Write(string.Format("<{0} {1}>", Name, Helper.IsNullOrEmpty(Id) ? string.Empty : "id=\"" + Id + "\""));
 
             if (this.SubFormSetList.Count > 0)
             {
@@ -1647,7 +1647,7 @@ namespace solroRio.PDFWriter
                 }
             }
 
-            buffer.Append(string.Format("</{0}>", Name));
+            buffer.Write(string.Format("</{0}>", Name));
         }
         #endregion Internal Methods
     }

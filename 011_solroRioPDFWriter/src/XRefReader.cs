@@ -691,7 +691,7 @@ namespace solroRio.PDFWriter
                                                 ch = this.lexer.ReadRawByte();
                                                 if (ch == XRefReader.CharM)
                                                 {
-                                                    buffer.b();
+                                                    buffer.TrimEndOfLine();
                                                     break;
                                                 }
                                                 buffer.WriteBytesWithLength(XRefReader.EndstreamBytes, 8);
@@ -782,7 +782,7 @@ namespace solroRio.PDFWriter
                             PdfObject pdfObject = XRefReader.LoadObjectStream(entry.GetStreamIndex(), document, loadStream, false);
                             if (pdfObject != null && pdfObject is PdfObjStream)
                             {
-                                entry.Target = ((PdfObjStream)pdfObject).e(objectNumber);
+                                entry.Target = ((PdfObjStream)pdfObject).GetObject(objectNumber);
                                 return entry.Target;
                             }
                             return null;
@@ -821,7 +821,7 @@ namespace solroRio.PDFWriter
             }
             else
             {
-                pdfResource.à755 = value;
+                pdfResource.Data = value;
             }
             pdfResource.pendingOffset = endOffset;
             pdfResource.SetObjectIds(objectNumber, generation);
@@ -935,11 +935,11 @@ namespace solroRio.PDFWriter
                         }
                         else
                         {
-                            PdfResource.à755 = DictionaryItem;
+                            PdfResource.Data = DictionaryItem;
                         }
                         PdfResource.pendingOffset = -1;
                         PdfResource.SetObjectIds(objectNumbers[j], 0);
-                        PdfObjStream.e(PdfResource);
+                        PdfObjStream.Add(PdfResource);
                         if (registerEntries)
                         {
                             reader.SetXrefEntry(objectNumbers[j], new StreamXrefEntry(reference.ObjectNumber(), offsets[j], 0), true, true);
@@ -972,7 +972,7 @@ namespace solroRio.PDFWriter
                 {
                     return null;
                 }
-                buffer.b();
+                buffer.TrimEndOfLine();
                 byte[] array = new byte[buffer.Length];
                 System.Array.Copy(buffer.Buffer, array, buffer.Length);
                 PdfEncryption encryption = document.encryption;

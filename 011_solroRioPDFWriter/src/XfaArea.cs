@@ -57,7 +57,7 @@ namespace solroRio.PDFWriter
 		{
 			// When Id is null or empty the id attribute is omitted, but the tag still gets a
 			// trailing space: "<name >".
-			writer.Append(string.Format("<{0} {1}>", this.Name, Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\""));
+			writer.Write(string.Format("<{0} {1}>", this.Name, Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\""));
 			// Output groups children by kind in a fixed order: fields, areas, exclusion groups,
 			// subforms, then subform sets. An area added before a field is still written after it.
 			if (this.FieldItems.Count > 0)
@@ -100,7 +100,7 @@ namespace solroRio.PDFWriter
 					this.SubFormSetItems[i].WriteXml(ref writer);
 				}
 			}
-			writer.Append(string.Format("</{0}>", this.Name));
+			writer.Write(string.Format("</{0}>", this.Name));
 		}
 	}
 }

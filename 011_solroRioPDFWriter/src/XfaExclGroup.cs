@@ -48,7 +48,7 @@ namespace solroRio.PDFWriter
 		{
 			string idAttribute = Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\"";
 			// A null or empty value writes an element with no content.
-			writer.Append(string.Format("<{0} {1}>{2}</{0}>", this.Name, idAttribute, Helper.IsNullOrEmpty(this.Value) ? string.Empty : Helper.EscapeXml(this.Value)));
+			writer.Write(string.Format("<{0} {1}>{2}</{0}>", this.Name, idAttribute, Helper.IsNullOrEmpty(this.Value) ? string.Empty : Helper.EscapeXml(this.Value)));
 		}
 	}
 }

@@ -49,7 +49,7 @@ namespace solroRio.PDFWriter
 		{
 			// When Id is null or empty the id attribute is left out, but the space stays, so the
 			// tag reads "<name >".
-			writer.Append(string.Format("<{0} {1}>", this.Name, Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\""));
+			writer.Write(string.Format("<{0} {1}>", this.Name, Helper.IsNullOrEmpty(this.Id) ? string.Empty : "id=\"" + this.Id + "\""));
 			// Children are written grouped by kind in a fixed order: fields, then areas, then
 			// exclusion groups, then subforms. The order in which they were added across lists is
 			// not kept.
@@ -85,7 +85,7 @@ namespace solroRio.PDFWriter
 					this.SubFormItems[i].WriteXml(ref writer);
 				}
 			}
-			writer.Append(string.Format("</{0}>", this.Name));
+			writer.Write(string.Format("</{0}>", this.Name));
 		}
 	}
 }

@@ -876,7 +876,7 @@ namespace solroRio.PDFWriter {
 				}
 			}
 			if (image.a != null) {
-				hash = hash * 13 + image.a.Length.GetHashCode();
+				hash = hash * 13 + image.a.à23.GetHashCode();
 			}
 			// The content hash is stored before the vertices are checked, so it is set even when
 			// the vertices are null.

@@ -159,56 +159,56 @@ namespace solroRio.PDFWriter.Element
             if (encr != null) 
                 encr.SetObjectIds(this._idx, 0);
 
-            document.SetLocation(this._idx, (int)pdfBuf.Length);
-            pdfBuf.Append(String.Format("{0} 0 obj", this._idx));
-            pdfBuf.Append("<<");
-            pdfBuf.Append("/Type /XObject ");
-            pdfBuf.Append("/Subtype /Image ");
+            document.SetLocation(this._idx, (int)pdfBuf.Position);
+            pdfBuf.Write(String.Format("{0} 0 obj", this._idx));
+            pdfBuf.Write("<<");
+            pdfBuf.Write("/Type /XObject ");
+            pdfBuf.Write("/Subtype /Image ");
             if (!this.IsMask)
-                pdfBuf.Append(String.Format("/Name /{0} ", base.Resource));
-            pdfBuf.Append(String.Format("/Width {0} ", this._width));
-            pdfBuf.Append(String.Format("/Height {0} ", this._height));
-            pdfBuf.Append(String.Format("/Length {0} ", imgRead.Length));
+                pdfBuf.Write(String.Format("/Name /{0} ", base.Resource));
+            pdfBuf.Write(String.Format("/Width {0} ", this._width));
+            pdfBuf.Write(String.Format("/Height {0} ", this._height));
+            pdfBuf.Write(String.Format("/Length {0} ", imgRead.Length));
 
 			if (_compression == TFilterType.CCITTG4)
 			{
 				// CCITT filter
-				pdfBuf.Append("/Filter /CCITTFaxDecode ");
-				pdfBuf.Append("/ColorSpace /DeviceGray ");
-				pdfBuf.Append("/BitsPerComponent 1 ");
-				pdfBuf.Append("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
+				pdfBuf.Write("/Filter /CCITTFaxDecode ");
+				pdfBuf.Write("/ColorSpace /DeviceGray ");
+				pdfBuf.Write("/BitsPerComponent 1 ");
+				pdfBuf.Write("/DecodeParms " + (string)Parameters[PDFImage.CCITTK]);
 			}
 			else 
 			{
 				if (_compression ==TFilterType.DCTDecode)
 				{
-					pdfBuf.Append("/Filter /DCTDecode ");
+					pdfBuf.Write("/Filter /DCTDecode ");
 				}
 				else if (_compression == TFilterType.JPXDecode)
 				{
-					pdfBuf.Append("/Filter /JPXDecode ");
+					pdfBuf.Write("/Filter /JPXDecode ");
 				} 
 				else if (imgRead.Compressed || IsCompressed)
 				{
 					// Use flate filter 			
-					pdfBuf.Append("/Filter /FlateDecode ");
+					pdfBuf.Write("/Filter /FlateDecode ");
 				}
 	          
 				if (this.IsMask)
 				{
 					if (this.BitDepth ==1	|| this.BitDepth >255)
-						pdfBuf.Append("/ImageMask true "); 
+						pdfBuf.Write("/ImageMask true "); 
 				}
 			
 				if (this.IsMask && InvertDecode)
-					pdfBuf.Append("/Decode [1 0] ");
+					pdfBuf.Write("/Decode [1 0] ");
 
 				if ((Interpolate))
-					pdfBuf.Append("/Interpolate true "); 
+					pdfBuf.Write("/Interpolate true "); 
 
 				if ((this.GetParameterValue(PDFImage.PARM_SMASK)==null) 
 					&& this.ColorKeyMask != null && !IsMask	 && _imageMask== null) 
-					pdfBuf.Append(String.Format("/Mask {0} ",  (object)PdfNumberFormat.Format(ColorKeyMask)));
+					pdfBuf.Write(String.Format("/Mask {0} ",  (object)PdfNumberFormat.Format(ColorKeyMask)));
 			
 				if (this.BitDepth <= 255)
 				{	
@@ -228,26 +228,26 @@ namespace solroRio.PDFWriter.Element
                                     // [Indexed indexType lookUpTable]
                                     pdfBuf.Write(String.Format("/ColorSpace[/Indexed {0} {1} ", (IccProfile != null) ? (object)profile : (object)arr[0], arr[1]));                                    
                                     PdfString.WriteName(ref pdfBuf, arr[2], encr);
-                                    pdfBuf.Append("]");
+                                    pdfBuf.Write("]");
                                 }
                             }
                             else
-                                pdfBuf.Append(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
+                                pdfBuf.Write(String.Format("/{0} {1}", PdfKey.ColorSpace, (IccProfile != null) ? (object)profile : (object)(string)parms));
                         }
                         else if (this.IccProfile != null)
-                            pdfBuf.Append(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
+                            pdfBuf.Write(string.Format("/{0} {1}", PdfKey.ColorSpace,profile));
                         else if (this.ComponentCount >0)
                         {
                             switch (this.ComponentCount)
                             {
                                 case 1: 
-                                    pdfBuf.Append("/ColorSpace /DeviceGray ");
+                                    pdfBuf.Write("/ColorSpace /DeviceGray ");
                                     break;
                                 case 3: 
-                                    pdfBuf.Append("/ColorSpace /DeviceRGB ");
+                                    pdfBuf.Write("/ColorSpace /DeviceRGB ");
                                     break;
                                 default:// 4
-                                    pdfBuf.Append("/ColorSpace /DeviceCMYK ");
+                                    pdfBuf.Write("/ColorSpace /DeviceCMYK ");
                                     break;
                             }
                         }				
@@ -257,31 +257,31 @@ namespace solroRio.PDFWriter.Element
                         switch (this.ComponentCount)
                         {
                             case 1: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.Write("/Decode [1 0] ");
                                 break;
                             case 3: 
-                                if (_compression != TFilterType.DCTDecode)pdfBuf.Append("/Decode [1 0 1 0 1 0] ");
+                                if (_compression != TFilterType.DCTDecode)pdfBuf.Write("/Decode [1 0 1 0 1 0] ");
                                 break;
                             default:// 4
-                                pdfBuf.Append("/Decode [1 0 1 0 1 0 1 0] ");
+                                pdfBuf.Write("/Decode [1 0 1 0 1 0 1 0] ");
                                 break;
                         }	
                     }
                     foreach (string key in Parameters.Keys)
                     {
                         if (Helper.ContentsEquals(key, PDFImage.PARM_COLORSPACE, false) == false)
-                            pdfBuf.Append(String.Format("/{0} {1}", key, Parameters[key]));
+                            pdfBuf.Write(String.Format("/{0} {1}", key, Parameters[key]));
                     }
 
-					pdfBuf.Append(String.Format("/BitsPerComponent {0} ", this.BitDepth));
+					pdfBuf.Write(String.Format("/BitsPerComponent {0} ", this.BitDepth));
 				}			
 			}
 
             //If mask has been added as a png smask (ie. alpha), so needs to add as a soft mask rather than stencil
             if (this._imageMask != null)
-                pdfBuf.Append(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask._idx));
+                pdfBuf.Write(string.Format("/{0} {1} 0 R ", (IsSoftMask()) ? "SMask" :"Mask", this._imageMask._idx));
 			
-			pdfBuf.Append(">>");	
+			pdfBuf.Write(">>");	
 			pdfBuf.WriteStringCrLf("stream");
             if (imgRead != null)
 			{	                
@@ -297,8 +297,8 @@ namespace solroRio.PDFWriter.Element
                     pdfBuf.WriteBytesWithLength(imgBytes, imgLen);
             }			
             pdfBuf.WriteRawByte((byte)13);
-            pdfBuf.Append("");
-            pdfBuf.Append("endobj");         
+            pdfBuf.Write("");
+            pdfBuf.Write("endobj");         
 			imgRead =		 null;
 			RawData =	 null;
 

@@ -46,10 +46,13 @@ namespace solroRio.PDFWriter.Element
 			return this.document;
 		}
 
+		/// <summary>
+		/// The name the object is known by in a resource dictionary (for example F1 or X12).
+		/// </summary>
 		public virtual string ObjectName
 		{
-			get {return null;}
-			set {}
+			get {return this.objectName;}
+			set {this.objectName = value;}
 		}
 
 		public virtual int ObjectNumber
@@ -106,21 +109,35 @@ namespace solroRio.PDFWriter.Element
 		{
 		}
 
+		/// <summary>
+		/// Releases what the object holds once the document is written: its stream bytes.
+		/// </summary>
+		internal virtual void Dispose()
+		{
+			this.streamBytes = null;
+		}
+
 		public PdfDictionary Dictionary
 		{
 			get {return this.dictionary;}
 		}
 
+		/// <summary>
+		/// The value of an indirect object that is not a dictionary (an array, a number ...).
+		/// </summary>
 		internal virtual PdfData Data
 		{
-			get {return null;}
-			set {}
+			get {return this.data;}
+			set {this.data = value;}
 		}
 
+		/// <summary>
+		/// The bytes of a stream object, as read (still encoded) or as set to be written.
+		/// </summary>
 		internal virtual byte[] StreamBytes
 		{
-			get {return null;}
-			set {}
+			get {return this.streamBytes;}
+			set {this.streamBytes = value;}
 		}
 
 		public PdfData GetDictionaryItem(string key)
@@ -377,12 +394,16 @@ namespace solroRio.PDFWriter.Element
 		internal int generation = 0;
 		internal DocumentBase document;
 		protected bool closed;
-		protected bool changed;
+		protected internal bool changed;
+		internal bool contentStripped;
+		private string objectName;
+		private PdfData data;
+		private byte[] streamBytes;
 		protected bool isNew;
 		private bool processed = false;
 		private bool excluded = false;
 		internal bool loaded = false;
-		private bool modified;
+		protected internal bool modified;
 		internal bool skipCache;
 		internal PdfDictionary dictionary;
 	}

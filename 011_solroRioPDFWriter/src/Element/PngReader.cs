@@ -231,7 +231,7 @@ namespace solroRio.PDFWriter.Element
                                 // Three bytes per entry, so the highest index is entries minus
                                 // one; 768 bytes give 256 entries and index 255.
                                 int maxIndex = paletteLength / 3 - 1;
-                                Parameters[PDFImage.ColorSpaceKey] = ImageXObject.MakeStringArray(baseColor, maxIndex.ToString(), PdfNumberFormat.ToPdfString(palette.Buffer, (int)palette.Length));
+                                Parameters[PDFImage.ColorSpaceKey] = ImageXObject.MakeStringArray(baseColor, maxIndex.ToString(), PdfNumberFormat.FormatHex(palette.Buffer, (int)palette.Length));
                                 myHasPalette = true;
                             }
                             else
@@ -735,7 +735,7 @@ namespace solroRio.PDFWriter.Element
                 string g = @"";
                 string r = @"";
                 if (myGamma != 1.0f)
-                    g = "/Gamma [" + PdfNumberFormat.FormatNumber(myGamma, false) + " " + PdfNumberFormat.FormatNumber(myGamma, false) + " " + PdfNumberFormat.FormatNumber(myGamma, false) + "]";
+                    g = "/Gamma [" + PdfNumberFormat.Format(myGamma, false) + " " + PdfNumberFormat.Format(myGamma, false) + " " + PdfNumberFormat.Format(myGamma, false) + "]";
 
                 // Each primary gets a luminance from the xy chromaticities. Its column of the
                 // matrix is X = Y·x/y and Z = Y·(1−x−y)/y, so red at (0.64, 0.33) gives X/Y ≈
@@ -755,8 +755,8 @@ namespace solroRio.PDFWriter.Element
                     float XW = XC + XF + XI;
                     float YW = 1;
                     float ZW = XD + XG + XJ;
-                    Xw = @"/WhitePoint [" + PdfNumberFormat.FormatNumber(XW, false) + " " + PdfNumberFormat.FormatNumber(YW, false) + " " + PdfNumberFormat.FormatNumber(ZW, false) + "]";
-                    r = @"/Matrix [" + PdfNumberFormat.FormatNumber(XC, false) + " " + PdfNumberFormat.FormatNumber(XB, false) + " " + PdfNumberFormat.FormatNumber(XD, false) + " " + PdfNumberFormat.FormatNumber(XF, false) + " " + PdfNumberFormat.FormatNumber(XE, false) + " " + PdfNumberFormat.FormatNumber(XG, false) + " " + PdfNumberFormat.FormatNumber(XI, false) + " " + PdfNumberFormat.FormatNumber(XH, false) + " " + PdfNumberFormat.FormatNumber(XJ, false) + "]";
+                    Xw = @"/WhitePoint [" + PdfNumberFormat.Format(XW, false) + " " + PdfNumberFormat.Format(YW, false) + " " + PdfNumberFormat.Format(ZW, false) + "]";
+                    r = @"/Matrix [" + PdfNumberFormat.Format(XC, false) + " " + PdfNumberFormat.Format(XB, false) + " " + PdfNumberFormat.Format(XD, false) + " " + PdfNumberFormat.Format(XF, false) + " " + PdfNumberFormat.Format(XE, false) + " " + PdfNumberFormat.Format(XG, false) + " " + PdfNumberFormat.Format(XI, false) + " " + PdfNumberFormat.Format(XH, false) + " " + PdfNumberFormat.Format(XJ, false) + "]";
 
                 }
                 return "[/CalRGB <<" + Xw + " " + g + " " + r + ">>]";

@@ -116,7 +116,7 @@ namespace solroRio.PDFWriter.Form
             this.m_oAddActions = new AdditionalActions();
             if (A_2 != null)
             {
-                m_bIsNew = false;
+                isNew = false;
                 this.document = A_2.document;
                 this.dictionary = A_2.dictionary;
                 this.pendingOffset = A_2.pendingOffset;
@@ -128,7 +128,7 @@ namespace solroRio.PDFWriter.Form
             }
             else
             {
-                m_bIsNew = true;
+                isNew = true;
                 this.m_oBorderColor = new RGBColor(240, 240, 240);
             }
             kids = new PdfFields(this);
@@ -151,7 +151,7 @@ namespace solroRio.PDFWriter.Form
         {
             this.isRefreshed = true;
 
-            if (this.m_bIsNew)
+            if (this.isNew)
             {
                 return;
             }
@@ -202,7 +202,7 @@ namespace solroRio.PDFWriter.Form
             {
                 // A loaded field reads /DV from the dictionary every time. A new field returns its
                 // stored value, or an empty string when none is set.
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     return GetString(PdfKey.DV, true);
                 else if (m_szDefaultValue != null)
                     return m_szDefaultValue;
@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.DV, value, true);
                     isDirty = true;
@@ -229,7 +229,7 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     return GetString(PdfKey.TU, true);
                 else if (m_szToolTip != null)
                     return m_szToolTip;
@@ -239,7 +239,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!m_bIsNew)
+                if (!isNew)
                     SetString(PdfKey.TU, value, true);
                 else
                     m_szToolTip = value;
@@ -261,7 +261,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FormFlags.NoExport;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -281,7 +281,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FormFlags.ReadOnly;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -300,7 +300,7 @@ namespace solroRio.PDFWriter.Form
                 else
                     flags &= ~FormFlags.Required;
 
-                if (!m_bIsNew)
+                if (!isNew)
                     IsModified = true;
             }
         }
@@ -316,7 +316,7 @@ namespace solroRio.PDFWriter.Form
             set
             {
                 this.rightToLeft = value;
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                     IsModified = true;
             }
         }
@@ -432,7 +432,7 @@ namespace solroRio.PDFWriter.Form
             get
             {
                 // For a loaded field, /V is read once and cached. The getter never returns null.
-                if ((!m_bIsNew) && (m_szValue == null))
+                if ((!isNew) && (m_szValue == null))
                     m_szValue = GetString(PdfKey.V, true);
 
                 if (m_szValue == null)
@@ -443,7 +443,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     SetString(PdfKey.V, value, true);
                     isDirty = true;
@@ -459,7 +459,7 @@ namespace solroRio.PDFWriter.Form
         {
             get
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     PdfData oData = GetDictionaryItem(PdfKey.Rect);
                     if (oData != null && oData.DataType == PdfDataType.Array)
@@ -481,7 +481,7 @@ namespace solroRio.PDFWriter.Form
 
             set
             {
-                if (!this.m_bIsNew)
+                if (!this.isNew)
                 {
                     // For a loaded field, an empty rectangle is ignored and the existing /Rect is
                     // kept.
@@ -623,7 +623,7 @@ namespace solroRio.PDFWriter.Form
                 return;
 
             this.EnsurePadding();
-            if (this.m_bIsNew)
+            if (this.isNew)
                 _writeNewObj(ref oWriter);
             else
             {
@@ -1316,7 +1316,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal void CopyTo(PdfField field)
         {
-            field.m_bIsNew = this.m_bIsNew;
+            field.isNew = this.isNew;
             field.m_szTitle = this.m_szTitle;
             field.document = this.document;
             field.dictionary = this.dictionary;
@@ -1356,7 +1356,7 @@ namespace solroRio.PDFWriter.Form
 
         internal PdfEntryList GetKids()
         {
-            return PdfForm._createFields(GetDictionaryItem("Kids"), m_bIsNew, document);
+            return PdfForm._createFields(GetDictionaryItem("Kids"), isNew, document);
         }
 
         /// <summary>
@@ -1534,7 +1534,7 @@ namespace solroRio.PDFWriter.Form
         /// </summary>
         internal virtual void _generateField()
         {
-            if (!this.m_bIsNew)
+            if (!this.isNew)
             {
                 int nFlag = (int)this.flags;
                 if (nFlag > 0)

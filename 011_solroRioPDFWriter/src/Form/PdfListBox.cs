@@ -181,7 +181,7 @@ namespace solroRio.PDFWriter.Form
 				PdfString.WriteString(ref f, Items[j], encryption, false);
 			f.WriteLine("]");
 
-			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.floatToArtifexString((int)this.Flag, false)));
+			f.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)this.Flag, false)));
 
 			// Tool tip
 			f.Write("/TU ");
@@ -198,7 +198,7 @@ namespace solroRio.PDFWriter.Form
 
 			var ypos = Page.InvertY(Bounds.Y);
 			f.WriteLine(string.Format("/Rect {0}",
-				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			// See 12.5.2: Annotation Dictionaries     (P. 391)
 			f.WriteLine(string.Format("/AP << /N {0} 0 R >>", bref));
@@ -306,10 +306,10 @@ namespace solroRio.PDFWriter.Form
 						{
 							// Selected
 							sbBg.Append(string.Format("{0} {1} {2} {3} re f\r\n",
-										PdfNumberFormat.floatToArtifexString(2),
-										PdfNumberFormat.floatToArtifexString((ypos - incr), false),
-										PdfNumberFormat.floatToArtifexString((bounds.Width - 4), false),
-										PdfNumberFormat.floatToArtifexString(incr, false)));
+										PdfNumberFormat.Format(2),
+										PdfNumberFormat.Format((ypos - incr), false),
+										PdfNumberFormat.Format((bounds.Width - 4), false),
+										PdfNumberFormat.Format(incr, false)));
 							hiLit = true;       // Highlighted selected
 							hasTextSel = true;
 							break;
@@ -336,7 +336,7 @@ namespace solroRio.PDFWriter.Form
 					}
 
 					sb.Append(string.Format("/{0} {1} Tf \r\n",
-						font.internalName, PdfNumberFormat.floatToArtifexString(fsize, false)));
+						font.internalName, PdfNumberFormat.Format(fsize, false)));
 
 					if (fld.CharSpace > 0)
 						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
@@ -388,8 +388,8 @@ namespace solroRio.PDFWriter.Form
 			ge.Append(
 				string.Format("0 {0} {1} {2} re W n ",
 					fld.Pad,
-					PdfNumberFormat.floatToArtifexString(bounds.Width, false),
-					PdfNumberFormat.floatToArtifexString(bounds.Height, false)));
+					PdfNumberFormat.Format(bounds.Width, false),
+					PdfNumberFormat.Format(bounds.Height, false)));
 
 			if (sbBg.Length > 0)
 				ge.Append(string.Format("q 0.0392 0.1411 0.4156 rg {0} Q", sbBg.ToString()));

@@ -214,7 +214,7 @@ namespace solroRio.PDFWriter.Form
 
 			var ypos = Page.InvertY(Bounds.Y);
 			f.WriteLine(string.Format("/Rect {0}",
-				PdfNumberFormat.GetRectangleCoords(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
+				PdfNumberFormat.FormatRect(Bounds.X, ypos - Bounds.Height, Bounds.Right, ypos)));
 
 			f.WriteLine(string.Format("/AP << /N << /{0} {1} 0 R /Off {2} 0 R>> >>", Name, apRef, apRef + 1));
 
@@ -222,7 +222,7 @@ namespace solroRio.PDFWriter.Form
 
 			f.WriteLine(string.Format("/Parent {0} 0 R", _group.ObjectNumber));
 			f.WriteLine(string.Format("/P {0} 0 R", Page.ObjectNumber));
-			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.floatToArtifexString(AnnotFlag)));
+			f.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(AnnotFlag)));
 
 			// A structure element to which the annotation belongs
 			// as a new entry
@@ -251,8 +251,8 @@ namespace solroRio.PDFWriter.Form
 			// Clipping path...
 			ge.Append(
 				string.Format("0 0 {0} {1} re W n ",
-					PdfNumberFormat.floatToArtifexString(Bounds.Width, false),
-					PdfNumberFormat.floatToArtifexString(Bounds.Height, false)));
+					PdfNumberFormat.Format(Bounds.Width, false),
+					PdfNumberFormat.Format(Bounds.Height, false)));
 
 			// The X and Y of the center of the appearance...
 			x = Bounds.Width / 2;

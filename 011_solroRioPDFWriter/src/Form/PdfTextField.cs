@@ -250,7 +250,7 @@ namespace solroRio.PDFWriter.Form
             PdfString.WriteString(ref srcWriter, base.Name, encryption);
             srcWriter.Write("/V ");//----/V 
             PdfString.WriteString(ref srcWriter, Value, encryption);
-            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.ToString((int)_fieldFlag)));//----/Ff 
+            srcWriter.WriteLine(string.Format("/Ff {0} ", PdfNumberFormat.Format((int)_fieldFlag)));//----/Ff 
             srcWriter.Write("/TU ");//----/TU 
             PdfString.WriteString(ref srcWriter, Helper.IsNullOrTrimEmpty(this.ToolTip) ? "Text Field" : this.ToolTip, encryption);
             srcWriter.Write("/DA ");//----/DA 
@@ -287,9 +287,9 @@ namespace solroRio.PDFWriter.Form
             // Page coordinates have y pointing down and PDF has y pointing up. For example, a page
             // 800 high with Y=100 and Height=20 gives the rectangle from y 680 to 700.
             float y = OwnerPage.InvertY(this.Bounds.Y);
-            srcWriter.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.GetTlbrString(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
+            srcWriter.WriteLine(string.Format("/Rect {0}", PdfNumberFormat.FormatRect(Bounds.X, y - Bounds.Height, Bounds.Right, y)));//----/Rect
             srcWriter.WriteLine(string.Format("/P {0} 0 R", OwnerPage._OID));//----/P
-            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.ToString(_annotFlags)));//----/F
+            srcWriter.WriteLine(string.Format("/F {0} ", PdfNumberFormat.Format(_annotFlags)));//----/F
             InternalSerializeEx(ref srcWriter, encryption);
             SerializeAnnotationBase(ref srcWriter, encryption);
 

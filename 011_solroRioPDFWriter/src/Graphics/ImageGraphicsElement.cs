@@ -38,10 +38,10 @@ namespace solroRio.PDFWriter.Graphics
             // y) gives their size on the page. Note that y is not flipped here.
             content.Add(
                 string.Format("{0} 0 0 {1} {2} {3} cm ",
-                    PdfNumberFormat.ToString(m_width, false),
-                    PdfNumberFormat.ToString(m_height, false),
-                    PdfNumberFormat.ToString(m_x, false),
-                    PdfNumberFormat.ToString(m_y, false)));
+                    PdfNumberFormat.Format(m_width, false),
+                    PdfNumberFormat.Format(m_height, false),
+                    PdfNumberFormat.Format(m_x, false),
+                    PdfNumberFormat.Format(m_y, false)));
 
             // ResName must be registered in the page resources, or the Do operator has no target.
             content.Add(string.Format("/{0} Do", m_image.ResName));

@@ -51,7 +51,7 @@ namespace solroRio.PDFWriter.Graphics
             // An image XObject occupies the unit square, so the matrix scales it to width by
             // height and moves it to x,y; a 100 by 50 image at 10,20 gives "100 0 0 50 10 20 cm".
             graphicWriter.Append(string.Format("{0} 0 0 {1} {2} {3} cm ",
-                 PdfNumberFormat.Number(width), PdfNumberFormat.Number(height), PdfNumberFormat.Number(x), PdfNumberFormat.Number(y)));
+                 PdfNumberFormat.Format(width), PdfNumberFormat.Format(height), PdfNumberFormat.Format(x), PdfNumberFormat.Format(y)));
 
             graphicWriter.Append(string.Format("/{0} Do", image.Name));
             graphicWriter.Append("Q ");
