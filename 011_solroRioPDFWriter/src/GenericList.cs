@@ -64,6 +64,21 @@ namespace solroRio.PDFWriter
 			return -1;
 		}
 
+		/// <summary>
+		/// Removes the item at index; the items after it move up.
+		/// </summary>
+		public void RemoveAt(int index)
+		{
+			if (index < 0 || index >= this.ItemCount)
+			{
+				return;
+			}
+			object[] items = this.Items;
+			System.Array.Copy(items, index + 1, items, index, this.ItemCount - index - 1);
+			this.ItemCount--;
+			items[this.ItemCount] = null;
+		}
+
 		public void Clear()
 		{
 			object[] items = this.Items;

@@ -691,11 +691,11 @@ namespace solroRio.PDFWriter
         /// <returns>return an instance of type Page</returns>
         public Page GetPage(int pageNum)
         {
-            if (pageNum <= 0 || base.pages == null || base.pages.alp == null || pageNum > base.pages.alp.Count)
+            if (pageNum <= 0 || base.pages == null || base.pages.PageList == null || pageNum > base.pages.PageList.Count)
             {
                 return null;
             }
-            return base.pages.alp.a(pageNum - 1).CurrentPage;
+            return base.pages.PageList[pageNum - 1].CurrentPage;
         }
 
         ///<summary>
@@ -708,7 +708,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(this, page);
+            base.pages.AddPage(this, page);
         }
 
         ///<summary>
@@ -722,7 +722,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(this, page, pageNum);
+            base.pages.InsertPage(this, page, pageNum);
         }
 
         ///<summary>
@@ -735,7 +735,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(pageNum);
+            base.pages.DeletePage(pageNum);
         }
 
         ///<summary>
@@ -749,7 +749,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(orginalPageNum, newPageNum);
+            base.pages.MovePage(orginalPageNum, newPageNum);
         }
 
         internal Page ResolvePage(PdfObjectReference reference)
@@ -1040,8 +1040,8 @@ namespace solroRio.PDFWriter
                 if (base.pages != null)
                 {
                     PdfObjectList pageList = new PdfObjectList();
-                    base.pages.e(null, this, ref pageList);
-                    base.pages.alp = pageList;
+                    base.pages.ReadPages(null, this, ref pageList);
+                    base.pages.PageList = pageList;
                 }
                 if ((this.Form != null) && !this.Form.IsNew)
                 {
@@ -1722,12 +1722,12 @@ namespace solroRio.PDFWriter
                     base.trailer.SetDictionaryItem("Info", new PdfObjectReference(this.info));
                 }
 
-                PdfObjectList pageList = base.pages.alp;
+                PdfObjectList pageList = base.pages.PageList;
                 PageContext context;
                 Pages tmpPages = null;
                 for (int i = 0; i < pageList.Count; i++)
                 {
-                    context = pageList.a(i);
+                    context = pageList[i];
                     if (context.CurrentPage != null)
                     {
                         context.CurrentPage.Close(ref output);
@@ -2540,7 +2540,7 @@ namespace solroRio.PDFWriter
                 }
             }
             
-            page = (Page)page.e();
+            page = page.Clone();
             page.IsNew = false;
             page.changed = true;
             page.IsModified = true;
