@@ -210,7 +210,7 @@ namespace solroRio.PDFWriter
             this.ocgListMode = solroRio.PDFWriter.OCGListMode.VisiblePages;
             this.useNativeImageProcessor = false;
             // With the default mode the file id is left empty; every other mode generates one.
-            this.fileId = (this.documentMode != default(DocumentMode)) ? Helper.GenerateFileId() : string.Empty;
+            this.fileId = (this.documentMode != default(DocumentMode)) ? Helper.UniqueFileStamp() : string.Empty;
             if (this.xrefTable != null)
             {
                 this.xrefTable.Clear();

@@ -86,19 +86,19 @@ namespace solroRio.PDFWriter
 			{
 				return this.GetDefaultFont();
 			}
-			// Values 1, 2 and 3 of à1206 select the default text, barcode and check fonts. Other
+			// Values 1, 2 and 3 of DefaultFontKind select the default text, barcode and check fonts. Other
 			// positive values fall through to the normal lookup.
-			if (font.à1206 > 0)
+			if (font.DefaultFontKind > 0)
 			{
-				if (font.à1206 == 1)
+				if (font.DefaultFontKind == 1)
 				{
 					return this.GetDefaultFont();
 				}
-				if (font.à1206 == 2)
+				if (font.DefaultFontKind == 2)
 				{
 					return this.GetDefaultBarcodeFont();
 				}
-				if (font.à1206 == 3)
+				if (font.DefaultFontKind == 3)
 				{
 					return this.GetDefaultCheckFont();
 				}
@@ -111,11 +111,11 @@ namespace solroRio.PDFWriter
 			}
 			// Linear search with PDFFont.e as the equality test, so two distinct instances that
 			// compare equal share one entry.
-			for (int index = 0; index < this.fonts.Count(); index++)
+			for (int index = 0; index < this.fonts.Count; index++)
 			{
-				if (PDFFont.e(this.fonts.a(index), font))
+				if (PDFFont.IsEqual(this.fonts[index], font))
 				{
-					return this.fonts.a(index);
+					return this.fonts[index];
 				}
 			}
 			this.RegisterFont(ref font);
@@ -130,7 +130,7 @@ namespace solroRio.PDFWriter
 		private void RegisterFont(ref PDFFont font)
 		{
 			font.Register(this.document);
-			font.e(this.fonts.Count());
+			font.SetResourceIndex(this.fonts.Count);
 			this.fonts.Add(font);
 			this.objects.Add(font);
 		}
@@ -141,10 +141,10 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		public PDFFont FindOrCreateFont(string fontName, FontStyle style, bool embed)
 		{
-			for (int index = 0; index < this.fonts.Count(); index++)
+			for (int index = 0; index < this.fonts.Count; index++)
 			{
-				PDFFont font = this.fonts.a(index);
-				if (fontName.Equals(font.à1143, StringComparison.InvariantCultureIgnoreCase) && font.à33 == style)
+				PDFFont font = this.fonts[index];
+				if (fontName.Equals(font.FontName, StringComparison.InvariantCultureIgnoreCase) && font.Style == style)
 				{
 					return font;
 				}
@@ -218,17 +218,17 @@ namespace solroRio.PDFWriter
 			}
 			if (state != null)
 			{
-				for (int index = 0; index < this.extGStates.Count(); index++)
+				for (int index = 0; index < this.extGStates.Count; index++)
 				{
-					if (ExtGState.e(this.extGStates.a(index), state))
+					if (ExtGState.e(this.extGStates[index], state))
 					{
-						return this.extGStates.a(index);
+						return this.extGStates[index];
 					}
 				}
 				state.Register(this.document);
 				// The name is the index as a string, so the first state is "0", the next "1", and
 				// so on.
-				state.e(this.extGStates.Count().ToString());
+				state.e(this.extGStates.Count.ToString());
 				this.extGStates.Add(state);
 				this.objects.Add(state);
 			}
@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal PDFImage LoadImage(Uri uri, string path, Stream source, ColorSpace colorSpace, bool isInline, PDFImage baseImage, int imageOptions, bool skipRegistration)
 		{
-			if (Helper.à485(path) && uri == null && source == null)
+			if (Helper.IsNullOrEmpty(path) && uri == null && source == null)
 			{
 				return null;
 			}
@@ -252,9 +252,9 @@ namespace solroRio.PDFWriter
 			// with the same bytes do not.
 			int hash = (source != null) ? source.GetHashCode() : text.ToLower().GetHashCode();
 			PDFImage pDFImage = null;
-			for (int index = 0; index < this.images.Count(); index++)
+			for (int index = 0; index < this.images.Count; index++)
 			{
-				pDFImage = this.images.a(index);
+				pDFImage = this.images[index];
 				if (pDFImage.e(hash, isInline, baseImage, imageOptions))
 				{
 					return pDFImage;
@@ -273,7 +273,7 @@ namespace solroRio.PDFWriter
 				}
 				else if (uri != null)
 				{
-					stream = Helper.a(uri);
+					stream = Helper.OpenUriStream(uri);
 					// Streams opened here are closed in the finally block; a stream passed in by
 					// the caller is left open.
 					ownsStream = true;
@@ -300,7 +300,7 @@ namespace solroRio.PDFWriter
 				}
 				if (tVar == t.b)
 				{
-					pDFImage = solroRio.PDFWriter.Element.b.a(hash, this.images.Count(), this.document, isInline, baseImage, imageOptions, ref stream, false);
+					pDFImage = solroRio.PDFWriter.Element.b.a(hash, this.images.Count, this.document, isInline, baseImage, imageOptions, ref stream, false);
 				}
 				if (pDFImage != null)
 				{
@@ -336,9 +336,9 @@ namespace solroRio.PDFWriter
 			if (image != null)
 			{
 				PDFImage pDFImage = null;
-				for (int index = 0; index < this.images.Count(); index++)
+				for (int index = 0; index < this.images.Count; index++)
 				{
-					pDFImage = this.images.a(index);
+					pDFImage = this.images[index];
 					if (pDFImage.e(image, hash, colorSpace, isInline, baseImage, imageOptions))
 					{
 						return pDFImage;
@@ -357,21 +357,21 @@ namespace solroRio.PDFWriter
 			}
 			// The current collection count is passed as the image's index; RegisterImage sets the
 			// index again from the same count.
-			PDFImage image = new PDFImage(source, hash, this.images.Count(), this.document, colorSpace, isInline, baseImage, imageOptions);
+			PDFImage image = new PDFImage(source, hash, this.images.Count, this.document, colorSpace, isInline, baseImage, imageOptions);
 			this.RegisterImage(ref image, skipRegistration);
 			return image;
 		}
 
 		public PDFImage CreateRawImage(int width, int height, à14 kind, byte[] data, int bits, string csLookup, ColorSpace colorSpace)
 		{
-			PDFImage image = new PDFImage(width, height, kind, data, bits, csLookup, colorSpace, -1, this.images.Count(), this.document);
+			PDFImage image = new PDFImage(width, height, kind, data, bits, csLookup, colorSpace, -1, this.images.Count, this.document);
 			this.RegisterImage(ref image, false);
 			return image;
 		}
 
 		internal PDFImage CreateInlineImage(bool option, int width, int height, int bitsPerComponent, int components, byte[] data, int[] parameters, bool skipRegistration)
 		{
-			PDFImage image = new ImageXObject(-1, this.images.Count(), this.document, option, width, height, bitsPerComponent, components, data, parameters);
+			PDFImage image = new ImageXObject(-1, this.images.Count, this.document, option, width, height, bitsPerComponent, components, data, parameters);
 			this.RegisterImage(ref image, skipRegistration);
 			return image;
 		}
@@ -391,9 +391,9 @@ namespace solroRio.PDFWriter
 				this.document.PdfAValidator.IsValidImage(requested);
 			}
 			PDFImage image;
-			for (int index = 0; index < this.images.Count(); index++)
+			for (int index = 0; index < this.images.Count; index++)
 			{
-				image = this.images.a(index);
+				image = this.images[index];
 				if (image == requested || image.e(requested.q, requested.w, requested.x, requested.y))
 				{
 					return image;
@@ -413,7 +413,7 @@ namespace solroRio.PDFWriter
 				return;
 			}
 			image.Register(this.document);
-			image.à1207(this.images.Count());
+			image.à1207(this.images.Count);
 			this.images.Add(image);
 			// In single-pass mode the image is written out immediately and is not kept in the
 			// objects list.
@@ -461,11 +461,11 @@ namespace solroRio.PDFWriter
 				{
 					return null;
 				}
-				for (int index = 0; index < this.annots.Count(); index++)
+				for (int index = 0; index < this.annots.Count; index++)
 				{
-					if (this.annots.a(index) == annot)
+					if (this.annots[index] == annot)
 					{
-						return this.annots.a(index);
+						return this.annots[index];
 					}
 				}
 				annot.Register(this.document);
@@ -527,14 +527,14 @@ namespace solroRio.PDFWriter
 			SeparationColorObject result = null;
 			if (spotColor != null)
 			{
-				for (int index = 0; index < this.spotColors.Count(); index++)
+				for (int index = 0; index < this.spotColors.Count; index++)
 				{
-					if (this.spotColors.a(index).GetSpotColor() == spotColor)
+					if (this.spotColors[index].GetSpotColor() == spotColor)
 					{
-						return this.spotColors.a(index);
+						return this.spotColors[index];
 					}
 				}
-				result = new SeparationColorObject(spotColor, this.spotColors.Count());
+				result = new SeparationColorObject(spotColor, this.spotColors.Count);
 				result.Register(this.document);
 				this.spotColors.Add(result);
 				this.objects.Add(result);
@@ -553,15 +553,15 @@ namespace solroRio.PDFWriter
 				{
 					return patternColor.c;
 				}
-				for (int index = 0; index < this.patternColors.Count(); index++)
+				for (int index = 0; index < this.patternColors.Count; index++)
 				{
-					if (this.patternColors.a(index).GetColor() == patternColor)
+					if (this.patternColors[index].GetColor() == patternColor)
 					{
-						patternColor.c = this.patternColors.a(index);
+						patternColor.c = this.patternColors[index];
 						return patternColor.c;
 					}
 				}
-				result = new PatternColorObject(patternColor.Color, this.patternColors.Count());
+				result = new PatternColorObject(patternColor.Color, this.patternColors.Count);
 				result.Register(this.document);
 				this.patternColors.Add(result);
 				this.objects.Add(result);
@@ -581,15 +581,15 @@ namespace solroRio.PDFWriter
 		{
 			if (shading != null)
 			{
-				for (int index = 0; index < this.shadings.Count(); index++)
+				for (int index = 0; index < this.shadings.Count; index++)
 				{
-					if (this.shadings.a(index) == shading)
+					if (this.shadings[index] == shading)
 					{
-						return this.shadings.a(index);
+						return this.shadings[index];
 					}
 				}
 				shading.Register(this.document);
-				shading.SetName(this.shadings.Count());
+				shading.SetName(this.shadings.Count);
 				this.shadings.Add(shading);
 				this.objects.Add(shading);
 			}
@@ -605,17 +605,17 @@ namespace solroRio.PDFWriter
 			PDFShadingPattern pDFShadingPattern = null;
 			if (shading != null)
 			{
-				for (int index = 0; index < this.shadingPatterns.Count(); index++)
+				for (int index = 0; index < this.shadingPatterns.Count; index++)
 				{
-					if (this.shadingPatterns.a(index).shading == shading)
+					if (this.shadingPatterns[index].shading == shading)
 					{
-						return this.shadingPatterns.a(index);
+						return this.shadingPatterns[index];
 					}
 				}
 				shading = this.AddShading(shading);
 				pDFShadingPattern = new PDFShadingPattern(shading);
 				pDFShadingPattern.Register(this.document);
-				pDFShadingPattern.SetName(this.shadingPatterns.Count());
+				pDFShadingPattern.SetName(this.shadingPatterns.Count);
 				this.shadingPatterns.Add(pDFShadingPattern);
 				this.objects.Add(pDFShadingPattern);
 			}
@@ -626,15 +626,15 @@ namespace solroRio.PDFWriter
 		{
 			if (pattern != null)
 			{
-				for (int index = 0; index < this.tilingPatterns.Count(); index++)
+				for (int index = 0; index < this.tilingPatterns.Count; index++)
 				{
-					if (this.tilingPatterns.a(index) == pattern)
+					if (this.tilingPatterns[index] == pattern)
 					{
-						return this.tilingPatterns.a(index);
+						return this.tilingPatterns[index];
 					}
 				}
 				pattern.Register(this.document);
-				pattern.e(this.tilingPatterns.Count());
+				pattern.e(this.tilingPatterns.Count);
 				this.tilingPatterns.Add(pattern);
 				this.objects.Add(pattern);
 			}

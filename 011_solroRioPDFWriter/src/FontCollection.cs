@@ -21,7 +21,7 @@ namespace solroRio.PDFWriter
                 foreach (Font2 font in fonts)
                 {
                     // Matching is done on the full name, name ID 4, and not on the family name.
-                    if (font != null && Helper.à616(font.GetNameTable().GetFullName(), name, true))
+                    if (font != null && Helper.StringEquals(font.GetNameTable().GetFullName(), name, true))
                     {
                         return font;
                     }

@@ -191,7 +191,7 @@ namespace solroRio.PDFWriter
             }
         }
 
-        public static bool à485(string s) =>
+        public static bool IsNullOrEmpty(string s) =>
             ((s == null) || (s.Length == 0));
 
         internal static bool IsLineBreak(int ch) =>
@@ -300,7 +300,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static string[] SplitLines(string text)
         {
-            if (!à485(text))
+            if (!IsNullOrEmpty(text))
             {
                 text = text.Replace("\r\n", "\n");
             }
@@ -312,14 +312,14 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static string[] SplitString(string text, char[] separators)
         {
-            if (!à485(text) && ((separators != null) && (separators.Length != 0)))
+            if (!IsNullOrEmpty(text) && ((separators != null) && (separators.Length != 0)))
             {
                 return text.Split(separators);
             }
             return new string[] { string.Empty };
         }
 
-        public static bool à616(string strA, string strB, bool ignoreCase) =>
+        public static bool StringEquals(string strA, string strB, bool ignoreCase) =>
             (string.Compare(strA, strB, ignoreCase, InvariantCulture) == 0);
 
         /// <summary>
@@ -615,7 +615,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static byte[] StringToBytes(string text)
         {
-            if (à485(text))
+            if (IsNullOrEmpty(text))
             {
                 return null;
             }
@@ -1099,7 +1099,7 @@ namespace solroRio.PDFWriter
             for (int j = 0; j < list.Count; j++)
             {
                 string rawData = list[j].RawData;
-                if (à616(rawData, "FlateDecode", false) || à616(rawData, "Fl", false))
+                if (StringEquals(rawData, "FlateDecode", false) || StringEquals(rawData, "Fl", false))
                 {
                     buffer = InflateData(data);
                     if (decodeParms != null)
@@ -1111,15 +1111,15 @@ namespace solroRio.PDFWriter
                         }
                     }
                 }
-                else if (à616(rawData, "ASCIIHexDecode", false) || à616(rawData, "AHx", false))
+                else if (StringEquals(rawData, "ASCIIHexDecode", false) || StringEquals(rawData, "AHx", false))
                 {
                     buffer = DecodeAsciiHex(data);
                 }
-                else if (à616(rawData, "ASCII85Decode", false) || à616(rawData, "A85", false))
+                else if (StringEquals(rawData, "ASCII85Decode", false) || StringEquals(rawData, "A85", false))
                 {
                     buffer = DecodeAscii85(data);
                 }
-                else if (à616(rawData, "LZWDecode", false))
+                else if (StringEquals(rawData, "LZWDecode", false))
                 {
                     buffer = DecodeLzw(data);
                     if (decodeParms != null)
@@ -1227,7 +1227,7 @@ namespace solroRio.PDFWriter
             (DateTime.UtcNow.ToFileTimeUtc().ToString(InvariantCulture) + "_");
 
         internal static string TimestampedKey(string key) =>
-            string.Format("{0}|{1}|", (object)(à485(key) ? string.Empty : key), (object)DateTime.UtcNow.ToFileTimeUtc());
+            string.Format("{0}|{1}|", (object)(IsNullOrEmpty(key) ? string.Empty : key), (object)DateTime.UtcNow.ToFileTimeUtc());
 
         internal static string EscapeXml(string text)
         {

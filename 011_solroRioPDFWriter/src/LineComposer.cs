@@ -166,7 +166,7 @@ namespace solroRio.PDFWriter
             TextLine element = null;
             string text = source.Text();
             StyleBase style = source.Style();
-            if (!Helper.à485(text))
+            if (!Helper.IsNullOrEmpty(text))
             {
                 if (style == null)
                 {
@@ -759,14 +759,14 @@ namespace solroRio.PDFWriter
                 source = chunk.Source();
                 if (url != source.Url())
                 {
-                    if (!Helper.à485(url))
+                    if (!Helper.IsNullOrEmpty(url))
                     {
                         links.Add(new PositionedText(linkStart, linkWidth, url));
                         linkStart += linkWidth;
                     }
                     url = source.Url();
                     linkWidth = chunk.Width();
-                    if (Helper.à485(url))
+                    if (Helper.IsNullOrEmpty(url))
                     {
                         linkStart += linkWidth;
                         linkWidth = 0f;

@@ -141,7 +141,7 @@ namespace solroRio.PDFWriter
 			int c = this.lexer.ReadRawByte();
 			// Stops at a delimiter-class byte or ']' (93), which is pushed back for the enclosing
 			// array.
-			while (!Helper.h(c) && c != 93 && c != -1)
+			while (!Helper.IsPdfDelimiter(c) && c != 93 && c != -1)
 			{
 				stringBuilder.Append((char)c);
 				c = this.lexer.ReadRawByte();
@@ -174,10 +174,10 @@ namespace solroRio.PDFWriter
 						throw new PDFWriterException("á4 : Expected='R' actual='" + c + "' ");
 					}
 					int objectNumber = 0;
-					if (Helper.a(value.RawData, out objectNumber))
+					if (Helper.TryParseInt(value.RawData, out objectNumber))
 					{
 						int generationNumber = 0;
-						if (Helper.a(generation.RawData, out generationNumber))
+						if (Helper.TryParseInt(generation.RawData, out generationNumber))
 						{
 							value = new PdfObjectReference(objectNumber, generationNumber);
 						}
@@ -316,7 +316,7 @@ namespace solroRio.PDFWriter
 			// A lone 'R' followed by a delimiter yields an unnumbered ObjRef marker; ParseArray
 			// joins it with the two numbers before it.
 			case 82:
-				if (Helper.h(this.lexer.PeekByte()))
+				if (Helper.IsPdfDelimiter(this.lexer.PeekByte()))
 				{
 					value = new PdfData(PdfDataType.ObjRef);
 				}
@@ -370,7 +370,7 @@ namespace solroRio.PDFWriter
 				stringBuilder.Append((char)c);
 				c = this.lexer.ReadRawByte();
 			}
-			while (c != -1 && !Helper.g(c) && !Helper.f(c));
+			while (c != -1 && !Helper.IsPdfSpecialChar(c) && !Helper.IsPdfWhitespace(c));
 			return new PdfData(PdfDataType.None)
 			{
 				RawData = stringBuilder.ToString()
@@ -396,7 +396,7 @@ namespace solroRio.PDFWriter
 				{
 					depth--;
 				}
-				else if (Helper.e(key) || Helper.f(key))
+				else if (Helper.IsHexDigit(key) || Helper.IsPdfWhitespace(key))
 				{
 					stringBuilder.Append((char)key);
 				}
@@ -552,7 +552,7 @@ namespace solroRio.PDFWriter
 				{
 					int high = this.lexer.ReadRawByte();
 					int low = this.lexer.ReadRawByte();
-					if (Helper.e(high) && Helper.e(low))
+					if (Helper.IsHexDigit(high) && Helper.IsHexDigit(low))
 					{
 						stringBuilder.Append((char)c);
 						stringBuilder.Append((char)high);
@@ -567,7 +567,7 @@ namespace solroRio.PDFWriter
 				}
 				else
 				{
-					if (Helper.h(c))
+					if (Helper.IsPdfDelimiter(c))
 					{
 						break;
 					}
@@ -618,10 +618,10 @@ namespace solroRio.PDFWriter
 					if (objectNumberData.DataType == PdfDataType.Number && generationData.DataType == PdfDataType.Number)
 					{
 						int objectNumber = 0;
-						if (Helper.a(objectNumberData.RawData, out objectNumber))
+						if (Helper.TryParseInt(objectNumberData.RawData, out objectNumber))
 						{
 							int generationNumber = 0;
-							if (Helper.a(generationData.RawData, out generationNumber))
+							if (Helper.TryParseInt(generationData.RawData, out generationNumber))
 							{
 								pdfData = new PdfObjectReference(objectNumber, generationNumber);
 								pdfArray.Items.RemoveRange(index - 2, 2);
@@ -663,7 +663,7 @@ namespace solroRio.PDFWriter
 			{
 				if (c == 37)
 				{
-					for (c = this.lexer.ReadRawByte(); !Helper.i(c); c = this.lexer.ReadRawByte())
+					for (c = this.lexer.ReadRawByte(); !Helper.IsLineBreak(c); c = this.lexer.ReadRawByte())
 					{
 						if (c == -1)
 						{
@@ -692,13 +692,13 @@ namespace solroRio.PDFWriter
 			int previous = c;
 			while (c != -1)
 			{
-				if (c == 69 && Helper.f(previous))
+				if (c == 69 && Helper.IsPdfWhitespace(previous))
 				{
 					c = this.lexer.ReadRawByte();
 					if (c == 73)
 					{
 						c = this.lexer.ReadRawByte();
-						if (c == -1 || Helper.f(c))
+						if (c == -1 || Helper.IsPdfWhitespace(c))
 						{
 							break;
 						}
@@ -720,7 +720,7 @@ namespace solroRio.PDFWriter
 			{
 				if (c == 37)
 				{
-					for (c = this.lexer.ReadRawByte(); !Helper.i(c); c = this.lexer.ReadRawByte())
+					for (c = this.lexer.ReadRawByte(); !Helper.IsLineBreak(c); c = this.lexer.ReadRawByte())
 					{
 						if (c == -1)
 						{

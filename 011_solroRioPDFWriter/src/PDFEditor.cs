@@ -77,7 +77,7 @@ namespace solroRio.PDFWriter
             : base(mode)
         {
             this.documentMode = mode;
-            base.fileId = Helper.b();
+            base.fileId = Helper.UniqueFileStamp();
         }
 
         #region PDFDocument Property
@@ -994,7 +994,7 @@ namespace solroRio.PDFWriter
                 if (idBytes == null)
                 {
                     PdfArray pairValue = new PdfArray();
-                    PdfString secondValue = new PdfString(Helper.g(base.documentId), true);
+                    PdfString secondValue = new PdfString(Helper.BytesToHex(base.documentId), true);
                     pairValue.Add(secondValue);
                     pairValue.Add(secondValue);
                     base.trailer.SetDictionaryItem("ID", pairValue);
@@ -1298,7 +1298,7 @@ namespace solroRio.PDFWriter
                                 if (referenceData != null && referenceData.DataType == PdfDataType.Number)
                                 {
                                     int flag = 0;
-                                    if (Helper.a(referenceData.RawData, out flag))
+                                    if (Helper.TryParseInt(referenceData.RawData, out flag))
                                     {
                                         flagValue = flag;
                                     }
@@ -1323,7 +1323,7 @@ namespace solroRio.PDFWriter
                                     if (referenceData != null)
                                     {
                                         solroRio.PDFWriter.Element.PdfObject po;
-                                        PdfDictionary dict = Helper.b(
+                                        PdfDictionary dict = Helper.ResolveDictionary(
                                             referenceData,this, out po);
 
                                         if (dict != null)
@@ -1363,7 +1363,7 @@ namespace solroRio.PDFWriter
                 {
                     item = Fields[num];
                     if (((item != null)
-                        && Helper.à616(((solroRio.PDFWriter.Element.PdfObject)item).GetString(PdfKey.FT, false),
+                        && Helper.StringEquals(((solroRio.PDFWriter.Element.PdfObject)item).GetString(PdfKey.FT, false),
                         solroRio.PDFWriter.PdfKey.Sig, false)))
                     {
                         data = item.GetDictionaryItem(solroRio.PDFWriter.PdfKey.V);
@@ -1378,7 +1378,7 @@ namespace solroRio.PDFWriter
                                     = XRefReader.LoadObject(referenceData.ObjectNumber(), document);
                                 if ((pdfObject != null)
                                     &&(
-                                    Helper.à616(
+                                    Helper.StringEquals(
                                     pdfObject.GetString(solroRio.PDFWriter.PdfKey.Type, false),
                                     solroRio.PDFWriter.PdfKey.Sig, false)
                                ) )
@@ -1769,7 +1769,7 @@ namespace solroRio.PDFWriter
                             field = (XfaField)element;
                             if (field.ValueType == XfaValueType.Text || field.UIType == XfaUIType.TextEdit)
                             {   
-                                if (!Helper.à485(field.Value))
+                                if (!Helper.IsNullOrEmpty(field.Value))
                                 {
                                     field.Value = field.Value + xfatext;
                                     defaultXfaTextIndex += 1;
@@ -2125,7 +2125,7 @@ namespace solroRio.PDFWriter
             {
                 this.reader.Seek(entry.GetObjectNumber());
                 string tmpStr = null;
-                while (Helper.à485(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
+                while (Helper.IsNullOrEmpty(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
                 {
                     tmpStr =this.reader.ReadLine();
                 }
@@ -2257,7 +2257,7 @@ namespace solroRio.PDFWriter
             }
             this.reader.Seek(entry.GetObjectNumber());
             string tmpStr = null;
-            while (Helper.à485(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
+            while (Helper.IsNullOrEmpty(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
             {
                 tmpStr = this.reader.ReadLine();
             }
@@ -2354,7 +2354,7 @@ namespace solroRio.PDFWriter
         private bool IsObjectHeader(string line, int objectNumber, int generation)
         {
             bool flag = false;
-            if (Helper.à485(line))
+            if (Helper.IsNullOrEmpty(line))
             {
                 return false;
             }
@@ -2366,14 +2366,14 @@ namespace solroRio.PDFWriter
                 return false;
             }
             line = line.Substring(0, index + 3);
-            string[] strArray = line.Split(Helper.wj, StringSplitOptions.RemoveEmptyEntries);
+            string[] strArray = line.Split(Helper.SpaceChars, StringSplitOptions.RemoveEmptyEntries);
             if (strArray.Length < 3)
             {
                 return false;
             }
             int result = 0;
-            if (((Helper.a(strArray[0],out result) && (objectNumber == result)) 
-                && (Helper.a(strArray[1], out result)) 
+            if (((Helper.TryParseInt(strArray[0], out result) && (objectNumber == result)) 
+                && (Helper.TryParseInt(strArray[1], out result)) 
                 && ((generation == result)))
                 && ((strArray[2] != null) && strArray[2].Trim().Equals("obj")))
             {
@@ -2401,7 +2401,7 @@ namespace solroRio.PDFWriter
 
             PdfData data = editor.catalog.GetDictionaryItem("OpenAction");
             solroRio.PDFWriter.Element.PdfObject po=null;
-            PdfDictionary action =Helper.b(data,editor,out po);
+            PdfDictionary action =Helper.ResolveDictionary(data, editor, out po);
             if (action != null)
             {
                 data = action["JS"];
@@ -2423,14 +2423,14 @@ namespace solroRio.PDFWriter
 
         private static void SetOpenActionJavaScript(string script, PDFEditor editor)
         {
-            if ((Helper.à485(script) || (editor.catalog == null)) || (editor.catalog.IsNew || (((solroRio.PDFWriter.Element.PdfObject)editor.catalog).dictionary == null)))
+            if ((Helper.IsNullOrEmpty(script) || (editor.catalog == null)) || (editor.catalog.IsNew || (((solroRio.PDFWriter.Element.PdfObject)editor.catalog).dictionary == null)))
             {
                 return;
             }
             PdfData dictionaryItem = editor.catalog.GetDictionaryItem("OpenAction");
 
             solroRio.PDFWriter.Element.PdfObject po;
-            PdfDictionary action = Helper.b(dictionaryItem, editor, out po);
+            PdfDictionary action = Helper.ResolveDictionary(dictionaryItem, editor, out po);
             editor.catalog.IsModified = true;
             if (po != null)
             {
@@ -2833,7 +2833,7 @@ namespace solroRio.PDFWriter
                     }
                     if (duplicateName)
                     {
-                        field.za = Helper.g(field.Name);
+                        field.za = Helper.TimestampedKey(field.Name);
                         ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.za, false, false, true));
                     }
                 }
@@ -2977,7 +2977,7 @@ namespace solroRio.PDFWriter
             }
             if (decode)
             {
-            result = Helper.a(result,pdfObject.dictionary, document);
+            result = Helper.ApplyFilters(result, pdfObject.dictionary, document);
             }
             return result;
         }
@@ -3220,7 +3220,7 @@ namespace solroRio.PDFWriter
             else if (destAnnotsValue != null)
             {
                 PdfObject oTemp = null;
-                destAnnotsArray = Helper.a(destAnnotsValue, editor, out oTemp);
+                destAnnotsArray = Helper.ResolveArray(destAnnotsValue, editor, out oTemp);
                 
                 if (destAnnotsArray == null)
                 {
@@ -3567,7 +3567,7 @@ namespace solroRio.PDFWriter
 
             PdfDictionary resourceDict = null;
             solroRio.PDFWriter.Element.PdfObject objResources=null;
-            resourceDict = Helper.b(tmpData, tmpPage.document, out objResources);
+            resourceDict = Helper.ResolveDictionary(tmpData, tmpPage.document, out objResources);
             if (resourceDict == null)
             {
                 return false;
@@ -3585,7 +3585,7 @@ namespace solroRio.PDFWriter
 
             tmpData = resourceDict["XObject"];
             PdfObject xObj = null;
-            PdfDictionary xObjectDict = tmpData != null ? Helper.b(tmpData, tmpPage.document,out xObj): null;
+            PdfDictionary xObjectDict = tmpData != null ? Helper.ResolveDictionary(tmpData, tmpPage.document, out xObj): null;
             if(xObjectDict == null) 
             {
                 xObjectDict = new PdfDictionary();
@@ -3704,7 +3704,7 @@ namespace solroRio.PDFWriter
                
                 //create resourcename
                 tmpData = appearanceStreamObj.GetDictionaryItem(PdfKey.Name);
-                if (tmpData == null || tmpData.DataType != PdfDataType.Name || Helper.à485(tmpData.RawData))
+                if (tmpData == null || tmpData.DataType != PdfDataType.Name || Helper.IsNullOrEmpty(tmpData.RawData))
                 {
                     resourceIndex += 1;
                     tmpData = new PdfName(string.Format("AS{0}_{1}_{2}", doc.fileId, pageNo, resourceIndex));

@@ -228,7 +228,7 @@ namespace solroRio.PDFWriter
                 {
                     // Only the bare file name is printed, never the full path. Stream overloads
                     // pass null and get no name line.
-                    fileName = Helper.ExtractFileName(fileName);
+                    fileName = Helper.GetFileNameOnly(fileName);
                     graphics.DrawString(75, 135, "File Name: " + fileName, font, 10);
                 }
 
@@ -423,13 +423,13 @@ namespace solroRio.PDFWriter
                 // Counts are added only when both are positive. Example: an existing root Count of
                 // 3 and a new Count of 4 give 7. A zero or negative new Count leaves the root's
                 // Count unchanged.
-                if (data != null && data is PdfNumber && Helper.ConvertToInt(((PdfNumber)data).RawData, out int count1) && count1 > 0)
+                if (data != null && data is PdfNumber && Helper.TryParseInt(((PdfNumber)data).RawData, out int count1) && count1 > 0)
                 {
                     data = fLastOutline.dictionary[PdfKey.Count];
                     if (data != null && data is PdfNumber)
                     {
                         int count2 = 0;
-                        if (Helper.ConvertToInt(((PdfNumber)data).RawData, out count2) && count2 > 0)
+                        if (Helper.TryParseInt(((PdfNumber)data).RawData, out count2) && count2 > 0)
                             count1 += count2;
                     }
                     fLastOutline.dictionary.AddOrUpdate(PdfKey.Count, new PdfNumber(count1));

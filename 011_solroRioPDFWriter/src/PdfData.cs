@@ -63,7 +63,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal virtual void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
-			if (DataType == PdfDataType.None && !Helper.IsEmpty(RawData))
+			if (DataType == PdfDataType.None && !Helper.IsNullOrEmpty(RawData))
 			{
 				writer.Write(RawData);
 			}
@@ -86,7 +86,7 @@ namespace solroRio.PDFWriter
 		{
 			value = 0;
 			bool flag = false;
-			if (data != null && data.DataType == PdfDataType.Number && !Helper.IsEmpty(data.RawData))
+			if (data != null && data.DataType == PdfDataType.Number && !Helper.IsNullOrEmpty(data.RawData))
 			{
 				flag = Helper.TryParseInt(data.RawData, out value);
 			}
@@ -100,7 +100,7 @@ namespace solroRio.PDFWriter
 		{
 			value = 0f;
 			bool flag = false;
-			if (data != null && data.DataType == PdfDataType.Number && !Helper.IsEmpty(data.RawData))
+			if (data != null && data.DataType == PdfDataType.Number && !Helper.IsNullOrEmpty(data.RawData))
 			{
 				flag = Helper.TryParseFloat(data.RawData, out value);
 			}

@@ -23,7 +23,7 @@ namespace solroRio.PDFWriter
 			get
 			{
 				PdfData result = null;
-				if (Helper.à485(key) || !this.items.TryGetValue(key, out result))
+				if (Helper.IsNullOrEmpty(key) || !this.items.TryGetValue(key, out result))
 				{
 					return null;
 				}
@@ -33,7 +33,7 @@ namespace solroRio.PDFWriter
 
 		public void Remove(string key)
 		{
-			if (Helper.à485(key))
+			if (Helper.IsNullOrEmpty(key))
 			{
 				return;
 			}

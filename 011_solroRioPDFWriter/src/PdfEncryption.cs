@@ -493,7 +493,7 @@ namespace solroRio.PDFWriter
             {
                 // This check is to confirm that the opened PDF Document has useful 
                 // reference for decryption
-                if (!Helper.à616(base.GetString("Filter", false), "Standard", true))
+                if (!Helper.StringEquals(base.GetString("Filter", false), "Standard", true))
                 {
                     return;
                 }
@@ -1031,7 +1031,7 @@ namespace solroRio.PDFWriter
 
         private byte[] PadPassword(string password)
         {
-            if (Helper.à485(password))
+            if (Helper.IsNullOrEmpty(password))
             {
                 return PasswordPadding;
             }
@@ -1166,7 +1166,7 @@ namespace solroRio.PDFWriter
 
         internal string GetString(string b, bool utf8)
         {
-            if (Helper.à485(b)) return string.Empty;
+            if (Helper.IsNullOrEmpty(b)) return string.Empty;
             if (utf8) b = PdfString.HexDecode(b);
             var data = Helper.h(b);
             return Helper.e(this.TransformData(data, data.Length));

@@ -18,7 +18,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
-			if (!Helper.à485(base.RawData))
+			if (!Helper.IsNullOrEmpty(base.RawData))
 			{
 				writer.Write("/" + base.RawData);
 				return;
@@ -45,7 +45,7 @@ namespace solroRio.PDFWriter
 		internal static string EscapeName(string name)
 		{
 			StringBuilder stringBuilder = new StringBuilder();
-			if (Helper.à485(name))
+			if (Helper.IsNullOrEmpty(name))
 			{
 				return name;
 			}

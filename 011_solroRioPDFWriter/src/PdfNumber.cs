@@ -30,7 +30,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
-			if (!Helper.IsEmpty(RawData))
+			if (!Helper.IsNullOrEmpty(RawData))
 			{
 				writer.Write(RawData);
 			}

@@ -93,7 +93,7 @@ namespace solroRio.PDFWriter
         }
         internal void WriteEncodedString(string data)
         {
-            this.WriteBytes(Helper.a(ref data));
+            this.WriteBytes(Helper.Utf8Bytes(ref data));
         }
 
         /// <summary>

@@ -55,9 +55,9 @@ namespace solroRio.PDFWriter
             int num = 0;
             while (ch >= 0 && ch != 62)
             {
-                if (!Helper.f(ch))
+                if (!Helper.IsPdfWhitespace(ch))
                 {
-                    ch = Helper.d(ch);
+                    ch = Helper.GetHexValue(ch);
                     if (ch < 0)
                     {
                         stringBuilder.Length = 0;
@@ -95,7 +95,7 @@ namespace solroRio.PDFWriter
                 }
                 stringBuilder.Append((char)ch);
             }
-            if (stringBuilder.Length > 0 && !Helper.a(stringBuilder.ToString(), out result))
+            if (stringBuilder.Length > 0 && !Helper.TryParseInt(stringBuilder.ToString(), out result))
             {
                 result = 0;
             }
@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter
             }
             this.lexer.Seek(offset);
             string text = this.ReadBareText();
-            if (Helper.à485(text) || !text.Trim().Equals("xref"))
+            if (Helper.IsNullOrEmpty(text) || !text.Trim().Equals("xref"))
             {
                 this.RebuildXRef();
                 return;
@@ -172,12 +172,12 @@ namespace solroRio.PDFWriter
                 for (int i = 0; i < count; i++)
                 {
                     peek = this.lexer.PeekByte();
-                    if (peek == -1 || Helper.h(peek) || peek == 116)
+                    if (peek == -1 || Helper.IsPdfDelimiter(peek) || peek == 116)
                     {
                         break;
                     }
                     string text2 = this.lexer.ReadLine();
-                    if (Helper.à485(text2))
+                    if (Helper.IsNullOrEmpty(text2))
                     {
                         break;
                     }
@@ -196,7 +196,7 @@ namespace solroRio.PDFWriter
                     string text3 = array[array.Length - 1];
                     if (text3 == "n")
                     {
-                        if (Helper.a(array[0], out entryOffset) && Helper.a(array[1], out generation))
+                        if (Helper.TryParseInt(array[0], out entryOffset) && Helper.TryParseInt(array[1], out generation))
                         {
                             this.SetXrefEntry(objectNumber, new XrefEntry(entryOffset, generation), false, false);
                         }
@@ -219,7 +219,7 @@ namespace solroRio.PDFWriter
             }
             int position = this.lexer.GetPosition();
             string text4 = this.lexer.ReadLine();
-            if (Helper.à485(text4))
+            if (Helper.IsNullOrEmpty(text4))
             {
                 return;
             }
@@ -328,7 +328,7 @@ namespace solroRio.PDFWriter
                 return false;
             }
             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Name || !Helper.à616(DictionaryItem.RawData, "XRef", false))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Name || !Helper.StringEquals(DictionaryItem.RawData, "XRef", false))
             {
                 return false;
             }
@@ -354,19 +354,19 @@ namespace solroRio.PDFWriter
             }
             int typeWidth = 0;
             DictionaryItem = PdfArray.Items[0];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out typeWidth))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out typeWidth))
             {
                 return false;
             }
             int field2Width = 0;
             DictionaryItem = PdfArray.Items[1];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out field2Width))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out field2Width))
             {
                 return false;
             }
             int field3Width = 0;
             DictionaryItem = PdfArray.Items[2];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out field3Width))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out field3Width))
             {
                 return false;
             }
@@ -402,7 +402,7 @@ namespace solroRio.PDFWriter
             int position = 0;
             for (int i = 0; i + 1 < PdfArray2.Items.Count; i += 2)
             {
-                if (Helper.a(PdfArray2.Items[i].RawData, out first) && Helper.a(PdfArray2.Items[i + 1].RawData, out count) && first >= 0 && count >= 0)
+                if (Helper.TryParseInt(PdfArray2.Items[i].RawData, out first) && Helper.TryParseInt(PdfArray2.Items[i + 1].RawData, out count) && first >= 0 && count >= 0)
                 {
                     for (int end = count + first, objectNumber = first; objectNumber < end && Data != null && Data.Length - position >= entryWidth; objectNumber++)
                     {
@@ -482,7 +482,7 @@ namespace solroRio.PDFWriter
             while (true)
             {
                 string text = this.lexer.ReadLine();
-                if (Helper.à485(text))
+                if (Helper.IsNullOrEmpty(text))
                 {
                     return result;
                 }
@@ -583,7 +583,7 @@ namespace solroRio.PDFWriter
             string text = null;
             while (i < 2)
             {
-                if (i > 0 && !Helper.à485(text))
+                if (i > 0 && !Helper.IsNullOrEmpty(text))
                 {
                     index = text.IndexOf("obj");
                     if (index >= 0)
@@ -861,7 +861,7 @@ namespace solroRio.PDFWriter
                 return PdfObject;
             }
             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-            if (DictionaryItem == null || !Helper.à616(DictionaryItem.RawData, "ObjStm", false))
+            if (DictionaryItem == null || !Helper.StringEquals(DictionaryItem.RawData, "ObjStm", false))
             {
                 return PdfObject;
             }
@@ -903,13 +903,13 @@ namespace solroRio.PDFWriter
             for (int i = 0; i < count; i++)
             {
                 DictionaryItem = parser.ParseValue();
-                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out value))
+                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out value))
                 {
                     break;
                 }
                 objectNumbers[i] = value;
                 DictionaryItem = parser.ParseValue();
-                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out value))
+                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out value))
                 {
                     break;
                 }
@@ -980,7 +980,7 @@ namespace solroRio.PDFWriter
                 {
                     array = encryption.EncryptObjectData(pdfObject.ObjectNumber, pdfObject.generation, array, array.Length, true);
                 }
-                return Helper.a(array, pdfObject.dictionary, document);
+                return Helper.ApplyFilters(array, pdfObject.dictionary, document);
             }
             return null;
         }
@@ -996,7 +996,7 @@ namespace solroRio.PDFWriter
                 int lineStart = this.lexer.GetPosition();
                 string text = this.lexer.ReadLine();
                 int dataStart = this.lexer.GetPosition();
-                if (!Helper.à485(text) && text[0] != '%')
+                if (!Helper.IsNullOrEmpty(text) && text[0] != '%')
                 {
                     this.ParseObjectLine(text, lineStart, out dataStart);
                 }
@@ -1033,7 +1033,7 @@ namespace solroRio.PDFWriter
                         if (PdfObject != null)
                         {
                             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-                            if (DictionaryItem == null || !Helper.à616(DictionaryItem.RawData, "ObjStm", false))
+                            if (DictionaryItem == null || !Helper.StringEquals(DictionaryItem.RawData, "ObjStm", false))
                             {
                                 continue;
                             }

@@ -38,7 +38,7 @@ namespace solroRio.PDFWriter
         {
             // When there is no id, the tag still gets a trailing space, giving for example
             // "<pageSet >".
-            writer.Write(string.Format("<{0} {1}>", this.Name, !Helper.à485(this.Id) ? ("id=\"" + this.Id + "\"") : string.Empty));
+            writer.Write(string.Format("<{0} {1}>", this.Name, !Helper.IsNullOrEmpty(this.Id) ? ("id=\"" + this.Id + "\"") : string.Empty));
             if (this.PageSetItems.Count > 0)
             {
                 int num = this.PageSetItems.Count;

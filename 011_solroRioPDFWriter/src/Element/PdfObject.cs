@@ -142,7 +142,7 @@ namespace solroRio.PDFWriter.Element
 
 		public PdfData GetDictionaryItem(string key)
 		{
-			if (Helper.à485(key))
+			if (Helper.IsNullOrEmpty(key))
 			{
 				return null;
 			}
@@ -196,7 +196,7 @@ namespace solroRio.PDFWriter.Element
 		internal static PdfObjectReference ParseObjectRef(string text)
 		{
 			PdfObjectReference reference = null;
-			if (Helper.à485(text))
+			if (Helper.IsNullOrEmpty(text))
 			{
 				return null;
 			}
@@ -205,13 +205,13 @@ namespace solroRio.PDFWriter.Element
 			{
 				return null;
 			}
-			string[] parts = text.Split(Helper.wj, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] parts = text.Split(Helper.SpaceChars, System.StringSplitOptions.RemoveEmptyEntries);
 			if (parts == null || parts.Length < 2)
 			{
 				return null;
 			}
 			int number= 0, generationNumber = 0;
-			if (Helper.a(parts[0], out number) && Helper.a(parts[1], out generationNumber))
+			if (Helper.TryParseInt(parts[0], out number) && Helper.TryParseInt(parts[1], out generationNumber))
 			{
 				reference = new PdfObjectReference(number, generationNumber);
 			}
@@ -363,7 +363,7 @@ namespace solroRio.PDFWriter.Element
 			{
 				PdfArray array = (PdfArray) data;
 				float x1, y1, x2, y2;
-				if (array.Items.Count == 4 && Helper.a(array.Items[0], out x1) && Helper.a(array.Items[1], out y1) && Helper.a(array.Items[2], out x2) && Helper.a(array.Items[3], out y2))
+				if (array.Items.Count == 4 && Helper.TryGetFloat(array.Items[0], out x1) && Helper.TryGetFloat(array.Items[1], out y1) && Helper.TryGetFloat(array.Items[2], out x2) && Helper.TryGetFloat(array.Items[3], out y2))
 				{
 					rectangle.X = System.Math.Min(x1, x2);
 					rectangle.Y = System.Math.Max(y1, y2);
