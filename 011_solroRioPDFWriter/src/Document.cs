@@ -371,7 +371,7 @@ namespace solroRio.PDFWriter
 
                 // AES-256 raises the version to 1.7 when it is unset or is 1.4 to 1.6. Any other
                 // encryption sets 1.4, but only when no version was chosen.
-                if (this.SecurityManager.Encryption == Encryption.AES_256Bit)
+                if (this.SecurityManager.Encryption == solroRio.PDFWriter.Encryption.AES_256Bit)
 				{
                     if (Version == PDFVersion.Unknown || Version == PDFVersion.PDF14
 					  || Version == PDFVersion.PDF15 || Version == PDFVersion.PDF16)

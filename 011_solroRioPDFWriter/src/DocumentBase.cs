@@ -42,12 +42,12 @@ namespace solroRio.PDFWriter
         internal bool isIncremental;
         private bool skipAnnotAltText;
         private bool skipLayersAS;
-        internal GlyphDataReader bookmarkSet;
+        internal GlyphDataLoader bookmarkSet;
         public static bool ReOrderAllBidiMirrors;
         public static bool SkipArabicShapping;
         private static int compressionLevel;
         internal ReadErrors readErrors;
-        internal DocumentMode documentMode;
+        internal EditorMode documentMode;
         private bool reusePdfObjects;
         internal List<PdfEmbeddedFile> embeddedFiles;
         internal bool isFinalized;
@@ -170,7 +170,7 @@ namespace solroRio.PDFWriter
             graphics.IsOverlay = true;
             // Resets the graphics state first so that colours or transforms left by page content
             // do not affect the notice.
-            graphics.Elements.Add(new solroRio.PDFWriter.Graphics.GraphicsStateReset());
+            graphics.Elements.Add(new solroRio.PDFWriter.Graphics.ResetState());
             // A white 155 by 35 box sits under the text. The text lines are at y+15 and y+25, and
             // the link starts 60 units to the right on the second line.
             graphics.DrawRectangle(x, y, 155f, 35f, solroRio.PDFWriter.Graphics.PDFColor.White, solroRio.PDFWriter.Graphics.PDFColor.White, GraphicsMode.fill);
@@ -184,7 +184,7 @@ namespace solroRio.PDFWriter
         /// The mode is stored before Initialize runs because Initialize reads it to decide whether
         /// a file id is generated.
         /// </summary>
-        internal DocumentBase(DocumentMode mode)
+        internal DocumentBase(EditorMode mode)
         {
             this.documentMode = mode;
             this.Initialize();
@@ -210,7 +210,7 @@ namespace solroRio.PDFWriter
             this.ocgListMode = solroRio.PDFWriter.OCGListMode.VisiblePages;
             this.useNativeImageProcessor = false;
             // With the default mode the file id is left empty; every other mode generates one.
-            this.fileId = (this.documentMode != default(DocumentMode)) ? Helper.UniqueFileStamp() : string.Empty;
+            this.fileId = (this.documentMode != default(EditorMode)) ? Helper.UniqueFileStamp() : string.Empty;
             if (this.xrefTable != null)
             {
                 this.xrefTable.Clear();

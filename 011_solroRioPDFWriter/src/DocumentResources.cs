@@ -568,7 +568,7 @@ namespace solroRio.PDFWriter
 				PDFColor color = patternColor.Color;
 				// For a spot colour base, the separation is registered too, so it is written along
 				// with the pattern.
-				if (color != null && color.à694 == ColorSpaceKind.f)
+				if (color != null && color.Kind == ColorSpaceKind.Spot)
 				{
 					result.separation = this.AddSpotColor((SpotColor)color);
 				}

@@ -94,7 +94,7 @@ namespace solroRio.PDFWriter
             set
             {
                 // Default / invalid value is null or blank - choose the default date format
-                if (Utilities.IsStringNullOrWhiteSpace(value))
+                if (Utilities.IsNullOrEmptyString(value))
                 {
                     value = XLS_DEFAULT_DATE_FORMAT;
                 }
@@ -214,7 +214,7 @@ namespace solroRio.PDFWriter
             inputPdfFile.Position = 0;
 
             PDFEditor pdfEditor = new PDFEditor();
-            if (!Utilities.IsStringNullOrWhiteSpace(pdfPassword))
+            if (!Utilities.IsNullOrEmptyString(pdfPassword))
             {
                 pdfEditor.ReadPdf(inputPdfFile, pdfPassword);
             }
@@ -236,7 +236,7 @@ namespace solroRio.PDFWriter
                     List<PdfObject> annots = PDFEditor.GetPageAnnots(pdfPage);
                     if (annots != null && annots.Count > 0)
                     {
-                        List<AnnotGroup> annotGroups = Utilities.BuildAnnotationGroups(ref annots);
+                        List<AnnotGroup> annotGroups = Utilities.BuildAnnotGroups(ref annots);
                         // The workbook is created lazily on the first page that has annotations,
                         // so a PDF without any annotations writes no output file or stream content
                         // at all.
@@ -316,7 +316,7 @@ namespace solroRio.PDFWriter
                 {
                     // The root content includes the ID for cross-reference, e.g. text "Fix typo"
                     // on row 5 gives "Fix typo ( ID 4 )".
-                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotGroup.Annot.GetDictionaryStringValue("Contents", true), excelRowId);
+                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotGroup.Annot.GetString("Contents", true), excelRowId);
                 }
 
                 for (int i = 0, ii = someAnnots.Count; i < ii; i++)
@@ -392,7 +392,7 @@ namespace solroRio.PDFWriter
                         break;
 
                     case XLS_ROOT_CONTENT_KEY:
-                        if (rootAnnotId <= 0 || Utilities.IsStringNullOrWhiteSpace(rootAnnotContent))
+                        if (rootAnnotId <= 0 || Utilities.IsNullOrEmptyString(rootAnnotContent))
                         {
                             break;
                         }
@@ -403,7 +403,7 @@ namespace solroRio.PDFWriter
                     default:
                         PdfData pdfData = annot.GetDictionaryItem(xlsAnnotKeys[j].annotKey);
 
-                        if (pdfData != null && !Utilities.IsStringNullOrWhiteSpace(pdfData.RawData))
+                        if (pdfData != null && !Utilities.IsNullOrEmptyString(pdfData.RawData))
                         {
                             // CreationDate and M hold PDF date strings; they are parsed and
                             // rendered as text in _dateFormat rather than stored as Excel dates.
@@ -414,7 +414,7 @@ namespace solroRio.PDFWriter
                             }
                             else
                             {
-                                string cellText = PdfData.GetRawValue(pdfData, true);
+                                string cellText = PdfData.GetString(pdfData, true);
 
                                 // An RT value of R is written as the readable word ReplyTo; other
                                 // values pass through unchanged.
@@ -479,7 +479,7 @@ namespace solroRio.PDFWriter
                     StyleIndex = headerStyleIndex
                 };
 
-                if (!Utilities.IsStringNullOrWhiteSpace(columnDefination))
+                if (!Utilities.IsNullOrEmptyString(columnDefination))
                 {
                     InsertCellText(ref cell, columnDefination);
                 }
@@ -493,12 +493,12 @@ namespace solroRio.PDFWriter
         private void addDocumentMeta()
         {
             document.PackageProperties.Creator = "PDF-Writer.NET Annotation Export Version - 8.2.2017.0311";
-            if (!Utilities.IsStringNullOrWhiteSpace(_title))
+            if (!Utilities.IsNullOrEmptyString(_title))
             {
                 document.PackageProperties.Title = _title;
             }
 
-            if (!Utilities.IsStringNullOrWhiteSpace(_subject))
+            if (!Utilities.IsNullOrEmptyString(_subject))
             {
                 document.PackageProperties.Subject = _subject;
             }
@@ -626,12 +626,12 @@ namespace solroRio.PDFWriter
                     // Longs and doubles are checked before the generic numeric test so they keep
                     // their exact typed formatting.
                     cell.DataType = new D.EnumValue<X.CellValues>(X.CellValues.Number);
-                    cell.CellValue = new X.CellValue(D.IntegerValue.FromInt64((long)val));
+                    cell.CellValue = new X.CellValue(D.IntegerValue.FromInt64((long)val).InnerText);
                 }
                 else if (val is double)
                 {
                     cell.DataType = new D.EnumValue<X.CellValues>(X.CellValues.Number);
-                    cell.CellValue = new X.CellValue(D.DoubleValue.FromDouble((double)val));
+                    cell.CellValue = new X.CellValue(D.DoubleValue.FromDouble((double)val).InnerText);
                 }
                 else if (XlsHelper.IsNumeric(val))
                 {
@@ -642,7 +642,7 @@ namespace solroRio.PDFWriter
                 else if (val is Boolean)
                 {
                     cell.DataType = new D.EnumValue<X.CellValues>(X.CellValues.Boolean);
-                    cell.CellValue = new X.CellValue(D.BooleanValue.FromBoolean((bool)val));
+                    cell.CellValue = new X.CellValue(D.BooleanValue.FromBoolean((bool)val).InnerText);
                 }
                 else if (val is DateTime)
                 {

@@ -15,7 +15,7 @@ namespace solroRio.PDFWriter
 	public class ExportAnnotXml
 	{
         /// <summary>
-        /// Used whenever DateFormat is set to a value Utilities.wn rejects.
+        /// Used whenever DateFormat is set to a value Utilities.IsNullOrEmptyString rejects.
         /// </summary>
         private const string AnnotDateFormat = "yyyy-MM-dd h:mm";
         private string m_titleAttr;
@@ -46,7 +46,7 @@ namespace solroRio.PDFWriter
         {
             get { return m_dtFormat; }
             set {
-                if (Utilities.wn(value))
+                if (Utilities.IsNullOrEmptyString(value))
                     value = AnnotDateFormat;
                 m_dtFormat = value; 
             }
@@ -118,7 +118,7 @@ namespace solroRio.PDFWriter
             PDFEditor pe = new PDFEditor();
             // ReadPdf is outside the try, so a read failure throws to the caller instead of
             // returning false.
-            if (!Utilities.wn(pdfPassword))
+            if (!Utilities.IsNullOrEmptyString(pdfPassword))
             {
                 pe.ReadPdf(inputPdfFile, pdfPassword);
             }
@@ -161,7 +161,7 @@ namespace solroRio.PDFWriter
 	                           
 	                        }
 
-	                        List<AnnotGroup> xmlGroupAnnots = Utilities.xz(ref currentAnnots);
+	                        List<AnnotGroup> xmlGroupAnnots = Utilities.BuildAnnotGroups(ref currentAnnots);
 	                        
 	                        xmlWorker.WriteStartElement("Page");
                                 xmlWorker.WriteAttributeString("Index", outpageCount.ToString());
@@ -230,14 +230,14 @@ namespace solroRio.PDFWriter
                        xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0) ? rootAnnotId.ToString() : string.Empty);
                        break;
                    case "IRT_CONTENT":
-                       xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0 && !Utilities.wn(rootAnnotContent)) ? rootAnnotContent.ToString() : string.Empty);
+                       xtw.WriteAttributeString(xmlAnnotKey.ColumnName, (rootAnnotId > 0 && !Utilities.IsNullOrEmptyString(rootAnnotContent)) ? rootAnnotContent.ToString() : string.Empty);
                        break;
                    // Any other key is read from the annotation dictionary and skipped when missing
                    // or empty. Dates are formatted with DateFormat, and an RT value of "R" is
                    // written as "ReplyTo".
                    default:
                        PdfData pDate = annotation1.GetDictionaryItem(xmlAnnotKey.AnnotKey);
-                       if (pDate != null && !Utilities.wn(pDate.RawData))
+                       if (pDate != null && !Utilities.IsNullOrEmptyString(pDate.RawData))
                        {
                            if (xmlAnnotKey.AnnotKey == "CreationDate" || xmlAnnotKey.AnnotKey == "M")
                            {
@@ -245,7 +245,7 @@ namespace solroRio.PDFWriter
                            }
                            else
                            {
-                               string val = PdfData.vw(pDate, true);
+                               string val = PdfData.GetString(pDate, true);
                                val = (xmlAnnotKey.AnnotKey == "RT" && val == "R") ? "ReplyTo" : val;
                                xtw.WriteAttributeString(xmlAnnotKey.ColumnName, val);
                            }

@@ -694,9 +694,9 @@ namespace solroRio.PDFWriter
             {
                 text = GraphicsElement.à121(ref text);
             }
-            font.à122(text);
+            font.AddText(text);
             // The y value is flipped as pageHeight - y, because it is measured from the top.
-            GraphicsElement.à580(writer, x, pageHeight - y, 0f, font.à131(text), false);
+            GraphicsElement.à580(writer, x, pageHeight - y, 0f, font.ConvertString(text), false);
         }
         internal static void DrawStyledText(float x, float y, string text, StyleBase style, ref à88 page, ref à14 writer, bool reverse)
         {
@@ -705,8 +705,8 @@ namespace solroRio.PDFWriter
                 text = GraphicsElement.à121(ref text);
             }
             PDFFont font = style.Font;
-            font.à122(text);
-            GraphicsElement.à580(ref page, ref writer, x, page.à489(y), 0f, font.à131(text), false);
+            font.AddText(text);
+            GraphicsElement.à580(ref page, ref writer, x, page.à489(y), 0f, font.ConvertString(text), false);
         }
         internal static void DrawLine(float x1, float y1, float x2, float y2, PDFColor color, float thickness, ref à88 page, ref à14 writer)
         {
@@ -797,7 +797,7 @@ namespace solroRio.PDFWriter
                             highlights.Add(new LineStyle2(styleStart, styleWidth, style.Highlight));
                         }
                         bool bold = false;
-                        if ((style.Font.à33 & FontStyle.Bold) == FontStyle.Bold)
+                        if ((style.Font.Style & FontStyle.Bold) == FontStyle.Bold)
                         {
                             bold = true;
                         }
@@ -830,7 +830,7 @@ namespace solroRio.PDFWriter
                 if (style.Underline)
                 {
                     bool bold = false;
-                    if ((style.Font.à33 & FontStyle.Bold) == FontStyle.Bold)
+                    if ((style.Font.Style & FontStyle.Bold) == FontStyle.Bold)
                     {
                         bold = true;
                     }

@@ -938,7 +938,7 @@ namespace solroRio.PDFWriter
         private bool ReadPdfCore(Stream input, string password, bool removeSignature, bool isFileStream)
         {
             bool flag = false;
-            this.readErrors.a();
+            this.readErrors.Clear();
 
             if ((input == null) || (input.Length <= 0L))
             {
@@ -1261,7 +1261,7 @@ namespace solroRio.PDFWriter
             {
                 flagValue = 0;
                 acroFieldType = null;
-                referencePdfData = fieldRefs.a(i);
+                referencePdfData = fieldRefs[i];
                 if (referencePdfData != null && referencePdfData.target == null && referencePdfData.ObjectNumber() <= base.xrefTable.Count )
                 {
                     XrefEntry entry = base.xrefTable.GetEntry(referencePdfData.ObjectNumber());
@@ -1477,7 +1477,7 @@ namespace solroRio.PDFWriter
 
         #endregion
 
-        internal new bool GetVersionString()
+        internal bool IsPDFParsed()
         {
             bool flag = false;
             if (this.SecurityManager.m)
@@ -1667,7 +1667,7 @@ namespace solroRio.PDFWriter
                 {
                     output.WriteLine("%PDF-" + base.GetVersionString());
                     output.WriteLine("%\u00e2\u00e3\u00cf\u00d3");
-                    output.WriteLine('%' + solroRio.PDFWriter.w.c(
+                    output.WriteLine('%' + PdfTextEncoder.FixString(
                         headerParts[0] + headerParts[5] + headerParts[1] + headerParts[2] + headerParts[4] + headerParts[6] + headerParts[3]));
                 }
                 
@@ -1686,7 +1686,7 @@ namespace solroRio.PDFWriter
                     }
                     else
                     {
-                        flag3 = this.GetVersionString() && !base.encryption.IsNew;
+                        flag3 = this.IsPDFParsed() && !base.encryption.IsNew;
                     }
                     base.encryption.encryptionEnabled = true;
                     base.encryption.SetString(this.SecurityManager.k, this.SecurityManager.j, flag3);
@@ -1753,7 +1753,7 @@ namespace solroRio.PDFWriter
                     {
                         XfaForm form = base.form.GetXFAForm;
                         XfaField field;
-                        string xfatext = solroRio.PDFWriter.w.c("¡«ÕÓÈÀÍ«");
+                        string xfatext = PdfTextEncoder.FixString("¡«ÕÓÈÀÍ«");
                         int defaultXfaTextIndex = 0;
                         foreach(XfaElement element in form.fieldsByName.Values)
                         {
@@ -2032,7 +2032,7 @@ namespace solroRio.PDFWriter
             index = 0;
             while (index < table.Count)
             {
-                item = table.wh(index);
+                item = table.GetEntry(index);
                 if (item == null || item.IsEmptyEntry() || (base.xrefType == XRefType.Hybrid && xrefObjectNumber != index && !item.IsInUse()))
                 {
                     entryType = 0;
@@ -2063,7 +2063,7 @@ namespace solroRio.PDFWriter
                 ((PdfStreamWriter)stream).WriteRawByte((byte)(field3 & 255));
                 index++;
             }
-            stream.à162();
+            stream.Compress();
             base.trailer.SetDictionaryItem("Size", new PdfNumber(base.xrefTable.Count));
             output.WriteLine(string.Format("{0} 0 obj", xrefObjectNumber));
             output.WriteLine("<<");
@@ -2093,7 +2093,7 @@ namespace solroRio.PDFWriter
             po.OmitDelimiters = false;
             output.WriteLine(">>");
             streamEncryption = null;
-            stream.b(output, xrefObjectNumber, streamEncryption);
+            stream.WriteStream(output, xrefObjectNumber, streamEncryption);
             output.WriteLine("endobj");
             if (base.xrefType == XRefType.Stream)
             {
@@ -2162,7 +2162,7 @@ namespace solroRio.PDFWriter
             {
                 bool flag2;
                 if ((encryption != null)
-                    && (this.GetVersionString() || (!this.SecurityManager.UseEncryption 
+                    && (this.IsPDFParsed() || (!this.SecurityManager.UseEncryption 
                     || pdfObject.changed)))
                 {
                     flag2 = true;
@@ -3520,7 +3520,7 @@ namespace solroRio.PDFWriter
 
             byte[] value = new byte[maxSignLength];
             Array.Copy(signBytes, 0, value, 0, signBytes.Length);
-            value = Helper.à586(PdfNumberFormat.FormatDate(value));
+            value = Helper.à586(Helper.BytesToHex(value));
             fileStream.Position = signInsertIndex;
             fileStream.Write(value, 0, value.Length);
         }

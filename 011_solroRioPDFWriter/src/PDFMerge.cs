@@ -211,7 +211,7 @@ namespace solroRio.PDFWriter
             {
                 Page page = new Page(PageSize.A4);
                 PDFGraphics graphics = page.Graphics;
-                PDFFont font = Document.genFont();
+                PDFFont font = Document.GetDefaultFont();
                 graphics.DrawLinkToFileAttachment(string.Empty, stream, FileAttachmentIcon.Paperclip, 50, 100, 15, 40);
 
                 string text = "Double Click on icon to open the Merged (embedded)";

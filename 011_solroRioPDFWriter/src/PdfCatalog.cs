@@ -74,7 +74,7 @@ namespace solroRio.PDFWriter
 			AssociatedFileRefs = new List<int>();
 		}
 
-		internal override void PrepareForWrite(DocumentBase doc)
+		internal override void Register(DocumentBase doc)
 		{
 			SetDocument(doc);
 			if (ObjectNumber > 0)
@@ -96,7 +96,7 @@ namespace solroRio.PDFWriter
 			}
 			if (NameDictionary != null)
 			{
-				NameDictionary.PrepareForWrite(doc);
+				NameDictionary.Register(doc);
 			}
 		}
 
@@ -154,12 +154,12 @@ namespace solroRio.PDFWriter
 				stream.WriteStringCrLf($"/PageMode /{pageMode} ");
 			}
 			stream.WriteStringCrLf($"/ViewerPreferences <<");
-			stream.WriteStringCrLf($"/HideToolbar {BoolExtensions.ToPdfText(HideToolbar)} ");
-			stream.WriteStringCrLf($"/HideMenubar {BoolExtensions.ToPdfText(HideMenubar)} ");
-			stream.WriteStringCrLf($"/HideWindowUI {BoolExtensions.ToPdfText(HideWindowUI)} ");
-			stream.WriteStringCrLf($"/FitWindow {BoolExtensions.ToPdfText(FitWindow)} ");
-			stream.WriteStringCrLf($"/CenterWindow {BoolExtensions.ToPdfText(CenterWindow)} ");
-			stream.WriteStringCrLf($"/DisplayDocTitle {BoolExtensions.ToPdfText(DisplayDocTitle)} ");
+			stream.WriteStringCrLf($"/HideToolbar {PdfNumberFormat.FormatBool(HideToolbar)} ");
+			stream.WriteStringCrLf($"/HideMenubar {PdfNumberFormat.FormatBool(HideMenubar)} ");
+			stream.WriteStringCrLf($"/HideWindowUI {PdfNumberFormat.FormatBool(HideWindowUI)} ");
+			stream.WriteStringCrLf($"/FitWindow {PdfNumberFormat.FormatBool(FitWindow)} ");
+			stream.WriteStringCrLf($"/CenterWindow {PdfNumberFormat.FormatBool(CenterWindow)} ");
+			stream.WriteStringCrLf($"/DisplayDocTitle {PdfNumberFormat.FormatBool(DisplayDocTitle)} ");
 			if (InitialPageMode == PageMode.FullScreen)
 			{
 				stream.WriteStringCrLf($"/NonFullScreenPageMode /{NonFullScreenPageMode} ");
@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter
 			WriteOutputIntentRefs(ref ((PdfObject)this).document, ref stream, ref OutputIntents);
 			if (XmpMetadata != null)
 			{
-				XmpMetadata.PrepareForWrite(base.document);
+				XmpMetadata.Register(base.document);
 				stream.WriteEncodedString($"/Metadata {XmpMetadata.ObjectNumber} 0 R");
 			}
 			if (NameDictionary != null)
@@ -568,7 +568,7 @@ namespace solroRio.PDFWriter
 			}
 			if (!isNew && doc != null && objectDictionary != null)
 			{
-				pieceInfo.PrepareForWrite(doc);
+				pieceInfo.Register(doc);
 				pieceInfo.IsModified = true;
 				PdfData value;
 				PdfDictionary pieceInfoDictionary;
@@ -606,7 +606,7 @@ namespace solroRio.PDFWriter
 					pieceInfo = pieceInfoMap[key];
 					if (pieceInfo != null)
 					{
-						pieceInfo.PrepareForWrite(doc);
+						pieceInfo.Register(doc);
 						stream.WriteStringEnd($"/{key} {pieceInfo.ObjectNumber} 0 R ");
 						written = true;
 					}
@@ -645,7 +645,7 @@ namespace solroRio.PDFWriter
 					intent = intents[index];
 					if (intent != null)
 					{
-						intent.PrepareForWrite(doc);
+						intent.Register(doc);
 						stream.WriteStringEnd($"{intent.ObjectNumber} 0 R ");
 						written = true;
 					}
@@ -694,7 +694,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			if (!_isWritten && IsModified && Layers.Size > 0)
+			if (!closed && IsModified && Layers.Size > 0)
 			{
 				PdfEncryption encryption = base.document.encryption;
 				if (encryption != null)
@@ -714,7 +714,7 @@ namespace solroRio.PDFWriter
 					}
 				}
 			}
-			isClosed = true;
+			closed = true;
 		}
 	}
 }

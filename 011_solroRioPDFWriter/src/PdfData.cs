@@ -138,32 +138,32 @@ namespace solroRio.PDFWriter
 				return false;
 			}
 			float m11 = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 6], out m11))
+			if (!Helper.TryGetFloat(list[list.Count - 6], out m11))
 			{
 				return false;
 			}
 			float m12 = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 5], out m12))
+			if (!Helper.TryGetFloat(list[list.Count - 5], out m12))
 			{
 				return false;
 			}
 			float m21 = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 4], out m21))
+			if (!Helper.TryGetFloat(list[list.Count - 4], out m21))
 			{
 				return false;
 			}
 			float m22 = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 3], out m22))
+			if (!Helper.TryGetFloat(list[list.Count - 3], out m22))
 			{
 				return false;
 			}
 			float offsetX = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 2], out offsetX))
+			if (!Helper.TryGetFloat(list[list.Count - 2], out offsetX))
 			{
 				return false;
 			}
 			float offsetY = 0f;
-			if (!Helper.TryParseFloat(list[list.Count - 1], out offsetY))
+			if (!Helper.TryGetFloat(list[list.Count - 1], out offsetY))
 			{
 				return false;
 			}

@@ -444,16 +444,16 @@ namespace solroRio.PDFWriter
             float x1 = 0f, x2 = 0f, x3 = 0f, x4 = 0f;
 
             // retrieve values
-            if (!PdfData.GetReal (rect.Items [0], out x1))
+            if (!PdfData.TryGetFloat(rect.Items [0], out x1))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [1], out x2))
+            if (!PdfData.TryGetFloat(rect.Items [1], out x2))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [2], out x3))
+            if (!PdfData.TryGetFloat(rect.Items [2], out x3))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [3], out x4))
+            if (!PdfData.TryGetFloat(rect.Items [3], out x4))
                 return RectangleF.Empty;
 
             return new RectangleF
@@ -718,7 +718,7 @@ namespace solroRio.PDFWriter
 
             for (int i = 0; i < size; ++i)
             {
-                rawBuff = contList [i].RawData;
+                rawBuff = contList [i].StreamBytes;
 
                 if (rawBuff != null && rawBuff.Length != 0)
                     zOut.Write (rawBuff, 0, rawBuff.Length);
@@ -862,7 +862,7 @@ namespace solroRio.PDFWriter
         {
             MemoryStream ms = new MemoryStream ();
 
-            LZWDecoder dc = new LZWDecoder ();
+            LzwDecoder dc = new LzwDecoder ();
             dc.Decode (a, ms);
 
             return ms.ToArray();
@@ -876,18 +876,18 @@ namespace solroRio.PDFWriter
             int predictor;
 
             // no predictor found
-            if (!PdfData.GetInt (dcParams ["Predictor"], out predictor) || predictor < 10)
+            if (!PdfData.TryGetInt(dcParams ["Predictor"], out predictor) || predictor < 10)
                 return a;
 
             int bitsPerComponent, colors, columns;
 
-            if (!PdfData.GetInt (dcParams ["Colors"], out colors))
+            if (!PdfData.TryGetInt(dcParams ["Colors"], out colors))
                 colors = 1;
 
-            if (!PdfData.GetInt (dcParams ["Columns"], out columns))
+            if (!PdfData.TryGetInt(dcParams ["Columns"], out columns))
                 columns = 1;
 
-            if (!PdfData.GetInt (dcParams ["BitsPerComponent"], out bitsPerComponent))
+            if (!PdfData.TryGetInt(dcParams ["BitsPerComponent"], out bitsPerComponent))
                 bitsPerComponent = 8;
 
             // a row can never be longer than the encoded data itself
@@ -1040,18 +1040,18 @@ namespace solroRio.PDFWriter
 
             PdfNameList filters = new PdfNameList();
  
-            if(pdFilter.DataType == PdfValueKind.Name)
+            if(pdFilter.DataType == PdfDataType.Name)
             {
                 filters.Add((PdfName)pdFilter);                
             }
-            else if(pdFilter.DataType == PdfValueKind.Array)
+            else if(pdFilter.DataType == PdfDataType.Array)
             {
                 PdfDataList l = ((PdfArray)pdFilter).Items;
                 for (int i = 0; i < l.Count; i++)
                 {
                     pdFilter = l[i];
 
-                    if (pdFilter.DataType == PdfValueKind.Name)
+                    if (pdFilter.DataType == PdfDataType.Name)
                         filters.Add((PdfName)pdFilter);
                 }
             }
@@ -1059,9 +1059,9 @@ namespace solroRio.PDFWriter
             PdfData pd = dict ["DecodeParms"];
 
             // filter_params can be a reference to an object
-            if ( pd != null && pd.DataType == PdfValueKind.ObjRef )
+            if ( pd != null && pd.DataType == PdfDataType.ObjRef )
             {
-                PdfObject ppo = CrossReferenceReader.LoadObject(((PdfObjectReference)(object)pd).Id, doc);
+                PdfObject ppo = XRefReader.LoadObject(((PdfObjectReference)(object)pd).ObjectNumber(), doc);
 
                 if (ppo != null)
                     pd = ppo.Data != null ? ppo.Data : ppo.dictionary;
@@ -1109,7 +1109,7 @@ namespace solroRio.PDFWriter
         {
             PdfDictionary result = null;
 
-            if (pd.DataType == PdfValueKind.Array)
+            if (pd.DataType == PdfDataType.Array)
             {
                 PdfArray pa = (PdfArray) (object) pd;
 
@@ -1117,11 +1117,11 @@ namespace solroRio.PDFWriter
                 {
                     PdfData p = pa.Items [index];
 
-                    if (p != null && p.DataType == PdfValueKind.Dictionary)
+                    if (p != null && p.DataType == PdfDataType.Dictionary)
                         result = (PdfDictionary) (object) p;
                 }
             }
-            else if (pd.DataType == PdfValueKind.Dictionary)
+            else if (pd.DataType == PdfDataType.Dictionary)
             {
                 result = (PdfDictionary)(object)pd;                        
             }
@@ -1136,15 +1136,15 @@ namespace solroRio.PDFWriter
 
             if (pd != null)
             {
-                if (pd.DataType == PdfValueKind.Dictionary)
+                if (pd.DataType == PdfDataType.Dictionary)
                     return (PdfDictionary)pd;
-                else if (pd.DataType == PdfValueKind.ObjRef)
+                else if (pd.DataType == PdfDataType.ObjRef)
                 {
                     PdfObjectReference pref = (PdfObjectReference)(object)pd;
 
-                    if (pref.Id < doc.PhysicalPdfObjects.Count)
+                    if (pref.ObjectNumber() < doc.xrefTable.Count)
                     {
-                        po = CrossReferenceReader.LoadObject(pref.Id, doc);
+                        po = XRefReader.LoadObject(pref.ObjectNumber(), doc);
 
                         if (po != null && po.dictionary != null)
                             pdDict = po.dictionary;
@@ -1162,17 +1162,17 @@ namespace solroRio.PDFWriter
 
             if (pd != null)
             {
-                if (pd.DataType == PdfValueKind.Array)
+                if (pd.DataType == PdfDataType.Array)
                     return (PdfArray) pd;
-                else if (pd.DataType == PdfValueKind.ObjRef)
+                else if (pd.DataType == PdfDataType.ObjRef)
                 {
                     PdfObjectReference pref = (PdfObjectReference)(object)pd;
 
-                    if (pref.Id < doc.PhysicalPdfObjects.Count)
+                    if (pref.ObjectNumber() < doc.xrefTable.Count)
                     {
-                        po = CrossReferenceReader.LoadObject (pref.Id, doc);
+                        po = XRefReader.LoadObject(pref.ObjectNumber(), doc);
 
-                        if (po != null && po.Data != null && po.Data.DataType == PdfValueKind.Array)
+                        if (po != null && po.Data != null && po.Data.DataType == PdfDataType.Array)
                             pdArray = (PdfArray) po.Data;
                     }
                 }
@@ -1192,7 +1192,7 @@ namespace solroRio.PDFWriter
 
             if (irt is PdfObjectReference)
             {
-                int irtObjId = ((PdfObjectReference)irt).Id;
+                int irtObjId = ((PdfObjectReference)irt).ObjectNumber();
 
                 for (int i = 0; i < pageAnnots.Count; i++)
                 {
@@ -1213,7 +1213,7 @@ namespace solroRio.PDFWriter
                 {
                     po = pageAnnots[j];
 
-                    if (Utilities.EqualsInvariant(po.ReadDictValueString("NM", true), irtObjName, false))
+                    if (Utilities.EqualsInvariant(po.GetString("NM", true), irtObjName, false))
                     {
                         p = po;
                         break;
@@ -1353,9 +1353,9 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Verify the signature
         /// </summary>
-        internal static PdfVersion VerifyPdfVersionSignature(string[] files, string sigValue, string pubKey)
+        internal static PDFVersion VerifyPdfVersionSignature(string[] files, string sigValue, string pubKey)
         {
-            PdfVersion result = PdfVersion.PDF14;
+            PDFVersion result = PDFVersion.PDF14;
 
             try
             {
@@ -1400,12 +1400,12 @@ namespace solroRio.PDFWriter
             	System.Security.Cryptography.DSACryptoServiceProvider dsa = new System.Security.Cryptography.DSACryptoServiceProvider(1024);
             	dsa.FromXmlString(pubKey);
 
-            	result = dsa.VerifyData(challenge, sig) ? PdfVersion.PDF15 : PdfVersion.PDF14;
+            	result = dsa.VerifyData(challenge, sig) ? PDFVersion.PDF15 : PDFVersion.PDF14;
             }
             // if any exception occurs, return PDF version = 1.4
             catch 
             { 
-                result = PdfVersion.PDF14; 
+                result = PDFVersion.PDF14; 
             }
 
             return result;
@@ -1529,9 +1529,9 @@ namespace solroRio.PDFWriter
             return (ushort)((s2 << 8) | s1);
         }
 
-        internal static PdfVersion ParsePdfVersion(string s32ConfHash)
+        internal static PDFVersion ParsePdfVersion(string s32ConfHash)
         {
-            PdfVersion result = PdfVersion.PDF14;
+            PDFVersion result = PDFVersion.PDF14;
             int ruleIndex = 1;
 
             try
@@ -1580,7 +1580,7 @@ namespace solroRio.PDFWriter
                 uint oneKeyHashValue = System.BitConverter.ToUInt32(decConfHash, oneKeyHashIdx);
                 if (ComputeFNVHash(System.BitConverter.GetBytes(confhashValue ^ _AdobePPKLiteOffset)) == oneKeyHashValue)
                 {
-                    result = PdfVersion.PDF15;
+                    result = PDFVersion.PDF15;
                 }
                 else
                 {
@@ -1592,7 +1592,7 @@ namespace solroRio.PDFWriter
             // if any exception occurs, return PDF version = 1.4
             catch 
             { 
-                result = PdfVersion.PDF14; 
+                result = PDFVersion.PDF14; 
             }
 
             return result;
@@ -1765,7 +1765,7 @@ namespace solroRio.PDFWriter
 
         internal static LineDashStyle GetLineDashStyle(PdfData pd)
         {
-            if (pd == null || pd.DataType != PdfValueKind.Array)
+            if (pd == null || pd.DataType != PdfDataType.Array)
                 return null;
 
             PdfArray parent = (PdfArray)pd;
@@ -1781,7 +1781,7 @@ namespace solroRio.PDFWriter
 
             PdfData tmpPd = parent.Items[0];
 
-            if (tmpPd != null && tmpPd.DataType == PdfValueKind.Array)
+            if (tmpPd != null && tmpPd.DataType == PdfDataType.Array)
             {
                 PdfData pOperand;
                 PdfDataList list = ((PdfArray)tmpPd).Items;
@@ -1791,7 +1791,7 @@ namespace solroRio.PDFWriter
                 {
                     pOperand = list[k];
 
-                    if (pOperand != null && pOperand.DataType == PdfValueKind.Number)
+                    if (pOperand != null && pOperand.DataType == PdfDataType.Number)
                     {
                         int iDashStyle = 0;
 
