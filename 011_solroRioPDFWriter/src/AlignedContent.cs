@@ -16,7 +16,7 @@ namespace solroRio.PDFWriter
             this.alignment = alignment;
         }
 
-        internal override SegmentKind Kind() => SegmentKind.c;
+        internal override SegmentKind Kind() => SegmentKind.Paragraph;
 
         internal override TextAlignment Alignment() => alignment;
 

@@ -11,7 +11,7 @@ namespace solroRio.PDFWriter
         {
         }
 
-        internal virtual SegmentKind Kind() => SegmentKind.a;
+        internal virtual SegmentKind Kind() => SegmentKind.Text;
 
         internal virtual string Text() => string.Empty;
 

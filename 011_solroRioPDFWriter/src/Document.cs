@@ -340,7 +340,7 @@ namespace solroRio.PDFWriter
                 // each one starts. Signing runs last and works on the completed output.
                 this.WriteXRefTable(stream, -1, -1, null, false);
                 if (digitalSignature != null)
-					digitalSignature.Sign(ref stream);
+					digitalSignature.Close(ref stream);
 
                 objectStore.DisposeObjects();
             }
@@ -500,7 +500,7 @@ namespace solroRio.PDFWriter
 
 				this.WriteXRefTable(writer, -1, -1, null, false);
 				if (digitalSignature != null)
-					digitalSignature.Sign(ref writer);
+					digitalSignature.Close(ref writer);
 
 				// Only the response overload sets up a memory writer. The stream overload writes
 				// straight to its stream, so nothing is sent here.

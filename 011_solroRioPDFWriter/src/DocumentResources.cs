@@ -266,7 +266,7 @@ namespace solroRio.PDFWriter
 			PDFImage result;
 			try
 			{
-				t tVar = t.j;
+				bool nativeImage = false;
 				if (source != null)
 				{
 					stream = source;
@@ -294,13 +294,13 @@ namespace solroRio.PDFWriter
 				}
 				// The native processor may replace the stream through ref. It is tried first, and
 				// System.Drawing decoding is used only when it yields no image.
-				if (this.document.UseNativeImageProcessor && solroRio.PDFWriter.Element.b.a(ref stream, true))
+				if (this.document.UseNativeImageProcessor && solroRio.PDFWriter.Element.PngReader.CheckSignature(ref stream, true))
 				{
-					tVar = t.b;
+					nativeImage = true;
 				}
-				if (tVar == t.b)
+				if (nativeImage)
 				{
-					pDFImage = solroRio.PDFWriter.Element.b.a(hash, this.images.Count, this.document, isInline, baseImage, imageOptions, ref stream, false);
+					pDFImage = solroRio.PDFWriter.Element.PngReader.LoadPng(hash, this.images.Count, this.document, isInline, baseImage, imageOptions, ref stream, false);
 				}
 				if (pDFImage != null)
 				{
@@ -371,7 +371,7 @@ namespace solroRio.PDFWriter
 
 		internal PDFImage CreateInlineImage(bool option, int width, int height, int bitsPerComponent, int components, byte[] data, int[] parameters, bool skipRegistration)
 		{
-			PDFImage image = new ImageXObject(-1, this.images.Count, this.document, option, width, height, bitsPerComponent, components, data, parameters);
+			PDFImage image = new solroRio.PDFWriter.Element.ImageXObject(-1, this.images.Count, this.document, option, width, height, bitsPerComponent, components, data, parameters);
 			this.RegisterImage(ref image, skipRegistration);
 			return image;
 		}

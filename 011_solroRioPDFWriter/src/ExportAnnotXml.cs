@@ -208,7 +208,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		private void WritePdfAnnotNode(string curPageNo, AnnotGroup annotation, int rootAnnotId, string rootAnnotContent, ref List<XmlAnnotKey> xmlAnnotKeys, ref XmlTextWriter xtw)
         {        	
-            PdfObject annotation1 = annotation.afg;
+            PdfObject annotation1 = annotation.Annot;
 
             // Must run before any attribute is written, because SEQ_NO and the reply parent id
             // read currentAnnotSQId.
@@ -253,16 +253,16 @@ namespace solroRio.PDFWriter
                        break;
                }
             }
-            List<AnnotGroup> childAnnotations = annotation.afh;
+            List<AnnotGroup> childAnnotations = annotation.ChildAnnots;
             if (childAnnotations != null && childAnnotations.Count > 0)
             {            	
                 // Children get this annotation's sequence number as their parent id. The parent
-                // content is replaced only when aff is set; otherwise the content passed in from
+                // content is replaced only when HasReplies is set; otherwise the content passed in from
                 // above is kept.
                 rootAnnotId = currentAnnotSQId;
-                if (annotation.aff)
+                if (annotation.HasReplies)
                 {
-                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.afg.adw("Contents", true), currentAnnotSQId);
+                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.Annot.adw("Contents", true), currentAnnotSQId);
                 }
                 for (int m = childAnnotations.Count, i = 0; i < m; i++)
                 {

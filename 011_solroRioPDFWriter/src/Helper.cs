@@ -888,7 +888,7 @@ namespace solroRio.PDFWriter
         internal static byte[] DecodeLzw(byte[] data)
         {
             MemoryStream stream = new MemoryStream();
-            new LZWDecoder().Decode(data, stream);
+            new LzwDecoder().Decode(data, stream);
             return stream.ToArray();
         }
 

@@ -12,6 +12,6 @@ namespace solroRio.PDFWriter
         {
         }
 
-        internal override SegmentKind Kind() => SegmentKind.b;
+        internal override SegmentKind Kind() => SegmentKind.LineBreak;
     }
 }

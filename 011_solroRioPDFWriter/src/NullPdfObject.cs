@@ -32,7 +32,7 @@ namespace solroRio.PDFWriter
             if (this.IsClosed)
                 return;
 
-            saved = true;
+            closed = true;
         } 
         #endregion
     }

@@ -611,7 +611,7 @@ namespace solroRio.PDFWriter
                     base.contentElement = new BookmarkRoot(this);
                     base.contentElement.IsNew = true;
                 }
-                return base.contentElement.e();
+                return base.contentElement.Bookmarks();
             }
         }
         #endregion
@@ -1304,18 +1304,18 @@ namespace solroRio.PDFWriter
                                     }
                                 }
                                 PdfField field;
-                                if (parent != null && parent.à842 != null)
+                                if (parent != null && parent.FieldType != null)
                                 {
-                                    field = solroRio.PDFWriter.Form.PdfField.e(parent, page, this, pdfObject);
+                                    field = solroRio.PDFWriter.Form.PdfField.CreateFieldCopy(parent, page, this, pdfObject);
                                 }
                                 else
                                 {
-                                    field = solroRio.PDFWriter.Form.PdfField.e(acroFieldType, flagValue, page, this, pdfObject);
+                                    field = solroRio.PDFWriter.Form.PdfField.CreateField(acroFieldType, flagValue, page, this, pdfObject);
                                 }
 
-                                if (field != null && !field.au)
+                                if (field != null && !field.Excluded)
                                 {
-                                    field.à352();
+                                    field._setModified();
                                     fields.b(field);
                                     entry.Target = field;
                                     referencePdfData.target = field;
@@ -1339,7 +1339,7 @@ namespace solroRio.PDFWriter
                                             }
                                         }
                                     }
-                                    this.LoadFields(field.k(), field.al, field);
+                                    this.LoadFields(field.GetKids(), field.Kids, field);
                                 }
                             }
                         }
@@ -1430,7 +1430,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            Bookmarks nodes = base.contentElement.e();
+            Bookmarks nodes = base.contentElement.Bookmarks();
             PdfObjectReference reference = first;
             while ((reference != null) && (reference.ObjectNumber() < base.xrefTable.Count))
             {
@@ -1439,7 +1439,7 @@ namespace solroRio.PDFWriter
                 {
                     return;
                 }
-                nodes.a(aBookmark,true);
+                nodes.Add(aBookmark, true);
                 reference = aBookmark.GetObjectRef(PdfKey.Next);
             }
             return;
@@ -1469,7 +1469,7 @@ namespace solroRio.PDFWriter
                 {
                     return bookmark;
                 }
-                nodes.a(aBookmark, true);
+                nodes.Add(aBookmark, true);
                 reference = aBookmark.GetObjectRef(PdfKey.Next);
             }
             return bookmark;
@@ -1946,7 +1946,7 @@ namespace solroRio.PDFWriter
                 return;
             }
             field.Close(ref output);
-            solroRio.PDFWriter.Form.PdfFields fields = field.al;
+            solroRio.PDFWriter.Form.PdfFields fields = field.Kids;
             if (fields == null)
             {
                 return;
@@ -2769,12 +2769,12 @@ namespace solroRio.PDFWriter
                 {
                     return null;
                 }
-                field.ai = page;
+                field.page = page;
                 source = field;
             }
             else if (source is PieceInfo)
             {
-                source = ((PieceInfo)source).e();
+                source = ((PieceInfo)source).Clone();
             }
             else if (source is PDFImage)
             {
@@ -2833,8 +2833,8 @@ namespace solroRio.PDFWriter
                     }
                     if (duplicateName)
                     {
-                        field.za = Helper.TimestampedKey(field.Name);
-                        ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.za, false, false, true));
+                        field.m_szTitle = Helper.TimestampedKey(field.Name);
+                        ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.m_szTitle, false, false, true));
                     }
                 }
             }
@@ -3722,7 +3722,7 @@ namespace solroRio.PDFWriter
 
             if (resultCanvas.ElementCount > 0)
             {
-                tmpPage.Graphics.GetElements(true).Add(resultCanvas);
+                tmpPage.Graphics.Elements.Add(resultCanvas);
                 if (annotRef.Items.Count > 0)
                 {
                     tmpPage.Dictionary.AddOrUpdate(PdfKey.Annots, annotRef);

@@ -65,7 +65,7 @@ namespace solroRio.PDFWriter
 
         internal bool IsEmpty() => glyphs.GetCount() <= 0;
 
-        internal bool IsSpace() => kind == ElementKind.b;
+        internal bool IsSpace() => kind == ElementKind.Space;
 
         internal bool HasDecoration() => style.à1320 || source.Url() != null;
 

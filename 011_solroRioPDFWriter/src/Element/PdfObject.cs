@@ -105,7 +105,7 @@ namespace solroRio.PDFWriter.Element
 		{
 		}
 
-		internal override void à55(ref à88 page, ref à14 context)
+		internal override void à55(ref à88 page, ref Graphics.à14 context)
 		{
 		}
 

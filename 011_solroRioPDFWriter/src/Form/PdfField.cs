@@ -94,7 +94,7 @@ namespace solroRio.PDFWriter.Form
 
         internal abstract void _generateContent();
 
-        internal abstract void _writeAppearance(int nRefNum, PdfEncryption encryption, ref WriterHelper oWriter);
+        internal abstract void _writeAppearance(int nRefNum, PdfEncryption encryption, ref PdfStreamWriter oWriter);
 
 		#endregion
 
@@ -616,7 +616,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        public override void WriteObject(ref WriterHelper oWriter)
+        public override void Write(ref PdfStreamWriter oWriter)
         {
             // A field is written at most once per pass; it is closed after the first write.
             if (this.IsClosed)
@@ -632,7 +632,7 @@ namespace solroRio.PDFWriter.Form
                 {
                     _InternalWriteObject(ref oWriter);
                     for (int i = 0; i < kids.Size; i++)
-                        kids[i].WriteObject(ref oWriter);
+                        kids[i].Write(ref oWriter);
                 }
             }
 
@@ -660,21 +660,21 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal void WriteAppearanceCharacteristics(ref WriterHelper oWriter, PdfEncryption encryption)
+        internal void WriteAppearanceCharacteristics(ref PdfStreamWriter oWriter, PdfEncryption encryption)
         {
-            oWriter._InternalSetString(string.Format("/{0} <<", PdfKey.MK));
+            oWriter.Write(string.Format("/{0} <<", PdfKey.MK));
             // A transparent or null background is left out of /MK.
             if (m_oBackcolor != null && m_oBackcolor != PDFColor.Transparent)
             {
-                oWriter._InternalSetString(string.Format("/{0} ", PdfKey.BG));
+                oWriter.Write(string.Format("/{0} ", PdfKey.BG));
                 ToColorArray(m_oBackcolor).WriteTo(ref oWriter, ref encryption);
             }
 
             if (m_oBorderColor != null)
             {
-                oWriter._InternalSetString(string.Format("/{0} ", PdfKey.BC));
+                oWriter.Write(string.Format("/{0} ", PdfKey.BC));
                 if (m_oBorderColor == PDFColor.Transparent)
-                    oWriter._InternalSetString("[0 0 0]");
+                    oWriter.Write("[0 0 0]");
                 else
                     ToColorArray(m_oBorderColor).WriteTo(ref oWriter, ref encryption);
             }
@@ -682,46 +682,46 @@ namespace solroRio.PDFWriter.Form
             if (m_oRotation != PageRotate.Angle0)
             {
                 if (m_oRotation == PageRotate.Angle90)
-                    oWriter._InternalSetString(" /R 90");
+                    oWriter.Write(" /R 90");
                 else if (m_oRotation == PageRotate.Angle180)
-                    oWriter._InternalSetString(" /R 180");
+                    oWriter.Write(" /R 180");
             }
             if (m_oRotation == PageRotate.Angle270)
-                oWriter._InternalSetString(" /R 270");
+                oWriter.Write(" /R 270");
 
             // The icon entries are written only after an icon object number has been assigned; the
             // default is -1. /TP is the layout enum's integer value.
             if (this.iconObjectNumber > 0)
             {
-                oWriter._InternalSetString(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
+                oWriter.Write(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
                     this.iconObjectNumber, (int)this.iconLayout));
             }
 
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
         }
 
-        internal void WriteBorderStyle(ref WriterHelper oWriter, PdfEncryption encryption)
+        internal void WriteBorderStyle(ref PdfStreamWriter oWriter, PdfEncryption encryption)
         {
-            oWriter._InternalSetString(string.Format("/{0} <<", PdfKey.BS));
+            oWriter.Write(string.Format("/{0} <<", PdfKey.BS));
 
             // A missing colour, the None style or a zero width all write width 0, with no style
             // and no dash.
             if (m_oBorderColor == null || this.m_oBorderStyle == FieldBorderStyle.None || this.m_nBorderWidth == 0)
-                oWriter._InternalSetString(string.Format("/{0} 0 ", PdfKey.W));
+                oWriter.Write(string.Format("/{0} 0 ", PdfKey.W));
             else
             {
-                oWriter._InternalSetString(string.Format("/{0} {1} ", PdfKey.W, this.m_nBorderWidth));
-                oWriter._InternalSetString(string.Format("/{0} /{1} ", PdfKey.S, _getBorderStyleKey(this.m_oBorderStyle)));
+                oWriter.Write(string.Format("/{0} {1} ", PdfKey.W, this.m_nBorderWidth));
+                oWriter.Write(string.Format("/{0} /{1} ", PdfKey.S, _getBorderStyleKey(this.m_oBorderStyle)));
                 if (this.m_anBorderDashArray != null && this.m_anBorderDashArray.Length > 0)
                 {
-                    oWriter._InternalSetString(string.Format("/{0} [", PdfKey.D));
+                    oWriter.Write(string.Format("/{0} [", PdfKey.D));
                     for (int i = 0; i < this.m_anBorderDashArray.Length; i++)
-                        oWriter._InternalSetString(PdfNumberFormat.Format(this.m_anBorderDashArray[i]) + " ");
+                        oWriter.Write(PdfNumberFormat.Format(this.m_anBorderDashArray[i]) + " ");
 
-                    oWriter._InternalSetString("]");
+                    oWriter.Write("]");
                 }
             }
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
         }
 
         /// <summary>
@@ -751,7 +751,7 @@ namespace solroRio.PDFWriter.Form
             return null;
         }
 
-        internal void WriteAdditionalActions(ref WriterHelper oWriter)
+        internal void WriteAdditionalActions(ref PdfStreamWriter oWriter)
         {
             int nCount = this.m_oAddActions.Count;
             AdditionalAction oAdditionalAction;
@@ -784,7 +784,7 @@ namespace solroRio.PDFWriter.Form
             int[] arrDashArray = field.m_anBorderDashArray;
             // Line width, dash and colours set for the border stay inside this q/Q pair. Without
             // it they would carry over into the text drawn afterwards.
-            oWriter._SetString("q ");
+            oWriter.WriteLine("q ");
             
             // The appearance stream has its own coordinate space starting at 0,0. The field's
             // position on the page does not apply here.
@@ -795,7 +795,7 @@ namespace solroRio.PDFWriter.Form
             if (backcolor != null && backcolor != PDFColor.Transparent)
             {
                 backcolor._toPdfString(ref oWriter, false);
-                GraphicsElement._appendRectangle((WriterHelper)oWriter, ownerRect.X, ownerRect.Height, ownerRect.Width, ownerRect.Height);
+                GraphicsElement._appendRectangle((PdfStreamWriter)oWriter, ownerRect.X, ownerRect.Height, ownerRect.Width, ownerRect.Height);
                 GraphicsElement._endPath(oWriter, GraphicsMode.fill, false);
             }
 
@@ -827,7 +827,7 @@ namespace solroRio.PDFWriter.Form
                         // The stroke is centred half a width inside each edge, so the full line
                         // width stays within the field box. Example: width 2 on 100x20 strokes a
                         // 98x18 frame that starts 1 unit in.
-                        GraphicsElement._appendRectangle((WriterHelper)oWriter, fltBWidth, ownerRect.Height - fltBWidth, ownerRect.Width - borderWidth, ownerRect.Height - borderWidth);
+                        GraphicsElement._appendRectangle((PdfStreamWriter)oWriter, fltBWidth, ownerRect.Height - fltBWidth, ownerRect.Width - borderWidth, ownerRect.Height - borderWidth);
                         GraphicsElement._endPath(oWriter, GraphicsMode.stroke, false);
                         if (border == FieldBorderStyle.Beveled)
                         {
@@ -850,7 +850,7 @@ namespace solroRio.PDFWriter.Form
                     }
                 }
             }
-            oWriter._SetString("Q");
+            oWriter.WriteLine("Q");
         }
 
         /// <summary>
@@ -940,14 +940,14 @@ namespace solroRio.PDFWriter.Form
             DrawBackgroundAndBorder(ref oWriter, field, fieldRect);
             // /Tx BMC marks the variable-text part of the stream. It must be closed by the EMC
             // after Q.
-            oWriter._SetString("/Tx BMC ");
-            oWriter._SetString("q ");
+            oWriter.WriteLine("/Tx BMC ");
+            oWriter.WriteLine("q ");
             // Clips to the field box so text that is too long cannot paint outside the field.
-            oWriter._SetString(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-            oWriter._SetString(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+            oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
+            oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
             if (field.CharSpace > 0)
-                oWriter._SetString(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
-            oWriter._SetString(color._toPdfStringVa(false));
+                oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
+            oWriter.WriteLine(color._toPdfStringVa(false));
             bool bRtlText = (field.rightToLeft) || GraphicsElement._isRTL(szValue);
             float fltXTm = field.Pad;
             // This is the first baseline. The text is top-aligned, with one ascent and the pad
@@ -969,7 +969,7 @@ namespace solroRio.PDFWriter.Form
             }
             else
             {
-                oWriter._SetString("BT");
+                oWriter.WriteLine("BT");
                 if (bHideToolTip && !bComb)
                 {
                     if (fieldRect.Height > fltFontSize)
@@ -1039,13 +1039,13 @@ namespace solroRio.PDFWriter.Form
 
                     // Tm sets an absolute position for each line, so errors do not build up from
                     // one line to the next.
-                    oWriter._SetString(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
-                    oWriter._SetString(string.Format("{0} Tj", szPartialValue));
+                    oWriter.WriteLine(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
+                    oWriter.WriteLine(string.Format("{0} Tj", szPartialValue));
                 }
-                oWriter._SetString("ET");
+                oWriter.WriteLine("ET");
             }
-            oWriter._SetString("Q");
-            oWriter._SetString("EMC");
+            oWriter.WriteLine("Q");
+            oWriter.WriteLine("EMC");
             oWriter._AppendStreamEOL();
             return oWriter;
         }
@@ -1112,13 +1112,13 @@ namespace solroRio.PDFWriter.Form
             // there is no text.
             if (iconLayout != IconTextLayout.IconOnly && !Helper.IsNullOrWhiteSpace(szValue))
             {
-                oWriter._SetString("/Tx BMC ");
-                oWriter._SetString("q ");
-                oWriter._SetString(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
-                oWriter._SetString(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
+                oWriter.WriteLine("/Tx BMC ");
+                oWriter.WriteLine("q ");
+                oWriter.WriteLine(string.Format("0 0 {0} {1} re W n ", PdfNumberFormat.Format(fieldRect.Width, false), PdfNumberFormat.Format(fieldRect.Height, false)));
+                oWriter.WriteLine(string.Format("/{0} {1} Tf ", Font.ResourceNum, PdfNumberFormat.Format(fltFontSize, false)));
                 if (field.CharSpace > 0)
-                    oWriter._SetString(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
-                oWriter._SetString(color._toPdfStringVa(false));
+                    oWriter.WriteLine(string.Format("{0} Tc", PdfNumberFormat.Format(field.CharSpace, false)));
+                oWriter.WriteLine(color._toPdfStringVa(false));
                 bool bRtlText = (field.rightToLeft) || GraphicsElement._isRTL(szValue);
                 float fltXTm = field.Pad;
                 // The baseline is measured from the top of the text area. The pad is added only
@@ -1139,7 +1139,7 @@ namespace solroRio.PDFWriter.Form
                 }
                 else
                 {
-                    oWriter._SetString("BT");
+                    oWriter.WriteLine("BT");
 
                     string szPartialValue, szPart;
                     for (int i = 0; i < arrValues.Length; i++)
@@ -1184,14 +1184,14 @@ namespace solroRio.PDFWriter.Form
                         else
                             fltXTm = field.Pad;
 
-                        oWriter._SetString(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
-                        oWriter._SetString(string.Format("{0} Tj", szPartialValue));
+                        oWriter.WriteLine(string.Format("1 0 0 1 {0} {1} Tm", PdfNumberFormat.Format(fltXTm, false), PdfNumberFormat.Format(fltTmpW, false)));
+                        oWriter.WriteLine(string.Format("{0} Tj", szPartialValue));
                     }
-                    oWriter._SetString("ET");
+                    oWriter.WriteLine("ET");
                 }
 
-                oWriter._SetString("Q");
-                oWriter._SetString("EMC");
+                oWriter.WriteLine("Q");
+                oWriter.WriteLine("EMC");
             }
 
             oWriter._AppendStreamEOL();
@@ -1213,7 +1213,7 @@ namespace solroRio.PDFWriter.Form
             // bottom edge from the total height.
             float fltY = fltHeight - iconRect.Bottom + (iconRect.Height - icon.Height * fltRatioH) * 0.5f;
 
-            oWriter._SetString("q ");
+            oWriter.WriteLine("q ");
             oWriter._AppendText(string.Format("{0} 0 0 {1} {2} {3} cm ",
                 new object[] { PdfNumberFormat.Format(fltRatioW, false), 
                     PdfNumberFormat.Format(fltRatioH, false), 
@@ -1221,51 +1221,51 @@ namespace solroRio.PDFWriter.Form
                     PdfNumberFormat.Format(fltY, false) }));
             // This name must match the XObject entry that WriteXObject adds to the resources.
             oWriter._AppendText(string.Format("/{0} Do", IconResourceName));
-            oWriter._SetString("Q");
+            oWriter.WriteLine("Q");
         }
 
-        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref ContentStreamWriter oAssocStream, ref WriterHelper oWriter)
+        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref ContentStreamWriter oAssocStream, ref PdfStreamWriter oWriter)
         {
             // The file offset is recorded before "obj" is written, so the cross-reference entry
             // points to the start of the object.
-            document._SetAssociatedInformation(nRefNum, (int)oWriter.EncryptionPosition);
-            oWriter._SetString(string.Format("{0} 0 obj", nRefNum));
-            oWriter._SetString("<<");
-            oWriter._SetString("/Type /XObject ");
-            oWriter._SetString("/Subtype /Form ");
-            oWriter._SetString(string.Format("/Name /AS{0} ", nRefNum));
-            oWriter._SetString("/FormType 1 ");
-            oWriter._SetString("/Matrix [1 0 0 1 0 0] ");
+            document.SetObjectOffset(nRefNum, (int)oWriter.Position);
+            oWriter.WriteLine(string.Format("{0} 0 obj", nRefNum));
+            oWriter.WriteLine("<<");
+            oWriter.WriteLine("/Type /XObject ");
+            oWriter.WriteLine("/Subtype /Form ");
+            oWriter.WriteLine(string.Format("/Name /AS{0} ", nRefNum));
+            oWriter.WriteLine("/FormType 1 ");
+            oWriter.WriteLine("/Matrix [1 0 0 1 0 0] ");
             // /Length must be the stored size. With encryption on, that is the encrypted length,
             // which can differ from the raw stream size.
             int nStreamSize = (int)oAssocStream.EncryptionPosition;
             if (encryption != null && encryption.encryptionEnabled)
                 nStreamSize = encryption.GetEncryptedLength(nStreamSize);
             if (oAssocStream.Compressed)
-                oWriter._SetString(string.Format("/Filter /FlateDecode /Length {0} ", nStreamSize));
+                oWriter.WriteLine(string.Format("/Filter /FlateDecode /Length {0} ", nStreamSize));
             else
-                oWriter._SetString(string.Format("/Length {0} ", nStreamSize));
+                oWriter.WriteLine(string.Format("/Length {0} ", nStreamSize));
 
-            oWriter._SetString("/Resources << ");
-            oWriter._SetString("/ProcSet [/PDF /Text /ImageC]");
+            oWriter.WriteLine("/Resources << ");
+            oWriter.WriteLine("/ProcSet [/PDF /Text /ImageC]");
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.ObjectNumber));
+                oWriter.WriteLine(string.Format("/Font << /{0} {1} 0 R >>", font.ResourceNum, font.ObjectNumber));
             if (icon != null)
-                oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
-            oWriter._SetString(">>");
+                oWriter.WriteLine(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
+            oWriter.WriteLine(">>");
             // The BBox uses the unrotated Bounds, because the rotation matrix inside the stream
             // maps the drawing back into that box.
-            oWriter._SetString(string.Format("/BBox [0 0 {0} {1}]",
+            oWriter.WriteLine(string.Format("/BBox [0 0 {0} {1}]",
                 PdfNumberFormat.Format(this.Bounds.Width, false),
                 PdfNumberFormat.Format(this.Bounds.Height, false)));
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
             oAssocStream.EndStreamSet(oWriter, nRefNum, encryption);
-            oWriter._SetString("endobj");
+            oWriter.WriteLine("endobj");
         }
 
-        internal virtual void _InternalWriteObject(ref WriterHelper oWriter)
+        internal virtual void _InternalWriteObject(ref PdfStreamWriter oWriter)
         {
             // A loaded field that has not been changed keeps its existing appearance and is not
             // rebuilt.
