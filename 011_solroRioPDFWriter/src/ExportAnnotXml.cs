@@ -262,7 +262,7 @@ namespace solroRio.PDFWriter
                 rootAnnotId = currentAnnotSQId;
                 if (annotation.HasReplies)
                 {
-                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.Annot.adw("Contents", true), currentAnnotSQId);
+                    rootAnnotContent = string.Format("{0} ( ID {1} )", annotation.Annot.GetString("Contents", true), currentAnnotSQId);
                 }
                 for (int m = childAnnotations.Count, i = 0; i < m; i++)
                 {

@@ -2187,7 +2187,7 @@ namespace solroRio.PDFWriter
                         {
                             output.WriteLine("<</Length 0>>");
                             output.WriteStringCrLf("stream");
-                            output.WriteLine(string.Empty);
+                            output.WriteLine("endstream");
                             output.WriteLine("endobj");
                             return;
                         }
@@ -2217,13 +2217,13 @@ namespace solroRio.PDFWriter
                             output.WriteStringCrLf("stream");
                             output.WriteBytesWithLength(buffer, buffer.Length);
                             output.WriteRawByte((byte)13);
-                            output.WriteLine(string.Empty);
+                            output.WriteLine("endstream");
                             output.WriteLine("endobj");
                             return;
                         }
                         pdfObject.dictionary.Write(ref output, ref encryption);
                         output.WriteStringCrLf("stream");
-                        output.WriteLine(string.Empty);
+                        output.WriteLine("endstream");
                         output.WriteLine("endobj");
                         return;
                     }
