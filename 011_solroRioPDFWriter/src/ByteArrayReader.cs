@@ -76,7 +76,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			writer.WriteBytes(this.buffer, offset, length);
+			writer.WriteBytesAt(this.buffer, offset, length);
 		}
 
 		internal ByteArrayReader(byte[] data)

@@ -17,7 +17,6 @@ using System.Globalization;
 
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.Form;
-using solroRio.PDFWriter.Collections;
 using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter

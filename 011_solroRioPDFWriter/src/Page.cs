@@ -319,11 +319,12 @@ namespace solroRio.PDFWriter
 				}
 				writer.WriteLine("]");
 			}
-			// Entries set through SetDictionaryItem (for example /StructParents) are written too.
+			// Entries set through SetDictionaryItem (for example /StructParents) are written too,
+			// except the ones written above.
 			foreach (string key in this.dictionary.Items.Keys)
 			{
 				PdfData value = this.dictionary.Items[key];
-				if (value == null)
+				if (value == null || Array.IndexOf(WrittenKeys, key) >= 0)
 				{
 					continue;
 				}
@@ -334,6 +335,8 @@ namespace solroRio.PDFWriter
 			writer.WriteLine(">>");
 			writer.WriteLine("endobj");
 		}
+
+		private static readonly string[] WrittenKeys = { "Type", "Parent", "MediaBox", "CropBox", "ArtBox", "Rotate", "Resources", "Contents", "Annots" };
 
 		private void WriteBox(ref PdfStreamWriter writer, string key, RectangleF box)
 		{

@@ -74,7 +74,7 @@ namespace solroRio.PDFWriter
             int offset = 0;
             while ((read = this.stream.Read(array, 0, array.Length)) > 0)
             {
-                destination.WriteBytes(array, offset, read);
+                destination.WriteBytesAt(array, offset, read);
                 offset += read;
             }
         }
