@@ -257,16 +257,23 @@ namespace solroRio.PDFWriter
 			this.closed = true;
 		}
 
+		/// <summary>
+		/// The editor's save: a new page is written whole; on a loaded page only what was drawn
+		/// is written (as a new content stream, its resources merged into the page dictionary),
+		/// and the editor then writes the changed dictionary with its other changed objects.
+		/// </summary>
 		public override void Close(ref PdfStreamWriter writer)
 		{
 			if (this.IsClosed)
 			{
 				return;
 			}
-			if (this.isNew || this.IsModified || this.changed || (this.graphics != null && this.graphics.Elements.Count > 0))
+			if (this.isNew)
 			{
 				this.Write(ref writer);
+				return;
 			}
+			this.WriteOverlay(ref writer);
 			this.closed = true;
 		}
 
@@ -397,11 +404,28 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
-		/// A loaded page: new drawing is appended as a content stream ("q" before the existing
-		/// streams, "Q" and the new content after), its resources merged into the page's
-		/// /Resources, then the page dictionary is written.
+		/// A loaded page written whole (PDFMerge): what was drawn, then the page dictionary.
 		/// </summary>
 		private void WriteLoadedPage(ref PdfStreamWriter writer)
+		{
+			this.WriteOverlay(ref writer);
+			PdfEncryption encryption = this.document.encryption;
+			if (encryption != null)
+			{
+				encryption.SetObjectIds(this.ObjectNumber, this.generation);
+			}
+			this.document.SetObjectOffset(this.ObjectNumber, (int)writer.Position);
+			writer.WriteLine(string.Format("{0} {1} obj", this.ObjectNumber, this.generation));
+			this.dictionary.Write(ref writer, ref encryption);
+			writer.WriteLine("endobj");
+		}
+
+		/// <summary>
+		/// Writes what was drawn on a loaded page as a content stream after its own ("q" before
+		/// the existing streams, "Q" and the new content after) and merges its resources and
+		/// annotations into the page dictionary. Nothing drawn changes nothing.
+		/// </summary>
+		private void WriteOverlay(ref PdfStreamWriter writer)
 		{
 			if (this.graphics != null && this.graphics.Elements.Count > 0)
 			{
@@ -437,15 +461,6 @@ namespace solroRio.PDFWriter
 				}
 				this.graphics.Elements.Clear();
 			}
-			PdfEncryption encryption = this.document.encryption;
-			if (encryption != null)
-			{
-				encryption.SetObjectIds(this.ObjectNumber, this.generation);
-			}
-			this.document.SetObjectOffset(this.ObjectNumber, (int)writer.Position);
-			writer.WriteLine(string.Format("{0} {1} obj", this.ObjectNumber, this.generation));
-			this.dictionary.Write(ref writer, ref encryption);
-			writer.WriteLine("endobj");
 		}
 
 		/// <summary>

@@ -120,13 +120,17 @@ namespace solroRio.PDFWriter
 			this.closed = true;
 		}
 
+		/// <summary>
+		/// The editor's save: a new tree is written whole; a loaded one is written by the editor
+		/// with its other changed objects (its cross-reference entry points at this tree).
+		/// </summary>
 		public override void Close(ref PdfStreamWriter writer)
 		{
 			if (this.IsClosed)
 			{
 				return;
 			}
-			if (this.isNew || this.IsModified)
+			if (this.isNew)
 			{
 				this.Write(ref writer);
 			}
@@ -140,6 +144,14 @@ namespace solroRio.PDFWriter
 		internal void ReadPages(Pages parent, PDFEditor editor, ref PdfObjectList list)
 		{
 			this.Parent = parent;
+			if (parent == null)
+			{
+				XrefEntry root = ((DocumentBase)editor).xrefTable.GetEntry(this.ObjectNumber);
+				if (root != null)
+				{
+					root.Target = this;
+				}
+			}
 			PdfArray kids = this.GetArray(PdfKey.Kids);
 			foreach (PdfData kid in kids.Items)
 			{
@@ -216,13 +228,10 @@ namespace solroRio.PDFWriter
 			}
 			else
 			{
+				// A new page is written whole when the editor closes its pages; its number's entry
+				// keeps no target, so the editor's pass over changed objects does not write it again.
 				page.SetDocument(editor);
 				page.Register(editor);
-				XrefEntry entry = ((DocumentBase)editor).xrefTable.GetEntry(page.ObjectNumber);
-				if (entry != null)
-				{
-					entry.Target = page;
-				}
 				page.SetDictionaryItem(PdfKey.Parent, new PdfObjectReference(tree.ObjectNumber, tree.generation));
 			}
 			page.Parent = tree;
