@@ -20,6 +20,7 @@ namespace solroRio.PDFWriter
 		public DateTime CreationDate;
 		public DateTime ModDate;
 		internal Dictionary<string, string> userProperties = new Dictionary<string, string>();
+		private PdfObject sourceObject;
 
 		internal PdfInfo(DocumentBase document) : base(document)
 		{
@@ -38,8 +39,26 @@ namespace solroRio.PDFWriter
 			this.dictionary = source.dictionary;
 			this.pendingOffset = source.pendingOffset;
 			this.SetObjectIds(source.ObjectNumber, source.generation);
+			this.sourceObject = source;
 			this.CreationDate = DateTime.Now;
 			this.ModDate = this.CreationDate;
+		}
+
+		/// <summary>
+		/// A loaded dictionary is written by the editor through the object its cross-reference
+		/// entry holds, so a change is passed on to it.
+		/// </summary>
+		public override bool IsModified
+		{
+			get { return base.IsModified; }
+			set
+			{
+				base.IsModified = value;
+				if (this.sourceObject != null)
+				{
+					this.sourceObject.IsModified = value;
+				}
+			}
 		}
 
 		/// <summary>
