@@ -95,5 +95,19 @@ namespace solroRio.PDFWriter
         {
             this.WriteBytes(Helper.Utf8Bytes(ref data));
         }
+
+        /// <summary>
+        /// Appends count bytes of data, starting at offset in data.
+        /// </summary>
+        internal void WriteBytes(byte[] data, int offset, int count)
+        {
+            byte[] part = data;
+            if (offset != 0)
+            {
+                part = new byte[count];
+                Array.Copy(data, offset, part, 0, count);
+            }
+            WriteBytesAt(part, (int)this.Position, count);
+        }
     }
 }
