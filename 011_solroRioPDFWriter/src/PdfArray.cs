@@ -45,11 +45,6 @@ namespace solroRio.PDFWriter
 			writer.Write("]");
 		}
 
-		internal void WriteTo(ref PdfStreamWriter writer, ref PdfEncryption encryption)
-		{
-			this.Write(ref writer, ref encryption);
-		}
-
 		/// <summary>
 		/// Deep copy; null items stay null.
 		/// </summary>

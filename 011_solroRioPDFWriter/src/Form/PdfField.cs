@@ -667,7 +667,7 @@ namespace solroRio.PDFWriter.Form
             if (m_oBackcolor != null && m_oBackcolor != PDFColor.Transparent)
             {
                 oWriter.Write(string.Format("/{0} ", PdfKey.BG));
-                ToColorArray(m_oBackcolor).WriteTo(ref oWriter, ref encryption);
+                ToColorArray(m_oBackcolor).Write(ref oWriter, ref encryption);
             }
 
             if (m_oBorderColor != null)
@@ -676,7 +676,7 @@ namespace solroRio.PDFWriter.Form
                 if (m_oBorderColor == PDFColor.Transparent)
                     oWriter.Write("[0 0 0]");
                 else
-                    ToColorArray(m_oBorderColor).WriteTo(ref oWriter, ref encryption);
+                    ToColorArray(m_oBorderColor).Write(ref oWriter, ref encryption);
             }
 
             if (m_oRotation != PageRotate.Angle0)

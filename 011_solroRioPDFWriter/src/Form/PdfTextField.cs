@@ -273,7 +273,7 @@ namespace solroRio.PDFWriter.Form
             if (appearanceStatesDict != null && appearanceStatesDict.Items.Count > 0)
             {
                 srcWriter.WriteLine("/AP ");//----/AP
-                appearanceStatesDict.WriteToStream(ref srcWriter, ref encryption);
+                appearanceStatesDict.Write(ref srcWriter, ref encryption);
             }
             else
             {
