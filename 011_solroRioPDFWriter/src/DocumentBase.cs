@@ -35,7 +35,7 @@ namespace solroRio.PDFWriter
         internal XRefTable xrefTable;
         internal int previousXRefOffset;
         internal bool singlePassMode;
-        internal PdfOutputWriter writer;
+        internal PdfStreamWriter writer;
         internal XRefReader StringHelper;
         private PdfAValidator pdfAValidator;
         private ComformanceLevel conformanceLevel;
@@ -210,7 +210,7 @@ namespace solroRio.PDFWriter
             this.ocgListMode = solroRio.PDFWriter.OCGListMode.VisiblePages;
             this.useNativeImageProcessor = false;
             // With the default mode the file id is left empty; every other mode generates one.
-            this.fileId = (this.documentMode != default(EditorMode)) ? Helper.GenerateFileId() : string.Empty;
+            this.fileId = (this.documentMode != default(EditorMode)) ? Helper.UniqueFileStamp() : string.Empty;
             if (this.xrefTable != null)
             {
                 this.xrefTable.Clear();
@@ -670,7 +670,7 @@ namespace solroRio.PDFWriter
         /// The startxref value written at the end is the output position taken here, before
         /// anything of the table is written.
         /// </summary>
-        internal void WriteXRefTable(PdfOutputWriter output, int excludedObject, int xrefStreamOffset, List<int> updatedObjects, bool incremental)
+        internal void WriteXRefTable(PdfStreamWriter output, int excludedObject, int xrefStreamOffset, List<int> updatedObjects, bool incremental)
         {
             XrefEntry entry;
             long startXref = output.Position;
@@ -762,11 +762,11 @@ namespace solroRio.PDFWriter
             {
                 output.WriteLine("<<");
                 output.WriteLine(string.Format("/Size {0} ", this.xrefTable.Count));
-                output.WriteLine(string.Format("/Root {0} 0 R ", this.catalog.ObjectId));
-                output.WriteLine(string.Format("/Info {0} 0 R ", this.info.ObjectId));
+                output.WriteLine(string.Format("/Root {0} 0 R ", this.catalog.ObjectNumber));
+                output.WriteLine(string.Format("/Info {0} 0 R ", this.info.ObjectNumber));
                 if (this.encryption != null)
                 {
-                    output.WriteLine(string.Format("/Encrypt {0} 0 R ", this.encryption.ObjectId));
+                    output.WriteLine(string.Format("/Encrypt {0} 0 R ", this.encryption.ObjectNumber));
                 }
                 // The same document id is written as both elements of the ID array.
                 output.Write(DocumentBase.encodedStrings[85]);
@@ -778,7 +778,7 @@ namespace solroRio.PDFWriter
                 {
                     // Prev points to the previous xref section so that readers can follow the
                     // chain of incremental updates.
-                    output.WriteLine(string.Format("/Prev {0} ", NumberFormatter.Format(this.previousXRefOffset)));
+                    output.WriteLine(string.Format("/Prev {0} ", PdfNumberFormat.Format(this.previousXRefOffset)));
                 }
                 output.WriteLine(DocumentBase.encodedStrings[55]);
             }
@@ -798,12 +798,12 @@ namespace solroRio.PDFWriter
                         this.trailer.SetDictionaryItem(PdfKey.XRefStm, new PdfNumber(xrefStreamOffset));
                     }
                 }
-                this.trailer.dictionary.WriteTo(ref output, ref this.encryption);
+                this.trailer.dictionary.Write(ref output, ref this.encryption);
             }
             output.WriteLine(DocumentBase.encodedStrings[84]);
             // The offset is written through the float formatter, so offsets too large to be held
             // exactly as a float may lose precision.
-            output.WriteLine(NumberFormatter.Format((float)(startXref), false));
+            output.WriteLine(PdfNumberFormat.Format((float)(startXref), false));
             output.WriteLine(DocumentBase.encodedStrings[80]);
         }
         /// <summary>

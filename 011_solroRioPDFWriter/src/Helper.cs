@@ -191,7 +191,7 @@ namespace solroRio.PDFWriter
             }
         }
 
-        public static bool à485(string s) =>
+        public static bool IsNullOrEmpty(string s) =>
             ((s == null) || (s.Length == 0));
 
         internal static bool IsLineBreak(int ch) =>
@@ -300,7 +300,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static string[] SplitLines(string text)
         {
-            if (!à485(text))
+            if (!IsNullOrEmpty(text))
             {
                 text = text.Replace("\r\n", "\n");
             }
@@ -312,14 +312,14 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static string[] SplitString(string text, char[] separators)
         {
-            if (!à485(text) && ((separators != null) && (separators.Length != 0)))
+            if (!IsNullOrEmpty(text) && ((separators != null) && (separators.Length != 0)))
             {
                 return text.Split(separators);
             }
             return new string[] { string.Empty };
         }
 
-        public static bool à616(string strA, string strB, bool ignoreCase) =>
+        public static bool StringEquals(string strA, string strB, bool ignoreCase) =>
             (string.Compare(strA, strB, ignoreCase, InvariantCulture) == 0);
 
         /// <summary>
@@ -438,7 +438,7 @@ namespace solroRio.PDFWriter
             {
                 return string.Empty;
             }
-            return string.Format("{0} {1} {2} {3} {4} {5}", new object[] { à7.à8(matrix[0], true), à7.à8(matrix[1], true), à7.à8(matrix[2], true), à7.à8(matrix[3], true), à7.à8(matrix[4], true), à7.à8(matrix[5], true) });
+            return string.Format("{0} {1} {2} {3} {4} {5}", new object[] { PdfNumberFormat.Format(matrix[0], true), PdfNumberFormat.Format(matrix[1], true), PdfNumberFormat.Format(matrix[2], true), PdfNumberFormat.Format(matrix[3], true), PdfNumberFormat.Format(matrix[4], true), PdfNumberFormat.Format(matrix[5], true) });
         }
 
         /// <summary>
@@ -615,7 +615,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         internal static byte[] StringToBytes(string text)
         {
-            if (à485(text))
+            if (IsNullOrEmpty(text))
             {
                 return null;
             }
@@ -716,9 +716,9 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal static à655 CompressBytes(byte[] data, int count)
+        internal static MemoryStreamWriter CompressBytes(byte[] data, int count)
         {
-            à655 output = new à655(4192L);
+            MemoryStreamWriter output = new MemoryStreamWriter(4192L);
             ZDeflaterOutputStream outputStream = new ZDeflaterOutputStream(output, DocumentBase.CompressionLevel);
             outputStream.Write(data, 0, count);
             outputStream.Finish();
@@ -729,14 +729,14 @@ namespace solroRio.PDFWriter
         /// Runs every object's body through ApplyFilters and writes the results into one deflate
         /// stream, one after another. Null or empty bodies are skipped.
         /// </summary>
-        internal static à655 CompressObjects(ref List<solroRio.PDFWriter.Element.PdfObject> objects)
+        internal static MemoryStreamWriter CompressObjects(ref List<solroRio.PDFWriter.Element.PdfObject> objects)
         {
             byte[] buffer;
-            à655 output = new à655(4192L);
+            MemoryStreamWriter output = new MemoryStreamWriter(4192L);
             ZDeflaterOutputStream outputStream = new ZDeflaterOutputStream(output, DocumentBase.CompressionLevel);
             foreach (solroRio.PDFWriter.Element.PdfObject obj in objects)
             {
-                buffer = ApplyFilters(obj.à744, obj.dictionary, obj.document);
+                buffer = ApplyFilters(obj.StreamBytes, obj.dictionary, obj.document);
                 if ((buffer != null) && (buffer.Length != 0))
                 {
                     outputStream.Write(buffer, 0, buffer.Length);
@@ -1091,7 +1091,7 @@ namespace solroRio.PDFWriter
                 solroRio.PDFWriter.Element.PdfObject parmsObject = XRefReader.LoadObject(((PdfObjectReference)decodeParms).ObjectNumber(), document);
                 if (parmsObject != null)
                 {
-                    decodeParms = (parmsObject.à755 != null) ? parmsObject.à755 : parmsObject.dictionary;
+                    decodeParms = (parmsObject.Data != null) ? parmsObject.Data : parmsObject.dictionary;
                 }
             }
             // Each branch decodes the original data and overwrites buffer, so the result comes
@@ -1099,7 +1099,7 @@ namespace solroRio.PDFWriter
             for (int j = 0; j < list.Count; j++)
             {
                 string rawData = list[j].RawData;
-                if (à616(rawData, "FlateDecode", false) || à616(rawData, "Fl", false))
+                if (StringEquals(rawData, "FlateDecode", false) || StringEquals(rawData, "Fl", false))
                 {
                     buffer = InflateData(data);
                     if (decodeParms != null)
@@ -1111,15 +1111,15 @@ namespace solroRio.PDFWriter
                         }
                     }
                 }
-                else if (à616(rawData, "ASCIIHexDecode", false) || à616(rawData, "AHx", false))
+                else if (StringEquals(rawData, "ASCIIHexDecode", false) || StringEquals(rawData, "AHx", false))
                 {
                     buffer = DecodeAsciiHex(data);
                 }
-                else if (à616(rawData, "ASCII85Decode", false) || à616(rawData, "A85", false))
+                else if (StringEquals(rawData, "ASCII85Decode", false) || StringEquals(rawData, "A85", false))
                 {
                     buffer = DecodeAscii85(data);
                 }
-                else if (à616(rawData, "LZWDecode", false))
+                else if (StringEquals(rawData, "LZWDecode", false))
                 {
                     buffer = DecodeLzw(data);
                     if (decodeParms != null)
@@ -1213,9 +1213,9 @@ namespace solroRio.PDFWriter
                     if (reference.ObjectNumber() < document.xrefTable.Count)
                     {
                         resolved = XRefReader.LoadObject(reference.ObjectNumber(), document);
-                        if (((resolved != null) && (resolved.à755 != null)) && (resolved.à755.DataType == PdfDataType.Array))
+                        if (((resolved != null) && (resolved.Data != null)) && (resolved.Data.DataType == PdfDataType.Array))
                         {
-                            array = (PdfArray)resolved.à755;
+                            array = (PdfArray)resolved.Data;
                         }
                     }
                 }
@@ -1227,7 +1227,7 @@ namespace solroRio.PDFWriter
             (DateTime.UtcNow.ToFileTimeUtc().ToString(InvariantCulture) + "_");
 
         internal static string TimestampedKey(string key) =>
-            string.Format("{0}|{1}|", (object)(à485(key) ? string.Empty : key), (object)DateTime.UtcNow.ToFileTimeUtc());
+            string.Format("{0}|{1}|", (object)(IsNullOrEmpty(key) ? string.Empty : key), (object)DateTime.UtcNow.ToFileTimeUtc());
 
         internal static string EscapeXml(string text)
         {

@@ -17,7 +17,6 @@ using System.Globalization;
 
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.Form;
-using solroRio.PDFWriter.Collections;
 using solroRio.PDFWriter.Graphics;
 
 namespace solroRio.PDFWriter
@@ -77,7 +76,7 @@ namespace solroRio.PDFWriter
             : base(mode)
         {
             this.documentMode = mode;
-            base.fileId = Helper.b();
+            base.fileId = Helper.UniqueFileStamp();
         }
 
         #region PDFDocument Property
@@ -306,7 +305,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.c;
+                        return this.info.Title;
                     }
                     else
                     {
@@ -322,7 +321,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.c = value;
+                        this.info.Title = value;
                     }
                     else
                     {
@@ -343,7 +342,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.d;
+                        return this.info.Author;
                     }
                     else
                     {
@@ -358,7 +357,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.d = value;
+                        this.info.Author = value;
                     }
                     else
                     {
@@ -379,7 +378,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.alt;
+                        return this.info.Subject;
                     }
                     else
                     {
@@ -395,7 +394,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.alt = value;
+                        this.info.Subject = value;
                     }
                     else
                     {
@@ -417,7 +416,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.f;
+                        return this.info.Keywords;
                     }
                     else
                     {
@@ -432,7 +431,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.f = value;
+                        this.info.Keywords = value;
                     }
                     else
                     {
@@ -455,7 +454,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.g;
+                        return this.info.Creator;
                     }
                     else
                     {
@@ -471,7 +470,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.g = value;
+                        this.info.Creator = value;
                     }
                     else
                     {
@@ -493,7 +492,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.h;
+                        return this.info.Producer;
                     }
                     else
                     {
@@ -509,7 +508,7 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.h = value;
+                        this.info.Producer = value;
                     }
                     else
                     {
@@ -531,11 +530,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.i;
+                        return this.info.CreationDate;
                     }
                     else
                     {
-                        return (à7.f(this.info.GetString(PdfKey.CreationDate, false)));
+                        return (PdfNumberFormat.ParseDate(this.info.GetString(PdfKey.CreationDate, false)));
                     }
                 }
                 return now;
@@ -547,11 +546,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.i = value;
+                        this.info.CreationDate = value;
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.CreationDate, à7.a(value), false);
+                        this.info.SetString(PdfKey.CreationDate, PdfNumberFormat.FormatDate(value), false);
                     }
                 }
             }
@@ -569,11 +568,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        return this.info.j;
+                        return this.info.ModDate;
                     }
                     else
                     {
-                        return (à7.f(this.info.GetString(PdfKey.ModDate, false)));
+                        return (PdfNumberFormat.ParseDate(this.info.GetString(PdfKey.ModDate, false)));
                     }
                 }
                 return now;
@@ -585,11 +584,11 @@ namespace solroRio.PDFWriter
                 {
                     if (this.info.IsNew)
                     {
-                        this.info.j = value;
+                        this.info.ModDate = value;
                     }
                     else
                     {
-                        this.info.SetString(PdfKey.ModDate, à7.a(value), false);
+                        this.info.SetString(PdfKey.ModDate, PdfNumberFormat.FormatDate(value), false);
                     }
                 }
             }
@@ -663,7 +662,7 @@ namespace solroRio.PDFWriter
 
         #region overrided methods
 
-        internal override void à1551()
+        internal override void Prepare()
         {
 
         }
@@ -677,7 +676,7 @@ namespace solroRio.PDFWriter
         {
             if (this.info != null)
             {
-                this.info.e(key, value);
+                this.info.AddUserProperty(key, value);
             }
         }
         #endregion
@@ -691,11 +690,11 @@ namespace solroRio.PDFWriter
         /// <returns>return an instance of type Page</returns>
         public Page GetPage(int pageNum)
         {
-            if (pageNum <= 0 || base.pages == null || base.pages.alp == null || pageNum > base.pages.alp.Count)
+            if (pageNum <= 0 || base.pages == null || base.pages.PageList == null || pageNum > base.pages.PageList.Count)
             {
                 return null;
             }
-            return base.pages.alp.a(pageNum - 1).CurrentPage;
+            return base.pages.PageList[pageNum - 1].CurrentPage;
         }
 
         ///<summary>
@@ -708,7 +707,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(this, page);
+            base.pages.AddPage(this, page);
         }
 
         ///<summary>
@@ -722,7 +721,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(this, page, pageNum);
+            base.pages.InsertPage(this, page, pageNum);
         }
 
         ///<summary>
@@ -735,7 +734,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(pageNum);
+            base.pages.DeletePage(pageNum);
         }
 
         ///<summary>
@@ -749,7 +748,7 @@ namespace solroRio.PDFWriter
             {
                 return;
             }
-            base.pages.e(orginalPageNum, newPageNum);
+            base.pages.MovePage(orginalPageNum, newPageNum);
         }
 
         internal Page ResolvePage(PdfObjectReference reference)
@@ -766,7 +765,7 @@ namespace solroRio.PDFWriter
             {
                 return null;
             }
-            XrefEntry entry = base.xrefTable.wh(reference.ObjectNumber());
+            XrefEntry entry = base.xrefTable.GetEntry(reference.ObjectNumber());
             if (entry == null)
             {
                 return null;
@@ -990,11 +989,11 @@ namespace solroRio.PDFWriter
                     return false;
                 }
 
-                byte[] idBytes = base.trailer.e();
+                byte[] idBytes = base.trailer.GetDocumentId();
                 if (idBytes == null)
                 {
                     PdfArray pairValue = new PdfArray();
-                    PdfString secondValue = new PdfString(Helper.g(base.documentId), true);
+                    PdfString secondValue = new PdfString(Helper.BytesToHex(base.documentId), true);
                     pairValue.Add(secondValue);
                     pairValue.Add(secondValue);
                     base.trailer.SetDictionaryItem("ID", pairValue);
@@ -1003,7 +1002,7 @@ namespace solroRio.PDFWriter
                 {
                     base.documentId = idBytes;
                 }
-                PdfString.a(base.trailer.GetDictionaryItem("ID"));
+                PdfString.KeepUnencrypted(base.trailer.GetDictionaryItem("ID"));
                 
                 base.encryption = this.LoadEncryption(password);
                 if (this.readErrors.EncryptorError)
@@ -1040,8 +1039,8 @@ namespace solroRio.PDFWriter
                 if (base.pages != null)
                 {
                     PdfObjectList pageList = new PdfObjectList();
-                    base.pages.e(null, this, ref pageList);
-                    base.pages.alp = pageList;
+                    base.pages.ReadPages(null, this, ref pageList);
+                    base.pages.PageList = pageList;
                 }
                 if ((this.Form != null) && !this.Form.IsNew)
                 {
@@ -1051,7 +1050,7 @@ namespace solroRio.PDFWriter
                         RemoveSignatureFields(this.Form, this);
                         this.Form.dictionary.Remove("SigFlags");
                     }
-                    this.Form.à834 = true;
+                    this.Form.changed = true;
                 }
                 base.info = this.LoadInfo();
                 flag = true;
@@ -1069,7 +1068,7 @@ namespace solroRio.PDFWriter
 
         private PdfCatalog LoadCatalog()
         {
-            PdfObjectReference rootRef = base.trailer.m();
+            PdfObjectReference rootRef = base.trailer.RootRef();
             if (rootRef == null || rootRef.ObjectNumber() > base.xrefTable.Count)
             {
                 return null;
@@ -1108,7 +1107,7 @@ namespace solroRio.PDFWriter
         private PdfInfo LoadInfo()
         {
             PdfInfo item = null;
-            PdfObjectReference infoRef = base.trailer.l();
+            PdfObjectReference infoRef = base.trailer.InfoRef();
             if ((infoRef == null) || (infoRef.ObjectNumber() > base.xrefTable.Count))
             {
                 item = null;
@@ -1131,7 +1130,7 @@ namespace solroRio.PDFWriter
 
         private PdfEncryption LoadEncryption(string password)
         {
-            PdfObjectReference encryptRef = base.trailer.j();
+            PdfObjectReference encryptRef = base.trailer.EncryptRef();
             if (encryptRef == null || encryptRef.ObjectNumber() > base.xrefTable.Count)
             {
                 return null;
@@ -1147,9 +1146,9 @@ namespace solroRio.PDFWriter
                 this.SecurityManager = new SecurityManager();
             }
             PdfEncryption item = new PdfEncryption(pdfObject);
-            PdfString.a(item.GetDictionaryItem("O"));
-            PdfString.a(item.GetDictionaryItem("U"));
-            base.xrefTable.wh(encryptRef.ObjectNumber()).Target = item;
+            PdfString.KeepUnencrypted(item.GetDictionaryItem("O"));
+            PdfString.KeepUnencrypted(item.GetDictionaryItem("U"));
+            base.xrefTable.GetEntry(encryptRef.ObjectNumber()).Target = item;
             item.ApplySecurity(password, base.documentId);
             return item;
         }
@@ -1167,7 +1166,7 @@ namespace solroRio.PDFWriter
                     if (pdfObject != null)
                     {
                         form = new PdfForm(pdfObject);
-                        base.xrefTable.wh(formRef.ObjectNumber()).Target = form;
+                        base.xrefTable.GetEntry(formRef.ObjectNumber()).Target = form;
                     }
                 }
                 if (pdfObject == null)
@@ -1216,9 +1215,9 @@ namespace solroRio.PDFWriter
                         if (item.DataType == PdfDataType.ObjRef)
                         {
                             solroRio.PDFWriter.Element.PdfObject pdfObject = XRefReader.LoadObject(((PdfObjectReference)item).ObjectNumber(), this);
-                            if (pdfObject.à755 != null && pdfObject.à755 is PdfArray)
+                            if (pdfObject.Data != null && pdfObject.Data is PdfArray)
                             {
-                                array = (PdfArray)pdfObject.à755;
+                                array = (PdfArray)pdfObject.Data;
                             }
                         }
                     }
@@ -1261,10 +1260,10 @@ namespace solroRio.PDFWriter
             {
                 flagValue = 0;
                 acroFieldType = null;
-                referencePdfData = fieldRefs.a(i);
+                referencePdfData = fieldRefs[i];
                 if (referencePdfData != null && referencePdfData.target == null && referencePdfData.ObjectNumber() <= base.xrefTable.Count )
                 {
-                    XrefEntry entry = base.xrefTable.wh(referencePdfData.ObjectNumber());
+                    XrefEntry entry = base.xrefTable.GetEntry(referencePdfData.ObjectNumber());
                     if (entry != null)
                     {
                         solroRio.PDFWriter.Element.PdfObject pdfObject = XRefReader.LoadObject(referencePdfData.ObjectNumber(), this);
@@ -1287,9 +1286,9 @@ namespace solroRio.PDFWriter
                                     {
                                         PdfObjectReference reference = (PdfObjectReference)referenceData;
                                         page = this.FindPageByAnnotReference(referencePdfData.ObjectNumber());
-                                        if ((page != null) && (reference.ObjectNumber() != page.à590))
+                                        if ((page != null) && (reference.ObjectNumber() != page.ObjectNumber))
                                         {
-                                            reference.SetReference(page.à590, page.generation);
+                                            reference.SetReference(page.ObjectNumber, page.generation);
                                             pdfObject.IsModified = true;
                                         }
                                     }
@@ -1298,7 +1297,7 @@ namespace solroRio.PDFWriter
                                 if (referenceData != null && referenceData.DataType == PdfDataType.Number)
                                 {
                                     int flag = 0;
-                                    if (Helper.a(referenceData.RawData, out flag))
+                                    if (Helper.TryParseInt(referenceData.RawData, out flag))
                                     {
                                         flagValue = flag;
                                     }
@@ -1323,7 +1322,7 @@ namespace solroRio.PDFWriter
                                     if (referenceData != null)
                                     {
                                         solroRio.PDFWriter.Element.PdfObject po;
-                                        PdfDictionary dict = Helper.b(
+                                        PdfDictionary dict = Helper.ResolveDictionary(
                                             referenceData,this, out po);
 
                                         if (dict != null)
@@ -1363,7 +1362,7 @@ namespace solroRio.PDFWriter
                 {
                     item = Fields[num];
                     if (((item != null)
-                        && Helper.à616(((solroRio.PDFWriter.Element.PdfObject)item).GetString(PdfKey.FT, false),
+                        && Helper.StringEquals(((solroRio.PDFWriter.Element.PdfObject)item).GetString(PdfKey.FT, false),
                         solroRio.PDFWriter.PdfKey.Sig, false)))
                     {
                         data = item.GetDictionaryItem(solroRio.PDFWriter.PdfKey.V);
@@ -1372,19 +1371,19 @@ namespace solroRio.PDFWriter
                         {
                             PdfObjectReference referenceData = (PdfObjectReference)data;
                             if ((referenceData.ObjectNumber() <= document.xrefTable.Count
-                                && (document.xrefTable.wh(referenceData.ObjectNumber()) != null)))
+                                && (document.xrefTable.GetEntry(referenceData.ObjectNumber()) != null)))
                             {
                                 solroRio.PDFWriter.Element.PdfObject pdfObject
                                     = XRefReader.LoadObject(referenceData.ObjectNumber(), document);
                                 if ((pdfObject != null)
                                     &&(
-                                    Helper.à616(
+                                    Helper.StringEquals(
                                     pdfObject.GetString(solroRio.PDFWriter.PdfKey.Type, false),
                                     solroRio.PDFWriter.PdfKey.Sig, false)
                                ) )
                                 {
-                                    document.xrefTable.b(referenceData.ObjectNumber(), null);
-                                    document.xrefTable.b(item.à590, null);
+                                    document.xrefTable.SetEntry(referenceData.ObjectNumber(), null);
+                                    document.xrefTable.SetEntry(item.ObjectNumber, null);
                                     Fields.RemoveAt(num);
                                     continue;
                                 }
@@ -1454,7 +1453,7 @@ namespace solroRio.PDFWriter
                 return null;
             }
             Bookmark bookmark = new Bookmark(pdfObject);
-            XrefEntry entry = document.xrefTable.wh(reference.ObjectNumber());
+            XrefEntry entry = document.xrefTable.GetEntry(reference.ObjectNumber());
             if (entry == null)
             {
                 return null;
@@ -1477,7 +1476,7 @@ namespace solroRio.PDFWriter
 
         #endregion
 
-        internal new bool GetVersionString()
+        internal bool IsPDFParsed()
         {
             bool flag = false;
             if (this.SecurityManager.m)
@@ -1506,10 +1505,10 @@ namespace solroRio.PDFWriter
         ///<param name="incrementalUpdate">update incrementally</param>
         public byte[] SavePDF(bool incrementalUpdate)
         {
-            à655 memoryOutput = new à655();
+            MemoryStreamWriter memoryOutput = new MemoryStreamWriter();
             this.Save(memoryOutput, incrementalUpdate);
-            memoryOutput.c();
-            return memoryOutput.à24;
+            memoryOutput.Flush();
+            return memoryOutput.Buffer;
         }
 
         ///<summary>
@@ -1561,7 +1560,7 @@ namespace solroRio.PDFWriter
         ///<param name="incrementalUpdate">update incrementally</param>
         public void SavePDF(Stream output, bool incrementalUpdate)
         {
-            à588 outputStream = new StreamOutputStream(output);
+            PdfStreamWriter outputStream = new StreamOutputStream(output);
             this.Save(outputStream, incrementalUpdate);
         }
 
@@ -1620,7 +1619,7 @@ namespace solroRio.PDFWriter
             DocumentBase.WritePdfResponse(response, buffer, filename, IsInline, headers);
         }
 
-        private void Save(à588 output, bool incrementalUpdate)
+        private void Save(PdfStreamWriter output, bool incrementalUpdate)
         {
             CultureInfo currentCulture = Thread.CurrentThread.CurrentCulture;
             try
@@ -1651,7 +1650,7 @@ namespace solroRio.PDFWriter
                 }
                 if ((this.info != null) && !incrementalUpdate)
                 {
-                    this.Creator = this.info.g;
+                    this.Creator = this.info.Creator;
                 }
 
                 if ((base.xrefTable == null) || (base.xrefTable.Count < 1))
@@ -1665,9 +1664,9 @@ namespace solroRio.PDFWriter
                 }
                 else
                 {
-                    output.à57("%PDF-" + base.GetVersionString());
-                    output.à57("%\u00e2\u00e3\u00cf\u00d3");
-                    output.à57('%' + solroRio.PDFWriter.w.c(
+                    output.WriteLine("%PDF-" + base.GetVersionString());
+                    output.WriteLine("%\u00e2\u00e3\u00cf\u00d3");
+                    output.WriteLine('%' + PdfTextEncoder.FixString(
                         headerParts[0] + headerParts[5] + headerParts[1] + headerParts[2] + headerParts[4] + headerParts[6] + headerParts[3]));
                 }
                 
@@ -1681,19 +1680,19 @@ namespace solroRio.PDFWriter
                     if (base.encryption == null)
                     {
                         base.encryption = new PdfEncryption(this);
-                        base.encryption.à811(this);
+                        base.encryption.Register(this);
                         flag3 = true;
                     }
                     else
                     {
-                        flag3 = this.GetVersionString() && !base.encryption.IsNew;
+                        flag3 = this.IsPDFParsed() && !base.encryption.IsNew;
                     }
                     base.encryption.encryptionEnabled = true;
                     base.encryption.SetString(this.SecurityManager.k, this.SecurityManager.j, flag3);
 
-                    base.encryption.à606(ref output);
+                    base.encryption.Close(ref output);
 
-                    base.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(base.encryption.à590, ((solroRio.PDFWriter.Element.PdfObject)base.encryption).generation));
+                    base.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(base.encryption.ObjectNumber, ((solroRio.PDFWriter.Element.PdfObject)base.encryption).generation));
                 }
 
                 else
@@ -1703,39 +1702,39 @@ namespace solroRio.PDFWriter
                     if (base.encryption != null)
                     {
                         base.encryption.encryptionEnabled = false;
-                        if (base.encryption.à590 < count)
+                        if (base.encryption.ObjectNumber < count)
                         {
-                            base.xrefTable.b(base.encryption.à590, null);
+                            base.xrefTable.SetEntry(base.encryption.ObjectNumber, null);
                         }
                     }
                 }
                 if (base.digitalSignature != null)
                 {
-                    base.digitalSignature.à811(this);
-                    base.digitalSignature.à130(ref output);
+                    base.digitalSignature.Register(this);
+                    base.digitalSignature.Write(ref output);
                 }
 
                 if ((this.info != null) && this.info.IsNew)
                 {
-                    this.info.à606(ref output);
+                    this.info.Close(ref output);
 
                     base.trailer.SetDictionaryItem("Info", new PdfObjectReference(this.info));
                 }
 
-                PdfObjectList pageList = base.pages.alp;
+                PdfObjectList pageList = base.pages.PageList;
                 PageContext context;
                 Pages tmpPages = null;
                 for (int i = 0; i < pageList.Count; i++)
                 {
-                    context = pageList.a(i);
+                    context = pageList[i];
                     if (context.CurrentPage != null)
                     {
-                        context.CurrentPage.à606(ref output);
+                        context.CurrentPage.Close(ref output);
                         if (tmpPages != context.PageTree)
                         {
                             if (tmpPages != null)
                             {
-                                tmpPages.à606(ref output);
+                                tmpPages.Close(ref output);
                             }
                             tmpPages = context.PageTree;
                         }
@@ -1743,9 +1742,9 @@ namespace solroRio.PDFWriter
                 }
                 if (tmpPages != null)
                 {
-                    tmpPages.à606(ref output);
+                    tmpPages.Close(ref output);
                 }
-                base.pages.à606(ref output);
+                base.pages.Close(ref output);
 
                 if (this.Form != null)
                 {
@@ -1753,7 +1752,7 @@ namespace solroRio.PDFWriter
                     {
                         XfaForm form = base.form.GetXFAForm;
                         XfaField field;
-                        string xfatext = solroRio.PDFWriter.w.c("¡«ÕÓÈÀÍ«");
+                        string xfatext = PdfTextEncoder.FixString("¡«ÕÓÈÀÍ«");
                         int defaultXfaTextIndex = 0;
                         foreach(XfaElement element in form.fieldsByName.Values)
                         {
@@ -1769,7 +1768,7 @@ namespace solroRio.PDFWriter
                             field = (XfaField)element;
                             if (field.ValueType == XfaValueType.Text || field.UIType == XfaUIType.TextEdit)
                             {   
-                                if (!Helper.à485(field.Value))
+                                if (!Helper.IsNullOrEmpty(field.Value))
                                 {
                                     field.Value = field.Value + xfatext;
                                     defaultXfaTextIndex += 1;
@@ -1787,10 +1786,10 @@ namespace solroRio.PDFWriter
                         {
                             this.WriteField(Fields[i], ref output);
                         }
-                        base.form.à606(ref output);
+                        base.form.Close(ref output);
                         if (base.form.IsNew || (base.catalog.GetDictionaryItem(PdfKey.AcroForm) == null))
                         {
-                            base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.à590, base.form.generation));
+                            base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.ObjectNumber, base.form.generation));
                         }
                     }
 
@@ -1798,24 +1797,24 @@ namespace solroRio.PDFWriter
 
                 if (base.contentElement != null)
                 {
-                    base.contentElement.à606(ref output);
+                    base.contentElement.Close(ref output);
                     if (base.contentElement.IsNew || (base.catalog.GetDictionaryItem(PdfKey.Outlines) == null))
                     {
-                        base.catalog.SetDictionaryItem(PdfKey.Outlines, new PdfObjectReference(base.contentElement.à590, base.contentElement.generation));
+                        base.catalog.SetDictionaryItem(PdfKey.Outlines, new PdfObjectReference(base.contentElement.ObjectNumber, base.contentElement.generation));
                     }
                 }
 
-                base.catalog.à606(ref output);
+                base.catalog.Close(ref output);
                 à593 resourceObjects = base.objectStore.GetObjects();
-                for (int i = 0; i < resourceObjects.à23; i++ )
+                for (int i = 0; i < resourceObjects.Count; i++ )
                 {
-                    resourceObjects[i].à606(ref output);
+                    resourceObjects[i].Close(ref output);
                 }
                 count = base.xrefTable.Count;
                 for (int num4 = 1; num4 < count; num4++)
                 {
                     
-                    entry = base.xrefTable.wh(num4);
+                    entry = base.xrefTable.GetEntry(num4);
                     if (((entry == null || entry.Dirty || (entry.HasStreamIndex() || entry.IsEmptyEntry()))))
                     {
                         continue;
@@ -1824,11 +1823,11 @@ namespace solroRio.PDFWriter
                     po = entry.Target;
                     if (po != null)
                     {
-                        if (((po.IsModified || po.à834) || po.skipCache))
+                        if (((po.IsModified || po.changed) || po.skipCache))
                         {
-                            if (!po.à834)
+                            if (!po.changed)
                             {
-                                po.à606(ref output);
+                                po.Close(ref output);
                             }
                             this.WriteObject(po, num4, entry, output, flag3);
                             if (list != null)
@@ -1897,7 +1896,7 @@ namespace solroRio.PDFWriter
                 else if (base.xrefType == XRefType.Hybrid)
                 {
                     int xrefStreamIndex = this.WriteXrefStream(output,null,false);
-                    int tableCount = base.xrefTable.wh(xrefStreamIndex).Offset;
+                    int tableCount = base.xrefTable.GetEntry(xrefStreamIndex).Offset;
                     this.WriteXRefTable(output, xrefStreamIndex, tableCount, null, false);
                 }
                 else if (base.xrefType == XRefType.Table)
@@ -1910,7 +1909,7 @@ namespace solroRio.PDFWriter
                 }
                 if (base.digitalSignature != null)
                 {
-                    base.digitalSignature.à606(ref output);
+                    base.digitalSignature.Close(ref output);
                 }
             }
             catch
@@ -1939,13 +1938,13 @@ namespace solroRio.PDFWriter
             }
         }
 
-        private void WriteField(PdfField field, ref à588 output)
+        private void WriteField(PdfField field, ref PdfStreamWriter output)
         {
             if (field == null)
             {
                 return;
             }
-            field.à606(ref output);
+            field.Close(ref output);
             solroRio.PDFWriter.Form.PdfFields fields = field.Kids;
             if (fields == null)
             {
@@ -1972,7 +1971,7 @@ namespace solroRio.PDFWriter
         ///<param name="objectNumbers">numbers of the objects to be listed</param>
         ///<param name="incrementalUpdate">incrementally update</param>
         ///<returns>number of the cross-reference stream object</returns>
-        internal int WriteXrefStream(à588 output, List<int> objectNumbers, bool incrementalUpdate)
+        internal int WriteXrefStream(PdfStreamWriter output, List<int> objectNumbers, bool incrementalUpdate)
         {
             XRefTable table;
             StringBuilder sb=null;
@@ -1995,7 +1994,7 @@ namespace solroRio.PDFWriter
                 sb = new StringBuilder();
                 foreach (int number in objectNumbers)
                 {
-                    table.b(base.xrefTable.wh(number));
+                    table.AddEntry(base.xrefTable.GetEntry(number));
                     if ((first + count) == number)
                     {
                         count++;
@@ -2013,7 +2012,7 @@ namespace solroRio.PDFWriter
             {
                 table = base.xrefTable;
             }
-            startOffset = (int)output.à23;
+            startOffset = (int)output.Position;
             xrefObjectNumber = this.AllocateObjectNumberAt(startOffset);
             offsetWidth = 4;
             mask = 0xff000000;
@@ -2032,7 +2031,7 @@ namespace solroRio.PDFWriter
             index = 0;
             while (index < table.Count)
             {
-                item = table.wh(index);
+                item = table.GetEntry(index);
                 if (item == null || item.IsEmptyEntry() || (base.xrefType == XRefType.Hybrid && xrefObjectNumber != index && !item.IsInUse()))
                 {
                     entryType = 0;
@@ -2053,53 +2052,53 @@ namespace solroRio.PDFWriter
                     field2 = item.GetStreamIndex();
                     field3 = item.GetObjectNumber();
                 }
-                ((à588)stream).WriteRawByte((byte)entryType);
+                ((PdfStreamWriter)stream).WriteRawByte((byte)entryType);
                 int m = offsetWidth;
                 while ((m = (m - 1)) >= 0)
                 {
-                    ((à588)stream).WriteRawByte((byte)((field2 >> (8 * m)) & 255));
+                    ((PdfStreamWriter)stream).WriteRawByte((byte)((field2 >> (8 * m)) & 255));
                 }
-                ((à588)stream).WriteRawByte((byte)((field3 >> 8) & 255));
-                ((à588)stream).WriteRawByte((byte)(field3 & 255));
+                ((PdfStreamWriter)stream).WriteRawByte((byte)((field3 >> 8) & 255));
+                ((PdfStreamWriter)stream).WriteRawByte((byte)(field3 & 255));
                 index++;
             }
             stream.Compress();
             base.trailer.SetDictionaryItem("Size", new PdfNumber(base.xrefTable.Count));
-            output.à57(string.Format("{0} 0 obj", xrefObjectNumber));
-            output.à57("<<");
-            output.à57("/Type /XRef ");
-            output.à57(string.Format("/W [1 {0} 2]", offsetWidth));
+            output.WriteLine(string.Format("{0} 0 obj", xrefObjectNumber));
+            output.WriteLine("<<");
+            output.WriteLine("/Type /XRef ");
+            output.WriteLine(string.Format("/W [1 {0} 2]", offsetWidth));
             if (incrementalUpdate)
             {
-                output.à57(string.Format("/Prev {0} ", à7.à8(base.previousXRefOffset)));
-                output.à57(string.Format("/Index [{0}]", sb.ToString()));
+                output.WriteLine(string.Format("/Prev {0} ", PdfNumberFormat.Format(base.previousXRefOffset)));
+                output.WriteLine(string.Format("/Index [{0}]", sb.ToString()));
             }
             else
             {
-                output.à57(string.Format("/Index [0 {0}]", base.xrefTable.Count));
+                output.WriteLine(string.Format("/Index [0 {0}]", base.xrefTable.Count));
             }
             if (stream.Compressed)
             {
-                output.à130(string.Format("/Length {0} /Filter /FlateDecode ", stream.Length));
+                output.Write(string.Format("/Length {0} /Filter /FlateDecode ", stream.Length));
             }
             else
             {
-                output.à130(string.Format("/Length {0} ", stream.Length));
+                output.Write(string.Format("/Length {0} ", stream.Length));
             }
             PdfDictionary po = base.trailer.dictionary;
             po.OmitDelimiters =true;
-            po.à637(ref output, ref this.encryption);
+            po.Write(ref output, ref this.encryption);
 
             po.OmitDelimiters = false;
-            output.à57(">>");
+            output.WriteLine(">>");
             streamEncryption = null;
             stream.WriteStream(output, xrefObjectNumber, streamEncryption);
-            output.à57("endobj");
+            output.WriteLine("endobj");
             if (base.xrefType == XRefType.Stream)
             {
-                output.à57("startxref");
-                output.à57(à7.à8(startOffset));
-                output.à57("%%EOF");
+                output.WriteLine("startxref");
+                output.WriteLine(PdfNumberFormat.Format(startOffset));
+                output.WriteLine("%%EOF");
             }
             return xrefObjectNumber;
         }
@@ -2112,7 +2111,7 @@ namespace solroRio.PDFWriter
         ///<param name="entry">cross-reference entry of the object</param>
         ///<param name="output">output stream</param>
         ///<param name="encryptionChanged">whether the encryption has been newly set up</param>
-        internal void WriteObject(PdfObject pdfObject, int objectNumber, XrefEntry entry, à588 output, bool encryptionChanged)
+        internal void WriteObject(PdfObject pdfObject, int objectNumber, XrefEntry entry, PdfStreamWriter output, bool encryptionChanged)
         {
             if (pdfObject == null)
             {
@@ -2121,11 +2120,11 @@ namespace solroRio.PDFWriter
 
             string type;
             PdfEncryption encryption;
-            if (!pdfObject.à834 && !pdfObject.skipCache && !pdfObject.IsNew)
+            if (!pdfObject.changed && !pdfObject.skipCache && !pdfObject.IsNew)
             {
                 this.reader.Seek(entry.GetObjectNumber());
                 string tmpStr = null;
-                while (Helper.à485(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
+                while (Helper.IsNullOrEmpty(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
                 {
                     tmpStr =this.reader.ReadLine();
                 }
@@ -2134,36 +2133,36 @@ namespace solroRio.PDFWriter
                     return;
                 }
             }
-            entry.Offset = (int)output.à23;
+            entry.Offset = (int)output.Position;
             if (pdfObject.IsModified && pdfObject is PdfObjStream)
             {
-                pdfObject.à130(ref output);
+                pdfObject.Write(ref output);
                 return;
             }
-            output.à57(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
+            output.WriteLine(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
             type =  pdfObject.GetString("Type", false);
             if (!((type == "XRef") || (type == "Metadata")))
             {
                 encryption = base.encryption;
                 if (encryption != null && encryption.encryptionEnabled)
                 {
-                    encryption.SetObjectIds(pdfObject.à590, pdfObject.generation);
+                    encryption.SetObjectIds(pdfObject.ObjectNumber, pdfObject.generation);
                 }
             }
             else
             {
                 encryption = null;
             }
-            if (pdfObject.à755 != null)
+            if (pdfObject.Data != null)
             {
-                pdfObject.à755.à637(ref output, ref encryption);
+                pdfObject.Data.Write(ref output, ref encryption);
             }
             else if (pdfObject.dictionary != null)
             {
                 bool flag2;
                 if ((encryption != null)
-                    && (this.GetVersionString() || (!this.SecurityManager.UseEncryption 
-                    || pdfObject.à834)))
+                    && (this.IsPDFParsed() || (!this.SecurityManager.UseEncryption 
+                    || pdfObject.changed)))
                 {
                     flag2 = true;
                 }
@@ -2172,34 +2171,34 @@ namespace solroRio.PDFWriter
                     flag2 = false;
                 }
 
-                if (flag2 && (base.encryption != null && base.encryption.à590 == pdfObject.à590))
+                if (flag2 && (base.encryption != null && base.encryption.ObjectNumber == pdfObject.ObjectNumber))
                 {
-                    pdfObject.dictionary.à637(ref output, ref encryption);
-                    output.à57("endobj");
+                    pdfObject.dictionary.Write(ref output, ref encryption);
+                    output.WriteLine("endobj");
                     return;
                 }
-                if (flag2 || pdfObject.à834 || pdfObject.skipCache)
+                if (flag2 || pdfObject.changed || pdfObject.skipCache)
                 {
                     int num = 0;
                     if (pdfObject.TryGetInt("Length", out num))
                     {
-                        if (pdfObject.à955)
+                        if (pdfObject.contentStripped)
                         {
-                            output.à57("<</Length 0>>");
+                            output.WriteLine("<</Length 0>>");
                             output.WriteStringCrLf("stream");
-                            output.à57(string.Empty);
-                            output.à57("endobj");
+                            output.WriteLine("endstream");
+                            output.WriteLine("endobj");
                             return;
                         }
 
                         byte[] buffer;
-                        if (pdfObject.à834 || pdfObject.skipCache)
+                        if (pdfObject.changed || pdfObject.skipCache)
                         {
-                            buffer = pdfObject.à744;
+                            buffer = pdfObject.StreamBytes;
                         }
                         else
                         {
-                            buffer = ReadStreamData(pdfObject.à590,
+                            buffer = ReadStreamData(pdfObject.ObjectNumber,
                                 pdfObject, pdfObject.document, encryptionChanged, false);
                         }
                         if (buffer != null && buffer.Length != 0)
@@ -2213,30 +2212,30 @@ namespace solroRio.PDFWriter
                                     pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
                                 }
                             }
-                            pdfObject.dictionary.à637(ref output, ref encryption);
+                            pdfObject.dictionary.Write(ref output, ref encryption);
                             output.WriteStringCrLf("stream");
                             output.WriteBytesWithLength(buffer, buffer.Length);
                             output.WriteRawByte((byte)13);
-                            output.à57(string.Empty);
-                            output.à57("endobj");
+                            output.WriteLine("endstream");
+                            output.WriteLine("endobj");
                             return;
                         }
-                        pdfObject.dictionary.à637(ref output, ref encryption);
+                        pdfObject.dictionary.Write(ref output, ref encryption);
                         output.WriteStringCrLf("stream");
-                        output.à57(string.Empty);
-                        output.à57("endobj");
+                        output.WriteLine("endstream");
+                        output.WriteLine("endobj");
                         return;
                     }
                 }
-                pdfObject.dictionary.à637(ref output, ref encryption);
+                pdfObject.dictionary.Write(ref output, ref encryption);
             }
-            if (pdfObject.à834 || pdfObject.IsNew)
+            if (pdfObject.changed || pdfObject.IsNew)
             {
-                if (pdfObject.à755 != null)
+                if (pdfObject.Data != null)
                 {
                     output.WriteRawByte((byte)13);
                 }
-                output.à57("endobj");
+                output.WriteLine("endobj");
                 return;
             }
             this.reader.Seek(pdfObject.pendingOffset);
@@ -2249,7 +2248,7 @@ namespace solroRio.PDFWriter
         ///<param name="objectNumber">number of the object</param>
         ///<param name="entry">cross-reference entry of the object</param>
         ///<param name="output">output stream</param>
-        private void CopyObject(int objectNumber, XrefEntry entry, à588 output)
+        private void CopyObject(int objectNumber, XrefEntry entry, PdfStreamWriter output)
         {
             if ((entry == null) || (entry.GetObjectNumber() == -1))
             {
@@ -2257,7 +2256,7 @@ namespace solroRio.PDFWriter
             }
             this.reader.Seek(entry.GetObjectNumber());
             string tmpStr = null;
-            while (Helper.à485(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
+            while (Helper.IsNullOrEmpty(tmpStr) && (this.reader.GetPosition() < this.reader.GetLength()))
             {
                 tmpStr = this.reader.ReadLine();
             }
@@ -2266,11 +2265,11 @@ namespace solroRio.PDFWriter
                 return;
             }
             this.reader.Seek(entry.GetObjectNumber());
-            entry.Offset = (int)output.à23;
+            entry.Offset = (int)output.Position;
             this.CopyUntilEndObj(output);
         }
 
-        private void CopyUntilEndObj(à588 output)
+        private void CopyUntilEndObj(PdfStreamWriter output)
         {
             int num;
             while ((num = this.reader.ReadRawByte()) != -1)
@@ -2354,7 +2353,7 @@ namespace solroRio.PDFWriter
         private bool IsObjectHeader(string line, int objectNumber, int generation)
         {
             bool flag = false;
-            if (Helper.à485(line))
+            if (Helper.IsNullOrEmpty(line))
             {
                 return false;
             }
@@ -2366,14 +2365,14 @@ namespace solroRio.PDFWriter
                 return false;
             }
             line = line.Substring(0, index + 3);
-            string[] strArray = line.Split(Helper.wj, StringSplitOptions.RemoveEmptyEntries);
+            string[] strArray = line.Split(Helper.SpaceChars, StringSplitOptions.RemoveEmptyEntries);
             if (strArray.Length < 3)
             {
                 return false;
             }
             int result = 0;
-            if (((Helper.a(strArray[0],out result) && (objectNumber == result)) 
-                && (Helper.a(strArray[1], out result)) 
+            if (((Helper.TryParseInt(strArray[0], out result) && (objectNumber == result)) 
+                && (Helper.TryParseInt(strArray[1], out result)) 
                 && ((generation == result)))
                 && ((strArray[2] != null) && strArray[2].Trim().Equals("obj")))
             {
@@ -2401,7 +2400,7 @@ namespace solroRio.PDFWriter
 
             PdfData data = editor.catalog.GetDictionaryItem("OpenAction");
             solroRio.PDFWriter.Element.PdfObject po=null;
-            PdfDictionary action =Helper.b(data,editor,out po);
+            PdfDictionary action =Helper.ResolveDictionary(data, editor, out po);
             if (action != null)
             {
                 data = action["JS"];
@@ -2409,7 +2408,7 @@ namespace solroRio.PDFWriter
                 {
                     if (data.IsHex)
                     {
-                        str = PdfString.b(data.RawData);
+                        str = PdfString.HexDecode(data.RawData);
                     }
                     else
                     {
@@ -2423,14 +2422,14 @@ namespace solroRio.PDFWriter
 
         private static void SetOpenActionJavaScript(string script, PDFEditor editor)
         {
-            if ((Helper.à485(script) || (editor.catalog == null)) || (editor.catalog.IsNew || (((solroRio.PDFWriter.Element.PdfObject)editor.catalog).dictionary == null)))
+            if ((Helper.IsNullOrEmpty(script) || (editor.catalog == null)) || (editor.catalog.IsNew || (((solroRio.PDFWriter.Element.PdfObject)editor.catalog).dictionary == null)))
             {
                 return;
             }
             PdfData dictionaryItem = editor.catalog.GetDictionaryItem("OpenAction");
 
             solroRio.PDFWriter.Element.PdfObject po;
-            PdfDictionary action = Helper.b(dictionaryItem, editor, out po);
+            PdfDictionary action = Helper.ResolveDictionary(dictionaryItem, editor, out po);
             editor.catalog.IsModified = true;
             if (po != null)
             {
@@ -2472,7 +2471,7 @@ namespace solroRio.PDFWriter
                         num = ((PdfObjectReference)data).ObjectNumber();
                         if (num < document.xrefTable.Count)
                         {
-                            XrefEntry entry = document.xrefTable.wh(num);
+                            XrefEntry entry = document.xrefTable.GetEntry(num);
                             if (entry != null && entry.Target != null)
                             {
                                 list.Add(entry.Target);
@@ -2486,17 +2485,17 @@ namespace solroRio.PDFWriter
 
         private static void SetContentStripped(ref Page page, bool stripped, ref PDFEditor editor, bool force)
         {
-            if ((!page.à834 || (page.à955 == stripped))
-                || !force && !page.à955)
+            if ((!page.changed || (page.contentStripped == stripped))
+                || !force && !page.contentStripped)
             {
                 return;
             }
-            page.à955 = stripped;
+            page.contentStripped = stripped;
             List<PdfObject> list = GetContentObjects(ref page, ref editor);
             int j=list.Count;
             for (int i = 0; i < j; i++)
             {
-                list[i].à955 = stripped;
+                list[i].contentStripped = stripped;
             }
         }
 
@@ -2515,7 +2514,7 @@ namespace solroRio.PDFWriter
             int num = (editor.form != null) ? editor.form.Fields.Size : 0;
             bool flag = editor.documentMode == EditorMode.c;
 
-            string hashCode = à7.à8(sourceDocument.GetHashCode());
+            string hashCode = PdfNumberFormat.Format(sourceDocument.GetHashCode());
             if (!editor.loadedPdfPages.ContainsKey(hashCode))
             {
                 entries = new XrefEntry[sourceDocument.xrefTable.Count];
@@ -2526,13 +2525,13 @@ namespace solroRio.PDFWriter
                 entries = editor.loadedPdfPages[hashCode];
             }
 
-            if (page.à590 > -1 && page.à590 < entries.Length)
+            if (page.ObjectNumber > -1 && page.ObjectNumber < entries.Length)
             {
-                entry = entries[page.à590];
+                entry = entries[page.ObjectNumber];
                 if (((entry != null) && (entry.Target != null)) && (entry.Target is Page))
                 {
                     Page importedPage = (Page)entry.Target;
-                    if (!stripContent && importedPage.à955)
+                    if (!stripContent && importedPage.contentStripped)
                     {
                         SetContentStripped(ref importedPage, stripContent, ref editor, false);
                     }
@@ -2540,20 +2539,20 @@ namespace solroRio.PDFWriter
                 }
             }
             
-            page = (Page)page.e();
+            page = page.Clone();
             page.IsNew = false;
-            page.à834 = true;
+            page.changed = true;
             page.IsModified = true;
-            if (page.à590 < entries.Length)
+            if (page.ObjectNumber < entries.Length)
             {
-                entry = new XrefEntry(page.à590, page.generation);
+                entry = new XrefEntry(page.ObjectNumber, page.generation);
                 entry.Target = page;
-                entries[page.à590] = entry;
+                entries[page.ObjectNumber] = entry;
             }
-            page.à590 = editor.AllocateObjectNumber();
+            page.ObjectNumber = editor.AllocateObjectNumber();
             page.document = editor;
             page.generation = 0;
-            entry = ((DocumentBase)editor).xrefTable.wh(page.à590);
+            entry = ((DocumentBase)editor).xrefTable.GetEntry(page.ObjectNumber);
             entry.Target = page;
             if (editor.xrefTable != null)
             {
@@ -2573,7 +2572,7 @@ namespace solroRio.PDFWriter
 
             if (parent != null)
             {
-                page.SetDictionaryItem(PdfKey.Parent, new PdfObjectReference(parent.à590, parent.generation));
+                page.SetDictionaryItem(PdfKey.Parent, new PdfObjectReference(parent.ObjectNumber, parent.generation));
             }
             PdfForm tmpForm = editor.form;
             if (!flag)
@@ -2586,7 +2585,7 @@ namespace solroRio.PDFWriter
                         PdfDictionary defaultResources = PdfForm.e(sourceForm, sourceDocument);
                         if (defaultResources != null)
                         {
-                            defaultResources = (PdfDictionary)defaultResources.à364();
+                            defaultResources = (PdfDictionary)defaultResources.Clone();
                             ImportDictionaryItems(ref page, ref editor, defaultResources.Items, ref sourceDocument, ref entries);
                             PdfDictionary dictionary6;
                             if (tmpForm.IsNew)
@@ -2723,7 +2722,7 @@ namespace solroRio.PDFWriter
                     if (entry != null && entry.Target != null)
                     {
                         source = entry.Target;
-                        reference.SetReference(source.à590, source.generation);
+                        reference.SetReference(source.ObjectNumber, source.generation);
                         return source;
                     }
                 }
@@ -2733,9 +2732,9 @@ namespace solroRio.PDFWriter
                     return source;
                 }
             }
-            else if (source != null && source.à590 < entries.Length)
+            else if (source != null && source.ObjectNumber < entries.Length)
             {
-                entry = entries[source.à590];
+                entry = entries[source.ObjectNumber];
                 if (entry != null && entry.Target != null && entry.Target == source)
                 {
                     return source;
@@ -2755,16 +2754,16 @@ namespace solroRio.PDFWriter
             }
 
             PdfField field = null;
-            int originalNumber = source.à590;
+            int originalNumber = source.ObjectNumber;
             if (source is PdfResource)
             {
-                byte[] data = source.à744;
-                source = ((PdfResource)source).e();
-                source.à744 = data;
+                byte[] data = source.StreamBytes;
+                source = ((PdfResource)source).Clone();
+                source.StreamBytes = data;
             }
             else if (source is PdfField)
             {
-                field = ((PdfField)source).à364();
+                field = ((PdfField)source).Clone();
                 if (field == null)
                 {
                     return null;
@@ -2785,21 +2784,21 @@ namespace solroRio.PDFWriter
                 return source;
             }
 
-            source.à834 = true;
+            source.changed = true;
             source.document = editor;
-            if (source.à590 < entries.Length)
+            if (source.ObjectNumber < entries.Length)
             {
-                entry = new XrefEntry(source.à590, source.generation);
+                entry = new XrefEntry(source.ObjectNumber, source.generation);
                 entry.Target = source;
-                entries[source.à590] = entry;
+                entries[source.ObjectNumber] = entry;
             }
-            source.à590 = editor.AllocateObjectNumber();
+            source.ObjectNumber = editor.AllocateObjectNumber();
             source.generation = 0;
-            entry = ((DocumentBase)editor).xrefTable.wh(source.à590);
+            entry = ((DocumentBase)editor).xrefTable.GetEntry(source.ObjectNumber);
             entry.Target = source;
             if (reference != null)
             {
-                reference.SetReference(source.à590, source.generation);
+                reference.SetReference(source.ObjectNumber, source.generation);
             }
             if (editor.xrefTable != null)
             {
@@ -2815,7 +2814,7 @@ namespace solroRio.PDFWriter
                     bool duplicateName = false;
                     for (int i = 0; i < sourceForm.Fields.Size; i++)
                     {
-                        if (sourceForm.Fields[i].à590 == originalNumber)
+                        if (sourceForm.Fields[i].ObjectNumber == originalNumber)
                         {
                             targetForm.Fields.b(field);
                             PdfField existing = null;
@@ -2833,7 +2832,7 @@ namespace solroRio.PDFWriter
                     }
                     if (duplicateName)
                     {
-                        field.m_szTitle = Helper.g(field.Name);
+                        field.m_szTitle = Helper.TimestampedKey(field.Name);
                         ((solroRio.PDFWriter.Element.PdfObject)field).dictionary.AddOrUpdate(PdfKey.T, new PdfString(field.m_szTitle, false, false, true));
                     }
                 }
@@ -2841,15 +2840,15 @@ namespace solroRio.PDFWriter
 
             if (source.dictionary != null)
             {
-                if (source.à744 == null)
+                if (source.StreamBytes == null)
                 {
-                    source.à744 = ReadStreamData(originalNumber, source, sourceDocument, true, false);
+                    source.StreamBytes = ReadStreamData(originalNumber, source, sourceDocument, true, false);
                 }
                 ImportDictionaryItems(ref page, ref editor, source.dictionary.Items, ref sourceDocument, ref entries);
             }
-            if (source.à755 != null && source.à755.DataType == PdfDataType.Array)
+            if (source.Data != null && source.Data.DataType == PdfDataType.Array)
             {
-                ImportListItems(ref page, ref editor, ((PdfArray)source.à755).Items, ref sourceDocument, ref entries);
+                ImportListItems(ref page, ref editor, ((PdfArray)source.Data).Items, ref sourceDocument, ref entries);
             }
             return source;
         }
@@ -2930,7 +2929,7 @@ namespace solroRio.PDFWriter
         private static void GetImportedEntries(ref PDFEditor editor, ref DocumentBase sourceDocument,out XrefEntry[] entries)
         {
             entries = null;
-            string key = à7.à8(sourceDocument.GetHashCode());
+            string key = PdfNumberFormat.Format(sourceDocument.GetHashCode());
             if (!editor.loadedPdfPages.ContainsKey(key))
             {
                 entries = new XrefEntry[sourceDocument.xrefTable.Count];
@@ -2961,23 +2960,23 @@ namespace solroRio.PDFWriter
                 return null;
             }
             byte[] result = null;
-            à655 rawData = document.StringHelper.IsEndOfLine( pdfObject.pendingOffset );
-            if ((rawData != null) && (rawData.à23 > 0L))
+            MemoryStreamWriter rawData = document.StringHelper.IsEndOfLine( pdfObject.pendingOffset );
+            if ((rawData != null) && (rawData.Length > 0L))
             {
-                rawData.b();
+                rawData.TrimEndOfLine();
                 if ((document.encryption != null) && !document.encryption.IsNew)
                 {
-                    result = document.encryption.EncryptObjectData(objectNumber, pdfObject.generation, rawData.à24, (int)rawData.à23, decrypt);
+                    result = document.encryption.EncryptObjectData(objectNumber, pdfObject.generation, rawData.Buffer, (int)rawData.Length, decrypt);
                 }
                 else
                 {
-                    result = new byte[rawData.à23];
-                    Array.Copy(rawData.à24, result, (int)rawData.à23);
+                    result = new byte[rawData.Length];
+                    Array.Copy(rawData.Buffer, result, (int)rawData.Length);
                 }
             }
             if (decode)
             {
-            result = Helper.a(result,pdfObject.dictionary, document);
+            result = Helper.ApplyFilters(result, pdfObject.dictionary, document);
             }
             return result;
         }
@@ -3063,16 +3062,16 @@ namespace solroRio.PDFWriter
                 PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)tmpData).ObjectNumber(), page.document);
                 if (obj != null && !(obj is PdfField))
                 {
-                    if (obj.à755 != null && obj.à755 is PdfArray)
+                    if (obj.Data != null && obj.Data is PdfArray)
                     {
-                        List<PdfData> items = ((PdfArray)obj.à755).Items;
+                        List<PdfData> items = ((PdfArray)obj.Data).Items;
                         DocumentBase document = page.document;
                         AddAnnotObjects(ref annots, ref items, ref document, ref uniqueAnnots);
                     }
-                    else if (!uniqueAnnots.ContainsKey(obj.à590))
+                    else if (!uniqueAnnots.ContainsKey(obj.ObjectNumber))
                     {
                         annots.Add(obj);
-                        uniqueAnnots.Add(obj.à590, true);
+                        uniqueAnnots.Add(obj.ObjectNumber, true);
                     }
                 }
             }
@@ -3101,7 +3100,7 @@ namespace solroRio.PDFWriter
                         if (obj != null)
                         {
                             annots.Add(obj);
-                            uniqueAnnots.Add(obj.à590, true);
+                            uniqueAnnots.Add(obj.ObjectNumber, true);
                         }
                     }
                 }
@@ -3124,13 +3123,13 @@ namespace solroRio.PDFWriter
             bool foundAnnot = false;
             for (int j = 0, o = removeAnnots.Count; j < o; j++)
             {
-                int reference = removeAnnots[j].à590;
+                int reference = removeAnnots[j].ObjectNumber;
                 int i = 0;
                 while (i < pageAnnots.Count)
                 {
                     bool removeItem = false;
                     solroRio.PDFWriter.Element.PdfObject obj = pageAnnots[i];
-                    if (obj.à590 == reference)
+                    if (obj.ObjectNumber == reference)
                     {
                         removeItem = true;
                     }
@@ -3220,7 +3219,7 @@ namespace solroRio.PDFWriter
             else if (destAnnotsValue != null)
             {
                 PdfObject oTemp = null;
-                destAnnotsArray = Helper.a(destAnnotsValue, editor, out oTemp);
+                destAnnotsArray = Helper.ResolveArray(destAnnotsValue, editor, out oTemp);
                 
                 if (destAnnotsArray == null)
                 {
@@ -3246,9 +3245,9 @@ namespace solroRio.PDFWriter
 
                 if (sourceObj != null && !(sourceObj is PdfField))
                 {
-                    if (sourceObj.à755 != null && sourceObj.à755 is PdfArray)
+                    if (sourceObj.Data != null && sourceObj.Data is PdfArray)
                     {
-                        List<PdfData> items = ((PdfArray)sourceObj.à755).Items;
+                        List<PdfData> items = ((PdfArray)sourceObj.Data).Items;
                         for (int m = 0; m < items.Count; m++)
                         {
                             destAnnotsArray.Add(items[m]);
@@ -3520,7 +3519,7 @@ namespace solroRio.PDFWriter
 
             byte[] value = new byte[maxSignLength];
             Array.Copy(signBytes, 0, value, 0, signBytes.Length);
-            value = Helper.à586(à7.a(value));
+            value = Helper.à586(Helper.BytesToHex(value));
             fileStream.Position = signInsertIndex;
             fileStream.Write(value, 0, value.Length);
         }
@@ -3567,7 +3566,7 @@ namespace solroRio.PDFWriter
 
             PdfDictionary resourceDict = null;
             solroRio.PDFWriter.Element.PdfObject objResources=null;
-            resourceDict = Helper.b(tmpData, tmpPage.document, out objResources);
+            resourceDict = Helper.ResolveDictionary(tmpData, tmpPage.document, out objResources);
             if (resourceDict == null)
             {
                 return false;
@@ -3585,7 +3584,7 @@ namespace solroRio.PDFWriter
 
             tmpData = resourceDict["XObject"];
             PdfObject xObj = null;
-            PdfDictionary xObjectDict = tmpData != null ? Helper.b(tmpData, tmpPage.document,out xObj): null;
+            PdfDictionary xObjectDict = tmpData != null ? Helper.ResolveDictionary(tmpData, tmpPage.document, out xObj): null;
             if(xObjectDict == null) 
             {
                 xObjectDict = new PdfDictionary();
@@ -3704,7 +3703,7 @@ namespace solroRio.PDFWriter
                
                 //create resourcename
                 tmpData = appearanceStreamObj.GetDictionaryItem(PdfKey.Name);
-                if (tmpData == null || tmpData.DataType != PdfDataType.Name || Helper.à485(tmpData.RawData))
+                if (tmpData == null || tmpData.DataType != PdfDataType.Name || Helper.IsNullOrEmpty(tmpData.RawData))
                 {
                     resourceIndex += 1;
                     tmpData = new PdfName(string.Format("AS{0}_{1}_{2}", doc.fileId, pageNo, resourceIndex));
@@ -3880,7 +3879,7 @@ namespace solroRio.PDFWriter
             //document openaction, document AA
             if (base.catalog != null && ((solroRio.PDFWriter.Element.PdfObject)base.catalog).dictionary != null)
             {
-                documentVisitedDict.Add(base.catalog.à590, true);
+                documentVisitedDict.Add(base.catalog.ObjectNumber, true);
                 Dictionary<string, PdfData> docItems = ((solroRio.PDFWriter.Element.PdfObject)base.catalog).dictionary.Items;
                 
                 if (docItems.TryGetValue("OpenAction", out data) && data != null)
@@ -3946,9 +3945,9 @@ namespace solroRio.PDFWriter
             for (int i = 1, o = this.PageCount; i <= o; i++)
             {
                 Page page = this.GetPage(i);
-                if (!page.IsNew && !(documentVisitedDict.ContainsKey(page.à590)))
+                if (!page.IsNew && !(documentVisitedDict.ContainsKey(page.ObjectNumber)))
                 {
-                    documentVisitedDict.Add(page.à590, true);
+                    documentVisitedDict.Add(page.ObjectNumber, true);
                     Dictionary<string, PdfData> pageItems = page.dictionary.Items;
                     data = null;
                     //page AA
@@ -3996,11 +3995,11 @@ namespace solroRio.PDFWriter
                 for (int i = 0, o = fields.Size; i <o; i++)
                 {
                     solroRio.PDFWriter.Form.PdfField tmpField = fields[i];
-                    if (!tmpField.IsNew && !documentVisitedDict.ContainsKey(tmpField.à590)) 
+                    if (!tmpField.IsNew && !documentVisitedDict.ContainsKey(tmpField.ObjectNumber)) 
                     {
                         if (((solroRio.PDFWriter.Element.PdfObject)tmpField).dictionary != null)
                         {
-                            documentVisitedDict.Add(tmpField.à590, true);
+                            documentVisitedDict.Add(tmpField.ObjectNumber, true);
                             this.RemoveObjectActions(tmpField, ref documentVisitedDict, ref javascriptActionDict, removeOption);
                         }
                     }
@@ -4010,7 +4009,7 @@ namespace solroRio.PDFWriter
             //javascript action objects are marked so they are not written
             foreach (int pdfRefIndex in javascriptActionDict.Keys)
             {
-                base.xrefTable.wh(pdfRefIndex).Dirty = true;
+                base.xrefTable.GetEntry(pdfRefIndex).Dirty = true;
             }
         }
 
@@ -4025,9 +4024,9 @@ namespace solroRio.PDFWriter
             else if (data.DataType == PdfDataType.ObjRef)
             {
                 solroRio.PDFWriter.Element.PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)data).ObjectNumber(),this);
-                if (obj.à755 != null && obj.à755 is PdfArray)
+                if (obj.Data != null && obj.Data is PdfArray)
                 {
-                    dataArrayResult = (PdfArray)obj.à755;
+                    dataArrayResult = (PdfArray)obj.Data;
                 }
             }
 
@@ -4069,9 +4068,9 @@ namespace solroRio.PDFWriter
                 {
                     solroRio.PDFWriter.Element.PdfObject obj = XRefReader.LoadObject(((PdfObjectReference)annots).ObjectNumber(),this);
 
-                    if (obj != null && obj.dictionary != null && !visited.ContainsKey(obj.à590))
+                    if (obj != null && obj.dictionary != null && !visited.ContainsKey(obj.ObjectNumber))
                     {
-                        visited.Add(obj.à590, true);
+                        visited.Add(obj.ObjectNumber, true);
 
                         this.RemoveObjectActions(obj, ref visited, ref javascriptActions, removeOption);
                     }
@@ -4169,13 +4168,13 @@ namespace solroRio.PDFWriter
             }
             
             //detect document exclude change
-            if (javascriptActions.ContainsKey(obj.à590))
+            if (javascriptActions.ContainsKey(obj.ObjectNumber))
             {
                 return new System.Tuple<bool, bool>(true,false);
             }
             
 
-            if (visited.ContainsKey(obj.à590))
+            if (visited.ContainsKey(obj.ObjectNumber))
             {
                 return null;
             }
@@ -4212,7 +4211,7 @@ namespace solroRio.PDFWriter
                         changed = true;
                         if (owner != null)
                         {
-                            javascriptActions.Add(owner.à590, true);
+                            javascriptActions.Add(owner.ObjectNumber, true);
                         }
                     }
                 }

@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter
         private bool _initialized;
         private bool _isEncrypted;
         private bool _isModifySignature;
-        private ITextWriter _currWriter;
+        private PdfStreamWriter _currWriter;
         private CultureInfo currentCulture;
         internal string doubleClickHint = "Double Click on icon to open the Merged (embedded) XFA Form.";
 
@@ -65,30 +65,30 @@ namespace solroRio.PDFWriter
             Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 
             Document.CreateNewDocument();
-            Document.xrefTable = new ObjectList();
+            Document.xrefTable = new à593();
             Document.SecurityManager = SecurityManager;
             Document.DigitalSignature = DigitalSignature;
 
             _currWriter = new StreamOutputStream(outputStream);
             _isEncrypted = (Document.encryption != null);
 
-            Document.Creator = Document.info.creatorName;
+            Document.Creator = Document.info.Creator;
 
             Document.objectStore = new DocumentResources(Document);
             // The header, encryption and signature setup only happen when the cross-reference list
             // already holds at least one entry; otherwise _initialized stays false.
             if (((DocumentBase)Document).xrefTable != null && ((DocumentBase)Document).xrefTable.Count >= 1)
             {
-                _currWriter.WriteString("%PDF-" + ((DocumentBase)Document).GetVersionString());
+                _currWriter.Write("%PDF-" + ((DocumentBase)Document).GetVersionString());
                 // A comment line of four bytes above 127 right after the version line, the usual
                 // PDF marker that tells readers the file holds binary data.
-                _currWriter.WriteString("%" + (char)226 + (char)227 + (char)207 + (char)211);
+                _currWriter.Write("%" + (char)226 + (char)227 + (char)207 + (char)211);
 
                 Document.Compress = true;
 
                 // A second header comment line, built by joining the stored parts in the order 5,
                 // 4, 3, 6, 0, 2, 1 and passing them through FixString.
-                _currWriter.WriteString("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
+                _currWriter.Write("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
                 // Encryption is set up when the security manager asks for it, even if the document
                 // had no encryption object before.
                 if (Document.SecurityManager != null && Document.SecurityManager.UseEncryption)
@@ -98,7 +98,7 @@ namespace solroRio.PDFWriter
                     if (Document.encryption == null)
                     {
                         Document.encryption = new PdfEncryption(Document);
-                        Document.encryption.LinkWithDocument(Document);
+                        Document.encryption.SetDocument(Document);
                         isNew = true;
                     }
                     else
@@ -113,14 +113,14 @@ namespace solroRio.PDFWriter
                     // The encryption dictionary is written before any page, and the trailer gets
                     // an Encrypt reference to it.
                     Document.encryption.Write(ref _currWriter);
-                    Document.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(Document.encryption.ItemNumber, ((PdfObject)Document.encryption).generation));
+                    Document.trailer.SetDictionaryItem(PdfKey.Encrypt, new PdfObjectReference(Document.encryption.ObjectNumber, ((PdfObject)Document.encryption).generation));
                 }
                 // The signature is linked and its content written here, and its final part is
                 // written in Close after the cross-reference data.
                 if (((DocumentBase)Document).digitalSignature != null)
                 {
-                    ((DocumentBase)Document).digitalSignature.LinkWithDocument(Document);
-                    ((DocumentBase)Document).digitalSignature.WriteContent(ref _currWriter);
+                    ((DocumentBase)Document).digitalSignature.SetDocument(Document);
+                    ((DocumentBase)Document).digitalSignature.Write(ref _currWriter);
                 }
                 _initialized = true;
             }
@@ -211,7 +211,7 @@ namespace solroRio.PDFWriter
             {
                 Page page = new Page(PageSize.A4);
                 PDFGraphics graphics = page.Graphics;
-                PDFFont font = Document.genFont();
+                PDFFont font = Document.GetDefaultFont();
                 graphics.DrawLinkToFileAttachment(string.Empty, stream, FileAttachmentIcon.Paperclip, 50, 100, 15, 40);
 
                 string text = "Double Click on icon to open the Merged (embedded)";
@@ -228,13 +228,13 @@ namespace solroRio.PDFWriter
                 {
                     // Only the bare file name is printed, never the full path. Stream overloads
                     // pass null and get no name line.
-                    fileName = Helper.ExtractFileName(fileName);
+                    fileName = Helper.GetFileNameOnly(fileName);
                     graphics.DrawString(75, 135, "File Name: " + fileName, font, 10);
                 }
 
                 Document.AddPage(page);
-                page.LinkWithDocument(Document);
-                page.WriteContent(ref _currWriter);
+                page.SetDocument(Document);
+                page.Write(ref _currWriter);
                 
                 if (canClose)
                     editor.Close();
@@ -242,7 +242,7 @@ namespace solroRio.PDFWriter
                 return; // ** Could not parse the file **
             }
 
-            ObjectList list = Document.xrefTable;
+            à593 list = Document.xrefTable;
 
             // Pages are 1-based in GetPage, so the loop runs from 1 to Count inclusive.
             for (int i = 1; i <= editor.Pages.Count; i++)
@@ -320,7 +320,7 @@ namespace solroRio.PDFWriter
         /// </summary>
         private void RegisterPendingObjects()
         {
-            ObjectList pendingList = Document.xrefTable;
+            à593 pendingList = Document.xrefTable;
             int count = pendingList.Count;
             if (count == 0)
                 return;
@@ -328,10 +328,10 @@ namespace solroRio.PDFWriter
             for (int i = 0; i < count; i++)
             {
                 PdfObject pdfObject = pendingList[i];
-                if (pdfObject != null && pdfObject.ItemNumber <= ((DocumentBase)Document).xrefTable.Count)
+                if (pdfObject != null && pdfObject.ObjectNumber <= ((DocumentBase)Document).xrefTable.Count)
                 {
-                    XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(pdfObject.ItemNumber);
-                    Document.WriteObject(pdfObject, pdfObject.ItemNumber, entry, _currWriter, _isModifySignature);
+                    XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(pdfObject.ObjectNumber);
+                    Document.WriteObject(pdfObject, pdfObject.ObjectNumber, entry, _currWriter, _isModifySignature);
                 }
             }
             pendingList.Clear();
@@ -355,7 +355,7 @@ namespace solroRio.PDFWriter
                 return;
 
             PdfObjectReference outlinesRef = (PdfObjectReference)data;
-            ObjectList pdfObjects = Document.xrefTable;
+            à593 pdfObjects = Document.xrefTable;
             pdfObjects.Clear();
 
             PDFEditor.ImportObjectReference(ref pdfEditor, outlinesRef, editor);
@@ -397,8 +397,8 @@ namespace solroRio.PDFWriter
                             PdfObjectReference objRef = (PdfObjectReference)data;
                             // Children of this source's root are re-parented to the first source's
                             // root.
-                            if (objRef.ObjectNumber() == outlines.ItemNumber)
-                                objRef.SetReference(fLastOutline.ItemNumber, fLastOutline.generation);
+                            if (objRef.ObjectNumber() == outlines.ObjectNumber)
+                                objRef.SetReference(fLastOutline.ObjectNumber, fLastOutline.generation);
                         }
                     }
                 }
@@ -423,13 +423,13 @@ namespace solroRio.PDFWriter
                 // Counts are added only when both are positive. Example: an existing root Count of
                 // 3 and a new Count of 4 give 7. A zero or negative new Count leaves the root's
                 // Count unchanged.
-                if (data != null && data is PdfNumber && Helper.ConvertToInt(((PdfNumber)data).RawData, out int count1) && count1 > 0)
+                if (data != null && data is PdfNumber && Helper.TryParseInt(((PdfNumber)data).RawData, out int count1) && count1 > 0)
                 {
                     data = fLastOutline.dictionary[PdfKey.Count];
                     if (data != null && data is PdfNumber)
                     {
                         int count2 = 0;
-                        if (Helper.ConvertToInt(((PdfNumber)data).RawData, out count2) && count2 > 0)
+                        if (Helper.TryParseInt(((PdfNumber)data).RawData, out count2) && count2 > 0)
                             count1 += count2;
                     }
                     fLastOutline.dictionary.AddOrUpdate(PdfKey.Count, new PdfNumber(count1));
@@ -442,7 +442,7 @@ namespace solroRio.PDFWriter
             // viewer open with the outline pane.
             if (createNew)
             {
-                ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("Outlines", new PdfObjectReference(fLastOutline.ItemNumber, fLastOutline.generation));
+                ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("Outlines", new PdfObjectReference(fLastOutline.ObjectNumber, fLastOutline.generation));
                 ((PdfObject)((DocumentBase)Document).catalog).dictionary.AddOrUpdate("PageMode", new PdfName("UseOutlines"));
             }
         }
@@ -541,8 +541,8 @@ namespace solroRio.PDFWriter
 
         private void AddObjectForWriting(PdfObject pdfObject)
         {
-            XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(pdfObject.ItemNumber);
-            Document.WriteObject(pdfObject, pdfObject.ItemNumber, entry, _currWriter, _isModifySignature);
+            XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(pdfObject.ObjectNumber);
+            Document.WriteObject(pdfObject, pdfObject.ObjectNumber, entry, _currWriter, _isModifySignature);
         }
 
         #endregion
@@ -555,16 +555,16 @@ namespace solroRio.PDFWriter
             // Resource objects gathered during the merge are written first, then info, object 2,
             // the page tree, the outlines and the catalog. Everything must be written before the
             // cross-reference data so its offsets are known.
-            ObjectList pendingList = Document.objectStore.GetObjects();
+            à593 pendingList = Document.objectStore.GetObjects();
 
             for (int i = 0; i < pendingList.Count; i++)
             {
-                pendingList[i].WriteContent(ref _currWriter);
+                pendingList[i].Write(ref _currWriter);
             }
 
             AddObjectForWriting(Document.info);
 
-            XrefEntry entry = ((DocumentBase)Document).xrefTable.FindObject(2);
+            XrefEntry entry = ((DocumentBase)Document).xrefTable.GetEntry(2);
             // Object 2 is taken from its entry if loaded, otherwise resolved from the source.
             PdfObject obj = entry.Target != null ? entry.Target : XRefReader.LoadObjectResolved(2, Document, false);
 
@@ -593,7 +593,7 @@ namespace solroRio.PDFWriter
                 // In hybrid mode the cross-reference stream is written first, and its object
                 // number and offset go into the table that follows.
                 int temp = Document.WriteXrefStream(_currWriter, null, false);
-                int tempOffset = ((DocumentBase)Document).xrefTable.FindObject(temp).Offset;
+                int tempOffset = ((DocumentBase)Document).xrefTable.GetEntry(temp).Offset;
                 Document.WriteXRefTable(_currWriter, temp, tempOffset, null, false);
             }
             else if (Document.xrefType == XRefType.Table)

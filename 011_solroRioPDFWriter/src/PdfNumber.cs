@@ -30,9 +30,9 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		internal override void Write(ref PdfStreamWriter writer, ref PdfEncryption encryption)
 		{
-			if (!Helper.IsEmpty(RawData))
+			if (!Helper.IsNullOrEmpty(RawData))
 			{
-				writer.WriteString(RawData);
+				writer.Write(RawData);
 			}
 		}
 

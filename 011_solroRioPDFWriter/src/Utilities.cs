@@ -433,7 +433,7 @@ namespace solroRio.PDFWriter
             if (m == null || m.Length != 6)
                 return string.Empty;
             
-            return string.Format ("{0} {1} {2} {3} {4} {5}", DateUtil.RealNumberToString (m [0], true), DateUtil.RealNumberToString (m [1], true),DateUtil.RealNumberToString (m [2], true), DateUtil.RealNumberToString (m [3], true),DateUtil.RealNumberToString (m [4], true), DateUtil.RealNumberToString (m [5], true) );
+            return string.Format ("{0} {1} {2} {3} {4} {5}", PdfNumberFormat.Format(m [0], true), PdfNumberFormat.Format(m [1], true),PdfNumberFormat.Format(m [2], true), PdfNumberFormat.Format(m [3], true),PdfNumberFormat.Format(m [4], true), PdfNumberFormat.Format(m [5], true) );
         }
 
         internal static RectangleF ToRectangleF (PdfArray rect)
@@ -444,16 +444,16 @@ namespace solroRio.PDFWriter
             float x1 = 0f, x2 = 0f, x3 = 0f, x4 = 0f;
 
             // retrieve values
-            if (!PdfData.GetReal (rect.Items [0], out x1))
+            if (!PdfData.TryGetFloat(rect.Items [0], out x1))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [1], out x2))
+            if (!PdfData.TryGetFloat(rect.Items [1], out x2))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [2], out x3))
+            if (!PdfData.TryGetFloat(rect.Items [2], out x3))
                 return RectangleF.Empty;
 
-            if (!PdfData.GetReal (rect.Items [3], out x4))
+            if (!PdfData.TryGetFloat(rect.Items [3], out x4))
                 return RectangleF.Empty;
 
             return new RectangleF
@@ -698,9 +698,9 @@ namespace solroRio.PDFWriter
             }
         }
 
-        internal static OutputBuffer Deflate (byte[] a, int length)
+        internal static MemoryStreamWriter Deflate (byte[] a, int length)
         {
-            OutputBuffer ms = new OutputBuffer (4192);
+            MemoryStreamWriter ms = new MemoryStreamWriter (4192);
             ZDeflaterOutputStream zOut = new ZDeflaterOutputStream(ms, DocumentBase.CompressionLevel);
 
             zOut.Write(a, 0, length);
@@ -709,16 +709,16 @@ namespace solroRio.PDFWriter
             return ms;
         }
 
-        internal static OutputBuffer Deflate (ref List<PdfObject> contList)
+        internal static MemoryStreamWriter Deflate (ref List<PdfObject> contList)
         {
-            OutputBuffer ms = new OutputBuffer (4192);
+            MemoryStreamWriter ms = new MemoryStreamWriter (4192);
             ZDeflaterOutputStream zOut = new ZDeflaterOutputStream(ms, DocumentBase.CompressionLevel);
             int size = contList.Count;
             byte [] rawBuff;
 
             for (int i = 0; i < size; ++i)
             {
-                rawBuff = contList [i].RawData;
+                rawBuff = contList [i].StreamBytes;
 
                 if (rawBuff != null && rawBuff.Length != 0)
                     zOut.Write (rawBuff, 0, rawBuff.Length);
@@ -876,18 +876,18 @@ namespace solroRio.PDFWriter
             int predictor;
 
             // no predictor found
-            if (!PdfData.GetInt (dcParams ["Predictor"], out predictor) || predictor < 10)
+            if (!PdfData.TryGetInt(dcParams ["Predictor"], out predictor) || predictor < 10)
                 return a;
 
             int bitsPerComponent, colors, columns;
 
-            if (!PdfData.GetInt (dcParams ["Colors"], out colors))
+            if (!PdfData.TryGetInt(dcParams ["Colors"], out colors))
                 colors = 1;
 
-            if (!PdfData.GetInt (dcParams ["Columns"], out columns))
+            if (!PdfData.TryGetInt(dcParams ["Columns"], out columns))
                 columns = 1;
 
-            if (!PdfData.GetInt (dcParams ["BitsPerComponent"], out bitsPerComponent))
+            if (!PdfData.TryGetInt(dcParams ["BitsPerComponent"], out bitsPerComponent))
                 bitsPerComponent = 8;
 
             // a row can never be longer than the encoded data itself
@@ -1040,18 +1040,18 @@ namespace solroRio.PDFWriter
 
             PdfNameList filters = new PdfNameList();
  
-            if(pdFilter.DataType == PdfValueKind.Name)
+            if(pdFilter.DataType == PdfDataType.Name)
             {
                 filters.Add((PdfName)pdFilter);                
             }
-            else if(pdFilter.DataType == PdfValueKind.Array)
+            else if(pdFilter.DataType == PdfDataType.Array)
             {
                 PdfDataList l = ((PdfArray)pdFilter).Items;
                 for (int i = 0; i < l.Count; i++)
                 {
                     pdFilter = l[i];
 
-                    if (pdFilter.DataType == PdfValueKind.Name)
+                    if (pdFilter.DataType == PdfDataType.Name)
                         filters.Add((PdfName)pdFilter);
                 }
             }
@@ -1059,12 +1059,12 @@ namespace solroRio.PDFWriter
             PdfData pd = dict ["DecodeParms"];
 
             // filter_params can be a reference to an object
-            if ( pd != null && pd.DataType == PdfValueKind.ObjRef )
+            if ( pd != null && pd.DataType == PdfDataType.ObjRef )
             {
-                PdfObject ppo = CrossReferenceReader.LoadObject(((PdfObjectReference)(object)pd).Id, doc);
+                PdfObject ppo = XRefReader.LoadObject(((PdfObjectReference)(object)pd).ObjectNumber(), doc);
 
                 if (ppo != null)
-                    pd = ppo.PDData != null ? ppo.PDData : ppo.PDDictionary;
+                    pd = ppo.Data != null ? ppo.Data : ppo.dictionary;
             }
 
             string filter;		
@@ -1109,7 +1109,7 @@ namespace solroRio.PDFWriter
         {
             PdfDictionary result = null;
 
-            if (pd.DataType == PdfValueKind.Array)
+            if (pd.DataType == PdfDataType.Array)
             {
                 PdfArray pa = (PdfArray) (object) pd;
 
@@ -1117,11 +1117,11 @@ namespace solroRio.PDFWriter
                 {
                     PdfData p = pa.Items [index];
 
-                    if (p != null && p.DataType == PdfValueKind.Dictionary)
+                    if (p != null && p.DataType == PdfDataType.Dictionary)
                         result = (PdfDictionary) (object) p;
                 }
             }
-            else if (pd.DataType == PdfValueKind.Dictionary)
+            else if (pd.DataType == PdfDataType.Dictionary)
             {
                 result = (PdfDictionary)(object)pd;                        
             }
@@ -1136,18 +1136,18 @@ namespace solroRio.PDFWriter
 
             if (pd != null)
             {
-                if (pd.DataType == PdfValueKind.Dictionary)
+                if (pd.DataType == PdfDataType.Dictionary)
                     return (PdfDictionary)pd;
-                else if (pd.DataType == PdfValueKind.ObjRef)
+                else if (pd.DataType == PdfDataType.ObjRef)
                 {
                     PdfObjectReference pref = (PdfObjectReference)(object)pd;
 
-                    if (pref.Id < doc.PhysicalPdfObjects.Count)
+                    if (pref.ObjectNumber() < doc.xrefTable.Count)
                     {
-                        po = CrossReferenceReader.LoadObject(pref.Id, doc);
+                        po = XRefReader.LoadObject(pref.ObjectNumber(), doc);
 
-                        if (po != null && po.PDDictionary != null)
-                            pdDict = po.PDDictionary;
+                        if (po != null && po.dictionary != null)
+                            pdDict = po.dictionary;
                     }
                 }
             }
@@ -1162,18 +1162,18 @@ namespace solroRio.PDFWriter
 
             if (pd != null)
             {
-                if (pd.DataType == PdfValueKind.Array)
+                if (pd.DataType == PdfDataType.Array)
                     return (PdfArray) pd;
-                else if (pd.DataType == PdfValueKind.ObjRef)
+                else if (pd.DataType == PdfDataType.ObjRef)
                 {
                     PdfObjectReference pref = (PdfObjectReference)(object)pd;
 
-                    if (pref.Id < doc.PhysicalPdfObjects.Count)
+                    if (pref.ObjectNumber() < doc.xrefTable.Count)
                     {
-                        po = CrossReferenceReader.LoadObject (pref.Id, doc);
+                        po = XRefReader.LoadObject(pref.ObjectNumber(), doc);
 
-                        if (po != null && po.PDData != null && po.PDData.DataType == PdfValueKind.Array)
-                            pdArray = (PdfArray) po.PDData;
+                        if (po != null && po.Data != null && po.Data.DataType == PdfDataType.Array)
+                            pdArray = (PdfArray) po.Data;
                     }
                 }
             }
@@ -1192,13 +1192,13 @@ namespace solroRio.PDFWriter
 
             if (irt is PdfObjectReference)
             {
-                int irtObjId = ((PdfObjectReference)irt).Id;
+                int irtObjId = ((PdfObjectReference)irt).ObjectNumber();
 
                 for (int i = 0; i < pageAnnots.Count; i++)
                 {
                     po = pageAnnots[i];
 
-                    if (irtObjId == po.ObjId)
+                    if (irtObjId == po.ObjectNumber)
                     {
                         p = po;
                         break;
@@ -1213,7 +1213,7 @@ namespace solroRio.PDFWriter
                 {
                     po = pageAnnots[j];
 
-                    if (Utilities.EqualsInvariant(po.ReadDictValueString("NM", true), irtObjName, false))
+                    if (Utilities.EqualsInvariant(po.GetString("NM", true), irtObjName, false))
                     {
                         p = po;
                         break;
@@ -1243,7 +1243,7 @@ namespace solroRio.PDFWriter
                 {
                     po2 = FindReferencedAnnot(pd, ref pageAnnots);
 
-                    irtAnnotObjID = po2 != null ? po2.ObjId : -1;
+                    irtAnnotObjID = po2 != null ? po2.ObjectNumber : -1;
                 }
 
                 unsortedIrtAnnots.Add(new AnnotationIrtEntry(po1, irtAnnotObjID));
@@ -1300,14 +1300,14 @@ namespace solroRio.PDFWriter
                 {
                     if (!foundIrtHead)
                     {
-                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjId)
+                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjectNumber)
                             continue;
                         else
                             foundIrtHead = true;
                     }
                     else
                     {
-                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjId)
+                        if (irtAnnot.IRTAnnotObjID != parentAnnot.ObjectNumber)
                             break;
                     }
 
@@ -1765,7 +1765,7 @@ namespace solroRio.PDFWriter
 
         internal static LineDashStyle GetLineDashStyle(PdfData pd)
         {
-            if (pd == null || pd.DataType != PdfValueKind.Array)
+            if (pd == null || pd.DataType != PdfDataType.Array)
                 return null;
 
             PdfArray parent = (PdfArray)pd;
@@ -1781,7 +1781,7 @@ namespace solroRio.PDFWriter
 
             PdfData tmpPd = parent.Items[0];
 
-            if (tmpPd != null && tmpPd.DataType == PdfValueKind.Array)
+            if (tmpPd != null && tmpPd.DataType == PdfDataType.Array)
             {
                 PdfData pOperand;
                 PdfDataList list = ((PdfArray)tmpPd).Items;
@@ -1791,7 +1791,7 @@ namespace solroRio.PDFWriter
                 {
                     pOperand = list[k];
 
-                    if (pOperand != null && pOperand.DataType == PdfValueKind.Number)
+                    if (pOperand != null && pOperand.DataType == PdfDataType.Number)
                     {
                         int iDashStyle = 0;
 

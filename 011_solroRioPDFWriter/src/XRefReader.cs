@@ -55,9 +55,9 @@ namespace solroRio.PDFWriter
             int num = 0;
             while (ch >= 0 && ch != 62)
             {
-                if (!Helper.f(ch))
+                if (!Helper.IsPdfWhitespace(ch))
                 {
-                    ch = Helper.d(ch);
+                    ch = Helper.GetHexValue(ch);
                     if (ch < 0)
                     {
                         stringBuilder.Length = 0;
@@ -95,7 +95,7 @@ namespace solroRio.PDFWriter
                 }
                 stringBuilder.Append((char)ch);
             }
-            if (stringBuilder.Length > 0 && !Helper.a(stringBuilder.ToString(), out result))
+            if (stringBuilder.Length > 0 && !Helper.TryParseInt(stringBuilder.ToString(), out result))
             {
                 result = 0;
             }
@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter
             }
             this.lexer.Seek(offset);
             string text = this.ReadBareText();
-            if (Helper.à485(text) || !text.Trim().Equals("xref"))
+            if (Helper.IsNullOrEmpty(text) || !text.Trim().Equals("xref"))
             {
                 this.RebuildXRef();
                 return;
@@ -172,12 +172,12 @@ namespace solroRio.PDFWriter
                 for (int i = 0; i < count; i++)
                 {
                     peek = this.lexer.PeekByte();
-                    if (peek == -1 || Helper.h(peek) || peek == 116)
+                    if (peek == -1 || Helper.IsPdfDelimiter(peek) || peek == 116)
                     {
                         break;
                     }
                     string text2 = this.lexer.ReadLine();
-                    if (Helper.à485(text2))
+                    if (Helper.IsNullOrEmpty(text2))
                     {
                         break;
                     }
@@ -196,7 +196,7 @@ namespace solroRio.PDFWriter
                     string text3 = array[array.Length - 1];
                     if (text3 == "n")
                     {
-                        if (Helper.a(array[0], out entryOffset) && Helper.a(array[1], out generation))
+                        if (Helper.TryParseInt(array[0], out entryOffset) && Helper.TryParseInt(array[1], out generation))
                         {
                             this.SetXrefEntry(objectNumber, new XrefEntry(entryOffset, generation), false, false);
                         }
@@ -219,7 +219,7 @@ namespace solroRio.PDFWriter
             }
             int position = this.lexer.GetPosition();
             string text4 = this.lexer.ReadLine();
-            if (Helper.à485(text4))
+            if (Helper.IsNullOrEmpty(text4))
             {
                 return;
             }
@@ -234,7 +234,7 @@ namespace solroRio.PDFWriter
             {
                 this.document.trailer = pdfTrailer;
             }
-            int previous = pdfTrailer.n();
+            int previous = pdfTrailer.PreviousOffset();
             if (previous > 0)
             {
                 this.ReadXRefTable(previous, false);
@@ -268,27 +268,27 @@ namespace solroRio.PDFWriter
             {
                 for (int i = objectNumber - this.document.xrefTable.Count + 1; i > 0; i--)
                 {
-                    this.document.xrefTable.b((XrefEntry)null);
+                    this.document.xrefTable.AddEntry(null);
                 }
             }
             if (overwrite)
             {
-                this.document.xrefTable.b(objectNumber, entry);
+                this.document.xrefTable.SetEntry(objectNumber, entry);
                 return;
             }
             if (this.document.xrefType == XRefType.Hybrid)
             {
-                XrefEntry existing = this.document.xrefTable.wh(objectNumber);
+                XrefEntry existing = this.document.xrefTable.GetEntry(objectNumber);
                 if (existing == null)
                 {
-                    this.document.xrefTable.b(objectNumber, entry);
+                    this.document.xrefTable.SetEntry(objectNumber, entry);
                     return;
                 }
                 if (fromStream)
                 {
                     if (existing.IsEmptyEntry() && !existing.IsInUse())
                     {
-                        this.document.xrefTable.b(objectNumber, entry);
+                        this.document.xrefTable.SetEntry(objectNumber, entry);
                         return;
                     }
                 }
@@ -298,9 +298,9 @@ namespace solroRio.PDFWriter
                     return;
                 }
             }
-            else if (this.document.xrefTable.wh(objectNumber) == null)
+            else if (this.document.xrefTable.GetEntry(objectNumber) == null)
             {
-                this.document.xrefTable.b(objectNumber, entry);
+                this.document.xrefTable.SetEntry(objectNumber, entry);
             }
         }
 
@@ -328,7 +328,7 @@ namespace solroRio.PDFWriter
                 return false;
             }
             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Name || !Helper.à616(DictionaryItem.RawData, "XRef", false))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Name || !Helper.StringEquals(DictionaryItem.RawData, "XRef", false))
             {
                 return false;
             }
@@ -354,19 +354,19 @@ namespace solroRio.PDFWriter
             }
             int typeWidth = 0;
             DictionaryItem = PdfArray.Items[0];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out typeWidth))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out typeWidth))
             {
                 return false;
             }
             int field2Width = 0;
             DictionaryItem = PdfArray.Items[1];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out field2Width))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out field2Width))
             {
                 return false;
             }
             int field3Width = 0;
             DictionaryItem = PdfArray.Items[2];
-            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out field3Width))
+            if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out field3Width))
             {
                 return false;
             }
@@ -402,7 +402,7 @@ namespace solroRio.PDFWriter
             int position = 0;
             for (int i = 0; i + 1 < PdfArray2.Items.Count; i += 2)
             {
-                if (Helper.a(PdfArray2.Items[i].RawData, out first) && Helper.a(PdfArray2.Items[i + 1].RawData, out count) && first >= 0 && count >= 0)
+                if (Helper.TryParseInt(PdfArray2.Items[i].RawData, out first) && Helper.TryParseInt(PdfArray2.Items[i + 1].RawData, out count) && first >= 0 && count >= 0)
                 {
                     for (int end = count + first, objectNumber = first; objectNumber < end && Data != null && Data.Length - position >= entryWidth; objectNumber++)
                     {
@@ -448,7 +448,7 @@ namespace solroRio.PDFWriter
                     }
                 }
             }
-            this.SetXrefEntry(PdfObject.à590, new XrefEntry(), true, false);
+            this.SetXrefEntry(PdfObject.ObjectNumber, new XrefEntry(), true, false);
             if (this.document.trailer == null && this.document.xrefType != XRefType.Hybrid && PdfObject.GetDictionaryItem("Root") != null)
             {
                 PdfTrailer pdfTrailer = new PdfTrailer(this.document, false);
@@ -482,7 +482,7 @@ namespace solroRio.PDFWriter
             while (true)
             {
                 string text = this.lexer.ReadLine();
-                if (Helper.à485(text))
+                if (Helper.IsNullOrEmpty(text))
                 {
                     return result;
                 }
@@ -556,7 +556,7 @@ namespace solroRio.PDFWriter
             {
                 return false;
             }
-            XrefEntry entry = this.document.xrefTable.wh(objectNumber);
+            XrefEntry entry = this.document.xrefTable.GetEntry(objectNumber);
             return entry != null && entry.GetObjectNumber() == -1;
         }
 
@@ -566,7 +566,7 @@ namespace solroRio.PDFWriter
             {
                 return -1;
             }
-            XrefEntry entry = this.document.xrefTable.wh(objectNumber);
+            XrefEntry entry = this.document.xrefTable.GetEntry(objectNumber);
             if (entry == null || entry.Dirty)
             {
                 return -1;
@@ -583,7 +583,7 @@ namespace solroRio.PDFWriter
             string text = null;
             while (i < 2)
             {
-                if (i > 0 && !Helper.à485(text))
+                if (i > 0 && !Helper.IsNullOrEmpty(text))
                 {
                     index = text.IndexOf("obj");
                     if (index >= 0)
@@ -630,9 +630,9 @@ namespace solroRio.PDFWriter
             return reference;
         }
 
-        internal à655 IsEndOfLine(int offset)
+        internal MemoryStreamWriter IsEndOfLine(int offset)
         {
-            à655 buffer = new à655();
+            MemoryStreamWriter buffer = new MemoryStreamWriter();
             if (offset < 1)
             {
                 return null;
@@ -691,7 +691,7 @@ namespace solroRio.PDFWriter
                                                 ch = this.lexer.ReadRawByte();
                                                 if (ch == XRefReader.CharM)
                                                 {
-                                                    buffer.b();
+                                                    buffer.TrimEndOfLine();
                                                     break;
                                                 }
                                                 buffer.WriteBytesWithLength(XRefReader.EndstreamBytes, 8);
@@ -768,7 +768,7 @@ namespace solroRio.PDFWriter
         {
             if (objectNumber > 0 && document != null && objectNumber < document.xrefTable.Count)
             {
-                XrefEntry entry = document.xrefTable.wh(objectNumber);
+                XrefEntry entry = document.xrefTable.GetEntry(objectNumber);
                 if (entry != null && !entry.Dirty && !entry.IsEmptyEntry())
                 {
                     if (entry.Target != null)
@@ -782,7 +782,7 @@ namespace solroRio.PDFWriter
                             PdfObject pdfObject = XRefReader.LoadObjectStream(entry.GetStreamIndex(), document, loadStream, false);
                             if (pdfObject != null && pdfObject is PdfObjStream)
                             {
-                                entry.Target = ((PdfObjStream)pdfObject).e(objectNumber);
+                                entry.Target = ((PdfObjStream)pdfObject).GetObject(objectNumber);
                                 return entry.Target;
                             }
                             return null;
@@ -821,7 +821,7 @@ namespace solroRio.PDFWriter
             }
             else
             {
-                pdfResource.à755 = value;
+                pdfResource.Data = value;
             }
             pdfResource.pendingOffset = endOffset;
             pdfResource.SetObjectIds(objectNumber, generation);
@@ -834,7 +834,7 @@ namespace solroRio.PDFWriter
             {
                 return null;
             }
-            XrefEntry entry = document.xrefTable.wh(objectNumber);
+            XrefEntry entry = document.xrefTable.GetEntry(objectNumber);
             if (entry == null || entry.Dirty || entry.IsEmptyEntry() || entry.HasStreamIndex())
             {
                 return null;
@@ -861,7 +861,7 @@ namespace solroRio.PDFWriter
                 return PdfObject;
             }
             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-            if (DictionaryItem == null || !Helper.à616(DictionaryItem.RawData, "ObjStm", false))
+            if (DictionaryItem == null || !Helper.StringEquals(DictionaryItem.RawData, "ObjStm", false))
             {
                 return PdfObject;
             }
@@ -903,13 +903,13 @@ namespace solroRio.PDFWriter
             for (int i = 0; i < count; i++)
             {
                 DictionaryItem = parser.ParseValue();
-                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out value))
+                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out value))
                 {
                     break;
                 }
                 objectNumbers[i] = value;
                 DictionaryItem = parser.ParseValue();
-                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.a(DictionaryItem.RawData, out value))
+                if (DictionaryItem == null || DictionaryItem.DataType != PdfDataType.Number || !Helper.TryParseInt(DictionaryItem.RawData, out value))
                 {
                     break;
                 }
@@ -917,7 +917,7 @@ namespace solroRio.PDFWriter
             }
 
             PdfObjStream PdfObjStream = new PdfObjStream(document);
-            PdfObjStream.SetObjectIds(PdfObject.à590, PdfObject.generation);
+            PdfObjStream.SetObjectIds(PdfObject.ObjectNumber, PdfObject.generation);
             PdfObjStream.dictionary = PdfObject.dictionary;
             PdfObjStream.pendingOffset = PdfObject.pendingOffset;
             PdfResource PdfResource = null;
@@ -935,11 +935,11 @@ namespace solroRio.PDFWriter
                         }
                         else
                         {
-                            PdfResource.à755 = DictionaryItem;
+                            PdfResource.Data = DictionaryItem;
                         }
                         PdfResource.pendingOffset = -1;
                         PdfResource.SetObjectIds(objectNumbers[j], 0);
-                        PdfObjStream.e(PdfResource);
+                        PdfObjStream.Add(PdfResource);
                         if (registerEntries)
                         {
                             reader.SetXrefEntry(objectNumbers[j], new StreamXrefEntry(reference.ObjectNumber(), offsets[j], 0), true, true);
@@ -967,20 +967,20 @@ namespace solroRio.PDFWriter
                 {
                     return null;
                 }
-                à655 buffer = reader.IsEndOfLine(pdfObject.pendingOffset);
-                if (buffer == null || buffer.à23 == 0L)
+                MemoryStreamWriter buffer = reader.IsEndOfLine(pdfObject.pendingOffset);
+                if (buffer == null || buffer.Length == 0L)
                 {
                     return null;
                 }
-                buffer.b();
-                byte[] array = new byte[buffer.à23];
-                System.Array.Copy(buffer.à24, array, buffer.à23);
+                buffer.TrimEndOfLine();
+                byte[] array = new byte[buffer.Length];
+                System.Array.Copy(buffer.Buffer, array, buffer.Length);
                 PdfEncryption encryption = document.encryption;
                 if (encryption != null && decrypt)
                 {
-                    array = encryption.EncryptObjectData(pdfObject.à590, pdfObject.generation, array, array.Length, true);
+                    array = encryption.EncryptObjectData(pdfObject.ObjectNumber, pdfObject.generation, array, array.Length, true);
                 }
-                return Helper.a(array, pdfObject.dictionary, document);
+                return Helper.ApplyFilters(array, pdfObject.dictionary, document);
             }
             return null;
         }
@@ -996,7 +996,7 @@ namespace solroRio.PDFWriter
                 int lineStart = this.lexer.GetPosition();
                 string text = this.lexer.ReadLine();
                 int dataStart = this.lexer.GetPosition();
-                if (!Helper.à485(text) && text[0] != '%')
+                if (!Helper.IsNullOrEmpty(text) && text[0] != '%')
                 {
                     this.ParseObjectLine(text, lineStart, out dataStart);
                 }
@@ -1033,7 +1033,7 @@ namespace solroRio.PDFWriter
                         if (PdfObject != null)
                         {
                             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
-                            if (DictionaryItem == null || !Helper.à616(DictionaryItem.RawData, "ObjStm", false))
+                            if (DictionaryItem == null || !Helper.StringEquals(DictionaryItem.RawData, "ObjStm", false))
                             {
                                 continue;
                             }

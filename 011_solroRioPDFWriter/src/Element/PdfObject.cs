@@ -3,7 +3,7 @@ namespace solroRio.PDFWriter.Element
 {
 	public abstract class PdfObject: solroRio.PDFWriter.Graphics.GraphicsElement
 	{
-		public virtual void Close(ref à588 writer)
+		public virtual void Close(ref PdfStreamWriter writer)
 		{
 		}
 
@@ -46,10 +46,13 @@ namespace solroRio.PDFWriter.Element
 			return this.document;
 		}
 
+		/// <summary>
+		/// The name the object is known by in a resource dictionary (for example F1 or X12).
+		/// </summary>
 		public virtual string ObjectName
 		{
-			get {return null;}
-			set {}
+			get {return this.objectName;}
+			set {this.objectName = value;}
 		}
 
 		public virtual int ObjectNumber
@@ -98,7 +101,7 @@ namespace solroRio.PDFWriter.Element
 			}
 		}
 
-		public virtual void Write(ref à588 writer)
+		public virtual void Write(ref PdfStreamWriter writer)
 		{
 		}
 
@@ -106,26 +109,40 @@ namespace solroRio.PDFWriter.Element
 		{
 		}
 
+		/// <summary>
+		/// Releases what the object holds once the document is written: its stream bytes.
+		/// </summary>
+		internal virtual void Dispose()
+		{
+			this.streamBytes = null;
+		}
+
 		public PdfDictionary Dictionary
 		{
 			get {return this.dictionary;}
 		}
 
+		/// <summary>
+		/// The value of an indirect object that is not a dictionary (an array, a number ...).
+		/// </summary>
 		internal virtual PdfData Data
 		{
-			get {return null;}
-			set {}
+			get {return this.data;}
+			set {this.data = value;}
 		}
 
+		/// <summary>
+		/// The bytes of a stream object, as read (still encoded) or as set to be written.
+		/// </summary>
 		internal virtual byte[] StreamBytes
 		{
-			get {return null;}
-			set {}
+			get {return this.streamBytes;}
+			set {this.streamBytes = value;}
 		}
 
 		public PdfData GetDictionaryItem(string key)
 		{
-			if (Helper.à485(key))
+			if (Helper.IsNullOrEmpty(key))
 			{
 				return null;
 			}
@@ -179,7 +196,7 @@ namespace solroRio.PDFWriter.Element
 		internal static PdfObjectReference ParseObjectRef(string text)
 		{
 			PdfObjectReference reference = null;
-			if (Helper.à485(text))
+			if (Helper.IsNullOrEmpty(text))
 			{
 				return null;
 			}
@@ -188,13 +205,13 @@ namespace solroRio.PDFWriter.Element
 			{
 				return null;
 			}
-			string[] parts = text.Split(Helper.wj, System.StringSplitOptions.RemoveEmptyEntries);
+			string[] parts = text.Split(Helper.SpaceChars, System.StringSplitOptions.RemoveEmptyEntries);
 			if (parts == null || parts.Length < 2)
 			{
 				return null;
 			}
 			int number= 0, generationNumber = 0;
-			if (Helper.a(parts[0], out number) && Helper.a(parts[1], out generationNumber))
+			if (Helper.TryParseInt(parts[0], out number) && Helper.TryParseInt(parts[1], out generationNumber))
 			{
 				reference = new PdfObjectReference(number, generationNumber);
 			}
@@ -346,7 +363,7 @@ namespace solroRio.PDFWriter.Element
 			{
 				PdfArray array = (PdfArray) data;
 				float x1, y1, x2, y2;
-				if (array.Items.Count == 4 && Helper.a(array.Items[0], out x1) && Helper.a(array.Items[1], out y1) && Helper.a(array.Items[2], out x2) && Helper.a(array.Items[3], out y2))
+				if (array.Items.Count == 4 && Helper.TryGetFloat(array.Items[0], out x1) && Helper.TryGetFloat(array.Items[1], out y1) && Helper.TryGetFloat(array.Items[2], out x2) && Helper.TryGetFloat(array.Items[3], out y2))
 				{
 					rectangle.X = System.Math.Min(x1, x2);
 					rectangle.Y = System.Math.Max(y1, y2);
@@ -365,10 +382,10 @@ namespace solroRio.PDFWriter.Element
 		internal void SetRectangle(string key, float x1, float y1, float x2, float y2)
 		{
 			PdfArray array = new PdfArray();
-			array.Items.Add(new PdfNumber(à7.à8(x1, false)));
-			array.Items.Add(new PdfNumber(à7.à8(y1, false)));
-			array.Items.Add(new PdfNumber(à7.à8(x2, false)));
-			array.Items.Add(new PdfNumber(à7.à8(y2, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(x1, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(y1, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(x2, false)));
+			array.Items.Add(new PdfNumber(PdfNumberFormat.Format(y2, false)));
 			this.SetDictionaryItem(key, array);
 		}
 
@@ -377,12 +394,16 @@ namespace solroRio.PDFWriter.Element
 		internal int generation = 0;
 		internal DocumentBase document;
 		protected bool closed;
-		protected bool changed;
+		protected internal bool changed;
+		internal bool contentStripped;
+		private string objectName;
+		private PdfData data;
+		private byte[] streamBytes;
 		protected bool isNew;
 		private bool processed = false;
 		private bool excluded = false;
 		internal bool loaded = false;
-		private bool modified;
+		protected internal bool modified;
 		internal bool skipCache;
 		internal PdfDictionary dictionary;
 	}

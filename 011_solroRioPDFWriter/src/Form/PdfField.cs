@@ -95,7 +95,7 @@ namespace solroRio.PDFWriter.Form
 
         internal abstract void _generateContent();
 
-        internal abstract void _writeAppearance(int nRefNum, PdfEncryption encryption, ref WriterHelper oWriter);
+        internal abstract void _writeAppearance(int nRefNum, PdfEncryption encryption, ref PdfStreamWriter oWriter);
 
 		#endregion
 
@@ -635,7 +635,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        public override void WriteObject(ref WriterHelper oWriter)
+        public override void Write(ref PdfStreamWriter oWriter)
         {
             // A field is written at most once per pass; it is closed after the first write.
             if (this.IsClosed)
@@ -651,7 +651,7 @@ namespace solroRio.PDFWriter.Form
                 {
                     _InternalWriteObject(ref oWriter);
                     for (int i = 0; i < kids.Size; i++)
-                        kids[i].WriteObject(ref oWriter);
+                        kids[i].Write(ref oWriter);
                 }
             }
 
@@ -679,40 +679,40 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        internal void WriteAppearanceCharacteristics(ref WriterHelper oWriter, PdfEncryption encryption)
+        internal void WriteAppearanceCharacteristics(ref PdfStreamWriter oWriter, PdfEncryption encryption)
         {
-            oWriter._InternalSetString(string.Format("/{0} <<", PdfKey.MK));
+            oWriter.Write(string.Format("/{0} <<", PdfKey.MK));
             // A transparent or null background is left out of /MK.
             if (m_oBackcolor != null && m_oBackcolor != PDFColor.Transparent)
             {
-                oWriter._InternalSetString(string.Format("/{0} ", PdfKey.BG));
-                ToColorArray(m_oBackcolor).WriteTo(ref oWriter, ref encryption);
+                oWriter.Write(string.Format("/{0} ", PdfKey.BG));
+                ToColorArray(m_oBackcolor).Write(ref oWriter, ref encryption);
             }
 
             if (m_oBorderColor != null)
             {
-                oWriter._InternalSetString(string.Format("/{0} ", PdfKey.BC));
+                oWriter.Write(string.Format("/{0} ", PdfKey.BC));
                 if (m_oBorderColor == PDFColor.Transparent)
-                    oWriter._InternalSetString("[0 0 0]");
+                    oWriter.Write("[0 0 0]");
                 else
-                    ToColorArray(m_oBorderColor).WriteTo(ref oWriter, ref encryption);
+                    ToColorArray(m_oBorderColor).Write(ref oWriter, ref encryption);
             }
 
             if (m_oRotation != PageRotate.Angle0)
             {
                 if (m_oRotation == PageRotate.Angle90)
-                    oWriter._InternalSetString(" /R 90");
+                    oWriter.Write(" /R 90");
                 else if (m_oRotation == PageRotate.Angle180)
-                    oWriter._InternalSetString(" /R 180");
+                    oWriter.Write(" /R 180");
             }
             if (m_oRotation == PageRotate.Angle270)
-                oWriter._InternalSetString(" /R 270");
+                oWriter.Write(" /R 270");
 
             // The icon entries are written only after an icon object number has been assigned; the
             // default is -1. /TP is the layout enum's integer value.
             if (this.iconObjectNumber > 0)
             {
-                oWriter._InternalSetString(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
+                oWriter.Write(string.Format(" /I {0} 0 R /TP {1} /IF<<>>",
                     this.iconObjectNumber, (int)this.iconLayout));
             }
             // A push button's caption.
@@ -723,31 +723,31 @@ namespace solroRio.PDFWriter.Form
                 PdfString.WriteString(ref oWriter, button.Caption, encryption);
             }
 
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
         }
 
-        internal void WriteBorderStyle(ref WriterHelper oWriter, PdfEncryption encryption)
+        internal void WriteBorderStyle(ref PdfStreamWriter oWriter, PdfEncryption encryption)
         {
-            oWriter._InternalSetString(string.Format("/{0} <<", PdfKey.BS));
+            oWriter.Write(string.Format("/{0} <<", PdfKey.BS));
 
             // A missing colour, the None style or a zero width all write width 0, with no style
             // and no dash.
             if (m_oBorderColor == null || this.m_oBorderStyle == FieldBorderStyle.None || this.m_nBorderWidth == 0)
-                oWriter._InternalSetString(string.Format("/{0} 0 ", PdfKey.W));
+                oWriter.Write(string.Format("/{0} 0 ", PdfKey.W));
             else
             {
-                oWriter._InternalSetString(string.Format("/{0} {1} ", PdfKey.W, this.m_nBorderWidth));
-                oWriter._InternalSetString(string.Format("/{0} /{1} ", PdfKey.S, _getBorderStyleKey(this.m_oBorderStyle)));
+                oWriter.Write(string.Format("/{0} {1} ", PdfKey.W, this.m_nBorderWidth));
+                oWriter.Write(string.Format("/{0} /{1} ", PdfKey.S, _getBorderStyleKey(this.m_oBorderStyle)));
                 if (this.m_anBorderDashArray != null && this.m_anBorderDashArray.Length > 0)
                 {
-                    oWriter._InternalSetString(string.Format("/{0} [", PdfKey.D));
+                    oWriter.Write(string.Format("/{0} [", PdfKey.D));
                     for (int i = 0; i < this.m_anBorderDashArray.Length; i++)
-                        oWriter._InternalSetString(PdfNumberFormat.Format(this.m_anBorderDashArray[i]) + " ");
+                        oWriter.Write(PdfNumberFormat.Format(this.m_anBorderDashArray[i]) + " ");
 
-                    oWriter._InternalSetString("]");
+                    oWriter.Write("]");
                 }
             }
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
         }
 
         /// <summary>
@@ -777,7 +777,7 @@ namespace solroRio.PDFWriter.Form
             return null;
         }
 
-        internal void WriteAdditionalActions(ref WriterHelper oWriter)
+        internal void WriteAdditionalActions(ref PdfStreamWriter oWriter)
         {
             int nCount = this.m_oAddActions.Count;
             AdditionalAction oAdditionalAction;
@@ -1268,22 +1268,22 @@ namespace solroRio.PDFWriter.Form
             if (encryption != null && encryption.encryptionEnabled)
                 nStreamSize = encryption.GetEncryptedLength(nStreamSize);
             if (oAssocStream.Compressed)
-                oWriter._SetString(string.Format("/Filter /FlateDecode /Length {0} ", nStreamSize));
+                oWriter.WriteLine(string.Format("/Filter /FlateDecode /Length {0} ", nStreamSize));
             else
-                oWriter._SetString(string.Format("/Length {0} ", nStreamSize));
+                oWriter.WriteLine(string.Format("/Length {0} ", nStreamSize));
 
-            oWriter._SetString("/Resources << ");
-            oWriter._SetString("/ProcSet [/PDF /Text /ImageC]");
+            oWriter.WriteLine("/Resources << ");
+            oWriter.WriteLine("/ProcSet [/PDF /Text /ImageC]");
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
                 oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ObjectName, font.ObjectNumber));
             if (icon != null)
-                oWriter._SetString(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
-            oWriter._SetString(">>");
+                oWriter.WriteLine(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
+            oWriter.WriteLine(">>");
             // The BBox uses the unrotated Bounds, because the rotation matrix inside the stream
             // maps the drawing back into that box.
-            oWriter._SetString(string.Format("/BBox [0 0 {0} {1}]",
+            oWriter.WriteLine(string.Format("/BBox [0 0 {0} {1}]",
                 PdfNumberFormat.Format(this.Bounds.Width, false),
                 PdfNumberFormat.Format(this.Bounds.Height, false)));
             oWriter._SetString(">>");
@@ -1291,7 +1291,7 @@ namespace solroRio.PDFWriter.Form
             oWriter._SetString("endobj");
         }
 
-        internal virtual void _InternalWriteObject(ref WriterHelper oWriter)
+        internal virtual void _InternalWriteObject(ref PdfStreamWriter oWriter)
         {
             // A loaded field that has not been changed keeps its existing appearance and is not
             // rebuilt.

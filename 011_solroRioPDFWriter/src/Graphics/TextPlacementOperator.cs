@@ -5,7 +5,7 @@ namespace solroRio.PDFWriter.Graphics
 		private string text;
 		private PDFFont font;
 		/// <summary>
-		/// Coordinates are formatted through à7.à8 before writing, the same call used for the font
+		/// Coordinates are formatted through PdfNumberFormat.Format before writing, the same call used for the font
 		/// size in SetFontOperator.
 		/// </summary>
 		private float x;
