@@ -2763,7 +2763,7 @@ namespace solroRio.PDFWriter
             }
             else if (source is PdfField)
             {
-                field = ((PdfField)source).Clone();
+                field = ((PdfField)source)._asTreeChildNode();
                 if (field == null)
                 {
                     return null;

@@ -531,7 +531,7 @@ namespace solroRio.PDFWriter.Element
                 if (!Parameters.ContainsKey(PDFImage.ColorSpaceKey) || Parameters[PDFImage.ColorSpaceKey] == null)
                     Parameters[PDFImage.ColorSpaceKey] = GetColor();
 
-                if (!Helper.à485(myIntent))
+                if (!Helper.IsNullOrEmpty(myIntent))
                     Parameters[PdfKey.Intent] = "/" + myIntent;
 
                 return;

@@ -719,7 +719,7 @@ namespace solroRio.PDFWriter.Form
             PdfButton button = this as PdfButton;
             if (button != null && button.Caption.Length > 0)
             {
-                oWriter._InternalSetString(" /CA ");
+                oWriter.Write(" /CA ");
                 PdfString.WriteString(ref oWriter, button.Caption, encryption);
             }
 
@@ -1250,18 +1250,18 @@ namespace solroRio.PDFWriter.Form
             oWriter.WriteLine("Q");
         }
 
-        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref à14 oAssocStream, ref WriterHelper oWriter)
+        internal void WriteXObject(int nRefNum, PdfEncryption encryption, ref à14 oAssocStream, ref PdfStreamWriter oWriter)
         {
             // The file offset is recorded before "obj" is written, so the cross-reference entry
             // points to the start of the object.
             document.SetObjectOffset(nRefNum, (int)oWriter.Position);
-            oWriter._SetString(string.Format("{0} 0 obj", nRefNum));
-            oWriter._SetString("<<");
-            oWriter._SetString("/Type /XObject ");
-            oWriter._SetString("/Subtype /Form ");
-            oWriter._SetString(string.Format("/Name /AS{0} ", nRefNum));
-            oWriter._SetString("/FormType 1 ");
-            oWriter._SetString("/Matrix [1 0 0 1 0 0] ");
+            oWriter.WriteLine(string.Format("{0} 0 obj", nRefNum));
+            oWriter.WriteLine("<<");
+            oWriter.WriteLine("/Type /XObject ");
+            oWriter.WriteLine("/Subtype /Form ");
+            oWriter.WriteLine(string.Format("/Name /AS{0} ", nRefNum));
+            oWriter.WriteLine("/FormType 1 ");
+            oWriter.WriteLine("/Matrix [1 0 0 1 0 0] ");
             // /Length must be the stored size. With encryption on, that is the encrypted length,
             // which can differ from the raw stream size.
             int nStreamSize = (int)oAssocStream.Length;
@@ -1277,7 +1277,7 @@ namespace solroRio.PDFWriter.Form
             // The font is listed under its ResourceNum, which is the name the Tf operator in the
             // stream refers to.
             if (font != null)
-                oWriter._SetString(string.Format("/Font << /{0} {1} 0 R >>", font.ObjectName, font.ObjectNumber));
+                oWriter.WriteLine(string.Format("/Font << /{0} {1} 0 R >>", font.ObjectName, font.ObjectNumber));
             if (icon != null)
                 oWriter.WriteLine(string.Format("/XObject << /{0} {1} 0 R >>", IconResourceName, this.iconObjectNumber));
             oWriter.WriteLine(">>");
@@ -1286,9 +1286,9 @@ namespace solroRio.PDFWriter.Form
             oWriter.WriteLine(string.Format("/BBox [0 0 {0} {1}]",
                 PdfNumberFormat.Format(this.Bounds.Width, false),
                 PdfNumberFormat.Format(this.Bounds.Height, false)));
-            oWriter._SetString(">>");
+            oWriter.WriteLine(">>");
             oAssocStream.WriteStream(oWriter, nRefNum, encryption);
-            oWriter._SetString("endobj");
+            oWriter.WriteLine("endobj");
         }
 
         internal virtual void _InternalWriteObject(ref PdfStreamWriter oWriter)
