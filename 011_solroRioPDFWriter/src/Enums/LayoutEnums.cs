@@ -1,13 +1,17 @@
 namespace solroRio.PDFWriter
 {
 	/// <summary>
-	/// Kind of a laid-out text element (TextLine).
+	/// Kind of a laid-out text element (TextLine: Word, Space, Tab) and of a layout item (ElementBase: Text, LinkedText,
+	/// Image, TextArea).
 	/// </summary>
 	internal enum ElementKind
 	{
 		Text = 0,
 		Word,
 		Space,
-		Tab
+		Tab,
+		LinkedText,
+		Image,
+		TextArea
 	}
 }

@@ -5,16 +5,16 @@ namespace solroRio.PDFWriter.Graphics
 	/// </summary>
 	internal class ElementBase
 	{
-		private solroRio.PDFWriter.WriterContext context;
+		private solroRio.PDFWriter.ElementKind context;
 		
 
-		internal ElementBase(solroRio.PDFWriter.WriterContext context)
+		internal ElementBase(solroRio.PDFWriter.ElementKind context)
 		{
 			this.context = context;
 		}
 
 		[System.Runtime.CompilerServices.SpecialName]
-		internal solroRio.PDFWriter.WriterContext GetDocument()
+		internal solroRio.PDFWriter.ElementKind GetDocument()
 		{
 			return this.context;
 		}

@@ -6,7 +6,7 @@ namespace solroRio.PDFWriter.Graphics
     /// </summary>
     internal class ImageItem : ElementBase
     {
-        private ImageBoxEx image;
+        private ImageGraphicsElement image;
 
         private string name;
 
@@ -23,8 +23,8 @@ namespace solroRio.PDFWriter.Graphics
         /// <summary>
         /// The constructor assigns size but never spacing, so spacing starts at zero.
         /// </summary>
-        internal ImageItem(ImageBoxEx image, string name, bool isDocument, float size)
-            : base(solroRio.PDFWriter.WriterContext.c)
+        internal ImageItem(ImageGraphicsElement image, string name, bool isDocument, float size)
+            : base(solroRio.PDFWriter.ElementKind.Image)
         {
             this.image = image;
             this.name = name;
@@ -47,7 +47,7 @@ namespace solroRio.PDFWriter.Graphics
             this.name = value;
         }
 
-        internal ImageBoxEx GetImage()
+        internal ImageGraphicsElement GetImage()
         {
             return this.image;
         }

@@ -13,7 +13,7 @@ namespace solroRio.PDFWriter.Graphics
         /// The document target is fixed at construction, since no setter for it exists.
         /// </summary>
         internal LinkedTextItem(string text, string document)
-            : base(solroRio.PDFWriter.WriterContext.b)
+            : base(solroRio.PDFWriter.ElementKind.LinkedText)
         {
             this.text = text;
             this.document = document;

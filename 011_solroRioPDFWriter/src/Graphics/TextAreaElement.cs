@@ -1,14 +1,14 @@
 namespace solroRio.PDFWriter.Graphics
 {
 	/// <summary>
-	/// Element wrapping a TextArea. It is always built with WriterContext.d rather than a
+	/// Element wrapping a TextArea. It is always built with ElementKind.TextArea rather than a
 	/// caller-supplied context.
 	/// </summary>
 	internal class TextAreaElement : ElementBase
 	{
 		private TextArea area;
 
-		internal TextAreaElement(TextArea textArea) : base(solroRio.PDFWriter.WriterContext.d)
+		internal TextAreaElement(TextArea textArea) : base(solroRio.PDFWriter.ElementKind.TextArea)
 		{
 			this.area = textArea;
 		}

@@ -9,7 +9,7 @@ namespace solroRio.PDFWriter.Graphics
         private string text;
 
         internal TextItem(string text)
-            : base(solroRio.PDFWriter.WriterContext.a)
+            : base(solroRio.PDFWriter.ElementKind.Text)
         {
             this.text = text;
         }
