@@ -105,6 +105,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		public override void Write(ref PdfStreamWriter stream)
 		{
+			Register(base.document);
 			PdfEncryption encryption = base.document.encryption;
 			if (encryption != null)
 			{
