@@ -631,7 +631,9 @@ namespace solroRio.PDFWriter
         internal int AllocateObjectNumber()
         {
             int objectNumber = this.xrefTable.Count;
-            this.xrefTable.AddEntry(new XrefEntry(-1, 0));
+            XrefEntry entry = new XrefEntry(-1, 0);
+            entry.Offset = -1;
+            this.xrefTable.AddEntry(entry);
             return objectNumber;
         }
         /// <summary>
