@@ -74,6 +74,7 @@ namespace solroRio.PDFWriter
 				m_Coords[yaxis] = pdf.à489(m_Coords[yaxis]);
 				m_Coords[axis] = pdf.à489(m_Coords[axis]);
 			}
+			base.à55(ref pdf, ref dummy);
 
 		}
 

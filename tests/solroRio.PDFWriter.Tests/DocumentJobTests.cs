@@ -96,7 +96,7 @@ public class DocumentJobTests
 	// Jobs 1, 5 (standard and embedded TrueType text), 7: two pages of two sizes with text, shapes, paths, a spot colour, a
 	// tiling pattern, a shading and a layer; Generate() gives a file whose xref points at each object, that the library's
 	// reader re-opens, and that poppler reads and renders.
-	[Fact(Skip = "job 7: the spot colour's /Separation /Gold colour space is not written (fonts and drawing, rt2)")]
+	[Fact]
 	public void DrawnDocumentReadsBackAndRenders()
 	{
 		var doc = new Document();
@@ -125,6 +125,7 @@ public class DocumentJobTests
 		g.Elements.Add(new LinePath(72, 450, 500, 450, "line"));
 		g.Elements.Add(new EllipsePath(72, 470, 120, 60, "ellipse"));
 		g.Elements.Add(new BezierPath(220, 470, 260, 530, 320, 470, 360, 530, "bezier"));
+		g.Elements.Add(new PDFGraphics.PaintPath(GraphicsMode.stroke));
 		g.StartLayer(layer);
 		g.DrawString(72, 600, "Layered note", helvetica, 12);
 		g.EndLayer();
@@ -213,6 +214,7 @@ public class DocumentJobTests
 		Assert.True(Pixel(gray, w, 350, 150) < 64);   // the black rectangle
 		Assert.True(Pixel(gray, w, 350, 270) < 250);  // the spot colour
 		Assert.True(Pixel(gray, w, 500, 150) > 200);  // paper beside it
+		Assert.True(Pixel(gray, w, 300, 450) < 250);  // the line the pen strokes
 		gray = Render(file, 2, out w, out h);
 		Assert.True(w > h);
 		Assert.True(Pixel(gray, w, 800, 550) < 200);  // the shading fills the page

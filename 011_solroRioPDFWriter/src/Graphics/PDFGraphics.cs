@@ -296,11 +296,11 @@ namespace solroRio.PDFWriter.Graphics
 		/// <summary>
 		/// Paints the current path.
 		/// </summary>
-		private class PaintPath : GraphicsElement
+		public class PaintPath : GraphicsElement
 		{
 			private GraphicsMode mode;
 
-			internal PaintPath(GraphicsMode mode)
+			public PaintPath(GraphicsMode mode)
 			{
 				this.mode = mode;
 			}

@@ -76,7 +76,7 @@ namespace solroRio.PDFWriter.Graphics
 			document.SetObjectOffset(ObjectNumber, (int)sw.Position);
 			sw.WriteLine(string.Format("{0} 0 obj", ObjectNumber));
 			sw.WriteLine(string.Format("[ /Separation /{0} /{1} {2} 0 R ]", 
-				ObjectName, colorSpace, function.ObjectNumber));
+				PdfName.EscapeName(_spotColor.Name), colorSpace, function.ObjectNumber));
 			sw.WriteLine("endobj");
 			function.Write(ref sw);
 
