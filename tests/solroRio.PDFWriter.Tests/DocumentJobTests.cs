@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -58,6 +59,18 @@ public class DocumentJobTests
 	static byte Pixel(byte[] gray, int width, float x, float y)
 	{
 		return gray[(int)(y / 4) * width + (int)(x / 4)];
+	}
+
+	// A one-colour picture in the given format, loaded as the document loads an image stream.
+	static PDFImage Picture(Document doc, ImageFormat format, Color color)
+	{
+		var bitmap = new Bitmap(40, 20);
+		using (var canvas = System.Drawing.Graphics.FromImage(bitmap))
+			canvas.Clear(color);
+		var stream = new MemoryStream();
+		bitmap.Save(stream, format);
+		stream.Position = 0;
+		return doc.objectStore.LoadImage(null, null, stream, solroRio.PDFWriter.ColorSpace.RGB, false, null, 0, false);
 	}
 
 	static Document TwoPages(string first, string second)
@@ -126,6 +139,9 @@ public class DocumentJobTests
 		g.Elements.Add(new EllipsePath(72, 470, 120, 60, "ellipse"));
 		g.Elements.Add(new BezierPath(220, 470, 260, 530, 320, 470, 360, 530, "bezier"));
 		g.Elements.Add(new PDFGraphics.PaintPath(GraphicsMode.stroke));
+		// Job 6: a JPEG and a PNG placed by the image element (its box in PDF coordinates: y up).
+		g.Elements.Add(new ImageGraphicsElement(420, 142, 100, 100, Picture(doc, ImageFormat.Jpeg, Color.Red)));
+		g.Elements.Add(new ImageGraphicsElement(420, 42, 100, 80, Picture(doc, ImageFormat.Png, Color.Blue)));
 		g.StartLayer(layer);
 		g.DrawString(72, 600, "Layered note", helvetica, 12);
 		g.EndLayer();
@@ -169,6 +185,8 @@ public class DocumentJobTests
 		Assert.Contains(" sh", raw);
 		Assert.Contains("/OCProperties", raw);
 		Assert.Contains("BDC", raw);
+		Assert.Contains("/DCTDecode", raw);
+		Assert.Equal(2, Regex.Matches(raw, "/Subtype /Image").Count);
 
 		// The library's own reader.
 		var editor = new PDFEditor();
@@ -215,6 +233,8 @@ public class DocumentJobTests
 		Assert.True(Pixel(gray, w, 350, 270) < 250);  // the spot colour
 		Assert.True(Pixel(gray, w, 500, 150) > 200);  // paper beside it
 		Assert.True(Pixel(gray, w, 300, 450) < 250);  // the line the pen strokes
+		Assert.True(Pixel(gray, w, 470, 650) < 128);  // the JPEG
+		Assert.True(Pixel(gray, w, 470, 760) < 128);  // the PNG
 		gray = Render(file, 2, out w, out h);
 		Assert.True(w > h);
 		Assert.True(Pixel(gray, w, 800, 550) < 200);  // the shading fills the page

@@ -42,7 +42,8 @@ namespace solroRio.PDFWriter.Graphics
                     PdfNumberFormat.Format(m_x, false),
                     PdfNumberFormat.Format(m_y, false)));
 
-            // ResName must be registered in the page resources, or the Do operator has no target.
+            // The image is registered in the page resources, so the Do operator has a target.
+            m_image = builder.AddImageResource(m_image, false, true);
             content.WriteLine(string.Format("/{0} Do", m_image.r));
 
             content.WriteLine("Q ");
