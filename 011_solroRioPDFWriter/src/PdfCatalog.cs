@@ -259,7 +259,7 @@ namespace solroRio.PDFWriter
 				stream.WriteStringEnd($" {allLayers[index].ObjectNumber} 0 R");
 			}
 			stream.WriteStringCrLf("]");
-			stream.WriteStringCrLf("");
+			stream.WriteStringCrLf("/D <<");
 			stream.WriteStringEnd("/Order [");
 			for (int index = 0; index < Layers.Size; index++)
 			{

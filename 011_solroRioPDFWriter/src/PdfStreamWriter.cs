@@ -72,8 +72,7 @@ namespace solroRio.PDFWriter
         internal void WriteStringEnd(string data)
         {
             this.Write(data);
-            // This writes byte 20 decimal, which is not a space.
-            this.writeStreamByte(20);
+            this.writeStreamByte(32);
         }
 
         internal void WriteStringCrLf(string data)
