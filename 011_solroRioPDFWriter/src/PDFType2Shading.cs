@@ -56,6 +56,7 @@ namespace solroRio.PDFWriter
 		/// <summary>
 		/// Flips the Y coordinates of the shading points, because
 		/// Y coordinates in pdf start at the lower left corner.
+		/// Then, as every shading, it is added to the resources and painted ("sh").
 		/// </summary>
 		/// <param name="pdf">the content that uses the shading</param>
 		/// <param name="dummy">the content stream</param>
