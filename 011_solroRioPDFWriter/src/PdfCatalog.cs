@@ -105,6 +105,7 @@ namespace solroRio.PDFWriter
 		/// </summary>
 		public override void Write(ref PdfStreamWriter stream)
 		{
+			Register(base.document);
 			PdfEncryption encryption = base.document.encryption;
 			if (encryption != null)
 			{
@@ -258,7 +259,7 @@ namespace solroRio.PDFWriter
 				stream.WriteStringEnd($" {allLayers[index].ObjectNumber} 0 R");
 			}
 			stream.WriteStringCrLf("]");
-			stream.WriteStringCrLf("");
+			stream.WriteStringCrLf("/D <<");
 			stream.WriteStringEnd("/Order [");
 			for (int index = 0; index < Layers.Size; index++)
 			{
