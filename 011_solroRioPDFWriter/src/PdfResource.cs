@@ -75,9 +75,13 @@ namespace solroRio.PDFWriter
 			this.closed = true;
 		}
 
+		/// <summary>
+		/// An object read from a file is written by the editor's save (WriteObject), so only a new one
+		/// is written here.
+		/// </summary>
 		public override void Close(ref PdfStreamWriter writer)
 		{
-			if (this.IsClosed)
+			if (this.IsClosed || !this.IsNew)
 			{
 				return;
 			}
