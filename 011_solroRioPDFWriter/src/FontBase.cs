@@ -138,6 +138,13 @@ namespace solroRio.PDFWriter
                         if (toUnicodeObj.StreamBytes == null)
                         {
                             toUnicodeObj.StreamBytes = PDFEditor.ReadStreamData(toUnicodeObj.ObjectNumber, toUnicodeObj, document, true, true);
+                            if (toUnicodeObj.StreamBytes != null)
+                            {
+                                // The bytes are kept decoded, so the stream no longer carries its filter.
+                                toUnicodeObj.dictionary.Remove("Filter");
+                                toUnicodeObj.dictionary.Remove("DecodeParms");
+                                toUnicodeObj.SetDictionaryItem("Length", new PdfNumber(toUnicodeObj.StreamBytes.Length));
+                            }
                         }
                         // A ToUnicode stream that fails to parse leaves the font without a map, so
                         // DecodeCode returns null instead of failing the whole load.

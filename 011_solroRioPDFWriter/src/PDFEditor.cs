@@ -1815,7 +1815,7 @@ namespace solroRio.PDFWriter
                 {
                     
                     entry = base.xrefTable.GetEntry(num4);
-                    if (((entry == null || entry.Dirty || (entry.HasStreamIndex() || entry.IsEmptyEntry()))))
+                    if (((entry == null || entry.Dirty || (entry.HasStreamIndex() || (entry.IsEmptyEntry() && entry.Target == null)))))
                     {
                         continue;
                     }

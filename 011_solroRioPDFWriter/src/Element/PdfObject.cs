@@ -3,8 +3,15 @@ namespace solroRio.PDFWriter.Element
 {
 	public abstract class PdfObject: solroRio.PDFWriter.Graphics.GraphicsElement
 	{
+		/// <summary>
+		/// Writes a new object once; an object read from a file is written by the editor's save.
+		/// </summary>
 		public virtual void Close(ref PdfStreamWriter writer)
 		{
+			if (this.isNew && !this.closed)
+			{
+				this.Write(ref writer);
+			}
 		}
 
 		public virtual bool IsModified
