@@ -7,8 +7,7 @@ namespace solroRio.PDFWriter.Tests
     /// <summary>
     /// Job 15: two generated one-page documents that differ in one line of text are compared; the
     /// comparer reads both pages' content (ContentStreamProcessor), matches the graphics and writes
-    /// the side-by-side output page. Left out of the test build until solroRio.PDFWriter compiles
-    /// whole (see the csproj).
+    /// the side-by-side output page into a new document (CreateNewDocument).
     /// </summary>
     public class PdfComparerTests
     {
@@ -33,6 +32,7 @@ namespace solroRio.PDFWriter.Tests
             PDFEditor left = Open("the same line", "the old line");
             PDFEditor right = Open("the same line", "the new line");
             PDFEditor output = new PDFEditor();
+            output.CreateNewDocument();
             PdfComparer comparer = new PdfComparer(left, right, output);
 
             comparer.Compare(1, 1);
