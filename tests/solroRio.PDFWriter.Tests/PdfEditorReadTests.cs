@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using Xunit;
+
+namespace solroRio.PDFWriter.Tests
+{
+    /// <summary>
+    /// Job 13: the editor opens a PDF written by another tool (poppler's pdftocairo rewrites a generated page
+    /// through cairo), loads its page, and re-saves it into a file poppler reads.
+    /// </summary>
+    public class PdfEditorReadTests
+    {
+        private static string Tool(string name, string args)
+        {
+            ProcessStartInfo info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd();
+                process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                Assert.True(process.ExitCode == 0, name + " failed on " + args);
+                return output;
+            }
+        }
+
+        [Fact]
+        public void ReadsAndResavesAPdfWrittenByAnotherTool()
+        {
+            Document document = new Document();
+            Page page = new Page(300, 400);
+            document.Pages.Add(page);
+            page.Graphics.DrawString(20, 50, "written by cairo", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+            string source = Path.Combine(Path.GetTempPath(), "rt-" + Guid.NewGuid().ToString("N"));
+            File.WriteAllBytes(source + ".pdf", document.Generate());
+            Tool("pdftocairo", "-pdf \"" + source + ".pdf\" \"" + source + "-cairo.pdf\"");
+
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(source + "-cairo.pdf"));
+            Assert.Equal(1, editor.PageCount);
+            Page loaded = editor.GetPage(1);
+            Assert.Equal(300, loaded.Width);
+            Assert.Equal(400, loaded.Height);
+            Assert.NotNull(loaded.GetDictionaryItem("Contents"));
+
+            editor.SavePDF(source + "-saved.pdf");
+            Assert.Contains("Pages:           1", Tool("pdfinfo", "\"" + source + "-saved.pdf\""));
+            Assert.Contains("written by cairo", Tool("pdftotext", "\"" + source + "-saved.pdf\" -"));
+        }
+    }
+}
