@@ -40,6 +40,8 @@ namespace solroRio.PDFWriter
 			this.pendingOffset = source.pendingOffset;
 			this.SetObjectIds(source.ObjectNumber, source.generation);
 			this.sourceObject = source;
+			// The editor's save writes Creator back into the dictionary (PDFEditor.Save), so it starts as the file's.
+			this.Creator = this.GetString(PdfKey.Creator, true);
 			this.CreationDate = DateTime.Now;
 			this.ModDate = this.CreationDate;
 		}
