@@ -2207,10 +2207,11 @@ namespace solroRio.PDFWriter
                             {
                                 buffer = base.encryption.EncryptStream(
                                     objectNumber, entry.GetGenerationNumber(), buffer, buffer.Length, encryptionChanged);
-                                if (num != buffer.Length)
-                                {
-                                    pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
-                                }
+                            }
+                            // Decrypting or encrypting with AES changes the length (IV and padding).
+                            if (num != buffer.Length)
+                            {
+                                pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
                             }
                             pdfObject.dictionary.Write(ref output, ref encryption);
                             output.WriteStringCrLf("stream");

@@ -18,10 +18,10 @@ namespace solroRio.PDFWriter.Tests
             using (Process process = Process.Start(info))
             {
                 string output = process.StandardOutput.ReadToEnd();
-                process.StandardError.ReadToEnd();
+                string errors = process.StandardError.ReadToEnd();
                 process.WaitForExit();
                 Assert.True(process.ExitCode == 0, name + " failed on " + args);
-                return output;
+                return output + errors;
             }
         }
 
@@ -46,7 +46,35 @@ namespace solroRio.PDFWriter.Tests
 
             editor.SavePDF(source + "-saved.pdf");
             Assert.Contains("Pages:           1", Tool("pdfinfo", "\"" + source + "-saved.pdf\""));
-            Assert.Contains("written by cairo", Tool("pdftotext", "\"" + source + "-saved.pdf\" -"));
+            string text = Tool("pdftotext", "\"" + source + "-saved.pdf\" -");
+            Assert.Contains("written by cairo", text);
+            Assert.DoesNotContain("Error", text);
+        }
+
+        // An AES file opens with its password only; saved without a security manager's encryption it comes out
+        // decrypted, each stream with its decrypted length.
+        [Fact]
+        public void OpensAnEncryptedFileWithItsPasswordAndSavesItDecrypted()
+        {
+            Document document = new Document();
+            Page page = new Page(300, 400);
+            document.Pages.Add(page);
+            page.Graphics.DrawString(20, 50, "secret text", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+            document.SecurityManager = new SecurityManager();
+            document.SecurityManager.UseEncryption = true;
+            document.SecurityManager.Encryption = Encryption.AES_128Bit;
+            document.SecurityManager.UserPassword = "user";
+            byte[] pdf = document.Generate();
+
+            Assert.False(new PDFEditor().ReadPdf(new MemoryStream(pdf), "wrong"));
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(new MemoryStream(pdf), "user"));
+            string saved = Path.Combine(Path.GetTempPath(), "rt-" + Guid.NewGuid().ToString("N") + ".pdf");
+            editor.SavePDF(saved);
+            Assert.DoesNotContain("Encrypted:       yes", Tool("pdfinfo", "\"" + saved + "\""));
+            string text = Tool("pdftotext", "\"" + saved + "\" -");
+            Assert.Contains("secret text", text);
+            Assert.DoesNotContain("Error", text);
         }
     }
 }
