@@ -73,7 +73,7 @@ namespace solroRio.PDFWriter
             IsNew = true;
             encryptionEnabled = true;
             currentEncryption = Encryption.STANDARD_40Bit;
-            encryptMetadata = false;
+            encryptMetadata = true;
             reservedFlag = false;
         }
 
