@@ -40,6 +40,8 @@ namespace solroRio.PDFWriter
 			this.pendingOffset = source.pendingOffset;
 			this.SetObjectIds(source.ObjectNumber, source.generation);
 			this.sourceObject = source;
+			// The editor's full save writes this field back as /Creator.
+			this.Creator = this.GetString(PdfKey.Creator, true);
 			this.CreationDate = DateTime.Now;
 			this.ModDate = this.CreationDate;
 		}
