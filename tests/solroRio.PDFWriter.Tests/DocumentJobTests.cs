@@ -263,6 +263,7 @@ public class DocumentJobTests
 			string saved = Save(output.Item1);
 			Assert.Contains(output.Item2, Text(saved, 1));
 			Assert.Contains("Second page", Text(saved, 2));
+			AssertXrefPointsAtObjects(Latin1.GetString(output.Item1));
 		}
 		Assert.Contains("inline", request.Headers);
 	}
@@ -336,6 +337,19 @@ public class DocumentJobTests
 		Assert.Matches(@"[A-Z]{6}\+LiberationSans\s+CID TrueType.*yes\s+yes", fonts);
 		Assert.Contains("STSong-Light", fonts);
 		Assert.Contains("Subset text", Text(file, 1));
+	}
+
+	// Every in-use entry of the (single-section) xref table starts its object's "n 0 obj" line; a number never written is free.
+	static void AssertXrefPointsAtObjects(string raw)
+	{
+		int xref = int.Parse(Regex.Match(raw, @"startxref\s+(\d+)\s+%%EOF\s*$").Groups[1].Value);
+		string[] lines = raw.Substring(xref, raw.IndexOf("trailer", xref) - xref).Split('\n');
+		for (int number = 0; number + 2 < lines.Length; number++)
+		{
+			string[] entry = lines[number + 2].Trim().Split(' ');
+			if (entry.Length == 3 && entry[2] == "n")
+				Assert.StartsWith(number + " 0 obj", raw.Substring(int.Parse(entry[0])));
+		}
 	}
 
 	// Receives what the response sends.
