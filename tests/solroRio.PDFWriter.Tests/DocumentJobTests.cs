@@ -339,6 +339,34 @@ public class DocumentJobTests
 		Assert.Contains("Subset text", Text(file, 1));
 	}
 
+	// Job 8: RC4 and AES encryption; the file opens with the user and the owner password (poppler and the library's reader),
+	// not with another; its text is not readable in the raw bytes, and the permissions are those set.
+	[Theory]
+	[InlineData(Encryption.STANDARD_40Bit, "RC4")]
+	[InlineData(Encryption.AES_256Bit, "AES-256")]
+	public void EncryptsWithPasswords(Encryption encryption, string algorithm)
+	{
+		var doc = TwoPages("Encrypted text", "Second page");
+		doc.Title = "Secret";
+		doc.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = encryption, UserPassword = "user", OwnerPassword = "owner", AllowPrint = false };
+		byte[] pdf = doc.Generate();
+		Assert.DoesNotContain("Encrypted text", Latin1.GetString(pdf));
+		string file = Save(pdf);
+		string info = Tool("pdfinfo", "-upw user \"" + file + "\"");
+		Assert.Contains("algorithm:" + algorithm + ")", info);
+		Assert.Contains("print:no", info);
+		Assert.Contains("Secret", info);
+		Assert.Contains("Encrypted text", Tool("pdftotext", "-upw user \"" + file + "\" -"));
+		Assert.Contains("Encrypted text", Tool("pdftotext", "-opw owner \"" + file + "\" -"));
+		foreach (string password in new[] { "user", "owner" })
+		{
+			var editor = new PDFEditor();
+			Assert.True(editor.ReadPdf(new MemoryStream(pdf), password));
+			Assert.Equal("Secret", editor.Title);
+		}
+		Assert.False(new PDFEditor().ReadPdf(new MemoryStream(pdf), "wrong"));
+	}
+
 	// Every in-use entry of the (single-section) xref table starts its object's "n 0 obj" line; a number never written is free.
 	static void AssertXrefPointsAtObjects(string raw)
 	{
