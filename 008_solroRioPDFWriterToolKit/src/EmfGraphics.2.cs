@@ -1741,14 +1741,15 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             // Unlike the rectangle record, the coordinates are passed here without the y flip.
-            solroRio.PDFWriter.Graphics.RoundRectangle.Create(
+            new solroRio.PDFWriter.Graphics.RoundRectanglePath(
                 this.Bounds.X,
                 this.Bounds.Y,
                 this.Bounds.Width,
                 this.Bounds.Height,
                 this.CornerSize.Width,
-                this.CornerSize.Height
-            ).RenderPath(ref renderer.hr, ref renderer.ht);
+                this.CornerSize.Height,
+                null
+            ).à55(ref renderer.hr, ref renderer.ht);
 
             if (!renderer.IsPathActive)
             {

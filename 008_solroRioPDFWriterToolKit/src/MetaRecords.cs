@@ -477,8 +477,8 @@ namespace solroRio.PDFWriter.ToolKit
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
-			RoundRectangle rr = RoundRectangle.Create((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, (float)roundness.Width, (float)roundness.Height);
-			rr.RenderPath (ref gi.hr, ref gi.ht);
+			RoundRectanglePath rr = new RoundRectanglePath((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, (float)roundness.Width, (float)roundness.Height, null);
+			rr.à55(ref gi.hr, ref gi.ht);
 
 			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
 		}

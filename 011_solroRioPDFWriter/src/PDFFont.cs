@@ -676,5 +676,40 @@ namespace solroRio.PDFWriter
                         : (italic ? (StandardFont)new HelveticaOblique(style) : new HelveticaRegular(style));
             }
         }
+
+        /// <summary>The lowest character the TrueType font maps to each glyph id (read once).</summary>
+        private Dictionary<ushort, char> glyphChars;
+
+        /// <summary>
+        /// Text whose codes are glyph ids of the font (as a metafile's glyph-index text gives them) as the
+        /// characters the font maps to those glyphs; a glyph no character maps to, and any code of a font
+        /// without a glyph table, stays as it is.
+        /// </summary>
+        internal string GlyphIndexToText(string glyphs)
+        {
+            if (this.trueType == null || string.IsNullOrEmpty(glyphs))
+            {
+                return glyphs;
+            }
+            if (this.glyphChars == null)
+            {
+                this.glyphChars = new Dictionary<ushort, char>();
+                for (int ch = 0xFFFD; ch >= 0x20; ch--)
+                {
+                    ushort glyph = this.trueType.MapCharCode((ushort)ch);
+                    if (glyph != 0)
+                    {
+                        this.glyphChars[glyph] = (char)ch;
+                    }
+                }
+            }
+            StringBuilder text = new StringBuilder(glyphs.Length);
+            foreach (char glyph in glyphs)
+            {
+                char ch;
+                text.Append(this.glyphChars.TryGetValue(glyph, out ch) ? ch : glyph);
+            }
+            return text.ToString();
+        }
     }
 }

@@ -406,5 +406,12 @@ namespace solroRio.PDFWriter.Element
 		protected internal bool modified;
 		internal bool skipCache;
 		internal PdfDictionary dictionary;
+
+		/// <summary>
+		/// Whether Close writes the object (a form drawn into its own stream), and whether Close
+		/// has run; kept by the objects that close themselves.
+		/// </summary>
+		public bool WriteOnClose { get; set; }
+		public bool Written { get; set; }
 	}
 }

@@ -13,13 +13,16 @@ namespace solroRio.PDFWriter
 	}
 
 	/// <summary>
-	/// How a path is painted: filled, stroked, or not painted.
+	/// How a path is painted: filled, stroked, both, or not painted; evenodd fills by the
+	/// even-odd rule instead of the nonzero winding rule.
 	/// </summary>
+	[System.Flags]
 	public enum GraphicsMode
 	{
 		None = 0,
 		fill = 1,
-		stroke = 2
+		stroke = 2,
+		evenodd = 8
 	}
 
 	/// <summary>
@@ -48,7 +51,8 @@ namespace solroRio.PDFWriter
 	public enum LineStyle
 	{
 		Solid = 0,
-		Dot
+		Dot,
+		Dash
 	}
 
 	/// <summary>

@@ -99,8 +99,9 @@ namespace solroRio.PDFWriter.Graphics
 
 		/// <summary>
 		/// Paints the current path: fill "f", stroke "S" ("s" closes first, "h f" for a closed
-		/// fill). GraphicsMode.None leaves the path open for the element that paints it, closing
-		/// it with "h" when asked.
+		/// fill), both "B" ("b"); with evenodd the fill takes the even-odd rule ("f*", "B*", "b*").
+		/// GraphicsMode.None leaves the path open for the element that paints it, closing it with
+		/// "h" when asked.
 		/// </summary>
 		internal static void à393(PdfStreamWriter writer, GraphicsMode mode, bool close)
 		{
@@ -110,7 +111,17 @@ namespace solroRio.PDFWriter.Graphics
 					writer.WriteLine(close ? "h f" : "f");
 					break;
 				case GraphicsMode.stroke:
+				case GraphicsMode.stroke | GraphicsMode.evenodd:
 					writer.WriteLine(close ? "s" : "S");
+					break;
+				case GraphicsMode.stroke | GraphicsMode.fill:
+					writer.WriteLine(close ? "b" : "B");
+					break;
+				case GraphicsMode.fill | GraphicsMode.evenodd:
+					writer.WriteLine(close ? "h f*" : "f*");
+					break;
+				case GraphicsMode.stroke | GraphicsMode.fill | GraphicsMode.evenodd:
+					writer.WriteLine(close ? "b*" : "B*");
 					break;
 				default:
 					if (close)
@@ -239,7 +250,7 @@ namespace solroRio.PDFWriter.Graphics
 
 		/// <summary>
 		/// Sets a pen: line width, stroking colour and dash pattern (dotted lines dash by the
-		/// line width).
+		/// line width, dashed lines by three times it).
 		/// </summary>
 		internal static void à93(float lineWidth, PDFColor color, LineStyle style, ref à88 page, ref à14 writer)
 		{
@@ -251,7 +262,7 @@ namespace solroRio.PDFWriter.Graphics
 			else
 			{
 				int dash = Math.Max(1, (int)Math.Round(lineWidth));
-				_setDash(ref writer, new int[] { dash, dash });
+				_setDash(ref writer, new int[] { style == LineStyle.Dash ? 3 * dash : dash, dash });
 			}
 		}
 
@@ -265,6 +276,12 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				SeparationColorObject separation = page.AddSpotColor((SpotColor)color);
 				writer.WriteLine(string.Format("/{0} {1} {2} {3}", separation.ObjectName, stroke ? "CS" : "cs", color.ToColorComponents(), stroke ? "SCN" : "scn"));
+				return;
+			}
+			if (color is ShadingColor)
+			{
+				PDFShadingPattern shading = page.à1385(((ShadingColor)color).Shading);
+				writer.WriteLine(string.Format("/Pattern {0} /{1} {2}", stroke ? "CS" : "cs", shading.Name, stroke ? "SCN" : "scn"));
 				return;
 			}
 			if (color.Kind == ColorSpaceKind.Pattern)
@@ -306,14 +323,16 @@ namespace solroRio.PDFWriter.Graphics
 		// ---- text ----
 
 		/// <summary>
-		/// Selects font and size ("/Fn size Tf"), registering the font with the page; gives the
-		/// font as registered (null when it cannot be).
+		/// Selects font and size ("/Fn size Tf"), registering the font with the page and recording
+		/// both in its graphics state; gives the font as registered (null when it cannot be).
 		/// </summary>
 		internal static PDFFont à92(PDFFont font, float size, ref à88 page, ref à14 writer)
 		{
 			PDFFont resolved = page.à90(font);
 			if (resolved != null)
 			{
+				page.à113.Font = resolved;
+				page.à113.k = size;
 				writer.WriteLine(string.Format("/{0} {1} Tf", resolved.ObjectName, F(size)));
 			}
 			return resolved;

@@ -97,6 +97,7 @@ namespace solroRio.PDFWriter.Graphics
 			this.y = null;
 			this.z = new Matrix2D();
 			this.aa = null;
+			this.Font = null;
 		}
 
 		/// <summary>
@@ -117,5 +118,14 @@ namespace solroRio.PDFWriter.Graphics
 			}
 			return copy;
 		}
+
+		/// <summary>Current font while writing (à92 records it with its size in k).</summary>
+		internal PDFFont Font;
+
+		/// <summary>
+		/// The operators that bring a content stream to the state Reset describes: written first
+		/// and again before the trial mark of a metafile form.
+		/// </summary>
+		internal const string ab = "1 w 0 J 0 j 10 M [] 0 d 0 G 0 g 0 Tc 0 Tw 100 Tz 0 TL 0 Ts 0 Tr";
 	}
 }

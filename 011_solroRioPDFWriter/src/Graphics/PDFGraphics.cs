@@ -431,6 +431,132 @@ namespace solroRio.PDFWriter.Graphics
 				writer.WriteLine("Q");
 			}
 		}
+
+		/// <summary>
+		/// A straight line from (x1, y1) to (x2, y2) with its own pen.
+		/// </summary>
+		public void DrawLine(float x1, float y1, float x2, float y2, float lineWidth, LineStyle lineStyle, PDFColor color)
+		{
+			this.DrawLines(new PointF[] { new PointF(x1, y1), new PointF(x2, y2) }, lineWidth, lineStyle, color, PDFColor.Transparent, GraphicsMode.stroke, false);
+		}
+
+		/// <summary>
+		/// Connected lines through points (closed when asked), outlined in lineColor and filled
+		/// with fillColor as mode says; a Transparent colour paints nothing.
+		/// </summary>
+		public void DrawLines(PointF[] points, float lineWidth, LineStyle lineStyle, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode, bool close)
+		{
+			mode = Painted(mode, lineColor, fillColor);
+			if (points == null || points.Length < 2 || (mode & (GraphicsMode.stroke | GraphicsMode.fill)) == GraphicsMode.None)
+			{
+				return;
+			}
+			PathElement path = new PathElement(points[0].X, points[0].Y);
+			for (int i = 1; i < points.Length; i++)
+			{
+				path.SubPaths.Add(new LineSubPath(points[i].X, points[i].Y));
+			}
+			path.ClosePath = close;
+			path.LineWidth = lineWidth;
+			path.LineStyle = lineStyle;
+			path.LineColor = lineColor;
+			path.FillColor = fillColor;
+			path.GraphicsMode = mode;
+			this.elements.Add(path);
+		}
+
+		/// <summary>
+		/// A circle around (x, y), outlined with a 1 unit pen in lineColor and filled with
+		/// fillColor as mode says.
+		/// </summary>
+		public void DrawCircle(float x, float y, float radius, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+		{
+			mode = Painted(mode, lineColor, fillColor);
+			if ((mode & (GraphicsMode.stroke | GraphicsMode.fill)) == GraphicsMode.None)
+			{
+				return;
+			}
+			this.SaveState();
+			if ((mode & GraphicsMode.stroke) != 0)
+			{
+				this.elements.Add(new Pen(1f, LineStyle.Solid, lineColor, null));
+			}
+			if ((mode & GraphicsMode.fill) != 0)
+			{
+				this.elements.Add(new FillColorElement(fillColor));
+			}
+			this.elements.Add(new CirclePath(x, y, radius, radius, null));
+			this.elements.Add(new PaintPath(mode));
+			this.RestoreState();
+		}
+
+		/// <summary>
+		/// A picture scaled into the rectangle whose top-left corner is (x, y).
+		/// </summary>
+		public void DrawImage(Image image, float x, float y, float width, float height)
+		{
+			this.elements.Add(new PictureElement(image, x, y, width, height));
+		}
+
+		/// <summary>
+		/// The paint of mode that has a colour: a Transparent (or missing) colour drops it.
+		/// </summary>
+		private static GraphicsMode Painted(GraphicsMode mode, PDFColor lineColor, PDFColor fillColor)
+		{
+			if (lineColor == null || lineColor.Kind == ColorSpaceKind.Auto)
+			{
+				mode &= ~GraphicsMode.stroke;
+			}
+			if (fillColor == null || fillColor.Kind == ColorSpaceKind.Auto)
+			{
+				mode &= ~GraphicsMode.fill;
+			}
+			return mode;
+		}
+
+		private class FillColorElement : GraphicsElement
+		{
+			private PDFColor color;
+
+			internal FillColorElement(PDFColor color)
+			{
+				this.color = color;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				à87(this.color, ref page, ref writer);
+			}
+		}
+
+		private class PictureElement : GraphicsElement
+		{
+			private Image image;
+			private float x, y, width, height;
+
+			internal PictureElement(Image image, float x, float y, float width, float height)
+			{
+				this.image = image;
+				this.x = x;
+				this.y = y;
+				this.width = width;
+				this.height = height;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				PDFImage registered = page.à163(this.image, 0, solroRio.PDFWriter.ColorSpace.RGB, false, null, 0);
+				if (registered == null)
+				{
+					return;
+				}
+				writer.WriteLine("q");
+				à391(this.x, page.à489(this.y + this.height), ref writer);
+				à392(this.width, this.height, ref writer);
+				writer.WriteLine(string.Format("/{0} Do", registered.r));
+				writer.WriteLine("Q");
+			}
+		}
 	}
 
 	/// <summary>
