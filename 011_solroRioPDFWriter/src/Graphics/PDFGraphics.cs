@@ -162,7 +162,16 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				this.DrawRectangle(x, y, width, height, PDFColor.Transparent, background, GraphicsMode.fill);
 			}
-			this.elements.Add(new XObjectElement(xObject, x, y, width, height, opacity, rotation));
+			this.elements.Add(new XObjectElement(xObject, xObject.Width, xObject.Height, x, y, width, height, opacity, rotation));
+		}
+
+		/// <summary>
+		/// Draws a form XObject that is its own page template (a converted metafile or picture:
+		/// PdfObject and IPageTemplate) into (x, y, width, height).
+		/// </summary>
+		public void DrawXObject(IPageTemplate form, float x, float y, float width, float height)
+		{
+			this.elements.Add(new XObjectElement((PdfObject)form, form.Width, form.Height, x, y, width, height, 1f, 0f));
 		}
 
 		/// <summary>
@@ -397,12 +406,14 @@ namespace solroRio.PDFWriter.Graphics
 
 		private class XObjectElement : GraphicsElement
 		{
-			private PageXObject xObject;
-			private float x, y, width, height, opacity, rotation;
+			private PdfObject xObject;
+			private float boxWidth, boxHeight, x, y, width, height, opacity, rotation;
 
-			internal XObjectElement(PageXObject xObject, float x, float y, float width, float height, float opacity, float rotation)
+			internal XObjectElement(PdfObject xObject, float boxWidth, float boxHeight, float x, float y, float width, float height, float opacity, float rotation)
 			{
 				this.xObject = xObject;
+				this.boxWidth = boxWidth;
+				this.boxHeight = boxHeight;
 				this.x = x;
 				this.y = y;
 				this.width = width;
@@ -413,7 +424,7 @@ namespace solroRio.PDFWriter.Graphics
 
 			internal override void à55(ref à88 page, ref à14 writer)
 			{
-				PageXObject registered = (PageXObject)page.à1333(this.xObject);
+				PdfObject registered = page.à1333(this.xObject);
 				writer.WriteLine("q");
 				if (this.opacity < 1f)
 				{
@@ -426,7 +437,7 @@ namespace solroRio.PDFWriter.Graphics
 				{
 					à557(0f, 0f, 0f, 0f, this.rotation, ref page, ref writer);
 				}
-				à392(this.width / registered.Width, this.height / registered.Height, ref writer);
+				à392(this.width / this.boxWidth, this.height / this.boxHeight, ref writer);
 				writer.WriteLine(string.Format("/{0} Do", registered.ObjectName));
 				writer.WriteLine("Q");
 			}
