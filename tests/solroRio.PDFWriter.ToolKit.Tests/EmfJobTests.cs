@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using solroRio.PDFWriter;
+using solroRio.PDFWriter.Graphics;
+using solroRio.PDFWriter.ToolKit;
+using Xunit;
+
+// Issue 16's job: an EMF made byte by byte, converted into a form XObject, drawn on a page, saved, and checked in the
+// file and in poppler's picture.
+public class EmfJobTests
+{
+	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
+
+	// One EMF record: type, size, then the 32-bit fields.
+	static byte[] Record(int type, params int[] fields)
+	{
+		var bytes = new List<byte>();
+		bytes.AddRange(BitConverter.GetBytes(type));
+		bytes.AddRange(BitConverter.GetBytes(8 + 4 * fields.Length));
+		foreach (int field in fields)
+			bytes.AddRange(BitConverter.GetBytes(field));
+		return bytes.ToArray();
+	}
+
+	// A 200 x 100 pixel EMF (at 96 dpi on a 1024 x 768 pixel, 270 x 203 mm device) whose records follow its header and
+	// end with EMR_EOF.
+	static byte[] Emf(params byte[][] records)
+	{
+		byte[] eof = Record(14, 0, 16, 20);
+		int size = 88 + records.Sum(r => r.Length) + eof.Length;
+		byte[] header = Record(1,
+			0, 0, 199, 99,                   // bounds (device pixels)
+			0, 0, 5291, 2646,                // frame (0.01 mm)
+			0x464D4520, 0x10000, size,       // " EMF", version, file size
+			records.Length + 2, 4,           // records, handles (+ reserved 0)
+			0, 0, 0,                         // description, palette
+			1024, 768, 270, 203);            // device pixels and millimetres
+		var file = new List<byte>(header);
+		foreach (byte[] record in records)
+			file.AddRange(record);
+		file.AddRange(eof);
+		return file.ToArray();
+	}
+
+	static string Tool(string name, string args)
+	{
+		var info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+		using (var p = Process.Start(info))
+		{
+			string output = p.StandardOutput.ReadToEnd();
+			p.StandardError.ReadToEnd();
+			p.WaitForExit();
+			Assert.True(p.ExitCode == 0, name + " failed on " + args);
+			return output;
+		}
+	}
+
+	// The (Flate-encoded) content stream of the first form XObject in the file.
+	static string FormContent(byte[] pdf)
+	{
+		string raw = Latin1.GetString(pdf);
+		int form = raw.IndexOf("/Subtype /Form", StringComparison.Ordinal);
+		Assert.True(form > 0, "no form XObject");
+		int start = raw.IndexOf("stream\n", form, StringComparison.Ordinal) + 7;
+		int end = raw.IndexOf("endstream", start, StringComparison.Ordinal);
+		// Past the two zlib header bytes the data is a raw deflate stream.
+		using (var inflate = new DeflateStream(new MemoryStream(pdf, start + 2, end - start - 2), CompressionMode.Decompress))
+		using (var reader = new StreamReader(inflate, Latin1))
+			return reader.ReadToEnd();
+	}
+
+	// Page 1 in grey at 72 dpi (a pixel a point): width and pixels.
+	static byte[] Render(byte[] pdf, out int width)
+	{
+		string file = Path.Combine(Path.GetTempPath(), "emfjob-" + Guid.NewGuid().ToString("N"));
+		File.WriteAllBytes(file + ".pdf", pdf);
+		Tool("pdftoppm", string.Format("-gray -r 72 -singlefile \"{0}.pdf\" \"{0}\"", file));
+		byte[] pgm = File.ReadAllBytes(file + ".pgm");
+		string[] head = Latin1.GetString(pgm, 0, 20).Split(new[] { ' ', '\n' }, 5);
+		width = int.Parse(head[1]);
+		return pgm.Skip(pgm.Length - width * int.Parse(head[2])).ToArray();
+	}
+
+	// A red filled rectangle with no pen, drawn at the form's own size on a page: the form holds the
+	// rectangle with y turned up, the page draws the form by name, and poppler paints red where the rectangle is.
+	[Fact]
+	public void EmfBecomesFormOnPage()
+	{
+		byte[] emf = Emf(
+			Record(39, 1, 0, 0x0000FF, 0),         // EMR_CREATEBRUSHINDIRECT 1: solid red (COLORREF 0x00BBGGRR)
+			Record(37, 1),                          // EMR_SELECTOBJECT 1
+			Record(37, unchecked((int)0x80000008)), // EMR_SELECTOBJECT NULL_PEN
+			Record(43, 10, 10, 110, 60));           // EMR_RECTANGLE
+
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+
+		string raw = Latin1.GetString(pdf);
+		Assert.Matches(@"1 0 0 1 50 \d+(\.\d+)? cm\s+1 0 0 1 0 0 cm\s+/X\w+ Do", raw);
+		string content = FormContent(pdf);
+		Assert.Matches(@"1 0 0 1 0 \d+ cm\s+1 0 0 rg\s+10 -60 100 50 re\s+h f", content);
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.True(gray[100 * width + 100] < 128, "red rectangle inside the form");
+		Assert.Equal(255, gray[100 * width + 200]);
+		Assert.Equal(255, gray[100 * width + 55]);
+	}
+
+	[Fact]
+	public void NonMetafileIsRefused()
+	{
+		var form = new EmfGraphics(200, 100, new Document(), false);
+		Assert.False(form.ReadEmf(new MemoryStream(Encoding.ASCII.GetBytes("%PDF-1.4 not a metafile"))));
+	}
+}
