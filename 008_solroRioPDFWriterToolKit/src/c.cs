@@ -324,6 +324,9 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             originY = renderer.InvertY(originY);
+            // The baseline offset was taken with y down (top-aligned text sits an ascent below its
+            // reference point); PDF's y runs up.
+            offsetY = -offsetY;
 
             if (renderer.LogFont != null && renderer.LogFont.Orientation != 0)
             {

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using solroRio.PDFWriter;
 using solroRio.PDFWriter.Graphics;
 using solroRio.PDFWriter.ToolKit;
@@ -25,6 +27,27 @@ public class EmfJobTests
 		foreach (int field in fields)
 			bytes.AddRange(BitConverter.GetBytes(field));
 		return bytes.ToArray();
+	}
+
+	// One EMF record of 32-bit fields followed by raw bytes (padded to four).
+	static byte[] Record(int type, int[] fields, byte[] tail)
+	{
+		var body = new List<byte>(Record(type, fields).Skip(8));
+		body.AddRange(tail);
+		while (body.Count % 4 != 0)
+			body.Add(0);
+		var bytes = new List<byte>(BitConverter.GetBytes(type));
+		bytes.AddRange(BitConverter.GetBytes(8 + body.Count));
+		bytes.AddRange(body);
+		return bytes.ToArray();
+	}
+
+	// UTF-16 text in a field of the given number of characters.
+	static byte[] Wide(string text, int chars)
+	{
+		var bytes = new byte[2 * chars];
+		Encoding.Unicode.GetBytes(text, 0, text.Length, bytes, 0);
+		return bytes;
 	}
 
 	// A 200 x 100 pixel EMF (at 96 dpi on a 1024 x 768 pixel, 270 x 203 mm device) whose records follow its header and
@@ -117,6 +140,43 @@ public class EmfJobTests
 		Assert.True(gray[100 * width + 100] < 128, "red rectangle inside the form");
 		Assert.Equal(255, gray[100 * width + 200]);
 		Assert.Equal(255, gray[100 * width + 55]);
+	}
+
+	// Text in a TrueType face: the form selects the font at the record's height, lists it in its resources, and shows the
+	// text, which poppler reads back from the page.
+	[Fact]
+	public void EmfTextIsShownInItsFont()
+	{
+		string text = "Hello metafile";
+		byte[] emf = Emf(
+			// EMR_EXTCREATEFONTINDIRECTW 1: LOGFONT (height -20, weight 400, face) then the rest of the 320-byte LOGFONTPANOSE.
+			Record(82, new[] { 1, -20, 0, 0, 0, 400, 0, 0 }, Wide("Liberation Sans", 32).Concat(new byte[320 - 92]).ToArray()),
+			Record(37, 1),
+			// EMR_EXTTEXTOUTW: bounds, GM_COMPATIBLE, scales, then EMRTEXT at (20, 40) with the string after it and
+			// one advance a character.
+			Record(84, new[] { 0, 0, 200, 100, 1, 0, 0, 20, 40, text.Length, 76, 0, 0, 0, 200, 100, 76 + 28 },
+				Wide(text, text.Length).Concat(Enumerable.Repeat(new byte[] { 10, 0, 0, 0 }, text.Length).SelectMany(b => b)).ToArray()));
+
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+
+		string content = FormContent(pdf);
+		Assert.Matches(@"/F\w+ 20 Tf", content);
+		// Top-aligned (the default): the baseline lies an ascent below the reference point, y = 40 down the picture.
+		Match start = Regex.Match(content, @"(-?[\d.]+) (-?[\d.]+) Td\s+0 Tc 0 Ts 0 Tr\s+\(Hello metafile\) Tj");
+		Assert.True(start.Success, content);
+		Assert.Equal(20f, float.Parse(start.Groups[1].Value, CultureInfo.InvariantCulture));
+		Assert.InRange(float.Parse(start.Groups[2].Value, CultureInfo.InvariantCulture), -60f, -50f);
+		string file = Path.Combine(Path.GetTempPath(), "emfjob-" + Guid.NewGuid().ToString("N") + ".pdf");
+		File.WriteAllBytes(file, pdf);
+		Assert.Contains(text, Tool("pdftotext", "\"" + file + "\" -"));
 	}
 
 	[Fact]
