@@ -70,6 +70,40 @@ public class EmfJobTests
 		return file.ToArray();
 	}
 
+	// One WMF record: size in 16-bit words, function, then the 16-bit parameters.
+	static byte[] WmfRecord(int function, params int[] parameters)
+	{
+		var bytes = new List<byte>(BitConverter.GetBytes(3 + parameters.Length));
+		bytes.AddRange(BitConverter.GetBytes((ushort)function));
+		foreach (int parameter in parameters)
+			bytes.AddRange(BitConverter.GetBytes((ushort)parameter));
+		return bytes.ToArray();
+	}
+
+	// A placeable WMF, 200 x 100 units at 96 units an inch: the placeable header (with its checksum), META_HEADER, the
+	// records and META_EOF.
+	static byte[] PlaceableWmf(params byte[][] records)
+	{
+		var body = new List<byte>();
+		foreach (byte[] record in records)
+			body.AddRange(record);
+		body.AddRange(WmfRecord(0));
+		ushort[] placeable = { 0xCDD7, 0x9AC6, 0, 0, 0, 200, 100, 96, 0, 0 };
+		ushort checksum = 0;
+		foreach (ushort word in placeable)
+			checksum ^= word;
+		var file = new List<byte>();
+		foreach (ushort word in placeable)
+			file.AddRange(BitConverter.GetBytes(word));
+		file.AddRange(BitConverter.GetBytes(checksum));
+		int words = (18 + body.Count) / 2;
+		int largest = records.Concat(new[] { WmfRecord(0) }).Max(r => r.Length) / 2;
+		foreach (ushort word in new ushort[] { 1, 9, 0x0300, (ushort)words, (ushort)(words >> 16), 2, (ushort)largest, (ushort)(largest >> 16), 0 })
+			file.AddRange(BitConverter.GetBytes(word));
+		file.AddRange(body);
+		return file.ToArray();
+	}
+
 	static string Tool(string name, string args)
 	{
 		var info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -137,7 +171,7 @@ public class EmfJobTests
 
 		int width;
 		byte[] gray = Render(pdf, out width);
-		Assert.True(gray[100 * width + 100] < 128, "red rectangle inside the form");
+		Assert.InRange(gray[100 * width + 100], 50, 110);
 		Assert.Equal(255, gray[100 * width + 200]);
 		Assert.Equal(255, gray[100 * width + 55]);
 	}
@@ -177,6 +211,33 @@ public class EmfJobTests
 		string file = Path.Combine(Path.GetTempPath(), "emfjob-" + Guid.NewGuid().ToString("N") + ".pdf");
 		File.WriteAllBytes(file, pdf);
 		Assert.Contains(text, Tool("pdftotext", "\"" + file + "\" -"));
+	}
+
+	// The same red rectangle from a placeable WMF (a null pen and a red brush created and selected, then the rectangle).
+	[Fact]
+	public void PlaceableWmfBecomesForm()
+	{
+		byte[] wmf = PlaceableWmf(
+			WmfRecord(0x02FA, 5, 0, 0, 0, 0),        // META_CREATEPENINDIRECT 0: PS_NULL
+			WmfRecord(0x02FC, 0, 0x00FF, 0, 0),      // META_CREATEBRUSHINDIRECT 1: BS_SOLID red
+			WmfRecord(0x012D, 0),                    // META_SELECTOBJECT 0
+			WmfRecord(0x012D, 1),                    // META_SELECTOBJECT 1
+			WmfRecord(0x041B, 60, 110, 10, 10));     // META_RECTANGLE bottom, right, top, left
+
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(wmf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+		Assert.Matches(@"1 0 0 rg\s+10 -60 100 50 re\s+b", FormContent(pdf));
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[100 * width + 100], 50, 110);
+		Assert.Equal(255, gray[100 * width + 200]);
 	}
 
 	[Fact]
