@@ -151,7 +151,8 @@ namespace solroRio.PDFWriter.ToolKit
             {
                 item = list[i];
 
-                writer.WriteLine(string.Format("/{0} {1} 0 R ", item.ObjectName, item.ObjectNumber));
+                // Images go by their resource name, shadings and shading patterns by Name (as the writer's pages list them).
+                writer.WriteLine(string.Format("/{0} {1} 0 R ", item is PDFImage ? ((PDFImage)item).r : (item.ObjectName ?? item.Name), item.ObjectNumber));
             }
         }
 

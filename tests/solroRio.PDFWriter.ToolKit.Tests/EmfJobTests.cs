@@ -104,6 +104,29 @@ public class EmfJobTests
 		return file.ToArray();
 	}
 
+	// EMF+ records (type, flags, data) in one EMR_COMMENT "EMF+".
+	static byte[] EmfPlus(params Tuple<int, int, byte[]>[] records)
+	{
+		var data = new List<byte>(BitConverter.GetBytes(0x2B464D45));
+		foreach (var record in records)
+		{
+			data.AddRange(BitConverter.GetBytes((ushort)record.Item1));
+			data.AddRange(BitConverter.GetBytes((ushort)record.Item2));
+			data.AddRange(BitConverter.GetBytes(12 + record.Item3.Length));
+			data.AddRange(BitConverter.GetBytes(record.Item3.Length));
+			data.AddRange(record.Item3);
+		}
+		return Record(70, new[] { data.Count }, data.ToArray());
+	}
+
+	static byte[] Data(params object[] values)
+	{
+		var bytes = new List<byte>();
+		foreach (object value in values)
+			bytes.AddRange(value is float ? BitConverter.GetBytes((float)value) : BitConverter.GetBytes(Convert.ToUInt32(value)));
+		return bytes.ToArray();
+	}
+
 	static string Tool(string name, string args)
 	{
 		var info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
@@ -238,6 +261,40 @@ public class EmfJobTests
 		byte[] gray = Render(pdf, out width);
 		Assert.InRange(gray[100 * width + 100], 50, 110);
 		Assert.Equal(255, gray[100 * width + 200]);
+	}
+
+	// EMF+ only: a linear gradient brush object (white to black across its rectangle) fills a rectangle, which the form
+	// paints with an axial shading pattern; poppler shows light on the left and dark on the right.
+	[Fact]
+	public void EmfPlusGradientFillsWithShading()
+	{
+		byte[] emf = Emf(EmfPlus(
+			Tuple.Create(0x4001, 0, Data(0xDBC01002u, 0u, 96u, 96u)),                  // EmfPlusHeader (EMF+ only)
+			Tuple.Create(0x4008, 0x0100, Data(0xDBC01002u, 4u, 0u, 0u,                 // EmfPlusObject: brush 0, linear gradient
+				10f, 10f, 100f, 50f, 0xFFFFFFFFu, 0xFF000000u, 0u, 0u)),
+			Tuple.Create(0x400A, 0, Data(0u, 1u, 10f, 10f, 100f, 50f)),                 // EmfPlusFillRects with brush 0
+			Tuple.Create(0x4002, 0, new byte[0])));                                     // EmfPlusEndOfFile
+
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+		Assert.Matches(@"/Pattern cs /(Ps\w+) scn\s+10 -10 m\s+110 -10 l\s+110 -60 l\s+10 -60 l\s+h\s+f\*", FormContent(pdf));
+		string raw = Latin1.GetString(pdf);
+		Assert.Matches(@"/Pattern <<\s+/Ps\w+ \d+ 0 R", raw);
+		Assert.Contains("/ShadingType 2", raw);
+
+		// The rectangle at 96 dpi is 0.75 of its pixels: x 57.5 to 132, y 57.5 to 95 on the page.
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[80 * width + 62], 230, 255);
+		Assert.InRange(gray[80 * width + 128], 40, 120);
+		Assert.Equal(255, gray[80 * width + 140]);
 	}
 
 	[Fact]
