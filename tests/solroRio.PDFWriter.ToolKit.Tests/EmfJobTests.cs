@@ -297,6 +297,36 @@ public class EmfJobTests
 		Assert.Equal(255, gray[80 * width + 140]);
 	}
 
+	// EMF+ hatch brush (a black cross hatch on white): the rectangle is filled with a tiling pattern whose cell the writer's
+	// own line drawing makes, so the filled area shows both lines and background.
+	[Fact]
+	public void EmfPlusHatchFillsWithTilingPattern()
+	{
+		byte[] emf = Emf(EmfPlus(
+			Tuple.Create(0x4001, 0, Data(0xDBC01002u, 0u, 96u, 96u)),
+			Tuple.Create(0x4008, 0x0100, Data(0xDBC01002u, 1u, 4u, 0xFF000000u, 0xFFFFFFFFu)), // brush 0: HatchStyleCross
+			Tuple.Create(0x400A, 0, Data(0u, 1u, 10f, 10f, 100f, 50f)),
+			Tuple.Create(0x4002, 0, new byte[0])));
+
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+		File.WriteAllBytes("/tmp/rt4-hatch.pdf", pdf);
+		Assert.Matches(@"/Pattern cs /P\w+ scn", FormContent(pdf));
+		Assert.Contains("/PatternType 1", Latin1.GetString(pdf));
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		byte[] row = Enumerable.Range(60, 70).Select(x => gray[80 * width + x]).ToArray();
+		Assert.True(row.Min() < 128 && row.Max() > 230, string.Join(" ", row));
+	}
+
 	[Fact]
 	public void NonMetafileIsRefused()
 	{
