@@ -100,7 +100,7 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(GraphicsHelper.FormatMatrix(transform.Elements));
             }
 
-            writer.WriteLine(string.Format("/{0} Do", pdfImage.ObjectName));
+            writer.WriteLine(string.Format("/{0} Do", pdfImage.r));
             writer.WriteLine("Q ");
         }
     }

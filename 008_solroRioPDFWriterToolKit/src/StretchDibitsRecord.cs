@@ -91,7 +91,7 @@ namespace solroRio.PDFWriter.ToolKit
 
             writer.WriteLine("q ");
             writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(x), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(height), false)}));
-            writer.WriteLine(string.Format("/{0} Do", pdfImage.ObjectName));
+            writer.WriteLine(string.Format("/{0} Do", pdfImage.r));
             writer.WriteLine("Q ");
         }
     }
