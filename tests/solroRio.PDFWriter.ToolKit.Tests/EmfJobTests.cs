@@ -12,8 +12,9 @@ using solroRio.PDFWriter.Graphics;
 using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
-// Issue 16's job: an EMF made byte by byte, converted into a form XObject, drawn on a page, saved, and checked in the
-// file and in poppler's picture.
+// Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
+// drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The forms carry the
+// converter's trial mark (PLAN.md); the checks look beside it.
 public class EmfJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
@@ -317,7 +318,6 @@ public class EmfJobTests
 		IPageTemplate box = form;
 		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
 		byte[] pdf = doc.Generate();
-		File.WriteAllBytes("/tmp/rt4-hatch.pdf", pdf);
 		Assert.Matches(@"/Pattern cs /P\w+ scn", FormContent(pdf));
 		Assert.Contains("/PatternType 1", Latin1.GetString(pdf));
 
