@@ -1741,13 +1741,14 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             // Unlike the rectangle record, the coordinates are passed here without the y flip.
+            // The record gives the size of the corner ellipse; the path takes its radii.
             new solroRio.PDFWriter.Graphics.RoundRectanglePath(
                 this.Bounds.X,
                 this.Bounds.Y,
                 this.Bounds.Width,
                 this.Bounds.Height,
-                this.CornerSize.Width,
-                this.CornerSize.Height,
+                this.CornerSize.Width / 2f,
+                this.CornerSize.Height / 2f,
                 null
             ).à55(ref renderer.hr, ref renderer.ht);
 

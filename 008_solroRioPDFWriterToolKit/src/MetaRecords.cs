@@ -477,7 +477,8 @@ namespace solroRio.PDFWriter.ToolKit
 			EmfRendererBase.TryStrokeWithPen(ref gi);
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
-			RoundRectanglePath rr = new RoundRectanglePath((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, (float)roundness.Width, (float)roundness.Height, null);
+			// The record gives the size of the corner ellipse; the path takes its radii.
+			RoundRectanglePath rr = new RoundRectanglePath((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, roundness.Width / 2f, roundness.Height / 2f, null);
 			rr.à55(ref gi.hr, ref gi.ht);
 
 			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);

@@ -104,7 +104,8 @@ namespace solroRio.PDFWriter.ToolKit
 						// The output starts from the empty graphics state, which the watermark
 						// block also uses below.
 						ht.WriteLine(solroRio.PDFWriter.Graphics.GraphicsState.ab);
-						hr = new à88((IPageTemplate)Target);
+						// The writer's elements turn y as the records do (negated under the height cm below).
+						hr = new InvertingPageTemplate((IPageTemplate)Target);
 
 						MetafileHeader head = m.GetMetafileHeader();
 						// The scale changes only when both resolutions exceed 72 dpi. For example,

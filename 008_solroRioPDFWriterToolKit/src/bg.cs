@@ -129,7 +129,9 @@ namespace solroRio.PDFWriter.ToolKit
                     // Starts the writer with the graphics state value that is also used again
                     // before the overlay.
                     ht.WriteLine(Graphics.GraphicsState.ab);
-                    hr = new à88(Target);
+                    // The writer's elements (text background, rounded rectangle) turn y as the records
+                    // do: negated under the "1 0 0 1 0 height cm" below.
+                    hr = new InvertingPageTemplate(Target);
                     Target.template = hr;
                     if (false == IsInTextObject)
                     {

@@ -13,8 +13,8 @@ using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
 // Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
-// drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The forms carry the
-// converter's trial mark (PLAN.md); the checks look beside it.
+// drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The EMF and WMF
+// forms carry the converter's trial mark (PLAN.md); the checks look beside it.
 public class EmfJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
@@ -325,6 +325,29 @@ public class EmfJobTests
 		byte[] gray = Render(pdf, out width);
 		byte[] row = Enumerable.Range(60, 70).Select(x => gray[80 * width + x]).ToArray();
 		Assert.True(row.Min() < 128 && row.Max() > 230, string.Join(" ", row));
+	}
+
+	// EMR_ROUNDRECT is drawn by the writer's rounded-rectangle path: it must land where the rectangle record would (the
+	// writer turns y as the records do) with corners of half the record's corner-ellipse size.
+	[Fact]
+	public void EmfRoundRectLiesWithTheOtherRecords()
+	{
+		byte[] emf = Emf(Record(39, 1, 0, 0x0000FF, 0), Record(37, 1), Record(44, 10, 10, 110, 60, 20, 20));
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+		Assert.Matches(@"10 -20 m\s+10 -50 l\s+10 -60 10 -60 20 -60 c", FormContent(pdf));
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[100 * width + 100], 50, 110);
+		Assert.InRange(gray[109 * width + 60], 200, 255);   // the bottom-left corner is cut off
 	}
 
 	[Fact]
