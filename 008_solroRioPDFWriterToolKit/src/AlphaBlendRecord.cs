@@ -97,7 +97,8 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            PDFImage pdfImage = renderer.hr.à163(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.RGB);
+            // The decoder gives RGB samples: no palette (the writer's csLookup); InlineData is their hex, not a palette.
+            PDFImage pdfImage = renderer.hr.à163(DibInfo.Width, DibInfo.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, null, ColorSpace.RGB);
             solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
             writer.WriteLine("q ");

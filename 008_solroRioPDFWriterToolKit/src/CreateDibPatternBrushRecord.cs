@@ -75,7 +75,8 @@ namespace solroRio.PDFWriter.ToolKit
                 PDFTilingPattern pattern = new PDFTilingPattern(16, 16, 16, 16, TilingType.ConstantSpacing);
 
 
-                PDFImage image = renderer.hr.à163(PatternBitmap.Width, PatternBitmap.Height, PatternImage.ImageData, PatternImage.AlphaValues, PatternImage.TransparentIndex, PatternImage.InlineData, ColorSpace.RGB);
+                // The decoder gives RGB samples: no palette (the writer's csLookup); InlineData is their hex, not a palette.
+                PDFImage image = renderer.hr.à163(PatternBitmap.Width, PatternBitmap.Height, PatternImage.ImageData, PatternImage.AlphaValues, PatternImage.TransparentIndex, null, ColorSpace.RGB);
                 
                 
                 pattern.Graphics.Elements.Add(new ImageGraphicsElement(0, 0, 16, 16, image));

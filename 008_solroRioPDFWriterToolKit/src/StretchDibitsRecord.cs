@@ -86,11 +86,14 @@ namespace solroRio.PDFWriter.ToolKit
                 return;
             }
 
-            PDFImage pdfImage = renderer.hr.à163(bmi.Width, bmi.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, image.InlineData, ColorSpace.RGB);
+            // The decoder gives RGB samples: no palette (the writer's csLookup); InlineData is their hex, not a palette.
+            PDFImage pdfImage = renderer.hr.à163(bmi.Width, bmi.Height, image.ImageData, image.AlphaValues, image.TransparentIndex, null, ColorSpace.RGB);
             solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
             writer.WriteLine("q ");
-            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(x), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(height), false)}));
+            // The destination rectangle: (x, y) and cxDest/cyDest, which are read last (widthSrc/heightSrc); width/height
+            // hold the source size.
+            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(widthSrc), solroRio.PDFWriter.PdfNumberFormat.Format(heightSrc), solroRio.PDFWriter.PdfNumberFormat.Format(x), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(y + heightSrc), false)}));
             writer.WriteLine(string.Format("/{0} Do", pdfImage.r));
             writer.WriteLine("Q ");
         }

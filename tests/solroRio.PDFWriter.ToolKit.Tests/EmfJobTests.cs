@@ -350,6 +350,34 @@ public class EmfJobTests
 		Assert.InRange(gray[109 * width + 60], 200, 255);   // the bottom-left corner is cut off
 	}
 
+	// EMR_STRETCHDIBITS with a 2 x 2 palette bitmap (bottom-up rows: green blue / blue green) stretched to 60 x 40 at
+	// (20, 20): the form registers the image and draws it by name into the destination rectangle.
+	[Fact]
+	public void EmfBitmapIsStretchedToItsDestination()
+	{
+		byte[] header = Data(40u, 2u, 2u, 0x00080001u, 0u, 8u, 0u, 0u, 2u, 0u); // BITMAPINFOHEADER: 8 bits, 2 colours
+		byte[] palette = { 0, 255, 0, 0, 255, 0, 0, 0 };                          // green, blue (BGRA)
+		byte[] bits = { 0, 1, 0, 0, 1, 0, 0, 0 };                                 // rows padded to four bytes
+		byte[] emf = Emf(Record(81, new[] { 20, 20, 79, 59, 20, 20, 0, 0, 2, 2, 80, 48, 128, 8, 0, 0x00CC0020, 60, 40 },
+			header.Concat(palette).Concat(bits).ToArray()));
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(400, 300);
+		doc.Pages.Add(page);
+		var form = new EmfGraphics(200, 100, doc, false);
+		Assert.True(form.ReadEmf(new MemoryStream(emf)));
+		IPageTemplate box = form;
+		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
+		byte[] pdf = doc.Generate();
+		Assert.Matches(@"60 0 0 40 20 -60 cm\s+/(I\w+) Do", FormContent(pdf));
+		Assert.Matches(@"/XObject <<\s+/I\w+ \d+ 0 R", Latin1.GetString(pdf));
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[80 * width + 85], 0, 60);      // top left: blue
+		Assert.InRange(gray[80 * width + 115], 100, 200);  // top right: green
+	}
+
 	[Fact]
 	public void NonMetafileIsRefused()
 	{
