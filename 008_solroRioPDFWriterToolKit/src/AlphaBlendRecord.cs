@@ -102,7 +102,7 @@ namespace solroRio.PDFWriter.ToolKit
             solroRio.PDFWriter.Graphics.à14 writer = renderer.ht;
 
             writer.WriteLine("q ");
-            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(DestX), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(height), false)}));
+            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(DestX), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(DestY + height), false)}));
             writer.WriteLine(string.Format("/{0} Do", pdfImage.r));
             writer.WriteLine("Q ");
         }
