@@ -1741,14 +1741,16 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             // Unlike the rectangle record, the coordinates are passed here without the y flip.
-            solroRio.PDFWriter.Graphics.RoundRectangle.Create(
+            // The record gives the size of the corner ellipse; the path takes its radii.
+            new solroRio.PDFWriter.Graphics.RoundRectanglePath(
                 this.Bounds.X,
                 this.Bounds.Y,
                 this.Bounds.Width,
                 this.Bounds.Height,
-                this.CornerSize.Width,
-                this.CornerSize.Height
-            ).RenderPath(ref renderer.hr, ref renderer.ht);
+                this.CornerSize.Width / 2f,
+                this.CornerSize.Height / 2f,
+                null
+            ).à55(ref renderer.hr, ref renderer.ht);
 
             if (!renderer.IsPathActive)
             {

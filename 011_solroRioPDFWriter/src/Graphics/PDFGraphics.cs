@@ -162,7 +162,16 @@ namespace solroRio.PDFWriter.Graphics
 			{
 				this.DrawRectangle(x, y, width, height, PDFColor.Transparent, background, GraphicsMode.fill);
 			}
-			this.elements.Add(new XObjectElement(xObject, x, y, width, height, opacity, rotation));
+			this.elements.Add(new XObjectElement(xObject, xObject.Width, xObject.Height, x, y, width, height, opacity, rotation));
+		}
+
+		/// <summary>
+		/// Draws a form XObject that is its own page template (a converted metafile or picture:
+		/// PdfObject and IPageTemplate) into (x, y, width, height).
+		/// </summary>
+		public void DrawXObject(IPageTemplate form, float x, float y, float width, float height)
+		{
+			this.elements.Add(new XObjectElement((PdfObject)form, form.Width, form.Height, x, y, width, height, 1f, 0f));
 		}
 
 		/// <summary>
@@ -397,12 +406,14 @@ namespace solroRio.PDFWriter.Graphics
 
 		private class XObjectElement : GraphicsElement
 		{
-			private PageXObject xObject;
-			private float x, y, width, height, opacity, rotation;
+			private PdfObject xObject;
+			private float boxWidth, boxHeight, x, y, width, height, opacity, rotation;
 
-			internal XObjectElement(PageXObject xObject, float x, float y, float width, float height, float opacity, float rotation)
+			internal XObjectElement(PdfObject xObject, float boxWidth, float boxHeight, float x, float y, float width, float height, float opacity, float rotation)
 			{
 				this.xObject = xObject;
+				this.boxWidth = boxWidth;
+				this.boxHeight = boxHeight;
 				this.x = x;
 				this.y = y;
 				this.width = width;
@@ -413,7 +424,7 @@ namespace solroRio.PDFWriter.Graphics
 
 			internal override void à55(ref à88 page, ref à14 writer)
 			{
-				PageXObject registered = (PageXObject)page.à1333(this.xObject);
+				PdfObject registered = page.à1333(this.xObject);
 				writer.WriteLine("q");
 				if (this.opacity < 1f)
 				{
@@ -426,8 +437,134 @@ namespace solroRio.PDFWriter.Graphics
 				{
 					à557(0f, 0f, 0f, 0f, this.rotation, ref page, ref writer);
 				}
-				à392(this.width / registered.Width, this.height / registered.Height, ref writer);
+				à392(this.width / this.boxWidth, this.height / this.boxHeight, ref writer);
 				writer.WriteLine(string.Format("/{0} Do", registered.ObjectName));
+				writer.WriteLine("Q");
+			}
+		}
+
+		/// <summary>
+		/// A straight line from (x1, y1) to (x2, y2) with its own pen.
+		/// </summary>
+		public void DrawLine(float x1, float y1, float x2, float y2, float lineWidth, LineStyle lineStyle, PDFColor color)
+		{
+			this.DrawLines(new PointF[] { new PointF(x1, y1), new PointF(x2, y2) }, lineWidth, lineStyle, color, PDFColor.Transparent, GraphicsMode.stroke, false);
+		}
+
+		/// <summary>
+		/// Connected lines through points (closed when asked), outlined in lineColor and filled
+		/// with fillColor as mode says; a Transparent colour paints nothing.
+		/// </summary>
+		public void DrawLines(PointF[] points, float lineWidth, LineStyle lineStyle, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode, bool close)
+		{
+			mode = Painted(mode, lineColor, fillColor);
+			if (points == null || points.Length < 2 || (mode & (GraphicsMode.stroke | GraphicsMode.fill)) == GraphicsMode.None)
+			{
+				return;
+			}
+			PathElement path = new PathElement(points[0].X, points[0].Y);
+			for (int i = 1; i < points.Length; i++)
+			{
+				path.SubPaths.Add(new LineSubPath(points[i].X, points[i].Y));
+			}
+			path.ClosePath = close;
+			path.LineWidth = lineWidth;
+			path.LineStyle = lineStyle;
+			path.LineColor = lineColor;
+			path.FillColor = fillColor;
+			path.GraphicsMode = mode;
+			this.elements.Add(path);
+		}
+
+		/// <summary>
+		/// A circle around (x, y), outlined with a 1 unit pen in lineColor and filled with
+		/// fillColor as mode says.
+		/// </summary>
+		public void DrawCircle(float x, float y, float radius, PDFColor lineColor, PDFColor fillColor, GraphicsMode mode)
+		{
+			mode = Painted(mode, lineColor, fillColor);
+			if ((mode & (GraphicsMode.stroke | GraphicsMode.fill)) == GraphicsMode.None)
+			{
+				return;
+			}
+			this.SaveState();
+			if ((mode & GraphicsMode.stroke) != 0)
+			{
+				this.elements.Add(new Pen(1f, LineStyle.Solid, lineColor, null));
+			}
+			if ((mode & GraphicsMode.fill) != 0)
+			{
+				this.elements.Add(new FillColorElement(fillColor));
+			}
+			this.elements.Add(new CirclePath(x, y, radius, radius, null));
+			this.elements.Add(new PaintPath(mode));
+			this.RestoreState();
+		}
+
+		/// <summary>
+		/// A picture scaled into the rectangle whose top-left corner is (x, y).
+		/// </summary>
+		public void DrawImage(Image image, float x, float y, float width, float height)
+		{
+			this.elements.Add(new PictureElement(image, x, y, width, height));
+		}
+
+		/// <summary>
+		/// The paint of mode that has a colour: a Transparent (or missing) colour drops it.
+		/// </summary>
+		private static GraphicsMode Painted(GraphicsMode mode, PDFColor lineColor, PDFColor fillColor)
+		{
+			if (lineColor == null || lineColor.Kind == ColorSpaceKind.Auto)
+			{
+				mode &= ~GraphicsMode.stroke;
+			}
+			if (fillColor == null || fillColor.Kind == ColorSpaceKind.Auto)
+			{
+				mode &= ~GraphicsMode.fill;
+			}
+			return mode;
+		}
+
+		private class FillColorElement : GraphicsElement
+		{
+			private PDFColor color;
+
+			internal FillColorElement(PDFColor color)
+			{
+				this.color = color;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				à87(this.color, ref page, ref writer);
+			}
+		}
+
+		private class PictureElement : GraphicsElement
+		{
+			private Image image;
+			private float x, y, width, height;
+
+			internal PictureElement(Image image, float x, float y, float width, float height)
+			{
+				this.image = image;
+				this.x = x;
+				this.y = y;
+				this.width = width;
+				this.height = height;
+			}
+
+			internal override void à55(ref à88 page, ref à14 writer)
+			{
+				PDFImage registered = page.à163(this.image, 0, solroRio.PDFWriter.ColorSpace.RGB, false, null, 0);
+				if (registered == null)
+				{
+					return;
+				}
+				writer.WriteLine("q");
+				à391(this.x, page.à489(this.y + this.height), ref writer);
+				à392(this.width, this.height, ref writer);
+				writer.WriteLine(string.Format("/{0} Do", registered.r));
 				writer.WriteLine("Q");
 			}
 		}
