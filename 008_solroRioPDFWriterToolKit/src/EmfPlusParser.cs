@@ -136,6 +136,9 @@ namespace solroRio.PDFWriter.ToolKit
 				cb.WriteLine(string.Format("1 0 0 1 0 {0} cm", PdfNumberFormat.Format(Target.height, false)));
 
 				succeeded = MetafileEnumerator.EnumerateMetafile(Target.metafileData, PlayRecord);
+				// The overlay follows the drawing, as the GDI renderers write it.
+				GraphicsElement.à92(Target.Document.GetDefaultFont(), 10.0f, ref currentResource, ref cb);
+				cb.WriteLine(EmfParser.OverlaySnippet());
 			}
 			catch
 			{

@@ -46,6 +46,28 @@ namespace solroRio.PDFWriter.ToolKit
         /// Scale starts at 1. Rendering lowers it only for metafiles above 72 DPI, and
         /// ScanFontScale may set it from a font height.
         /// </summary>
+        /// <summary>
+        /// The overlay written after the last record (the EMF+ parser writes it too). The index order defines the
+        /// text. Keep it in step with the static constructor.
+        /// </summary>
+        internal static string OverlaySnippet()
+        {
+            return string.Concat(
+                                        Graphics.GraphicsState.ab,
+                                        overlayParts[8],
+                                        overlayParts[7],
+                                        overlayParts[10],
+                                        overlayParts[5],
+                                        overlayParts[2],
+                                        overlayParts[6],
+                                        overlayParts[3],
+                                        overlayParts[4],
+                                        overlayParts[0],
+                                        overlayParts[9],
+                                        overlayParts[1],
+                                        overlayParts[11]);
+        }
+
         internal EmfParser(EmfGraphics graphics)
             : base(graphics)
         {
@@ -467,23 +489,7 @@ namespace solroRio.PDFWriter.ToolKit
                     // The overlay is written after all records and before the pending state is
                     // closed, so it sits inside any state still open. The index order here defines
                     // the text. Keep it in step with the static constructor.
-                    ht.WriteLine(
-                            string.Concat(
-                                        Graphics.GraphicsState.ab,
-                                        overlayParts[8],
-                                        overlayParts[7],
-                                        overlayParts[10],
-                                        overlayParts[5],
-                                        overlayParts[2],
-                                        overlayParts[6],
-                                        overlayParts[3],
-                                        overlayParts[4],
-                                        overlayParts[0],
-                                        overlayParts[9],
-                                        overlayParts[1],
-                                        overlayParts[11]
-                                    )
-                        );
+                    ht.WriteLine(OverlaySnippet());
                     // A PDF "Q" restores a saved graphics state. The flag is cleared first, so
                     // this closing operator is written at most once.
                     if (IsRecordPending)
