@@ -803,9 +803,7 @@ namespace solroRio.PDFWriter
                 this.trailer.dictionary.Write(ref output, ref this.encryption);
             }
             output.WriteLine(DocumentBase.encodedStrings[84]);
-            // The offset is written through the float formatter, so offsets too large to be held
-            // exactly as a float may lose precision.
-            output.WriteLine(PdfNumberFormat.Format((float)(startXref), false));
+            output.WriteLine(PdfNumberFormat.Format(startXref));
             output.WriteLine(DocumentBase.encodedStrings[80]);
         }
         /// <summary>
