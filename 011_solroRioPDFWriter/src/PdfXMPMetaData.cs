@@ -163,7 +163,7 @@ namespace solroRio.PDFWriter
                 writer.WriteBytesWithLength(content, size);
             }
             writer.WriteRawByte((byte)13);
-            writer.WriteLine("");
+            writer.WriteLine("endstream");
             writer.WriteLine("endobj");
         }
 
