@@ -47,6 +47,12 @@ namespace solroRio.PDFWriter
         }
 
         public PDFFont(System.Drawing.Font font, bool embed)
+            : this(font, embed, null)
+        {
+        }
+
+        /// <summary>The font of a System.Drawing font read from the given TrueType file (a report's font files) instead of the installed one.</summary>
+        internal PDFFont(System.Drawing.Font font, bool embed, string fontFile)
         {
             // The name asked for (the family found may be a substitute for it, as fontconfig gives under Mono).
             this.fontName = string.IsNullOrEmpty(font.OriginalFontName) ? font.FontFamily.Name : font.OriginalFontName;
@@ -55,7 +61,7 @@ namespace solroRio.PDFWriter
             // A symbol font that is not installed must not be replaced by a text font: its codes are not letters.
             if (string.Equals(this.fontName, font.FontFamily.Name, StringComparison.OrdinalIgnoreCase) || !IsSymbolFamily(this.fontName))
             {
-                this.trueType = LoadFontFile(font.FontFamily.Name, this.style);
+                this.trueType = fontFile != null ? LoadFontFile(new FontFileLocator.FontFile { Path = fontFile }) : LoadFontFile(font.FontFamily.Name, this.style);
             }
             if (this.trueType != null)
             {
@@ -588,7 +594,11 @@ namespace solroRio.PDFWriter
         /// <summary>Reads the installed file of a family and style, null when there is none usable.</summary>
         private static Font2 LoadFontFile(string family, FontStyle style)
         {
-            FontFileLocator.FontFile file = FontFileLocator.Find(family, style);
+            return LoadFontFile(FontFileLocator.Find(family, style));
+        }
+
+        private static Font2 LoadFontFile(FontFileLocator.FontFile file)
+        {
             if (file == null)
             {
                 return null;
@@ -619,7 +629,7 @@ namespace solroRio.PDFWriter
             return kind == StandardFonts.Symbol || kind == StandardFonts.ZapfDingbats;
         }
 
-        private static StandardFonts GetFallbackFont(string family)
+        internal static StandardFonts GetFallbackFont(string family)
         {
             string name = (family ?? string.Empty).ToLowerInvariant();
             if (name.Contains("courier") || name.Contains("mono"))
