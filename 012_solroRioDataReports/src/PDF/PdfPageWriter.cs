@@ -57,13 +57,15 @@ namespace solroRio.DataReports.PDFExport
 
         protected override void BeginSection(SectionContext section, RectangleF bounds)
         {
+            // The walker's contexts are reused: what the content needs is taken now.
             RectangleF box = ToPoints(bounds);
+            Color back = section != null ? section.BackColor : Color.Transparent;
             Add((p, w) =>
             {
                 w.WriteLine("q");
                 Rect(w, box);
                 w.WriteLine("W n");
-                Fill(p, w, box, section.BackColor);
+                Fill(p, w, box, back);
             });
         }
 
@@ -286,7 +288,8 @@ namespace solroRio.DataReports.PDFExport
             float x = box.X + 3f, y = pageHeight - box.Y - (box.Height + side) / 2f;
             Color fore = control.ForeColor;
             bool isChecked = control.Checked;
-            Add((p, w) => Fill(p, w, box, control.BackColor));
+            Color back = control.BackColor;
+            Add((p, w) => Fill(p, w, box, back));
             Add((p, w) =>
             {
                 w.WriteLine("q");
