@@ -47,9 +47,9 @@ namespace solroRio.DataReports.Web
                     return (FontFileInfos)items;
 
                 // binAppDirectory must end with a separator, for example "C:\site\bin\" becomes
-                // "C:\site\bin\Font\FontInfo.xml". When the file is absent, nothing is cached, so
-                // each call checks again.
-                string file = binAppDirectory + "Font\\";
+                // "C:\site\bin\Font/FontInfo.xml" ('/' separates on Windows and elsewhere). When the file
+                // is absent, nothing is cached, so each call checks again.
+                string file = binAppDirectory + "Font/";
                 if (!File.Exists(file + _resource_FontInfo))
                     return null;
 

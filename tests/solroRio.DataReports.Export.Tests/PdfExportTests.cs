@@ -97,4 +97,55 @@ public class PdfExportTests
 			Assert.InRange(dark, 20, 170);
 		}
 	}
+
+	// A page range exports only those pages; the open-action script (the web viewer's print route) is in the catalog.
+	[Fact]
+	public void PageRangeExportsOnlyThosePagesWithTheOpenScript()
+	{
+		Document document = TwoPageReport.Generate();
+		string file = Save(Export(new PDFDocument { Compress = false }, document, 2, 2, "this.print({bUI:true});"));
+		Assert.Matches(@"Pages:\s+1\b", Run("pdfinfo", "\"" + file + "\""));
+		string text = Run("pdftotext", "\"" + file + "\" -");
+		Assert.Contains("Rome", text);
+		Assert.DoesNotContain("Oslo", text);
+		Assert.Contains("/S /JavaScript /JS (this.print\\({bUI:true}\\);)", File.ReadAllText(file, System.Text.Encoding.GetEncoding(28591)));
+	}
+
+	// With a user password the file opens only with it: poppler and the PDF writer's own reader.
+	[Fact]
+	public void UserPasswordIsNeededToOpenTheFile()
+	{
+		var security = new SecurityManager { UserPassword = "secret", OwnerPassword = "owner", Encryption = Encryption.STANDARD_128Bit };
+		string file = Save(Export(new PDFDocument { SecurityManager = security }, TwoPageReport.Generate(), 1, 2, null));
+		int exitCode;
+		Run("pdftotext", "\"" + file + "\" -", out exitCode);
+		Assert.NotEqual(0, exitCode);
+		Assert.Contains("Oslo", Run("pdftotext", "-upw secret \"" + file + "\" -"));
+		Assert.False(new PDFEditor().ReadPdf(file, "wrong"));
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(file, "secret"));
+		Assert.Equal(2, editor.PageCount);
+	}
+
+	// Fonts: standard fonts by default; EmbedFont embeds the installed files; a family listed in FontFileInfoList is
+	// embedded from its file under ResourcePath (the style's file, else Regular).
+	[Fact]
+	public void FontsAreStandardEmbeddedOrTakenFromTheGivenFiles()
+	{
+		Document document = TwoPageReport.Generate();
+		string fonts = Run("pdffonts", "\"" + Save(Export(new PDFDocument(), document, 1, 1, null)) + "\"");
+		Assert.Contains("Helvetica-Bold", fonts);
+		Assert.DoesNotMatch(@"\byes\s+yes", fonts);
+
+		fonts = Run("pdffonts", "\"" + Save(Export(new PDFDocument { EmbedFont = true }, document, 1, 1, null)) + "\"");
+		Assert.Matches(@"CID TrueType\s+Identity-H\s+yes\s+yes\s+yes", fonts);
+
+		string folder = Path.Combine(Path.GetTempPath(), "drpdf_" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		File.Copy("/usr/share/fonts/truetype/dejavu/DejaVuSerif.ttf", Path.Combine(folder, "serif.ttf"));
+		var list = new FontFileInfos { new FontFileInfo("Arial") { Regular = "serif.ttf" } };
+		fonts = Run("pdffonts", "\"" + Save(Export(new PDFDocument { ResourcePath = folder, FontFileInfoList = list }, document, 1, 1, null)) + "\"");
+		Assert.Matches(@"DejaVuSerif\s+CID TrueType\s+Identity-H\s+yes", fonts);
+		Assert.DoesNotContain("Helvetica-Bold", fonts);
+	}
 }

@@ -26,7 +26,7 @@ namespace solroRio.DataReports.PDFExport
         /// <summary>Embeds the installed TrueType file of each font the report uses; else the standard fonts stand in.</summary>
         public bool EmbedFont { get; set; }
 
-        /// <summary>Passwords, permissions and encryption; none when null.</summary>
+        /// <summary>Passwords, permissions and encryption: the file is encrypted with them; not when null.</summary>
         public SecurityManager SecurityManager { get; set; }
 
         /// <summary>The folder of the files FontFileInfoList names.</summary>
@@ -60,7 +60,11 @@ namespace solroRio.DataReports.PDFExport
             if (!Helper.IsNullString(Title))
                 pdf.Title = Title;
             if (SecurityManager != null)
+            {
+                // A security manager given to the export is there to secure the file (the viewers set passwords only).
+                SecurityManager.UseEncryption = true;
                 pdf.SecurityManager = SecurityManager;
+            }
             if (!Helper.IsNullString(openActionJs))
                 pdf.OpenActionJavaScript = openActionJs;
             new PdfPageWriter(pdf, this).Write(document, fromPage, toPage);
