@@ -217,6 +217,12 @@ namespace solroRio.DataReports.PDFExport
                     for (int i = 0; i < lines.Count; i++)
                     {
                         string line = lines[i];
+                        if (Element._isRTL(line))
+                        {
+                            // Right-to-left runs shaped and put in display order, as the writer's own text element does.
+                            line = Element.à120(ref line);
+                            line = Element.à121(ref line);
+                        }
                         float lineWidth = pdfFont.GetTextWidth(line, size);
                         float left = h < 0 ? Padding : h > 0 ? frameWidth - Padding - lineWidth : (frameWidth - lineWidth) / 2f;
                         float baseline = top - i * lineHeight - ascent;
