@@ -51,7 +51,7 @@ public class PdfExportTests
 	}
 
 	// Job: the whole report to a file. The pages in order with their texts, of the report's size, titled; the
-	// picture, the line and the barcode drawn where the report places them.
+	// picture, the shape, the line and the barcode drawn where the report places them.
 	[Fact]
 	public void FileExportHasEachPageWithItsTextsAndDrawings()
 	{
@@ -90,6 +90,10 @@ public class PdfExportTests
 			int left = (int)Math.Round(document.LeftMargin * 96f), top = (int)Math.Round(document.TopMargin * 96f) + 48;
 			Color red = bitmap.GetPixel(left + 24, top + 48 + 24);
 			Assert.True(red.R > 200 && red.G < 60 && red.B < 60, "picture: " + red);
+			// The ellipse (72..120 across, 48..96 down): its outline dark at the left end of its middle, white inside.
+			int outline = Enumerable.Range(left + 70, 5).Count(x => bitmap.GetPixel(x, top + 48 + 24).GetBrightness() < 0.5f);
+			Assert.True(outline > 0, "ellipse outline");
+			Assert.True(bitmap.GetPixel(left + 96, top + 48 + 24).GetBrightness() > 0.9f, "ellipse inside");
 			Color line = bitmap.GetPixel(left + 192, top + 48 + 24);
 			Assert.True(line.R < 100 && line.G < 100 && line.B < 100, "line: " + line);
 			// The barcode's bars: dark and light columns across its middle.
