@@ -152,4 +152,35 @@ public class PdfExportTests
 		Assert.Matches(@"DejaVuSerif\s+CID TrueType\s+Identity-H\s+yes", fonts);
 		Assert.DoesNotContain("Helvetica-Bold", fonts);
 	}
+
+	// Each section is clipped to its area and each control to its own box: a label taller than its section shows
+	// only the section's height; a text wider than its box (no wrapping) ends at the box.
+	[Fact]
+	public void EachSectionAndControlIsClippedToItsBox()
+	{
+		var table = new System.Data.DataTable();
+		table.Columns.Add("City", typeof(string));
+		table.Rows.Add("Oslo");
+		var report = new jaldeRel { DataSource = table };
+		var detail = new Detail("Detail") { Height = 24f };
+		detail.Controls.Add(new obtaDexLabel("Tall") { Text = "", Width = 48f, Height = 48f, BackColor = Color.Gray });
+		detail.Controls.Add(new obtaDexLabel("Wide") { Text = "WWWWWWWWWWWWWWWWWWWW", WordWrap = false, Left = 96f, Width = 40f, Height = 24f, TextFont = new Font("Arial", 14f) });
+		report.Sections.Add(detail);
+		report.Generate();
+		Document document = report.Document;
+		string file = Save(Export(new PDFDocument(), document, 1, 1, null));
+		string prefix = Path.Combine(Path.GetTempPath(), "drpdf_" + Guid.NewGuid().ToString("N"));
+		Run("pdftoppm", "-r 96 -png \"" + file + "\" \"" + prefix + "\"");
+		string png = Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(prefix) + "*.png").Single();
+		using (var bitmap = new Bitmap(png))
+		{
+			int left = (int)Math.Round(document.LeftMargin * 96f), top = (int)Math.Round(document.TopMargin * 96f);
+			int gray = Enumerable.Range(top - 4, 60).Count(y => Math.Abs(bitmap.GetPixel(left + 24, y).R - Color.Gray.R) < 8);
+			Assert.InRange(gray, 22, 26);
+			int inside = Enumerable.Range(left + 96, 40).Sum(x => Enumerable.Range(top, 24).Count(y => bitmap.GetPixel(x, y).GetBrightness() < 0.5f));
+			Assert.True(inside > 0, "text in its box");
+			int outside = Enumerable.Range(left + 140, 160).Sum(x => Enumerable.Range(top, 24).Count(y => bitmap.GetPixel(x, y).GetBrightness() < 0.5f));
+			Assert.Equal(0, outside);
+		}
+	}
 }
