@@ -10,7 +10,6 @@ using PdfColor = solroRio.PDFWriter.Graphics.PDFColor;
 using PdfRgb = solroRio.PDFWriter.Graphics.RGBColor;
 using PdfFont = solroRio.PDFWriter.PDFFont;
 using PdfImage = solroRio.PDFWriter.PDFImage;
-using PdfMode = solroRio.PDFWriter.GraphicsMode;
 using Element = solroRio.PDFWriter.Graphics.GraphicsElement;
 using ImageElement = solroRio.PDFWriter.Graphics.ImageGraphicsElement;
 using PageBuilder = solroRio.PDFWriter.à88;
