@@ -635,7 +635,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        public override void Write(ref PdfStreamWriter oWriter)
+        public override void Close(ref PdfStreamWriter oWriter)
         {
             // A field is written at most once per pass; it is closed after the first write.
             if (this.IsClosed)
@@ -651,7 +651,7 @@ namespace solroRio.PDFWriter.Form
                 {
                     _InternalWriteObject(ref oWriter);
                     for (int i = 0; i < kids.Size; i++)
-                        kids[i].Write(ref oWriter);
+                        kids[i].Close(ref oWriter);
                 }
             }
 
@@ -1091,7 +1091,7 @@ namespace solroRio.PDFWriter.Form
 
             IconTextLayout iconLayout = field.iconLayout;
             bool bTextRelatedToIcon = (field.icon != null && field.iconLayout != IconTextLayout.None);
-            RectangleF iconRect = fieldRect, textRect = fieldRect;
+            RectangleF iconRect = fieldRect, textRect = new RectangleF(0, 0, fieldRect.Width, fieldRect.Height);
             if (bTextRelatedToIcon)
             {                
                 // One line's height from the font metrics plus the pad above and below. The icon

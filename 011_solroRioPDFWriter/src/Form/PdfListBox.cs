@@ -119,7 +119,9 @@ namespace solroRio.PDFWriter.Form
 			if (Sorted)
 				Array.Sort(Items, System.Collections.Comparer.Default);
 			string val = Items.Length == 0 ? string.Empty : Items[0];
-			Value = DefaultValue = val;
+			DefaultValue = val;
+			if (string.IsNullOrEmpty(Value))
+				Value = _selItems != null && _selItems.Length > 0 ? _selItems[0] : val;
 
 			m_da = this.formatDA(ref gs);
 			_generateContent();
