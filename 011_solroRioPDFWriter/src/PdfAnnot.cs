@@ -557,6 +557,8 @@ namespace solroRio.PDFWriter
                 writer.WriteLine(string.Format("/CA {0}", PdfNumberFormat.Format(opacity, false)));
             if (base.Layers != null && base.Layers.Count > 0)
                 writer.WriteLine(string.Format("/OC {0} 0 R", ObjectNumber + 1));
+            if (this.usePopup)
+                writer.WriteLine(string.Format("/Popup {0} 0 R", this.popupObjectNumber));
             if (this.open)
                 writer.WriteLine(string.Format("/Open {0}", PdfNumberFormat.FormatBool(this.open)));
             // Note is the default icon, so it is not written out.

@@ -166,7 +166,10 @@ namespace solroRio.PDFWriter
             writer.WriteLine(string.Format("{0} 0 obj", this.LayerObjId));
             writer.Write("<< /Type /OCMD /OCGs [");
             foreach (PDFLayer layer in this.layers)
+            {
+                layer.Register(this.document);
                 writer.Write(string.Format(" {0} 0 R", layer.ObjectNumber));
+            }
             writer.WriteLine(" ] /P /AllOn >>");
             writer.WriteLine("endobj");
         }
