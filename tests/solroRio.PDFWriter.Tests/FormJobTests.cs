@@ -195,8 +195,12 @@ public class FormJobTests
 		Assert.Equal("Send", TextIn(file, SendBox));
 		Assert.Contains("green", TextIn(file, ListBox));
 
-		var fields = Read(file).Form.Fields;
+		var form = Read(file).Form;
+		var fields = form.Fields;
 		Assert.Equal(6, fields.Size);
+		// The font each field's /DA names is in the form's /DR.
+		string da = Regex.Match(Dict(fields["name"]), @"/DA \(/(\w+) 12 Tf").Groups[1].Value;
+		Assert.Matches("/DR << /Font << .*/" + da + @" \d+ 0 R", Dict(form));
 		Assert.Equal("Jane Roe", fields["name"].Value);
 		Assert.Equal("green", fields["colour"].Value);
 		Assert.Equal("Rome", fields["city"].Value);

@@ -796,6 +796,7 @@ namespace solroRio.PDFWriter.Form
             StringBuilder szTmp = new StringBuilder();
             // SelectFont may return a different font instance, and it replaces the field's font.
             this.font = GraphicsElement.SelectFont(this.font, this.fontSize, ref oGraphics, ref szTmp);
+            this.RegisterFont(this.font);
             szTmp.Append("\r\n");
             szTmp.Append(this.Forecolor.GetColorOperator(false));
             return szTmp.ToString();
@@ -1397,6 +1398,14 @@ namespace solroRio.PDFWriter.Form
             PdfForm oForm = document.Form;
             if (oForm == null)
                 return;
+            // A new form keeps its /DR fonts in anp until it is written.
+            if (oForm.IsNew)
+            {
+                if (oForm.anp == null)
+                    oForm.anp = new PdfDictionary();
+                oForm.anp.AddOrUpdate(pdfFont.ObjectName, new PdfObjectReference(pdfFont.ObjectNumber, 0));
+                return;
+            }
             PdfObject oParentObj = null;
             PdfData oDrData = oForm.GetDictionaryItem(PdfKey.DR);
 

@@ -226,6 +226,7 @@ namespace solroRio.PDFWriter.Form
 		{
 			var s = new StringBuilder();
 			this.font = GraphicsElement.SelectFont(font, fontSize, ref gs, ref s);
+			this.RegisterFont(this.font);
 
 			s.Append("\r\n");
 			s.Append(Forecolor.GetColorOperator(false));
