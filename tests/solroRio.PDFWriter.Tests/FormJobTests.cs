@@ -247,4 +247,50 @@ public class FormJobTests
 		Assert.Contains("/AS /Off", Dict(fields["size"].Kids[1]));
 		Assert.Equal("blue", fields["colour"].Value);
 	}
+
+	// A form another writer made: a non-terminal field (no /FT, no widget) over two text fields without appearances.
+	static byte[] GroupedForm()
+	{
+		string[] objects =
+		{
+			"<< /Type /Catalog /Pages 2 0 R /AcroForm << /Fields [4 0 R] /DR << /Font << /Helv 7 0 R >> >> /DA (/Helv 10 Tf 0 g) >> >>",
+			"<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+			"<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 200] /Annots [5 0 R 6 0 R] >>",
+			"<< /T (person) /Kids [5 0 R 6 0 R] >>",
+			"<< /FT /Tx /Parent 4 0 R /T (first) /V (Ann) /DA (/Helv 10 Tf 0 g) /Type /Annot /Subtype /Widget /Rect [10 150 110 170] /P 3 0 R /F 4 >>",
+			"<< /FT /Tx /Parent 4 0 R /T (last) /V (Lee) /DA (/Helv 10 Tf 0 g) /Type /Annot /Subtype /Widget /Rect [10 120 110 140] /P 3 0 R /F 4 >>",
+			"<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
+		};
+		var pdf = new StringBuilder("%PDF-1.4\n");
+		var offsets = new List<int>();
+		for (int i = 0; i < objects.Length; i++)
+		{
+			offsets.Add(pdf.Length);
+			pdf.Append(string.Format("{0} 0 obj\n{1}\nendobj\n", i + 1, objects[i]));
+		}
+		int xref = pdf.Length;
+		pdf.Append(string.Format("xref\n0 {0}\n0000000000 65535 f \n", objects.Length + 1));
+		foreach (int offset in offsets)
+			pdf.Append(offset.ToString("D10") + " 00000 n \n");
+		pdf.Append(string.Format("trailer\n<< /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", objects.Length + 1, xref));
+		return Latin1.GetBytes(pdf.ToString());
+	}
+
+	[Fact]
+	public void FieldOfAGroupIsFilledThroughItsParent()
+	{
+		var editor = Read(Save(GroupedForm()));
+		PdfField person = editor.Form.Fields["person"];
+		Assert.IsType<PdfFieldGroup>(person);
+		Assert.Equal(2, person.Kids.Size);
+		Assert.Equal("Ann", person.Kids["first"].Value);
+		person.Kids["first"].Value = "Bob";
+		string file = Save(editor.SavePDF());
+
+		Assert.Equal("Bob", TextIn(file, new RectangleF(10, 30, 100, 20)));
+		PdfField first = Read(file).Form.Fields["person"].Kids["first"];
+		Assert.Equal("Bob", first.Value);
+		string da = Regex.Match(Dict(first), @"/DA \(/(\w+) 10 Tf").Groups[1].Value;
+		Assert.Contains("/Font << /" + da + " ", Dict(Load(first, "N")));
+	}
 }
