@@ -148,7 +148,7 @@ public class FormJobTests
 	// A page with a field of each kind; bounds are top-down points.
 	static readonly RectangleF NameBox = new RectangleF(50, 50, 200, 20), AgreeBox = new RectangleF(50, 100, 15, 15),
 		SmallBox = new RectangleF(50, 150, 15, 15), LargeBox = new RectangleF(80, 150, 15, 15), ListBox = new RectangleF(50, 200, 100, 60),
-		CityBox = new RectangleF(200, 200, 100, 20), SendBox = new RectangleF(50, 300, 80, 25);
+		CityBox = new RectangleF(200, 200, 100, 20), SendBox = new RectangleF(50, 300, 80, 25), PinBox = new RectangleF(300, 50, 100, 20);
 
 	static string WriteForm()
 	{
@@ -161,6 +161,14 @@ public class FormJobTests
 		var text = new PdfTextField(page, "name", "Jane Roe", NameBox, font, 12);
 		g.Elements.Add(text);
 		g.Elements.Add(new PdfCheckBox(page, "agree", AgreeBox, true));
+		var pin = new PdfTextField(page, "pin", "1234", PinBox, font, 12);
+		pin.Password = true;
+		pin.ReadOnly = true;
+		pin.Required = true;
+		pin.BorderStyle = FieldBorderStyle.Dashed;
+		pin.BorderColor = new RGBColor(1f, 0f, 0f);
+		pin.Backcolor = new RGBColor(1f, 1f, 0f);
+		g.Elements.Add(pin);
 		var radio = new PdfRadioGroup(page, "size");
 		radio.AddButton("small", SmallBox);
 		radio.AddButton("large", LargeBox);
@@ -194,10 +202,11 @@ public class FormJobTests
 		Assert.Equal("Rome", TextIn(file, CityBox));
 		Assert.Equal("Send", TextIn(file, SendBox));
 		Assert.Contains("green", TextIn(file, ListBox));
+		Assert.Equal("****", TextIn(file, PinBox));
 
 		var form = Read(file).Form;
 		var fields = form.Fields;
-		Assert.Equal(6, fields.Size);
+		Assert.Equal(7, fields.Size);
 		// The font each field's /DA names is in the form's /DR.
 		string da = Regex.Match(Dict(fields["name"]), @"/DA \(/(\w+) 12 Tf").Groups[1].Value;
 		Assert.Matches("/DR << /Font << .*/" + da + @" \d+ 0 R", Dict(form));
@@ -207,6 +216,8 @@ public class FormJobTests
 		Assert.Equal("large", fields["size"].Value);
 		Assert.True(((PdfCheckBox)fields["agree"]).Checked);
 		Assert.Matches(@"/FT /Tx .*/AP << /N \d+ 0 R", Dict(fields["name"]));
+		// Password 8192 + ReadOnly 1 + Required 2; background and border colours; dashed border.
+		Assert.Matches(@"/Ff 8195 .*/MK << /BG \[1 1 0\] /BC \[1 0 0\] >> /BS << /W 1 /S /D >>", Dict(fields["pin"]));
 		Assert.Matches(@"/Ff 0 .*/AP << /N << /Yes \d+ 0 R /Off \d+ 0 R", Dict(fields["agree"]));
 		Assert.Contains("/Ff 49152", Dict(fields["size"]));
 		Assert.Matches(@"/AS /large .*/AP << /N << /large \d+ 0 R /Off \d+ 0 R", Dict(fields["size"].Kids[1]));
