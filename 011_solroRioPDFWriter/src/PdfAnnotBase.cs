@@ -154,6 +154,29 @@ namespace solroRio.PDFWriter
         }
 
         /// <summary>
+        /// Tags the annotation in a tagged document (as each annotation kind does in its à55): a
+        /// structure element of the given type under the page's annotations, and its /StructParent key.
+        /// </summary>
+        internal void AttachToStructTree(ref à88 lib, string structType, string alternateText)
+        {
+            if (!lib.à1216)
+                return;
+            lib.structured = true;
+            if (this.StructElement == null)
+            {
+                this.StructElement = new PdfStructElement { StructType = structType };
+                if (this.document.SkipAnnotAltText)
+                    this.StructElement.Title = alternateText;
+                else
+                    this.StructElement.AlternateText = alternateText;
+            }
+            this.StructElement = lib.AttachStructElement(this, this.StructElement, false);
+            if (this.StructElement != null && this.cacheIndex == -1)
+                this.cacheIndex = lib.à596.StructTreeRoot.AddToParentTree(this.StructElement);
+            lib.structured = false;
+        }
+
+        /// <summary>
         /// Writes the optional content membership of the annotation (the object /OC points at):
         /// an /OCMD whose /OCGs lists the layers, visible while all of them are on. It is written
         /// once, with the appearance streams, before the annotation object.

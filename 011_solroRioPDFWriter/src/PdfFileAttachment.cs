@@ -64,6 +64,12 @@ namespace solroRio.PDFWriter
             this.file.Register(this.document);
         }
 
+        internal override void à55(ref à88 pi, ref à14 stream)
+        {
+            base.à55(ref pi, ref stream);
+            this.AttachToStructTree(ref pi, "Annot", "File Attachment Annot");
+        }
+
         internal override PdfAnnot CopyTo(PdfAnnot input)
         {
             PdfAnnot result = base.CopyTo(input);

@@ -71,6 +71,12 @@ namespace solroRio.PDFWriter
                 this.action.Register(this.document);
         }
 
+        internal override void à55(ref à88 pi, ref à14 stream)
+        {
+            base.à55(ref pi, ref stream);
+            this.AttachToStructTree(ref pi, "Link", "Link");
+        }
+
         internal override PdfAnnot CopyTo(PdfAnnot input)
         {
             PdfAnnot result = base.CopyTo(input);
@@ -118,7 +124,7 @@ namespace solroRio.PDFWriter
                 else
                     writer.WriteLine(string.Format("/A {0} 0 R", this.action.ObjectNumber));
             }
-            if (this.document.isIncremental)
+            if (this.document.isIncremental && this.cacheIndex >= 0)
                 writer.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
             writer.WriteLine(">>");
             writer.WriteLine("endobj");

@@ -304,4 +304,30 @@ public class FormJobTests
 		string da = Regex.Match(Dict(first), @"/DA \(/(\w+) 10 Tf").Groups[1].Value;
 		Assert.Contains("/Font << /" + da + " ", Dict(Load(first, "N")));
 	}
+
+	[Fact]
+	public void TaggedDocumentHoldsItsAnnotationsAndFieldsInTheStructureTree()
+	{
+		var doc = new Document();
+		doc.Title = "Tagged";
+		doc.ComformanceLevel = ComformanceLevel.PDFUA;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		var font = new PDFFont(new Font("DejaVu Sans", 12), true);
+		page.Graphics.Elements.Add(new PdfTextAnnot(doc, "Note", "Body", new RectangleF(50, 50, 20, 20), Red, false, AnnotIcon.Note));
+		page.Graphics.Elements.Add(new PdfLinkAnnot(doc, new RectangleF(50, 100, 50, 20), Red, 0, new URIAction(doc, "http://example.com/"), HighlightMode.None));
+		page.Graphics.Elements.Add(new PdfFileAttachment(doc, new RectangleF(50, 150, 20, 20), new MemoryStream(new byte[] { 1, 2 }), "a.bin", FileAttachmentIcon.Graph));
+		page.Graphics.Elements.Add(new PdfTextField(page, "name", "Jane", NameBox, font, 12));
+		string file = Save(doc.Generate());
+
+		string tree = Tool("pdfinfo", "-struct \"" + file + "\"").Replace("\r", "");
+		var annots = PDFEditor.GetPageAnnots(Read(file).GetPage(1));
+		Func<string, int> number = s => annots.Single(a => Dict(a).Contains(s)).ObjectNumber;
+		Assert.Matches(@"Annot \(inline\)\n\s*Object " + number("/Subtype /Text ") + " 0", tree);
+		Assert.Matches(@"Link \(inline\)\n\s*Object " + number("(http://example.com/)") + " 0", tree);
+		Assert.Matches(@"Annot \(inline\)\n\s*Object " + number("/Subtype /FileAttachment") + " 0", tree);
+		Assert.Matches("Form \"TextField\"\\n\\s*Object " + number("/T (name)") + " 0", tree);
+		// The links the page adds itself (outside the caller's elements) are untagged and name no parent tree key.
+		Assert.DoesNotContain(annots, a => Dict(a).Contains("/StructParent -1"));
+	}
 }
