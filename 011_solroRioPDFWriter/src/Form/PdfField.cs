@@ -635,7 +635,7 @@ namespace solroRio.PDFWriter.Form
             }
         }
 
-        public override void Write(ref PdfStreamWriter oWriter)
+        public override void Close(ref PdfStreamWriter oWriter)
         {
             // A field is written at most once per pass; it is closed after the first write.
             if (this.IsClosed)
@@ -651,7 +651,7 @@ namespace solroRio.PDFWriter.Form
                 {
                     _InternalWriteObject(ref oWriter);
                     for (int i = 0; i < kids.Size; i++)
-                        kids[i].Write(ref oWriter);
+                        kids[i].Close(ref oWriter);
                 }
             }
 
@@ -796,6 +796,7 @@ namespace solroRio.PDFWriter.Form
             StringBuilder szTmp = new StringBuilder();
             // SelectFont may return a different font instance, and it replaces the field's font.
             this.font = GraphicsElement.SelectFont(this.font, this.fontSize, ref oGraphics, ref szTmp);
+            this.RegisterFont(this.font);
             szTmp.Append("\r\n");
             szTmp.Append(this.Forecolor.GetColorOperator(false));
             return szTmp.ToString();
@@ -1091,7 +1092,7 @@ namespace solroRio.PDFWriter.Form
 
             IconTextLayout iconLayout = field.iconLayout;
             bool bTextRelatedToIcon = (field.icon != null && field.iconLayout != IconTextLayout.None);
-            RectangleF iconRect = fieldRect, textRect = fieldRect;
+            RectangleF iconRect = fieldRect, textRect = new RectangleF(0, 0, fieldRect.Width, fieldRect.Height);
             if (bTextRelatedToIcon)
             {                
                 // One line's height from the font metrics plus the pad above and below. The icon
@@ -1397,6 +1398,14 @@ namespace solroRio.PDFWriter.Form
             PdfForm oForm = document.Form;
             if (oForm == null)
                 return;
+            // A new form keeps its /DR fonts in anp until it is written.
+            if (oForm.IsNew)
+            {
+                if (oForm.anp == null)
+                    oForm.anp = new PdfDictionary();
+                oForm.anp.AddOrUpdate(pdfFont.ObjectName, new PdfObjectReference(pdfFont.ObjectNumber, 0));
+                return;
+            }
             PdfObject oParentObj = null;
             PdfData oDrData = oForm.GetDictionaryItem(PdfKey.DR);
 

@@ -119,7 +119,9 @@ namespace solroRio.PDFWriter.Form
 			if (Sorted)
 				Array.Sort(Items, System.Collections.Comparer.Default);
 			string val = Items.Length == 0 ? string.Empty : Items[0];
-			Value = DefaultValue = val;
+			DefaultValue = val;
+			if (string.IsNullOrEmpty(Value))
+				Value = _selItems != null && _selItems.Length > 0 ? _selItems[0] : val;
 
 			m_da = this.formatDA(ref gs);
 			_generateContent();
@@ -224,6 +226,7 @@ namespace solroRio.PDFWriter.Form
 		{
 			var s = new StringBuilder();
 			this.font = GraphicsElement.SelectFont(font, fontSize, ref gs, ref s);
+			this.RegisterFont(this.font);
 
 			s.Append("\r\n");
 			s.Append(Forecolor.GetColorOperator(false));
