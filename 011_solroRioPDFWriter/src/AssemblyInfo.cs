@@ -3,3 +3,5 @@ using System.Runtime.CompilerServices;
 // The ToolKit (008) calls the writer's internals (pdfwriter.md §5); the tests reach the internal layers that build alone.
 [assembly: InternalsVisibleTo("solroRio.PDFWriter.ToolKit")]
 [assembly: InternalsVisibleTo("solroRio.PDFWriter.Tests")]
+// The ToolKit tests draw on a generic form XObject (PdfFormXObject) through its internal content and resources.
+[assembly: InternalsVisibleTo("solroRio.PDFWriter.ToolKit.Tests")]

@@ -1,5 +1,6 @@
 using System;
 using solroRio.PDFWriter.Element;
+using solroRio.PDFWriter.Graphics;
 
 
 namespace solroRio.PDFWriter
@@ -12,12 +13,12 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// zugewiesene Ressourcen
         /// </summary>
-        internal mRessource Ressource;
+        internal à88 Ressource;
 
         /// <summary>
         /// zugewiesener Content
         /// </summary>
-        internal mContent Content;
+        internal à14 Content;
 
         internal float _width;
         internal float _height;        
@@ -35,7 +36,8 @@ namespace solroRio.PDFWriter
 
 
         /// <summary>
-        /// Both scales start at 1.0. _useLookUp is set true so that Complete writes this object.
+        /// Both scales start at 1.0. WriteOnClose is set true so that Close writes this object. Drawing goes into
+        /// Content with its resources in Ressource (y measured down from the form's top edge); a subclass may replace both.
         /// </summary>
         public PdfFormXObject(float width,float height,DocumentBase document, bool emdedfont) : base(document)
         {
@@ -44,7 +46,9 @@ namespace solroRio.PDFWriter
             _colorspace = emdedfont;
             _xScale = 1.0F;
             _yScale = 1.0F;
-            _useLookUp=true;
+            WriteOnClose=true;
+            Ressource = new à88(this);
+            Content = new à14();
         }
 
         #region Methods
@@ -52,25 +56,25 @@ namespace solroRio.PDFWriter
         /// <summary>
 		/// write new contents when all methods are called
         /// </summary>
-		public override void Complete(ref mBuffer stOut)
+		public override void Close(ref PdfStreamWriter stOut)
 		{
             // Once the object is closed, Complete returns without writing anything.
             if(IsClosed)
                 return;
 
-            else if(_useLookUp)
-                Generate(ref stOut);
+            else if(WriteOnClose)
+                Write(ref stOut);
 
-			// This flag is set even when _useLookUp is false and nothing was generated.
-			_isClosed=true;
+			// This flag is set even when WriteOnClose is false and nothing was written.
+			Written=true;
 		}
 
-        public override void Generate(ref mBuffer stOut)
+        public override void Write(ref PdfStreamWriter stOut)
         {
-            // The xref entry takes the buffer length before the header is written, so it points at
-            // the offset where "No 0 obj" begins.
-            Document.UpdateXRef(No, (int)stOut.Length);
-            stOut.Write(No + " 0 obj");
+            // The xref entry takes the writer's position before the header is written, so it points at
+            // the offset where "ObjectNumber 0 obj" begins.
+            Document.SetObjectOffset(ObjectNumber, (int)stOut.Position);
+            stOut.WriteLine(ObjectNumber + " 0 obj");
             stOut.Write("<<");
             stOut.Write("/Type /XObject ");
             stOut.Write("/Subtype /Form ");
@@ -85,14 +89,14 @@ namespace solroRio.PDFWriter
 
             // The bounding box spans from the origin to the constructor's width and height. A 200
             // by 100 form gives a box from (0,0) to (200,100).
-            stOut.Write(string.Format("/BBox {0} ", mCommon.ToString(0,0,_width, _height)));
+            stOut.Write(string.Format("/BBox {0} ", PdfNumberFormat.FormatRect(0,0,_width, _height)));
 
             // The Resources dictionary sits inside the same stream dictionary as Annots and
             // Length, before the closing >>.
             GenerateRessource(ref Ressource, ref stOut);
 
             //Annots?
-            var annots = Ressource.Annots;
+            var annots = Ressource.à594;
             // Annots is written only when annotations exist. Each entry is an indirect reference,
             // so annotations 12 and 15 give "[ 12 0 R 15 0 R ]".
             if(annots.Count > 0)
@@ -100,40 +104,40 @@ namespace solroRio.PDFWriter
                 stOut.WriteLine("/Annots [ ");
                 for(int i=0; i<annots.Count; i++)
                 {
-                    stOut.Append(annots[i].No + " 0 R ");
+                    stOut.Write(annots[i].ObjectNumber + " 0 R ");
                 }
-                stOut.Append("] ");
+                stOut.Write("] ");
             }
 
             //content only compressedstream 
-            Content.Update();
+            Content.Compress();
             // Length is read after Content.Update, so it matches the bytes written. FlateDecode is
             // declared only for a compressed stream, or readers would decode plain bytes.
             if(Content.Compressed)
             {
-                stOut.WriteLine("/Length " + ((mBuffer)Content).Length +" /Filter /FlateDecode ");
+                stOut.WriteLine("/Length " + Content.Length +" /Filter /FlateDecode ");
             }
             else
             {
-                stOut.WriteLine("/Length " + ((mBuffer)Content).Length +" ");
+                stOut.WriteLine("/Length " + Content.Length +" ");
             }
 
             // The dictionary must close before Content writes the stream body under this object
             // number.
-            stOut.Write(">>");
+            stOut.WriteLine(">>");
             //write content
-            Content.ToString(stOut, No, base.GetDocument());
+            Content.WriteStream(stOut, ObjectNumber, base.GetDocument().encryption);
 
-            stOut.Write("endobj");          
+            stOut.WriteLine("endobj");          
         }
 
         /// <summary>
         /// Ressourcen generieren
         /// </summary>
-        internal static void GenerateRessource(ref mRessource ressource, ref mBuffer stOut)
+        internal static void GenerateRessource(ref à88 ressource, ref PdfStreamWriter stOut)
         {
             //Ressource
-            var res = ressource.AdditionalObjects;
+            à593 res;
             // Each resource category is written only when it has entries. An entry maps the
             // object's Name to an indirect reference, for example "/F1 9 0 R".
             PdfObject ro;
@@ -141,46 +145,46 @@ namespace solroRio.PDFWriter
             // The ProcSet is fixed and does not depend on what the content uses.
             stOut.Write("/ProcSet[/PDF/Text/ImageC]");
             //Alpha Values - ExtGState
-            res = ressource.G;
+            res = ressource.à597;
             if(res.Count > 0)
             {
                 stOut.Write("/ExtGState << ");
                 for(int i=0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
 
             //XObject
-            res = ressource.Xo;
+            res = ressource.à598;
             if(res.Count > 0)
             {
                 stOut.Write("/XObject << ");
                 for(int i =0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }	
 
             //Fontressourcen
-            res = ressource.Fonts;
+            res = ressource.à599;
             if(res.Count > 0)
             {
                 stOut.Write("/Font << ");
                 for(int i =0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
 
             //Layer
-            PDFLayers Layer = ressource.Layer;
+            PDFLayers Layer = ressource.à600;
             if(Layer.Size > 0)
             {
                 stOut.Write("/Properties << ");
@@ -188,64 +192,72 @@ namespace solroRio.PDFWriter
                 {
                     // Layers are keyed by "L" plus their object number, so layer object 7 becomes
                     // "/L7 7 0 R". Content must use the same key.
-                    stOut.Write("/L"+ ((PdfObject)Layer[i]).No + " " + ((PdfObject)Layer[i]).No + " 0 R ");
+                    stOut.Write("/L"+ ((PdfObject)Layer[i]).ObjectNumber + " " + ((PdfObject)Layer[i]).ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
             //ColorSpace if used           
-            if(ressource.Cs.Count > 0 || ressource.Csp.Count > 0)
+            if(ressource.à602.Count > 0 || ressource.à601.Count > 0)
             {
                 // Cs and Csp share one ColorSpace dictionary, written when either list has
                 // entries. Names must differ across both lists.
                 stOut.Write("/ColorSpace << ");
-                res = ressource.Cs;
+                res = ressource.à602;
                 for(int i =0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
-                res = ressource.Csp;
+                res = ressource.à601;
                 for(int i =0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
             //Shading
-            res = ressource.Sh;
+            res = ressource.à603;
             if(res.Count > 0)
             {
                 stOut.Write("/Shading << ");
                 for(int i=0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
             //Pattern 
-            if(ressource.Pa.Count > 0 || ressource.Pam.Count > 0)
+            if(ressource.à605.Count > 0 || ressource.à604.Count > 0)
             {
                 // Pa and Pam share one Pattern dictionary under the same rule as the colour
                 // spaces.
                 stOut.Write("/Pattern << ");
-                res = ressource.Pa;
+                res = ressource.à605;
                 for(int i=0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
-                res = ressource.Pam;
+                res = ressource.à604;
                 for(int i=0;i<res.Count;i++)
                 {
                     ro = (PdfObject)res[i];
-                    stOut.Write("/" + ro.Name + " " + ro.No + " 0 R ");
+                    stOut.Write("/" + ResourceName(ro) + " " + ro.ObjectNumber + " 0 R ");
                 }
                 stOut.Write(">>");
             }
             // This closes the Resources dictionary opened at the start.
             stOut.Write(">>");
+        }
+
+        /// <summary>
+        /// The name a resource is listed under: an image by its resource name, the others by the name the content uses.
+        /// </summary>
+        private static string ResourceName(PdfObject ro)
+        {
+            return ro is PDFImage ? ((PDFImage)ro).r : (ro.ObjectName ?? ro.Name);
         }
         #endregion Methods 
 

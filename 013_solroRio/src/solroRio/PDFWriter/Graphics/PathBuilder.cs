@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using solroRio.PDFWriter;
@@ -16,7 +17,12 @@ namespace solroRio.PDFWriter.Graphics
         #region Internal Class Fields
         internal GraphicsPath path;
 
-        internal GraphicsElements elements;
+        internal List<GraphicsElement> elements;
+
+        /// <summary>
+        /// How à55 paints the path once its elements are written (fill, stroke, even-odd; None leaves it unpainted).
+        /// </summary>
+        internal GraphicsMode GraphicsMode;
 
         internal bool IsClosed;
 
@@ -31,7 +37,7 @@ namespace solroRio.PDFWriter.Graphics
         internal PathBuilder()
         {
             isFirstPoint = true;
-            elements = new GraphicsElements();
+            elements = new List<GraphicsElement>();
             path = new GraphicsPath();
         }
 
@@ -64,7 +70,7 @@ namespace solroRio.PDFWriter.Graphics
         {
             path.AddRectangle(r);
             RectanglePath element = new RectanglePath(r.X, r.Y, r.Width, r.Height,null);
-            element.IsLinked = !isFirstPoint;
+            element.NoMove = !isFirstPoint;
             elements.Add(element);
             if (isFirstPoint)
             {
@@ -110,7 +116,7 @@ namespace solroRio.PDFWriter.Graphics
 
             {
                 RoundRectanglePath element = new RoundRectanglePath(r.X, r.Y, r.Width, r.Height, xr, yr, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
                 if (isFirstPoint)
                 {
@@ -127,7 +133,7 @@ namespace solroRio.PDFWriter.Graphics
             this.path.AddEllipse(x, y, width, height);
             {
                 EllipsePath element = new EllipsePath(x, y, width, height, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
 
                 if (isFirstPoint)
@@ -144,7 +150,7 @@ namespace solroRio.PDFWriter.Graphics
             this.path.AddLine(x1, y1, x2, y2);
             {
                 LinePath element = new LinePath(x1, y1, x2, y2, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
                 if (isFirstPoint)
                 {
@@ -168,7 +174,7 @@ namespace solroRio.PDFWriter.Graphics
             this.path.AddPolygon(points);
             {
                 LinesPath element = new LinesPath(points, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
                 if (isFirstPoint)
                 {
@@ -188,7 +194,7 @@ namespace solroRio.PDFWriter.Graphics
             this.path.AddPolygon(points);
             {
                 LinesPath element = new LinesPath(points, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
                 if (isFirstPoint)
                 {
@@ -205,7 +211,7 @@ namespace solroRio.PDFWriter.Graphics
         {
             this.path.AddBezier(x1, y1, x2, y2, x3, y3, x4, y4);
             BezierPath element = new BezierPath(x1, y1, x2, y2, x3, y3, x4, y4,null);
-            element.IsLinked = !isFirstPoint;
+            element.NoMove = !isFirstPoint;
             this.elements.Add(element);
             if (isFirstPoint)
             {
@@ -238,7 +244,7 @@ namespace solroRio.PDFWriter.Graphics
                 ps = nps;
             }
             LinesPath element = new LinesPath(ps, null);
-                element.IsLinked = !isFirstPoint;
+                element.NoMove = !isFirstPoint;
                 elements.Add(element);
             if (ps != null && ps.Length > 0)
             {
@@ -272,7 +278,7 @@ namespace solroRio.PDFWriter.Graphics
             {
                 LinePath element = new LinePath(lastPoint.Value.X, lastPoint.Value.Y,
                     firstPoint.Value.X, firstPoint.Value.Y, null);
-                element.IsLinked = true;
+                element.NoMove = true;
                 elements.Add(element);
             }
 
@@ -284,21 +290,21 @@ namespace solroRio.PDFWriter.Graphics
 
         #region Interface IDisposable Members
 
-        internal override void Visit(ref solroRio.PDFWriter.Doc svgToPDFDoc, ref solroRio.PDFWriter.PdfContent docStream)
+        internal override void à55(ref à88 svgToPDFDoc, ref à14 docStream)
         {
-            // All elements are emitted before the path is painted once with the builder's bounds.
+            // All elements are emitted before the path is painted once by its GraphicsMode.
             int count = this.elements.Count;
             for (int i = 0; i < count; i++)
             {
-                this.elements[i].Visit(ref svgToPDFDoc, ref docStream);
+                this.elements[i].à55(ref svgToPDFDoc, ref docStream);
             }
-            ApplyPath(docStream, Bounds, IsClosed);
+            à393(docStream, GraphicsMode, IsClosed);
         }
 
          /// <summary>
         /// Releases the resources associated with this object.
         /// </summary>
-        public override void Dispose()
+        public void Dispose()
         {
             this.path.Dispose();
         }

@@ -1,4 +1,4 @@
-namespace solroRio.PDFWriter.ToolKit
+namespace solroRio.PDFWriter
 {
     /// <summary>
     /// Form object that can be placed like a page template.
