@@ -197,7 +197,7 @@ namespace SvgEngine.Dom.Svg
         }
 
         /// <summary>The size of the viewport that percentages of this element refer to.</summary>
-        internal SizeF GetViewportSize()
+        public SizeF GetViewportSize()
         {
             SvgSvgElement svg = GetViewportNode() as SvgSvgElement;
             if (svg == null)
@@ -279,12 +279,12 @@ namespace SvgEngine.Dom.Svg
         {
         }
 
-        internal SvgAnimatedLength GetWidth()
+        public SvgAnimatedLength GetWidth()
         {
             return new SvgAnimatedLength(this, "width", SvgLength.Horizontal, "100%");
         }
 
-        internal SvgAnimatedLength GetHeight()
+        public SvgAnimatedLength GetHeight()
         {
             return new SvgAnimatedLength(this, "height", SvgLength.Vertical, "100%");
         }

@@ -1,10 +1,10 @@
 namespace SvgEngine.Pdf {
     /// <summary>
-    /// Zero means no output type was chosen.
+    /// Where a marker goes on a shape's vertices (MarkerElement.DrawMarker): a the start, b the middle ones, c the end.
     /// </summary>
     internal enum PdfKind {
-        None = 0,
-        Standard = 1,
-        Compressed = 2
+        a = 0,
+        b = 1,
+        c = 2
     } // enum PdfKind
 } // Namespace

@@ -51,7 +51,7 @@ namespace SvgEngine.Pdf {
 				SvgEngine.Dom.Svg.ViewportTransform sc = (SvgEngine.Dom.Svg.ViewportTransform)element.gz().dw() ?? new SvgEngine.Dom.Svg.ViewportTransform("none", element);
 				double[] finalMatrix = sc.d(new SvgEngine.Dom.Svg.DoubleRect(0, 0, img.Width, img.Height), new SvgEngine.Dom.Svg.DoubleRect(rect.X, rect.Y, rect.Width, rect.Height));
 
-				canvas.à556(ref img,(float)finalMatrix[0], (float)finalMatrix[1], (float)finalMatrix[2] * img.Width, (float)finalMatrix[3] * img.Height);
+				canvas.DrawImage(ref img,(float)finalMatrix[0], (float)finalMatrix[1], (float)finalMatrix[2] * img.Width, (float)finalMatrix[3] * img.Height);
 				
 				img.Dispose(); 
                 img = null;
@@ -123,7 +123,7 @@ namespace SvgEngine.Pdf {
 
 		internal virtual void BeginRender(ref solroRio.PDFWriter.Svg.SvgGraphics canvas)
 		{
-			GraphicsElement.à284(ref canvas.à88, ref canvas.à15);
+			GraphicsElement.à284(ref canvas.Ressource, ref canvas.Content);
 			solroRio.PDFWriter.Svg.b.a(ref canvas, this);
 			solroRio.PDFWriter.Svg.b.a(ref canvas, this.Node);
 		}
@@ -132,21 +132,21 @@ namespace SvgEngine.Pdf {
 
 		internal virtual void EndRender(ref solroRio.PDFWriter.Svg.SvgGraphics canvas)
 		{
-			GraphicsElement.à278(ref canvas.à88, ref canvas.à15);
+			GraphicsElement.à278(ref canvas.Ressource, ref canvas.Content);
 		}
 
 		internal static PdfElement Create(SvgEngine.Dom.Svg.INode node, ref PdfElement parent)
 		{
 			if (node == null)
 				return null;
-			SvgEngine.Dom.Svg.NodeKind at=node.GetOwnerDocument();
+			SvgEngine.Dom.Svg.NodeKind at=((SvgEngine.Dom.Svg.SvgElement)node).GetOwnerDocument();
 			if (at == SvgEngine.Dom.Svg.NodeKind.b) {
 				return new ShapeElement((SvgEngine.Dom.Svg.SvgElement) node, parent);
 			}
             if (at == SvgEngine.Dom.Svg.NodeKind.c) {
                 return new g((SvgEngine.Dom.Svg.SvgElement)node, parent);
 			}
-			string type = node.get_LocalName();
+			string type = node.LocalName;
 			if (string.IsNullOrEmpty(type)) {
 				return new PdfElement((SvgEngine.Dom.Svg.SvgElement) node, parent);
 			}
@@ -178,10 +178,10 @@ namespace SvgEngine.Pdf {
 				SvgEngine.Dom.Svg.IPathSource element = (SvgEngine.Dom.Svg.IPathSource)this.Node;
 				SvgEngine.Dom.Svg.ViewportTransform sc = (SvgEngine.Dom.Svg.ViewportTransform)element.GetPathBounds().dw();
 				if (sc!= null) {
-					double[] finalMatrix = sc.d((SvgEngine.Dom.Svg.DoubleRect)element.GetPathSegments().dy(), new SvgEngine.Dom.Svg.DoubleRect(area.X, area.Y, area.Width, area.Height));
+					double[] finalMatrix = sc.d((SvgEngine.Dom.Svg.DoubleRect)element.GetPathSegments().GetBoundsMax(), new SvgEngine.Dom.Svg.DoubleRect(area.X, area.Y, area.Width, area.Height));
 
-					GraphicsElement.à391((float)finalMatrix[0], canvas.InvertY((float)finalMatrix[1]), ref canvas.à15);
-					GraphicsElement.à392((float)finalMatrix[2], (float)finalMatrix[3], ref canvas.à15);
+					GraphicsElement.à391((float)finalMatrix[0], canvas.InvertY((float)finalMatrix[1]), ref canvas.Content);
+					GraphicsElement.à392((float)finalMatrix[2], (float)finalMatrix[3], ref canvas.Content);
 				}
 			}
 		}
@@ -286,12 +286,12 @@ namespace SvgEngine.Pdf {
 			for (int i = begin; i < begin + length; ++i)
 			{
 				SvgEngine.Dom.Svg.SvgPointF point = points[i];
-				GraphicsElement.à284(ref canvas.à88, ref canvas.à15);							
-				GraphicsElement.à391(point.X, canvas.InvertY(point.Y), ref canvas.à15);
+				GraphicsElement.à284(ref canvas.Ressource, ref canvas.Content);							
+				GraphicsElement.à391(point.X, canvas.InvertY(point.Y), ref canvas.Content);
 
 				if (marker.jd().dk().Equals(OrientAngle))
 				{
-					GraphicsElement.à557(0, 0, 0, 0, 360 - (float)marker.je().de().c7(), ref canvas.à88, ref canvas.à15);
+					GraphicsElement.à557(0, 0, 0, 0, 360 - (float)marker.je().de().c7(), ref canvas.Ressource, ref canvas.Content);
 				}
 				else if (marker.jd().dk().Equals(OrientAuto))
 				{
@@ -329,23 +329,23 @@ namespace SvgEngine.Pdf {
 							rotation = (float)(Math.Atan2(end.Y - prev.Y, tan_e) * 180.0 / Math.PI) % 360.0f;
 							break;
 					}
-                    GraphicsElement.à557(0, 0, 0, 0, 360 - (float)rotation, ref canvas.à88, ref canvas.à15);
+                    GraphicsElement.à557(0, 0, 0, 0, 360 - (float)rotation, ref canvas.Ressource, ref canvas.Content);
                 }
 
 				if (marker.ja().dk().Equals(UnitsStrokeWidth)) {
-					SvgEngine.Dom.Svg.SvgLength self = new SvgEngine.Dom.Svg.SvgLength((SvgEngine.Dom.Svg.SvgElement) shapeElement, "stroke-width", SvgEngine.Dom.Svg.SweepFlag.a, SvgEngine.Dom.Svg.ArcFlag.c, "1");
+					SvgEngine.Dom.Svg.SvgLength self = new SvgEngine.Dom.Svg.SvgLength((SvgEngine.Dom.Svg.SvgElement) shapeElement, "stroke-width", SvgEngine.Dom.Svg.SvgLength.FromStyle, SvgEngine.Dom.Svg.SvgLength.Other, "1");
 					float l = (float)self.d5();
-					GraphicsElement.à392(l, l, ref canvas.à15);
+					GraphicsElement.à392(l, l, ref canvas.Content);
 				}
 				SvgEngine.Dom.Svg.ViewportTransform fc = (SvgEngine.Dom.Svg.ViewportTransform)marker.GetPathBounds().dw();
                 double[] finalMatrix = fc.d((SvgEngine.Dom.Svg.DoubleRect)marker.GetPathSegments().dy(), new SvgEngine.Dom.Svg.DoubleRect(0, 0, marker.jb().dm().d5(), marker.jc().dm().d5()));
-                GraphicsElement.à391(-(float)(marker.i8().dm().d5() * finalMatrix[2]), canvas.InvertY(-(float)(marker.i9().dm().d5() * finalMatrix[3])), ref canvas.à15);
-                GraphicsElement.à392((float)finalMatrix[2], (float)finalMatrix[3], ref canvas.à15);
+                GraphicsElement.à391(-(float)(marker.i8().dm().d5() * finalMatrix[2]), canvas.InvertY(-(float)(marker.i9().dm().d5() * finalMatrix[3])), ref canvas.Content);
+                GraphicsElement.à392((float)finalMatrix[2], (float)finalMatrix[3], ref canvas.Content);
 				solroRio.PDFWriter.Svg.b.a(ref canvas, this.Node);
 
-				canvas.à558(marker, ref Parent);
+				canvas.DoSwitchRender(marker, ref Parent);
 
-				GraphicsElement.à278(ref canvas.à88, ref canvas.à15);
+				GraphicsElement.à278(ref canvas.Ressource, ref canvas.Content);
 			}
 		}
 	}
@@ -360,7 +360,7 @@ namespace SvgEngine.Pdf {
 		internal override void BeginRender(ref solroRio.PDFWriter.Svg.SvgGraphics canvas)
 		{
 			Canvas = canvas;
-			GraphicsElement.à284(ref canvas.à88, ref canvas.à15);
+			GraphicsElement.à284(ref canvas.Ressource, ref canvas.Content);
 			solroRio.PDFWriter.Svg.b.a(ref canvas, (PdfElement)this);
 		}
 
@@ -437,7 +437,7 @@ namespace SvgEngine.Pdf {
 						
 						// eL BITMAP CONTIENE TODO EL DIBUJO, Y ESTARA EN X, Y. PASAMOS A PDF.
 						Image img = bitmap;
- 						canvas.à556(ref img, rect.X,rect.Y, bitmap.Width, bitmap.Height);
+ 						canvas.DrawImage(ref img, rect.X,rect.Y, bitmap.Width, bitmap.Height);
 					}
 				} else {
 					solroRio.PDFWriter.GraphicsMode graphicsMode = 0;
@@ -446,18 +446,18 @@ namespace SvgEngine.Pdf {
 	                if (paintFill!= Color.Empty)
 	                {
 	                    fillAlpha = paintFill.A;
-	                    GraphicsElement.à87(new solroRio.PDFWriter.Graphics.RGBColor(paintFill), ref canvas.à88, ref canvas.à15);
-	                    graphicsMode = solroRio.PDFWriter.GraphicsMode.nonstroking;
+	                    GraphicsElement.à87(new solroRio.PDFWriter.Graphics.RGBColor(paintFill), ref canvas.Ressource, ref canvas.Content);
+	                    graphicsMode = solroRio.PDFWriter.GraphicsMode.fill;
 	                }
 
 	                if (pen != null && pen.a(ref canvas, out strokeAlpha))
 	                {
-	                    graphicsMode |= solroRio.PDFWriter.GraphicsMode.stroking;
+	                    graphicsMode |= solroRio.PDFWriter.GraphicsMode.stroke;
 	                }
 
 	                if (fillAlpha != 255 || strokeAlpha != 255)
 	                {
-	                    GraphicsElement.à576(strokeAlpha/255, fillAlpha/255, ref canvas.à88, ref canvas.à15);
+	                    GraphicsElement.à576(strokeAlpha/255, fillAlpha/255, ref canvas.Ressource, ref canvas.Content);
 	                }
 
 	                if (graphicsMode != 0)
@@ -468,7 +468,7 @@ namespace SvgEngine.Pdf {
 	                    }
 
 	                    shape.GraphicsMode = graphicsMode;
-	                    shape.à55(ref canvas.à88, ref canvas.à15);
+	                    shape.à55(ref canvas.Ressource, ref canvas.Content);
 	                }
 				}
 				shape.Dispose();

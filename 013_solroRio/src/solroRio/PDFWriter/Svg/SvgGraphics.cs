@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter.Svg
 
         internal const string RESOURCEPREFIX = "solroRio.PDFWriter.Converter";
 
-        internal Dictionary<string, PdfGradient> gradientDictionary = new Dictionary<string, PdfGradient>();
+        internal Dictionary<string, PDFShading> gradientDictionary = new Dictionary<string, PDFShading>();
         internal Dictionary<string, PDFFont> fontsDictionary = new Dictionary<string, PDFFont>();
         internal SizeF imagesize = SizeF.Empty;
         /// <summary>
@@ -58,7 +58,7 @@ namespace solroRio.PDFWriter.Svg
                 // Each read starts from empty gradient and font caches, a fresh document and fresh
                 // content, so nothing from an earlier load leaks into this drawing.
                 ClearGraphics();
-                _svgwindow = new PdfSvgWindow(this.Width, this.Height, this);
+                _svgwindow = new PdfSvgWindow(this._width, this._height, this);
                 SvgDocument svgdoc = new SvgDocument(_svgwindow);
                 svgdoc.Load(fileName);
                 TransformMatrix();
@@ -83,7 +83,7 @@ namespace solroRio.PDFWriter.Svg
             get {
                 if (_defaultFont == null)
                 {
-                    _defaultFont = new PDFFont(new System.Drawing.Font("Arial", 10f, System.Drawing.FontStyle.Regular), Document);
+                    _defaultFont = new PDFFont(new System.Drawing.Font("Arial", 10f, System.Drawing.FontStyle.Regular), EmbedFont);
                 }
                 return _defaultFont; }
             set { _defaultFont = value; }
@@ -108,7 +108,7 @@ namespace solroRio.PDFWriter.Svg
             try
             {
                 ClearGraphics();
-                _svgwindow = new PdfSvgWindow(this.Width, this.Height, this);
+                _svgwindow = new PdfSvgWindow(this._width, this._height, this);
                 SvgDocument svgdoc = new SvgDocument(_svgwindow);
                 svgdoc.Load(inputstream);
                 TransformMatrix();
@@ -128,8 +128,8 @@ namespace solroRio.PDFWriter.Svg
         {
             gradientDictionary.Clear();
             fontsDictionary.Clear();
-            this.Doc = new SvgPdfDocument(this);
-            Contents = new PdfContent();
+            this.Ressource = new PdfInvertedTemplate(this);
+            Content = new à14();
             imagesize = SizeF.Empty;
         }
 
@@ -137,18 +137,17 @@ namespace solroRio.PDFWriter.Svg
         {
             // The opening content command is appended before rendering, so every element drawn
             // afterwards sits inside it.
-            Contents.Append(Helper.GetText(30));
+            FlipVertical();
             
         }
 
         internal void FlipVertical()
         {
             // Flip the image.
-            byte[] byArray = solroRio.PDFWriter.Helper.ToByteArray($"1 0 0 1 0 {StrokeHelper.ToString(Height, true)} cm\n");
-            Contents.Write(byArray, 0, byArray.Length);
+            Content.WriteLine($"1 0 0 1 0 {PdfNumberFormat.Format(_height, true)} cm");
         }
 
-        internal void DoRender(ISvgDocument docElement)
+        internal void DoRender(IDocumentModel docElement)
         {
             SvgSvgElement svgElement = docElement.GetRootElement() as SvgSvgElement;
             PdfElement pdfElement = null;
@@ -213,7 +212,7 @@ namespace solroRio.PDFWriter.Svg
                 return;
             }
 
-            PdfElement newPdfElement = PdfElement.CreateElement(svgElement, ref pdfElement);
+            PdfElement newPdfElement = PdfElement.Create(svgElement, ref pdfElement);
             if (newPdfElement == null)
             {
                 return;
@@ -222,9 +221,9 @@ namespace solroRio.PDFWriter.Svg
             // Hidden or display:none elements are still created and disposed, but nothing of them
             // or their children is drawn.
             bool isVisible = true;
-            if (svgElement is IStylable)
+            if (svgElement is ISvgStylable)
             {
-                var style = (svgElement as IStylable);
+                var style = (svgElement as ISvgStylable);
                 string visibility = style.GetCalculatedStyle("visibility");
                 string display = style.GetCalculatedStyle("display");
                 if (string.Equals(visibility, "hidden")
@@ -239,14 +238,14 @@ namespace solroRio.PDFWriter.Svg
                 SvgGraphics pdfGraphics = this;
                 // Order matters: the element's own state is applied first, then its children are
                 // drawn, then VisitChildren closes out.
-                newPdfElement.Visit(ref pdfGraphics);
-                newPdfElement.PdfVisit(ref pdfGraphics);
+                newPdfElement.BeginRender(ref pdfGraphics);
+                newPdfElement.Render(ref pdfGraphics);
 
-                if (!newPdfElement.SkipsChildElements() && svgElement.HasChildNodes)
+                if (!newPdfElement.ShouldSkipRendering() && svgElement.HasChildNodes)
                 {
                     DoSwitchRender(svgElement, ref newPdfElement);
                 }
-                newPdfElement.VisitChildren(ref pdfGraphics);
+                newPdfElement.EndRender(ref pdfGraphics);
             }
             // Disposal runs whether or not the element was visible.
             newPdfElement.Dispose();
@@ -264,6 +263,7 @@ namespace solroRio.PDFWriter.Svg
             // The referenced node is moved under the use element for the duration of the render
             // and then put back, so the shared tree is borrowed, not copied.
             XmlElement originalParentElement = (XmlElement)referencedElement.ParentNode;
+            XmlNode originalNextSibling = referencedElement.NextSibling;
             // Attribute handling is suspended while the tree is rearranged and restored at the
             // end; an exception in between leaves the node moved and the flag set.
             useElement.GetOwnerSvgDocument().SetIgnoreAttributes(true);
@@ -284,8 +284,8 @@ namespace solroRio.PDFWriter.Svg
             // Reset element
             useElement.PutReferencedElement(referencedElement);
             
-            // Restore original parent
-            originalParentElement.AppendChild(referencedElement);
+            // Restore original parent, at its original place
+            originalParentElement.InsertBefore(referencedElement, originalNextSibling);
             useElement.GetOwnerSvgDocument().SetIgnoreAttributes(false);
         }
 
@@ -384,13 +384,13 @@ namespace solroRio.PDFWriter.Svg
             {
                 // The image's hash code is passed as its key, so the same Image object is added
                 // once per document.
-                PDFImage pdfImage = this.Doc.AddImage(image, image.GetHashCode(), ColorSpace.DeviceRGB, false, null, -1);
-                GraphicsElement.GraphicsElementStart(ref this.Doc, ref Contents);
+                PDFImage pdfImage = this.Ressource.à163(image, image.GetHashCode(), ColorSpace.RGB, false, null, -1);
+                GraphicsElement.à284(ref this.Ressource, ref Content);
                 // Scales the unit image square to width by height and places its lower-left corner
                 // at the flipped y, which is why height is subtracted.
-                Contents.Add($"{StrokeHelper.ToString(width, false)} 0 0 {StrokeHelper.ToString(height, false)} {StrokeHelper.ToString(x, false)} {StrokeHelper.ToString(InvertY(y) - height, false)} cm ");
-                Contents.Add($"/{pdfImage.Label} Do");
-                GraphicsElement.GraphicsElementEnd(ref this.Doc, ref Contents);
+                Content.WriteLine($"{PdfNumberFormat.Format(width, false)} 0 0 {PdfNumberFormat.Format(height, false)} {PdfNumberFormat.Format(x, false)} {PdfNumberFormat.Format(InvertY(y) - height, false)} cm ");
+                Content.WriteLine($"/{pdfImage.r} Do");
+                GraphicsElement.à278(ref this.Ressource, ref Content);
             }
         }
 
@@ -446,7 +446,7 @@ namespace solroRio.PDFWriter.Svg
         [Browsable(false)]
         [EditorBrowsable(EditorBrowsableState.Never)]
 
-        public void Render(ISvgDocument node)
+        public void Render(IDocumentModel node)
         {
         }
 
