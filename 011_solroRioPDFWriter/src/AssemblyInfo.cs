@@ -5,3 +5,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("solroRio.PDFWriter.Tests")]
 // The report exporter (012) draws pages through the page builder and content writer (issue 12).
 [assembly: InternalsVisibleTo("solroRio.DataReports.Export")]
+// The ToolKit tests draw on a generic form XObject (PdfFormXObject) through its internal content and resources.
+[assembly: InternalsVisibleTo("solroRio.PDFWriter.ToolKit.Tests")]
