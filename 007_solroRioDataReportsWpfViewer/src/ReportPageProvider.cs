@@ -9,7 +9,7 @@ using solroRio.DataReports.Export;
 
 namespace solroRio.DataReports.WpfViewer
 {
-    public class ReportPageProvider : PageRendererBase
+    public class ReportPageProvider : XamlPageExporter
     {
         public ReportPageProvider() : base() { }
 
@@ -19,8 +19,8 @@ namespace solroRio.DataReports.WpfViewer
                 return string.Empty;
 
             string key = img.GetHashCode().ToString();
-            if (ImageSourceLoader.Dict[key] == null)
-                ImageSourceLoader.Dict[key] = Helper.ImageToImageSource(img);
+            if (ImageSourceLoader.htImages[key] == null)
+                ImageSourceLoader.htImages[key] = Helper.ToPngBytes(img);
 
             return "{Binding Converter={StaticResource ImageSourceLoader}, ConverterParameter=" + key + "}";
         }
@@ -29,12 +29,12 @@ namespace solroRio.DataReports.WpfViewer
         {
             if (doc == null)
             {
-                return PageRendererBase.pageErrorPre + "Report Not Specified.";
+                return XamlPageExporter.ErrorMarker + "Report Not Specified.";
             }
             //clear images.
-            ImageSourceLoader.Clear();
+            ImageSourceLoader.ClearCache();
 
-            return PageRendererBase.GetPage(doc, docPageId, new ImageBindingConverter(GetImageBinding), true, isPreview);
+            return XamlPageExporter.RenderPage(doc, docPageId, new ImageStringConverter(GetImageBinding), true, isPreview);
         }
     }
 }

@@ -15,6 +15,8 @@ using solroRio.DataReports.XPSExport;
 using solroRio.DataReports.HTMLExport;
 using solroRio.DataReports.XLSExport;
 using solroRio.DataReports.Export;
+using SecurityManager = solroRio.PDFWriter.SecurityManager;
+using Encryption = solroRio.PDFWriter.Encryption;
 
 namespace solroRio.DataReports.WpfViewer 
 {
@@ -68,7 +70,7 @@ namespace solroRio.DataReports.WpfViewer
 
         bool _gotTemplateParts;
 
-        Border _outterBorder;
+        System.Windows.Controls.Border _outterBorder;
         StackPanel _rootPanel;
         Canvas _header;
         StackPanel _toolBox;
@@ -124,7 +126,7 @@ namespace solroRio.DataReports.WpfViewer
             if (!_gotTemplateParts)
             {
                 _gotTemplateParts = true;
-                _outterBorder = (Border)GetTemplateChild(TXT_OUTERBORDER);
+                _outterBorder = (System.Windows.Controls.Border)GetTemplateChild(TXT_OUTERBORDER);
                 _rootPanel = (StackPanel)GetTemplateChild(TXT_ROOTPANEL);
                 _header = (Canvas)GetTemplateChild(TXT_HEADER);
                 _toolBox = (StackPanel)GetTemplateChild(TXT_TOOLBOX);
@@ -655,7 +657,7 @@ namespace solroRio.DataReports.WpfViewer
                             security.AllowFormFilling = pdfSetting.AllowFormFilling;
                         }
 
-                        security.Encryption = Encryption.RC4_128;
+                        security.Encryption = Encryption.STANDARD_128Bit;
 
                         document.SecurityManager = security;
                     }
@@ -696,7 +698,7 @@ namespace solroRio.DataReports.WpfViewer
                             htmlDoc.Title = htmlSetting.Title;
                             htmlDoc.CharSet = htmlSetting.CharSet;
                             Margins rptMargin = report.PageSetting.Margins;
-                            htmlDoc.Margins = new solroRio.DataReports.Margins(rptMargin.Left, rptMargin.Right, rptMargin.Top, rptMargin.Bottom);
+                            htmlDoc.Margins = new solroRio.DataReports.Margins(rptMargin.Left, rptMargin.Top, rptMargin.Right, rptMargin.Bottom);
                             htmlDoc.Export(fileName, _document, 1, (int)_document.MaxPages, htmlSetting.IsMultiPage);
                         }
                     }

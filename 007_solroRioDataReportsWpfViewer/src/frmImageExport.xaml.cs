@@ -30,7 +30,7 @@ namespace solroRio.DataReports.WpfViewer
 				cbxImageType.Items.Add(name);
 
 				// BMP is preselected so the combo always has a parsable value when OK is pressed.
-				if (name == ImageType.BMP.ToString())
+				if (name == ImageType.Bmp.ToString())
 				{
 					cbxImageType.SelectedIndex = index;
 				}
