@@ -10,7 +10,6 @@ using PdfColor = solroRio.PDFWriter.Graphics.PDFColor;
 using PdfRgb = solroRio.PDFWriter.Graphics.RGBColor;
 using PdfFont = solroRio.PDFWriter.PDFFont;
 using PdfImage = solroRio.PDFWriter.PDFImage;
-using PdfMode = solroRio.PDFWriter.GraphicsMode;
 using Element = solroRio.PDFWriter.Graphics.GraphicsElement;
 using ImageElement = solroRio.PDFWriter.Graphics.ImageGraphicsElement;
 using PageBuilder = solroRio.PDFWriter.à88;
@@ -57,13 +56,15 @@ namespace solroRio.DataReports.PDFExport
 
         protected override void BeginSection(SectionContext section, RectangleF bounds)
         {
+            // The walker's contexts are reused: what the content needs is taken now.
             RectangleF box = ToPoints(bounds);
+            Color back = section != null ? section.BackColor : Color.Transparent;
             Add((p, w) =>
             {
                 w.WriteLine("q");
                 Rect(w, box);
                 w.WriteLine("W n");
-                Fill(p, w, box, section.BackColor);
+                Fill(p, w, box, back);
             });
         }
 
@@ -215,6 +216,12 @@ namespace solroRio.DataReports.PDFExport
                     for (int i = 0; i < lines.Count; i++)
                     {
                         string line = lines[i];
+                        if (Element._isRTL(line))
+                        {
+                            // Right-to-left runs shaped and put in display order, as the writer's own text element does.
+                            line = Element.à120(ref line);
+                            line = Element.à121(ref line);
+                        }
                         float lineWidth = pdfFont.GetTextWidth(line, size);
                         float left = h < 0 ? Padding : h > 0 ? frameWidth - Padding - lineWidth : (frameWidth - lineWidth) / 2f;
                         float baseline = top - i * lineHeight - ascent;
@@ -286,7 +293,8 @@ namespace solroRio.DataReports.PDFExport
             float x = box.X + 3f, y = pageHeight - box.Y - (box.Height + side) / 2f;
             Color fore = control.ForeColor;
             bool isChecked = control.Checked;
-            Add((p, w) => Fill(p, w, box, control.BackColor));
+            Color back = control.BackColor;
+            Add((p, w) => Fill(p, w, box, back));
             Add((p, w) =>
             {
                 w.WriteLine("q");
