@@ -54,7 +54,7 @@ namespace solroRio.DataReports.Web
 /*14*/  "DOCX",
 /*15*/  "application/vnd.openxmlformats-officedocument.wordprocessingml.document",
 /*16*/  "?dr_Type={0}",
-/*17*/  "<script language=\"javascript\">\r\n<!--",
+/*17*/  "<script language=\"javascript\">\r\n<!--\r\n",
 /*18*/  "mht",
 /*19*/  "\r\n</script>",
 /*20*/  "\"{0}\",\"{1}\",document.body.innerHTML,document.body.style);",
@@ -409,7 +409,7 @@ namespace solroRio.DataReports.Web
                 document.HtmlFragment = false;
                 document.DefaultStyleAfterBodyTag = true;
                 Margins margins = rep.PageSetting.Margins;
-                document.Margins = new Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
+                document.Margins = new Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
                 // On load, the page passes the client id, the page number, the body HTML and the
                 // body style to parent.a1.
                 document.BeginScriptBlock = _head(regInfo, currentPage);
@@ -746,7 +746,7 @@ namespace solroRio.DataReports.Web
                         // dialog.
                         document.BeginScriptBlock = _head();
                         Margins margins = report.PageSetting.Margins;
-                        document.Margins = new Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
+                        document.Margins = new Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
                         document.Export(content, report.Document, im, from, to, false);
 
                         contentType = _arsWords[35];
@@ -792,7 +792,7 @@ namespace solroRio.DataReports.Web
                         //mht
                         MhtExporter doc = new MhtExporter();
                         Margins margins = report.PageSetting.Margins;
-                        doc.Margins = new Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
+                        doc.Margins = new Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
                         doc.Export(content, report.Document, name, 1, (int)report.MaxPages);
 
                         contentType = _arsWords[5];
@@ -809,7 +809,7 @@ namespace solroRio.DataReports.Web
                         doc.CharSet = HtmlCharacterSet.Unicode;
                         doc.HtmlFragment = false;
                         Margins margins = report.PageSetting.Margins;
-                        doc.Margins = new Margins(margins.Left, margins.Right, margins.Top, margins.Bottom);
+                        doc.Margins = new Margins(margins.Left, margins.Top, margins.Right, margins.Bottom);
                         doc.Export(content, report.Document, im, 1, (int)report.MaxPages, false);
                         contentType = _arsWords[35];
                         extName = _arsWords[33];

@@ -50,7 +50,7 @@ namespace solroRio.DataReports.Web
             // per render. The key is only as unique as GetHashCode.
             string imageID = image.GetHashCode().ToString();
             if (images[imageID] == null)
-                images.Add(imageID, Helper.GraphicsToBase64String(image));
+                images.Add(imageID, Helper.ToPngBytes(image));
             // The separator is written as "&amp;" because the URL is placed into HTML. The
             // dr_Image value carries the report token and the image key, separated by "|".
             return baseURL + "&amp;dr_Image=" + token + "|" + imageID;

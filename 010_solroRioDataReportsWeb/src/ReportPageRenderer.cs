@@ -20,7 +20,7 @@ namespace solroRio.DataReports.Web
         /// </summary>
         internal string RenderReport(string ReportID, int GenerateType, string baseURL)
         {
-            if (ViewerUtilities.IsNullEmpty(ReportID))
+            if (ViewerUtilities.IsEmptyString(ReportID))
                 return ReportViewerBase.etText + "ReportID Not Specified.";
 
             this.dataReport = (ReportCache)CacheStore.Instance[ReportID];

@@ -15,7 +15,7 @@ namespace solroRio.DataReports.Web
 	[Designer(typeof(Design.WebViewerDesigner))]
 	[ToolboxData("<{0}:WebViewer width=345 height=46 runat=server></{0}:WebViewer>")]
 	[DesignerSerializer(typeof(Design.WebViewerCodeDomSerializer), typeof(CodeDomSerializer))]
-	public class WebViewer : WebControl, INamingContainer, IPostBackDataHandler
+	public class WebViewer : WebControl, INamingContainer, IPostBackDataHandler, IPostBackEventHandler
 	{
 		#region Static Strings ***********************************************
 
@@ -124,7 +124,7 @@ namespace solroRio.DataReports.Web
 			generalError = null;
 
 			//Set the context to support running without a valid report datasource
-			ViewerUtilities.SetContext(Context);
+			ViewerUtilities.InitBinDirectory(Context);
 		}
 
 		#endregion
@@ -376,7 +376,7 @@ namespace solroRio.DataReports.Web
 			// A report is regenerated only when there is no token or the cache no longer holds it,
 			// e.g. after sliding expiration; otherwise the cached view is reused and the posted
 			// page numbers stand.
-			if ((ViewerUtilities.IsNull(reportToken)) || (!ReportSource.ContainsKey(reportToken)))
+			if ((ViewerUtilities.IsEmptyString(reportToken)) || (!ReportSource.ContainsKey(reportToken)))
 			{
 				//clear pageno
 				PageNo = 1;
@@ -486,7 +486,7 @@ namespace solroRio.DataReports.Web
 				}
 				else
 				{
-					wConnectionScriptInclude = String.Format(strings[23], CacheDataHandler.HandlerUrl, "script.js", WV_REPORTSHOWER_VERSION);
+					wConnectionScriptInclude = String.Format(strings[23], CacheDataHandler.HandlerPath, "script.js", WV_REPORTSHOWER_VERSION);
 				}
 
 				RegisterClientScriptBlock(strings[21], wConnectionScriptInclude, false);
@@ -504,9 +504,9 @@ namespace solroRio.DataReports.Web
 			temp = strings[38] + _clientID.GetHashCode();
 			if (!IsStartupScriptRegistered(temp))
 			{
-				if (!ViewerUtilities.IsNull(generalError))
+				if (!ViewerUtilities.IsEmptyString(generalError))
 				{
-					wConnectionScriptStartup = String.Format(strings[14], _clientID, ViewerUtilities.EscapeJSString(generalError));
+					wConnectionScriptStartup = String.Format(strings[14], _clientID, HttpUtility.JavaScriptStringEncode(generalError));
 					RegisterStartupScript(temp, wConnectionScriptStartup, true);
 				}
 				else
@@ -557,14 +557,14 @@ namespace solroRio.DataReports.Web
             if (HttpContext.Current != null)
             {
                 //These get registered in the OnPreRender
-                if (!ViewerUtilities.IsNull(wConnectionScriptInclude))
+                if (!ViewerUtilities.IsEmptyString(wConnectionScriptInclude))
                 {
                     writer.Write(wConnectionScriptInclude);
                 }
 
                 RenderControl(writer);
 
-                if (!ViewerUtilities.IsNull(wConnectionScriptStartup))
+                if (!ViewerUtilities.IsEmptyString(wConnectionScriptStartup))
                 {
                     writer.Write(string.Format("<script type=\"text/javascript\">{0}</script>\r\n", wConnectionScriptStartup));
                 }
@@ -644,7 +644,7 @@ namespace solroRio.DataReports.Web
 						if (!ToolbarGetSubItem.Visible) { continue; }
 
 						#region ToolButton *****************************************************************
-						if (ToolbarGetSubItem.ButtonType == ButtonType.ToolButton)
+						if (ToolbarGetSubItem.ButtonType == ButtonType.Button)
 						{
 							ToolButton ToolItemOpaqueResult = (ToolButton)ToolbarGetSubItem;
 							CommandType _toolButtonType = ToolItemOpaqueResult.CommandType;
@@ -773,7 +773,7 @@ namespace solroRio.DataReports.Web
 			}
 			else
 			{
-                return (String.Format(strings[17], CacheDataHandler.HandlerUrl, _fileName));
+                return (String.Format(strings[17], CacheDataHandler.HandlerPath, _fileName));
 			}
 		}
 
@@ -979,6 +979,14 @@ namespace solroRio.DataReports.Web
 		public event ToolbarRenderHandler ToolbarRender;
 		public event ToolbarItemRenderHandler ToolbarItemRender;
 
+		/// <summary>
+		/// A toolbar button with PostBack set posts the page back to this control with its PostbackArgs.
+		/// </summary>
+		public void RaisePostBackEvent(string eventArgument)
+		{
+			if (PostBack != null) { PostBack(this, new PostBackEventArgs(eventArgument)); }
+		}
+
 		private void OnToolbarRender(ToolBar _toolBar)
 		{
 			if (ToolbarRender != null) { ToolbarRender(this, new ToolbarRenderEventArgs(_toolBar)); }
@@ -1051,7 +1059,7 @@ namespace solroRio.DataReports.Web
 
 		private string GetClientDirectory(bool _considerOverride)
 		{
-			return (ViewerUtilities.AppendForwardSlashToPath(ClientDirectory, true, _considerOverride));
+			return (ViewerUtilities.ResolveUrl(ClientDirectory, true, _considerOverride));
 		}
 
 		static private string Replace(string _source)
@@ -1103,7 +1111,7 @@ namespace solroRio.DataReports.Web
 			// script is re-registered on every async postback; ScriptManager ignores duplicate
 			// keys itself.
 			if (ReportApply) { return false; }
-			return this.Page.ClientScript.IsStartupScriptRegistered(_key);
+			return this.Page.ClientScript.IsStartupScriptRegistered(typeof(WebViewer), _key);
 		}
 
 		private void RegisterClientScriptBlock(string _key, string _script, bool _addScriptTags)
@@ -1121,7 +1129,7 @@ namespace solroRio.DataReports.Web
 		private bool IsClientScriptBlockRegistered(string _key)
 		{
 			if (ReportApply) { return false; }
-			return this.Page.ClientScript.IsClientScriptBlockRegistered(_key);
+			return this.Page.ClientScript.IsClientScriptBlockRegistered(typeof(WebViewer), _key);
 		}
 
 		#endregion
