@@ -9,7 +9,7 @@ namespace solroRio.DataReports.Web.Example
     /// <summary>
     /// The example's report, defined in code over data it makes: sales of four cities, grouped by city with a total
     /// per city and a grand total; a page header with a title and a picture, a barcode of each city's code, a page
-    /// footer with the page number. About four pages. Design units are 1/96 inch.
+    /// footer with the page number, margins of 0.75, 0.5, 1 and 0.75 inch (left, top, right, bottom). Four pages. Design units are 1/96 inch.
     /// </summary>
     public class SalesReport : jaldeRel
     {
@@ -27,6 +27,7 @@ namespace solroRio.DataReports.Web.Example
                 for (int i = 0; i < 24; i++)
                     table.Rows.Add(Cities[c], "C" + (c + 1) + "00" + Cities[c].Length, Products[(c + i) % Products.Length] + " " + (i + 1), 10 + (c * 24 + i) * 7 % 90);
             DataSource = table;
+            PageSetting.Margins = new Margins(0.75f, 0.5f, 1f, 0.75f);
 
             PageHeader pageHeader = new PageHeader("PageHeader") { Height = 64f };
             pageHeader.Controls.Add(new obtaDexPicture("Logo") { Image = Logo(), SizeMode = SizeMode.Stretch, Width = 48f, Height = 48f });
@@ -41,7 +42,7 @@ namespace solroRio.DataReports.Web.Example
             cityFooter.Controls.Add(new obtaDexTextBox("CityTotal") { DataField = "Amount", SummaryFunc = AggregateType.Sum, Left = 336f, Width = 96f, Height = 24f, TextAlign = ContentAlignment.MiddleRight, TextFont = new Font("Arial", 10f, FontStyle.Bold) });
             cityFooter.Controls.Add(new obtaDexBarcode("CityCode") { BarcodeType = BarCodeType.Code39, DataField = "Code", Left = 24f, Top = 28f, Width = 192f, Height = 48f });
             ReportFooter reportFooter = new ReportFooter("ReportFooter") { Height = 32f };
-            reportFooter.Controls.Add(new obtaDexLabel("GrandTotalLabel") { Text = "Grand total", Left = 24f, Width = 288f, Height = 32f, TextFont = new Font("Arial", 12f, FontStyle.Bold) });
+            reportFooter.Controls.Add(new obtaDexLabel("GrandTotalLabel") { Text = "Grand total (all cities)", Left = 24f, Width = 288f, Height = 32f, TextFont = new Font("Arial", 12f, FontStyle.Bold) });
             reportFooter.Controls.Add(new obtaDexTextBox("GrandTotal") { DataField = "Amount", SummaryFunc = AggregateType.Sum, Left = 336f, Width = 96f, Height = 32f, TextAlign = ContentAlignment.MiddleRight, TextFont = new Font("Arial", 12f, FontStyle.Bold) });
             PageFooter pageFooter = new PageFooter("PageFooter") { Height = 24f };
             obtaDexLabel pageNumber = new obtaDexLabel("PageNumber") { Width = 192f, Height = 24f };
