@@ -123,7 +123,10 @@ namespace solroRio.PDFWriter
 		STANDARD_40Bit = 0,
 		STANDARD_128Bit,
 		AES_128Bit,
-		AES_256Bit
+		AES_256Bit,
+		/// <summary>The names the _gm family uses for the two RC4 key lengths.</summary>
+		Use40BitKey = STANDARD_40Bit,
+		Use128BitKey = STANDARD_128Bit
 	}
 
 	/// <summary>
