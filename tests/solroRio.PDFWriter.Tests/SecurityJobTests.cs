@@ -140,4 +140,51 @@ public class SecurityJobTests
 		using (SHA1 sha1 = SHA1.Create())
 			Assert.Equal(sha1.ComputeHash(signedBytes), signed.ContentInfo.Content);
 	}
+
+	// A signer that signs later: it keeps what PDFDigitalSignature hands it.
+	class LaterSigner : IDigitalSigner
+	{
+		public byte[] Content;
+		public int InsertIndex, MaxLength;
+		public bool IsDelaySign { get { return true; } set { } }
+		public string GetName() { return "Later"; }
+		public byte[] Sign(byte[] content) { return null; }
+		public byte[] Sign(byte[] content, bool detachedSignature, bool rootTrusted) { return null; }
+		public solroRio.PDFWriter.Graphics.PDFGraphics GetAppreanceGraphic(float signWidth, float signHeight) { return null; }
+		public void DelaySign(byte[] content, bool detachedSignature, bool rootTrusted, int signInsertIndex, int maxSignLength)
+		{
+			Content = content;
+			InsertIndex = signInsertIndex;
+			MaxLength = maxSignLength;
+		}
+	}
+
+	// Job 9, invisible and detached, signed later: Generate() leaves the /Contents placeholder and hands the byte range to
+	// the IDigitalSigner; the CMS made afterwards goes in through PDFEditor.FinalizeDelaySign and verifies detached.
+	[Fact]
+	public void DelayedInvisibleSignatureVerifies()
+	{
+		var certificate = new X509Certificate2(PfxFile(), "pw", X509KeyStorageFlags.Exportable);
+		var later = new LaterSigner();
+		var signature = new PDFDigitalSignature(later) { X509Certificate = certificate, DetachSignature = true, Visible = false };
+		byte[] pdf = SignedDocument(signature, RectangleF.Empty).Generate();
+		Assert.NotNull(later.Content);
+		Assert.Equal(4000, later.MaxLength);
+		Assert.Equal((byte)'<', pdf[later.InsertIndex - 1]);
+
+		var cms = new SignedCms(new ContentInfo(later.Content), true);
+		cms.ComputeSignature(new CmsSigner(certificate), false);
+		string file = Save(pdf);
+		PDFEditor.FinalizeDelaySign(file, cms.Encode(), later.InsertIndex, later.MaxLength);
+		pdf = File.ReadAllBytes(file);
+		Verified(file);
+
+		byte[] encoded;
+		byte[] signedBytes = SignedBytes(pdf, out encoded);
+		Assert.Equal(later.Content, signedBytes);
+		var check = new SignedCms(new ContentInfo(signedBytes), true);
+		check.Decode(encoded);
+		check.CheckSignature(true);
+		Assert.DoesNotContain("Digitally signed", Tool("pdftotext", "\"" + file + "\" -"));
+	}
 }
