@@ -64,9 +64,11 @@ namespace solroRio.PDFWriter
             currentCulture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 
+            // Taken before CreateNewDocument, which resets the editor's security settings.
+            SecurityManager security = SecurityManager;
             Document.CreateNewDocument();
             Document.xrefTable = new à593();
-            Document.SecurityManager = SecurityManager;
+            Document.SecurityManager = security;
             Document.DigitalSignature = DigitalSignature;
 
             _currWriter = new StreamOutputStream(outputStream);
@@ -109,7 +111,7 @@ namespace solroRio.PDFWriter
                         _isModifySignature = Document.IsPDFParsed() && !Document.encryption.IsNew;
                     }
                     Document.encryption.encryptionEnabled = true;
-                    Document.encryption.SetString(Document.SecurityManager.UserPassword, Document.SecurityManager.OwnerPassword, isNew);
+                    Document.encryption.SetString(Document.SecurityManager.OwnerPassword, Document.SecurityManager.UserPassword, isNew);
                     // The encryption dictionary is written before any page, and the trailer gets
                     // an Encrypt reference to it.
                     Document.encryption.Write(ref _currWriter);
@@ -606,7 +608,7 @@ namespace solroRio.PDFWriter
             }
 
             if (((DocumentBase)Document).digitalSignature != null)
-                ((DocumentBase)Document).digitalSignature.Write(ref _currWriter);
+                ((DocumentBase)Document).digitalSignature.Close(ref _currWriter);
 
             // Restores the culture saved in Intialize.
             Thread.CurrentThread.CurrentCulture = currentCulture;

@@ -187,4 +187,24 @@ public class SecurityJobTests
 		check.CheckSignature(true);
 		Assert.DoesNotContain("Digitally signed", Tool("pdftotext", "\"" + file + "\" -"));
 	}
+
+	// Job 8 through PDFMerge: the security settings given before Intialize encrypt the merged file; "user" is its user
+	// password (poppler's -upw tries the user password only), "owner" is not.
+	[Fact]
+	public void MergedDocumentIsEncrypted()
+	{
+		byte[] source = OnePage("Merged text").Generate();
+		var merge = new PDFMerge();
+		merge.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = Encryption.STANDARD_128Bit, UserPassword = "user", OwnerPassword = "owner" };
+		var output = new MemoryStream();
+		merge.Intialize(output);
+		merge.AddPdf(new MemoryStream(source), null);
+		merge.AddPdf(new MemoryStream(source), null);
+		merge.Close();
+		string file = Save(output.ToArray());
+		Assert.Contains("Encrypted:       yes", Tool("pdfinfo", "-upw user \"" + file + "\""));
+		Assert.Contains("Incorrect password", Tool("pdfinfo", "-upw owner \"" + file + "\"", false));
+		string text = Tool("pdftotext", "-opw owner \"" + file + "\" -");
+		Assert.Equal(2, Regex.Matches(text, "Merged text").Count);
+	}
 }
