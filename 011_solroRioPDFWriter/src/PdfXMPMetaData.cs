@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter
             writer.WriteLine(String.Format("{0} 0 obj",this.ObjectNumber));
             writer.WriteLine("<<");
             writer.WriteLine("/Type /Metadata");
-            writer.WriteLine("/SubType /XML");
+            writer.WriteLine("/Subtype /XML");
             writer.WriteLine(String.Format("/Length {0} ", size));
             if (buffer.Compressed)
             {
@@ -164,6 +164,7 @@ namespace solroRio.PDFWriter
             }
             writer.WriteRawByte((byte)13);
             writer.WriteLine("");
+            writer.WriteLine("endstream");
             writer.WriteLine("endobj");
         }
 

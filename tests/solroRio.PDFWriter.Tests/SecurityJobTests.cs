@@ -207,4 +207,160 @@ public class SecurityJobTests
 		string text = Tool("pdftotext", "-opw owner \"" + file + "\" -");
 		Assert.Equal(2, Regex.Matches(text, "Merged text").Count);
 	}
+
+	static PDFFont Embedded()
+	{
+		return new PDFFont(new Font("Liberation Sans", 12f), true);
+	}
+
+	// Job 10: nested bookmarks with their destinations, an attachment and a page-piece dictionary; the library's reader
+	// gets the outline tree and the piece data back, poppler lists and saves the attachment.
+	[Fact]
+	public void OutlineAttachmentAndPieceInfoReadBack()
+	{
+		var doc = new Document();
+		var first = new Page(PageSize.A4);
+		var second = new Page(PageSize.A4);
+		doc.Pages.Add(first);
+		doc.Pages.Add(second);
+		first.Graphics.DrawString(72, 72, "First page", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+		var chapter = new Bookmark("Chapter 1", first) { Open = true };
+		chapter.Nodes.Add(new Bookmark("Section 1.1", second, 100));
+		doc.Bookmarks.Add(chapter);
+		doc.Bookmarks.Add(new Bookmark("Chapter 2", second));
+		doc.EmbeddedFiles.Add(new PdfEmbeddedFile("notes.txt", Encoding.ASCII.GetBytes("attached bytes")) { Description = "Notes" });
+		var piece = new PieceInfo("MyApp");
+		piece.SetData("Key", "Value");
+		doc.SetPieceInfo(piece);
+		byte[] pdf = doc.Generate();
+		string file = Save(pdf);
+
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(pdf)));
+		Assert.Equal(2, editor.Bookmarks.Count);
+		Assert.Equal("Chapter 1", editor.Bookmarks[0].Title);
+		Assert.True(editor.Bookmarks[0].Open);
+		Assert.Equal("Section 1.1", editor.Bookmarks[0].Nodes[0].Title);
+		Assert.Equal("Chapter 2", editor.Bookmarks[1].Title);
+		Assert.Equal("Value", editor.GetPieceInfo("MyApp").GetData("Key"));
+		string raw = Latin1.GetString(pdf);
+		Assert.Matches(@"/Dest \[\d+ 0 R /XYZ 0 742 0\]", raw);
+		Assert.Contains("/PageMode /UseOutlines", raw);
+
+		Assert.Contains("1: notes.txt", Tool("pdfdetach", "-list \"" + file + "\""));
+		string saved = file + ".txt";
+		Tool("pdfdetach", "-save 1 -o \"" + saved + "\" \"" + file + "\"");
+		Assert.Equal("attached bytes", File.ReadAllText(saved));
+	}
+
+	// Job 10, PDF/A-1b: the XMP packet identifies the part and carries the document information, version 1.4, the sRGB
+	// output intent with its ICC profile; an encryption asked for is left out (PDF/A forbids it).
+	[Fact]
+	public void PdfA1bWritesXmpAndOutputIntent()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		doc.Title = "Archived";
+		doc.Author = "Archivist";
+		doc.ComformanceLevel = ComformanceLevel.PDF1B;
+		doc.SecurityManager = new SecurityManager { UseEncryption = true, UserPassword = "user" };
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Archived page", Embedded(), 12);
+		doc.OutputIntents.Add(new PdfOutputIntent());
+		byte[] pdf = doc.Generate();
+		string file = Save(pdf);
+
+		string info = Tool("pdfinfo", "\"" + file + "\"");
+		Assert.Matches(@"PDF version: +1\.4", info);
+		Assert.Contains("Encrypted:       no", info);
+		Assert.Contains("Metadata Stream: yes", info);
+		string xmp = Tool("pdfinfo", "-meta \"" + file + "\"");
+		Assert.DoesNotContain("Syntax Error", xmp);
+		Assert.Contains("<pdfaid:part>1</pdfaid:part><pdfaid:conformance>B</pdfaid:conformance>", xmp);
+		Assert.Contains("<rdf:li xml:lang=\"x-default\">Archived</rdf:li>", xmp);
+		Assert.Contains("<rdf:li>Archivist</rdf:li>", xmp);
+		Assert.Contains("Archived page", Tool("pdftotext", "\"" + file + "\" -"));
+
+		string raw = Latin1.GetString(pdf);
+		Assert.Contains("/Subtype /XML", raw);
+		Assert.Contains("/S /GTS_PDFA1", raw);
+		Match profile = Regex.Match(raw, @"/DestOutputProfile (\d+) 0 R");
+		Assert.True(profile.Success);
+		int start = raw.IndexOf("stream", raw.IndexOf("\n" + profile.Groups[1].Value + " 0 obj")) + "stream\n".Length;
+		Assert.Equal("mntrRGB XYZ ", raw.Substring(start + 12, 12));
+		Assert.Equal("acsp", raw.Substring(start + 36, 4));
+	}
+
+	// Job 10, ZUGFeRD (PDF/A-3b): the invoice is an associated file of the document (/AF, /AFRelationship) and the XMP
+	// packet carries the invoice schema with its conformance level.
+	[Fact]
+	public void ZugferdInvoiceIsAssociated()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		doc.Title = "Invoice";
+		doc.ComformanceLevel = ComformanceLevel.ZUGFeRDComfort;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Invoice page", Embedded(), 12);
+		doc.OutputIntents.Add(new PdfOutputIntent());
+		doc.EmbeddedFiles.Add(new PdfEmbeddedFile("ZUGFeRD-invoice.xml", Encoding.UTF8.GetBytes("<invoice/>")) { MimeType = "text/xml", Relationship = "Alternative" });
+		byte[] pdf = doc.Generate();
+		string file = Save(pdf);
+
+		string xmp = Tool("pdfinfo", "-meta \"" + file + "\"");
+		Assert.Contains("<pdfaid:part>3</pdfaid:part>", xmp);
+		Assert.Contains("<zf:ConformanceLevel>COMFORT</zf:ConformanceLevel>", xmp);
+		Assert.Contains("<zf:DocumentFileName>ZUGFeRD-invoice.xml</zf:DocumentFileName>", xmp);
+		Assert.Contains("1: ZUGFeRD-invoice.xml", Tool("pdfdetach", "-list \"" + file + "\""));
+		string raw = Latin1.GetString(pdf);
+		Match spec = Regex.Match(raw, @"/AF \[ *(\d+) 0 R");
+		Assert.True(spec.Success);
+		string filespec = raw.Substring(raw.IndexOf("\n" + spec.Groups[1].Value + " 0 obj"), 300);
+		Assert.Contains("/AFRelationship /Alternative", filespec);
+		Assert.Contains("/Subtype /text#2Fxml", raw);
+	}
+
+	// A PDF/A rule broken: a font that is not embedded is refused when the document is written; the validator throws
+	// PdfAComformanceException, Generate passes its message on.
+	[Fact]
+	public void PdfARuleBrokenIsRefused()
+	{
+		var doc = new Document();
+		doc.ComformanceLevel = ComformanceLevel.PDF1B;
+		var helvetica = new PDFFont(StandardFonts.Helvetica, FontStyle.Regular);
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Not embedded", helvetica, 12);
+		Assert.Throws<PdfAComformanceException>(() => doc.PdfAValidator.IsValidPdfFont(helvetica));
+		Exception refused = Assert.ThrowsAny<Exception>(() => doc.Generate());
+		Assert.Equal("Pdf1AValidator- requires Font Embedded.", refused.Message);
+	}
+
+	// Job 10, tagging (PDF/UA): the catalog is marked and holds the structure tree; an annotation becomes an Annot element
+	// under the page's Part, found through its /StructParent in the parent tree; the XMP names PDF/UA.
+	[Fact]
+	public void PdfUaDocumentIsTagged()
+	{
+		var doc = new Document();
+		doc.Title = "Tagged";
+		doc.ComformanceLevel = ComformanceLevel.PDFUA;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Tagged page", Embedded(), 12);
+		page.Graphics.Elements.Add(new PdfTextAnnot(doc, "Note", "Note body", new RectangleF(50, 150, 20, 20), new solroRio.PDFWriter.Graphics.RGBColor(1f, 0f, 0f), true, AnnotIcon.Comment));
+		byte[] pdf = doc.Generate();
+		string file = Save(pdf);
+
+		Assert.Contains("Tagged:          yes", Tool("pdfinfo", "\"" + file + "\""));
+		string structure = Tool("pdfinfo", "-struct \"" + file + "\"");
+		Assert.Contains("Part \"Part\"", structure);
+		Assert.Contains("Lbl \"Annots\"", structure);
+		Assert.Contains("Annot (inline)", structure);
+		Assert.Contains("<pdfuaid:part>1</pdfuaid:part>", Tool("pdfinfo", "-meta \"" + file + "\""));
+		string raw = Latin1.GetString(pdf);
+		Assert.Contains("/StructParent 0", raw);
+		Assert.Matches(@"/ParentTree << /Nums \[0 \d+ 0 R \] >>", raw);
+	}
 }
