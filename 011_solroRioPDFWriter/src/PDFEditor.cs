@@ -1792,6 +1792,11 @@ namespace solroRio.PDFWriter
                             base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.ObjectNumber, base.form.generation));
                         }
                     }
+                    else if (!base.form.IsNew)
+                    {
+                        // A loaded form whose fields were all removed (removeSignature) still gets its /Fields rewritten.
+                        base.form.Close(ref output);
+                    }
 
                 }
 

@@ -363,4 +363,46 @@ public class SecurityJobTests
 		Assert.Contains("/StructParent 0", raw);
 		Assert.Matches(@"/ParentTree << /Nums \[0 \d+ 0 R \] >>", raw);
 	}
+
+	// Job 8 through PDFEditor: a document read back and saved with security settings comes out encrypted.
+	[Fact]
+	public void EditorEncryptsLoadedDocument()
+	{
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(OnePage("Edited text").Generate())));
+		editor.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = Encryption.AES_128Bit, UserPassword = "user", OwnerPassword = "owner" };
+		var output = new MemoryStream();
+		editor.SavePDF(output);
+		string file = Save(output.ToArray());
+		Assert.Contains("algorithm:AES", Tool("pdfinfo", "-upw user \"" + file + "\""));
+		Assert.Contains("Edited text", Tool("pdftotext", "-opw owner \"" + file + "\" -"));
+	}
+
+	// Job 9 through PDFEditor: a loaded document signed on save verifies; read again with removeSignature, the signature,
+	// its field and the form's reference to it are gone.
+	[Fact]
+	public void EditorSignsAndRemovesSignature()
+	{
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(OnePage("Edited page").Generate())));
+		var signer = new PdfDigitalSigner();
+		signer.SetX509Certificate(PfxFile(), "pw");
+		var signature = new PDFDigitalSignature(signer);
+		editor.DigitalSignature = signature;
+		Page page = editor.GetPage(1);
+		page.Graphics.Elements.Add(new PdfSignatureField(page, "Signature1", new RectangleF(72, 100, 200, 60), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 10) { DigitalSignature = signature });
+		var output = new MemoryStream();
+		editor.SavePDF(output);
+		Verified(Save(output.ToArray()));
+
+		var unsigned = new PDFEditor();
+		Assert.True(unsigned.ReadPdf(new MemoryStream(output.ToArray()), null, true));
+		Assert.Equal(0, unsigned.Form.Fields.Size);
+		output = new MemoryStream();
+		unsigned.SavePDF(output);
+		string file = Save(output.ToArray());
+		string report = Tool("pdfsig", "\"" + file + "\"", false);
+		Assert.Contains("does not contain any signatures", report);
+		Assert.DoesNotContain("Fields array", report);
+	}
 }
