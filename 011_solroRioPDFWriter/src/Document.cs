@@ -473,6 +473,13 @@ namespace solroRio.PDFWriter
           
                 pages.Write(ref writer);
 
+                // The attachments, as Generate writes them: the catalog's /Names lists them.
+                for (int i = 0; i < embeddedFiles.Count; i++)
+                {
+                    embeddedFiles[i].SetDocument(this);
+                    embeddedFiles[i].Write(ref writer);
+                }
+
 				if (form.Fields.Size > 0)
                     form.DefaultFont = objectStore.GetFont(form.DefaultFont);
                   

@@ -405,4 +405,34 @@ public class SecurityJobTests
 		Assert.Contains("does not contain any signatures", report);
 		Assert.DoesNotContain("Fields array", report);
 	}
+
+	// Jobs 8-10 through the single-pass writer (SetSinglePassWriter(Stream), then Close): encrypted, signed, with a
+	// bookmark and an attachment.
+	[Fact]
+	public void SinglePassWriterEncryptsSignsAndAttaches()
+	{
+		var doc = new Document();
+		var output = new MemoryStream();
+		doc.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = Encryption.AES_256Bit, UserPassword = "user", OwnerPassword = "owner" };
+		var signer = new PdfDigitalSigner();
+		signer.SetX509Certificate(PfxFile(), "pw");
+		var signature = new PDFDigitalSignature(signer);
+		doc.DigitalSignature = signature;
+		doc.SetSinglePassWriter(output);
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Single pass page", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+		page.Graphics.Elements.Add(new PdfSignatureField(page, "Signature1", new RectangleF(72, 100, 200, 60), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 10) { DigitalSignature = signature });
+		doc.Bookmarks.Add(new Bookmark("Single bookmark", page));
+		doc.EmbeddedFiles.Add(new PdfEmbeddedFile("notes.txt", Encoding.ASCII.GetBytes("attached bytes")));
+		doc.Close();
+		string file = Save(output.ToArray());
+
+		Assert.Contains("Signature is Valid", Tool("pdfsig", "-upw user \"" + file + "\""));
+		Assert.Contains("1: notes.txt", Tool("pdfdetach", "-upw user -list \"" + file + "\""));
+		Assert.Contains("Single pass page", Tool("pdftotext", "-upw user \"" + file + "\" -"));
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(output.ToArray()), "owner"));
+		Assert.Equal("Single bookmark", editor.Bookmarks[0].Title);
+	}
 }
