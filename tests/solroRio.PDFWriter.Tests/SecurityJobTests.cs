@@ -435,4 +435,27 @@ public class SecurityJobTests
 		Assert.True(editor.ReadPdf(new MemoryStream(output.ToArray()), "owner"));
 		Assert.Equal("Single bookmark", editor.Bookmarks[0].Title);
 	}
+
+	// Job 10 through PDFEditor: bookmarks added to a loaded outline, at the top level and under a loaded bookmark, are
+	// linked in and read back in order.
+	[Fact]
+	public void EditorExtendsLoadedOutline()
+	{
+		var doc = OnePage("Outlined page");
+		doc.Bookmarks.Add(new Bookmark("Old 1", doc.Pages[0]));
+		doc.Bookmarks.Add(new Bookmark("Old 2", doc.Pages[0]));
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(doc.Generate())));
+		Page page = editor.GetPage(1);
+		editor.Bookmarks.Add(new Bookmark("New 3", page, 200));
+		editor.Bookmarks[0].Nodes.Add(new Bookmark("New child", page, 300));
+		var output = new MemoryStream();
+		editor.SavePDF(output);
+
+		var reread = new PDFEditor();
+		Assert.True(reread.ReadPdf(new MemoryStream(output.ToArray())));
+		Assert.Equal(new[] { "Old 1", "Old 2", "New 3" }, Enumerable.Range(0, reread.Bookmarks.Count).Select(i => reread.Bookmarks[i].Title));
+		Assert.Equal("New child", reread.Bookmarks[0].Nodes[0].Title);
+		Assert.Matches(@"/Dest \[\d+ 0 R /XYZ 0 542 0\]", Latin1.GetString(output.ToArray()));
+	}
 }
