@@ -141,6 +141,15 @@ public class SecurityJobTests
 			Assert.Equal(sha1.ComputeHash(signedBytes), signed.ContentInfo.Content);
 	}
 
+	// A signature that does not fit the room reserved for it is refused.
+	[Fact]
+	public void SignatureLargerThanItsRoomIsRefused()
+	{
+		var signature = new PDFDigitalSignature { X509Certificate = new X509Certificate2(PfxFile(), "pw"), MaxSignatureSize = 64 };
+		Exception refused = Assert.ThrowsAny<Exception>(() => SignedDocument(signature, new RectangleF(72, 100, 200, 60)).Generate());
+		Assert.Equal("The signature does not fit MaxSignatureSize.", refused.Message);
+	}
+
 	// A signer that signs later: it keeps what PDFDigitalSignature hands it.
 	class LaterSigner : IDigitalSigner
 	{
@@ -378,16 +387,14 @@ public class SecurityJobTests
 		Assert.Contains("Edited text", Tool("pdftotext", "-opw owner \"" + file + "\" -"));
 	}
 
-	// Job 9 through PDFEditor: a loaded document signed on save verifies; read again with removeSignature, the signature,
+	// Job 9 through PDFEditor, with the certificate given to the signature itself: a loaded document signed on save verifies; read again with removeSignature, the signature,
 	// its field and the form's reference to it are gone.
 	[Fact]
 	public void EditorSignsAndRemovesSignature()
 	{
 		var editor = new PDFEditor();
 		Assert.True(editor.ReadPdf(new MemoryStream(OnePage("Edited page").Generate())));
-		var signer = new PdfDigitalSigner();
-		signer.SetX509Certificate(PfxFile(), "pw");
-		var signature = new PDFDigitalSignature(signer);
+		var signature = new PDFDigitalSignature { X509Certificate = new X509Certificate2(PfxFile(), "pw") };
 		editor.DigitalSignature = signature;
 		Page page = editor.GetPage(1);
 		page.Graphics.Elements.Add(new PdfSignatureField(page, "Signature1", new RectangleF(72, 100, 200, 60), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 10) { DigitalSignature = signature });
