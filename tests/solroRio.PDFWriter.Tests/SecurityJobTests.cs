@@ -48,13 +48,12 @@ public class SecurityJobTests
 		return doc;
 	}
 
-	// Job 8: each method; poppler and the library's reader open it with the user and with the owner password and get the
-	// text and the (encrypted) title back; the file holds neither in clear; a wrong password is refused.
+	// Job 8, the two methods DocumentJobTests.EncryptsWithPasswords leaves out (RC4 128 bit, revision 3; AES 128 bit,
+	// revision 4): poppler and the library's reader open the file with the user and with the owner password and get the text
+	// and the (encrypted) title back; the file holds neither in clear; a wrong password is refused.
 	[Theory]
-	[InlineData(Encryption.STANDARD_40Bit)]
 	[InlineData(Encryption.STANDARD_128Bit)]
 	[InlineData(Encryption.AES_128Bit)]
-	[InlineData(Encryption.AES_256Bit)]
 	public void EncryptedDocumentOpensWithEitherPassword(Encryption method)
 	{
 		var doc = OnePage("Secret text " + method);
