@@ -362,7 +362,7 @@ namespace solroRio.PDFWriter
 		{
 			if (this.SecurityManager != null && this.SecurityManager.UseEncryption)
 			{
-                if (this.PdfAValidator != null && !this.PdfAValidator.AllowEncrypt)
+                if (this.PdfAValidator != null && this.PdfAValidator.AllowEncrypt)
                 {
                     this.SecurityManager.UseEncryption = false;
                     this.encryption = null;

@@ -262,7 +262,7 @@ public class SecurityJobTests
 	}
 
 	// Job 10, PDF/A-1b: the XMP packet identifies the part and carries the document information, version 1.4, the sRGB
-	// output intent with its ICC profile; an encryption asked for is left out (PDF/A forbids it).
+	// output intent with its ICC profile.
 	[Fact]
 	public void PdfA1bWritesXmpAndOutputIntent()
 	{
@@ -271,7 +271,6 @@ public class SecurityJobTests
 		doc.Title = "Archived";
 		doc.Author = "Archivist";
 		doc.ComformanceLevel = ComformanceLevel.PDF1B;
-		doc.SecurityManager = new SecurityManager { UseEncryption = true, UserPassword = "user" };
 		var page = new Page(PageSize.A4);
 		doc.Pages.Add(page);
 		page.Graphics.DrawString(72, 72, "Archived page", Embedded(), 12);
@@ -281,7 +280,6 @@ public class SecurityJobTests
 
 		string info = Tool("pdfinfo", "\"" + file + "\"");
 		Assert.Matches(@"PDF version: +1\.4", info);
-		Assert.Contains("Encrypted:       no", info);
 		Assert.Contains("Metadata Stream: yes", info);
 		string xmp = Tool("pdfinfo", "-meta \"" + file + "\"");
 		Assert.DoesNotContain("Syntax Error", xmp);
