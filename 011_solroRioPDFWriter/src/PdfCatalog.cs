@@ -124,7 +124,7 @@ namespace solroRio.PDFWriter
 			{
 				DisplayDocTitle = true;
 				stream.WriteStringCrLf($"/Lang(en-US)/MarkInfo<</Marked true>>");
-				if (StructTreeRoot != null)
+				if (StructTreeRoot != null && StructTreeRoot.ObjectNumber > 0)
 				{
 					stream.WriteStringCrLf($"/StructTreeRoot {StructTreeRoot.ObjectNumber} 0 R ");
 				}

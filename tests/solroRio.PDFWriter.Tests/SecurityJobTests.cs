@@ -462,4 +462,19 @@ public class SecurityJobTests
 		Assert.Equal("New child", reread.Bookmarks[0].Nodes[0].Title);
 		Assert.Matches(@"/Dest \[\d+ 0 R /XYZ 0 542 0\]", Latin1.GetString(output.ToArray()));
 	}
+
+	// PDF/UA with nothing to tag (drawn text is marked as an artifact): no structure tree is written, and the catalog
+	// points at none (it wrote /StructTreeRoot 0 0 R, which a re-save through PDFEditor turned into a key without a value).
+	[Fact]
+	public void PdfUaWithoutStructureNamesNoRoot()
+	{
+		var doc = new Document();
+		doc.ComformanceLevel = ComformanceLevel.PDFUA;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, "Artifact text", Embedded(), 12);
+		byte[] pdf = doc.Generate();
+		Assert.Contains("/MarkInfo<</Marked true>>", Latin1.GetString(pdf));
+		Assert.DoesNotContain("/StructTreeRoot", Latin1.GetString(pdf));
+	}
 }
