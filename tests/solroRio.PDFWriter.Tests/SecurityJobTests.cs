@@ -384,8 +384,8 @@ public class SecurityJobTests
 		Assert.Contains("Edited text", Tool("pdftotext", "-opw owner \"" + file + "\" -"));
 	}
 
-	// Job 9 through PDFEditor, with the certificate given to the signature itself: a loaded document signed on save verifies; read again with removeSignature, the signature,
-	// its field and the form's reference to it are gone.
+	// Job 9 through PDFEditor, the certificate given to the signature itself: a loaded document signed on save verifies;
+	// read again with removeSignature, the signature, its field and the form's reference to it are gone.
 	[Fact]
 	public void EditorSignsAndRemovesSignature()
 	{
