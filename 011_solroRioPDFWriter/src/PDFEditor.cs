@@ -1384,6 +1384,13 @@ namespace solroRio.PDFWriter
                                 {
                                     document.xrefTable.SetEntry(referenceData.ObjectNumber(), null);
                                     document.xrefTable.SetEntry(item.ObjectNumber, null);
+                                    // The widget leaves its page's /Annots too (it pointed at the freed object).
+                                    if (item.Page != null)
+                                    {
+                                        PdfArray annots = item.Page.GetArray(PdfKey.Annots);
+                                        annots.Items.RemoveAll(a => a is PdfObjectReference && ((PdfObjectReference)a).ObjectNumber() == item.ObjectNumber);
+                                        item.Page.SetDictionaryItem(PdfKey.Annots, annots);
+                                    }
                                     Fields.RemoveAt(num);
                                     continue;
                                 }

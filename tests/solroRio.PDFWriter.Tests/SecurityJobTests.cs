@@ -385,7 +385,7 @@ public class SecurityJobTests
 	}
 
 	// Job 9 through PDFEditor, the certificate given to the signature itself: a loaded document signed on save verifies;
-	// read again with removeSignature, the signature, its field and the form's reference to it are gone.
+	// read again with removeSignature, the signature, its field and the references of the form and the page to it are gone.
 	[Fact]
 	public void EditorSignsAndRemovesSignature()
 	{
@@ -408,6 +408,7 @@ public class SecurityJobTests
 		string report = Tool("pdfsig", "\"" + file + "\"", false);
 		Assert.Contains("does not contain any signatures", report);
 		Assert.DoesNotContain("Fields array", report);
+		Assert.DoesNotContain("Error", Tool("pdftotext", "\"" + file + "\" -"));
 	}
 
 	// Jobs 8-10 through the single-pass writer (SetSinglePassWriter(Stream), then Close): encrypted, signed, with a
