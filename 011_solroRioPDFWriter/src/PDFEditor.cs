@@ -2153,7 +2153,7 @@ namespace solroRio.PDFWriter
             }
             output.WriteLine(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
             type =  pdfObject.GetString("Type", false);
-            if (!((type == "XRef") || (type == "Metadata")))
+            if (type != "XRef")
             {
                 encryption = base.encryption;
                 if (encryption != null && encryption.encryptionEnabled)
@@ -2219,10 +2219,11 @@ namespace solroRio.PDFWriter
                             {
                                 buffer = base.encryption.EncryptStream(
                                     objectNumber, entry.GetGenerationNumber(), buffer, buffer.Length, encryptionChanged);
-                                if (num != buffer.Length)
-                                {
-                                    pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
-                                }
+                            }
+                            // Also when decrypting: AES data loses its IV and padding.
+                            if (num != buffer.Length)
+                            {
+                                pdfObject.SetDictionaryItem("Length", new PdfNumber(buffer.Length));
                             }
                             pdfObject.dictionary.Write(ref output, ref encryption);
                             output.WriteStringCrLf("stream");

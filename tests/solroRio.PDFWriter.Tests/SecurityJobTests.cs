@@ -370,18 +370,49 @@ public class SecurityJobTests
 		Assert.Matches(@"/ParentTree << /Nums \[0 \d+ 0 R \] >>", raw);
 	}
 
-	// Job 8 through PDFEditor: a document read back and saved with security settings comes out encrypted.
+	// A PDF/UA document: it carries XMP metadata.
+	static byte[] Tagged(string text, SecurityManager security)
+	{
+		var doc = new Document();
+		doc.ComformanceLevel = ComformanceLevel.PDFUA;
+		doc.SecurityManager = security;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		page.Graphics.DrawString(72, 72, text, Embedded(), 12);
+		return doc.Generate();
+	}
+
+	// Job 8 through PDFEditor: a document read back and saved with security settings comes out encrypted, its XMP stream
+	// with it (it was left in clear, so readers decrypted it to garbage).
 	[Fact]
 	public void EditorEncryptsLoadedDocument()
 	{
 		var editor = new PDFEditor();
-		Assert.True(editor.ReadPdf(new MemoryStream(OnePage("Edited text").Generate())));
+		Assert.True(editor.ReadPdf(new MemoryStream(Tagged("Edited text", null))));
 		editor.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = Encryption.AES_128Bit, UserPassword = "user", OwnerPassword = "owner" };
 		var output = new MemoryStream();
 		editor.SavePDF(output);
 		string file = Save(output.ToArray());
 		Assert.Contains("algorithm:AES", Tool("pdfinfo", "-upw user \"" + file + "\""));
 		Assert.Contains("Edited text", Tool("pdftotext", "-opw owner \"" + file + "\" -"));
+		Assert.Contains("<pdfuaid:part>1</pdfuaid:part>", Tool("pdfinfo", "-upw user -meta \"" + file + "\""));
+	}
+
+	// PDFEditor saving an AES-encrypted document without encryption: each stream gets the length of its decrypted data
+	// (AES data loses its IV and padding; the old /Length was kept).
+	[Fact]
+	public void EditorDecryptsAesDocument()
+	{
+		var editor = new PDFEditor();
+		Assert.True(editor.ReadPdf(new MemoryStream(Tagged("Decrypted text", new SecurityManager { UseEncryption = true, Encryption = Encryption.AES_256Bit, UserPassword = "user", OwnerPassword = "owner" })), "owner"));
+		var output = new MemoryStream();
+		editor.SavePDF(output);
+		string file = Save(output.ToArray());
+		Assert.Contains("Encrypted:       no", Tool("pdfinfo", "\"" + file + "\""));
+		string text = Tool("pdftotext", "\"" + file + "\" -");
+		Assert.Contains("Decrypted text", text);
+		Assert.DoesNotContain("Syntax Error", text);
+		Assert.Contains("<pdfuaid:part>1</pdfuaid:part>", Tool("pdfinfo", "-meta \"" + file + "\""));
 	}
 
 	// Job 9 through PDFEditor, the certificate given to the signature itself: a loaded document signed on save verifies;
