@@ -1384,6 +1384,13 @@ namespace solroRio.PDFWriter
                                 {
                                     document.xrefTable.SetEntry(referenceData.ObjectNumber(), null);
                                     document.xrefTable.SetEntry(item.ObjectNumber, null);
+                                    // The widget leaves its page's /Annots too (it pointed at the freed object).
+                                    if (item.Page != null)
+                                    {
+                                        PdfArray annots = item.Page.GetArray(PdfKey.Annots);
+                                        annots.Items.RemoveAll(a => a is PdfObjectReference && ((PdfObjectReference)a).ObjectNumber() == item.ObjectNumber);
+                                        item.Page.SetDictionaryItem(PdfKey.Annots, annots);
+                                    }
                                     Fields.RemoveAt(num);
                                     continue;
                                 }
@@ -1792,6 +1799,11 @@ namespace solroRio.PDFWriter
                             base.catalog.SetDictionaryItem(PdfKey.AcroForm, new PdfObjectReference(base.form.ObjectNumber, base.form.generation));
                         }
                     }
+                    else if (!base.form.IsNew)
+                    {
+                        // A loaded form whose fields were all removed (removeSignature) still gets its /Fields rewritten.
+                        base.form.Close(ref output);
+                    }
 
                 }
 
@@ -2141,7 +2153,7 @@ namespace solroRio.PDFWriter
             }
             output.WriteLine(string.Format("{0} {1} obj", objectNumber, entry.GetGenerationNumber()));
             type =  pdfObject.GetString("Type", false);
-            if (!((type == "XRef") || (type == "Metadata")))
+            if (type != "XRef")
             {
                 encryption = base.encryption;
                 if (encryption != null && encryption.encryptionEnabled)
