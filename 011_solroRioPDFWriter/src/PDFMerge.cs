@@ -79,16 +79,16 @@ namespace solroRio.PDFWriter
             // already holds at least one entry; otherwise _initialized stays false.
             if (((DocumentBase)Document).xrefTable != null && ((DocumentBase)Document).xrefTable.Count >= 1)
             {
-                _currWriter.Write("%PDF-" + ((DocumentBase)Document).GetVersionString());
+                _currWriter.WriteLine("%PDF-" + ((DocumentBase)Document).GetVersionString());
                 // A comment line of four bytes above 127 right after the version line, the usual
                 // PDF marker that tells readers the file holds binary data.
-                _currWriter.Write("%" + (char)226 + (char)227 + (char)207 + (char)211);
+                _currWriter.WriteLine("%" + (char)226 + (char)227 + (char)207 + (char)211);
 
                 Document.Compress = true;
 
                 // A second header comment line, built by joining the stored parts in the order 5,
                 // 4, 3, 6, 0, 2, 1 and passing them through FixString.
-                _currWriter.Write("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
+                _currWriter.WriteLine("%" + PdfTextEncoder.FixString(headerParts[5] + headerParts[4] + headerParts[3] + headerParts[6] + headerParts[0] + headerParts[2] + headerParts[1]));
                 // Encryption is set up when the security manager asks for it, even if the document
                 // had no encryption object before.
                 if (Document.SecurityManager != null && Document.SecurityManager.UseEncryption)
@@ -123,6 +123,8 @@ namespace solroRio.PDFWriter
                     ((DocumentBase)Document).digitalSignature.Write(ref _currWriter);
                 }
                 _initialized = true;
+                if (startHandler != null)
+                    startHandler(this, EventArgs.Empty);
             }
         }
 
@@ -610,6 +612,8 @@ namespace solroRio.PDFWriter
 
             // Restores the culture saved in Intialize.
             Thread.CurrentThread.CurrentCulture = currentCulture;
+            if (endHandler != null)
+                endHandler(this, EventArgs.Empty);
         }
 
 		#endregion
