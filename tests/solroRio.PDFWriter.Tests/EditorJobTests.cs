@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Xml;
+using DocumentFormat.OpenXml.Packaging;
+using DocumentFormat.OpenXml.Spreadsheet;
 using solroRio.PDFWriter.Element;
 using solroRio.PDFWriter.Form;
 using solroRio.PDFWriter.Graphics;
 using Xunit;
+using ZXing;
 
 namespace solroRio.PDFWriter.Tests
 {
@@ -155,6 +161,71 @@ namespace solroRio.PDFWriter.Tests
             PDFEditor reread = new PDFEditor();
             Assert.True(reread.ReadPdf(file));
             Assert.Equal(annots - 1, PDFEditor.GetPageAnnots(reread.GetPage(1)).Count);
+        }
+
+        // Job 17: annotations, one a reply (/IRT) to another, export to XML (the reply nested under its annotation)
+        // and to XLSX (the reply's row names its annotation's row).
+        [Fact]
+        public void ExportsAnnotationsToXmlAndXlsx()
+        {
+            Document document = new Document();
+            Page page = new Page(300, 400);
+            document.Pages.Add(page);
+            RGBColor red = new RGBColor(1f, 0f, 0f);
+            page.Graphics.Elements.Add(new PdfTextAnnot(document, "Ann", "First note", new RectangleF(20, 20, 20, 20), red, false, AnnotIcon.Comment));
+            page.Graphics.Elements.Add(new PdfTextAnnot(document, "Bob", "Second note", new RectangleF(20, 80, 20, 20), red, false, AnnotIcon.Comment));
+            page.Graphics.Elements.Add(new PdfTextAnnot(document, "Cid", "Reply to first", new RectangleF(20, 140, 20, 20), red, false, AnnotIcon.Comment));
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(new MemoryStream(document.Generate())));
+            List<PdfObject> annots = PDFEditor.GetPageAnnots(editor.GetPage(1));
+            PdfObject first = annots.Find(a => a.GetString("Contents", true) == "First note");
+            annots.Find(a => a.GetString("Contents", true) == "Reply to first").SetDictionaryItem("IRT", new PdfObjectReference(first.ObjectNumber, 0));
+            string pdf = TempFile(".pdf");
+            File.WriteAllBytes(pdf, editor.SavePDF());
+
+            string xml = TempFile(".xml");
+            List<XmlAnnotKey> xmlKeys = new List<XmlAnnotKey> { new XmlAnnotKey("SEQ_NO", "Id"), new XmlAnnotKey("T", "Author"), new XmlAnnotKey("Contents", "Text"), new XmlAnnotKey("IRT_ID", "ReplyTo") };
+            Assert.True(new ExportAnnotXml().Export(pdf, xml, xmlKeys));
+            XmlDocument read = new XmlDocument();
+            read.Load(xml);
+            XmlElement head = (XmlElement)read.SelectSingleNode("/AnnotExport/Page[@Index='1']/Annot[@Text='First note']");
+            XmlElement reply = (XmlElement)head.SelectSingleNode("Annot");
+            Assert.Equal("Reply to first", reply.GetAttribute("Text"));
+            Assert.Equal(head.GetAttribute("Id"), reply.GetAttribute("ReplyTo"));
+            Assert.NotNull(read.SelectSingleNode("/AnnotExport/Page/Annot[@Author='Bob' and @Text='Second note']"));
+
+            MemoryStream xlsx = new MemoryStream();
+            List<XlsAnnotKey> xlsKeys = new List<XlsAnnotKey> { new XlsAnnotKey("SEQ_NO", "Id", 5), new XlsAnnotKey("Contents", "Text", 30), new XlsAnnotKey("IRT_ID", "ReplyTo", 8) };
+            Assert.True(new ExportAnnotXLS().Export(new MemoryStream(File.ReadAllBytes(pdf)), null, xlsx, xlsKeys));
+            using (SpreadsheetDocument sheet = SpreadsheetDocument.Open(new MemoryStream(xlsx.ToArray()), false))
+            {
+                WorkbookPart workbook = sheet.WorkbookPart;
+                List<string> strings = workbook.SharedStringTablePart.SharedStringTable.Elements<SharedStringItem>().Select(i => i.InnerText).ToList();
+                List<string[]> rows = workbook.WorksheetParts.First().Worksheet.Descendants<Row>().Select(r => r.Elements<Cell>().Select(c =>
+                    c.CellValue == null ? "" : c.DataType != null && c.DataType.Value == CellValues.SharedString ? strings[int.Parse(c.CellValue.Text)] : c.CellValue.Text).ToArray()).ToList();
+                Assert.Equal(new[] { "Id", "Text", "ReplyTo" }, rows[0]);
+                string[] headRow = rows.Single(r => r[1] == "First note");
+                Assert.Equal(headRow[0], rows.Single(r => r[1] == "Reply to first")[2]);
+                Assert.Equal("", rows.Single(r => r[1] == "Second note")[2]);
+            }
+        }
+
+        // Job 18: a Code 128 barcode drawn on a page as bars; poppler renders it and ZXing reads the text back.
+        [Fact]
+        public void DrawsAReadableCode128()
+        {
+            Document document = new Document();
+            Page page = new Page(300, 400);
+            document.Pages.Add(page);
+            page.Graphics.Elements.Add(new Code128Graphics { CodeText = "PDF-128 ok", X = 30, Y = 150, ModuleWidth = 1.5f, BarHeight = 50 });
+            string pdf = TempFile(".pdf");
+            File.WriteAllBytes(pdf, document.Generate());
+            Tool("pdftoppm", "-r 100 -png -singlefile \"" + pdf + "\" \"" + pdf + "\"");
+            using (Bitmap bitmap = new Bitmap(pdf + ".png"))
+            {
+                BarcodeReader reader = new BarcodeReader { Options = { PossibleFormats = new[] { BarcodeFormat.CODE_128 }, TryHarder = true } };
+                Assert.Equal("PDF-128 ok", reader.Decode(bitmap)?.Text);
+            }
         }
     }
 }
