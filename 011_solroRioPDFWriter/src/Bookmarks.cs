@@ -212,7 +212,7 @@ namespace solroRio.PDFWriter
         private bool open;
         private Bookmarks nodes;
         internal PdfObject parent;
-        private PdfObject sourceObject;
+        internal PdfObject sourceObject;
 
         /// <summary>
         /// A bookmark to the top of a page.

@@ -2742,6 +2742,9 @@ namespace solroRio.PDFWriter
                 }
             }
 
+            // A loaded outline entry stands in the table as a Bookmark over the object read: that object is copied.
+            if (source is Bookmark && ((Bookmark)source).sourceObject != null)
+                source = ((Bookmark)source).sourceObject;
             if (source.dictionary != null && editor.excludeInfoTypeKeys.Count > 0)
             {
                 foreach (string typeName in editor.excludeInfoTypeKeys.Keys)

@@ -769,7 +769,7 @@ namespace solroRio.PDFWriter
             if (objectNumber > 0 && document != null && objectNumber < document.xrefTable.Count)
             {
                 XrefEntry entry = document.xrefTable.GetEntry(objectNumber);
-                if (entry != null && !entry.Dirty && !entry.IsEmptyEntry())
+                if (entry != null && !entry.Dirty && (entry.Target != null || !entry.IsEmptyEntry()))
                 {
                     if (entry.Target != null)
                     {

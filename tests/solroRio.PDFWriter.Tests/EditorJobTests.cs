@@ -55,12 +55,14 @@ namespace solroRio.PDFWriter.Tests
                 Page page = new Page(300, 400);
                 document.Pages.Add(page);
                 page.Graphics.DrawString(20, 50, text, font, 12);
+                document.Bookmarks.Add(new Bookmark(text, page));
             }
             return document.Generate();
         }
 
-        // Job 14: two files (one by name, one from a stream) and a new page merge in order; the template graphics
-        // and the page event reach every merged page.
+        // Job 14: three files (one by name; from streams one rewritten by cairo, whose stream lengths are objects of
+        // their own) and a new page merge in order, the outlines chained; the template graphics and the events reach
+        // every merged page.
         [Fact]
         public void MergesFilesAndAPageInOrder()
         {
@@ -77,21 +79,28 @@ namespace solroRio.PDFWriter.Tests
                 merge.TemplateGraphics.DrawString(20, 380, "stamped", new PDFFont(StandardFonts.Courier, FontStyle.Regular), 10);
                 merge.Intialize(stream);
                 merge.AddPdf(first, null);
-                merge.AddPdf(new MemoryStream(Pages("beta one")), null);
+                string cairo = TempFile(".pdf");
+                File.WriteAllBytes(cairo + "-in.pdf", Pages("beta one"));
+                Tool("pdftocairo", "-pdf \"" + cairo + "-in.pdf\" \"" + cairo + "\"");
+                merge.AddPdf(new MemoryStream(File.ReadAllBytes(cairo)), null);
+                merge.AddPdf(new MemoryStream(Pages("delta one")), null);
                 Page last = new Page(300, 400);
                 last.Graphics.DrawString(20, 50, "gamma page", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
                 merge.AddPage(last);
                 merge.Close();
             }
-            Assert.Contains("Pages:           4", Tool("pdfinfo", "\"" + output + "\""));
+            Assert.Contains("Pages:           5", Tool("pdfinfo", "\"" + output + "\""));
             string[] pages = Text(output).Split('\f');
-            Assert.Contains("alpha one", pages[0]);
-            Assert.Contains("alpha two", pages[1]);
-            Assert.Contains("beta one", pages[2]);
-            Assert.Contains("gamma page", pages[3]);
-            for (int i = 0; i < 3; i++)
-                Assert.Contains("stamped", pages[i]);
-            Assert.Equal(3, pageEvents);
+            string[] expected = { "alpha one", "alpha two", "beta one", "delta one", "gamma page" };
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Contains(expected[i], pages[i]);
+                Assert.Equal(i < 4, pages[i].Contains("stamped"));
+            }
+            Assert.Equal(4, pageEvents);
+            PDFEditor merged = new PDFEditor();
+            Assert.True(merged.ReadPdf(output));
+            Assert.Equal(new[] { "alpha one", "alpha two", "delta one" }, Enumerable.Range(0, merged.Bookmarks.Count).Select(i => merged.Bookmarks[i].Title));
             Assert.Equal(1, starts);
             Assert.Equal(1, ends);
         }
