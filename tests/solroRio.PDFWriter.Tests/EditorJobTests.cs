@@ -219,21 +219,27 @@ namespace solroRio.PDFWriter.Tests
             }
         }
 
-        // Job 18: a Code 128 barcode drawn on a page as bars; poppler renders it and ZXing reads the text back.
+        // Job 18: a Code 128 barcode (a control character: set A; a backslash: symbol 60) drawn on a page as bars;
+        // poppler renders it, ZXing reads the text back, and the bars end where Width says.
         [Fact]
         public void DrawsAReadableCode128()
         {
             Document document = new Document();
             Page page = new Page(300, 400);
             document.Pages.Add(page);
-            page.Graphics.Elements.Add(new Code128Graphics { CodeText = "PDF-128 ok", X = 30, Y = 150, ModuleWidth = 1.5f, BarHeight = 50 });
+            Code128Graphics barcode = new Code128Graphics { CodeText = "PDF\\128\tok", X = 30, Y = 150, ModuleWidth = 1.5f, BarHeight = 50 };
+            page.Graphics.Elements.Add(barcode);
             string pdf = TempFile(".pdf");
             File.WriteAllBytes(pdf, document.Generate());
-            Tool("pdftoppm", "-r 100 -png -singlefile \"" + pdf + "\" \"" + pdf + "\"");
+            Tool("pdftoppm", "-r 144 -png -singlefile \"" + pdf + "\" \"" + pdf + "\"");
             using (Bitmap bitmap = new Bitmap(pdf + ".png"))
             {
                 BarcodeReader reader = new BarcodeReader { Options = { PossibleFormats = new[] { BarcodeFormat.CODE_128 }, TryHarder = true } };
-                Assert.Equal("PDF-128 ok", reader.Decode(bitmap)?.Text);
+                Assert.Equal("PDF\\128\tok", reader.Decode(bitmap)?.Text);
+                int right = bitmap.Width - 1;
+                while (right > 0 && bitmap.GetPixel(right, 2 * 175).R > 128)
+                    right--;
+                Assert.InRange((right + 1) / 2f, barcode.X + barcode.Width - barcode.QuietZoneRight - 1, barcode.X + barcode.Width - barcode.QuietZoneRight + 1);
             }
         }
     }

@@ -38,7 +38,8 @@ namespace solroRio.PDFWriter.Graphics
 			int position;
 			position = 0;
 			string printable = " !\"#$%&'()*+,-./0123456789:;<=>?@ABCDEFGHIJKLMNOPQRSTUVWXYZ[\\]^_" + "";
-			string controls = "";
+			// control characters 1 to 31 follow NUL in set A (values 65 to 95)
+			string controls = "\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u000a\u000b\u000c\u000d\u000e\u000f\u0010\u0011\u0012\u0013\u0014\u0015\u0016\u0017\u0018\u0019\u001a\u001b\u001c\u001d\u001e\u001f";
 			char[] chars = new char[printable.Length + controls.Length + 1];
 			AppendChars(ref chars, ref position, printable);
 			chars[position] = '\x0000';
@@ -51,7 +52,8 @@ namespace solroRio.PDFWriter.Graphics
 		{
 			int position;
 			position = 0;
-			string controls = "";
+			// control characters 1 to 31 follow NUL in set A (values 65 to 95)
+			string controls = "\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0008\u0009\u000a\u000b\u000c\u000d\u000e\u000f\u0010\u0011\u0012\u0013\u0014\u0015\u0016\u0017\u0018\u0019\u001a\u001b\u001c\u001d\u001e\u001f";
 			char[] chars = new char[controls.Length + 1];
 			chars[position] = '\x0000';
 			position++;
@@ -283,7 +285,7 @@ namespace solroRio.PDFWriter.Graphics
 				case 59:
 					return 11;
 				case 60:
-					return 38;
+					return 11;
 				case 61:
 					return 11;
 				case 62:
