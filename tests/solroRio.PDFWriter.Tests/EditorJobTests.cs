@@ -13,6 +13,10 @@ using solroRio.PDFWriter.Graphics;
 using Xunit;
 using ZXing;
 
+// The library's default fonts (DocumentBase.DefaultFont, the notice's font) are static objects that take the object
+// number of the document being written: documents generated on two threads at once share them, so tests run one by one.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
@@ -42,7 +46,7 @@ namespace solroRio.PDFWriter.Tests
         static string Text(string file)
         {
             string text = Tool("pdftotext", "-layout \"" + file + "\" -");
-            Assert.DoesNotContain("Syntax Error", text);
+            Assert.False(text.Contains("Syntax Error"), file + ": " + text);
             return text;
         }
 
