@@ -20,7 +20,7 @@ using ZXing;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Issue 11's jobs run as a caller would: merge, editor jobs (form field, JavaScript, flattening, metadata), annotation
+    /// Issue 11's jobs run as a caller would: merge, editor jobs (metadata, JavaScript, flattening a field), annotation
     /// export and Code 128 on a page; poppler reads each result.
     /// </summary>
     public class EditorJobTests
