@@ -236,6 +236,15 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
+		/// Hands each text shown in this page's content streams to the evaluator and writes the
+		/// replacements it returns back into the content (TextRewriter).
+		/// </summary>
+		public void ReplaceText(PdfTextEvaluator evaluator)
+		{
+			new TextRewriter(this, evaluator).ProcessContent();
+		}
+
+		/// <summary>
 		/// Writes the page's content stream and the page object. A loaded page is written only
 		/// when it was changed; what is drawn on it becomes one more content stream, the
 		/// existing content saved and restored around it (q ... Q).
