@@ -76,12 +76,25 @@ public class SecurityJobTests
 		Assert.Contains("Incorrect password", Tool("pdfinfo", "-upw wrong \"" + file + "\"", false));
 	}
 
-	// A self-signed certificate with its key, made by Mono's makecert as a .pfx file.
+	// A self-signed certificate with its key, made by Mono's makecert as a .pfx file. About one key in sixty that makecert
+	// writes cannot sign under Mono ("Incomplete private key - missing CRT"), so a key that fails a trial signature is made
+	// again.
 	static string PfxFile()
 	{
-		string file = Path.Combine(Path.GetTempPath(), "pdfsec-" + Guid.NewGuid().ToString("N") + ".pfx");
-		Tool("makecert", "-r -n \"CN=Test Signer\" -sky exchange -p12 \"" + file + "\" pw");
-		return file;
+		for (int attempt = 0; ; attempt++)
+		{
+			string file = Path.Combine(Path.GetTempPath(), "pdfsec-" + Guid.NewGuid().ToString("N") + ".pfx");
+			Tool("makecert", "-r -n \"CN=Test Signer\" -sky exchange -p12 \"" + file + "\" pw");
+			try
+			{
+				var trial = new SignedCms(new ContentInfo(new byte[] { 1 }), true);
+				trial.ComputeSignature(new CmsSigner(new X509Certificate2(file, "pw")));
+				return file;
+			}
+			catch (CryptographicException) when (attempt < 5)
+			{
+			}
+		}
 	}
 
 	// The bytes a signature covers (its /ByteRange) and the CMS in its /Contents.
