@@ -158,14 +158,17 @@ namespace solroRio.PDFWriter
 
 		/// <summary>
 		/// The cached default font is registered again when it has no object number (ObjectNumber == 0) or
-		/// belongs to another document. This lets the shared default instance from DocumentBase be
-		/// reused across documents.
+		/// belongs to another document. A standard default (kind 1, 2, 3) is this document's own instance of
+		/// DocumentBase's: the shared one took the number and name of whichever document registered it
+		/// last, so two documents written at once referred to a font object the other one wrote.
 		/// </summary>
 		private PDFFont GetDefaultFont()
 		{
 			if (this.defaultFont == null)
 			{
 				this.defaultFont = DocumentBase.GetDefaultFontFor(this.document.ComformanceLevel);
+				if (this.defaultFont.DefaultFontKind == 1)
+					this.defaultFont = new PDFFont(StandardFonts.Helvetica, FontStyle.Regular) { DefaultFontKind = 1 };
 			}
 			if (this.defaultFont.ObjectNumber == 0 || this.defaultFont.document != this.document)
 			{
@@ -179,6 +182,8 @@ namespace solroRio.PDFWriter
 			if (this.defaultBarcodeFont == null)
 			{
 				this.defaultBarcodeFont = DocumentBase.GetDefaultBarcodeFontFor(this.document.ComformanceLevel);
+				if (this.defaultBarcodeFont.DefaultFontKind == 2)
+					this.defaultBarcodeFont = new PDFFont(StandardFonts.Courier, FontStyle.Regular) { DefaultFontKind = 2 };
 			}
 			if (this.defaultBarcodeFont.ObjectNumber == 0 || this.defaultBarcodeFont.document != this.document)
 			{
@@ -192,6 +197,8 @@ namespace solroRio.PDFWriter
 			if (this.defaultCheckFont == null)
 			{
 				this.defaultCheckFont = DocumentBase.GetDefaultCheckFontFor(this.document.ComformanceLevel);
+				if (this.defaultCheckFont.DefaultFontKind == 3)
+					this.defaultCheckFont = new PDFFont(StandardFonts.ZapfDingbats, FontStyle.Regular) { DefaultFontKind = 3 };
 			}
 			if (this.defaultCheckFont.ObjectNumber == 0 || this.defaultCheckFont.document != this.document)
 			{
