@@ -12,6 +12,10 @@ using solroRio.PDFWriter.Graphics;
 using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
+// The PDF writer's documents share static state (its default fonts among it): two documents must not be written at the
+// same time, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
 // drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The EMF and WMF
 // forms carry the converter's trial mark (PLAN.md); the checks look beside it.
