@@ -12,7 +12,7 @@ namespace solroRio.RichTextEditor
 	///   &lt;Strings&gt;&lt;String ID="Upload"&gt;Upload&lt;/String&gt;...&lt;/Strings&gt;
 	/// The first file found is used, trying for {name}: the culture setting (a language file the editor's settings
 	/// name), the culture name ("de-DE"), its neutral culture ("de"), then "en". A key the file lacks, or no file,
-	/// gives the default the caller passes.
+	/// gives the default the caller passes, or the key itself when the caller passes none.
 	/// </summary>
 	public class RteLocalizer
 	{
@@ -44,12 +44,12 @@ namespace solroRio.RichTextEditor
 		}
 
 		/// <summary>
-		/// The string of the key in the user's language, or defaultValue when the language file has none.
+		/// The string of the key in the user's language, or defaultValue (the key when null) when the language file has none.
 		/// </summary>
 		public string getString(string key, string defaultValue)
 		{
 			string value;
-			return _strings.TryGetValue(key, out value) ? value : defaultValue;
+			return _strings.TryGetValue(key, out value) ? value : defaultValue ?? key;
 		}
 
 		/// <summary>

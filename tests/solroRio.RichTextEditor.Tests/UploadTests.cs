@@ -114,7 +114,13 @@ namespace solroRio.RichTextEditor.Tests
         public void DialogShowsFileInputAndButtonsInTheLanguageFile(string culture, string prompt, string upload, string cancel)
         {
             // de-DE finds Languages/de.xml through its neutral culture; fr-FR has no file and takes en.xml.
-            string page = Get(site.Url + "Upload.aspx" + Query + "&CultureName=" + culture);
+            string page;
+            using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+            {
+                page = client.DownloadString(site.Url + "Upload.aspx" + Query + "&CultureName=" + culture);
+                // A browser reads the UTF-8 texts right only when the answer names its character set.
+                Assert.Equal("text/html; charset=utf-8", client.ResponseHeaders["Content-Type"]);
+            }
             Assert.Matches("<input name=\"FileUpload1\\$InputFile\" id=\"FileUpload1_InputFile\" type=\"file\"", page);
             Assert.Contains("enctype=\"multipart/form-data\"", page);
             Assert.Equal(prompt, Message(page));
@@ -122,6 +128,18 @@ namespace solroRio.RichTextEditor.Tests
             Assert.Contains("<button id=\"FileUpload1_cbCancel\" class=\"rteDlgButtons\" onclick=\"opener.rteCancelled(window)\">" + cancel + "</button>", page);
             // The style block of the embedded uploadstyle.html.
             Assert.Contains(".rteDlgButtons {", page);
+        }
+
+        [Fact]
+        public void ButtonsShowTheirEnglishTextsWithoutALanguageFile()
+        {
+            // No ClientFolder: no language file is looked for.
+            string url = site.Url + "Upload.aspx?FilePath=~/uploads/&onUpload=opener.rteUploaded&onCancel=opener.rteCancelled&CultureName=de-DE";
+            string page = Get(url);
+            Assert.Matches("<input type=\"submit\" name=\"FileUpload1\\$cbUpload\" value=\"Upload\"", page);
+            Assert.Matches("<button id=\"FileUpload1_cbCancel\"[^>]*>Cancel</button>", page);
+            page = Upload(url, "nolanguage.txt", Encoding.ASCII.GetBytes("x"));
+            Assert.Matches("<button id=\"FileUpload1_cbClose\"[^>]*>Close</button>", page);
         }
 
         [Fact]
