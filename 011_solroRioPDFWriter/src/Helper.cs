@@ -1094,10 +1094,10 @@ namespace solroRio.PDFWriter
                     decodeParms = (parmsObject.Data != null) ? parmsObject.Data : parmsObject.dictionary;
                 }
             }
-            // Each branch decodes the original data and overwrites buffer, so the result comes
-            // from the last recognised filter in the list.
+            // Each filter decodes what the one before it gave; an unrecognised filter passes it on.
             for (int j = 0; j < list.Count; j++)
             {
+                data = buffer ?? data;
                 string rawData = list[j].RawData;
                 if (StringEquals(rawData, "FlateDecode", false) || StringEquals(rawData, "Fl", false))
                 {

@@ -32,16 +32,42 @@ namespace solroRio.PDFWriter.Tests
                 splitLines = false;
                 return "newword";
             });
+            string output = PdfToText(editor.SavePDF());
+            Assert.True(output.Contains("newword") && !output.Contains("oldword") && output.Contains("keep this line") && !output.Contains("Syntax Error"), output);
+        }
+
+        /// <summary>
+        /// Issue 22: reportlab's content streams are [/ASCII85Decode /FlateDecode]; each filter decodes what the one before
+        /// it gave, so the word on page 2 is found and the stream is written decoded.
+        /// </summary>
+        [Fact]
+        public void ReplacesAWordInAStreamWithAFilterChain()
+        {
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "rl_pages.pdf")));
+            editor.GetPage(2).ReplaceText(delegate(string text, out bool matched, out PDFFont newFont, out float fontSize, out bool splitLines)
+            {
+                matched = text.Contains("chestnut");
+                newFont = null;
+                fontSize = 0f;
+                splitLines = false;
+                return text.Replace("chestnut", "beechnut");
+            });
+            string output = PdfToText(editor.SavePDF());
+            Assert.True(output.Contains("Reportlab page 2 beechnut") && !output.Contains("chestnut") && output.Contains("Reportlab page 3 hazel") && !output.Contains("Syntax Error"), output);
+        }
+
+        private static string PdfToText(byte[] pdf)
+        {
             string file = Path.Combine(Path.GetTempPath(), "i11-" + Guid.NewGuid().ToString("N") + ".pdf");
-            File.WriteAllBytes(file, editor.SavePDF());
+            File.WriteAllBytes(file, pdf);
             ProcessStartInfo info = new ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            string output;
             using (Process process = Process.Start(info))
             {
-                output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
                 process.WaitForExit();
+                return output;
             }
-            Assert.True(output.Contains("newword") && !output.Contains("oldword") && output.Contains("keep this line") && !output.Contains("Syntax Error"), output);
         }
     }
 }
