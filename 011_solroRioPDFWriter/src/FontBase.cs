@@ -10,8 +10,8 @@ namespace solroRio.PDFWriter
 {
     /// <summary>
     /// Base for fonts read from an existing PDF. Metrics are in glyph-space units of 1/1000 of the
-    /// font size, and any descriptor key that is absent or fails to parse keeps its default of
-    /// zero.
+    /// font size, and any descriptor key that is absent or fails to parse keeps its default: zero,
+    /// or a standard font's ascent and descent.
     /// </summary>
     abstract class FontBase
     {
@@ -26,9 +26,9 @@ namespace solroRio.PDFWriter
         /// 此字体的倾斜角
         internal int ItalicAngle;
         /// 此字体中的字符上升值
-        internal int Ascent;
+        internal float Ascent;
         /// 此字体中的字符下降值
-        internal int Descent;
+        internal float Descent;
         /// 默认行间距
         internal int Leading;
         /// 大写字母高度
@@ -205,8 +205,8 @@ namespace solroRio.PDFWriter
             data = dic["Ascent"];
             if (data != null && data.DataType == PdfDataType.Number)
             {
-                int value = 0;
-                if (Helper.TryParseInt(data.RawData, out value))
+                float value = 0;
+                if (Helper.TryParseFloat(data.RawData, out value))
                 {
                     Ascent = value;
                 }
@@ -214,8 +214,8 @@ namespace solroRio.PDFWriter
             data = dic["Descent"];
             if (data != null && data.DataType == PdfDataType.Number)
             {
-                int value = 0;
-                if (Helper.TryParseInt(data.RawData, out value))
+                float value = 0;
+                if (Helper.TryParseFloat(data.RawData, out value))
                 {
                     Descent = value;
                 }

@@ -115,6 +115,11 @@ namespace solroRio.PDFWriter
                 // The standard-font lookup is by exact BaseFont name. A name that is not listed,
                 // such as a subset-prefixed one, gives null and falls back to the Widths array.
                 standardFont = GetStandardFont(xmlChild.RawData);
+                if (standardFont != null)
+                {
+                    Ascent = standardFont.Ascent;
+                    Descent = standardFont.Descent;
+                }
             }
             xmlChild = fontObject.dictionary["FirstChar"];
             if (xmlChild != null && xmlChild.DataType == PdfDataType.Number)

@@ -1,5 +1,10 @@
+using System;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using Xunit;
 
 namespace solroRio.PDFWriter.Tests
@@ -42,6 +47,53 @@ namespace solroRio.PDFWriter.Tests
             // Every graphic but the changed line finds its partner; each match counts for both sides.
             Assert.Equal(2 * (comparer.LeftPageGraphicsCount - 1), comparer.EqualPageGraphicsCount);
             Assert.Equal(1, output.PageCount);
+        }
+
+        /// <summary>
+        /// Reads a PDF of the test data, its font renamed if asked (to a name as long, so the offsets hold).
+        /// </summary>
+        private static PDFEditor Read(string name, string font = "Helvetica")
+        {
+            Encoding latin1 = Encoding.GetEncoding(28591);
+            string pdf = latin1.GetString(File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name)));
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(new MemoryStream(latin1.GetBytes(pdf.Replace("/Helvetica", "/" + font)))));
+            return editor;
+        }
+
+        /// <summary>
+        /// Issue 22: the text boxes take their height from the font's ascent and descent: for a standard font without a
+        /// font descriptor (this library's Helvetica, reportlab's) from its metrics, for another font from its descriptor,
+        /// whose 718.0 / -207.0 are numbers with a fraction; the changed line on each side and the added line get a
+        /// highlight marker over a box of that height.
+        /// </summary>
+        [Fact]
+        public void ChangedAndAddedLinesGetMarkers()
+        {
+            string[] figures = { "Revenue rose by nine percent", "Revenue rose by seven percent", "A new line added here" };
+            var cases = new[]
+            {
+                Tuple.Create(Open("Quarterly figures", figures[0], "Costs stayed flat"), Open("Quarterly figures", figures[1], "Costs stayed flat", figures[2]), figures),
+                Tuple.Create(Read("cmp_rl_left.pdf"), Read("cmp_rl_right.pdf"), figures),
+                Tuple.Create(Read("cmp_real_left.pdf", "PlainSans"), Read("cmp_real_right.pdf", "PlainSans"), new[] { "Delivery on Monday", "Delivery on Friday", "Plus one crate" }),
+            };
+            foreach (var pair in cases)
+            {
+                PDFEditor output = new PDFEditor();
+                output.CreateNewDocument();
+                PdfComparer comparer = new PdfComparer(pair.Item1, pair.Item2, output);
+                comparer.ShowAnnotMarker = true;
+
+                comparer.Compare(1, 1);
+
+                string raw = Encoding.GetEncoding(28591).GetString(output.SavePDF());
+                MatchCollection markers = Regex.Matches(raw, @"/Subtype /Highlight\s*/QuadPoints \[[^\]]*\]\s*/Rect \[[\d.]+ ([\d.]+) [\d.]+ ([\d.]+)\][^>]*/Contents \(([^)]*)\)");
+                Assert.Equal(pair.Item3, markers.Cast<Match>().Select(m => m.Groups[3].Value).ToArray());
+                foreach (Match marker in markers)
+                {
+                    Assert.True(float.Parse(marker.Groups[2].Value, CultureInfo.InvariantCulture) - float.Parse(marker.Groups[1].Value, CultureInfo.InvariantCulture) > 10, marker.Value);
+                }
+            }
         }
     }
 }
