@@ -241,14 +241,14 @@ namespace solroRio.PDFWriter
             {
                 return buffer;
             }
-            buffer.Write("<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
+            buffer.WriteEncodedString("<?xpacket begin=\"\uFEFF\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
             buffer.Write("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\">");
             buffer.Write("<rdf:RDF xmlns:rdf =\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">");
 
             if (basic != null)
             {
                 buffer.Write("<rdf:Description rdf:about=\"\" xmlns:xmp=\"http://ns.adobe.com/xap/1.0/\">");
-                buffer.Write(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
+                buffer.WriteEncodedString(String.Format("<xmp:CreatorTool>{0}</xmp:CreatorTool>", AddString(basic.CreatorTool)));
                 buffer.Write(String.Format("<xmp:CreateDate>{0}</xmp:CreateDate>", PdfNumberFormat.FormatXmpDate(basic.CreateDate)));
                 buffer.Write(String.Format("<xmp:ModifyDate>{0}</xmp:ModifyDate>", PdfNumberFormat.FormatXmpDate(basic.ModifyDate)));
                 buffer.Write("</rdf:Description>");
@@ -257,63 +257,63 @@ namespace solroRio.PDFWriter
             if (schema != null)
             {
                 buffer.Write("<rdf:Description rdf:about=\"\" xmlns:pdf=\"http://ns.adobe.com/pdf/1.3/\">");
-                buffer.Write(String.Format("<pdf:Keywords>{0}</pdf:Keywords>", AddString(schema.Keywords)));
-                buffer.Write(String.Format("<pdf:Copyright>{0}</pdf:Copyright>", AddString(schema.Copyright)));
-                buffer.Write(String.Format("<pdf:Producer>{0}</pdf:Producer>", AddString(schema.Producer)));
+                buffer.WriteEncodedString(String.Format("<pdf:Keywords>{0}</pdf:Keywords>", AddString(schema.Keywords)));
+                buffer.WriteEncodedString(String.Format("<pdf:Copyright>{0}</pdf:Copyright>", AddString(schema.Copyright)));
+                buffer.WriteEncodedString(String.Format("<pdf:Producer>{0}</pdf:Producer>", AddString(schema.Producer)));
                 buffer.Write("</rdf:Description>");
             }
 
             if (dc != null)
             {
                 buffer.Write("<rdf:Description rdf:about=\"\" xmlns:dc=\"http://purl.org/dc/elements/1.1/\">");
-                buffer.Write(String.Format("<dc:title><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:title>", AddString(dc.Title)));
-                buffer.Write(String.Format("<dc:creator><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:creator>", AddString(dc.Creator)));
-                buffer.Write(String.Format("<dc:format>{0}</dc:format>", AddString(dc.Format)));
+                buffer.WriteEncodedString(String.Format("<dc:title><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:title>", AddString(dc.Title)));
+                buffer.WriteEncodedString(String.Format("<dc:creator><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:creator>", AddString(dc.Creator)));
+                buffer.WriteEncodedString(String.Format("<dc:format>{0}</dc:format>", AddString(dc.Format)));
 
                 if (!Helper.IsNullOrEmpty(dc.Subject))
                 {
-                    buffer.Write(String.Format("<dc:subject><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:subject>", AddString(dc.Subject)));
+                    buffer.WriteEncodedString(String.Format("<dc:subject><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:subject>", AddString(dc.Subject)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Description))
                 {
-                    buffer.Write(String.Format("<dc:description><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:description>", AddString(dc.Description)));
+                    buffer.WriteEncodedString(String.Format("<dc:description><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:description>", AddString(dc.Description)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Publisher))
                 {
-                    buffer.Write(String.Format("<dc:publisher><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:publisher>", AddString(dc.Publisher)));
+                    buffer.WriteEncodedString(String.Format("<dc:publisher><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:publisher>", AddString(dc.Publisher)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Contributor))
                 {
-                    buffer.Write(String.Format("<dc:contributor><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:contributor>", AddString(dc.Contributor)));
+                    buffer.WriteEncodedString(String.Format("<dc:contributor><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:contributor>", AddString(dc.Contributor)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Type))
                 {
-                    buffer.Write(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
+                    buffer.WriteEncodedString(String.Format("<dc:type><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:type>", AddString(dc.Type)));
                 }
                 buffer.Write(String.Format("<dc:date><rdf:Seq><rdf:li>{0}</rdf:li></rdf:Seq></dc:date>", PdfNumberFormat.FormatXmpDate(dc.Date)));
                 if (!Helper.IsNullOrEmpty(dc.Identifier))
                 {
-                    buffer.Write(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));
+                    buffer.WriteEncodedString(String.Format("<dc:identifier>{0}</dc:identifier>", AddString(dc.Identifier)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Source))
                 {
-                    buffer.Write(String.Format("<dc:source>{0}</dc:source>", AddString(dc.Source)));
+                    buffer.WriteEncodedString(String.Format("<dc:source>{0}</dc:source>", AddString(dc.Source)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Language))
                 {
-                    buffer.Write(String.Format("<dc:language><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:language>", AddString(dc.Language)));
+                    buffer.WriteEncodedString(String.Format("<dc:language><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:language>", AddString(dc.Language)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Relation))
                 {
-                    buffer.Write(String.Format("<dc:relation><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:relation>", AddString(dc.Relation)));
+                    buffer.WriteEncodedString(String.Format("<dc:relation><rdf:Bag><rdf:li>{0}</rdf:li></rdf:Bag></dc:relation>", AddString(dc.Relation)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Coverage))
                 {
-                    buffer.Write(String.Format("<dc:coverage>{0}</dc:coverage>", AddString(dc.Coverage)));
+                    buffer.WriteEncodedString(String.Format("<dc:coverage>{0}</dc:coverage>", AddString(dc.Coverage)));
                 }
                 if (!Helper.IsNullOrEmpty(dc.Rights))
                 {
-                    buffer.Write(String.Format("<dc:rights><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:rights>", AddString(dc.Rights)));
+                    buffer.WriteEncodedString(String.Format("<dc:rights><rdf:Alt><rdf:li xml:lang=\"x-default\">{0}</rdf:li></rdf:Alt></dc:rights>", AddString(dc.Rights)));
                 }
 
                 buffer.Write("</rdf:Description>");
@@ -338,7 +338,7 @@ namespace solroRio.PDFWriter
             {
                 buffer.Write("<rdf:Description rdf:about=\"\" xmlns:zf=\"urn:ferd:pdfa:invoice:1p0#\">");
                 buffer.Write(String.Format("<zf:ConformanceLevel>{0}</zf:ConformanceLevel>", zugferd.Conformance));
-                buffer.Write(String.Format("<zf:DocumentFileName>{0}</zf:DocumentFileName>", zugferd.DocumentFileName));
+                buffer.WriteEncodedString(String.Format("<zf:DocumentFileName>{0}</zf:DocumentFileName>", zugferd.DocumentFileName));
                 buffer.Write("<zf:DocumentType>INVOICE</zf:DocumentType>");
                 buffer.Write("<zf:Version>1.0</zf:Version>");
                 buffer.Write("</rdf:Description>");
@@ -352,7 +352,7 @@ namespace solroRio.PDFWriter
                 buffer.Write("<pdfaSchema:property>");
                 buffer.Write("<rdf:Seq>");
                 buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.Write("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
+                buffer.WriteEncodedString("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
                 buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
                 buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
                 buffer.Write("<pdfaProperty:description>name of the embedded XML invoice file</pdfaProperty:description>");

@@ -8,6 +8,7 @@ using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml;
 using solroRio.PDFWriter;
 using solroRio.PDFWriter.Form;
 using Xunit;
@@ -275,13 +276,14 @@ public class SecurityJobTests
 	}
 
 	// Job 10, PDF/A-1b: the XMP packet identifies the part and carries the document information, version 1.4, the sRGB
-	// output intent with its ICC profile.
+	// output intent with its ICC profile. The packet is UTF-8 (issue 22: it kept one byte per character, so the title's
+	// dash and o-slash made it XML that does not parse).
 	[Fact]
 	public void PdfA1bWritesXmpAndOutputIntent()
 	{
 		var doc = new Document();
 		doc.Compress = false;
-		doc.Title = "Archived";
+		doc.Title = "Voyage journal Bergen\u2013Troms\u00f8";
 		doc.Author = "Archivist";
 		doc.ComformanceLevel = ComformanceLevel.PDF1B;
 		var page = new Page(PageSize.A4);
@@ -297,11 +299,14 @@ public class SecurityJobTests
 		string xmp = Tool("pdfinfo", "-meta \"" + file + "\"");
 		Assert.DoesNotContain("Syntax Error", xmp);
 		Assert.Contains("<pdfaid:part>1</pdfaid:part><pdfaid:conformance>B</pdfaid:conformance>", xmp);
-		Assert.Contains("<rdf:li xml:lang=\"x-default\">Archived</rdf:li>", xmp);
 		Assert.Contains("<rdf:li>Archivist</rdf:li>", xmp);
 		Assert.Contains("Archived page", Tool("pdftotext", "\"" + file + "\" -"));
 
 		string raw = Latin1.GetString(pdf);
+		int begin = raw.IndexOf("<?xpacket begin"), end = raw.IndexOf("<?xpacket end");
+		var packet = new XmlDocument();
+		packet.Load(new MemoryStream(pdf, begin, end - begin));
+		Assert.Equal("Voyage journal Bergen\u2013Troms\u00f8", packet.GetElementsByTagName("dc:title")[0].InnerText);
 		Assert.Contains("/Subtype /XML", raw);
 		Assert.Contains("/S /GTS_PDFA1", raw);
 		Match profile = Regex.Match(raw, @"/DestOutputProfile (\d+) 0 R");
