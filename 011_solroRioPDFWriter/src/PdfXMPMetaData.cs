@@ -241,7 +241,7 @@ namespace solroRio.PDFWriter
             {
                 return buffer;
             }
-            buffer.WriteEncodedString("<?xpacket begin=\"\uFEFF\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
+            buffer.Write("<?xpacket begin=\"ï»¿\" id=\"W5M0MpCehiHzreSzNTczkc9d\"?>");
             buffer.Write("<x:xmpmeta xmlns:x=\"adobe:ns:meta/\">");
             buffer.Write("<rdf:RDF xmlns:rdf =\"http://www.w3.org/1999/02/22-rdf-syntax-ns#\">");
 
@@ -352,7 +352,7 @@ namespace solroRio.PDFWriter
                 buffer.Write("<pdfaSchema:property>");
                 buffer.Write("<rdf:Seq>");
                 buffer.Write("<rdf:li rdf:parseType=\"Resource\">");
-                buffer.WriteEncodedString("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
+                buffer.Write("<pdfaProperty:name>DocumentFileName</pdfaProperty:name>");
                 buffer.Write("<pdfaProperty:valueType>Text</pdfaProperty:valueType>");
                 buffer.Write("<pdfaProperty:category>external</pdfaProperty:category>");
                 buffer.Write("<pdfaProperty:description>name of the embedded XML invoice file</pdfaProperty:description>");
