@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -118,6 +120,34 @@ public class HtmlExportTests
 		Assert.Equal(new[] { "Cities & Sales", "End of page", "Rome", "Done", "Skis" }, fragment.Descendants("div").Where(d => !d.Elements("div").Any() && d.Value != "" && Class(d) != "drWaterMark").Select(d => d.Value).ToArray());
 		Assert.Equal(2, source.Asked.Count);
 		Assert.Equal(new[] { "img.axd?id=1&t=1", "img.axd?id=2&t=1" }, fragment.Descendants("img").Select(i => (string)i.Attribute("src")).ToArray());
+	}
+
+	// A browser draws nothing in an svg of no width or height: a horizontal and a vertical line get a drawable box,
+	// their ends staying where the engine placed them (px from the section's corner).
+	[Fact]
+	public void HorizontalAndVerticalLinesHaveADrawableSvgWithTheirEndsInPlace()
+	{
+		var table = new DataTable();
+		table.Columns.Add("City", typeof(string));
+		table.Rows.Add("Oslo");
+		var report = new jaldeRel { DataSource = table };
+		var detail = new Detail("Detail") { Height = 48f };
+		detail.Controls.Add(new obtaDexLine("Horizontal") { X1 = 24f, Y1 = 12f, X2 = 216f, Y2 = 12f, LineWeight = 2f });
+		detail.Controls.Add(new obtaDexLine("Vertical") { X1 = 240f, Y1 = 4f, X2 = 240f, Y2 = 44f, LineWeight = 2f });
+		report.Sections.Add(detail);
+		report.Generate();
+		var stream = new MemoryStream();
+
+		new HTMLDocument { HtmlFragment = true }.Export(stream, report.Document, new RecordingSource(), 1, 1, false);
+
+		XElement[] lines = Parse("<x>" + Encoding.UTF8.GetString(stream.ToArray()) + "</x>").Descendants("svg").Where(s => Class(s) == "drLine").ToArray();
+		Assert.Equal(2, lines.Length);
+		float Px(string value) => float.Parse(value.Replace("px", ""), CultureInfo.InvariantCulture);
+		foreach (XElement svg in lines)
+			Assert.All(new[] { (string)svg.Attribute("width"), (string)svg.Attribute("height"), Style(svg, "width"), Style(svg, "height") }, size => Assert.True(Px(size) >= 1f, size));
+		float[][] ends = lines.Select(s => new[] { "x1", "y1", "x2", "y2" }.Select(a => Px(Style(s, a[0] == 'x' ? "left" : "top")) + Px((string)s.Element("line").Attribute(a))).ToArray()).OrderBy(e => e[0]).ToArray();
+		Assert.Equal(new[] { 24f, 12f, 216f, 12f }, ends[0]);
+		Assert.Equal(new[] { 240f, 4f, 240f, 44f }, ends[1]);
 	}
 
 	// Without the Unicode character set the page declares none and carries only ASCII.

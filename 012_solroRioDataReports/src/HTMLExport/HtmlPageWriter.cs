@@ -200,6 +200,8 @@ namespace solroRio.DataReports.HTMLExport
         {
             float x1 = (origin.X + control.X1), y1 = (origin.Y + control.Y1), x2 = (origin.X + control.X2), y2 = (origin.Y + control.Y2);
             RectangleF box = RectangleF.FromLTRB(Math.Min(x1, x2), Math.Min(y1, y2), Math.Max(x1, x2), Math.Max(y1, y2));
+            // A browser draws nothing in an svg of no width or height: a horizontal or vertical line's box is a pixel across.
+            box.Width = Math.Max(box.Width, 1f / 96f); box.Height = Math.Max(box.Height, 1f / 96f);
             html.Append("<svg class=\"drLine\" style=\"").Append(Box(box)).Append("overflow:visible\" width=\"").Append(Num(box.Width * 96f)).Append("\" height=\"").Append(Num(box.Height * 96f)).Append("\">")
                 .Append("<line x1=\"").Append(Num((x1 - box.X) * 96f)).Append("\" y1=\"").Append(Num((y1 - box.Y) * 96f)).Append("\" x2=\"").Append(Num((x2 - box.X) * 96f)).Append("\" y2=\"").Append(Num((y2 - box.Y) * 96f)).Append('"')
                 .Append(Stroke(control)).Append(" /></svg>");
