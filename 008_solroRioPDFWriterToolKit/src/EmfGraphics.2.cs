@@ -2114,8 +2114,9 @@ namespace solroRio.PDFWriter.ToolKit
 
         internal override void Apply(ref EmfRendererBase renderer)
         {
-            // The last figure is closed before the bracket ends.
-            renderer.CloseFigure();
+            // The last figure goes to the path as it is: only EMR_CLOSEFIGURE closes a figure.
+            renderer.TryHandleObject(renderer.ActivePen);
+            renderer.ActivePen = null;
             renderer.OnBeginRecord();
         }
     }

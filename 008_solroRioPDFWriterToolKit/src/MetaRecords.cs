@@ -159,10 +159,15 @@ namespace solroRio.PDFWriter.ToolKit
 		internal override void Apply(ref EmfRendererBase gi)
 		{
 			Point p = LineEndPoint;
+			PointF start = gi.CurrentPoint;
+			gi.CurrentPoint = p;
 
 			// The pen is applied before the path is built, and the graphics mode call afterwards
-			// paints the path, so these three steps stay in this order.
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			// paints the path, so these steps stay in this order. A null pen draws nothing.
+			if (!EmfRendererBase.TryStrokeWithPen(ref gi))
+				return;
+			// The line starts at the current position, which the move record set.
+			GraphicsElement.à17((PdfStreamWriter)gi.ht, start.X, gi.InvertY(start.Y));
 			// Only y is inverted because the picture's y axis grows downward while the PDF axis
 			// grows upward.
 			GraphicsElement.à18((PdfStreamWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
@@ -205,8 +210,8 @@ namespace solroRio.PDFWriter.ToolKit
 
 		internal override void Apply(ref EmfRendererBase gi)
 		{
-			Point p = MovePoint;
-			GraphicsElement.à17((PdfStreamWriter)gi.ht, (float)p.X, gi.InvertY(p.Y));
+			// Only the current position moves: the line record starts its path there, after its pen.
+			gi.CurrentPoint = MovePoint;
 		}
 	
 	}
@@ -267,7 +272,8 @@ namespace solroRio.PDFWriter.ToolKit
 			if (ArcStart.IsEmpty && ArcEnd.IsEmpty)
 				return;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			if (!EmfRendererBase.TryStrokeWithPen(ref gi))
+				return;
 			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ArcStart, ArcEnd, AnchorPosition.Arc);  // draw the open curve
 			EmfRendererBase.SetGraphicsMode(ref gi, GraphicsMode.stroke, false);
 		}
@@ -310,12 +316,12 @@ namespace solroRio.PDFWriter.ToolKit
 		{
 			Rectangle recBound = EllipseBounds;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			// Both pen and brush are set up first so that the closing mode can stroke the outline
 			// and fill the inside with the even-odd rule.
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, Point.Empty, Point.Empty, AnchorPosition.Ellipse);
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, false);
 		}
 
 	}
@@ -370,10 +376,10 @@ namespace solroRio.PDFWriter.ToolKit
 			if (PieStart.IsEmpty && PieEnd.IsEmpty)
 				return;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, PieStart, PieEnd, AnchorPosition.Pie);
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, false);
 		}
 
 	}
@@ -416,12 +422,12 @@ namespace solroRio.PDFWriter.ToolKit
 		{
 			Rectangle rect = RectBounds;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			GraphicsElement.à273((PdfStreamWriter)gi.ht, (float)rect.X, gi.InvertY(rect.Y), (float)rect.Width, (float)rect.Height);
 			// Unlike the arc shapes, a rectangle passes true here, and so do round rectangles,
 			// polygons and poly-polygons.
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, true);
 		}
 	}
 
@@ -474,14 +480,14 @@ namespace solroRio.PDFWriter.ToolKit
 			Rectangle recBound = RoundRectBounds;
 			Size roundness = RoundRectCorner;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
 			// The record gives the size of the corner ellipse; the path takes its radii.
 			RoundRectanglePath rr = new RoundRectanglePath((float)recBound.X, (float)recBound.Y, (float)recBound.Width, (float)recBound.Height, roundness.Width / 2f, roundness.Height / 2f, null);
 			rr.à55(ref gi.hr, ref gi.ht);
 
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, true);
 		}
 
 	}
@@ -668,7 +674,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 			à14 p = gi.ht;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
 		
@@ -683,7 +689,7 @@ namespace solroRio.PDFWriter.ToolKit
 				GraphicsElement.à18((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 			}
 		
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, true);
 		}
 	}
 
@@ -728,7 +734,8 @@ namespace solroRio.PDFWriter.ToolKit
 
 			à14 p = gi.ht;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			if (!EmfRendererBase.TryStrokeWithPen(ref gi))
+				return;
 
 			point = PolylinePoints[0];
 
@@ -914,10 +921,10 @@ namespace solroRio.PDFWriter.ToolKit
 			if (ChordStart.IsEmpty && ChordEnd.IsEmpty)
 				return;
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 			GraphicsHelper.DrawArcByPoints(ref gi.Target, (RectangleF)recBound, ChordStart, ChordEnd, AnchorPosition.Chord);
-			EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), false);
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, false);
 		}
 	}
 
@@ -1019,8 +1026,6 @@ namespace solroRio.PDFWriter.ToolKit
 			try
 			{
 				int pCount = r.ReadWord();
-				// This word is read only to move past it and its value is not used.
-				r.ReadUIntAsInt();
 
 				PolyPointCounts = new int[pCount];
 				PolyPoints = new Point [pCount][];
@@ -1060,7 +1065,7 @@ namespace solroRio.PDFWriter.ToolKit
 				return;
 			}
 
-			EmfRendererBase.TryStrokeWithPen(ref gi);
+			GraphicsMode mode = EmfRendererBase.TryStrokeWithPen(ref gi) ? GraphicsMode.stroke : GraphicsMode.None;
 			EmfRendererBase.TryFillWithBrush(ref gi);
 
 			int i;
@@ -1084,9 +1089,11 @@ namespace solroRio.PDFWriter.ToolKit
 					GraphicsElement.à18((PdfStreamWriter)p, (float)point.X, gi.InvertY(point.Y));
 				}
 
-				// Each sub-polygon is painted on its own after its path is built.
-				EmfRendererBase.SetGraphicsMode(ref gi, (GraphicsMode.stroke | GraphicsMode.fill), true);
+				// Each sub-polygon is closed, and all are painted together after the last one, so that
+				// inner polygons (the counters of glyphs) cut holes into outer ones.
+				((PdfStreamWriter)p).WriteLine("h");
 			}
+			EmfRendererBase.SetGraphicsMode(ref gi, mode | GraphicsMode.fill, false);
 		}
 	}	
 

@@ -742,11 +742,11 @@ namespace solroRio.PDFWriter.ToolKit
 			return null;
 		}
 		/// <summary>
-		/// A pen whose colour is Transparent counts as no pen, so nothing is stroked.
+		/// A pen whose colour is Transparent or whose style is PS_NULL counts as no pen, so nothing is stroked.
 		/// </summary>
 		internal static bool TryStrokeWithPen(ref EmfRendererBase b)
 		{
-			if (b.Pen != null && b.Pen.PenColor != Color.Transparent) {
+			if (b.Pen != null && b.Pen.PenColor != Color.Transparent && (b.Pen.PenStyle & 255) != PenStyle.Null) {
 				b.Pen.ApplyPen(ref b);
 				return true;
 			}

@@ -100,6 +100,7 @@ namespace solroRio.PDFWriter.ToolKit
 					{
 						Reader = new PointerMetafileReader();
 						ht = new Graphics.à14();
+						Target.content = ht;
 
 						// The output starts from the empty graphics state, which the watermark
 						// block also uses below.

@@ -93,7 +93,8 @@ namespace solroRio.PDFWriter.ToolKit
         }
         /// <summary>
         /// Assigning a brush, even null, starts a new grouping. The next BeginTextAt may move
-        /// again, any pending flag is cleared, and the text rendering mode returns to 0.
+        /// again, brushPending is cleared, and the text rendering mode returns to 0. A new path
+        /// (a brush, not null) starts with no figure closed.
         /// </summary>
         internal override PaintObject ActiveBrush
         {
@@ -106,6 +107,8 @@ namespace solroRio.PDFWriter.ToolKit
                 activeBrush = value;
                 moveIssued = false;
                 brushPending = false;
+                if (value != null)
+                    penPending = false;
                 TextRenderingMode = 0;
             }
         }

@@ -19,7 +19,7 @@ using Xunit;
 // Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
 // drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The EMF and WMF
 // forms carry the converter's trial mark (PLAN.md); the checks look beside it.
-public class EmfJobTests
+public partial class EmfJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
@@ -261,7 +261,7 @@ public class EmfJobTests
 		IPageTemplate box = form;
 		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
 		byte[] pdf = doc.Generate();
-		Assert.Matches(@"1 0 0 rg\s+10 -60 100 50 re\s+b", FormContent(pdf));
+		Assert.Matches(@"1 0 0 rg\s+10 -60 100 50 re\s+h f", FormContent(pdf));
 		int width;
 		byte[] gray = Render(pdf, out width);
 		Assert.InRange(gray[100 * width + 100], 50, 110);
