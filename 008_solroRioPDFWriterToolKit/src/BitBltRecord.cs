@@ -101,6 +101,7 @@ namespace solroRio.PDFWriter.ToolKit
                 writer.WriteLine(GraphicsHelper.FormatMatrix(transform.Elements));
             }
 
+            writer.WriteLine(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]{solroRio.PDFWriter.PdfNumberFormat.Format(width), solroRio.PDFWriter.PdfNumberFormat.Format(height), solroRio.PDFWriter.PdfNumberFormat.Format(DestX), solroRio.PDFWriter.PdfNumberFormat.Format(renderer.InvertY(DestY + height), false)}));
             writer.WriteLine(string.Format("/{0} Do", pdfImage.r));
             writer.WriteLine("Q ");
         }

@@ -63,7 +63,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 		private UnitType pageUnit;
 		private float pageUnitScale;
-		private float dpiX;
+		internal float dpiX;
 		private float dpiY;
 		private float boundsX;
 		private float boundsY;

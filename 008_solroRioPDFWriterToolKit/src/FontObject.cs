@@ -37,7 +37,7 @@ namespace solroRio.PDFWriter.ToolKit {
 				if (len > 0) font.name = br.ReadString ((int) len, false);
 				else font.name = null;
 				// PointSize is converted once here, from the record's units and the page scale.
-				font.PointSize = PdfHelpers.ToPoints (font._units, font.emSize, b.pageScale);
+				font.PointSize = PdfHelpers.ToPoints (font._units, font.emSize, b.pageScale, b.dpiX);
 			} catch {
 				font = null;
 			}

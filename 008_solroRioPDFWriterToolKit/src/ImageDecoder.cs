@@ -118,14 +118,15 @@ namespace solroRio.PDFWriter.ToolKit
 			}
 			if (header.BitCount == 32 && header.Compression == 0)
 			{
-				width = (width + width % 20) / 20;
-				height = (height + height % 20) / 20;
+				// AlphaBlend passes its blend values (rect); StretchDIBits and BitBlt pass none: their pictures are opaque, at their own size.
+				width = rect == null ? header.Width : (width + width % 20) / 20;
+				height = rect == null ? header.Height : (height + height % 20) / 20;
 				int[] values = reader.ReadUIntAsIntArray(dataSize / 4);
 				int position = 0;
 				int pixel;
 				int alpha;
-				byte constantAlpha = (byte)rect.Right;
-				if (rect.Bottom != 1)
+				byte constantAlpha = rect == null ? byte.MaxValue : (byte)rect.Right;
+				if (rect == null || rect.Bottom != 1)
 				{
 					int count = values.Length;
 					AlphaValues = new byte[width * height];

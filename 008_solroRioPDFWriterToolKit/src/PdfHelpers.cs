@@ -107,27 +107,30 @@ namespace solroRio.PDFWriter.ToolKit
 		/// <summary>
 		/// The raw unit number of a record (an EMF+ UnitType value).
 		/// </summary>
-		internal static float ToPoints(uint unit, float value, float pixelFactor)
+		internal static float ToPoints(uint unit, float value, float pixelFactor, float dpi)
 		{
-			return ToPoints((UnitType)unit, value, pixelFactor);
+			return ToPoints((UnitType)unit, value, pixelFactor, dpi);
 		}
 
 		/// <summary>
-		/// Converts a value in the unit to points; pixels take the page's factor. World, display and point values stay as
-		/// they are.
+		/// Converts a value in the unit to device pixels at dpi (the parser draws in them, as PageUnitToPixels scales);
+		/// pixels take the page's factor. World and display values stay as they are.
 		/// </summary>
-		internal static float ToPoints(UnitType unit, float value, float pixelFactor)
+		internal static float ToPoints(UnitType unit, float value, float pixelFactor, float dpi)
 		{
 			switch (unit)
 			{
+				case UnitType.Point:
+					value *= dpi / 72f;
+					break;
 				case UnitType.Document:
-					value *= 0.24f;
+					value *= dpi / 300f;
 					break;
 				case UnitType.Inch:
-					value *= 72f;
+					value *= dpi;
 					break;
 				case UnitType.Millimeter:
-					value *= 2.8346f;
+					value *= dpi / 25.4f;
 					break;
 				case UnitType.Pixel:
 					value *= pixelFactor;

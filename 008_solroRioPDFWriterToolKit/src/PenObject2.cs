@@ -33,7 +33,7 @@ namespace solroRio.PDFWriter.ToolKit
 				br.ReadUInt32(); br.ReadUInt32();
 				uint penCommands = br.ReadUInt32();
 				uint widthUnits = br.ReadUInt32();
-				pen.width = PdfHelpers.ToPoints (widthUnits, br.ReadFloat(), b.pageScale);
+				pen.width = PdfHelpers.ToPoints (widthUnits, br.ReadFloat(), b.pageScale, b.dpiX);
 				// Zero or negative widths fall back to 1 point, so Render's zero-width check never
 				// fires for pens read here.
 				if (pen.width <= 0) pen.width = 1.0f;

@@ -19,7 +19,7 @@ using Xunit;
 // Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
 // drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The EMF and WMF
 // forms carry the converter's trial mark (PLAN.md); the checks look beside it.
-public class EmfJobTests
+public partial class EmfJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
 
