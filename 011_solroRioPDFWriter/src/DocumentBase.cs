@@ -735,9 +735,9 @@ namespace solroRio.PDFWriter
                 for (int objectNumber = 1; objectNumber < this.xrefTable.Count; objectNumber++)
                 {
                     entry = this.xrefTable.GetEntry(objectNumber);
-                    // Entries that are missing, empty, excluded, or in use but inactive are
-                    // written as free entries, so the numbering stays continuous.
-                    if (entry == null || entry.IsEmptyEntry() || excludedObject == objectNumber || (entry.IsInUse() && !entry.IsActive()))
+                    // Entries that are missing, empty, dropped (Dirty: left out by the save), excluded, or in
+                    // use but inactive are written as free entries, so the numbering stays continuous.
+                    if (entry == null || entry.IsEmptyEntry() || entry.Dirty || excludedObject == objectNumber || (entry.IsInUse() && !entry.IsActive()))
                     {
                         // A free entry that still has a positive offset keeps that value in its
                         // first field, with generation 65535.

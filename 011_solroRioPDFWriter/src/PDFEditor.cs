@@ -1827,7 +1827,7 @@ namespace solroRio.PDFWriter
                 {
                     
                     entry = base.xrefTable.GetEntry(num4);
-                    if (((entry == null || entry.Dirty || (entry.HasStreamIndex() || (entry.IsEmptyEntry() && entry.Target == null)))))
+                    if (((entry == null || entry.Dirty || ((entry.HasStreamIndex() && !(entry.Target != null && (entry.Target.IsModified || entry.Target.changed || entry.Target.skipCache))) || (entry.IsEmptyEntry() && entry.Target == null)))))
                     {
                         continue;
                     }
@@ -2132,7 +2132,7 @@ namespace solroRio.PDFWriter
 
             string type;
             PdfEncryption encryption;
-            if (!pdfObject.changed && !pdfObject.skipCache && !pdfObject.IsNew)
+            if (!pdfObject.changed && !pdfObject.skipCache && !pdfObject.IsNew && !entry.HasStreamIndex())
             {
                 this.reader.Seek(entry.GetObjectNumber());
                 string tmpStr = null;
@@ -2242,13 +2242,15 @@ namespace solroRio.PDFWriter
                 }
                 pdfObject.dictionary.Write(ref output, ref encryption);
             }
-            if (pdfObject.changed || pdfObject.IsNew)
+            if (pdfObject.changed || pdfObject.IsNew || entry.HasStreamIndex())
             {
                 if (pdfObject.Data != null)
                 {
                     output.WriteRawByte((byte)13);
                 }
                 output.WriteLine("endobj");
+                // An object taken out of its object stream is listed at its new place.
+                entry.StreamIndex = -1;
                 return;
             }
             this.reader.Seek(pdfObject.pendingOffset);

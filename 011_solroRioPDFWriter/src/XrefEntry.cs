@@ -11,7 +11,7 @@ namespace solroRio.PDFWriter
         internal solroRio.PDFWriter.Element.PdfObject Target;
         internal bool Dirty;
         internal int Offset;
-        protected int StreamIndex;
+        protected internal int StreamIndex;
         protected bool InUse;
 
         internal XrefEntry()
