@@ -25,7 +25,7 @@ namespace solroRio.PDFWriter.Tests
     /// </summary>
     public class EditorJobTests
     {
-        static string Tool(string name, string args)
+        internal static string Tool(string name, string args)
         {
             ProcessStartInfo info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             using (Process process = Process.Start(info))

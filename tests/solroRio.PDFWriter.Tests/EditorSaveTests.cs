@@ -15,19 +15,6 @@ namespace solroRio.PDFWriter.Tests
     /// </summary>
     public class EditorSaveTests
     {
-        static string Tool(string name, string args)
-        {
-            ProcessStartInfo info = new ProcessStartInfo(name, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
-            using (Process process = Process.Start(info))
-            {
-                string output = process.StandardOutput.ReadToEnd();
-                string errors = process.StandardError.ReadToEnd();
-                process.WaitForExit();
-                Assert.True(process.ExitCode == 0, name + " failed on " + args + ": " + errors);
-                return output + errors;
-            }
-        }
-
         static string Input(string name)
         {
             return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", name);
@@ -53,7 +40,7 @@ namespace solroRio.PDFWriter.Tests
             page.Graphics.DrawString(20, 50, "Added page kiwi", new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
             editor.AddPage(page);
             string saved = Save(editor.SavePDF());
-            string text = Tool("pdftotext", "-layout \"" + saved + "\" -");
+            string text = EditorJobTests.Tool("pdftotext", "-layout \"" + saved + "\" -");
             Assert.DoesNotContain("Error", text);
             string[] pages = text.Split('\f');
             string[] expected = { "page 4 crane", "page 1 heron", "page 3 stork", "Added page kiwi" };
@@ -61,7 +48,7 @@ namespace solroRio.PDFWriter.Tests
             {
                 Assert.Contains(expected[i], pages[i]);
             }
-            Assert.Contains("Pages:           4", Tool("pdfinfo", "\"" + saved + "\""));
+            Assert.Contains("Pages:           4", EditorJobTests.Tool("pdfinfo", "\"" + saved + "\""));
 
             byte[] original = File.ReadAllBytes(Input("gs_objstm.pdf"));
             editor = new PDFEditor();
@@ -70,7 +57,7 @@ namespace solroRio.PDFWriter.Tests
             byte[] incremental = editor.SavePDF(true);
             Assert.Equal(original, incremental.Take(original.Length).ToArray());
             saved = Save(incremental);
-            string info = Tool("pdfinfo", "\"" + saved + "\"");
+            string info = EditorJobTests.Tool("pdfinfo", "\"" + saved + "\"");
             Assert.Contains("Title:           Incremental title", info);
             Assert.Contains("Pages:           4", info);
         }
@@ -101,7 +88,7 @@ namespace solroRio.PDFWriter.Tests
                 Assert.True(pdf.Substring(offset).StartsWith(number + " 0 obj"), "object " + number + " at " + offset);
             }
             Assert.True(free > 0);
-            Assert.Contains("Page with scripts and a field", Tool("pdftotext", "\"" + Save(saved) + "\" -"));
+            Assert.Contains("Page with scripts and a field", EditorJobTests.Tool("pdftotext", "\"" + Save(saved) + "\" -"));
         }
     }
 }

@@ -8,25 +8,12 @@ using Xunit;
 // and looked at in poppler's picture. The form's trial mark lies above y = 68.
 public partial class EmfJobTests
 {
-	static byte[] DrawingOnPage(byte[] metafile)
-	{
-		var doc = new Document();
-		doc.Compress = false;
-		var page = new Page(400, 300);
-		doc.Pages.Add(page);
-		var form = new EmfGraphics(200, 100, doc, false);
-		Assert.True(form.ReadEmf(new MemoryStream(metafile)));
-		IPageTemplate box = form;
-		page.Graphics.DrawXObject(form, 50, 50, box.Width, box.Height);
-		return doc.Generate();
-	}
-
 	// A PS_NULL pen 12 wide selected with a red brush: the rectangle is filled only, with no outline around it, and the
 	// polyline is not drawn at all.
 	[Fact]
 	public void WmfNullPenStrokesNothing()
 	{
-		byte[] pdf = DrawingOnPage(PlaceableWmf(
+		byte[] pdf = ImagePageOf(PlaceableWmf(
 			WmfRecord(0x02FA, 5, 12, 0, 0, 0),        // META_CREATEPENINDIRECT 0: PS_NULL, 12 wide, black
 			WmfRecord(0x02FC, 0, 0x00FF, 0, 0),       // META_CREATEBRUSHINDIRECT 1: BS_SOLID red
 			WmfRecord(0x012D, 0),
@@ -47,7 +34,7 @@ public partial class EmfJobTests
 	[Fact]
 	public void EmfPathIsClosedOnlyByCloseFigure()
 	{
-		byte[] pdf = DrawingOnPage(Emf(
+		byte[] pdf = ImagePageOf(Emf(
 			Record(38, 1, 0, 4, 0, 0),                // EMR_CREATEPEN 1: solid, 4 wide, black
 			Record(37, 1),
 			Record(59), Record(27, 20, 80), Record(54, 50, 20), Record(54, 80, 80), Record(61), Record(60),
@@ -67,7 +54,7 @@ public partial class EmfJobTests
 	[Fact]
 	public void WmfEllipseIsDrawn()
 	{
-		byte[] pdf = DrawingOnPage(PlaceableWmf(
+		byte[] pdf = ImagePageOf(PlaceableWmf(
 			WmfRecord(0x02FC, 0, 0x00FF, 0, 0),       // META_CREATEBRUSHINDIRECT 0: BS_SOLID red
 			WmfRecord(0x012D, 0),
 			WmfRecord(0x0418, 90, 190, 30, 90)));     // META_ELLIPSE bottom, right, top, left
@@ -83,7 +70,7 @@ public partial class EmfJobTests
 	[Fact]
 	public void WmfPolyPolygonAndLineDrawnAsRecorded()
 	{
-		byte[] pdf = DrawingOnPage(PlaceableWmf(
+		byte[] pdf = ImagePageOf(PlaceableWmf(
 			WmfRecord(0x02FC, 0, 0x00FF, 0, 0),       // META_CREATEBRUSHINDIRECT 0: BS_SOLID red
 			WmfRecord(0x02FA, 0, 4, 0, 0, 0),         // META_CREATEPENINDIRECT 1: solid, 4 wide, black
 			WmfRecord(0x012D, 0),
