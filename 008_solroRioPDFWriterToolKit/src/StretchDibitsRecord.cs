@@ -34,29 +34,49 @@ namespace solroRio.PDFWriter.ToolKit
 
             try
             {
-                bounds = reader.ReadRectangle();
-                x = reader.ReadInt();
-                y = reader.ReadInt();
-                xSrc = reader.ReadInt();
-                ySrc = reader.ReadInt();
-                width = reader.ReadInt();
-                height = reader.ReadInt();
+                int fixedSize = 72;
+                if (tagID == (int)System.Drawing.Imaging.EmfPlusRecordType.WmfStretchDib)
+                {
+                    // META_STRETCHDIB: raster operation, colour usage, then source height, width, y, x and the
+                    // destination's height, width, y, x as 16-bit values, before the DIB.
+                    dwROP = reader.ReadUIntAsInt();
+                    usage = reader.ReadInt16();
+                    height = reader.ReadInt16();
+                    width = reader.ReadInt16();
+                    ySrc = reader.ReadInt16();
+                    xSrc = reader.ReadInt16();
+                    heightSrc = reader.ReadInt16();
+                    widthSrc = reader.ReadInt16();
+                    y = reader.ReadInt16();
+                    x = reader.ReadInt16();
+                    fixedSize = 22;
+                }
+                else
+                {
+                    bounds = reader.ReadRectangle();
+                    x = reader.ReadInt();
+                    y = reader.ReadInt();
+                    xSrc = reader.ReadInt();
+                    ySrc = reader.ReadInt();
+                    width = reader.ReadInt();
+                    height = reader.ReadInt();
 
-                reader.ReadUIntAsInt();
-                reader.ReadUIntAsInt();
-                reader.ReadUIntAsInt();
-                reader.ReadUIntAsInt();
-                usage = reader.ReadUIntAsInt();
-                dwROP = reader.ReadUIntAsInt();
-                widthSrc = reader.ReadInt();
-                heightSrc = reader.ReadInt();
+                    reader.ReadUIntAsInt();
+                    reader.ReadUIntAsInt();
+                    reader.ReadUIntAsInt();
+                    reader.ReadUIntAsInt();
+                    usage = reader.ReadUIntAsInt();
+                    dwROP = reader.ReadUIntAsInt();
+                    widthSrc = reader.ReadInt();
+                    heightSrc = reader.ReadInt();
+                }
 
                 bmi = new BitmapInfoHeader(reader);
 
                 if (bmi != null)
                 {
                     ImageDecoder decoder = new ImageDecoder();
-                    decoder.DecodeImage(ref renderer, width, height, len - 72 - BitmapInfoHeader.size, bmi, null);
+                    decoder.DecodeImage(ref renderer, width, height, len - fixedSize - BitmapInfoHeader.size, bmi, null);
 
                     if (decoder.IsDecoded)
                     {

@@ -221,6 +221,9 @@ namespace solroRio.PDFWriter.ToolKit
 									  case EmfPlusRecordType.WmfExtTextOut:
 										  rect1 = new ExtTextOutRecord();
 										  break;
+									  case EmfPlusRecordType.WmfStretchDib:
+										  rect1 = new StretchDibitsRecord();
+										  break;
 
 									  case EmfPlusRecordType.WmfCreatePenIndirect:
 										  rect1 = new CreatePenRecord();

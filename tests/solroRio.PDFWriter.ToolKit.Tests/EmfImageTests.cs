@@ -92,6 +92,30 @@ public partial class EmfJobTests
 		Assert.InRange(gray[90 * width + 220], 50, 110);   // the rectangle: red
 	}
 
+	// Issue 23, a drawing program's WMF: META_STRETCHDIB of a 32-bit 2 x 2 DIB stretched to 60 x 40 at (20, 20) is drawn
+	// there, and the red rectangle recorded after it too.
+	[Fact]
+	public void WmfStretchDibIsDrawnAtItsDestination()
+	{
+		byte[] blue = { 255, 0, 0, 0 }, green = { 0, 255, 0, 0 };
+		byte[] dib = Data(40u, 2u, 2u, 0x00200001u, 0u, 16u, 0u, 0u, 0u, 0u).Concat(green).Concat(blue).Concat(blue).Concat(green).ToArray();
+		int[] placement = { 0x0020, 0x00CC, 0, 2, 2, 0, 0, 40, 60, 20, 20 };  // SRCCOPY, DIB_RGB_COLORS, source, destination
+		byte[] pdf = ImagePageOf(PlaceableWmf(
+			WmfRecord(0x0F43, placement.Concat(Enumerable.Range(0, dib.Length / 2).Select(i => (int)BitConverter.ToUInt16(dib, i * 2))).ToArray()),
+			WmfRecord(0x02FA, 5, 0, 0, 0, 0),   // META_CREATEPENINDIRECT 0: PS_NULL
+			WmfRecord(0x02FC, 0, 0x00FF, 0, 0), // META_CREATEBRUSHINDIRECT 1: BS_SOLID red
+			WmfRecord(0x012D, 0),
+			WmfRecord(0x012D, 1),
+			WmfRecord(0x041B, 60, 190, 20, 150)));
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[80 * width + 85], 0, 60);     // top left: blue
+		Assert.InRange(gray[80 * width + 115], 100, 200); // top right: green
+		Assert.InRange(gray[100 * width + 85], 100, 200); // bottom left: green
+		Assert.InRange(gray[90 * width + 220], 50, 110);  // the rectangle: red
+	}
+
 	// Issue 23, 6: an EMF+ pen 1/4 inch wide draws a line 18 points thick, and 36-point EMF+ text is as tall as the
 	// writer's own 36-point text in the same face.
 	[Fact]
