@@ -1187,12 +1187,16 @@ namespace solroRio.BarcodeWriter
 					}
 					catch
 					{
-						return;
+						this.ResetBarcode();
+						throw;
 					}
 				}
 				finally
 				{
-					bitmap.Dispose();
+					if (bitmap != null)
+					{
+						bitmap.Dispose();
+					}
 				}
 			}
 			this.ResetBarcode();
