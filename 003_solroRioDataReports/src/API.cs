@@ -118,9 +118,9 @@ namespace solroRio.DataReports
                         if (line.Text != null && line.Text != "\n")
                             g.DrawString(line.Text.Substring(line.StartIndex, line.TextLength),
                             font, textbrush, x, y, a);
-                        // Line heights are in inches. In point mode the raw value is added; in
+                        // Line heights are in inches. In point mode the value is x72; in
                         // screen mode it is x96 and then scaled by DPI.
-                        y += changeToPixel ? line.Height : AdjustDpi(line.Height * 96);
+                        y += changeToPixel ? line.Height * 72 : AdjustDpi(line.Height * 96);
                     }
                     a.LineAlignment = temp;
                 }
@@ -424,6 +424,7 @@ namespace solroRio.DataReports
                 // height.
                 pagefit = CalcNoOfChars(hwnd, hdc, dpi, nWidth, nPageHeight, true, nTextRangeBegin, -1, out charsfit);
                 nTextRangeBegin = charsfit;
+                int nMin = charsfit;
 
                 if (charsfit < textLength)
                 {
@@ -436,10 +437,10 @@ namespace solroRio.DataReports
 
                         while (charsfit < textLength)
                         {
-                            pagefit = CalcNoOfChars(hwnd, hdc, dpi, nWidth, newHeight, true, nTextRangeBegin, -1, out charsfit);
+                            pagefit = CalcNoOfChars(hwnd, hdc, dpi, nWidth, newHeight, true, nMin, -1, out charsfit);
                             if (pagefit == lastpagefit)
                             {
-                                nTextRangeBegin = charsfit;
+                                nMin = charsfit;
                                 break;
                             }
                             lastpagefit = pagefit;
@@ -480,6 +481,11 @@ namespace solroRio.DataReports
         /// </summary>
         public static float CalcRTFPageChars(Graphics g, System.IntPtr hwnd, int textLength, float width, float height)
         {
+            return CalcRTFPageChars(g, hwnd, 0, textLength, width, height);
+        }
+
+        private static float CalcRTFPageChars(Graphics g, System.IntPtr hwnd, int nStart, int textLength, float width, float height)
+        {
             if (g == null)
                 g = CreateGrahphics();
 
@@ -489,7 +495,7 @@ namespace solroRio.DataReports
             int nHeight = (int)(height * 1440.0f);
             IntPtr hdc = g.GetHdc();
 
-            int nMin = 0;
+            int nMin = nStart;
             int charsfit = 0;
             int pagefit = 0;
             int totalDy = 0;
@@ -565,7 +571,7 @@ namespace solroRio.DataReports
                 {
                     try
                     {
-                        pagefitx2 = CalcRTFPageChars(g, hwnd, (nEnd - nStart), wid / 1440.0f, hgt / 1440.0f);
+                        pagefitx2 = CalcRTFPageChars(g, hwnd, nStart, nEnd, wid / 1440.0f, hgt / 1440.0f);
 
                         pagefitx2 *= 1440f;
                         if (pagefitx2 > hgt)
@@ -618,7 +624,10 @@ namespace solroRio.DataReports
             }
 
             if (bmp != null)
+            {
                 DrawInvalidImage(g, bmp, CanvasBounds);
+                bmp.Dispose();
+            }
             border.Render(g, CanvasBounds);
         }
 
