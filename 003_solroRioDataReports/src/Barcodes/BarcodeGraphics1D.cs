@@ -995,7 +995,7 @@ namespace solroRio.DataReports.Barcodes
                 // resolution, so that SetDataLayout and MeasureHeight work in the same pixels as
                 // the final image. It is disposed once the size is known.
                 result = new Bitmap(1, 1);
-                result.SetResolution(verticalResolution, horizontalResolution);
+                result.SetResolution(horizontalResolution, verticalResolution);
                 Graphics graphics = Graphics.FromImage(result);
                 graphics.PageScale = 1f;
                 graphics.PageUnit = GraphicsUnit.Pixel;
@@ -1014,7 +1014,7 @@ namespace solroRio.DataReports.Barcodes
                 {
                     result = new Bitmap((int)empty.Height, (int)empty.Width);
                 }
-                result.SetResolution(verticalResolution, horizontalResolution);
+                result.SetResolution(horizontalResolution, verticalResolution);
                 graphics = Graphics.FromImage(result);
                 graphics.PageScale = 1f;
                 graphics.PageUnit = GraphicsUnit.Pixel;
