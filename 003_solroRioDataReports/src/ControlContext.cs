@@ -335,9 +335,9 @@ namespace solroRio.DataReports
 						}
 						else
 						{
-						// A non-null value must be a string here, otherwise the cast throws after
-						// the control has already taken the value.
-						m_rawValue = (String) value;
+						// A non-null value is cached as its string form; a text box formats it as
+						// LoadTextBox does.
+						m_rawValue = ControlType == ControlType.TextBox ? TextBoxLayout.FormatValue(value, text_info.Text) : value.ToString();
 						}
 					}
 				}
