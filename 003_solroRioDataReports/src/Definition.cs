@@ -1048,7 +1048,7 @@ namespace solroRio.DataReports
 
         private static void SetBoundChanged(ref ChecksumBoundChanged boundchanged, BoundEventArgs e, ControlBase_BarcodeChecksum bounddata)
         {
-            if (e.Axis == BoundAxis.CaptionAlignment)
+            if (e.Axis == BoundAxis.BarcodeBarWidth)
             {
                 if (bounddata.BarcodeBarWidth != (float)e.Value)
                 {
@@ -1281,7 +1281,7 @@ namespace solroRio.DataReports
 
         private static void SetBoundChanged(ref SupplementBoundChanged boundchanged, BoundEventArgs e, ControlBase_BarcodeSupplement bounddata)
         {
-            if (e.Axis == BoundAxis.TitleAlignment)
+            if (e.Axis == BoundAxis.SupplementType)
             {
                 if (bounddata.SupplementType != (UPCSupplement)e.Value)
                 {
@@ -1498,7 +1498,7 @@ namespace solroRio.DataReports
         {
             foreach (ControlBase c in _c)
             {
-                if (System.String.Compare(controlname, c.Name) == 0)
+                if (c != null && System.String.Compare(controlname, c.Name) == 0)
                 {
                     return c;
                 }
