@@ -166,7 +166,7 @@ namespace solroRio.DataReports
             rCtl.Height = availableHeight;
 
             RenderInfo.StartIndex = nextStart;
-            RenderInfo.EndIndex = RichTextEngine.TextLength;
+            RenderInfo.EndIndex = -1;
             RenderInfo.Top = 0;
             // nextHeight comes back in inches, already covering the text that spilled past the
             // control's original height.
@@ -191,9 +191,8 @@ namespace solroRio.DataReports
 
             if (Fields != null)
             {
-                // lastIndex moves forward only for fields whose placeholder is found. A field
-                // missing from the text therefore shifts every later value onto the wrong field,
-                // unlike the position-by-position order built in GetRenderInfo.
+                // lastIndex moves forward for every field, whether or not its placeholder is
+                // found, matching the position-by-position order built in GetRenderInfo.
                 int lastIndex = 0;
                 foreach (obtaDexField iF in Fields)
                 {
@@ -203,7 +202,10 @@ namespace solroRio.DataReports
                     int FoundPos = RichTextEngine.Find(replaceStr);
 
                     if (FoundPos == -1)
+                    {
+                        lastIndex++;
                         continue;
+                    }
 
                     string strValue = rCtl.Values[lastIndex];
                     lastIndex++;
