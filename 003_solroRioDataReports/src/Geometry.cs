@@ -67,13 +67,11 @@ namespace solroRio.DataReports
 			if (denom == 0)
 				return PointF.Empty;
 
-			// Half of |denom| is added to the numerator, away from zero, before dividing. This
-			// shifts each coordinate by half a unit away from zero.
-			float offset = denom < 0 ? - denom / 2 : denom / 2;
+			// Each coordinate is the numerator divided by the denominator, with no rounding.
 			float num = fb * ff - fe * fc;
-			float intersectPointX = (num < 0 ? num - offset : num + offset) / denom;
+			float intersectPointX = num / denom;
 			num = fd * fc - fa * ff;
-			float intersectPointY = (num < 0 ? num - offset : num + offset) / denom;
+			float intersectPointY = num / denom;
 
 			return new PointF(intersectPointX, intersectPointY);
 		}
