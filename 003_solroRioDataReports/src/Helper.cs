@@ -225,22 +225,22 @@ namespace solroRio.DataReports
 			} 
 			else 
 			{ 
-				if(imgFmt == System.Drawing.Imaging.ImageFormat.Bmp) 
+				if(imgFmt.Equals(System.Drawing.Imaging.ImageFormat.Bmp)) 
 				{ 
 					return "bmp";
 				}
 
-				if(imgFmt == System.Drawing.Imaging.ImageFormat.Gif) 
+				if(imgFmt.Equals(System.Drawing.Imaging.ImageFormat.Gif)) 
 				{ 
 					return "gif"; 
 				}
 				
-				if(imgFmt == System.Drawing.Imaging.ImageFormat.Jpeg) 
+				if(imgFmt.Equals(System.Drawing.Imaging.ImageFormat.Jpeg)) 
 				{ 
 					return "jpg";
 				}
 				
-				if(imgFmt == System.Drawing.Imaging.ImageFormat.Tiff) 
+				if(imgFmt.Equals(System.Drawing.Imaging.ImageFormat.Tiff)) 
 				{ 
 					return "tif"; 
 				} 
