@@ -759,9 +759,9 @@ namespace solroRio.DataReports
             {
                 try
                 {
-                    float xi = 0;
-                    float sqi = 0;
-                    float sq = 0;
+                    double xi = 0;
+                    double sqi = 0;
+                    double sq = 0;
                     float retVal = 0;
                     float[] values = absv.Values();
                     for (int i = start; i <= end; i++)
@@ -775,9 +775,9 @@ namespace solroRio.DataReports
                     else if (aggregateType == AggregateType.StdDevP)
                         retVal = (float)(Math.Sqrt((size * sqi - sq * sq) / (size * size)));
                     else if (aggregateType == AggregateType.Var)
-                        retVal = (size * sqi - sq * sq) / (size * (size - 1));
+                        retVal = (float)((size * sqi - sq * sq) / (size * (size - 1)));
                     else //(aggregateType == AggregateType.VarP)
-                        retVal = (size * sqi - sq * sq) / (size * size);
+                        retVal = (float)((size * sqi - sq * sq) / (size * size));
                     return retVal;
 
                 }
