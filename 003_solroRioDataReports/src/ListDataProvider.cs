@@ -71,6 +71,10 @@ namespace solroRio.DataReports
                 for (int i = 0; i < names.Length; i++)
                 {
                     px = GetPropertyValueCore(px, names[i], -1);
+                    if (px == null)
+                    {
+                        return null;
+                    }
                     iLevel++;
                     // The walk stops one level early so that the last name is read separately
                     // below. If any step returns null, the whole value is null.
