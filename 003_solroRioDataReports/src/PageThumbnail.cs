@@ -282,7 +282,7 @@ namespace solroRio.DataReports
             }
             // Items are only appended and never regenerated, so thumbnails already built are
             // reused on later calls.
-            if (_endPageNo > _PageThumbnailList.Count)//if more pages required
+            if (_endPageNo >= _PageThumbnailList.Count)//if more pages required
             {
                 // When the list is empty this offset is -height, so index 0 sits one slot above
                 // the strip and index 1 starts at offset 0.
