@@ -486,6 +486,7 @@ namespace solroRio.DataReports
                   ScratchBox.Rtf = b.Rtf;
                   ScratchBox.ForeColor = b.Colors.ForeColor;
                   ScratchBox.BackColor = b.Colors.BackColor;
+                  ApplyFieldValues(b);
                   int start = b.FirstCharIndex;
                   float width = 0.0f;
                   float height = 0.0f;
@@ -500,6 +501,30 @@ namespace solroRio.DataReports
                   p.Parent = b.Parent;
 
                   return p;
+            }
+
+            private static void ApplyFieldValues(TextElement b)
+            {
+                  obtaDexField[] fields = b.Text.Fields;
+                  if (fields == null)
+                        return;
+                  int n = 0;
+                  foreach (obtaDexField field in fields)
+                  {
+                        string text = string.Format("[!{0}]", field.Name);
+                        string text2 = b.Values[n];
+                        n++;
+                        int position = ScratchBox.Find(text);
+                        while (position != -1)
+                        {
+                              ScratchBox.SelectionLength = text.Length;
+                              if (!Helper.IsNullString(text2))
+                                    ScratchBox.SelectedText = text2;
+                              else
+                                    ScratchBox.SelectedText = "[Null]";
+                              position = ScratchBox.Find(text);
+                        }
+                  }
             }
 
             internal static void DrawText(Graphics g, TextElement b, RectangleF c)
