@@ -805,6 +805,8 @@ namespace solroRio.DataReports
 			for(int i=0; i < moElements.Length; i++)
 			{
 				moData = GetDataFieldValue(moData, moElements[i], -1);
+				if(moData == null)
+					return null;
 				n++;
 				// The loop stops once it holds the parent of the last element, which is then read
 				// below. A null along the way makes the whole result null.
