@@ -71,10 +71,9 @@ namespace solroRio.DataReports
          result.Colors = item.Colors;
          result.TextInfo = item.TextInfo;
          result.Content = item.Content;
-         // Visibility and border are taken from the control itself, not from the snapshot being
-         // cloned.
-         result.à267 = item.à358.Visible;
-         result.à268 = item.à358.Border;
+         // Visibility and border are taken from the snapshot being cloned.
+         result.à267 = item.à267;
+         result.à268 = item.à268;
          result.Checked = item.Checked;
          result.Source = item.Source;
          result.à422 = item.à422;
