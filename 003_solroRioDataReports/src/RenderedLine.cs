@@ -50,9 +50,8 @@ namespace solroRio.DataReports
          result.Source = item.Source;
          if (pc.à100 != 0) result.Style = new LineStyleInfo(ref line);
          else result.Style = item.Style;
-         // The points are marked as a copy here, so a later Offset changes them in place instead
-         // of allocating.
-         if (pc.à101 != 0) result.Points = new LinePoints(ref line, true);
+         // The points are not marked as a copy here, because later snapshots may share them.
+         if (pc.à101 != 0) result.Points = new LinePoints(ref line, false);
          else result.Points = item.Points;
          return result;
       }
