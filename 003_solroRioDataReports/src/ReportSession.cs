@@ -152,7 +152,7 @@ namespace solroRio.DataReports
                 foreach (ParameterBinding parameterBinding in SubReport.ParameterBinding)
                 {
                     object currentDBValue = parentReport.GetCurrentDBValue(parameterBinding.Binding);
-                    DbParameter dbParameter2 = selectCommand.Parameters[parameterBinding.ParameterName];
+                    DbParameter dbParameter2 = selectCommand.Parameters.Contains(parameterBinding.ParameterName) ? selectCommand.Parameters[parameterBinding.ParameterName] : null;
                     if (dbParameter2 != null)
                     {
                         dbParameter2.Value = currentDBValue;
