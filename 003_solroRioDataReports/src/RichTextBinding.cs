@@ -59,8 +59,14 @@ namespace solroRio.DataReports
                 if (richText.CanGrow || richText.CanShrink) {
                     ReportDrawing.GetMeasureGraphics();
                     RichTextBox box = RichTextSection.Type();
-                    box.Rtf = section.Rtf;
-                    float height = ReportDrawing.MeasureRichTextHeight(null, box.Handle, box.TextLength, bounds.Right, bounds.Bottom);
+                    float height;
+                    try {
+                        box.Rtf = section.Rtf;
+                        height = ReportDrawing.MeasureRichTextHeight(null, box.Handle, box.TextLength, bounds.Right, bounds.Bottom);
+                    }
+                    finally {
+                        box.Dispose();
+                    }
                     // A measured height of zero or less leaves the bounds as they are.
                     if (height > 0f) {
                         if (height < section.Bounds.Bottom) {
