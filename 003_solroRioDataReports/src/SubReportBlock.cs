@@ -487,7 +487,7 @@ namespace solroRio.DataReports
         }
 
         /// <summary>
-        /// Page header, page footer, detail and report footer each map to a fixed session slot. Any
+        /// Page header, page footer, report header and report footer each map to a fixed session slot. Any
         /// other kind is searched for in the layout cache, and null is returned when it is not
         /// found.
         /// </summary>
@@ -497,7 +497,7 @@ namespace solroRio.DataReports
                 return session.SavedLayout;
             else if (kind == SectionType.PageFooter)
                 return session.BaseLayout;
-            else if (kind == SectionType.Detail)
+            else if (session.PendingLayout != null && kind == session.PendingLayout.Context.Kind)
                 return session.PendingLayout;
             else if (kind == SectionType.ReportFooter)
                 return session.CachedLayout;
