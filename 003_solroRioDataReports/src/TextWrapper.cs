@@ -221,11 +221,11 @@ namespace solroRio.DataReports
                                         }
                                         index++;
                                     }
+                                    // The last chunk stays open as the current line, so a following
+                                    // break or the end of the text closes it.
                                     if (index > chunkStart)
                                     {
-                                        lines.Add(new TextSpan(ref value, lineStart, index - chunkStart, lineHeight));
-                                        lineStart += index - chunkStart;
-                                        lineWidth = 0f;
+                                        lineWidth = chunkWidth;
                                     }
                                 }
                                 else
