@@ -376,9 +376,9 @@ namespace solroRio.DataReports
             {
                 SetupWatermark(ref graphics, pageRect);
 
-                // Color.FromArgb uses the value as alpha, so 100 gives alpha 100 of 255, while 0
-                // keeps the colour's own alpha.
-                Color color = (_textTransparency > 0) ? Color.FromArgb(_textTransparency, _textColor) : _textColor;
+                // Transparency 1 to 100 is the share of the colour's own alpha that is kept, as for
+                // the image and in the page exporters, so 100 keeps it; 0 also leaves it as it is.
+                Color color = (_textTransparency > 0) ? Color.FromArgb(_textColor.A * _textTransparency / 100, _textColor) : _textColor;
                 GraphicsState state = graphics.Save();
 
                 // The clip keeps the rotated text inside the page; the saved state is restored
