@@ -252,10 +252,6 @@ namespace solroRio.DataReports
                 text2 = text.Substring(10);
                 text = string.Empty;
             }
-            if (containsInternalImage)
-            {
-                image.Dispose();
-            }
             var x = context.X * 96f;
             var y = context.Y * 96f;
             var w = context.Width * 96f;
@@ -305,6 +301,10 @@ namespace solroRio.DataReports
             // adds no Stretch attribute.
             builder.Append($"<Image Canvas.Left=\"{x}\" Canvas.Top=\"{y}\" Width=\"{num3}\" Height=\"{num4}\" Source=\"{text}\"{((context.SizeMode != SizeMode.Zoom) ? ((context.SizeMode != SizeMode.Stretch) ? "" : " Stretch=\"Fill\"") : " Stretch=\"Uniform\"")}{((text2.Length > 0) ? (" Tag=\"" + text2 + "\"") : "")}{((num > 0) ? $" Opacity=\"{num}\"" : "")}{text3} IsHitTestVisible=\"False\" />");
             EndBorder(ref builder, x, y, w, h, num2, flag, border);
+            if (containsInternalImage)
+            {
+                image.Dispose();
+            }
         }
 
 		private static void AppendCheckBox(ref StringBuilder builder, ControlContext context)
@@ -316,9 +316,9 @@ namespace solroRio.DataReports
             var border = context.Border;
             var num = HasUniformBorder(border);
             var flag = BeginBorder(ref builder, x, y, w, h, num, context);
-            // The check box has the same Zoom/Stretch mapping as pictures. Its text is always the
+            // The check box writes no Stretch attribute. Its text is always the
             // literal "CheckBox", and underline is never applied.
-            builder.Append($"<CheckBox Canvas.Left=\"{x}\" Canvas.Top=\"{y}\" Width=\"{w}\" Height=\"{h}\" Content=\"CheckBox\" IsChecked=\"{(context.Checked ? "True" : "False")}\"{(context.RightToLeft ? " FlowDirection=\"RightToLeft\"" : "")}{((context.ForeColor != Color.Black) ? " Foreground=\"" + ToXamlColor(context.ForeColor) + "\"" : "")}{GetFontAttributes(context.Font, false)}{((context.SizeMode != SizeMode.Zoom) ? ((context.SizeMode != SizeMode.Stretch) ? "" : " Stretch=\"Fill\"") : " Stretch=\"Uniform\"")} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />");
+            builder.Append($"<CheckBox Canvas.Left=\"{x}\" Canvas.Top=\"{y}\" Width=\"{w}\" Height=\"{h}\" Content=\"CheckBox\" IsChecked=\"{(context.Checked ? "True" : "False")}\"{(context.RightToLeft ? " FlowDirection=\"RightToLeft\"" : "")}{((context.ForeColor != Color.Black) ? " Foreground=\"" + ToXamlColor(context.ForeColor) + "\"" : "")}{GetFontAttributes(context.Font, false)} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />");
             EndBorder(ref builder, x, y, w, h, num, flag, border);
         }
 
