@@ -193,7 +193,7 @@ if (oBarcode.à160 != null) {
 			float lastBottom = (float)bottoms[last];			
 			à255 prevBounds = previous.à340.à281;
 			à255 bounds = current.à340.à281;
-			if ((bounds.à266 == prevBounds.à266) | (lastBottom >= bounds.à266)) {
+			if ((bounds.à266 == prevBounds.à266) | (lastBottom > bounds.à266)) {
 				current.à498 = previous.à498;
 				// The shared row's bottom only ever grows, to the lowest bottom among its members.
 				if (lastBottom < (bounds.à266+bounds.à23)) {
@@ -985,7 +985,7 @@ foreach (string oField_Name in o_arr) {
 							oF = fields[fName];	
 							if (oF != null) {
 								foreach (à496 print1 in detailPrints) {
-									oFX = print1.à491.à296.à345.à240;
+									oFX = (print1.à497 == ControlType.TextBox && print1.à491.à296.à345 != null) ? print1.à491.à296.à345.à240 : null;
 									if (print1.à497 == ControlType.TextBox && oF == oFX) {
 
 										oFX.à242 = true;
