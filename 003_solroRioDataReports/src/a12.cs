@@ -284,27 +284,27 @@ namespace solroRio.DataReports
             if (num > 1) {
                 try {
                     int num2 = 0;
-                    int num3 = 0;
-                    int num4 = 0;
+                    long num3 = 0;
+                    long num4 = 0;
                     int num5 = 0;
                     int[] ints = column.Values();
                     int num6 = endIndex;
                     for (int i = startIndex; i <= num6; i++) {
                         num2 = ints[i];
-                        num3 += num2 * num2;
+                        num3 += (long)num2 * num2;
                         num4 += num2;
                     }
                     if (type == AggregateType.StdDev) {
-                        num5 = (int)System.Math.Sqrt(((num * num3) - (num4 * num4)) / (num * (num - 1)));
+                        num5 = (int)System.Math.Sqrt(((num * num3) - (num4 * num4)) / ((long)num * (num - 1)));
                     }
                     else if (type == AggregateType.StdDevP) {
-                        num5 = (int)System.Math.Sqrt(((num * num3) - (num4 * num4)) / (num * num));
+                        num5 = (int)System.Math.Sqrt(((num * num3) - (num4 * num4)) / ((long)num * num));
                     }
                     else if (type == AggregateType.Var) {
-                        num5 = ((num * num3) - (num4 * num4)) / (num * (num - 1));
+                        num5 = (int)(((num * num3) - (num4 * num4)) / ((long)num * (num - 1)));
                     }
                     else {
-                        num5 = ((num * num3) - (num4 * num4)) / (num * num);
+                        num5 = (int)(((num * num3) - (num4 * num4)) / ((long)num * num));
                     }
 
                     return num5;
