@@ -249,7 +249,7 @@ namespace solroRio.DataReports
 
 		/// <summary>
 		/// Fewer than two values returns null. Uses n, the sum S1 and the sum of squares S2, all in
-		/// int. Example 2, 4, 6: n = 3, S1 = 12, S2 = 56, n*S2 - S1*S1 = 24. Var = 24 / 6 = 4 and
+		/// long. Example 2, 4, 6: n = 3, S1 = 12, S2 = 56, n*S2 - S1*S1 = 24. Var = 24 / 6 = 4 and
 		/// StdDev = 2. VarP = 24 / 9 = 2 by integer division, and StdDevP = (int)Math.Sqrt(2) = 1.
 		/// </summary>
 		private static object getStandardDeviationResult(IntColumn s, int x, int y, AggregateType aggType)
@@ -259,10 +259,10 @@ namespace solroRio.DataReports
 			{
 				try
 				{
-					int tmp = 0;
+					long tmp = 0;
 
-					int tmpS1 = 0;
-					int tmpS2 = 0;
+					long tmpS1 = 0;
+					long tmpS2 = 0;
 
 					int result = 0;
 
@@ -279,9 +279,9 @@ namespace solroRio.DataReports
 					else if (aggType == AggregateType.StdDevP)
 						result = (int)Math.Sqrt((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt));
 					else if (aggType == AggregateType.Var)
-						result = (tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * (tcnt - 1));
+						result = (int)((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * (tcnt - 1)));
 					else
-						result = (tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt);
+						result = (int)((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt));
 
 					return result;
 				}
