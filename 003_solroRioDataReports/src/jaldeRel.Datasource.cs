@@ -52,6 +52,8 @@ namespace solroRio.DataReports
 			for(int i = 0 ; i < parts.Length ; i++)
 			{
 				ret = _enumeratetype(ret, parts[i], -1);
+				if(ret == null)
+					return null;
 				depth++;
 				if(ret != null && depth == parts.Length - 1)
 					break;
