@@ -916,8 +916,8 @@ namespace solroRio.DataReports
           // Brings graph_ up to date with the properties before rendering. It does nothing if
           // nothing has changed since the last rebuild.
           Prepare();
-          // The bitmap is rendered from data_ at the element's own resolution, not the screen's.
-          Bitmap bmp = graph_.SaveAsBitmap(data_, dpiX_, dpiY_);
+          // The bitmap is rendered from CodeText at the element's own resolution, not the screen's.
+          Bitmap bmp = graph_.SaveAsBitmap(CodeText, dpiX_, dpiY_);
           if (bmp != null)
           {
             if (autoSize_)
