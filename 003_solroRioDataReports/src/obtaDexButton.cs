@@ -70,6 +70,7 @@ namespace solroRio.DataReports {
         public obtaDexButton(string name, string strToolTip, System.Drawing.Color backColor) {
 			this.Name = name;
             this.Size = new Size(24, 24);
+            this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             this.BackColor = backColor;
 			this.Initialize();
 			this.ToolTipText = strToolTip;
