@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Globalization;
 using System.Text;
 using System.Windows.Forms;
 
@@ -81,7 +82,7 @@ namespace solroRio.DataReports
         internal static void RenderLine(ref System.Text.StringBuilder sb, ControlContext tb)
         {
             float x1 = tb.X1 * 96, x2 = tb.X2 * 96, y1 = tb.Y1 * 96, y2 = tb.Y2 * 96;
-            sb.Append(string.Format("<Line X1=\"{0}\" X2=\"{1}\" Y1=\"{2}\" Y2=\"{3}\" Stroke=\"{4}\" StrokeThickness=\"{5}\"{6} IsHitTestVisible=\"False\" /> ",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<Line X1=\"{0}\" X2=\"{1}\" Y1=\"{2}\" Y2=\"{3}\" Stroke=\"{4}\" StrokeThickness=\"{5}\"{6} IsHitTestVisible=\"False\" /> ",
                 x1, x2, y1, y2, ToHtmlColor(tb.LineColor), tb.LineWeight, GetLineDashArray(tb.LineStyle)));
         }
         /// <summary>
@@ -122,7 +123,7 @@ namespace solroRio.DataReports
             Border bdr = tb.Border;
             bool sameBorder = IsSameBorder(bdr);
             bool inCss = BeginBorder(ref sb, x, y, wd, ht, sameBorder, tb);
-            sb.Append(string.Format("<Image Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Source=\"{4}\" {5} {6} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<Image Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Source=\"{4}\" {5} {6} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
                 x, y, wd, ht, ts,
                 (tb.SizeMode == SizeMode.Zoom ? "Stretch=\"Uniform\"" : (tb.SizeMode == SizeMode.Stretch ? "Stretch=\"Fill\"" : "")),
                 (tag.Length > 0 ? "Tag=\"" + tag + "\"" : "")));
@@ -138,13 +139,14 @@ namespace solroRio.DataReports
             Border bdr = tb.Border;
             bool sameBorder = IsSameBorder(bdr);
             bool inCss = BeginBorder(ref sb, x, y, wd, ht, sameBorder, tb);
-            sb.Append(string.Format("<CheckBox Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Content=\"CheckBox\" IsChecked=\"{4}\"{5}{6}{7}{8} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<CheckBox Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Content=\"{9}\" IsChecked=\"{4}\"{5}{6}{7}{8} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
                 x, y, wd, ht,
                 (tb.Checked ? "True" : "False"),
                 (tb.RightToLeft ? " FlowDirection=\"RightToLeft\"" : ""),
                 (tb.ForeColor != System.Drawing.Color.Black ? " Foreground=\"" + ToHtmlColor(tb.ForeColor) + "\"" : ""),
                 GetFontAttributes(tb.Font, false),
-                (tb.SizeMode == SizeMode.Zoom ? " Stretch=\"Uniform\"" : (tb.SizeMode == SizeMode.Stretch ? " Stretch=\"Fill\"" : ""))));
+                (tb.SizeMode == SizeMode.Zoom ? " Stretch=\"Uniform\"" : (tb.SizeMode == SizeMode.Stretch ? " Stretch=\"Fill\"" : "")),
+                Helper.IsNullString(tb.Text) ? "" : Helper.XmlEncode(tb.Text)));
             EndBorder(ref sb, x, y, wd, ht, sameBorder, inCss, bdr);
         }
         /// <summary>
@@ -155,7 +157,7 @@ namespace solroRio.DataReports
         {
             if (tb.ShapeStyle == ShapeStyle.Rectangle || tb.ShapeStyle == ShapeStyle.Ellipse) {
                 float x = tb.X * 96, y = tb.Y * 96, wd = tb.Width * 96, ht = tb.Height * 96;
-                sb.Append(string.Format("<{0} Canvas.Left=\"{1}\" Canvas.Top=\"{2}\" Width=\"{3}\" Height=\"{4}\" Stroke=\"{5}\" StrokeThickness=\"{6}\"{7} IsHitTestVisible=\"False\" />",
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "<{0} Canvas.Left=\"{1}\" Canvas.Top=\"{2}\" Width=\"{3}\" Height=\"{4}\" Stroke=\"{5}\" StrokeThickness=\"{6}\"{7} IsHitTestVisible=\"False\" />",
                     (tb.ShapeStyle == ShapeStyle.Rectangle ? "Rectangle" : "Ellipse"), x, y, wd, ht, ToHtmlColor(tb.ForeColor), tb.LineWeight,
                     tb.BackColor != System.Drawing.Color.Transparent ? string.Format(" Fill=\"{0}\"", ToHtmlColor(tb.BackColor)) : ""));
             }
@@ -177,7 +179,7 @@ namespace solroRio.DataReports
             // border written as BorderThickness/BorderBrush, or a uniform style of None.
             bool inCss = false;
             Border bdr = c.Border;
-            sb.Append(string.Format("<Border Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4}",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<Border Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4}",
                 x, y, wd, ht, c.BackColor != System.Drawing.Color.Transparent ? string.Format(" Background=\"{0}\"", ToHtmlColor(c.BackColor)) : ""));
             // Mixed sides never use attributes and are always drawn as individual lines in
             // EndBorder.
@@ -246,7 +248,7 @@ namespace solroRio.DataReports
                 // Thickness comes from the enum name: "ExtraThick..." gives 3, "Thick..." gives 2,
                 // anything else gives 1. Renaming enum members changes the widths.
                 float lw = a2.StartsWith("ExtraThick") ? 3 : a2.StartsWith("Thick") ? 2 : 1;
-                sb.Append(string.Format("<Rectangle Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Stroke=\"{4}\" StrokeThickness=\"{5}\"{6} />",
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "<Rectangle Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Stroke=\"{4}\" StrokeThickness=\"{5}\"{6} />",
                     x, y, wd, ht, ToHtmlColor(b.BorderTopColor), lw, GetBorderDashArray(b.BorderTopStyle)));
             }
         }
@@ -318,7 +320,7 @@ namespace solroRio.DataReports
                 lw = sline.StartsWith("Thick") ? 2 : 1;
                 cs = ToHtmlColor(c);
                 sline = GetBorderDashArray(ls);
-                sb.Append(string.Format(lineFormat, p1.X, p2.X, p1.Y, p2.Y, cs, lw, sline));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, lineFormat, p1.X, p2.X, p1.Y, p2.Y, cs, lw, sline));
                 float wg = 2 * lw;
                 if (side == 1) {
                     p1.X -= wg;
@@ -341,12 +343,12 @@ namespace solroRio.DataReports
                     p2.X += wg;
                     p2.Y -= wg;
                 }
-                sb.Append(string.Format(lineFormat, p1.X, p2.X, p1.Y, p2.Y, cs, lw, sline));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, lineFormat, p1.X, p2.X, p1.Y, p2.Y, cs, lw, sline));
                 return;
             }
             sline = ls.ToString();
             lw = sline.StartsWith("ExtraThick") ? 3 : sline.StartsWith("Thick") ? 2 : 1;
-            sb.Append(string.Format(lineFormat, p1.X, p2.X, p1.Y, p2.Y, ToHtmlColor(c), lw, GetBorderDashArray(ls)));
+            sb.Append(string.Format(CultureInfo.InvariantCulture, lineFormat, p1.X, p2.X, p1.Y, p2.Y, ToHtmlColor(c), lw, GetBorderDashArray(ls)));
         }
         /// <summary>
         /// Solid returns an empty string, so no dash array is written. Dash patterns are in
@@ -430,7 +432,7 @@ namespace solroRio.DataReports
         {
             if (f != null) {
                 object[] fontArgs = new object[5] { f.FontFamily.Name, f.SizeInPoints * FontScale, (f.Style & System.Drawing.FontStyle.Bold) == System.Drawing.FontStyle.Bold ? "FontWeight=\"Bold\"" : "", (f.Style & System.Drawing.FontStyle.Italic) == System.Drawing.FontStyle.Italic ? " FontStyle=\"Italic\"" : "", tdec && (f.Style & System.Drawing.FontStyle.Underline) == System.Drawing.FontStyle.Underline ? " TextDecorations=\"Underline\"" : "" };
-                return string.Format(" FontFamily=\"{0}\" FontSize=\"{1}\" {2}{3}{4}", fontArgs);
+                return string.Format(CultureInfo.InvariantCulture, " FontFamily=\"{0}\" FontSize=\"{1}\" {2}{3}{4}", fontArgs);
             }
             return string.Empty;
         }
@@ -466,7 +468,7 @@ namespace solroRio.DataReports
             ControlContext ctrl = new ControlContext();
             y += sc.Top * 96;
             float h = sc.Height * 96;
-            sb.Append(string.Format("<Canvas Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4} IsHitTestVisible=\"False\" ><Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<Canvas Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4} IsHitTestVisible=\"False\" ><Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
                 x, y, w, h, sc.BackColor != System.Drawing.Color.Transparent ? string.Format(" Background=\"{0}\"", ToHtmlColor(sc.BackColor)) : ""));
             int i;
             for (i = 0; i < sc.Count; i++) {
@@ -499,11 +501,11 @@ namespace solroRio.DataReports
         {
             SectionContext css = new SectionContext();
             float x = tb.X * 96, y = tb.Y * 96, w = tb.Width * 96, h = tb.Height * 96;
-            sb.Append(string.Format("<Canvas Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4} IsHitTestVisible=\"False\" ><Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<Canvas Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\"{4} IsHitTestVisible=\"False\" ><Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
                 x, y, w, h, tb.BackColor != System.Drawing.Color.Transparent ? string.Format(" Background=\"{0}\"", ToHtmlColor(tb.BackColor)) : ""));
             for (int i = 0; i < tb.ChildSectionCount; i++) {
                 if (tb.ChildSectionContext(css, i) && css.Visible) {
-                    RenderSection(x, y, w, css, ref sb, bmpPrinter);
+                    RenderSection(0, 0, w, css, ref sb, bmpPrinter);
                 }
             }
             sb.Append("</Canvas>");
@@ -546,7 +548,7 @@ namespace solroRio.DataReports
                         nsLocal = "xmlns:local='clr-namespace:solroRio.DataReports.XPSExport;assembly=solroRio.DataReports.Export'";
                         resources = "<Canvas.Resources><local:ImageSourceLoader x:Key=\"ImageSourceLoader\" /></Canvas.Resources>";
                     }
-                    sb.Append(string.Format("<Canvas xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" xmlns:d=\"http://schemas.microsoft.com/expression/blend/2008\" xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\" mc:Ignorable=\"d\" {0} Width=\"{2}\" Height=\"{3}\" HorizontalAlignment=\"Left\" VerticalAlignment=\"Top\" IsHitTestVisible=\"False\" >{1}<Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
+                    sb.Append(string.Format(CultureInfo.InvariantCulture, "<Canvas xmlns=\"http://schemas.microsoft.com/winfx/2006/xaml/presentation\" xmlns:x=\"http://schemas.microsoft.com/winfx/2006/xaml\" xmlns:d=\"http://schemas.microsoft.com/expression/blend/2008\" xmlns:mc=\"http://schemas.openxmlformats.org/markup-compatibility/2006\" mc:Ignorable=\"d\" {0} Width=\"{2}\" Height=\"{3}\" HorizontalAlignment=\"Left\" VerticalAlignment=\"Top\" IsHitTestVisible=\"False\" >{1}<Canvas.Clip><RectangleGeometry Rect=\"0, 0, {2}, {3}\" /></Canvas.Clip>",
                         nsLocal, resources, doc.PageWidth * 96, ht));
                     // Header, footer and body sections all start at y 0 because each section adds
                     // its own Top.
