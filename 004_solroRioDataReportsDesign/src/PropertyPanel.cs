@@ -141,8 +141,11 @@ namespace solroRio.DataReports.Design
 			_buttonState = CaptionButton.Maximize;
 			_minimizeButton.µ9 = _images.Images[2];
             _minimizeButton.µ6 = "Minimize";
-            // Uses the height saved by the last collapse; before any collapse it is zero.
-            Height = _restoreHeight;
+            // Uses the height saved by the last collapse; before any collapse the current height is kept.
+            if(_restoreHeight > 0)
+            {
+                Height = _restoreHeight;
+            }
             _grid.Show();
             if(!Visible)
 			{
