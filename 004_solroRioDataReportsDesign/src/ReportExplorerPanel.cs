@@ -188,6 +188,7 @@ namespace solroRio.DataReports.Design {
             }
             else if (c - 93 > 85) {
                 this.reportTabBounds.Width = c - 93;
+                this.fieldTabBounds.Width = 85;
                 this.fieldTabBounds.Location = new Point(this.reportTabBounds.Right, 0);
             }
             else {
