@@ -48,6 +48,7 @@ namespace solroRio.DataReports.WpfViewer
 		{
 			DefaultStyleKey = typeof(ImageButton);
 			SetValue(CommandTypeProperty, commandType);
+			IsEnabledChanged += (s, e) => ChangeVisualState(true);
 		}
 
 		public ImageSource ImageSource
@@ -232,6 +233,7 @@ namespace solroRio.DataReports.WpfViewer
 		public override void OnApplyTemplate()
 		{
 			base.OnApplyTemplate();
+			ChangeVisualState(false);
 		}
 	}
 }
