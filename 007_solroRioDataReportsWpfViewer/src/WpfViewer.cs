@@ -446,7 +446,7 @@ namespace solroRio.DataReports.WpfViewer
 
         public void doPrint(bool onlyCurPage)
         {
-            if (_document.MaxPages <= 0)
+            if (_document == null || _document.MaxPages <= 0)
                 return;
             PrintDialog dialog = new PrintDialog();
             dialog.PageRangeSelection = System.Windows.Controls.PageRangeSelection.AllPages;
@@ -709,6 +709,8 @@ namespace solroRio.DataReports.WpfViewer
 
         public void doXPSExport()
         {
+            if (_document == null)
+                return;
             string defaultExt = ".xps";
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.FileName = _document.Report.ToString() + defaultExt;
@@ -767,6 +769,8 @@ namespace solroRio.DataReports.WpfViewer
 
         public void doExcelExport()
         {
+            if (_document == null)
+                return;
             string defaultExt = ".xlsx";
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
 
@@ -783,6 +787,8 @@ namespace solroRio.DataReports.WpfViewer
 
         public void doWordExport()
         {
+            if (_document == null)
+                return;
             string defaultExt = ".docx";
             Microsoft.Win32.SaveFileDialog dlg = new Microsoft.Win32.SaveFileDialog();
             dlg.FileName = _document.Report.ToString() + defaultExt;
