@@ -75,7 +75,7 @@ namespace solroRio.PDFWriter.ToolKit
             using(System.Drawing.Drawing2D.GraphicsPath gsPath =
                 new System.Drawing.Drawing2D.GraphicsPath())
             {
-                runCnt = pointType.RunCount;
+                runCnt = Math.Max(pointType.RunCount, 1) - 1;
 
                 for (int i = 1; i < pointCount; i++)
                 {
@@ -137,7 +137,13 @@ namespace solroRio.PDFWriter.ToolKit
 
                         gsPath.AddBezier(start, controlP1, controlP2, endP);
 
-                        pointType = pointTypes[i + 2];
+                        if (isPointTypeRLE)
+                        {
+                            StepRun(pointTypes, i + 1, ref pointType, ref runCnt);
+                            StepRun(pointTypes, i + 2, ref pointType, ref runCnt);
+                        }
+                        else
+                            pointType = pointTypes[i + 2];
                         start = endP;
 
                         i = i + 2;
@@ -167,7 +173,12 @@ namespace solroRio.PDFWriter.ToolKit
                             MeasureOrFill = false;
 
                             if (i + 1 < pointCount)
+                            {
                                 start = pathPoints[++i];
+
+                                if (isPointTypeRLE)
+                                    StepRun(pointTypes, i, ref pointType, ref runCnt);
+                            }
                         }
                     }
                 }
@@ -188,6 +199,22 @@ namespace solroRio.PDFWriter.ToolKit
             }
 
             return sections.ToArray();
+        }
+
+        private static void StepRun(EmfPlusPathPointType[] pointTypes, int index,
+            ref EmfPlusPathPointType pointType, ref int runCnt)
+        {
+            if (runCnt == 0)
+            {
+                pointType = pointTypes[index];
+
+                if (pointType != null)
+                    runCnt = Math.Max(pointType.RunCount, 1) - 1;
+            }
+            else
+            {
+                runCnt--;
+            }
         }
 
         internal override void Render(ref EmfPlusParser b)
@@ -280,7 +307,7 @@ namespace solroRio.PDFWriter.ToolKit
 
                         bool isBezier = PdfHelpers.IsBitSet(runLenVal, 7);
 
-                        int runLen = PdfHelpers.TakeHighBits(6, runLenVal);
+                        int runLen = PdfHelpers.TakeLowBits(6, runLenVal);
 
                         pointTypes[i] = new EmfPlusPathPointType(isBezier,
                             runLen, (byte)dm.ReadByte(), true);
