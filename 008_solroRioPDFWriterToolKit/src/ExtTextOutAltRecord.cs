@@ -9,7 +9,7 @@ namespace solroRio.PDFWriter.ToolKit
         internal UnicodeTextRecord Text;
 
         internal ExtTextOutAltRecord()
-        : base(MetaRecordType.EMR_EXTTEXTOUTA)
+        : base(MetaRecordType.EMR_EXTTEXTOUTW)
         {
         }
 
