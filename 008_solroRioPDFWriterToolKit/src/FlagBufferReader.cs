@@ -52,7 +52,7 @@ namespace solroRio.PDFWriter.ToolKit
 
         internal override byte[] ReadAllBytes()
         {
-            int len = _length - _pos;
+            int len = _length - _pos - 1;
 
             if (len < 1)
                 return null;
