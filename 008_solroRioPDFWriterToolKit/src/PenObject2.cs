@@ -44,7 +44,7 @@ namespace solroRio.PDFWriter.ToolKit
 
 				if ((penCommands & 0x0004) == 0x0004) br.ReadInt32();
 				if ((penCommands & 0x0008) == 0x0008) sb.Append (PdfHelpers.GetLineJoinOperator ((System.Drawing.Drawing2D.LineJoin) br.ReadUInt32()));
-				if ((penCommands & 0x0010) == 0x0010) sb.Append (String.Format ("{0} M ", br.ReadFloat()));
+				if ((penCommands & 0x0010) == 0x0010) sb.Append (String.Format (System.Globalization.CultureInfo.InvariantCulture, "{0} M ", br.ReadFloat()));
 
 				DashStyle dashStyle = DashStyle.Solid;
 				float[] dashPattern = null;
