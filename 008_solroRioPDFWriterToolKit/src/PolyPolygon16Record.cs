@@ -3,7 +3,7 @@ namespace solroRio.PDFWriter.ToolKit
     internal class PolyPolygon16Record : PolygonRecord2
     {
         internal PolyPolygon16Record()
-        : base(MetaRecordType.EMR_POLYPOLYGON16)
+        : base(MetaRecordType.EMR_POLYGON16)
         {
         }
 
