@@ -34,12 +34,11 @@ namespace solroRio.PDFWriter.ToolKit
 		}
 		/// <summary>
 		/// The height is stored as its absolute value, so a negative height reads the same as a
-		/// positive one. Because it is read as an unsigned 16-bit value, it is always in the range
-		/// 0 to 65535 before Abs is applied.
+		/// positive one. It is read as a signed 16-bit value before Abs is applied.
 		/// </summary>
 		internal LogFont(EmfReader b)
 		{
-			Height = Math.Abs((int)b.ReadUInt16());
+			Height = Math.Abs((int)b.ReadInt16());
 			Width = b.ReadUInt16();
 			Escapement = b.ReadUInt16();
 			Orientation = b.ReadUInt16();
@@ -179,10 +178,10 @@ namespace solroRio.PDFWriter.ToolKit
 		/// </summary>
 		internal Color ReadColorShorts()
 		{
-			int r = (int)(this.ReadInt16() >> 8);
-			int g = (int)(this.ReadInt16() >> 8);
-			int b = (int)(this.ReadInt16() >> 8);
-			return Color.FromArgb((int)(this.ReadInt16() >> 8), r, g, b);
+			int r = (int)(this.ReadUInt16() >> 8);
+			int g = (int)(this.ReadUInt16() >> 8);
+			int b = (int)(this.ReadUInt16() >> 8);
+			return Color.FromArgb((int)(this.ReadUInt16() >> 8), r, g, b);
 		}
 		internal Matrix ReadTransform()
 		{
