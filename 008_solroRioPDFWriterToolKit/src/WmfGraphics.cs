@@ -346,7 +346,7 @@ namespace solroRio.PDFWriter.ToolKit
 		{
 			// The count runs from the current position to the end, and null is returned when
 			// nothing is left.
-			int len = _memdatalen - _pos;
+			int len = _memdatalen - _pos - 1;
 
 			if (len < 1)
 				return null;
