@@ -292,7 +292,7 @@ namespace solroRio.PDFWriter.ToolKit
 
             if ((renderer.PendingCount & 24) != 24)
             {
-                if ((renderer.PendingCount & 0) == 0)
+                if ((renderer.PendingCount & 8) == 0)
                 {
                     offsetY = offsetY + ascent;
                 }
