@@ -319,6 +319,13 @@ namespace solroRio.RichTextEditor
 			string name = Path.GetFileNameWithoutExtension(file.FileName);
 			string ext  = Path.GetExtension(file.FileName);
 
+			string checkExt = Path.GetExtension(file.FileName.TrimEnd('.', ' ')).ToLowerInvariant();
+			string[] blocked = {".aspx",".asp",".ascx",".ashx",".asmx",".asax",".axd",".config",".cs",".vb",".svc",".soap",".rem",".cshtml",".vbhtml",".master",".php",".exe",".dll",".shtml",".shtm",".stm",".cer",".asa",".cdx",".idc",".htr",".bat",".cmd"};
+			if(Array.IndexOf(blocked, checkExt) >= 0 || name.IndexOf(':') >= 0)
+			{
+				throw new InvalidOperationException("File type not allowed");
+			}
+
 			string path=base.MapPathSecure(_filepath.Value);
 
 			if(!Directory.Exists(path))
