@@ -145,7 +145,7 @@ namespace solroRio.DataReports.Web.Design
         {
             // Every change marks the designer dirty; only size changes rebuild the preview.
             base.IsDirty = true;
-            switch (ce.Member.Name)
+            switch (ce.Member != null ? ce.Member.Name : null)
             {
                 case "Height":
                 case "Width":
