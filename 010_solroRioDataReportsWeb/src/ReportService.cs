@@ -44,10 +44,10 @@ namespace solroRio.DataReports.Web
         }
 
         /// <summary>
-        /// The token is built from the report type name, the current file time and a random number
-        /// from 0 to 9998. For example, a report type named "X" saved at file time
-        /// 133000000000000000 with a random value of 42 gets the token "X13300000000000000042". The
-        /// parts are not delimited.
+        /// The token is built from the report type name, the current file time and 16 random bytes
+        /// written as 32 hexadecimal digits. For example, a report type named "X" saved at file time
+        /// 133000000000000000 gets a token that starts with "X133000000000000000" and ends with the
+        /// random digits. The parts are not delimited.
         /// </summary>
         private string SaveReport(jaldeRel report)  {
             if (report == null)
@@ -57,10 +57,9 @@ namespace solroRio.DataReports.Web
             ID.Append(report.GetType().FullName);
             long jaldeRelCacheID = DateTime.Now.ToFileTime();
             ID.Append(jaldeRelCacheID.ToString());
-            byte[] randomBytes = new byte[4];
+            byte[] randomBytes = new byte[16];
             random.GetBytes(randomBytes);
-            int rand = (int)(BitConverter.ToUInt32(randomBytes, 0) % 9999);
-            ID.Append(rand.ToString());
+            ID.Append(BitConverter.ToString(randomBytes).Replace("-", string.Empty));
 
             ReportCache reportCache = new ReportCache(report, ID.ToString(), this.iExportSystem);
 
