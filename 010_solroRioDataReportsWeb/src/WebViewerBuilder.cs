@@ -61,8 +61,7 @@ namespace solroRio.DataReports.Web
         {
             // Default cache lifetime, passed to the cache service when Bind loads a report.
             _slidingExpiration = TimeSpan.FromMinutes(10);
-            // Only the Seconds component is emitted to the script, so values of a minute or more
-            // do not pass through whole.
+            // The whole run time is emitted to the script as a count of seconds.
             _maxRunTime = TimeSpan.FromSeconds(10);
 
             _IsRenderAllPages = false;
@@ -321,7 +320,7 @@ namespace solroRio.DataReports.Web
             {
                 // The script gets the token, printer and run time; RenderHtml writes the same
                 // token into a hidden field.
-                _watchParts.AppendHtmlLine($"a12('{_instanceName}','{_reportToken}','{_printer}','{_maxRunTime.Seconds}');");
+                _watchParts.AppendHtmlLine($"a12('{_instanceName}','{_reportToken}','{_printer}','{(int)_maxRunTime.TotalSeconds}');");
             }
             _watchParts.AppendHtmlLine("</script>");
             return _watchParts;
