@@ -39,9 +39,10 @@ namespace solroRio.PDFWriter
         }
 
         protected override void InitializeTable_gm(Table_gm binarytable_pm, InitializeData_gm iniData_pm) {
+			BinaryTable_gm sourceTable = binarytable_pm as BinaryTable_gm;
+			_skipTable_pm = sourceTable._skipTable_pm;
 			if (!_skipTable_pm) {
 				// When the table was skipped on read, nothing is copied and Data_gm stays null.
-				BinaryTable_gm sourceTable = binarytable_pm as BinaryTable_gm;
 				_name_pm = sourceTable.Name_gm;
 				// A fresh array is filled rather than sharing the source's, so later edits to
 				// either table do not affect the other.
