@@ -26,8 +26,8 @@ namespace solroRio.PDFWriter
         {
             count = other.count;
             items = new TextChunk[count];
-            // Starting from an empty list gives a zero-length array, and doubling zero stays zero,
-            // so Add on that copy would fail.
+            // Starting from an empty list gives a zero-length array, which EnsureCapacity
+            // grows on the first Add.
             for (int index = 0; index < count; ++index)
                 items[index] = other.Item(index);
         }
@@ -64,7 +64,7 @@ namespace solroRio.PDFWriter
         {
             if (count < items.Length)
                 return;
-            TextChunk[] larger = new TextChunk[2 * items.Length];
+            TextChunk[] larger = new TextChunk[Math.Max(2 * items.Length, 10)];
             Array.Copy(items, larger, count);
             items = larger;
         }
