@@ -186,6 +186,10 @@ namespace solroRio.PDFWriter
                 xObjectResources = null;
             }
 
+            // Resource names are local to a page, so cached resources of the previous page are dropped.
+            this.extGStateCache.Clear();
+            this.xObjectCache.Clear();
+
             // Add page boundary box into a path.
             bool mediaBox = false;
             RectangleF pageBounds = RectangleF.Empty;
@@ -309,6 +313,20 @@ namespace solroRio.PDFWriter
             {
                 y = FlipY(y);
             }
+        }
+
+        private void TransformSize(ref float width, ref float height)
+        {
+            if (graphicsState == null || graphicsState.z == null)
+            {
+                return;
+            }
+            var CTM = graphicsState.z;
+            var matrix = new System.Drawing.Drawing2D.Matrix(CTM.aaq, CTM.aar, CTM.d, CTM.e, CTM.g, CTM.h);
+            var sizes = new PointF[] { new PointF(width, height) };
+            matrix.TransformVectors(sizes);
+            width = sizes[0].X;
+            height = sizes[0].Y;
         }
 
         private void TransformVertexes(ref PointF[] vertexes, float width, float height, Matrix2D transform, bool flip)
@@ -764,7 +782,7 @@ namespace solroRio.PDFWriter
                     }
                 }
             }
-            else if (subType.RawData == "XObject")
+            else if (subType.RawData == "Form")
             {
                 // Get Form XObject (probabbly).
                 // Calculate Form bounding box.
@@ -827,9 +845,8 @@ namespace solroRio.PDFWriter
                     break;
                 }
 
-                // Values keep being read for the same key until a non-value token appears, so the
-                // last value read is the one kept under that key.
-                while (!stopped && stream.Position + 1 <= this.stream.GetLength())
+                // A single value is read for each key.
+                if (!stopped && stream.Position + 1 <= this.stream.GetLength())
                 {
                     // retrieve a valued to a key.
                     valued = parser.ParseValue();
@@ -1782,7 +1799,7 @@ namespace solroRio.PDFWriter
                                         TransformPoint(ref param1, ref param2, true);
                                         // The rectangle's width and height are sizes, not a point,
                                         // so they are not flipped after transformation.
-                                        TransformPoint(ref param3, ref param4, false);
+                                        TransformSize(ref param3, ref param4);
                                         this.AddOperation(new RectangleOperation(param1, param2, param3, param4));
                                     }
                                 }
@@ -1872,20 +1889,21 @@ namespace solroRio.PDFWriter
                         var data = (this.fontResources != null) ? this.operands[this.operands.Count - 2] : null;
                         if (data != null && data.DataType == PdfDataType.Name)
                         {
-                            if (this.fontCache.ContainsKey(data.RawData))
+                            var dicItem = this.fontResources[data.RawData];
+                            string fontKey = (dicItem != null && dicItem.DataType == PdfDataType.ObjRef) ? ((PdfObjectReference)dicItem).ObjectNumber().ToString() : null;
+                            if (fontKey != null && this.fontCache.ContainsKey(fontKey))
                             {
-                                this.graphicsState.aa = this.fontCache[data.RawData];
+                                this.graphicsState.aa = this.fontCache[fontKey];
                             }
                             else
                             {
-                                var dicItem = this.fontResources[data.RawData];
-                                if (dicItem != null && dicItem.DataType == PdfDataType.ObjRef)
+                                if (fontKey != null)
                                 {
                                     FontBase ft = FontBase.LoadFont((PdfObjectReference)dicItem, ref this.document);
                                     this.graphicsState.aa = ft;
-                                    // Loaded fonts are cached by resource name, even when loading
+                                    // Loaded fonts are cached by object number, even when loading
                                     // returns null.
-                                    this.fontCache.Add(data.RawData, ft);
+                                    this.fontCache.Add(fontKey, ft);
                                 }
                                 else
                                 {
