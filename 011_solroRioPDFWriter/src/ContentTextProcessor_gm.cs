@@ -138,7 +138,7 @@ namespace solroRio.PDFWriter
 					{
 						cs.Write_gm((byte)ch);
 					}
-					afterSpace = false;
+					afterSpace = showText;
 				}
 				else if (afterSpace && ch == 91)
 				{
