@@ -2,6 +2,7 @@ namespace solroRio.PDFWriter
 {
     using solroRio.PDFWriter.Element;
     using System;
+    using System.Collections.Generic;
     using System.IO;
     using System.Text;
     
@@ -35,6 +36,9 @@ namespace solroRio.PDFWriter
             ((byte)(CrossReferenceReader.O)), 
             ((byte)(CrossReferenceReader.B)), 
             ((byte)(CrossReferenceReader.J))};
+        
+        private HashSet<int> visitedTableOffsets = new HashSet<int>();
+        private HashSet<int> visitedStreamOffsets = new HashSet<int>();
         
         internal CrossReferenceReader(DocumentBase doc, dy input):base(input, doc, false)
         {
@@ -154,6 +158,7 @@ namespace solroRio.PDFWriter
             int r;
             if (b)
             {
+                this.visitedTableOffsets.Clear();
                 a = this.ReadStartXRef();
                 this.cgi.zw = a;
             }
@@ -254,7 +259,8 @@ namespace solroRio.PDFWriter
                 this.cgi.zo = o;
             }
             r = o.cno();
-            if ((r > 0))
+            if (((r > 0) 
+                        && this.visitedTableOffsets.Add(r)))
             {
                 this.ReadXRefTable(r, false);
             }
@@ -361,6 +367,7 @@ namespace solroRio.PDFWriter
             int ae;
             if (b)
             {
+                this.visitedStreamOffsets.Clear();
                 a = this.ReadStartXRef();
                 this.cgi.zw = a;
             }
@@ -567,7 +574,8 @@ namespace solroRio.PDFWriter
             ae = -1;
             return ((e.adt(PdfKey.Prev, out ae) == false) 
                         || ((ae <= -1) 
-                        || this.ReadXRefStream(ae, false)));
+                        || ((this.visitedStreamOffsets.Add(ae) == false) 
+                        || this.ReadXRefStream(ae, false))));
         }
 
         internal PDFVersion ReadPdfVersion()
