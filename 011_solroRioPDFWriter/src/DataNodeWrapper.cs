@@ -24,7 +24,7 @@ namespace solroRio.PDFWriter
 
         internal string GetValue()
         {
-            return this.Node.Value;
+            return this.Node.InnerText;
         }
 
         /// <summary>
