@@ -51,7 +51,7 @@ namespace solroRio.PDFWriter
 			{
 				return;
 			}
-			CharGlyph[] array = new CharGlyph[2 * this.items.Length];
+			CharGlyph[] array = new CharGlyph[Math.Max(2 * this.items.Length, 1)];
 			Array.Copy(this.items, array, this.count);
 			this.items = array;
 		}
