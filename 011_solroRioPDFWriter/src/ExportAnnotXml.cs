@@ -17,7 +17,7 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Used whenever DateFormat is set to a value string.IsNullOrWhiteSpace rejects.
         /// </summary>
-        private const string AnnotDateFormat = "yyyy-MM-dd h:mm";
+        private const string AnnotDateFormat = "yyyy-MM-dd HH:mm";
         private string m_titleAttr;
         private string m_subjectAttr;
         private string m_dtFormat = AnnotDateFormat;
@@ -40,7 +40,7 @@ namespace solroRio.PDFWriter
 		}
 		/// <summary>
 		/// Gets or sets annotation export date/time format.
-		/// Default format is 'yyyy-MM-dd h:mm'
+		/// Default format is 'yyyy-MM-dd HH:mm'
 		/// </summary>
         public string DateFormat
         {
