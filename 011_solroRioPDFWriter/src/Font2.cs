@@ -187,8 +187,8 @@ namespace solroRio.PDFWriter
 
         internal ushort GetGlyphIndex(char c)
         {
-            // Returns the advance width of the mapped glyph and not the glyph index.
-            return this.GetAdvanceWidth(this.GetCmapTable().b(Convert.ToUInt16(c)));
+            // Returns the glyph index that cmap maps the character to.
+            return this.GetCmapTable().b(Convert.ToUInt16(c));
         }
 
         internal ushort GetAdvanceWidth(ushort glyphId)
