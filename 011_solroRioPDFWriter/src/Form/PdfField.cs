@@ -1233,6 +1233,7 @@ namespace solroRio.PDFWriter.Form
             float fltRatioH = (iconRect.Height - fltPad * 2) / icon.Height;
 
             fltRatioW = Math.Min(fltRatioW, fltRatioH);
+            fltRatioH = fltRatioW;
             // Centres the scaled icon horizontally. Example: a 50-wide icon in a 100x40 area with
             // pad 2 scales by min(1.92, 0.72) = 0.72, so x = (100 - 36) / 2 = 32.
             float fltX = iconRect.Left + (iconRect.Width - icon.Width * fltRatioW) * 0.5f;
@@ -1564,7 +1565,7 @@ namespace solroRio.PDFWriter.Form
         }
 
         /// <summary>
-        /// Ff is written only when at least one flag is set. Q is always written; Justify and other
+        /// Ff is written when at least one flag is set or Ff is already present. Q is always written; Justify and other
         /// values are written as 0.
         /// </summary>
         internal virtual void _generateField()
@@ -1572,7 +1573,7 @@ namespace solroRio.PDFWriter.Form
             if (!this.isNew)
             {
                 int nFlag = (int)this.flags;
-                if (nFlag > 0)
+                if (nFlag > 0 || GetDictionaryItem(PdfKey.Ff) != null)
                     SetInt(PdfKey.Ff, nFlag);
 
                 int nQ = GetAlignmentCode(alignment);
@@ -1774,7 +1775,10 @@ namespace solroRio.PDFWriter.Form
             // Nothing is written when /MK does not resolve to a dictionary.
             if (mkDict != null)
             {
-                mkDict.AddOrUpdate(PdfKey.BC, ToColorArray(color));
+                if (color == null)
+                    mkDict.Remove(PdfKey.BC);
+                else
+                    mkDict.AddOrUpdate(PdfKey.BC, ToColorArray(color));
                 field.IsModified = true;
                 if (oValidObj != null)
                     oValidObj.IsModified = true;
@@ -1787,7 +1791,10 @@ namespace solroRio.PDFWriter.Form
             PdfDictionary mkDict = Helper.ResolveDictionary(field.GetDictionaryItem("MK"), field.document, out oValidObj);
             if (mkDict != null)
             {
-                mkDict.AddOrUpdate("BG", ToColorArray(color));
+                if (color == null)
+                    mkDict.Remove("BG");
+                else
+                    mkDict.AddOrUpdate("BG", ToColorArray(color));
                 field.IsModified = true;
                 if (oValidObj != null)
                     oValidObj.IsModified = true;
