@@ -350,7 +350,7 @@ namespace solroRio.PDFWriter.Form
 					{
 						NewPad = me.Pad;
 					}
-					sb.Append("1 0 0 1 " + NewPad + " " + Posx + " Tm\r\n");
+					sb.Append("1 0 0 1 " + DateUtil.FormatNumber(NewPad, false) + " " + DateUtil.FormatNumber(Posx, false) + " Tm\r\n");
 					sb.Append("" + EACH + " Tj\r\n");
 					sb.Append("ET\r\n");
 					sb.Append("Q\r\n");
@@ -417,13 +417,17 @@ namespace solroRio.PDFWriter.Form
 							{
 								if (Utilities.StringEquals(thisv, items[k], true))
 								{
+									if (iKam == indices.Length)
+									{
+										Array.Resize(ref indices, iKam * 2 + 1);
+									}
 									indices[iKam] = k;
 									iKam++;
 								}
 							}
 						}
 					}
-					if (iKam < vals.Length)
+					if (iKam < indices.Length)
 					{
 						Utilities.Resize(ref indices, iKam);
 					}
@@ -438,7 +442,7 @@ namespace solroRio.PDFWriter.Form
 		internal override PdfField CreateCopy()
 		{
 			PdfListBox NewOne = new PdfListBox(null, null, null);
-			CopyMemberwiseFrom(NewOne);
+			NewOne.CopyMemberwiseFrom(this);
 			return NewOne;
 		}
 
