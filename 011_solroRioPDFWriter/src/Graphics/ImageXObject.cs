@@ -53,7 +53,7 @@ namespace solroRio.PDFWriter.Graphics
             graphicWriter.Append(string.Format("{0} 0 0 {1} {2} {3} cm ",
                  PdfNumberFormat.Format(width), PdfNumberFormat.Format(height), PdfNumberFormat.Format(x), PdfNumberFormat.Format(y)));
 
-            graphicWriter.Append(string.Format("/{0} Do", image.Name));
+            graphicWriter.Append(string.Format("/{0} Do ", image.Name));
             graphicWriter.Append("Q ");
 		}
 		#endregion
