@@ -33,7 +33,7 @@ namespace solroRio.PDFWriter.Graphics
 				Converter_gm.ToString_gm(_x_pm),
 				Converter_gm.ToString_gm(_y_pm)
 			}));
-			cs_pm.Write10_gm(string.Format("/{0} Do", _pdfImage_pm.NameRef_gm));
+			cs_pm.Write10_gm(string.Format("/{0} Do ", _pdfImage_pm.NameRef_gm));
 			cs_pm.Write10_gm("Q ");
 		}
 	}
