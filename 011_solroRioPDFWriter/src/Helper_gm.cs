@@ -514,12 +514,12 @@ namespace solroRio.PDFWriter {
 			float right = rect.X + rect.Width;
 			float bottom = rect.Y;
 			PdfArray arrRect = new PdfArray();
-			// ToString uses the current culture, so a comma decimal separator can appear in the
-			// number text.
-			arrRect.Items.Add(new PdfNumber(left.ToString()));
-			arrRect.Items.Add(new PdfNumber(top.ToString()));
-			arrRect.Items.Add(new PdfNumber(right.ToString()));
-			arrRect.Items.Add(new PdfNumber(bottom.ToString()));
+			// ToString uses the invariant culture, so the number text always has a dot decimal
+			// separator.
+			arrRect.Items.Add(new PdfNumber(left.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			arrRect.Items.Add(new PdfNumber(top.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			arrRect.Items.Add(new PdfNumber(right.ToString(System.Globalization.CultureInfo.InvariantCulture)));
+			arrRect.Items.Add(new PdfNumber(bottom.ToString(System.Globalization.CultureInfo.InvariantCulture)));
 			return arrRect;
 		}
 
@@ -549,9 +549,8 @@ namespace solroRio.PDFWriter {
 			bool good = false;
 			output_pm = 0f;
 			try {
-				// Parses with the current culture, so the decimal separator depends on the machine
-				// settings.
-				output_pm = float.Parse(input_pm);
+				// Parses with the invariant culture, so the decimal separator is always a dot.
+				output_pm = float.Parse(input_pm, System.Globalization.CultureInfo.InvariantCulture);
 				good = true;
 			}
 			catch {
