@@ -257,6 +257,12 @@ namespace solroRio.PDFWriter
 				}
 				image.UnlockBits(data);
 			}
+			else
+			{
+				Bitmap converted = image.Clone(new Rectangle(0, 0, image.Width, image.Height), PixelFormat.Format24bppRgb);
+				stream = Encode24bpp(ref converted, colorSpace);
+				converted.Dispose();
+			}
 			return stream;
 		}
 
@@ -366,21 +372,21 @@ namespace solroRio.PDFWriter
 						switch (colorSpace)
 						{
 							case ColorSpace.RGB:
-								stream.Write(BitConverter.GetBytes(color.Red), 2);
-								stream.Write(BitConverter.GetBytes(color.Green), 2);
-								stream.Write(BitConverter.GetBytes(color.Blue), 2);
+								stream.Write(ToBigEndian(color.Red), 2);
+								stream.Write(ToBigEndian(color.Green), 2);
+								stream.Write(ToBigEndian(color.Blue), 2);
 								break;
 							case ColorSpace.CMYK:
 								short[] cmyk = Graphics.PDFColor.RgbToCmyk16(color.Red, color.Green, color.Blue);
-								stream.Write(BitConverter.GetBytes(cmyk[0]), 2);
-								stream.Write(BitConverter.GetBytes(cmyk[1]), 2);
-								stream.Write(BitConverter.GetBytes(cmyk[2]), 2);
-								stream.Write(BitConverter.GetBytes(cmyk[3]), 2);
+								stream.Write(ToBigEndian(cmyk[0]), 2);
+								stream.Write(ToBigEndian(cmyk[1]), 2);
+								stream.Write(ToBigEndian(cmyk[2]), 2);
+								stream.Write(ToBigEndian(cmyk[3]), 2);
 								break;
 							case ColorSpace.GrayScale:
 								// The grey value is the plain average of the three 16-bit
 								// channels.
-								stream.Write(BitConverter.GetBytes((short)((color.Red + color.Green + color.Blue) / 3)), 2);
+								stream.Write(ToBigEndian((short)((color.Red + color.Green + color.Blue) / 3)), 2);
 								break;
 						}
 						address += pixelSize;
@@ -389,6 +395,11 @@ namespace solroRio.PDFWriter
 				image.UnlockBits(data);
 			}
 			return stream;
+		}
+
+		private static byte[] ToBigEndian(int value)
+		{
+			return new byte[] { (byte)(value >> 8), (byte)value };
 		}
 
 		private static ColorData ReadColor555(ref IntPtr pointer)
@@ -453,6 +464,8 @@ namespace solroRio.PDFWriter
 				case PixelFormat.Format16bppGrayScale:
 					return 1;
 				case PixelFormat.Format48bppRgb:
+				case PixelFormat.Format64bppArgb:
+				case PixelFormat.Format64bppPArgb:
 					return 16;
 				default:
 					return 8;
