@@ -24,6 +24,7 @@ namespace solroRio.PDFWriter
         private StyleBase defaultStyle;
         private bool multiLine;
         private bool stopped;
+        private bool lineFlushed;
         internal LineComposer(AnnotationList sources, float firstIndent, float leftIndent, float lineSpacing, float paragraphSpacing, TextAlignment alignment, bool alignFlag)
         {
             this.firstIndent = firstIndent;
@@ -126,6 +127,7 @@ namespace solroRio.PDFWriter
             // indent and the paragraph gap.
             this.BeginLine();
             this.stopped = false;
+            this.lineFlushed = false;
             this.multiLine = multiLine;
             for (int index = 0; index < this.sources.GetCount(); index++)
             {
@@ -432,19 +434,20 @@ namespace solroRio.PDFWriter
             this.PlaceElement(element);
         }
         /// <summary>
-        /// Closes a line and starts the next one. In single-line mode, if a line is already stored
+        /// Closes a line and starts the next one. In single-line mode, if a line is already closed
         /// or layout has stopped, this refuses the line and sets stopped instead.
         /// </summary>
         private void FlushLine(LineBuilder line, bool paragraphEnd)
         {
             if (!this.multiLine)
             {
-                if (this.stopped || this.lines.GetCount() > 0)
+                if (this.stopped || this.lines.GetCount() > 0 || this.lineFlushed)
                 {
                     this.stopped = true;
                     return;
                 }
             }
+            this.lineFlushed = true;
             // Alignment runs only when drawing is wanted. An empty line is stored without it.
             if (!this.measureOnly)
             {
