@@ -160,7 +160,7 @@ namespace solroRio.PDFWriter
 		private PdfData ParseValueOrReference()
 		{
 			PdfData value = this.ParseValue();
-			if (value.DataType == PdfDataType.Number)
+			if (value != null && value.DataType == PdfDataType.Number)
 			{
 				this.SkipWhitespace();
 				int c = this.lexer.PeekByte();
@@ -184,7 +184,7 @@ namespace solroRio.PDFWriter
 					}
 				}
 			}
-			else if (value.DataType == PdfDataType.Name)
+			else if (value != null && value.DataType == PdfDataType.Name)
 			{
 				((PdfName)value).WriteEmptySlash = true;
 			}
