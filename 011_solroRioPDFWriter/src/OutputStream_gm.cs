@@ -40,13 +40,14 @@ namespace solroRio.PDFWriter
             _stream_pm.Seek(0, SeekOrigin.End);
         }
         /// <summary>
-        /// Moves the stream position; writes that follow must seek back to the end themselves.
+        /// Reads from srcIndex_pm, then seeks back to the end so later writes append.
         /// </summary>
         internal override byte[] ReadBytes_gm(int srcIndex_pm, int srcCount_pm)
         {
             byte[] buffer = new byte[srcCount_pm];
             _stream_pm.Seek(srcIndex_pm, SeekOrigin.Begin);
             _stream_pm.Read(buffer, 0, srcCount_pm);
+            _stream_pm.Seek(0, SeekOrigin.End);
             return buffer;
         }
     }
