@@ -126,7 +126,7 @@ namespace solroRio.PDFWriter
 				return;
 			}
 			
-			Glyph[] newarray = new Glyph[2 * items.Length];
+			Glyph[] newarray = new Glyph[2 * items.Length + 1];
 			System.Array.Copy(items, newarray, count);
 			items = newarray;
 		}
@@ -214,7 +214,7 @@ namespace solroRio.PDFWriter
 				return;
 			}
 			
-			LineItem[] newarray = new LineItem[2 * items.Length];
+			LineItem[] newarray = new LineItem[2 * items.Length + 1];
 			System.Array.Copy(items, newarray, count);
 			items = newarray;
 		}
