@@ -157,7 +157,7 @@ namespace solroRio.PDFWriter
 			// folded into an object reference.
 			PdfData d = ParsePdfData_gm();
 			// this can be object ref too, so check for object ref here
-			if (d.DataType_gm == PdfDataType_gm.Number)
+			if (d != null && d.DataType_gm == PdfDataType_gm.Number)
 			{
 				SkipSpaces_gm();
 				int c1 = input_gm.Peek_gm();
@@ -252,10 +252,14 @@ namespace solroRio.PDFWriter
 					else
 						throw new PDFWriterException("Error parsing bool: expected='false' actual='" + strFalse + "'");
 					break;
-				// Only the 'n' is consumed; the rest of the word is read as a separate token on
-				// the next call.
+				// The whole word starting with 'n' is consumed up to the next delimiter or
+				// whitespace.
 				case (int)'n':
 					// ignore
+					while ((c = input_gm.Read_gm()) != -1 && !Helper_gm.IsDelimiter_gm(c) && !Helper_gm.IsWhitespace_gm(c))
+						;
+					if (c != -1)
+						input_gm.MoveBack_gm(c);
 					break;
 
 				default:
