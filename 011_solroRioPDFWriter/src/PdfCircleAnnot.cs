@@ -94,8 +94,8 @@ namespace solroRio.PDFWriter
                 sw.WriteLine("/AP ");
                 apDictionary.Write(ref sw, ref encryption);
             }
-            // StructParent is written only for incremental saves.
-            if (this.document.isIncremental)
+            // StructParent is written only when the annotation was added to the parent tree.
+            if (this.cacheIndex != -1)
                 sw.WriteLine(string.Format("/StructParent {0} ", this.cacheIndex));
             sw.WriteLine(">>");
             sw.WriteLine("endobj");
