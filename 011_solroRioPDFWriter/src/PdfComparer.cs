@@ -1909,7 +1909,7 @@ namespace solroRio.PDFWriter
                 {
                     // A graphic that starts at or before bytes already copied is skipped. This
                     // stops the same bytes from being written twice.
-                    if (((_graphics_info.StartOffset - 1) <= trgBufIndx) || ((_graphics_info.EndOffset - 1) <= trgBufIndx)) continue;
+                    if ((_graphics_info.StartOffset < trgBufIndx) || (_graphics_info.EndOffset < trgBufIndx)) continue;
                     _isText = (_graphics_info.Kind == GraphicsKind.Text2);
 
                     //write buff up to color information
