@@ -421,25 +421,28 @@ namespace solroRio.PDFWriter
 						switch (colorSpace)
 						{
 							case ColorSpace.RGB:
-                                // BitConverter writes in machine byte order, which on the usual
-                                // little-endian machines is the reverse of the big-endian order
-                                // PDF expects for 16-bit samples.
-                                result.WriteBytesWithLength(BitConverter.GetBytes(color.Red), 2);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(color.Green), 2);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(color.Blue), 2);
+                                // Each 16-bit sample is written high byte first, the big-endian
+                                // order PDF expects for 16-bit samples.
+                                result.WriteRawByte((byte)(color.Red >> 8));
+                                result.WriteRawByte((byte)color.Red);
+                                result.WriteRawByte((byte)(color.Green >> 8));
+                                result.WriteRawByte((byte)color.Green);
+                                result.WriteRawByte((byte)(color.Blue >> 8));
+                                result.WriteRawByte((byte)color.Blue);
 								break;
                             case ColorSpace.CMYK:
                                 short[] cmyk = PDFColor.RgbToCmyk16(color.Red, color.Green, color.Blue);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[0]), 2);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[1]), 2);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[2]), 2);
-                                result.WriteBytesWithLength(BitConverter.GetBytes(cmyk[3]), 2);
+                                result.WriteBytesWithLength(new byte[] { (byte)(cmyk[0] >> 8), (byte)cmyk[0] }, 2);
+                                result.WriteBytesWithLength(new byte[] { (byte)(cmyk[1] >> 8), (byte)cmyk[1] }, 2);
+                                result.WriteBytesWithLength(new byte[] { (byte)(cmyk[2] >> 8), (byte)cmyk[2] }, 2);
+                                result.WriteBytesWithLength(new byte[] { (byte)(cmyk[3] >> 8), (byte)cmyk[3] }, 2);
                                 break;
                             case ColorSpace.GrayScale:
                                 // A plain average of the three channels, e.g. (300 + 600 + 900) /
                                 // 3 = 600. It is not weighted the way the 8-bit grey path through
                                 // PDFColor.RgbToGray may be.
-                                byte[] grayscale = BitConverter.GetBytes((short)((color.Red + color.Green + color.Blue) / 3));
+                                short gray = (short)((color.Red + color.Green + color.Blue) / 3);
+                                byte[] grayscale = new byte[] { (byte)(gray >> 8), (byte)gray };
                                 result.WriteBytesWithLength(grayscale, 2);
                                 break;
 						}
@@ -541,8 +544,8 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
-		/// Returns the bit depth of a single component. Only 1bpp and 16bpp grey report 1, only
-		/// 48bpp reports 16, and every other format, including 64bpp, reports 8.
+		/// Returns the bit depth of a single component. Only 1bpp and 16bpp grey report 1, 48bpp
+		/// and 64bpp report 16, and every other format reports 8.
 		/// </summary>
 		internal static int BitsPerComponent(PixelFormat format)
 		{
@@ -587,7 +590,7 @@ namespace solroRio.PDFWriter
 					break;
 				case PixelFormat.Format64bppArgb:
 				case PixelFormat.Format64bppPArgb:
-					result = 8;
+					result = 16;
 					break;
 			}
 			return result;
