@@ -222,9 +222,9 @@ namespace solroRio.PDFWriter
 		public static string Metadata = "Metadata";
 
 		/// <summary>
-		/// This holds the text "SubType" with a capital T, exactly as written here.
+		/// This holds the text "Subtype" with a lowercase t, exactly as written here.
 		/// </summary>
-		public static string SubType = "SubType";
+		public static string SubType = "Subtype";
 
 		public static string XML = "XML";
 
