@@ -147,7 +147,7 @@ namespace solroRio.PDFWriter
 		 	// reference to object 12, generation 0. Anything but 'R' after the second number
 		 	// throws.
 		 	PdfData obj = ReadObject();
-			if(obj.Kind == PdfValueKind.Number)
+			if(obj != null && obj.Kind == PdfValueKind.Number)
 		 	{
 		 		SkipWhitespace();
 				int j = Reader.Peek();
