@@ -173,9 +173,9 @@ namespace solroRio.PDFWriter
         internal override float GetGlyphWidth(int code, int cid)
         {
             float result = 0f;
-            // A standard font takes priority over the file's Widths array, even when that array is
-            // present.
-            if (standardFont != null)
+            // A standard font is used only when the file supplies no Widths array (a missing
+            // array is read as an empty one).
+            if (standardFont != null && (widths == null || widths.Count == 0))
             {
                 result = standardFont.GetCharWidth((char)code);
             }
