@@ -72,7 +72,7 @@ namespace solroRio.PDFWriter
             byte[] array = new byte[32768];
             int read;
             int offset = 0;
-            while ((read = this.stream.Read(array, 0, array.Length)) > 0)
+            while (offset < count && (read = this.stream.Read(array, 0, (count - offset < array.Length) ? count - offset : array.Length)) > 0)
             {
                 destination.WriteBytesAt(array, offset, read);
                 offset += read;
