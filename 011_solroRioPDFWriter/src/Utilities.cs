@@ -474,10 +474,10 @@ namespace solroRio.PDFWriter
 
             PdfArray pa = new PdfArray ();
 
-            pa.Items.Add (new PdfNumber (x1.ToString ()));
-            pa.Items.Add (new PdfNumber (x2.ToString ()));
-            pa.Items.Add (new PdfNumber (x3.ToString ()));
-            pa.Items.Add (new PdfNumber (x4.ToString ()));
+            pa.Items.Add (new PdfNumber (x1.ToString (CultureInfo.InvariantCulture)));
+            pa.Items.Add (new PdfNumber (x2.ToString (CultureInfo.InvariantCulture)));
+            pa.Items.Add (new PdfNumber (x3.ToString (CultureInfo.InvariantCulture)));
+            pa.Items.Add (new PdfNumber (x4.ToString (CultureInfo.InvariantCulture)));
 
             return pa;
         }
@@ -518,7 +518,7 @@ namespace solroRio.PDFWriter
 
             try
             {
-                result = float.Parse (a);
+                result = float.Parse (a, CultureInfo.InvariantCulture);
                 success = true;
             }
             catch
@@ -894,8 +894,8 @@ namespace solroRio.PDFWriter
             if (colors < 1 || columns < 1 || bitsPerComponent < 1 || colors > a.Length || columns > a.Length)
                 return a;
 
-            long bytesPerPixelLong = (long) colors * (bitsPerComponent % 8 + 1);
-            long rowlengthLong = (long) columns * bytesPerPixelLong;
+            long bytesPerPixelLong = ((long) colors * bitsPerComponent + 7) / 8;
+            long rowlengthLong = ((long) columns * colors * bitsPerComponent + 7) / 8;
 
             if (rowlengthLong > a.Length)
                 return a;
@@ -1071,6 +1071,9 @@ namespace solroRio.PDFWriter
             
             for (int i = 0; i < filters.Count; ++i)
             {
+                if (result != null)
+                    inBuff = result;
+
                 filter = filters[i].RawData;
 
                 if (Utilities.EqualsInvariant (filter, "FlateDecode", false) || Utilities.EqualsInvariant (filter, "Fl", false))
