@@ -258,6 +258,7 @@ namespace solroRio.PDFWriter
 
                         if (form.datasetsNode != null)
                         {
+                            form.nameCounters.Clear();
                             List<string> parentCrumbs = new List<string>();
                             // Data nodes are mapped while the datasets node is still in the tree.
                             // MapDataNode reads only the node and its descendants, so detaching it
@@ -1041,7 +1042,6 @@ namespace solroRio.PDFWriter
                     // down do not leak back to siblings.
                     if (!added)
                     {
-                        parentCrumbs.Add(name);
                         path += ".";
                         copy = new List<string>();
                         int len = parentCrumbs.Count;
@@ -1049,6 +1049,7 @@ namespace solroRio.PDFWriter
                         {
                             copy.Add(parentCrumbs[n]);
                         }
+                        copy.Add(name);
                         added = true;
                     }
                     this.MapDataNode(node, path, copy);
