@@ -1029,7 +1029,7 @@ namespace solroRio.PDFWriter
                     if (reference != null)
                     {
                         this.SetXrefEntry(reference.ObjectNumber(), new XrefEntry(lineStart, reference.GenerationNumber()), false, true);
-                        PdfObject PdfObject = XRefReader.LoadObjectAt(reference.ObjectNumber(), reference.GenerationNumber(), dataStart, this.document);
+                        PdfObject PdfObject = XRefReader.LoadObjectAt(reference.ObjectNumber(), reference.GenerationNumber(), lineStart, this.document);
                         if (PdfObject != null)
                         {
                             PdfData DictionaryItem = PdfObject.GetDictionaryItem(PdfKey.Type);
