@@ -22,7 +22,7 @@ namespace solroRio.PDFWriter
         {
             get
             {
-                return xmlNode_gm.Value;
+                return xmlNode_gm.InnerText;
             }
             set
             {
