@@ -1023,9 +1023,9 @@ namespace solroRio.PDFWriter {
 			if (tolerance < 0f) {
 				tolerance = 0f;
 			}
-			// Written as !(distance > tolerance) so that a distance equal to the tolerance still
-			// counts as the same line.
-			return !(distance > tolerance);
+			// Written as distance <= tolerance so that a distance equal to the tolerance still
+			// counts as the same line, while an undefined (NaN) distance does not.
+			return distance <= tolerance;
 		}
 	}
 
