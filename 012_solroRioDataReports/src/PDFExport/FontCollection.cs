@@ -19,7 +19,7 @@ namespace solroRio.DataReports.PDFExport
 			{
 				foreach (TrueTypeFont Font in m_FontCollection)
 				{
-					if (Font.NameTable.PostScriptName == postScriptName)
+					if (Font != null && Font.NameTable.PostScriptName == postScriptName)
 					{
 						return Font;
 					}
