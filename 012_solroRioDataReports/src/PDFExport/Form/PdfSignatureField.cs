@@ -180,7 +180,7 @@ namespace solroRio.DataReports.PDFExport.Form
         {
             if (_signature == null) return string.Empty;
             string strEntry = _signature.SignerDescription;
-            strEntry = Utilities.IsNullString(strEntry) ? GetText(_signature) : strEntry;
+            strEntry = Utilities.IsNullString(strEntry) ? (HasCertificate ? GetText(_signature) : string.Empty) : strEntry;
             return strEntry;
         }
 
