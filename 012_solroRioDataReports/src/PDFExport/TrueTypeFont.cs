@@ -193,7 +193,7 @@ namespace solroRio.DataReports.PDFExport
 			if (!collector.Add(glyphIndex))
 				return;
 
-			GlyphEntry glyph = HorizontalHeaderTable.Glyphs[glyphIndex];
+			GlyphEntry glyph = GlyphDataTable.Glyphs[glyphIndex];
 			if (glyph == null || !(glyph.Content is CompositeGlyph))
 				return;
 
