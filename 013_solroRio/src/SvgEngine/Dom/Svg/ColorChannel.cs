@@ -26,8 +26,9 @@ namespace SvgEngine.Dom.Svg {
         CurveToCubicSmoothAbs = 16,
         CurveToCubicSmoothRel = 17,
         /// <summary>
-        /// There is no relative smooth quadratic member; 18 is the highest value.
+        /// Smooth quadratic members; 19 is the highest value.
         /// </summary>
-        CurveToQuadraticSmoothAbs = 18
+        CurveToQuadraticSmoothAbs = 18,
+        CurveToQuadraticSmoothRel = 19
     } // enum ColorChannel
 } // Namespace
