@@ -66,7 +66,7 @@ namespace solroRio.PDFWriter.Emf {
                     opacity = (this.StartColor.A + this.EndColor.A) / (float) 2 / (float) byte.MaxValue;
                     ExtGState state;
                     state = new ExtGState();
-                    state.BlendMode = BlendModes.Screen;
+                    state.BlendMode = BlendModes.Normal;
                     state.NoneStrokeOpacity = opacity;
                     state.StrokeOpacity = opacity;
                     // The state is registered with the page resources, and the returned instance
