@@ -32,7 +32,7 @@ namespace solroRio.PDFWriter.Emf {
 
         internal override byte[] ReadRemainingBytes() {
             int remaining;
-            remaining = this.length - this.position;
+            remaining = this.length - this.position - 1;
             if (remaining < 1) {
                 return null;
             }
