@@ -31,10 +31,10 @@ namespace solroRio.PDFWriter.Emf
 				{
 					int left = reader.ReadInt16();
 					int top = reader.ReadInt16();
-					// Width and height come from the far edges minus the text origin, not minus
-					// left and top; example: right 120 with x 20 gives width 100.
-					int width = reader.ReadInt16() - x;
-					int height = reader.ReadInt16() - y;
+					// Width and height come from the far edges minus left and top;
+					// example: right 120 with left 20 gives width 100.
+					int width = reader.ReadInt16() - left;
+					int height = reader.ReadInt16() - top;
 					this.Text.bounds = new Rectangle(left, top, width, height);
 				}
 				byte[] bytes = reader.ReadBytes(length);
