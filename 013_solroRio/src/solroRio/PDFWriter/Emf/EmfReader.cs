@@ -54,7 +54,7 @@ namespace solroRio.PDFWriter.Emf
 		/// </summary>
 		internal override byte[] ReadRemainingBytes()
 		{
-			int count = this.length - this.position;
+			int count = this.length - this.position - 1;
 			if (count < 1)
 			{
 				return null;
@@ -254,6 +254,10 @@ namespace solroRio.PDFWriter.Emf
 				context.TextFormat().ApplyFont(ref context);
 			}
 			solroRio.PDFWriter.Graphics.PDFFont font = (state.Font != null) ? state.Font : context.Font();
+			if (font == null)
+			{
+				return;
+			}
 			bool rightToLeft = false;
 			float ascent = 0f;
 			float descent = 0f;
