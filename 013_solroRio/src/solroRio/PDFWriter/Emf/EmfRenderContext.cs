@@ -609,20 +609,22 @@ namespace solroRio.PDFWriter.Emf
 		}
 
 		/// <summary>
-		/// New elements are always added under the key equal to the current count. Any null slot
-		/// found in the loop is also filled with the same element.
+		/// The first missing or null slot below the current count receives the element. Otherwise
+		/// it is added under the key equal to the current count.
 		/// </summary>
 		internal void AddRecordHandler(ObjectElement element)
 		{
 			int count = this.recordHandlers.Count;
 			for (int i = 0; i < count; i++)
 			{
-				if (this.recordHandlers[i] == null)
+				ObjectElement existing;
+				if (!this.recordHandlers.TryGetValue(i, out existing) || existing == null)
 				{
 					this.recordHandlers[i] = element;
+					return;
 				}
 			}
-			this.recordHandlers.Add(this.recordHandlers.Count, element);
+			this.recordHandlers.Add(count, element);
 		}
 
 		/// <summary>
