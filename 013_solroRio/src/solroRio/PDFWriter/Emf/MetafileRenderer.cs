@@ -85,6 +85,7 @@ namespace solroRio.PDFWriter.Emf
 			// This resets all window, viewport and pen state, so one renderer can play several
 			// metafiles in turn without state carrying over.
 			this.ResetState();
+			this.rendered = true;
 			try
 			{
 				// The 1x1 bitmap only supplies a Graphics for EnumerateMetafile. Records reach the
