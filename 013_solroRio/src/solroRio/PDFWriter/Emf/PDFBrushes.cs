@@ -150,7 +150,7 @@ namespace solroRio.PDFWriter.Emf
                 {
                     case 0:
                         Color solidColor = reader.ReadColor();
-                        brush = new SolidBrush(128, solidColor);
+                        brush = new SolidBrush(id, solidColor);
                         break;
                     case 1:
                         PatternKind pattern = (PatternKind)reader.ReadUInt32();
