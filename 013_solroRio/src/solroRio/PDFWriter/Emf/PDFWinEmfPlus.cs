@@ -39,7 +39,7 @@ namespace solroRio.PDFWriter.Emf
         {
             // Fields are read in this fixed order of widths from the record; changing any width
             // shifts every field after it.
-            this.Height = Math.Abs(reader.ReadUInt16());
+            this.Height = Math.Abs((int)unchecked((short)reader.ReadUInt16()));
             this.Width = reader.ReadUInt16();
             this.Escapement = reader.ReadUInt16();
             this.Orientation = reader.ReadUInt16();
