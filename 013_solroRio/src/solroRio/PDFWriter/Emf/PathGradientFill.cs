@@ -75,15 +75,21 @@ namespace solroRio.PDFWriter.Emf {
                 brush.SurroundColors = this.SurroundColors;
             }
             if ((Flags & dd.c) == dd.c && this.Positions != null && this.Colors != null) {
-                brush.InterpolationColors.Positions = this.Positions;
-                brush.InterpolationColors.Colors = this.Colors;
+                ColorBlend colorBlend;
+                colorBlend = new ColorBlend();
+                colorBlend.Positions = this.Positions;
+                colorBlend.Colors = this.Colors;
+                brush.InterpolationColors = colorBlend;
             }
             // Blend factors and preset interpolation colours share the Positions array, so
             // whichever block Read parsed last decides its contents.
             if ((Flags & dd.e) == dd.e || (Flags & dd.d) == dd.d) {
                 if (this.Positions != null && this.Factors != null) {
-                    brush.Blend.Positions = this.Positions;
-                    brush.Blend.Factors = this.Factors;
+                    Blend factorBlend;
+                    factorBlend = new Blend();
+                    factorBlend.Factors = this.Factors;
+                    factorBlend.Positions = this.Positions;
+                    brush.Blend = factorBlend;
                 }
             }
             return brush;
