@@ -317,6 +317,7 @@ namespace solroRio.PDFWriter.Emf
                 PointF item = points[0];
                 points.Insert(0, points[points.Count - 1]);
                 points.Add(item);
+                points.Add(points[2]);
             }
             else
             {
