@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter.Emf {
                     style.Append(PdfGraphicsHelper.GetLineJoinOperator((LineJoin) (int) reader.ReadUInt32()));
                 }
                 if ((flags & 16u) == 16u) {
-                    style.Append($"{reader.ReadSingle()} M ");
+                    style.Append(reader.ReadSingle().ToString(System.Globalization.CultureInfo.InvariantCulture) + " M ");
                 }
                 DashStyle dashStyle;
                 dashStyle = DashStyle.Solid;
