@@ -63,10 +63,16 @@ namespace solroRio.PDFWriter.Emf
 			{
 				return;
 			}
-			// This checks SelectedObject, while most other records check ActiveObject.
+			// The curve continues the figure a move started, as lines do; with no figure open it
+			// joins the path being collected.
 			if (context.SelectedObject() != null)
 			{
 				context.SelectedObject().Add(this);
+				return;
+			}
+			if (context.ActiveObject() != null)
+			{
+				context.ActiveObject().Add(this);
 				return;
 			}
 			à14 stream = context.contentStream;
