@@ -57,6 +57,7 @@ namespace solroRio.PDFWriter.Emf
 			EmfRenderContext.TryApplyBrush(ref context);
 			EmfRenderContext.TryApplyColor(ref context);
 			int polygonCount = this.Counts.Length;
+			bool drawn = false;
 			for (int i = 0; i < polygonCount; i++)
 			{
 				int pointCount = this.Counts[i];
@@ -71,9 +72,15 @@ namespace solroRio.PDFWriter.Emf
 						point = this.PointSets[i][j];
 						GraphicsElement.à18((à588)current, (float)point.X, context.Negate((float)point.Y));
 					}
-					// The mode is set after each polygon, so each subpath is painted on its own.
-					EmfRenderContext.SetGraphicsMode(ref context, (GraphicsMode)6, true);
+					current.à123("h");
+					drawn = true;
 				}
+			}
+			// Each polygon is closed, and the mode is set once after all of them, so the subpaths are
+			// painted together.
+			if (drawn)
+			{
+				EmfRenderContext.SetGraphicsMode(ref context, (GraphicsMode)6, true);
 			}
 		}
 	}
