@@ -51,7 +51,7 @@ namespace solroRio.PDFWriter.Emf {
             result = new List<PolygonPath>();
             using (var path = new GraphicsPath()) {
                 int remaining;
-                remaining = current.Count;
+                remaining = current.Count - 1;
                 int index;
                 index = 1;
                 while ((ulong) index < (ulong) count) {
@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter.Emf {
                     if (compressed) {
                         // In compressed form only the first point of a run has a type entry. The
                         // rest reuse it until Count is used up.
-                        if (remaining == 0) {
+                        if (remaining <= 0) {
                             current = types[index];
                             if (current != null) {
                                 remaining = current.Count;
@@ -93,7 +93,25 @@ namespace solroRio.PDFWriter.Emf {
                             PointF end;
                             end = points[index + 2];
                             path.AddBezier(lastPoint, control1, control2, end);
-                            current = types[index + 2];
+                            if (compressed) {
+                                int step;
+                                step = 1;
+                                while (step <= 2) {
+                                    if (remaining <= 0) {
+                                        current = types[index + step];
+                                        if (current != null) {
+                                            remaining = current.Count - 1;
+                                        }
+                                    }
+                                    else {
+                                        remaining--;
+                                    }
+                                    step++;
+                                }
+                            }
+                            else {
+                                current = types[index + 2];
+                            }
                             lastPoint = end;
                             index = index + 2;
                         }
