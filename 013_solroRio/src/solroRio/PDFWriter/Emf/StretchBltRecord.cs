@@ -91,7 +91,7 @@ namespace solroRio.PDFWriter.Emf
 				à7.à8(this.Width),
 				à7.à8(this.Height),
 				à7.à8(this.X),
-				à7.à8(context.Negate(this.Height), false)
+				à7.à8(context.Negate(this.Y + this.Height), false)
 			}));
 			sb.à123(string.Format("/{0} Do", img.à167));
 			sb.à123("Q ");
