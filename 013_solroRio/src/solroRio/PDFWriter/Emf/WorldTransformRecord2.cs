@@ -55,7 +55,7 @@ namespace solroRio.PDFWriter.Emf
 			Matrix transform = new Matrix(Transform.Elements[0], -1f * Transform.Elements[1], -1f * Transform.Elements[2], Transform.Elements[3], Transform.Elements[4], -1f * Transform.Elements[5]);
 			Matrix current = context.renderState.e.Clone();
 			// Mode 1 resets to identity, mode 2 puts the current matrix before the new one, mode 3
-			// replaces it, and any other value puts the new matrix before the current one.
+			// puts the new matrix before the current one, and any other value replaces it.
 			if (Mode == 1)
 			{
 				transform = new Matrix();
@@ -66,7 +66,7 @@ namespace solroRio.PDFWriter.Emf
 				combined.Multiply(transform);
 				transform = combined;
 			}
-			else if (Mode != 3)
+			else if (Mode == 3)
 			{
 				Matrix previous = current.Clone();
 				transform.Multiply(previous);
