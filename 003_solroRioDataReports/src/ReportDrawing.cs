@@ -662,6 +662,7 @@ public class ReportDrawing
       // remaining text is then paged at the full height less that first part.
       pixels = FormatRangeHeight(handle, hdc, dpiY, widthTwips, firstHeightTwips, true, startIndex, -1, out nextIndex);
       startIndex = nextIndex;
+      int from = nextIndex;
       if (nextIndex < textLength)
       {
         int heightTwips = maxHeightTwips - firstHeightTwips;
@@ -670,10 +671,10 @@ public class ReportDrawing
           int previous = 0;
           while (nextIndex < textLength)
           {
-            pixels = FormatRangeHeight(handle, hdc, dpiY, widthTwips, heightTwips, true, startIndex, -1, out nextIndex);
+            pixels = FormatRangeHeight(handle, hdc, dpiY, widthTwips, heightTwips, true, from, -1, out nextIndex);
             if (pixels == previous)
             {
-              startIndex = nextIndex;
+              from = nextIndex;
               break;
             }
             previous = pixels;
@@ -710,6 +711,11 @@ public class ReportDrawing
 
   public static float MeasureRichTextHeight(Graphics g, IntPtr handle, int textLength, float width, float height)
   {
+    return MeasureRichTextHeight(g, handle, 0, textLength, width, height);
+  }
+
+  private static float MeasureRichTextHeight(Graphics g, IntPtr handle, int startIndex, int textLength, float width, float height)
+  {
     if (g == null)
     {
       g = GetMeasureGraphics();
@@ -718,7 +724,6 @@ public class ReportDrawing
     int widthTwips = (int)(width * 1440f);
     int heightTwips = (int)(height * 1440f);
     IntPtr hdc = g.GetHdc();
-    int startIndex = 0;
     int nextIndex = 0;
     int pixels = 0;
     int totalPixels = 0;
@@ -788,7 +793,7 @@ public class ReportDrawing
       {
         try
         {
-          float measured = MeasureRichTextHeight(graphics, handle, endIndex - startIndex, widthTwips / 1440f, heightTwips / 1440f);
+          float measured = MeasureRichTextHeight(graphics, handle, startIndex, endIndex, widthTwips / 1440f, heightTwips / 1440f);
           measured *= 1440f;
           if (measured > heightTwips)
           {
