@@ -161,7 +161,7 @@ namespace solroRio.DataReports
 
 			source.SetHeight(height);
 			section.StartIndex = position;
-			section.EndIndex = richTextBox.TextLength;
+			section.EndIndex = -1;
 			section.SetLeft(0f);
 			section.SetHeight(measuredHeight);
 			section.State = source.State;
