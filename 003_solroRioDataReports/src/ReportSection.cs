@@ -1052,7 +1052,7 @@ namespace solroRio.DataReports
         /// </summary>
         private static void UpdateFlags(ref ShapeGradientDefaultType flags, PropertyChangeArgs args, BarcodeSettings current)
         {
-            if (args.ObjPropertyType == ControlPropertyKey.CaptionAlignmentKey)
+            if (args.ObjPropertyType == ControlPropertyKey.BarHeightKey)
             {
                 if (current.BarHeight != (float)args.Val)
                 {
@@ -1209,7 +1209,7 @@ namespace solroRio.DataReports
         /// </summary>
         private static void UpdateFlags(ref ShapeAlignDefaultType flags, PropertyChangeArgs args, SupplementSettings current)
         {
-            if (args.ObjPropertyType == ControlPropertyKey.CodeTextAlignmentKey)
+            if (args.ObjPropertyType == ControlPropertyKey.UpcSupplementKey)
             {
                 if (current.Supplement != (solroRio.DataReports.Barcodes.UPCSupplement)args.Val)
                 {
