@@ -516,8 +516,8 @@ namespace solroRio.DataReports
 		}
 
 		/// <summary>
-		/// Same sum and sum-of-squares formula as IntColumn, in float. For 2, 4, 6: Var = 4, StdDev
-		/// = 2, VarP ≈ 2.6666667, StdDevP ≈ 1.632993. Fewer than two values returns null.
+		/// Same sum and sum-of-squares formula as IntColumn, summed in double. For 2, 4, 6: Var = 4,
+		/// StdDev = 2, VarP ≈ 2.6666667, StdDevP ≈ 1.632993. Fewer than two values returns null.
 		/// </summary>
 		private static object getStandardDeviationResult(FloatColumn s, int x, int y, AggregateType aggType)
 		{
@@ -526,9 +526,9 @@ namespace solroRio.DataReports
 			{
 				try
 				{
-					float tmp = 0;
-					float tmpS1 = 0;
-					float tmpS2 = 0;
+					double tmp = 0;
+					double tmpS1 = 0;
+					double tmpS2 = 0;
 
 					float result = 0;
 
@@ -545,9 +545,9 @@ namespace solroRio.DataReports
 					else if (aggType == AggregateType.StdDevP)
 						result = (float)Math.Sqrt((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt));
 					else if (aggType == AggregateType.Var)
-						result = (tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * (tcnt - 1));
+						result = (float)((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * (tcnt - 1)));
 					else
-						result = (tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt);
+						result = (float)((tcnt * tmpS2 - tmpS1 * tmpS1) / (tcnt * tcnt));
 
 					return result;
 				}
