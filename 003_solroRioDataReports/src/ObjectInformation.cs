@@ -1167,9 +1167,9 @@ namespace solroRio.DataReports
 			{					
 				try
 				{			
-					float TotalOfSingleValue = 0;
-					float TotalOfSquareOfValue = 0;
-					float Sum = 0; 
+					double TotalOfSingleValue = 0;
+					double TotalOfSquareOfValue = 0;
+					double Sum = 0; 
 					float ReturnValue = 0;
 					float[] tempdata = obj.Values;
 					for(int r = startIndex;r <=endIndex;r++)
@@ -1180,17 +1180,14 @@ namespace solroRio.DataReports
 						TotalOfSquareOfValue += (TotalOfSingleValue * TotalOfSingleValue);
 						Sum += TotalOfSingleValue;
 					}
-					// The numerator is computed in float, so for large values rounding can make it
-					// slightly negative; Math.Sqrt then yields NaN rather than an exception, and
-					// NaN is returned.
 					if(a == AggregateType.StdDev)
 						ReturnValue = (float)Math.Sqrt((Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count-1)));
 					else if(a == AggregateType.StdDevP)
 						ReturnValue = (float)Math.Sqrt((Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count)));
 					else if(a == AggregateType.Var)
-						ReturnValue = (Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count-1));
+						ReturnValue = (float)((Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count-1)));
 					else 
-						ReturnValue = (Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count));
+						ReturnValue = (float)((Count * TotalOfSquareOfValue - Sum * Sum) / (Count * (Count)));
 					return ReturnValue; 
 				}
 				catch
