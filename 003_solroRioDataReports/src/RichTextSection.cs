@@ -150,6 +150,8 @@ namespace solroRio.DataReports
 			richTextBox.ForeColor = source.Colors.Background;
 			if (source.Colors.Foreground.A == 255)
 				richTextBox.BackColor = source.Colors.Foreground;
+			// The split is measured on the text with its field values, as DrawRichText draws it.
+			RichTextSection.ReplaceFields(richTextBox, source);
 			int position = source.StartIndex;
 			float measuredHeight = 0f;
 			float measuredWidth = 0f;
@@ -170,7 +172,6 @@ namespace solroRio.DataReports
 
 		internal static Image DrawRichText(Graphics graphics, RichTextSection section, RectangleF bounds, bool firstFlag, bool secondFlag)
 		{
-			obtaDexField[] fields = section.Renderer.Fields;
 			RichTextBox richTextBox = RichTextSection.Type();
 			richTextBox.Rtf = section.Rtf;
 			richTextBox.ForeColor = section.Colors.Background;
@@ -178,6 +179,16 @@ namespace solroRio.DataReports
 			// back colour itself.
 			if (section.Colors.Foreground.A == 255)
 				richTextBox.BackColor = section.Colors.Foreground;
+			RichTextSection.ReplaceFields(richTextBox, section);
+
+			// EndIndex -1 means draw through the whole replaced text.
+			int length = (section.EndIndex == -1) ? richTextBox.TextLength : section.EndIndex;
+			return ReportDrawing.DrawRichTextCell(graphics, richTextBox.Handle, section.Colors.Foreground, section.Border, bounds, false, section.RightToLeft, section.StartIndex, length, firstFlag, secondFlag);
+		}
+
+		private static void ReplaceFields(RichTextBox richTextBox, RichTextSection section)
+		{
+			obtaDexField[] fields = section.Renderer.Fields;
 			if (fields != null)
 			{
 				int fieldIndex = 0;
@@ -211,10 +222,6 @@ namespace solroRio.DataReports
 					}
 				}
 			}
-
-			// EndIndex -1 means draw through the whole replaced text.
-			int length = (section.EndIndex == -1) ? richTextBox.TextLength : section.EndIndex;
-			return ReportDrawing.DrawRichTextCell(graphics, richTextBox.Handle, section.Colors.Foreground, section.Border, bounds, false, section.RightToLeft, section.StartIndex, length, firstFlag, secondFlag);
 		}
 	}
 }
