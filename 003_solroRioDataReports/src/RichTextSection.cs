@@ -164,6 +164,7 @@ namespace solroRio.DataReports
 			source.SetHeight(height);
 			section.StartIndex = position;
 			section.EndIndex = -1;
+			richTextBox.Dispose();
 			section.SetLeft(0f);
 			section.SetHeight(measuredHeight);
 			section.State = source.State;
