@@ -279,11 +279,12 @@ namespace solroRio.DataReports
 			Bounds2 previousBounds = previous.ActiveControl.Bounds;
 			Bounds2 currentBounds = current.ActiveControl.Bounds;
 			// Decides whether the current control joins the last row or starts a new one. It joins
-			// when it has the same top as the previous control or starts at or above the running
-			// row bottom; note the non-short-circuit "|", so both sides are always evaluated.
+			// when it has the same top as the previous control or starts above the running row
+			// bottom; note the non-short-circuit "|", so both sides are always evaluated. A control
+			// placed at the row's bottom edge starts a new row, so it moves down when the row grows.
 			// Order is set here and later serves as an index into rowBottoms, so rows must be
 			// numbered 0, 1, 2... with no gaps.
-			if (currentBounds.Top == previousBounds.Top | rowBottom >= currentBounds.Top)
+			if (currentBounds.Top == previousBounds.Top | rowBottom > currentBounds.Top)
 			{
 				current.Order = previous.Order;
 				// The row bottom only ever widens. For example, a row ending at 1.2 that gains a
