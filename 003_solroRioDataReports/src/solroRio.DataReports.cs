@@ -275,16 +275,16 @@ namespace solroRio.DataReports
 				try
 				{
 					int num2 = 0;
-					int num3 = 0;
-					int num4 = 0;
+					long num3 = 0;
+					long num4 = 0;
 					int num5 = 0;
 					int[] values = column.Values;
 					for (int i = start; i <= end; i++)
 					{
 						num2 = values[i];
-						// Squares and sums are accumulated in int with no overflow check, so wide
-						// ranges or large values can wrap around before the division.
-						num3 += num2 * num2;
+						// Squares and sums are accumulated in long, so large values do not wrap
+						// around before the division.
+						num3 += (long)num2 * num2;
 						num4 += num2;
 					}
 					if (type == AggregateType.StdDev)
@@ -292,23 +292,23 @@ namespace solroRio.DataReports
 						// Integer formula n·Σx² − (Σx)², divided before the square root, so the
 						// fraction is dropped: values 1,2 give n=2, Σx²=5, Σx=3, (10−9)/(2·1)=0,
 						// and StdDev returns 0 rather than about 0.707.
-						num5 = (int)Math.Sqrt((double)((num * num3 - num4 * num4) / (num * (num - 1))));
+						num5 = (int)Math.Sqrt((double)((num * num3 - num4 * num4) / ((long)num * (num - 1))));
 					}
 					else
 					{
 						if (type == AggregateType.StdDevP)
 						{
-							num5 = (int)Math.Sqrt((double)((num * num3 - num4 * num4) / (num * num)));
+							num5 = (int)Math.Sqrt((double)((num * num3 - num4 * num4) / ((long)num * num)));
 						}
 						else
 						{
 							if (type == AggregateType.Var)
 							{
-								num5 = (num * num3 - num4 * num4) / (num * (num - 1));
+								num5 = (int)((num * num3 - num4 * num4) / ((long)num * (num - 1)));
 							}
 							else
 							{
-								num5 = (num * num3 - num4 * num4) / (num * num);
+								num5 = (int)((num * num3 - num4 * num4) / ((long)num * num));
 							}
 						}
 					}
