@@ -139,13 +139,12 @@ namespace solroRio.DataReports
             Border bdr = tb.Border;
             bool sameBorder = IsSameBorder(bdr);
             bool inCss = BeginBorder(ref sb, x, y, wd, ht, sameBorder, tb);
-            sb.Append(string.Format(CultureInfo.InvariantCulture, "<CheckBox Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Content=\"{9}\" IsChecked=\"{4}\"{5}{6}{7}{8} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
+            sb.Append(string.Format(CultureInfo.InvariantCulture, "<CheckBox Canvas.Left=\"{0}\" Canvas.Top=\"{1}\" Width=\"{2}\" Height=\"{3}\" Content=\"{8}\" IsChecked=\"{4}\"{5}{6}{7} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />",
                 x, y, wd, ht,
                 (tb.Checked ? "True" : "False"),
                 (tb.RightToLeft ? " FlowDirection=\"RightToLeft\"" : ""),
                 (tb.ForeColor != System.Drawing.Color.Black ? " Foreground=\"" + ToHtmlColor(tb.ForeColor) + "\"" : ""),
                 GetFontAttributes(tb.Font, false),
-                (tb.SizeMode == SizeMode.Zoom ? " Stretch=\"Uniform\"" : (tb.SizeMode == SizeMode.Stretch ? " Stretch=\"Fill\"" : "")),
                 Helper.IsNullString(tb.Text) ? "" : Helper.XmlEncode(tb.Text)));
             EndBorder(ref sb, x, y, wd, ht, sameBorder, inCss, bdr);
         }
