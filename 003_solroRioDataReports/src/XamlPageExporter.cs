@@ -316,9 +316,9 @@ namespace solroRio.DataReports
             var border = context.Border;
             var num = HasUniformBorder(border);
             var flag = BeginBorder(ref builder, x, y, w, h, num, context);
-            // The check box writes no Stretch attribute. Its text is always the
-            // literal "CheckBox", and underline is never applied.
-            builder.Append($"<CheckBox Canvas.Left=\"{x}\" Canvas.Top=\"{y}\" Width=\"{w}\" Height=\"{h}\" Content=\"CheckBox\" IsChecked=\"{(context.Checked ? "True" : "False")}\"{(context.RightToLeft ? " FlowDirection=\"RightToLeft\"" : "")}{((context.ForeColor != Color.Black) ? " Foreground=\"" + ToXamlColor(context.ForeColor) + "\"" : "")}{GetFontAttributes(context.Font, false)} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />");
+            // The check box writes no Stretch attribute. Its text is the control's own, and
+            // underline is never applied.
+            builder.Append($"<CheckBox Canvas.Left=\"{x}\" Canvas.Top=\"{y}\" Width=\"{w}\" Height=\"{h}\" Content=\"{(Helper.IsNullString(context.Text) ? "" : Helper.EscapeXml(context.Text))}\" IsChecked=\"{(context.Checked ? "True" : "False")}\"{(context.RightToLeft ? " FlowDirection=\"RightToLeft\"" : "")}{((context.ForeColor != Color.Black) ? " Foreground=\"" + ToXamlColor(context.ForeColor) + "\"" : "")}{GetFontAttributes(context.Font, false)} HorizontalAlignment=\"Center\" VerticalAlignment=\"Center\" IsHitTestVisible=\"False\" />");
             EndBorder(ref builder, x, y, w, h, num, flag, border);
         }
 
