@@ -333,8 +333,9 @@ namespace solroRio.DataReports.Design {
             this.captionState = CaptionButton.Maximize;
             this.minimizeButton.ButtonImage = this.buttonImages.Images[2];
             this.minimizeButton.ToolTipText = "Minimize";
-            // Uses the height saved by the last fold.
-            this.Height = this.restoreHeight;
+            // Uses the height saved by the last fold; before any fold the current height is kept.
+            if (this.restoreHeight > 0)
+                this.Height = this.restoreHeight;
             this.toggleBand.Show();
             this.treePanel.Show();
             if (!this.Visible)
