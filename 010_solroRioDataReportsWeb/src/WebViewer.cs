@@ -511,9 +511,8 @@ namespace solroRio.DataReports.Web
 				}
 				else
 				{
-					// Only the Seconds component of the TimeSpan is passed, so 90 seconds is sent
-					// as 30 and one minute as 0; TotalSeconds would carry the full span.
-					wConnectionScriptStartup = String.Format(strings[2], _clientID, HttpUtility.JavaScriptStringEncode(reportToken), _printer, maximumProcessingTime.Seconds);
+					// The whole run time is passed as a count of seconds.
+					wConnectionScriptStartup = String.Format(strings[2], _clientID, HttpUtility.JavaScriptStringEncode(reportToken), _printer, (int)maximumProcessingTime.TotalSeconds);
 					RegisterStartupScript(temp, wConnectionScriptStartup, true);
 				}
 
