@@ -170,6 +170,15 @@ namespace solroRio.RichTextEditor.Tests
         }
 
         [Fact]
+        public void ServerPageIsNotStored()
+        {
+            string page = Upload(site.Url + "Upload.aspx" + Query + "&CultureName=en", "page.aspx", Encoding.ASCII.GetBytes("x"));
+            Assert.Equal("Upload error", Message(page));
+            Assert.Null(CloseScript(page));
+            Assert.False(File.Exists(Path.Combine(site.Uploads, "page.aspx")));
+        }
+
+        [Fact]
         public void NoFileChosenSavesNothing()
         {
             Directory.CreateDirectory(site.Uploads);
