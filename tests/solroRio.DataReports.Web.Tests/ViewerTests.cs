@@ -166,6 +166,16 @@ namespace solroRio.DataReports.Web.Tests
         }
 
         [Fact]
+        public void MaxRunTimeOfAMinuteOrMoreReachesTheScriptWhole()
+        {
+            File.WriteAllText(Path.Combine(site.Dir, "site", "LongRun.aspx"), "<%@ Page Language=\"C#\" %><script runat=\"server\">\n"
+                + "void Page_Load(object sender, EventArgs e) { WebViewer1.Report = new solroRio.DataReports.Web.Example.SalesReport(); }\n"
+                + "</script>\n<form id=\"form1\" runat=\"server\"><dr:WebViewer ID=\"WebViewer1\" runat=\"server\" MaxRunTime=\"00:01:30\" /></form>");
+            string page = Send("LongRun.aspx").Text;
+            Assert.Contains("a12('WebViewer1','" + Token(page) + "','Auto','90');", page);
+        }
+
+        [Fact]
         public void PostbackKeepsTokenAndPageAndRaisesPostBack()
         {
             string page = Send("Hooks.aspx").Text;
