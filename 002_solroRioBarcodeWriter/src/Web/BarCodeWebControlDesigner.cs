@@ -86,7 +86,7 @@ namespace solroRio.BarcodeWriter.Web
 		{
 			IsDirty = true;
 			
-			switch (ce.Member.Name) 
+			switch (ce.Member != null ? ce.Member.Name : null) 
 			{
 				case "Height":
 				case "Width":
