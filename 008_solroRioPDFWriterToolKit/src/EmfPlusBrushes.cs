@@ -161,7 +161,7 @@ namespace solroRio.PDFWriter.ToolKit
 				// The two alphas are averaged into one opacity: 255 and 0 give 0.5.
 				float opacity = (StartColor.A + EndColor.A) / 2f / 255f;
 				ExtGState state = new ExtGState();
-				state.BlendMode = BlendModes.Screen;
+				state.BlendMode = BlendModes.Normal;
 				state.NoneStrokeOpacity = opacity;
 				state.StrokeOpacity = opacity;
 				state = b.currentResource.à423(state);
