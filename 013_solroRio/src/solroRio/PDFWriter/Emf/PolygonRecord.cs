@@ -130,6 +130,17 @@ namespace solroRio.PDFWriter.Emf {
                             // figure, and the index skips past it.
                             if ((ulong) (index + 1) < (ulong) count) {
                                 lastPoint = points[index = index + 1];
+                                if (compressed) {
+                                    if (remaining <= 0) {
+                                        current = types[index];
+                                        if (current != null) {
+                                            remaining = current.Count - 1;
+                                        }
+                                    }
+                                    else {
+                                        remaining--;
+                                    }
+                                }
                             }
                         }
                     }
@@ -234,7 +245,7 @@ namespace solroRio.PDFWriter.Emf {
                         bool closed;
                         closed = PdfGraphicsHelper.TestBit(runHeader, 7) ? true : false;
                         int runLength;
-                        runLength = PdfGraphicsHelper.ShiftRightByBits(6, runHeader);
+                        runLength = PdfGraphicsHelper.MaskLowBits(6, runHeader);
                         types[runIndex] = new PathPoint(closed, runLength, (byte) reader.ReadByte(), true);
                         // The index moves ahead by the run length, so a run length of 0 puts the
                         // next entry in the same slot.
