@@ -964,10 +964,10 @@ namespace solroRio.PDFWriter.ToolKit
 				{
 					int left = (int)reader.ReadInt16();
 					int top = (int)reader.ReadInt16();
-					// Width and height are taken relative to the text origin, not to left and top;
-					// e.g. origin x 10 and a right edge of 110 give width 100.
-					int width = ((int)reader.ReadInt16()) - xStart;
-					int height = ((int)reader.ReadInt16()) - yStart;
+					// Width and height are the right and bottom edges minus left and top;
+					// e.g. left 10 and a right edge of 110 give width 100.
+					int width = ((int)reader.ReadInt16()) - left;
+					int height = ((int)reader.ReadInt16()) - top;
 
 					ExtText.ClipBounds = new Rectangle(left, top, width, height);
 				}
