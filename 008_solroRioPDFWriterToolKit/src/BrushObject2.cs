@@ -31,8 +31,7 @@ namespace solroRio.PDFWriter.ToolKit {
 				switch (brushType) {
 					case 0:
 						Color white = br.readEmfPlusARGBColor();
-						// Solid brushes always get ID 128, whatever objID was passed in.
-						brush = new SolidBrushObject (128, white);
+						brush = new SolidBrushObject (objID, white);
 						break;
 					case 1:
 						HatchStyle hatchStyle = (HatchStyle) br.ReadUInt32();
