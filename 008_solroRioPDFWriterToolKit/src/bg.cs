@@ -1033,7 +1033,8 @@ namespace solroRio.PDFWriter.ToolKit
             return flag;
         }
         /// <summary>
-        /// Unlike the other handlers, this record groups into the active pen, not the brush.
+        /// Unlike the other handlers, this record groups into the active pen (the figure a move
+        /// started); with no figure open it groups into the brush (the path being collected).
         /// </summary>
         internal override void Apply(ref EmfRendererBase renderer)
         {
@@ -1044,6 +1045,11 @@ namespace solroRio.PDFWriter.ToolKit
             else if (renderer.ActivePen != null)
             {
                 renderer.ActivePen.Add(this);
+                return;
+            }
+            else if (renderer.ActiveBrush != null)
+            {
+                renderer.ActiveBrush.Add(this);
                 return;
             }
             à14 writer = renderer.ht;
