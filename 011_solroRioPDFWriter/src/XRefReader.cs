@@ -42,6 +42,7 @@ namespace solroRio.PDFWriter
             (byte)CharB,
             (byte)CharJ
         };
+        private HashSet<int> visitedXRefOffsets = new HashSet<int>();
 
         internal XRefReader(DocumentBase document, ReaderBase reader)
             : base(reader, document, false)
@@ -143,6 +144,8 @@ namespace solroRio.PDFWriter
             {
                 offset = this.FindStartXRef();
                 this.document.previousXRefOffset = offset;
+                this.visitedXRefOffsets.Clear();
+                this.visitedXRefOffsets.Add(offset);
             }
             if (offset <= 0)
             {
@@ -235,7 +238,7 @@ namespace solroRio.PDFWriter
                 this.document.trailer = pdfTrailer;
             }
             int previous = pdfTrailer.PreviousOffset();
-            if (previous > 0)
+            if (previous > 0 && this.visitedXRefOffsets.Add(previous))
             {
                 this.ReadXRefTable(previous, false);
                 return;
@@ -310,6 +313,8 @@ namespace solroRio.PDFWriter
             {
                 offset = this.FindStartXRef();
                 this.document.previousXRefOffset = offset;
+                this.visitedXRefOffsets.Clear();
+                this.visitedXRefOffsets.Add(offset);
             }
             if (offset <= 0)
             {
@@ -472,7 +477,7 @@ namespace solroRio.PDFWriter
                 this.document.trailer = pdfTrailer;
             }
             int previous = -1;
-            return !PdfObject.TryGetInt(PdfKey.Prev, out previous) || previous <= -1 || this.ReadXRefStream(previous, false);
+            return !PdfObject.TryGetInt(PdfKey.Prev, out previous) || previous <= -1 || !this.visitedXRefOffsets.Add(previous) || this.ReadXRefStream(previous, false);
         }
 
         internal PDFVersion SkipWhitespaceNoComments()
