@@ -14,7 +14,7 @@ namespace solroRio.PDFWriter
     {
         #region Declaration
 
-        private const string XLS_DEFAULT_DATE_FORMAT = "yyyy-MM-dd h:mm";
+        private const string XLS_DEFAULT_DATE_FORMAT = "yyyy-MM-dd HH:mm";
         private const string XLS_CURRENT_PAGE_KEY = "P";
         private const string XLS_SEQUENCE_ID_KEY = "SEQ_NO";
         private const string XLS_ROOT_ID_KEY = "IRT_ID";
@@ -34,7 +34,7 @@ namespace solroRio.PDFWriter
         /// <summary>
         /// Date Format
         /// </summary>
-        private string _dateFormat = "yyyy-MM-dd h:mm";
+        private string _dateFormat = "yyyy-MM-dd HH:mm";
 
         /// <summary>
         /// Title metadata
