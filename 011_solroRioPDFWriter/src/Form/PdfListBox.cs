@@ -341,7 +341,7 @@ namespace solroRio.PDFWriter.Form
 						font.ObjectName, PdfNumberFormat.Format(fsize, false)));
 
 					if (fld.CharSpace > 0)
-						sb.Append(string.Format("{0} Tc\r\n", fld.CharSpace));
+						sb.Append(string.Format("{0} Tc\r\n", PdfNumberFormat.Format(fld.CharSpace, false)));
 
 					if (hasUnicode == true)
 						txt = GraphicsElement.encapUTF8(ref txt);
@@ -372,7 +372,7 @@ namespace solroRio.PDFWriter.Form
 
 					// CR
 					sb.Append(string.Format("1 0 0 1 {0} {1} Tm\r\n",
-						xpos, baseline));
+						PdfNumberFormat.Format(xpos, false), PdfNumberFormat.Format(baseline, false)));
 
 					sb.Append(string.Format("{0} Tj\r\n", txt));
 
@@ -553,6 +553,8 @@ namespace solroRio.PDFWriter.Form
 							{
 								if ((string.Compare(sItem, items[j], true) == 0))
 								{
+									if (n == indices.Length)
+										Array.Resize(ref indices, n * 2 + 1);
 									indices[n] = j;     // found the index
 									n++;
 								}
@@ -560,7 +562,7 @@ namespace solroRio.PDFWriter.Form
 						}
 					}
 
-					if (n < appStates.Length)
+					if (n < indices.Length)
 						Helper.TruncateIntArray(ref indices, n);
 				}
 			}
