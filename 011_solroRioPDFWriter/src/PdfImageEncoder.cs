@@ -261,8 +261,7 @@ namespace solroRio.PDFWriter
 				throw new ArgumentNullException("image");
 			}
 			à14 result = new à14();
-			// Only the 555 layout is read. For 565 and 1555 the method returns an empty stream,
-			// which Encode then passes on without finishing it.
+			// The 555 layout is read from the locked bits; 565 and 1555 are read pixel by pixel.
 			if (bitmap.PixelFormat == PixelFormat.Format16bppRgb555)
 			{
 				Rectangle rect = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
@@ -289,6 +288,16 @@ namespace solroRio.PDFWriter
 				}
 				bitmap.UnlockBits(bitmapData);
 				bitmapData = null;
+			}
+			else
+			{
+				for (int i = 0; i < bitmap.Height; i++)
+				{
+					for (int j = 0; j < bitmap.Width; j++)
+					{
+						PdfImageEncoder.WriteColor(ref result, bitmap.GetPixel(j, i), colorSpace);
+					}
+				}
 			}
 			return result;
 		}
