@@ -86,4 +86,20 @@ public class EditedFieldAndImageTests
 		Assert.True(gray[25 * width + 25] < 64, "picture not painted");
 		Assert.True(gray[5 * width + 5] > 192);
 	}
+
+	// A multi-select list whose items differ only in case: a selected value names each of them, all indices are written.
+	[Fact]
+	public void MultiSelectListWritesEveryMatchingIndex()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		var list = new PdfListBox(page, "tags", new[] { "Red", "red", "Blue" }, new RectangleF(50, 50, 100, 60), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 10);
+		list.MultiSelect = true;
+		list.SelectedItems = new[] { "red", "Blue" };
+		page.Graphics.Elements.Add(list);
+
+		Assert.Contains("/I [ 0 1 2 ]", Latin1.GetString(doc.Generate()));
+	}
 }
