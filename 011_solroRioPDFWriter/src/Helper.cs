@@ -927,11 +927,10 @@ namespace solroRio.PDFWriter
             }
             MemoryStream input = new MemoryStream(data);
             MemoryStream output = new MemoryStream(data.Length);
-            // Worked example: Colors 3 and BitsPerComponent 8 give 3 * ((8 % 8) + 1) = 3 bytes per
-            // pixel, so Columns 100 gives a 300-byte row. The same formula gives 3 for 16 bits and
-            // 15 for 4 bits.
-            int bytesPerPixel = colors * ((bitsPerComponent % 8) + 1);
-            int rowLength = columns * bytesPerPixel;
+            // Worked example: Colors 3 and BitsPerComponent 8 give (3 * 8 + 7) / 8 = 3 bytes per
+            // pixel, so Columns 100 gives a 300-byte row; 16 bits give 6 bytes, 4 bits 2 bytes.
+            int bytesPerPixel = (colors * bitsPerComponent + 7) / 8;
+            int rowLength = (columns * colors * bitsPerComponent + 7) / 8;
             byte[] row = new byte[rowLength];
             // Starts as all zeros, so the first row's Up, Average and Paeth predictions see a zero
             // row above.
