@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-// Stand-in (pdfwriter.md §2.4): GlyphDataLoader called the native pdftoolkit32/64.dll, which is not shipped; its
+// Stand-in: GlyphDataLoader called the native pdftoolkit32/64.dll, which is not shipped; its
 // GetGlyphData now maps characters to glyph ids through the font's cmap (FontHandleTable, Font2), without shaping.
 namespace solroRio.PDFWriter
 {

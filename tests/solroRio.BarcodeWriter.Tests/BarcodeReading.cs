@@ -13,7 +13,7 @@ namespace solroRio.BarcodeWriter.Tests
     internal static class BarcodeReading
     {
         /// <summary>
-        /// Renders into a bitmap's Graphics. The trial mark drawn last throws (see shared/PLAN.md), after the bars are drawn.
+        /// Renders into a bitmap's Graphics. The trial mark drawn last throws, after the bars are drawn.
         /// </summary>
         public static Bitmap Draw(BarcodeGraphics barcode, string data)
         {

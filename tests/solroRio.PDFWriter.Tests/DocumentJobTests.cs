@@ -12,9 +12,9 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.Graphics;
 using Xunit;
 
-// Issue 9's jobs 1-7 through the public API: objects, a document drawn and saved every way, its settings and fonts, re-read by
+// The document jobs through the public API: objects, a document drawn and saved every way, its settings and fonts, re-read by
 // the library's own reader and checked with poppler-utils (pdftotext, pdftoppm, pdffonts, pdfinfo). Every page carries the
-// trial notice (PLAN.md): the text checks expect it beside the drawn text.
+// trial notice: the text checks expect it beside the drawn text.
 public class DocumentJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);
@@ -106,7 +106,7 @@ public class DocumentJobTests
 			Latin1.GetString(((MemoryStreamWriter)writer).Content));
 	}
 
-	// Jobs 1, 5 (standard and embedded TrueType text), 7: two pages of two sizes with text, shapes, paths, a spot colour, a
+	// Two pages of two sizes with text (standard and embedded TrueType), shapes, paths, a spot colour, a
 	// tiling pattern, a shading and a layer; Generate() gives a file whose xref points at each object, that the library's
 	// reader re-opens, and that poppler reads and renders.
 	[Fact]
@@ -139,7 +139,7 @@ public class DocumentJobTests
 		g.Elements.Add(new EllipsePath(72, 470, 120, 60, "ellipse"));
 		g.Elements.Add(new BezierPath(220, 470, 260, 530, 320, 470, 360, 530, "bezier"));
 		g.Elements.Add(new PDFGraphics.PaintPath(GraphicsMode.stroke));
-		// Job 6: a JPEG and a PNG placed by the image element (its box in PDF coordinates: y up).
+		// A JPEG and a PNG placed by the image element (its box in PDF coordinates: y up).
 		g.Elements.Add(new ImageGraphicsElement(420, 142, 100, 100, Picture(doc, ImageFormat.Jpeg, Color.Red)));
 		g.Elements.Add(new ImageGraphicsElement(420, 42, 100, 80, Picture(doc, ImageFormat.Png, Color.Blue)));
 		g.StartLayer(layer);
@@ -176,7 +176,7 @@ public class DocumentJobTests
 		Assert.Equal(number, int.Parse(Regex.Match(raw.Substring(xref), @"/Size (\d+)").Groups[1].Value));
 		Assert.Contains("/Root", raw.Substring(xref));
 
-		// Resources of jobs 5 and 7 in the file.
+		// Resources of the fonts, colours, patterns, layers and images in the file.
 		Assert.Contains("/BaseFont /Helvetica", raw);
 		Assert.Contains("/FontFile2", raw);
 		Assert.Contains("/Separation /Gold", raw);
@@ -240,7 +240,7 @@ public class DocumentJobTests
 		Assert.True(Pixel(gray, w, 800, 550) < 200);  // the shading fills the page
 	}
 
-	// Job 2: the same document through Generate(file), Generate(Stream), Generate(HttpResponse, name, inline); job 3: the
+	// The same document through Generate(file), Generate(Stream), Generate(HttpResponse, name, inline), and through the
 	// single-pass writer. Each output re-reads with both pages and their text.
 	[Fact]
 	public void SavesEveryWayAndSinglePass()
@@ -290,7 +290,7 @@ public class DocumentJobTests
 		Assert.Contains("inline", request.Headers);
 	}
 
-	// Job 4: document settings appear in the file and in pdfinfo; Compress switches the content streams to Flate.
+	// Document settings appear in the file and in pdfinfo; Compress switches the content streams to Flate.
 	[Fact]
 	public void DocumentSettingsAppearInFile()
 	{
@@ -333,7 +333,7 @@ public class DocumentJobTests
 		Assert.Contains("Settings", Text(Save(small), 1));
 	}
 
-	// Job 5: standard widths and metrics, a TrueType font measured and embedded, a CJK font written as its CID font.
+	// Standard widths and metrics, a TrueType font measured and embedded, a CJK font written as its CID font.
 	[Fact]
 	public void FontsMeasureAndEmbed()
 	{
@@ -361,7 +361,7 @@ public class DocumentJobTests
 		Assert.Contains("Subset text", Text(file, 1));
 	}
 
-	// Job 8: RC4 and AES encryption; the file opens with the user and the owner password (poppler and the library's reader),
+	// RC4 and AES encryption; the file opens with the user and the owner password (poppler and the library's reader),
 	// not with another; its text is not readable in the raw bytes, and the permissions are those set.
 	[Theory]
 	[InlineData(Encryption.STANDARD_40Bit, "RC4")]

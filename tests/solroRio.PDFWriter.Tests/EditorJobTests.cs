@@ -20,7 +20,7 @@ using ZXing;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Issue 11's jobs run as a caller would: merge, editor jobs (metadata, JavaScript, flattening a field), annotation
+    /// The editor jobs run as a caller would: merge, editor jobs (metadata, JavaScript, flattening a field), annotation
     /// export and Code 128 on a page; poppler reads each result.
     /// </summary>
     public class EditorJobTests
@@ -40,7 +40,7 @@ namespace solroRio.PDFWriter.Tests
 
         static string TempFile(string extension)
         {
-            return Path.Combine(Path.GetTempPath(), "i11-" + Guid.NewGuid().ToString("N") + extension);
+            return Path.Combine(Path.GetTempPath(), "editor-" + Guid.NewGuid().ToString("N") + extension);
         }
 
         static string Text(string file)
@@ -64,7 +64,7 @@ namespace solroRio.PDFWriter.Tests
             return document.Generate();
         }
 
-        // Job 14: three files (one by name; from streams one rewritten by cairo, whose stream lengths are objects of
+        // Merge: three files (one by name; from streams one rewritten by cairo, whose stream lengths are objects of
         // their own) and a new page merge in order, the outlines chained; the template graphics and the events reach
         // every merged page.
         [Fact]
@@ -109,7 +109,7 @@ namespace solroRio.PDFWriter.Tests
             Assert.Equal(1, ends);
         }
 
-        // Job 13, metadata: a loaded file's info entries changed by the editor are saved (full and incremental).
+        // Metadata: a loaded file's info entries changed by the editor are saved (full and incremental).
         [Fact]
         public void EditsMetadataAndSaves()
         {
@@ -133,7 +133,7 @@ namespace solroRio.PDFWriter.Tests
             }
         }
 
-        // Job 13, RemoveJavascript: the document's JavaScript open action goes, the page stays.
+        // RemoveJavascript: the document's JavaScript open action goes, the page stays.
         [Fact]
         public void RemovesJavascript()
         {
@@ -155,7 +155,7 @@ namespace solroRio.PDFWriter.Tests
             Assert.Contains("script page", Text(file));
         }
 
-        // Job 13, FlattenPage: a text field's appearance becomes page content and the field's widget leaves the page.
+        // FlattenPage: a text field's appearance becomes page content and the field's widget leaves the page.
         [Fact]
         public void FlattensAFormField()
         {
@@ -176,7 +176,7 @@ namespace solroRio.PDFWriter.Tests
             Assert.Equal(annots - 1, PDFEditor.GetPageAnnots(reread.GetPage(1)).Count);
         }
 
-        // Job 17: annotations, one a reply (/IRT) to another, export to XML (the reply nested under its annotation)
+        // Annotations, one a reply (/IRT) to another, export to XML (the reply nested under its annotation)
         // and to XLSX (the reply's row names its annotation's row).
         [Fact]
         public void ExportsAnnotationsToXmlAndXlsx()
@@ -223,7 +223,7 @@ namespace solroRio.PDFWriter.Tests
             }
         }
 
-        // Job 18: a Code 128 barcode (a control character: set A; a backslash: symbol 60) drawn on a page as bars;
+        // A Code 128 barcode (a control character: set A; a backslash: symbol 60) drawn on a page as bars;
         // poppler renders it, ZXing reads the text back, and the bars end where Width says.
         [Fact]
         public void DrawsAReadableCode128()

@@ -10,7 +10,7 @@ using Xunit;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Issue 22: the editor saves files made by other tools (data/, copied from shared/data/pdf): ghostscript's pages
+    /// The editor saves files made by other tools (data/): ghostscript's pages
     /// rewritten by qpdf into object streams, and a hand-written file with JavaScript; poppler reads each result.
     /// </summary>
     public class EditorSaveTests
@@ -22,12 +22,12 @@ namespace solroRio.PDFWriter.Tests
 
         static string Save(byte[] pdf)
         {
-            string file = Path.Combine(Path.GetTempPath(), "i22-" + Guid.NewGuid().ToString("N") + ".pdf");
+            string file = Path.Combine(Path.GetTempPath(), "editor-save-" + Guid.NewGuid().ToString("N") + ".pdf");
             File.WriteAllBytes(file, pdf);
             return file;
         }
 
-        // Item 1: the page tree and the info dictionary stand in an object stream (cross-reference stream); the
+        // The page tree and the info dictionary stand in an object stream (cross-reference stream); the
         // changed ones are written out of it and listed at their new place, in a full and in an incremental save.
         [Fact]
         public void SavesChangesToObjectsInObjectStreams()
@@ -62,7 +62,7 @@ namespace solroRio.PDFWriter.Tests
             Assert.Contains("Pages:           4", info);
         }
 
-        // Item 5: the JavaScript actions RemoveJavascript drops are left out of the save and listed free; every entry
+        // The JavaScript actions RemoveJavascript drops are left out of the save and listed free; every entry
         // listed in use points at its object's header.
         [Fact]
         public void ListsDroppedObjectsFree()

@@ -12,7 +12,7 @@ using solroRio.PDFWriter.Form;
 using solroRio.PDFWriter.Graphics;
 using Xunit;
 
-// Issue 10 items 4-5 (jobs 11-12): annotations of each kind and AcroForm fields of each kind with their actions, placed on a
+// Annotations of each kind and AcroForm fields of each kind with their actions, placed on a
 // page as the library places them (page.Graphics.Elements; the fields' constructors are internal, as in the first commit),
 // written, listed by poppler and re-read through the library's own reader; a form read back, filled and saved by the editor.
 public class FormJobTests

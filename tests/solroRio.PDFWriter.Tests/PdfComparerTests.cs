@@ -10,7 +10,7 @@ using Xunit;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Job 15: two generated one-page documents that differ in one line of text are compared; the
+    /// Two generated one-page documents that differ in one line of text are compared; the
     /// comparer reads both pages' content (ContentStreamProcessor), matches the graphics and writes
     /// the side-by-side output page into a new document (CreateNewDocument).
     /// </summary>
@@ -62,7 +62,7 @@ namespace solroRio.PDFWriter.Tests
         }
 
         /// <summary>
-        /// Issue 22: the text boxes take their height from the font's ascent and descent: for a standard font without a
+        /// The text boxes take their height from the font's ascent and descent: for a standard font without a
         /// font descriptor (this library's Helvetica, reportlab's) from its metrics, for another font from its descriptor,
         /// whose 718.0 / -207.0 are numbers with a fraction; the changed line on each side and the added line get a
         /// highlight marker over a box of that height.

@@ -7,7 +7,7 @@ using Xunit;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Job 13: the editor opens a PDF written by another tool (poppler's pdftocairo rewrites a generated page
+    /// The editor opens a PDF written by another tool (poppler's pdftocairo rewrites a generated page
     /// through cairo), loads its page, and re-saves it into a file poppler reads.
     /// </summary>
     public class PdfEditorReadTests

@@ -13,7 +13,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.Form;
 using Xunit;
 
-// Issue 10's jobs 8-10 through the public API: encryption, digital signatures, outline, XMP, PDF/A, tagging and
+// The security and structure jobs through the public API: encryption, digital signatures, outline, XMP, PDF/A, tagging and
 // attachments, read back by the library's own reader and by poppler-utils.
 public class SecurityJobTests
 {
@@ -49,7 +49,7 @@ public class SecurityJobTests
 		return doc;
 	}
 
-	// Job 8, the two methods DocumentJobTests.EncryptsWithPasswords leaves out (RC4 128 bit, revision 3; AES 128 bit,
+	// The two methods DocumentJobTests.EncryptsWithPasswords leaves out (RC4 128 bit, revision 3; AES 128 bit,
 	// revision 4): poppler and the library's reader open the file with the user and with the owner password and get the text
 	// and the (encrypted) title back; the file holds neither in clear; a wrong password is refused.
 	[Theory]
@@ -130,7 +130,7 @@ public class SecurityJobTests
 		Assert.Contains("Signature is Valid", report);
 	}
 
-	// Job 9, visible: a PdfDigitalSigner holding the .pfx; the sha1 sub-filter embeds the SHA-1 digest of the byte range
+	// Signature, visible: a PdfDigitalSigner holding the .pfx; the sha1 sub-filter embeds the SHA-1 digest of the byte range
 	// in the CMS; the field shows who signed, why and where.
 	[Fact]
 	public void VisibleSignatureVerifies()
@@ -181,7 +181,7 @@ public class SecurityJobTests
 		}
 	}
 
-	// Job 9, invisible and detached, signed later: Generate() leaves the /Contents placeholder and hands the byte range to
+	// Signature, invisible and detached, signed later: Generate() leaves the /Contents placeholder and hands the byte range to
 	// the IDigitalSigner; the CMS made afterwards goes in through PDFEditor.FinalizeDelaySign and verifies detached.
 	[Fact]
 	public void DelayedInvisibleSignatureVerifies()
@@ -210,7 +210,7 @@ public class SecurityJobTests
 		Assert.DoesNotContain("Digitally signed", Tool("pdftotext", "\"" + file + "\" -"));
 	}
 
-	// Job 8 through PDFMerge: the security settings given before Intialize encrypt the merged file; "user" is its user
+	// Encryption through PDFMerge: the security settings given before Intialize encrypt the merged file; "user" is its user
 	// password (poppler's -upw tries the user password only), "owner" is not.
 	[Fact]
 	public void MergedDocumentIsEncrypted()
@@ -235,7 +235,7 @@ public class SecurityJobTests
 		return new PDFFont(new Font("Liberation Sans", 12f), true);
 	}
 
-	// Job 10: nested bookmarks with their destinations, an attachment and a page-piece dictionary; the library's reader
+	// Nested bookmarks with their destinations, an attachment and a page-piece dictionary; the library's reader
 	// gets the outline tree and the piece data back, poppler lists and saves the attachment.
 	[Fact]
 	public void OutlineAttachmentAndPieceInfoReadBack()
@@ -275,9 +275,9 @@ public class SecurityJobTests
 		Assert.Equal("attached bytes", File.ReadAllText(saved));
 	}
 
-	// Job 10, PDF/A-1b: the XMP packet identifies the part and carries the document information, version 1.4, the sRGB
-	// output intent with its ICC profile. The packet is UTF-8 (issue 22: it kept one byte per character, so the title's
-	// dash and o-slash made it XML that does not parse).
+	// PDF/A-1b: the XMP packet identifies the part and carries the document information, version 1.4, the sRGB
+	// output intent with its ICC profile. The packet is UTF-8 (with one byte per character, the title's
+	// dash and o-slash would make it XML that does not parse).
 	[Fact]
 	public void PdfA1bWritesXmpAndOutputIntent()
 	{
@@ -316,7 +316,7 @@ public class SecurityJobTests
 		Assert.Equal("acsp", raw.Substring(start + 36, 4));
 	}
 
-	// Job 10, ZUGFeRD (PDF/A-3b): the invoice is an associated file of the document (/AF, /AFRelationship) and the XMP
+	// ZUGFeRD (PDF/A-3b): the invoice is an associated file of the document (/AF, /AFRelationship) and the XMP
 	// packet carries the invoice schema with its conformance level.
 	[Fact]
 	public void ZugferdInvoiceIsAssociated()
@@ -362,7 +362,7 @@ public class SecurityJobTests
 		Assert.Equal("Pdf1AValidator- requires Font Embedded.", refused.Message);
 	}
 
-	// Job 10, tagging (PDF/UA): the catalog is marked and holds the structure tree; an annotation becomes an Annot element
+	// Tagging (PDF/UA): the catalog is marked and holds the structure tree; an annotation becomes an Annot element
 	// under the page's Part, found through its /StructParent in the parent tree; the XMP names PDF/UA.
 	[Fact]
 	public void PdfUaDocumentIsTagged()
@@ -400,7 +400,7 @@ public class SecurityJobTests
 		return doc.Generate();
 	}
 
-	// Job 8 through PDFEditor: a document read back and saved with security settings comes out encrypted, its XMP stream
+	// Encryption through PDFEditor: a document read back and saved with security settings comes out encrypted, its XMP stream
 	// with it (it was left in clear, so readers decrypted it to garbage).
 	[Fact]
 	public void EditorEncryptsLoadedDocument()
@@ -433,7 +433,7 @@ public class SecurityJobTests
 		Assert.Contains("<pdfuaid:part>1</pdfuaid:part>", Tool("pdfinfo", "-meta \"" + file + "\""));
 	}
 
-	// Job 9 through PDFEditor, the certificate given to the signature itself: a loaded document signed on save verifies;
+	// Signature through PDFEditor, the certificate given to the signature itself: a loaded document signed on save verifies;
 	// read again with removeSignature, the signature, its field and the references of the form and the page to it are gone.
 	[Fact]
 	public void EditorSignsAndRemovesSignature()
@@ -460,7 +460,7 @@ public class SecurityJobTests
 		Assert.DoesNotContain("Error", Tool("pdftotext", "\"" + file + "\" -"));
 	}
 
-	// Jobs 8-10 through the single-pass writer (SetSinglePassWriter(Stream), then Close): encrypted, signed, with a
+	// Encryption, signature and outline through the single-pass writer (SetSinglePassWriter(Stream), then Close): encrypted, signed, with a
 	// bookmark and an attachment.
 	[Fact]
 	public void SinglePassWriterEncryptsSignsAndAttaches()
@@ -490,7 +490,7 @@ public class SecurityJobTests
 		Assert.Equal("Single bookmark", editor.Bookmarks[0].Title);
 	}
 
-	// Job 10 through PDFEditor: bookmarks added to a loaded outline, at the top level and under a loaded bookmark, are
+	// Outline through PDFEditor: bookmarks added to a loaded outline, at the top level and under a loaded bookmark, are
 	// linked in and read back in order.
 	[Fact]
 	public void EditorExtendsLoadedOutline()

@@ -8,7 +8,7 @@ using Xunit;
 namespace solroRio.PDFWriter.Tests
 {
     /// <summary>
-    /// Issue 11's text replacement: a page read by the editor has one shown word replaced (Page.ReplaceText, which runs
+    /// Text replacement: a page read by the editor has one shown word replaced (Page.ReplaceText, which runs
     /// TextRewriter), the rest of its text kept; poppler reads the saved file.
     /// </summary>
     public class TextReplaceJobTests
@@ -37,7 +37,7 @@ namespace solroRio.PDFWriter.Tests
         }
 
         /// <summary>
-        /// Issue 22: reportlab's content streams are [/ASCII85Decode /FlateDecode]; each filter decodes what the one before
+        /// Reportlab's content streams are [/ASCII85Decode /FlateDecode]; each filter decodes what the one before
         /// it gave, so the word on page 2 is found and the stream is written decoded.
         /// </summary>
         [Fact]
@@ -59,7 +59,7 @@ namespace solroRio.PDFWriter.Tests
 
         private static string PdfToText(byte[] pdf)
         {
-            string file = Path.Combine(Path.GetTempPath(), "i11-" + Guid.NewGuid().ToString("N") + ".pdf");
+            string file = Path.Combine(Path.GetTempPath(), "text-replace-" + Guid.NewGuid().ToString("N") + ".pdf");
             File.WriteAllBytes(file, pdf);
             ProcessStartInfo info = new ProcessStartInfo("pdftotext", "\"" + file + "\" -") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
             using (Process process = Process.Start(info))

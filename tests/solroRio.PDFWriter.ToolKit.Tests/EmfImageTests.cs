@@ -6,7 +6,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
-// Issue 23's pictures and sizes: BitBlt and 32-bit DIBs placed at their destinations, EMF+ pen widths and font sizes in
+// Pictures and sizes: BitBlt and 32-bit DIBs placed at their destinations, EMF+ pen widths and font sizes in
 // physical units; metafiles made byte by byte with EmfJobTests' builders, drawn at (50, 50) on a page and looked at in
 // poppler's picture.
 public partial class EmfJobTests
@@ -53,7 +53,7 @@ public partial class EmfJobTests
 			Assert.True(Math.Abs(ink[i] - expected[i]) <= 1, string.Join(" ", ink));
 	}
 
-	// Issue 23, 1: a BitBlt picture (an 8-bit DIB, all blue) is drawn at its destination, (20, 20) 40 x 30, not as a
+	// A BitBlt picture (an 8-bit DIB, all blue) is drawn at its destination, (20, 20) 40 x 30, not as a
 	// one-unit square at the form's corner.
 	[Fact]
 	public void EmfBitBltIsDrawnAtItsDestination()
@@ -66,7 +66,7 @@ public partial class EmfJobTests
 		AssertNearBox(new[] { 70, 99, 70, 109 }, DarkBox(gray, width, 50, 66, 250, 150));
 	}
 
-	// Issue 23, 2: 32-bit DIBs of StretchDIBits (2 x 2, stretched to 60 x 40 at (20, 20)) and of BitBlt (40 x 30 at
+	// 32-bit DIBs of StretchDIBits (2 x 2, stretched to 60 x 40 at (20, 20)) and of BitBlt (40 x 30 at
 	// (100, 20)) are opaque pictures at their own size, though their fourth bytes are 0; the red rectangle recorded after
 	// them is drawn.
 	[Fact]
@@ -92,7 +92,7 @@ public partial class EmfJobTests
 		Assert.InRange(gray[90 * width + 220], 50, 110);   // the rectangle: red
 	}
 
-	// Issue 23, a drawing program's WMF: META_STRETCHDIB of a 32-bit 2 x 2 DIB stretched to 60 x 40 at (20, 20) is drawn
+	// A drawing program's WMF: META_STRETCHDIB of a 32-bit 2 x 2 DIB stretched to 60 x 40 at (20, 20) is drawn
 	// there, and the red rectangle recorded after it too.
 	[Fact]
 	public void WmfStretchDibIsDrawnAtItsDestination()
@@ -116,7 +116,7 @@ public partial class EmfJobTests
 		Assert.InRange(gray[90 * width + 220], 50, 110);  // the rectangle: red
 	}
 
-	// Issue 23, 6: an EMF+ pen 1/4 inch wide draws a line 18 points thick, and 36-point EMF+ text is as tall as the
+	// An EMF+ pen 1/4 inch wide draws a line 18 points thick, and 36-point EMF+ text is as tall as the
 	// writer's own 36-point text in the same face.
 	[Fact]
 	public void EmfPlusInchesAndPointsKeepTheirSize()

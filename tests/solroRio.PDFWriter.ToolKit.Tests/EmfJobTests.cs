@@ -16,9 +16,9 @@ using Xunit;
 // same time, so the test classes run one after another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Issue 16's jobs: EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
+// EMF, placeable WMF and EMF+ files made byte by byte, converted into form XObjects (EmfGraphics.ReadEmf),
 // drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the file and in poppler's picture. The EMF and WMF
-// forms carry the converter's trial mark (PLAN.md); the checks look beside it.
+// forms carry the converter's trial mark; the checks look beside it.
 public partial class EmfJobTests
 {
 	static readonly Encoding Latin1 = Encoding.GetEncoding(28591);

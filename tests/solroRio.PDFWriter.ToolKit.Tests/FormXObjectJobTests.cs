@@ -9,7 +9,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.Graphics;
 using Xunit;
 
-// Issue 16's generic form XObject (013's PdfFormXObject, built into the writer): drawn on through its content and resources
+// The generic form XObject (013's PdfFormXObject, built into the writer): drawn on through its content and resources
 // with 013's PathBuilder, placed on a page (PDFGraphics.DrawXObject), saved, checked in the file and in poppler's picture.
 public class FormXObjectJobTests
 {

@@ -10,7 +10,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.Svg;
 using Xunit;
 
-// Issue 17's job: an SVG file made here converted into a form XObject (SvgGraphics.ReadSvg over the SvgEngine stand-in),
+// An SVG file made here converted into a form XObject (SvgGraphics.ReadSvg over the SvgEngine stand-in),
 // drawn on a page (PDFGraphics.DrawXObject), saved, and checked in the form's content and in poppler's picture.
 public class SvgJobTests
 {

@@ -3,7 +3,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
-// Issue 23's drawing faults (items 3, 4, 5, 7): null pens, open figures, WMF ellipses, WMF poly-polygons and lines, in
+// Drawing of null pens, open figures, WMF ellipses, WMF poly-polygons and lines, in
 // metafiles made byte by byte with EmfJobTests' builders, drawn at (50, 50) on a page (form units are page points there)
 // and looked at in poppler's picture. The form's trial mark lies above y = 68.
 public partial class EmfJobTests
