@@ -94,7 +94,7 @@ namespace solroRio.DataReports
 			return LineSection.GetTop(ref this.Geometry);
 		}
 
-		internal override void SetLeft(float value)
+		internal override void SetTop(float value)
 		{
 			LineSegment2.Move(ref this.Geometry, value - LineSection.GetTop(ref this.Geometry));
 		}

@@ -62,7 +62,7 @@ namespace solroRio.DataReports
             return Bounds.Top;
         }
 
-        internal virtual void SetLeft(float value)
+        internal virtual void SetTop(float value)
         {
             Bounds2.SetTop(ref Bounds, value);
         }
@@ -137,12 +137,12 @@ namespace solroRio.DataReports
 
                     // Lines keep their current height.
                     if (current.Type() != ControlType.Line) {
-                        current.SetHeight(state.Top);
+                        current.SetHeight(state.Height);
                     }
                 }
                 else {
 
-                    current.SetLeft(state.Left);
+                    current.SetTop(state.Top);
                 }
                 // Both sides are cleared so neither keeps the other alive through the snapshot.
                 item.State = null;

@@ -13,8 +13,8 @@ namespace solroRio.DataReports
 {
     internal class ReportItemState
     {
-        internal float Left;
         internal float Top;
+        internal float Height;
         internal ReportItem Item;
 
         internal ReportItemState()
@@ -26,8 +26,8 @@ namespace solroRio.DataReports
         internal void Capture(ref ReportItem item)
         {
             this.Item = item;
-            Left = item.Top();
-            this.Top = item.Height();
+            Top = item.Top();
+            this.Height = item.Height();
         }
     }
 

@@ -474,7 +474,7 @@ namespace solroRio.DataReports
 					if (top >= pageBottom)
 					{
 						ReportItem.Attach(ref item);
-						item.SetLeft(top - pageBottom + extra);
+						item.SetTop(top - pageBottom + extra);
 						moved.Add(item);
 					}
 					else if (top < pageBottom)
@@ -507,11 +507,11 @@ namespace solroRio.DataReports
 										}
 									}
 								}
-								rest.SetLeft(-0.027777778f);
+								rest.SetTop(-0.027777778f);
 							}
 							else
 							{
-								rest.SetLeft(-(pageBottom - top));
+								rest.SetTop(-(pageBottom - top));
 							}
 							kept.Add(item);
 							moved.Add(rest);
@@ -537,11 +537,11 @@ namespace solroRio.DataReports
 										}
 									}
 								}
-								labelRest.SetLeft(-0.027777778f);
+								labelRest.SetTop(-0.027777778f);
 							}
 							else
 							{
-								labelRest.SetLeft(-(pageBottom - top));
+								labelRest.SetTop(-(pageBottom - top));
 							}
 							kept.Add(item);
 							moved.Add(labelRest);
@@ -550,7 +550,7 @@ namespace solroRio.DataReports
 						{
 							LineSection line = (LineSection)item;
 							line = LineSection.Clone(ref line);
-							line.SetLeft(-(pageBottom - top));
+							line.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(line);
 						}
@@ -558,7 +558,7 @@ namespace solroRio.DataReports
 						{
 							PictureSection picture = (PictureSection)item;
 							picture = PictureSection.Clone(ref picture);
-							picture.SetLeft(-(pageBottom - top));
+							picture.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(picture);
 						}
@@ -566,7 +566,7 @@ namespace solroRio.DataReports
 						{
 							CheckBoxItem checkBox = (CheckBoxItem)item;
 							checkBox = CheckBoxItem.Clone(ref checkBox);
-							checkBox.SetLeft(-(pageBottom - top));
+							checkBox.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(checkBox);
 						}
@@ -574,7 +574,7 @@ namespace solroRio.DataReports
 						{
 							ShapeSection shape = (ShapeSection)item;
 							shape = ShapeSection.Clone(ref shape);
-							shape.SetLeft(-(pageBottom - top));
+							shape.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(shape);
 						}
@@ -611,7 +611,7 @@ namespace solroRio.DataReports
 						{
 							BarcodeSection barcode = (BarcodeSection)item;
 							barcode = BarcodeSection.Clone(ref barcode);
-							barcode.SetLeft(-(pageBottom - top));
+							barcode.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(barcode);
 						}
@@ -619,7 +619,7 @@ namespace solroRio.DataReports
 						{
 							ChartSection chart = (ChartSection)item;
 							chart = ChartSection.Clone(ref chart);
-							chart.SetLeft(-(pageBottom - top));
+							chart.SetTop(-(pageBottom - top));
 							kept.Add(item);
 							moved.Add(chart);
 						}
@@ -653,7 +653,7 @@ namespace solroRio.DataReports
 						if (top >= pageBottom)
 						{
 							ReportItem.Attach(ref crossItem);
-							crossItem.SetLeft(top - pageBottom + extra);
+							crossItem.SetTop(top - pageBottom + extra);
 							movedCrossItems.Add(crossItem);
 						}
 						else if (top < pageBottom)
@@ -662,7 +662,7 @@ namespace solroRio.DataReports
 							// It is stretched by extra so it still spans the grown content.
 							CrossSectionItem continued = (CrossSectionItem)crossItem;
 							continued = CrossSectionItem.Clone(ref continued);
-							continued.SetLeft(-(pageBottom - top));
+							continued.SetTop(-(pageBottom - top));
 							CrossSectionItem resized = continued;
 							resized.SetHeight(resized.Height() + extra);
 							keptCrossItems.Add(crossItem);

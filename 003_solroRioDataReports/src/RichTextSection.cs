@@ -165,7 +165,7 @@ namespace solroRio.DataReports
 			section.StartIndex = position;
 			section.EndIndex = -1;
 			richTextBox.Dispose();
-			section.SetLeft(0f);
+			section.SetTop(0f);
 			section.SetHeight(measuredHeight);
 			section.State = source.State;
 			return section;

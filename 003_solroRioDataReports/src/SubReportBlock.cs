@@ -481,7 +481,7 @@ namespace solroRio.DataReports
             // sum of the heights that were moved to it.
             block.SetHeight(splitAt);
             ret.SetHeight(en);
-            ret.SetLeft(0f);
+            ret.SetTop(0f);
 
             return ret;
         }
