@@ -10,7 +10,7 @@ namespace solroRio.PDFWriter
 		internal XfaExclGroupList ExclGroupItems;
 		internal XfaSubFormList SubFormItems;
 		internal XfaSubFormSetList SubFormSetItems;
-		internal XfaArea(string name, string id, XfaElement parent) : base(name, id, parent)
+		internal XfaArea(string id, string name, XfaElement parent) : base(id, name, parent)
 		{
 			this.FieldItems = new XfaFieldList();
 			this.AreaItems = new XfaAreaList();

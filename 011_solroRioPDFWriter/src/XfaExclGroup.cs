@@ -5,7 +5,7 @@ namespace solroRio.PDFWriter
 		private string value;
 		private DataNodeWrapper dataNode;
 		private string[] itemValues;
-		internal XfaExclGroup(string name, string id, string[] itemValues, XfaElement parent) : base(name, id, parent)
+		internal XfaExclGroup(string id, string name, string[] itemValues, XfaElement parent) : base(id, name, parent)
 		{
 			this.itemValues = itemValues;
 		}

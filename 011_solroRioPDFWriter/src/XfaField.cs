@@ -16,8 +16,8 @@ namespace solroRio.PDFWriter
         private DataNodeWrapper _xfaValueEvnHandler;
         private string[] _parentNameAndId;
 
-        internal XfaField(string name, string id, string[] parentNameAndId, XfaValueType valueType, XfaVisibilityType visibilityType, XfaAccessType accessType, XfaUIType uiType, XfaElement parentList)
-          : base(name, id, parentList)
+        internal XfaField(string id, string name, string[] parentNameAndId, XfaValueType valueType, XfaVisibilityType visibilityType, XfaAccessType accessType, XfaUIType uiType, XfaElement parentList)
+          : base(id, name, parentList)
         {
             _valueType = valueType;
             _visibilityType = visibilityType;

@@ -10,7 +10,7 @@ namespace solroRio.PDFWriter
 		internal XfaAreaList AreaItems;
 		internal XfaExclGroupList ExclGroupItems;
 		internal XfaSubFormList SubFormItems;
-		internal XfaPageArea(string name, string id, XfaElement parent) : base(name, id, parent)
+		internal XfaPageArea(string id, string name, XfaElement parent) : base(id, name, parent)
 		{
 			this.FieldItems = new XfaFieldList();
 			this.AreaItems = new XfaAreaList();
