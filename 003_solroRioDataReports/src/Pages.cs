@@ -529,30 +529,10 @@ namespace solroRio.DataReports
 
             internal static void DrawText(Graphics g, TextElement b, RectangleF c)
             {
-                  obtaDexField[] fields = b.Text.Fields;
                   ScratchBox.Rtf = b.Rtf;
                   ScratchBox.ForeColor = b.Colors.ForeColor;
                   ScratchBox.BackColor = b.Colors.BackColor;
-                  if (fields != null)
-                  {
-                        int n = 0;
-                        foreach (obtaDexField field in fields)
-                        {
-                              string text = string.Format("[!{0}]", field.Name);
-                              string text2 = b.Values[n];
-                              n++;
-                              int position = ScratchBox.Find(text);
-                              while (position != -1)
-                              {
-                                    ScratchBox.SelectionLength = text.Length;
-                                    if (!Helper.IsNullString(text2))
-                                          ScratchBox.SelectedText = text2;
-                                    else
-                                          ScratchBox.SelectedText = "[Null]";
-                                    position = ScratchBox.Find(text);
-                              }
-                        }
-                  }
+                  ApplyFieldValues(b);
                   int length = (b.LastCharIndex == -1) ? ScratchBox.TextLength : b.LastCharIndex;
 
                   RenderHelper.DrawRichText(g, ScratchBox.Handle, ScratchBox.BackColor, b.Border, c, false, b.RightToLeft, b.FirstCharIndex, length);
