@@ -5,12 +5,12 @@ using Xunit;
 
 public class AggregateTests
 {
-	// A report-footer text box summarizes column v over the rows 2, 4 and 9 of the given type.
-	static string FooterTotal(Type columnType, AggregateType func)
+	// A report-footer text box summarizes column v over the given rows (2, 4 and 9 if none) of the given type.
+	static string FooterTotal(Type columnType, AggregateType func, params object[] values)
 	{
 		var table = new DataTable();
 		table.Columns.Add("v", columnType);
-		foreach (int value in new[] { 2, 4, 9 })
+		foreach (object value in values.Length > 0 ? values : new object[] { 2, 4, 9 })
 			table.Rows.Add(Convert.ChangeType(value, columnType));
 		var report = new jaldeRel();
 		var detail = new Detail("Detail");
@@ -65,5 +65,14 @@ public class AggregateTests
 	public void TextColumnsOnlyCount(AggregateType func, string expected)
 	{
 		Assert.Equal(expected, FooterTotal(typeof(string), func));
+	}
+
+	// The sums of values and squares keep their precision: int values in the tens of thousands (n * S2 - S1 * S1 =
+	// 4.9e9 lies past the int range, StdDev = sqrt(4.9e9 / 2)), and single values near one thousand that vary by 0.1.
+	[Fact]
+	public void DeviationOfWideAndOfCloseValues()
+	{
+		Assert.Equal("49497", FooterTotal(typeof(int), AggregateType.StdDev, 20000, 90000));
+		Assert.Equal("0.1", FooterTotal(typeof(float), AggregateType.StdDev, 1000.1f, 1000.2f, 1000.3f));
 	}
 }

@@ -33,28 +33,6 @@ public class PageOutputTests
 		return new RectangleF(control.X, control.Y, control.Width, control.Height);
 	}
 
-	// n * S2 - S1 * S1 = 2 * 8.5e9 - 1.1e5 * 1.1e5 = 4.9e9 lies past the int range; StdDev = sqrt(4.9e9 / 2).
-	[Fact]
-	public void StdDevOfIntValuesInTheTensOfThousands()
-	{
-		var table = new DataTable();
-		table.Columns.Add("v", typeof(int));
-		foreach (int value in new[] { 20000, 90000 })
-			table.Rows.Add(value);
-		var report = new jaldeRel { DataSource = table };
-		report.Sections.Add(new Detail("Detail"));
-		var footer = new ReportFooter("Footer");
-		footer.Controls.Add(new obtaDexTextBox("Total") { DataField = "v", SummaryFunc = AggregateType.StdDev, Width = 96f, Height = 24f });
-		report.Sections.Add(footer);
-		report.Generate();
-
-		var section = new SectionContext();
-		var control = new ControlContext();
-		Assert.True(report.Document.Pages.GetPage(report.Document.Pages.Count - 1).SectionContext(ref section, "Footer"));
-		Assert.True(section.GetControlContext(ref control, "Total", false));
-		Assert.Equal("49497", control.Text);
-	}
-
 	[Fact]
 	public void ControlAtTheBottomEdgeOfAGrowingTextBoxMovesBelowIt()
 	{

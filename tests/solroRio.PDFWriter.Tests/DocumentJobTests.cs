@@ -420,4 +420,20 @@ public class DocumentJobTests
 			Headers += name + ": " + value + "\n";
 		}
 	}
+
+	// A black 16-bit (RGB 565) picture drawn on a page is painted: poppler renders its box dark.
+	[Fact]
+	public void Rgb565PictureIsPainted()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(200, 200);
+		doc.Pages.Add(page);
+		page.Graphics.DrawImage(new Bitmap(20, 20, PixelFormat.Format16bppRgb565), 60, 60, 80, 80);
+		int width, height;
+		byte[] gray = Render(Save(doc.Generate()), 1, out width, out height);
+		// 18 dpi: a quarter of a point a pixel; (100, 100) lies inside the picture, (20, 20) outside it.
+		Assert.True(gray[25 * width + 25] < 64, "picture not painted");
+		Assert.True(gray[5 * width + 5] > 192);
+	}
 }

@@ -330,4 +330,45 @@ public class FormJobTests
 		// The links the page adds itself (outside the caller's elements) are untagged and name no parent tree key.
 		Assert.DoesNotContain(annots, a => Dict(a).Contains("/StructParent -1"));
 	}
+
+	// A read-only field with a red border, read back: clearing ReadOnly and the border colour (null hides the border)
+	// is saved as Ff 0 and no /BC.
+	[Fact]
+	public void ClearedFlagAndBorderColourOfALoadedFieldAreSaved()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		var pin = new PdfTextField(page, "pin", "1234", new RectangleF(50, 50, 100, 20), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+		pin.ReadOnly = true;
+		pin.BorderColor = new RGBColor(1f, 0f, 0f);
+		page.Graphics.Elements.Add(pin);
+
+		var editor = Read(Save(doc.Generate()));
+		PdfField field = editor.Form.Fields["pin"];
+		field.ReadOnly = false;
+		field.BorderColor = null;
+		field = Read(Save(editor.SavePDF())).Form.Fields["pin"];
+
+		Assert.False(field.ReadOnly);
+		Assert.Contains("/Ff 0 ", Dict(field));
+		Assert.DoesNotContain("/BC", Dict(field));
+	}
+
+	// A multi-select list whose items differ only in case: a selected value names each of them, all indices are written.
+	[Fact]
+	public void MultiSelectListWritesEveryMatchingIndex()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		var list = new PdfListBox(page, "tags", new[] { "Red", "red", "Blue" }, new RectangleF(50, 50, 100, 60), new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 10);
+		list.MultiSelect = true;
+		list.SelectedItems = new[] { "red", "Blue" };
+		page.Graphics.Elements.Add(list);
+
+		Assert.Contains("/I [ 0 1 2 ]", Latin1.GetString(doc.Generate()));
+	}
 }

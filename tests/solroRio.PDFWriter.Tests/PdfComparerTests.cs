@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -94,6 +95,66 @@ namespace solroRio.PDFWriter.Tests
                     Assert.True(float.Parse(marker.Groups[2].Value, CultureInfo.InvariantCulture) - float.Parse(marker.Groups[1].Value, CultureInfo.InvariantCulture) > 10, marker.Value);
                 }
             }
+        }
+
+        static string[] Markers(string font)
+        {
+            PDFEditor output = new PDFEditor();
+            output.CreateNewDocument();
+            PdfComparer comparer = new PdfComparer(Read("cmp_real_left.pdf", font), Read("cmp_real_right.pdf", font), output);
+            comparer.ShowAnnotMarker = true;
+            comparer.Compare(1, 1);
+            string raw = Encoding.GetEncoding(28591).GetString(output.SavePDF());
+            return Regex.Matches(raw, @"/Subtype /Highlight\s*/QuadPoints \[[^\]]*\]\s*/Rect \[([^\]]*)\][^>]*/Contents \(([^)]*)\)")
+                .Cast<Match>().Select(m => m.Groups[2].Value + " " + m.Groups[1].Value).ToArray();
+        }
+
+        /// <summary>
+        /// A font named as a standard font that brings its own Widths (cmp_real_*: Helvetica, every width 556) is
+        /// measured by those widths, as a viewer draws it: the comparer's markers come out as for the same font under
+        /// another name.
+        /// </summary>
+        [Fact]
+        public void StandardFontWithOwnWidthsIsMeasuredByThem()
+        {
+            string[] own = Markers("Helvetica");
+            Assert.Equal(3, own.Length);
+            Assert.Equal(Markers("PlainSans"), own);
+        }
+
+        /// <summary>
+        /// The comparer recolours each compared graphic in the output page, also one that follows the one before it
+        /// with only a space between (cmp_run_*: "(Apples and) Tj (pears) Tj" against "... (plums) Tj").
+        /// </summary>
+        [Fact]
+        public void TextRightAfterOtherTextIsRecoloured()
+        {
+            PDFEditor output = new PDFEditor();
+            output.CreateNewDocument();
+            PdfComparer comparer = new PdfComparer(Read("cmp_run_left.pdf"), Read("cmp_run_right.pdf"), output);
+            comparer.Compare(1, 1);
+
+            // The output's streams, inflated where they are Flate-compressed.
+            Encoding latin1 = Encoding.GetEncoding(28591);
+            byte[] pdf = output.SavePDF();
+            StringBuilder content = new StringBuilder();
+            foreach (Match stream in Regex.Matches(latin1.GetString(pdf), @"stream\r?\n(.*?)endstream", RegexOptions.Singleline))
+            {
+                try
+                {
+                    using (var inflater = new DeflateStream(new MemoryStream(pdf, stream.Groups[1].Index + 2, stream.Groups[1].Length - 2), CompressionMode.Decompress))
+                    using (var reader = new StreamReader(inflater, latin1))
+                        content.Append(reader.ReadToEnd().Replace("\r\n", "\n"));
+                }
+                catch (InvalidDataException)
+                {
+                    content.Append(stream.Groups[1].Value.Replace("\r\n", "\n"));
+                }
+            }
+            // The changed word gets the colour of its state (modified on the left, added on the right), not that of
+            // the equal text before it.
+            Assert.Contains("Tj  1 0 0 RG\n 1 0 0 rg\n(pears) Tj", content.ToString());
+            Assert.Contains("Tj  0 0.502 0 RG\n 0 0.502 0 rg\n(plums) Tj", content.ToString());
         }
     }
 }

@@ -5,7 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Records whose reading or placing went wrong in the converter: a gradient fill's full-intensity colours, bottom-aligned
-// text, and an EMF+ path whose point types are run-length encoded; metafiles made with EmfJobTests' builders.
+// text, an EMF+ path whose point types are run-length encoded, and a Bezier after a closed figure in a path; metafiles
+// made with EmfJobTests' builders.
 public partial class EmfJobTests
 {
 	// EMR_GRADIENTFILL with a white vertex (channels 0xFF00) before a red rectangle: the picture goes on past the gradient.
@@ -57,5 +58,22 @@ public partial class EmfJobTests
 		Assert.InRange(gray[72 * width + 72], 0, 60);     // inside the first square
 		Assert.InRange(gray[72 * width + 155], 0, 60);    // inside the second
 		Assert.Equal(255, gray[72 * width + 110]);        // between them
+	}
+
+	// EMR_POLYBEZIERTO after EMR_CLOSEFIGURE inside a path continues the path from the figure's start: the curve (a
+	// straight run from (20, 80) to (180, 80)) is stroked with it.
+	[Fact]
+	public void EmfPolyBezierToAfterCloseFigureJoinsThePath()
+	{
+		byte[] pdf = ImagePageOf(Emf(
+			Record(38, 1, 0, 4, 0, 0),                // EMR_CREATEPEN 1: solid, 4 wide, black
+			Record(37, 1),
+			Record(59), Record(27, 20, 80), Record(54, 50, 20), Record(61),
+			Record(5, 0, 0, 199, 99, 3, 100, 80, 140, 80, 180, 80),
+			Record(60), Record(64, 0, 0, 199, 99)));  // BEGINPATH, MOVETOEX, LINETO, CLOSEFIGURE, POLYBEZIERTO, ENDPATH, STROKEPATH
+
+		int width;
+		byte[] gray = Render(pdf, out width);
+		Assert.InRange(gray[130 * width + 210], 0, 100);   // the curve, past the figure
 	}
 }
