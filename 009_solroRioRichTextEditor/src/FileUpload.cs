@@ -73,6 +73,25 @@ namespace solroRio.RichTextEditor
 				ViewState["FileSize"] = value;
 			}
 		}
+
+		/// <summary>
+		/// Gets or sets the folder (virtual path) that uploaded files are kept inside; the FilePath the dialog is given must lie in it
+		/// </summary>
+		[Bindable(true), 
+		DefaultValue("~/uploads/"),
+		Category("Data")]
+		public string UploadFolder
+		{
+			get
+			{
+				object o=ViewState["UploadFolder"];
+				return (o == null)? "~/uploads/": (string)o;
+			}
+			set
+			{
+				ViewState["UploadFolder"] = value;
+			}
+		}
 		#endregion
 
 		#region "Public events"
@@ -327,6 +346,11 @@ namespace solroRio.RichTextEditor
 			}
 
 			string path=base.MapPathSecure(_filepath.Value);
+			string root=Path.GetFullPath(base.MapPathSecure(UploadFolder)).TrimEnd(Path.DirectorySeparatorChar)+Path.DirectorySeparatorChar;
+			if(!(Path.GetFullPath(path).TrimEnd(Path.DirectorySeparatorChar)+Path.DirectorySeparatorChar).StartsWith(root, StringComparison.OrdinalIgnoreCase))
+			{
+				throw new InvalidOperationException("Folder not allowed");
+			}
 
 			if(!Directory.Exists(path))
 			{

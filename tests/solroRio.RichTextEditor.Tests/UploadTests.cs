@@ -179,6 +179,16 @@ namespace solroRio.RichTextEditor.Tests
         }
 
         [Fact]
+        public void FolderOutsideTheUploadFolderIsRefused()
+        {
+            string stray = Path.Combine(site.Uploads, "..", "bin", "elsewhere.txt");
+            File.Delete(stray);
+            string page = Upload(site.Url + "Upload.aspx" + Query.Replace("~/uploads/", "~/bin/") + "&CultureName=en", "elsewhere.txt", Encoding.ASCII.GetBytes("x"));
+            Assert.Equal("Upload error", Message(page));
+            Assert.False(File.Exists(stray));
+        }
+
+        [Fact]
         public void NoFileChosenSavesNothing()
         {
             Directory.CreateDirectory(site.Uploads);
