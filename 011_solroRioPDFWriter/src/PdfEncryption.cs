@@ -245,6 +245,9 @@ namespace solroRio.PDFWriter
                 ownerPassword = "";
             if (userPassword == null)
                 userPassword = "";
+            // no owner password: the user password stands for it
+            if (ownerPassword.Length == 0)
+                ownerPassword = userPassword;
 
             int keylen = 0;
 

@@ -77,6 +77,20 @@ public class SecurityJobTests
 		Assert.Contains("Incorrect password", Tool("pdfinfo", "-upw wrong \"" + file + "\"", false));
 	}
 
+	// No owner password: the user password stands for it, so the file opens as owner with "user" and not with no password.
+	[Theory]
+	[InlineData(Encryption.STANDARD_128Bit)]
+	[InlineData(Encryption.AES_256Bit)]
+	public void MissingOwnerPasswordTakesTheUserPassword(Encryption method)
+	{
+		var doc = OnePage("Guarded text");
+		doc.SecurityManager = new SecurityManager { UseEncryption = true, Encryption = method, UserPassword = "user" };
+		byte[] pdf = doc.Generate();
+		Assert.Contains("Guarded text", Tool("pdftotext", "-opw user \"" + Save(pdf) + "\" -"));
+		Assert.True(new PDFEditor().ReadPdf(new MemoryStream(pdf), "user"));
+		Assert.False(new PDFEditor().ReadPdf(new MemoryStream(pdf), ""));
+	}
+
 	// A self-signed certificate with its key, made by Mono's makecert as a .pfx file. About one key in sixty that makecert
 	// writes cannot sign under Mono ("Incomplete private key - missing CRT"), so a key that fails a trial signature is made
 	// again.
