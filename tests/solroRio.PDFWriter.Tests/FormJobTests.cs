@@ -236,6 +236,22 @@ public class FormJobTests
 		Assert.Contains("/S /Named /N /NextPage", Dict(Load(send, "Bl")));
 	}
 
+	// A text field with the caller's appearance writes no appearance stream of its own over the next object's number.
+	[Fact]
+	public void TextFieldWithItsOwnAppearanceWritesEachObjectOnce()
+	{
+		var doc = new Document();
+		doc.Compress = false;
+		var page = new Page(PageSize.A4);
+		doc.Pages.Add(page);
+		var text = new PdfTextField(page, "name", "Jane Roe", NameBox, new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12);
+		text.SetAppearance(AppearanceType.Normal, new PdfAppearance(200, 20));
+		page.Graphics.Elements.Add(text);
+		page.Graphics.Elements.Add(new PdfTextField(page, "city", "Oslo", CityBox, new PDFFont(StandardFonts.Helvetica, FontStyle.Regular), 12));
+		var numbers = Regex.Matches(Latin1.GetString(doc.Generate()), @"(?m)^(\d+) 0 obj").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+		Assert.Equal(numbers.Distinct(), numbers);
+	}
+
 	[Fact]
 	public void FormFilledByTheEditorGetsNewValuesAndAppearances()
 	{

@@ -230,7 +230,7 @@ namespace solroRio.PDFWriter.Form
 
         /// <summary>
         /// Writes the field and widget dictionary, then its appearance XObject, then the form
-        /// XObject. The appearance object number is fixed at ObjectNumber + 1.
+        /// XObject. Without appearance states, the appearance object number is fixed at ObjectNumber + 1.
         /// </summary>
         public override void Write(ref PdfStreamWriter srcWriter)
         {
@@ -241,7 +241,8 @@ namespace solroRio.PDFWriter.Form
                 GetAppearance(ref srcWriter, ref appearanceStatesDict);
             }
 
-            int formFormXObjectOID = ObjectNumber + 1;
+            // Register reserves ObjectNumber + 1 for the appearance stream only without appearance states.
+            int formFormXObjectOID = Appearances == null ? ObjectNumber + 1 : 0;
 
             PdfEncryption encryption = document.encryption;
             if (encryption != null)
