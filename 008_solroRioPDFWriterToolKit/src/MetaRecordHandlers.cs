@@ -389,10 +389,14 @@ namespace solroRio.PDFWriter.ToolKit
 
                 if (!renderer.IsPathActive)
                 {
-                    // The true argument closes each sub-polygon before it is painted. Polylines
-                    // pass false and stay open.
-                    EmfRendererBase.SetGraphicsMode(ref renderer, eActivePath, true);
+                    // Each sub-polygon is closed, and all are painted together after the last one, so
+                    // that inner polygons cut holes into outer ones. Polylines stay open.
+                    EmfRendererBase.SetGraphicsMode(ref renderer, GraphicsMode.None, true);
                 }
+            }
+            if (!renderer.IsPathActive)
+            {
+                EmfRendererBase.SetGraphicsMode(ref renderer, eActivePath, false);
             }
         }
     }

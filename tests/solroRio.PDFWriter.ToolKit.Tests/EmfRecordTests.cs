@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Records whose reading or placing went wrong in the converter: a gradient fill's full-intensity colours, bottom-aligned
-// text, an EMF+ path whose point types are run-length encoded, and a Bezier after a closed figure in a path; metafiles
-// made with EmfJobTests' builders.
+// text, an EMF+ path whose point types are run-length encoded, a Bezier after a closed figure in a path, and a
+// poly-polygon with a hole; metafiles made with EmfJobTests' builders.
 public partial class EmfJobTests
 {
 	// EMR_GRADIENTFILL with a white vertex (channels 0xFF00) before a red rectangle: the picture goes on past the gradient.
@@ -75,5 +75,18 @@ public partial class EmfJobTests
 		int width;
 		byte[] gray = Render(pdf, out width);
 		Assert.InRange(gray[130 * width + 210], 0, 100);   // the curve, past the figure
+	}
+
+	// EMR_POLYPOLYGON (a square with a square hole) with a red brush is filled as one shape: the hole stays empty.
+	[Fact]
+	public void EmfPolyPolygonLeavesItsHoleEmpty()
+	{
+		int width;
+		byte[] gray = Render(ImagePageOf(Emf(
+			Record(39, 1, 0, 0x0000FF, 0), Record(37, 1),
+			Record(8, 20, 20, 80, 80, 2, 8, 4, 4,     // bounds, two polygons of four points
+				20, 20, 80, 20, 80, 80, 20, 80, 40, 40, 40, 60, 60, 60, 60, 40))), out width);
+		Assert.InRange(gray[75 * width + 75], 50, 110);    // the square
+		Assert.Equal(255, gray[100 * width + 100]);        // its hole
 	}
 }

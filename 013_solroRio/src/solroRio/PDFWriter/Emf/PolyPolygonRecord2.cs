@@ -109,13 +109,17 @@ namespace solroRio.PDFWriter.Emf
 						point = PointGroups[i][j];
 						GraphicsElement.à18((à588)stream, (float)point.X, context.Negate((float)point.Y));
 					}
-					// Every group is painted with the same combined mode as soon as its path is
-					// complete.
+					// Every group is closed, and all are painted together after the last one, so
+					// that inner groups cut holes into outer ones.
 					if (!context.hasClip)
 					{
-						EmfRenderContext.SetGraphicsMode(ref context, mode, true);
+						EmfRenderContext.SetGraphicsMode(ref context, (GraphicsMode)0, true);
 					}
 				}
+			}
+			if (!context.hasClip)
+			{
+				EmfRenderContext.SetGraphicsMode(ref context, mode, false);
 			}
 		}
 	}
