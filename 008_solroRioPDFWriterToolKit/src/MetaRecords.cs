@@ -448,11 +448,6 @@ namespace solroRio.PDFWriter.ToolKit
 
 			try
 			{
-				// These two reads advance the reader, and the fields they fill are replaced by the
-				// values read just below, so the bounds and corner come from the later words.
-				RoundRectBounds = r.ReadRectangle();
-				RoundRectCorner = r.ReadSize();
-
 				// Coordinates are stored y before x, so each pair is read in that order and
 				// swapped into the point.
 				int y = (int)r.ReadInt16();

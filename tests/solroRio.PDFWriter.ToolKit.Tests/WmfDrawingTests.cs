@@ -3,7 +3,7 @@ using solroRio.PDFWriter;
 using solroRio.PDFWriter.ToolKit;
 using Xunit;
 
-// Drawing of null pens, open figures, WMF ellipses, WMF poly-polygons and lines, in
+// Drawing of null pens, open figures, WMF ellipses and round rectangles, WMF poly-polygons and lines, in
 // metafiles made byte by byte with EmfJobTests' builders, drawn at (50, 50) on a page (form units are page points there)
 // and looked at in poppler's picture. The form's trial mark lies above y = 68.
 public partial class EmfJobTests
@@ -63,6 +63,19 @@ public partial class EmfJobTests
 		Assert.InRange(gray[110 * width + 190], 50, 110);  // the centre
 		Assert.InRange(gray[110 * width + 142], 50, 110);  // near the left end
 		Assert.Equal(255, gray[83 * width + 143]);         // the box's top-left corner
+	}
+
+	// META_ROUNDRECT (corner 20 x 20) is read from its own six words: filled red inside its box, its corners cut off.
+	[Fact]
+	public void WmfRoundRectIsDrawnInItsBox()
+	{
+		int width;
+		byte[] gray = Render(ImagePageOf(PlaceableWmf(
+			WmfRecord(0x02FC, 0, 0x00FF, 0, 0),       // META_CREATEBRUSHINDIRECT 0: BS_SOLID red
+			WmfRecord(0x012D, 0),
+			WmfRecord(0x061C, 20, 20, 90, 190, 30, 90))), out width);  // height, width, bottom, right, top, left
+		Assert.InRange(gray[110 * width + 190], 50, 110);  // the centre
+		Assert.Equal(255, gray[80 * width + 140]);         // the top-left corner is cut off
 	}
 
 	// META_POLYPOLYGON (a square with a square hole) is read as the record lays it out (the counts, then the points) and

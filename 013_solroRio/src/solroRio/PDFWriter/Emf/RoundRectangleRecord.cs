@@ -11,18 +11,12 @@ namespace solroRio.PDFWriter.Emf
 		{
 		}
 
-		/// <summary>
-		/// The first rectangle and size reads only move the reader forward, because both values are
-		/// overwritten by the 16-bit fields that follow.
-		/// </summary>
 		internal override bool TryRead(int recordType, int recordSize, ref EmfRenderContext context)
 		{
 			EmfReader reader = context.byteBuffer;
 			bool success = false;
 			try
 			{
-				this.Bounds = reader.ReadRectangle();
-				this.CornerSize = reader.ReadSize();
 				// Corner height comes before width, and the edges come in bottom, right, top, left
 				// order.
 				int height = reader.ReadInt16();
