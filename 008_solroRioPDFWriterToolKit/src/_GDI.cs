@@ -356,8 +356,8 @@ namespace solroRio.PDFWriter.ToolKit {
         internal Panose(EmfReader emf) {
             FamilyType = emf.ReadByte();
             SerifStyle = emf.ReadByte();
-            Proportion = emf.ReadByte();
             Weight = emf.ReadByte();
+            Proportion = emf.ReadByte();
             Contrast = emf.ReadByte();
             StrokeVariation = emf.ReadByte();
             ArmStyle = emf.ReadByte();
