@@ -920,7 +920,7 @@ namespace solroRio.PDFWriter.ToolKit
 		}
 		internal static GraphicsMode EnsureAdvancedMode(int b, GraphicsMode m)
 		{
-			if (b == 2) {
+			if (b == 1) {
 				if ((m & GraphicsMode.evenodd) != GraphicsMode.evenodd) {
 					m |= GraphicsMode.evenodd;
 				}

@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // Records whose reading or placing went wrong in the converter: a gradient fill's full-intensity colours, bottom-aligned
-// text, an EMF+ path whose point types are run-length encoded, a Bezier after a closed figure in a path, and a
-// poly-polygon with a hole; metafiles made with EmfJobTests' builders.
+// text, an EMF+ path whose point types are run-length encoded, a Bezier after a closed figure in a path, a poly-polygon
+// with a hole and a path's fill rule; metafiles made with EmfJobTests' builders.
 public partial class EmfJobTests
 {
 	// EMR_GRADIENTFILL with a white vertex (channels 0xFF00) before a red rectangle: the picture goes on past the gradient.
@@ -88,5 +88,19 @@ public partial class EmfJobTests
 				20, 20, 80, 20, 80, 80, 20, 80, 40, 40, 40, 60, 60, 60, 60, 40))), out width);
 		Assert.InRange(gray[75 * width + 75], 50, 110);    // the square
 		Assert.Equal(255, gray[100 * width + 100]);        // its hole
+	}
+
+	// A path of two nested rectangles (drawn the same way round) filled red under the default ALTERNATE fill mode: the
+	// inner one is a hole.
+	[Fact]
+	public void EmfFilledPathAlternatesByDefault()
+	{
+		int width;
+		byte[] gray = Render(ImagePageOf(Emf(
+			Record(39, 1, 0, 0x0000FF, 0), Record(37, 1),
+			Record(59), Record(43, 20, 20, 80, 80), Record(43, 40, 40, 60, 60), Record(60),
+			Record(62, 0, 0, 199, 99))), out width);  // BEGINPATH, RECTANGLE x2, ENDPATH, FILLPATH
+		Assert.InRange(gray[75 * width + 75], 50, 110);    // the frame
+		Assert.Equal(255, gray[100 * width + 100]);        // the hole
 	}
 }

@@ -503,11 +503,11 @@ namespace solroRio.PDFWriter.Emf
 		}
 
 		/// <summary>
-		/// Adds flag 8 only when value is 2; other values return mode unchanged.
+		/// Adds flag 8 only when value is 1; other values return mode unchanged.
 		/// </summary>
 		internal static GraphicsMode WithRenderFlag(int value, GraphicsMode mode)
 		{
-			if (value == 2)
+			if (value == 1)
 			{
 				if (((int) mode & 8) != 8)
 				{
