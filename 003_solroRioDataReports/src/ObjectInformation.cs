@@ -689,9 +689,7 @@ namespace solroRio.DataReports
 
 		private static void TrackCode11(ref Code11ChangeFlags flags, ControlEventArgs a, Code11Data code)
 		{
-			// This branch is keyed to the barcode text alignment property, yet it tracks the
-			// narrow bar width.
-			if(a.Property == ControlPropertyId.BarcodeTextAlignment)
+			if(a.Property == ControlPropertyId.NarrowBarWidth)
 			{
 				if(code.NarrowBarWidth != (float)a.Value)
 					flags |= Code11ChangeFlags.NarrowBarWidth;
