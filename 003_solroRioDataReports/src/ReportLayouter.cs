@@ -674,6 +674,7 @@ namespace solroRio.DataReports
 						keptCrossItems.Add(crossItem);
 					}
 				}
+				layout.NextRecord = keptCrossItems;
 				return;
 			}
 		}

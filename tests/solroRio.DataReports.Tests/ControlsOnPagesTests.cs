@@ -115,6 +115,26 @@ public class ControlsOnPagesTests
 					Assert.Equal(section.Height, control.Y + control.Height, 4);
 	}
 
+	// A detail taller than the page is cut at the page bottom; the box part that starts below the cut is drawn on the
+	// next page only.
+	[Fact]
+	public void CrossSectionPartBelowAPageCutMovesToTheNextPageOnly()
+	{
+		var report = ControlsReport();
+		Section detail = report.Sections["Detail"];
+		detail.Height = 1200f;
+		report.CrossSectionControls[0].StartSection = detail;
+		report.CrossSectionControls[0].StartPointY = 1000f;
+		report.Generate();
+		var section = new SectionContext();
+		var control = new ControlContext();
+
+		Assert.True(report.Document.Pages.GetPage(0).SectionContext(ref section, "Detail"));
+		Assert.False(section.GetCrossSectionControlContext(ref control, "Frame"));
+		Assert.True(report.Document.Pages.GetPage(1).SectionContext(ref section, "Detail"));
+		Assert.True(section.GetCrossSectionControlContext(ref control, "Frame"));
+	}
+
 	private static obtaDexControl Framed(obtaDexControl control)
 	{
 		control.BorderTopStyle = control.BorderBottomStyle = control.BorderLeftStyle = control.BorderRightStyle = BorderLineStyle.Solid;
