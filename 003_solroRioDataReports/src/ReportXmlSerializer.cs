@@ -59,7 +59,7 @@ namespace solroRio.DataReports
                 }
                 catch (Exception ex)
                 {
-                    new Exception(ex.Message);
+                    throw;
                 }
                 finally
                 {
@@ -85,39 +85,33 @@ namespace solroRio.DataReports
 
                 XmlTextWriter writer = new XmlTextWriter(buffer, Encoding.UTF8);
 
-                // Opening with append set to false creates or truncates the file at this point,
-                // before the report is written.
-                using (StreamWriter fileWriter = new StreamWriter(fileName,false, Encoding.UTF8))
+                try
                 {
-                    try
+                    //2007.03.20
+                    //带unicode编码的XmlTextWriter的输出好象有问题，解决的方式就是先输出到MemoryStream中，然后保存到文件中去。
+                    bool saved = ReportXmlSerializer.WriteReport(ref writer, ref report, key);
+                    if (saved)
                     {
-                        //2007.03.20
-                        //带unicode编码的XmlTextWriter的输出好象有问题，解决的方式就是先输出到MemoryStream中，然后保存到文件中去。
-                        bool saved = ReportXmlSerializer.WriteReport(ref writer, ref report, key);
-                        if (saved)
-                        {
-                            // The buffer must be rewound so that ReadToEnd returns the whole
-                            // document.
-                            buffer.Seek(0,SeekOrigin.Begin);
-                            fileWriter.Write(reader.ReadToEnd());
-                            fileWriter.Flush();
-                        }
+                        // The buffer must be rewound so that ReadToEnd returns the whole
+                        // document. The file is opened (and an earlier one replaced) only now.
+                        buffer.Seek(0,SeekOrigin.Begin);
+                        File.WriteAllText(fileName, reader.ReadToEnd(), Encoding.UTF8);
                     }
-                    catch (Exception ex)
+                }
+                catch (Exception ex)
+                {
+                    throw;
+                }
+                finally
+                {
+                    if (writer != null)
                     {
-                        new Exception(ex.Message);
+                        writer.Close();
                     }
-                    finally
-                    {
-                        if (writer != null)
-                        {
-                            writer.Close();
-                        }
 
-                        if (reader != null)
-                        {
-                            reader.Close();
-                        }
+                    if (reader != null)
+                    {
+                        reader.Close();
                     }
                 }
             }
@@ -320,7 +314,7 @@ namespace solroRio.DataReports
             }
             catch (Exception ex)
             {
-                new Exception(ex.Message);
+                throw;
             }
             return false;
         }

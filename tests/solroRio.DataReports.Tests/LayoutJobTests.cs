@@ -92,6 +92,24 @@ public class LayoutJobTests
 		Assert.Equal(new[] { original.X, original.Y, original.Width, original.Height }, new[] { amount.X, amount.Y, amount.Width, amount.Height });
 	}
 
+	// A layout that cannot be written (a label holding half of a surrogate pair) fails the save to a stream and to a
+	// file, and the file keeps what was saved before.
+	[Fact]
+	public void FailedSaveThrowsAndKeepsThePreviousFile()
+	{
+		var report = new jaldeRel();
+		var detail = new Detail("Detail");
+		detail.Controls.Add(new obtaDexLabel("Half") { Text = "\uD83D" });
+		report.Sections.Add(detail);
+		Stream stream = new MemoryStream();
+		Assert.Throws<ArgumentException>(() => report.SaveLayout(ref stream));
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, "saved before");
+		Assert.Throws<ArgumentException>(() => report.SaveLayout(file));
+		Assert.Equal("saved before", File.ReadAllText(file));
+		File.Delete(file);
+	}
+
 	[Fact]
 	public void HandWrittenLayoutLoadsItsControlsAndGeneratesThem()
 	{
