@@ -702,7 +702,7 @@ namespace solroRio.DataReports
                 }
                 catch (Exception ex)
                 {
-                    new Exception(ex.Message);
+                    throw;
                 }
             }
         }
@@ -736,7 +736,7 @@ namespace solroRio.DataReports
             }
             catch (Exception ex)
             {
-                new Exception(ex.Message);
+                throw;
             }
         }
 

@@ -125,6 +125,7 @@ public class LayoutJobTests
 		var report = new jaldeRel();
 		report.LoadLayout(file);
 		File.Delete(file);
+		Assert.Throws<FileNotFoundException>(() => new jaldeRel().LoadLayout(file));
 		var table = new DataTable();
 		table.Columns.Add("Name", typeof(string));
 		table.Rows.Add("Ann");
