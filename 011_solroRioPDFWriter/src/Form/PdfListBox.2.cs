@@ -100,15 +100,18 @@ namespace solroRio.PDFWriter.Form
 
 		internal override void PrepareAppearance(ref PageResources resources, ref ImageDataType stream)
 		{
-			// Sorting happens before the first item is chosen, so with Sorted set, the value and
-			// default value are the first item in sorted order.
+			// Sorting happens before the first item is chosen, so with Sorted set, the default value
+			// (and the value when the caller selected none) is the first item in sorted order.
 			if (Sorted)
 			{
 				Array.Sort(Items, Comparer.Default);
 			}
 			// An empty list gives an empty value and default value rather than failing.
 			string thevalue = (Items.Length == 0 ? string.Empty : Items[0]);
-			base.Value = thevalue;
+			if (Utilities.IsEmpty(Value))
+			{
+				base.Value = (m_selected != null && m_selected.Length > 0) ? m_selected[0] : thevalue;
+			}
 			DefaultValue = thevalue;
 			m_da = getDefaultAppearance(ref resources);
 			updateAppearanceStream();
