@@ -1926,6 +1926,7 @@ namespace solroRio.PDFWriter
             }
             catch
             {
+                throw;
             }
             finally
             {

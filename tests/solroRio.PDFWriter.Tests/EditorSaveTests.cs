@@ -62,6 +62,20 @@ namespace solroRio.PDFWriter.Tests
             Assert.Contains("Pages:           4", info);
         }
 
+        // A save that cannot be written out (the stream holds 100 bytes) fails to the caller, and so does a second
+        // save, the first having closed the editor's reader; both were swallowed, leaving a cut-off file.
+        [Fact]
+        public void FailedSaveThrows()
+        {
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(Input("js_form.pdf")));
+            Assert.Throws<NotSupportedException>(() => editor.SavePDF(new MemoryStream(new byte[100])));
+            editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(Input("js_form.pdf")));
+            Assert.Contains("Page with scripts and a field", EditorJobTests.Tool("pdftotext", "\"" + Save(editor.SavePDF()) + "\" -"));
+            Assert.Throws<ObjectDisposedException>(() => editor.SavePDF());
+        }
+
         // The JavaScript actions RemoveJavascript drops are left out of the save and listed free; every entry
         // listed in use points at its object's header.
         [Fact]
