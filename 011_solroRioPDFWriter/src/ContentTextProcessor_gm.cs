@@ -123,9 +123,9 @@ namespace solroRio.PDFWriter
 					isHex = ch == 60;
 					text = isHex ? ReadHex_pm() : ParsePdfString_pm();
 					end = _input_pm.CharPos_gm;
-					// IsValidShowText_pm reads ahead to the next Tj, ' or " operator. On a match,
-					// the operand bytes are held back until the replacement is decided. Otherwise
-					// the consumed span is copied through verbatim.
+					// IsValidShowText_pm reads the next token, which must be a Tj, ' or " operator. On
+					// a match, the operand bytes are held back until the replacement is decided.
+					// Otherwise the consumed span is copied through verbatim.
 					if (!Helper_gm.IsNullString_gm(text) && IsValidShowText_pm(isArray))
 					{
 						showText = true;
@@ -498,7 +498,7 @@ namespace solroRio.PDFWriter
 					}
 					if (isTJ_pm ? ch != 74 : ch != 106)
 					{
-						continue;
+						return false;
 					}
 					ch = _input_pm.Read_gm();
 					if (ch == -1 || Helper_gm.IsWhitespace_gm(ch))
@@ -514,6 +514,7 @@ namespace solroRio.PDFWriter
 						return true;
 					}
 				}
+				return false;
 			}
 		}
 

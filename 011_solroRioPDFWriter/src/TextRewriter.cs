@@ -387,8 +387,9 @@ namespace solroRio.PDFWriter
 		}
 
 		/// <summary>
-		/// Advances the reader past the operator it finds. Arrays need "TJ"; plain strings need
-		/// "Tj", ''' or '"' followed by whitespace or end of input.
+		/// Advances the reader past the operator, which must be the next token after the string.
+		/// Arrays need "TJ"; plain strings need "Tj", ''' or '"' followed by whitespace or end of
+		/// input.
 		/// </summary>
 		private bool IsFollowedByShowOperator(bool isArray)
 		{
@@ -411,12 +412,12 @@ namespace solroRio.PDFWriter
 					}
 					if (!(isArray ? (c == 74) : (c == 106)))
 					{
-						continue;
+						break;
 					}
 					c = this.reader.ReadRawByte();
 					if (c != -1 && !Helper.IsPdfWhitespace(c))
 					{
-						continue;
+						break;
 					}
 					result = true;
 					break;
@@ -430,6 +431,7 @@ namespace solroRio.PDFWriter
 						break;
 					}
 				}
+				break;
 			}
 			return result;
 		}

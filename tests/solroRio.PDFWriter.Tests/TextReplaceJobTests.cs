@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.Text;
 using solroRio.PDFWriter.Element;
 using Xunit;
 
@@ -55,6 +57,47 @@ namespace solroRio.PDFWriter.Tests
             });
             string output = PdfToText(editor.SavePDF());
             Assert.True(output.Contains("Reportlab page 2 beechnut") && !output.Contains("chestnut") && output.Contains("Reportlab page 3 hazel") && !output.Contains("Syntax Error"), output);
+        }
+
+        /// <summary>
+        /// A page written by another tool: a marked-content property string (Lang) stands before the text; only the
+        /// shown strings reach the evaluator, and each is replaced.
+        /// </summary>
+        [Fact]
+        public void ReplacesOnlyTheShownStrings()
+        {
+            string content = "/Span <</Lang (en-GB)>> BDC\nBT /F1 12 Tf 14 TL 20 350 Td\n(old one) Tj\nET EMC\n";
+            string[] objects =
+            {
+                "<< /Type /Catalog /Pages 2 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 400] /Resources << /Font << /F1 5 0 R >> >> /Contents 4 0 R >>",
+                "<< /Length " + content.Length + " >>\nstream\n" + content + "endstream",
+                "<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica >>",
+            };
+            StringBuilder pdf = new StringBuilder("%PDF-1.4\n"), xref = new StringBuilder("xref\n0 6\n0000000000 65535 f \n");
+            for (int i = 0; i < objects.Length; i++)
+            {
+                xref.Append(pdf.Length.ToString("D10") + " 00000 n \n");
+                pdf.Append((i + 1) + " 0 obj\n" + objects[i] + "\nendobj\n");
+            }
+            int start = pdf.Length;
+            pdf.Append(xref + "trailer\n<< /Size 6 /Root 1 0 R >>\nstartxref\n" + start + "\n%%EOF\n");
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(new MemoryStream(Encoding.ASCII.GetBytes(pdf.ToString()))));
+            List<string> shown = new List<string>();
+            editor.GetPage(1).ReplaceText(delegate(string text, out bool matched, out PDFFont newFont, out float fontSize, out bool splitLines)
+            {
+                shown.Add(text);
+                matched = true;
+                newFont = null;
+                fontSize = 0f;
+                splitLines = false;
+                return text.Replace("old", "new");
+            });
+            string output = PdfToText(editor.SavePDF());
+            Assert.Equal(new[] { "old one" }, shown);
+            Assert.True(output.Contains("new one") && !output.Contains("old") && !output.Contains("Syntax Error"), output);
         }
 
         private static string PdfToText(byte[] pdf)
