@@ -185,7 +185,7 @@ namespace solroRio.PDFWriter
 					{
 						cs.Write_gm((byte)ch);
 					}
-					afterSpace = false;
+					afterSpace = showText;
 				}
 				else
 				{

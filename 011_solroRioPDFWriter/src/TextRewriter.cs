@@ -72,7 +72,8 @@ namespace solroRio.PDFWriter
 					{
 						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 					}
-					afterWhitespace = false;
+					// A show operator was read up to the whitespace after it.
+					afterWhitespace = matched;
 				}
 				else if (afterWhitespace && c == 91)
 				{
@@ -113,7 +114,8 @@ namespace solroRio.PDFWriter
 					{
 						((PdfStreamWriter)buffer).WriteRawByte((byte)c);
 					}
-					afterWhitespace = false;
+					// A show operator was read up to the whitespace after it.
+					afterWhitespace = matched;
 				}
 				else
 				{

@@ -60,13 +60,13 @@ namespace solroRio.PDFWriter.Tests
         }
 
         /// <summary>
-        /// A page written by another tool: a marked-content property string (Lang) stands before the text; only the
-        /// shown strings reach the evaluator, and each is replaced.
+        /// A page written by another tool: a marked-content property string (Lang) stands before the text, a string
+        /// shown on each line; only the shown strings reach the evaluator, and each is replaced.
         /// </summary>
         [Fact]
         public void ReplacesOnlyTheShownStrings()
         {
-            string content = "/Span <</Lang (en-GB)>> BDC\nBT /F1 12 Tf 14 TL 20 350 Td\n(old one) Tj\nET EMC\n";
+            string content = "/Span <</Lang (en-GB)>> BDC\nBT /F1 12 Tf 14 TL 20 350 Td\n(old one) Tj\n[(old two)] TJ\n(old three) '\nET EMC\n";
             string[] objects =
             {
                 "<< /Type /Catalog /Pages 2 0 R >>",
@@ -96,7 +96,7 @@ namespace solroRio.PDFWriter.Tests
                 return text.Replace("old", "new");
             });
             string output = PdfToText(editor.SavePDF());
-            Assert.Equal(new[] { "old one" }, shown);
+            Assert.Equal(new[] { "old one", "old two", "old three" }, shown);
             Assert.True(output.Contains("new one") && !output.Contains("old") && !output.Contains("Syntax Error"), output);
         }
 
