@@ -19,7 +19,7 @@ public class SvgJobTests
 	// A 300 x 200 picture: one shape of each kind in its own place, on a white page at (50, 50).
 	static string Picture()
 	{
-		string png;
+		string png, escaped;
 		using (var bitmap = new Bitmap(4, 4))
 		using (var stream = new MemoryStream())
 		{
@@ -27,6 +27,7 @@ public class SvgJobTests
 				g.Clear(Color.Blue);
 			bitmap.Save(stream, ImageFormat.Png);
 			png = Convert.ToBase64String(stream.ToArray());
+			escaped = string.Concat(stream.ToArray().Select(b => "%" + b.ToString("X2")));
 		}
 		return @"<svg xmlns='http://www.w3.org/2000/svg' xmlns:xlink='http://www.w3.org/1999/xlink' width='300' height='200'>
   <defs>
@@ -51,6 +52,7 @@ public class SvgJobTests
   <rect x='180' y='60' width='20' height='20' fill='red' visibility='hidden'/>
   <rect x='210' y='60' width='20' height='20' fill='red' style='display:none'/>
   <image x='10' y='120' width='30' height='30' xlink:href='data:image/png;base64," + png + @"'/>
+  <image x='10' y='160' width='30' height='30' xlink:href='data:image/png," + escaped + @"'/>
   <text x='60' y='150' font-family='DejaVu Sans' font-size='30' fill='black'>SVG</text>
 </svg>";
 	}
@@ -119,6 +121,7 @@ public class SvgJobTests
 		Assert.InRange(at(190, 70), 250, 255);  // hidden
 		Assert.InRange(at(220, 70), 250, 255);  // display: none
 		Assert.InRange(at(25, 135), 0, 60);     // image: blue
+		Assert.InRange(at(25, 175), 0, 60);     // image from a percent-encoded data URI: blue
 		int text = Enumerable.Range(60, 60).SelectMany(x => Enumerable.Range(125, 25).Select(y => at(x, y))).Min();
 		Assert.InRange(text, 0, 60);            // text
 	}

@@ -82,12 +82,14 @@ namespace SvgEngine.Pdf {
 				} else {
                     string ce = element.hv().d1();
                     int init = ce.IndexOf(":");
-                    int end = ce.IndexOf(";");
                     int data = ce.IndexOf(",");
-                    string chem=ce.Substring(init+1,end-init-1);
+                    string chem=ce.Substring(init+1,data-init-1);
                     string content = ce.Substring(data + 1);
+                    // Without ";base64" the data is the picture's bytes, percent-encoded ("+" is itself).
+                    byte[] bytes = System.Text.Encoding.UTF8.GetBytes(content.Replace("+", "%2B"));
+                    bytes = chem.EndsWith(";base64", StringComparison.OrdinalIgnoreCase) ? Convert.FromBase64String(content) : WebUtility.UrlDecodeToBytes(bytes, 0, bytes.Length);
 
-                    return Image.FromStream(new MemoryStream(Convert.FromBase64CharArray(content.ToCharArray(), 0, content.Length)));
+                    return Image.FromStream(new MemoryStream(bytes));
 					        
                 }
 			}
