@@ -53,6 +53,7 @@ public class SvgJobTests
   <rect x='210' y='60' width='20' height='20' fill='red' style='display:none'/>
   <image x='10' y='120' width='30' height='30' xlink:href='data:image/png;base64," + png + @"'/>
   <image x='10' y='160' width='30' height='30' xlink:href='data:image/png," + escaped + @"'/>
+  <a xlink:href='#box'><rect x='240' y='60' width='20' height='20' fill='black'/></a>
   <text x='60' y='150' font-family='DejaVu Sans' font-size='30' fill='black'>SVG</text>
 </svg>";
 	}
@@ -122,6 +123,7 @@ public class SvgJobTests
 		Assert.InRange(at(220, 70), 250, 255);  // display: none
 		Assert.InRange(at(25, 135), 0, 60);     // image: blue
 		Assert.InRange(at(25, 175), 0, 60);     // image from a percent-encoded data URI: blue
+		Assert.InRange(at(250, 70), 0, 40);     // the rect inside a link
 		int text = Enumerable.Range(60, 60).SelectMany(x => Enumerable.Range(125, 25).Select(y => at(x, y))).Min();
 		Assert.InRange(text, 0, 60);            // text
 	}

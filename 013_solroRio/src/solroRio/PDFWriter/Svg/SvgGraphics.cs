@@ -205,9 +205,9 @@ namespace solroRio.PDFWriter.Svg
 
         private void ProcessElement(INode svgElement, ref PdfElement pdfElement)
         {
-            // Elements with no children and "a" elements are skipped entirely, including their
-            // subtree.
-            if (!svgElement.GetHasChildren() || string.Equals(svgElement.LocalName, "a"))
+            // Elements that are not drawn where they stand (definitions and data) are skipped
+            // entirely, including their subtree; a link ("a") is drawn as a group.
+            if (!svgElement.GetHasChildren())
             {
                 return;
             }
