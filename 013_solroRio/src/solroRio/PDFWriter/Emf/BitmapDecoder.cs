@@ -118,12 +118,14 @@ namespace solroRio.PDFWriter.Emf
 			{
 				if (header.BitCount == 32 && header.Compression == 0)
 				{
-					width = (width + width % 20) / 20;
-					height = (height + height % 20) / 20;
+					// The alpha-blend record passes its blend values; StretchDIBits and BitBlt pass none:
+					// their pictures are opaque, at their own size.
+					width = blend == null ? header.Width : (width + width % 20) / 20;
+					height = blend == null ? header.Height : (height + height % 20) / 20;
 					int[] values = reader.ReadUIntAsIntArray(size / 4);
 					int position = 0;
-					byte constantAlpha = (byte)blend.Right;
-					if (blend.Bottom != 1)
+					byte constantAlpha = blend == null ? byte.MaxValue : (byte)blend.Right;
+					if (blend == null || blend.Bottom != 1)
 					{
 						int constantCount = values.Length;
 						this.AlphaMask = new byte[width * height];
