@@ -87,6 +87,13 @@ namespace solroRio.PDFWriter.Emf
 			{
 				context.contentStream.à123(GraphicsOperators.FormatMatrix(this.Transform.Elements));
 			}
+			sb.à123(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]
+			{
+				à7.à8(this.Width),
+				à7.à8(this.Height),
+				à7.à8(this.X),
+				à7.à8(context.Negate(this.Y + this.Height), false)
+			}));
 			sb.à123(string.Format("/{0} Do", img.à167));
 			sb.à123("Q ");
 		}
