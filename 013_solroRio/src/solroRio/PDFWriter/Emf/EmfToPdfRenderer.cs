@@ -121,7 +121,9 @@ namespace solroRio.PDFWriter.Emf
 						base.contentStream = new solroRio.PDFWriter.Graphics.à14();
 						base.graphics.à15 = base.contentStream;
 						base.contentStream.à57(solroRio.PDFWriter.Graphics.GraphicsState.ab);
-						base.pageWriter = new solroRio.PDFWriter.Graphics.à88(base.graphics);
+						// The writer's elements (rounded rectangle, text background) turn y as the records
+						// do: negated under the "1 0 0 1 0 height cm" below.
+						base.pageWriter = new InvertYMapper(base.graphics);
 						base.graphics.à88 = base.pageWriter;
 						// When isFlagged is set, the scale and page size from earlier calls are
 						// kept.

@@ -97,7 +97,9 @@ namespace solroRio.PDFWriter.Emf
 						this.byteBuffer = new UnmanagedByteReader();
 						this.contentStream = new à14();
 						((à588)this.contentStream).à57(GraphicsState.ab);
-						this.pageWriter = new à88(this.graphics);
+						// The writer's elements (rounded rectangle, text background) turn y as the records
+						// do: negated under the "1 0 0 1 0 height cm" below.
+						this.pageWriter = new InvertYMapper(this.graphics);
 						MetafileHeader metafileHeader = metafile.GetMetafileHeader();
 						float dpiX;
 						// Scaling applies only when both axes exceed 72 dpi, because 72 units per
