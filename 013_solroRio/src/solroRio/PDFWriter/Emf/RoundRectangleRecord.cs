@@ -42,8 +42,8 @@ namespace solroRio.PDFWriter.Emf
 			EmfRenderContext.TryApplyBrush(ref context);
 			EmfRenderContext.TryApplyColor(ref context);
 			// The path is built from the unnegated bounds: the page writer negates y as the
-			// other records do.
-			RoundRectanglePath.à282((float)this.Bounds.X, (float)this.Bounds.Y, (float)this.Bounds.Width, (float)this.Bounds.Height, (float)this.CornerSize.Width, (float)this.CornerSize.Height).RenderPath(ref context.pageWriter, ref context.contentStream);
+			// other records do. The record gives the size of the corner ellipse; the path takes its radii.
+			RoundRectanglePath.à282((float)this.Bounds.X, (float)this.Bounds.Y, (float)this.Bounds.Width, (float)this.Bounds.Height, this.CornerSize.Width / 2f, this.CornerSize.Height / 2f).RenderPath(ref context.pageWriter, ref context.contentStream);
 			EmfRenderContext.SetGraphicsMode(ref context, (GraphicsMode)6, true);
 		}
 	}
