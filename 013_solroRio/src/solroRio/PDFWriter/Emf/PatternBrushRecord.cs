@@ -59,7 +59,8 @@ namespace solroRio.PDFWriter.Emf
 					return;
 				}
 				PDFColoredTilingPattern tiling = new PDFColoredTilingPattern(16f, 16f, 16f, 16f, TilingType.NoDistortion);
-				PDFImage img = context.pageWriter.à163(this.Header.Width, this.Header.Height, this.Bitmap.Image, this.Bitmap.AlphaMask, this.Bitmap.TransparentIndex, this.Bitmap.HexData, ColorSpace.DeviceRGB);
+				// The decoder gives RGB samples: no palette (the writer's csLookup); HexData is their hex, not a palette.
+				PDFImage img = context.pageWriter.à163(this.Header.Width, this.Header.Height, this.Bitmap.Image, this.Bitmap.AlphaMask, this.Bitmap.TransparentIndex, null, ColorSpace.DeviceRGB);
 				tiling.Graphics.Elements.Add(new solroRio.PDFWriter.Graphics.à179(0f, 0f, 16f, 16f, img));
 				this.FillColor = new PatternColor(tiling);
 			}

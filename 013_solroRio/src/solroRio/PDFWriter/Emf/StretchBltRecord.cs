@@ -83,7 +83,8 @@ namespace solroRio.PDFWriter.Emf
 			{
 				return;
 			}
-			PDFImage img = context.pageWriter.à163(this.Header.Width, this.Header.Height, this.Bitmap.Image, this.Bitmap.AlphaMask, this.Bitmap.TransparentIndex, this.Bitmap.HexData, ColorSpace.DeviceRGB);
+			// The decoder gives RGB samples: no palette (the writer's csLookup); HexData is their hex, not a palette.
+			PDFImage img = context.pageWriter.à163(this.Header.Width, this.Header.Height, this.Bitmap.Image, this.Bitmap.AlphaMask, this.Bitmap.TransparentIndex, null, ColorSpace.DeviceRGB);
 			à14 sb = context.contentStream;
 			sb.à123("q ");
 			sb.à123(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]
