@@ -78,12 +78,14 @@ namespace solroRio.PDFWriter.Emf
 			PDFImage img = context.pageWriter.à163(this.Header.Width, this.Header.Height, this.Bitmap.Image, this.Bitmap.AlphaMask, this.Bitmap.TransparentIndex, null, ColorSpace.DeviceRGB);
 			à14 sb = context.contentStream;
 			sb.à123("q ");
+			// The destination rectangle: (X, Y) and cxDest/cyDest, which are read last (SourceX/SourceY);
+			// Width/Height hold the source size.
 			sb.à123(string.Format("{0} 0 0 {1} {2} {3} cm ", new object[]
 			{
-				à7.à8(this.Width),
-				à7.à8(this.Height),
+				à7.à8(this.SourceX),
+				à7.à8(this.SourceY),
 				à7.à8(this.X),
-				à7.à8(context.Negate(this.Y + this.Height), false)
+				à7.à8(context.Negate(this.Y + this.SourceY), false)
 			}));
 			sb.à123(string.Format("/{0} Do", img.à167));
 			sb.à123("Q ");
