@@ -106,7 +106,8 @@ namespace solroRio.PDFWriter
         {
             PdfTextMarkupAnnot result = (PdfTextMarkupAnnot)base.CopyTo(input);
             result.textMarkup = this.textMarkup;
-            result.quadPoints = this.quadPoints;
+            // The copy gets quad points of its own: drawing turns their y values in place.
+            result.quadPoints = this.quadPoints == null ? null : (float[])this.quadPoints.Clone();
             return result;
         }
 
