@@ -788,9 +788,7 @@ namespace solroRio.DataReports
 
 		private static void TrackUpc(ref UpcChangeFlags flags, ControlEventArgs a, UpcData upc)
 		{
-			// This branch is keyed to the caption alignment property, yet it tracks the
-			// supplement.
-			if(a.Property == ControlPropertyId.CaptionAlignment)
+			if(a.Property == ControlPropertyId.Supplement)
 			{
 				if(upc.Supplement != (Barcodes.UPCSupplement)a.Value)
 					flags |= UpcChangeFlags.Supplement;
