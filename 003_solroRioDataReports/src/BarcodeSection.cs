@@ -63,7 +63,7 @@ namespace solroRio.DataReports
 			this.Layout = new BarcodeSettings(ref barcode);
 			this.CodeTextFormat = new CodeTextSettings(ref barcode);
 			this.DigitSet = new SupplementSettings(ref barcode);
-			this.Margins = new EdgeInsets(barcode.TopMargin, barcode.BottomMargin, barcode.RightMargin, barcode.LeftMargin);
+			this.Margins = new EdgeInsets(barcode.LeftMargin, barcode.TopMargin, barcode.RightMargin, barcode.BottomMargin);
 			this.measured = false;
 			this.Owner = new BarcodeBinding(ref barcode);
 			this.Owner.Item = this;
@@ -148,7 +148,7 @@ namespace solroRio.DataReports
 			}
 			if ((int)(changes.VisibleDefault) != 0)
 			{
-				section.Margins = new EdgeInsets(barcode.TopMargin, barcode.BottomMargin, barcode.RightMargin, barcode.LeftMargin);
+				section.Margins = new EdgeInsets(barcode.LeftMargin, barcode.TopMargin, barcode.RightMargin, barcode.BottomMargin);
 			}
 			else
 			{

@@ -98,6 +98,26 @@ public class ControlsOnPagesTests
 		Assert.Equal("12345F", reader.Decode((Bitmap)control.Image)?.Text);
 	}
 
+	// The page barcode keeps each of its margins on its own side: a left margin moves the bars right and leaves their
+	// top at the image's top.
+	[Fact]
+	public void BarcodeOnThePageKeepsItsMarginsOnTheirSides()
+	{
+		var report = ControlsReport();
+		var barcode = (obtaDexBarcode)report.Sections["Detail"].Controls[0];
+		barcode.TopMargin = barcode.RightMargin = barcode.BottomMargin = 0f;
+		barcode.LeftMargin = 40f;
+		report.Generate();
+		var section = new SectionContext();
+		var control = new ControlContext();
+
+		Assert.True(report.Document.Pages.GetPage(0).SectionContext(ref section, "Detail"));
+		Assert.True(section.GetControlContext(ref control, "Barcode", false));
+		var image = (Bitmap)control.Image;
+		Assert.False(HasInk(image, new Rectangle(0, 0, 100, image.Height)));
+		Assert.True(HasInk(image, new Rectangle(100, 0, image.Width - 100, 1)));
+	}
+
 	// The auto-sized barcode grows the detail; the box and line parts that run on below a section still reach its bottom.
 	[Fact]
 	public void CrossSectionPartsReachTheBottomOfAGrownSection()
