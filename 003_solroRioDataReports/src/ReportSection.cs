@@ -424,7 +424,7 @@ namespace solroRio.DataReports
             {
                 ReportItem2.UpdateFlags(ref this.Changes.AlignDefault, e, this.Barcode.DigitSet);
             }
-            else if (e.PropertyType == ChangeSource.Margins)
+            else if (e.PropertyType == ChangeSource.Margin)
             {
                 ReportItem2.UpdateFlags(ref this.Changes.VisibleDefault, e, this.Barcode.Margins);
             }
@@ -1249,7 +1249,7 @@ namespace solroRio.DataReports
         /// </summary>
         private static void UpdateFlags(ref ImageFlags flags, PropertyChangeArgs args, EdgeInsets current)
         {
-            if (args.ObjPropertyType == ControlPropertyKey.TopKey)
+            if (args.ObjPropertyType == ControlPropertyKey.LeftMarginKey)
             {
                 if (current.Left != (float)args.Val)
                 {
@@ -1260,7 +1260,7 @@ namespace solroRio.DataReports
                     flags -= ImageFlags.Left;
                 }
             }
-            else if (args.ObjPropertyType == ControlPropertyKey.MarginTopKey)
+            else if (args.ObjPropertyType == ControlPropertyKey.TopMarginKey)
             {
                 if (current.Top != (float)args.Val)
                 {
@@ -1271,7 +1271,7 @@ namespace solroRio.DataReports
                     flags -= ImageFlags.Top;
                 }
             }
-            else if (args.ObjPropertyType == ControlPropertyKey.MarginRightKey)
+            else if (args.ObjPropertyType == ControlPropertyKey.RightMarginKey)
             {
                 if (current.Right != (float)args.Val)
                 {
@@ -1282,7 +1282,7 @@ namespace solroRio.DataReports
                     flags -= ImageFlags.Right;
                 }
             }
-            else if (args.ObjPropertyType == ControlPropertyKey.LeftKey)
+            else if (args.ObjPropertyType == ControlPropertyKey.BottomMarginKey)
             {
                 if (current.Bottom != (float)args.Val)
                 {

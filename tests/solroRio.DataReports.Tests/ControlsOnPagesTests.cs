@@ -99,14 +99,18 @@ public class ControlsOnPagesTests
 	}
 
 	// The page barcode keeps each of its margins on its own side: a left margin moves the bars right and leaves their
-	// top at the image's top.
-	[Fact]
-	public void BarcodeOnThePageKeepsItsMarginsOnTheirSides()
+	// top at the image's top. A left margin set while the detail is laid out is drawn as well.
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void BarcodeOnThePageKeepsItsMarginsOnTheirSides(bool setOnInitialize)
 	{
 		var report = ControlsReport();
 		var barcode = (obtaDexBarcode)report.Sections["Detail"].Controls[0];
 		barcode.TopMargin = barcode.RightMargin = barcode.BottomMargin = 0f;
-		barcode.LeftMargin = 40f;
+		barcode.LeftMargin = setOnInitialize ? 0f : 40f;
+		if (setOnInitialize)
+			report.Sections["Detail"].Initialize += (sender, e) => barcode.LeftMargin = 40f;
 		report.Generate();
 		var section = new SectionContext();
 		var control = new ControlContext();
