@@ -12,6 +12,7 @@ using solroRio.DataReports;
 using solroRio.DataReports.HTMLExport;
 using solroRio.DataReports.ImageExport;
 using solroRio.DataReports.XLSExport;
+using solroRio.DataReports.XPSExport;
 using Xunit;
 using S = DocumentFormat.OpenXml.Spreadsheet;
 using W = DocumentFormat.OpenXml.Wordprocessing;
@@ -106,6 +107,17 @@ public class OtherExportTests
 			var sheet = workbook.WorkbookPart.WorksheetParts.Single().Worksheet;
 			return sheet.Descendants<S.Row>().SelectMany(r => r.Elements<S.Cell>()).Select(c => c.InnerText).ToArray();
 		}
+	}
+
+	// The XPS export needs WPF, which Mono lacks: the failure reaches the caller instead of an empty stream returned as
+	// if written.
+	[Fact]
+	public void XpsExportThatFailsThrowsToTheCaller()
+	{
+		Document document = TwoPageReport.Generate();
+		var stream = new MemoryStream();
+
+		Assert.Throws<FileNotFoundException>(() => new XPSDocument().ExportUsingSTAThread(document, stream, 1, 2, 5));
 	}
 
 	[Fact]

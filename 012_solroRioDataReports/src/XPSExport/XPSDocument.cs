@@ -45,8 +45,8 @@ namespace solroRio.DataReports.XPSExport
         }
         public void Export(DataReports.Document document, System.IO.Stream stream, int fromPageNo, int toPageNo)
         {
-            // Stays false while writing and turns true when this call ends, even after a caught
-            // error.
+            // Stays false while writing and turns true once the pages are written. A failure goes
+            // on to the caller and leaves it false.
             _bIsExporting = false;
             if (document.MaxPages <= 0 || fromPageNo <= 0 || fromPageNo > toPageNo)
             {
@@ -69,7 +69,7 @@ namespace solroRio.DataReports.XPSExport
             }
             catch (System.Exception ex)
             {
-                string Message = ex.Message;
+                throw;
             }
             _bIsExporting = true;
         }
@@ -80,10 +80,24 @@ namespace solroRio.DataReports.XPSExport
             if (document.MaxPages <= 0 || fromPageNo <= 0 || fromPageNo > toPageNo)
                 return;
             
+            System.Exception failure = null;
             Thread t = null;
             try
             {
-                t = new Thread(delegate() { Export(document, stream, fromPageNo, toPageNo); });
+                // A failure of the export is kept and thrown to the caller below: left unhandled on
+                // the worker thread it would end the process.
+                t = new Thread(delegate()
+                {
+                    try
+                    {
+                        Export(document, stream, fromPageNo, toPageNo);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        failure = ex;
+                        _bIsExporting = true;
+                    }
+                });
                 // The WPF paginator and XPS writer run on an STA thread.
                 t.SetApartmentState(ApartmentState.STA);
                 t.Priority = ThreadPriority.AboveNormal;
@@ -94,11 +108,14 @@ namespace solroRio.DataReports.XPSExport
                 // Run time is given in seconds with a floor of 5, so 3 becomes 5000. Each pass
                 // sleeps at least 1 ms, so this counts passes and the real wait can be longer.
                 int maxTime = (maxRunTime < 5 ? 5 : maxRunTime) * 1000; //To millisecond
-                // Ends when the worker's Export sets _bIsExporting or the pass count runs out.
+                // Ends when the worker's Export sets _bIsExporting (the worker sets it too once it
+                // has kept a failure) or the pass count runs out.
                 while (_bIsExporting == false && iRuntime++ < maxTime)
                 {
                     Thread.Sleep(1);
                 }
+                if (failure != null)
+                    throw failure;
             }
             finally
             {
