@@ -166,6 +166,7 @@ namespace solroRio.PDFWriter.Element
                 encryptor.GenerateObjKey_gm(objIndex_gm, 0);
             } 
             
+            doc_gm.SetXRefByteOffset_gm(objIndex_gm, (int)bs_pm.Size_gm);
             bs_pm.Write13_gm(String.Format("{0} 0 obj",objIndex_gm));
 	        bs_pm.Write13_gm("<<");
             bs_pm.Write13_gm("/Type /XObject ");
