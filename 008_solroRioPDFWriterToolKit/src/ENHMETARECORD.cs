@@ -413,7 +413,7 @@ namespace solroRio.PDFWriter.ToolKit
 				int cnt=emf.ReadUIntAsInt();
 				if(cnt<0 || cnt>len)
 					return false;
-				Points=emf.ReadPointArray(cnt);
+				Points=emf.ReadPointSArray(cnt);
 				PointTypes=emf.ReadBytes(cnt);
 				ret=true;
 			}
