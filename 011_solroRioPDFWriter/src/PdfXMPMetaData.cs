@@ -189,6 +189,11 @@ namespace solroRio.PDFWriter
             clone._oldvalue = null;
             clone.closed = false;
             clone.StreamBytes = this.StreamBytes;
+            clone._xmpBasicSchema = this._xmpBasicSchema;
+            clone._dublinCoreSchema = this._dublinCoreSchema;
+            clone._schema = this._schema;
+            clone._pdfASchema = this._pdfASchema;
+            clone._zugferdSchema = this._zugferdSchema;
             return clone;
         }
 
