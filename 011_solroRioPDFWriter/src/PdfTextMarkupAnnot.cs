@@ -118,12 +118,10 @@ namespace solroRio.PDFWriter
             {
                 lib.structured = true;
             }
-            if (this.quadPoints != null && this.quadPoints.Length == 8)
+            if (this.quadPoints != null && this.quadPoints.Length >= 8 && this.quadPoints.Length % 8 == 0)
             {
-                this.quadPoints[1] = lib.à489(this.quadPoints[1]);
-                this.quadPoints[3] = lib.à489(this.quadPoints[3]);
-                this.quadPoints[5] = lib.à489(this.quadPoints[5]);
-                this.quadPoints[7] = lib.à489(this.quadPoints[7]);
+                for (int i = 1; i < this.quadPoints.Length; i += 2)
+                    this.quadPoints[i] = lib.à489(this.quadPoints[i]);
             }
             base.à55(ref lib, ref pdf);
 
@@ -179,7 +177,7 @@ namespace solroRio.PDFWriter
             stream.WriteLine(string.Format("/Subtype /{0}", TextMarkup));
 
 
-            if (this.quadPoints != null && this.quadPoints.Length == 8)
+            if (this.quadPoints != null && this.quadPoints.Length >= 8 && this.quadPoints.Length % 8 == 0)
             {
                 stream.WriteLine(string.Format("/QuadPoints {0}", PdfNumberFormat.FormatArray(this.quadPoints)));
             }

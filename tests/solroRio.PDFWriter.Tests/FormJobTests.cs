@@ -86,6 +86,9 @@ public class FormJobTests
 		g.Elements.Add(new PdfPolygonAnnot(AnnotIntent.PolygonCloud, "Cloud", "Cloud body", new PdfRectangle(new RectangleF(50, 200, 100, 100)), new float[] { 50, 200, 150, 200, 100, 300 }, Red, false));
 		g.Elements.Add(new PdfRubberStampAnnot(RubberStamp.Approved, "Stamp", "Stamp body", new PdfRectangle(new RectangleF(50, 320, 150, 50)), Red));
 		g.Elements.Add(new PdfTextMarkupAnnot(TextMarkup.Highlight, "Mark", "Mark body", new PdfRectangle(new RectangleF(50, 400, 150, 20)), Red, false));
+		// A markup over two lines: two quads (16 values), top-down like the rectangles.
+		g.Elements.Add(new PdfTextMarkupAnnot(TextMarkup.Underline, "Lines", "Two lines", new PdfRectangle(new RectangleF(50, 600, 150, 40)),
+			new float[] { 50, 620, 200, 620, 50, 600, 200, 600, 50, 640, 120, 640, 50, 620, 120, 620 }, Red, false));
 		g.Elements.Add(new PdfFileAttachment(doc, new RectangleF(50, 500, 20, 20), new MemoryStream(Encoding.ASCII.GetBytes("attached bytes")), "notes.txt", FileAttachmentIcon.Paperclip));
 		g.Elements.Add(new PdfLinkAnnot(doc, new RectangleF(50, 450, 100, 20), Red, 1, new URIAction(doc, "http://example.com/"), HighlightMode.Invert));
 		g.Elements.Add(new PdfLinkAnnot(doc, new RectangleF(50, 530, 50, 20), Red, 0, new PdfGoToAction(doc, page2, 0, 100, 1), HighlightMode.Outline));
@@ -125,6 +128,7 @@ public class FormJobTests
 		Assert.Contains("/Vertices [50 642 150 642 100 542", kind("Polygon"));
 		Assert.Contains("/Name /Approved", kind("Stamp"));
 		Assert.Contains("/QuadPoints [50 442 200 442 50 422 200 422]", kind("Highlight"));
+		Assert.Contains("/QuadPoints [50 222 200 222 50 242 200 242 50 202 120 202 50 222 120 222]", kind("Underline"));
 		Assert.Contains("/Name /Paperclip", kind("FileAttachment"));
 		Assert.Contains("/C [1 0 0]", kind("Circle"));
 		var links = annots.Where(a => a.Contains("/Subtype /Link")).ToList();
