@@ -312,7 +312,7 @@ namespace solroRio.PDFWriter.Form
 					sb.Append(string.Concat("/", lvfont.Name, " ", DateUtil.FormatNumber(lfontsize, false), " Tf \r\n"));
 					if (me.CharSpace > 0f)
 					{
-						sb.Append(string.Concat(me.CharSpace, " Tc\r\n"));
+						sb.Append(string.Concat(DateUtil.FormatNumber(me.CharSpace, false), " Tc\r\n"));
 					}
 					if (IsRTL)
 					{
@@ -364,7 +364,7 @@ namespace solroRio.PDFWriter.Form
 			ret.AppendLine("q ");
 			// Clips everything to the widget box, offset upward by Pad, so rows that run past the
 			// bottom of the field are cut off rather than drawn outside it.
-			ret.AppendLine("0 " + me.Pad + " " + DateUtil.FormatNumber(bound.Width, false) + " " + DateUtil.FormatNumber(bound.Height, false) + " re W n ");
+			ret.AppendLine("0 " + DateUtil.FormatNumber(me.Pad, false) + " " + DateUtil.FormatNumber(bound.Width, false) + " " + DateUtil.FormatNumber(bound.Height, false) + " re W n ");
 			if (sbBack.Length > 0)
 			{
 				// Selected rows are filled with this fixed dark blue before any text is drawn, so

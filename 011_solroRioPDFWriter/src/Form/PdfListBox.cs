@@ -389,7 +389,7 @@ namespace solroRio.PDFWriter.Form
 			// Clip
 			ge.WriteLine(
 				string.Format("0 {0} {1} {2} re W n ",
-					fld.Pad,
+					PdfNumberFormat.Format(fld.Pad, false),
 					PdfNumberFormat.Format(bounds.Width, false),
 					PdfNumberFormat.Format(bounds.Height, false)));
 
