@@ -167,9 +167,11 @@ namespace solroRio.PDFWriter
 
                 currReader.Seek(0, SeekOrigin.Begin);
 
-                // The stream is passed with canClose false, so on success the stream is not closed
-                // here. The catch closes it only when something throws.
-                AddPdf(fullFileName, currReader, password, false);
+                // The editor is closed once the file is merged and the stream after it (the editor
+                // does not own a stream it is given). The catch closes the stream when something
+                // throws and hands the failure on.
+                AddPdf(fullFileName, currReader, password, true);
+                currReader.Close();
 
             }
             catch
@@ -179,6 +181,7 @@ namespace solroRio.PDFWriter
                     currReader.Close();
                     currReader.Dispose();
                 }
+                throw;
             }
         }
 

@@ -64,9 +64,9 @@ namespace solroRio.PDFWriter.Tests
             return document.Generate();
         }
 
-        // Merge: three files (one by name; from streams one rewritten by cairo, whose stream lengths are objects of
-        // their own) and a new page merge in order, the outlines chained; the template graphics and the events reach
-        // every merged page.
+        // Merge: three files (one by name, released once merged, while a locked one throws; from streams one rewritten
+        // by cairo, whose stream lengths are objects of their own) and a new page merge in order, the outlines chained;
+        // the template graphics and the events reach every merged page.
         [Fact]
         public void MergesFilesAndAPageInOrder()
         {
@@ -83,6 +83,9 @@ namespace solroRio.PDFWriter.Tests
                 merge.TemplateGraphics.DrawString(20, 380, "stamped", new PDFFont(StandardFonts.Courier, FontStyle.Regular), 10);
                 merge.Intialize(stream);
                 merge.AddPdf(first, null);
+                // The merged file is released; a file that cannot be opened is no silent gap in the output.
+                using (File.Open(first, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+                    Assert.ThrowsAny<IOException>(() => merge.AddPdf(first, null));
                 string cairo = TempFile(".pdf");
                 File.WriteAllBytes(cairo + "-in.pdf", Pages("beta one"));
                 Tool("pdftocairo", "-pdf \"" + cairo + "-in.pdf\" \"" + cairo + "\"");
