@@ -1413,7 +1413,7 @@ namespace solroRio.PDFWriter
         }
 
         /// <summary>
-        /// result always gets one element, the dash array, which is empty when DashArray is null or
+        /// result gets [ [dash values] phase ]; the dash array is empty when DashArray is null or
         /// empty. A null style returns false with result still an empty array.
         /// </summary>
         internal static bool ToPdfDashArray(solroRio.PDFWriter.Graphics.LineDashStyle style, out PdfArray result)
@@ -1433,6 +1433,7 @@ namespace solroRio.PDFWriter
                 }
             }
             result.Add(array);
+            result.Add(new PdfNumber(style.Phase));
             return true;
         }
 

@@ -1829,6 +1829,7 @@ namespace solroRio.PDFWriter
             }
 
             pa.Add(parent);
+            pa.Add(new PdfNumber(dashStyle.Phase));
 
             return true;
         }
