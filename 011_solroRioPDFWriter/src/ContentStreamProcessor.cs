@@ -1174,13 +1174,21 @@ namespace solroRio.PDFWriter
 
                 case "d":
                     // The dash operator needs the array and the phase; the phase is taken from the
-                    // last operand.
+                    // last operand, the dash values from the array before it, as an ExtGState's /D.
                     if (this.operands.Count > 1)
                     {
                         float phase = 0f;
-                        if (Helper.TryGetFloat(this.operands[this.operands.Count - 1], out phase))
+                        PdfArray lengths = this.operands[this.operands.Count - 2] as PdfArray;
+                        if (lengths != null && Helper.TryGetFloat(this.operands[this.operands.Count - 1], out phase))
                         {
-                            this.graphicsState.d = phase;
+                            int[] dashArray = new int[lengths.Items.Count];
+                            for (int i = 0; i < dashArray.Length; i++)
+                            {
+                                float value;
+                                if (Helper.TryGetFloat(lengths.Items[i], out value))
+                                    dashArray[i] = (int)value;
+                            }
+                            this.graphicsState.e = new LineDashStyle(dashArray, (int)phase);
                         }
                     }
                     reset = true;
@@ -1560,7 +1568,7 @@ namespace solroRio.PDFWriter
                             hashCode = 13 * hashCode + this.graphicsState.d.GetHashCode();
                             if (this.graphicsState.e != null)
                             {
-                                hashCode = 13 * hashCode + this.graphicsState.e.DashArray.GetHashCode();
+                                hashCode = 13 * hashCode + string.Join(" ", this.graphicsState.e.DashArray).GetHashCode();
                                 hashCode = 13 * hashCode + this.graphicsState.e.Phase.GetHashCode();
                             }
                             if (this.graphicsState.h != null)

@@ -97,6 +97,31 @@ namespace solroRio.PDFWriter.Tests
             }
         }
 
+        // A line's dash pattern (d) is part of its style: with CheckPathStyle a dotted line against a dashed one is
+        // no match, while the same dashes on both sides are.
+        [Fact]
+        public void DashPatternCountsAsPathStyle()
+        {
+            Func<LineStyle, PDFEditor> line = style =>
+            {
+                Document document = new Document();
+                Page page = new Page(PageSize.A4);
+                document.Pages.Add(page);
+                page.Graphics.DrawLine(72, 300, 300, 300, 2, style, Graphics.PDFColor.Black);
+                PDFEditor editor = new PDFEditor();
+                Assert.True(editor.ReadPdf(new MemoryStream(document.Generate())));
+                return editor;
+            };
+            foreach (LineStyle right in new[] { LineStyle.Dash, LineStyle.Dot })
+            {
+                PDFEditor output = new PDFEditor();
+                output.CreateNewDocument();
+                PdfComparer comparer = new PdfComparer(line(LineStyle.Dash), line(right), output) { CheckPathStyle = true };
+                comparer.Compare(1, 1);
+                Assert.Equal(right == LineStyle.Dash, comparer.EqualPageGraphicsCount == 2 * comparer.LeftPageGraphicsCount);
+            }
+        }
+
         static string[] Markers(string font)
         {
             PDFEditor output = new PDFEditor();
