@@ -4230,7 +4230,7 @@ namespace solroRio.PDFWriter
                         changed = true;
                         if (owner != null)
                         {
-                            javascriptActions.Add(owner.ObjectNumber, true);
+                            javascriptActions[owner.ObjectNumber] = true;
                         }
                     }
                 }

@@ -158,6 +158,26 @@ namespace solroRio.PDFWriter.Tests
             Assert.Contains("script page", Text(file));
         }
 
+        // Another writer's file: the open action is an indirect destination array, two links share one indirect
+        // JavaScript action. The action goes from both links, the destination stays.
+        [Fact]
+        public void RemovesASharedJavascriptActionAndKeepsAnOpenDestination()
+        {
+            PDFEditor editor = new PDFEditor();
+            Assert.True(editor.ReadPdf(new MemoryStream(FormJobTests.Written(
+                "<< /Type /Catalog /Pages 2 0 R /OpenAction 4 0 R >>",
+                "<< /Type /Pages /Kids [3 0 R] /Count 1 >>",
+                "<< /Type /Page /Parent 2 0 R /MediaBox [0 0 300 200] /Annots [5 0 R 6 0 R] >>",
+                "[3 0 R /Fit]",
+                "<< /Type /Annot /Subtype /Link /Rect [10 150 110 170] /A 7 0 R >>",
+                "<< /Type /Annot /Subtype /Link /Rect [10 120 110 140] /A 7 0 R >>",
+                "<< /S /JavaScript /JS (app.alert\\(1\\);) >>"))));
+            editor.RemoveJavascript();
+            byte[] saved = editor.SavePDF();
+            Assert.False(PDFEditor.ContainsJavascript(saved));
+            Assert.Matches(@"/OpenAction \d+ 0 R", System.Text.Encoding.ASCII.GetString(saved));
+        }
+
         // FlattenPage: a text field's appearance becomes page content and the field's widget leaves the page.
         [Fact]
         public void FlattensAFormField()

@@ -292,6 +292,12 @@ public class FormJobTests
 			"<< /FT /Tx /Parent 4 0 R /T (last) /V (Lee) /DA (/Helv 10 Tf 0 g) /Type /Annot /Subtype /Widget /Rect [10 120 110 140] /P 3 0 R /F 4 >>",
 			"<< /Type /Font /Subtype /Type1 /BaseFont /Helvetica /Encoding /WinAnsiEncoding >>",
 		};
+		return Written(objects);
+	}
+
+	// A file of the given objects (numbered from 1, the first the catalog) with its cross-reference table.
+	internal static byte[] Written(params string[] objects)
+	{
 		var pdf = new StringBuilder("%PDF-1.4\n");
 		var offsets = new List<int>();
 		for (int i = 0; i < objects.Length; i++)
