@@ -392,7 +392,8 @@ namespace solroRio.DataReports
 
         /// <summary>
         /// Each barcode change type routes to its own flag group, so flags from one group never
-        /// affect another.
+        /// affect another. The groups are the ones obtaDexBarcode sends: Appearance (colours),
+        /// Bar (symbol settings), General (layout), Caption, CodeText, Supplement and Margin.
         /// </summary>
         internal void OnBarcodeChanged(object sender, PropertyChangeArgs e)
         {
@@ -400,19 +401,19 @@ namespace solroRio.DataReports
             {
                 ReportItem2.UpdateFlags(ref this.Changes.FillDefault, e, this.Barcode.Bounds);
             }
-            else if (e.PropertyType == ChangeSource.Style)
+            else if (e.PropertyType == ChangeSource.Appearance)
             {
                 ReportItem2.UpdateFlags(ref this.Changes.StrokeDefault, e, this.Barcode.Colors);
             }
-            else if (e.PropertyType == ChangeSource.BarcodeLayout)
+            else if (e.PropertyType == ChangeSource.Bar)
             {
                 ReportItem2.UpdateFlags(ref this.Changes.GradientDefault, e, this.Barcode.Layout);
             }
-            else if (e.PropertyType == ChangeSource.Caption)
+            else if (e.PropertyType == ChangeSource.General)
             {
                 ReportItem2.UpdateFlags(ref this.Changes.DashDefault, e, this.Barcode.Barcode);
             }
-            else if (e.PropertyType == ChangeSource.Barcode)
+            else if (e.PropertyType == ChangeSource.Caption)
             {
                 ReportItem2.UpdateFlags(ref this.Changes.CornerDefault, e, this.Barcode.CaptionFormat);
             }

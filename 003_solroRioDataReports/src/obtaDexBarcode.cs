@@ -294,7 +294,7 @@ namespace solroRio.DataReports
         if (this.codeTextVisible_ != value)
         {
           ChangeTracker.RecordChange(ControlPropertyKey.CodeTextVisibleKey,
-            ChangeSource.Bar, this.codeTextVisible_, value);
+            ChangeSource.CodeText, this.codeTextVisible_, value);
           this.codeTextVisible_ = value;
           NotifyChanged(this);
           Refresh();
@@ -317,7 +317,7 @@ namespace solroRio.DataReports
         if (this.codeTextSpace_ != value)
         {
           ChangeTracker.RecordChange(ControlPropertyKey.CodeTextSpaceKey,
-            ChangeSource.Bar, this.codeTextSpace_, value);
+            ChangeSource.CodeText, this.codeTextSpace_, value);
           this.codeTextSpace_ = value;
           NotifyChanged(this);
           Refresh();
@@ -340,7 +340,7 @@ namespace solroRio.DataReports
         if (this.codeTextFont_ != value)
         {
           ChangeTracker.RecordChange(ControlPropertyKey.CodeTextFontKey,
-            ChangeSource.Bar, this.codeTextFont_, value);
+            ChangeSource.CodeText, this.codeTextFont_, value);
           this.codeTextFont_ = value;
           NotifyChanged(this);
           Refresh();
@@ -363,7 +363,7 @@ namespace solroRio.DataReports
         if (this.codeTextAsSymbol_ != value)
         {
           ChangeTracker.RecordChange(ControlPropertyKey.CodeTextAsSymbolKey,
-            ChangeSource.Bar, this.codeTextAsSymbol_, value);
+            ChangeSource.CodeText, this.codeTextAsSymbol_, value);
           this.codeTextAsSymbol_ = value;
           NotifyChanged(this);
           Refresh();
@@ -386,7 +386,7 @@ namespace solroRio.DataReports
         if (this.codeTextAlignment_ != value)
         {
           ChangeTracker.RecordChange(ControlPropertyKey.CodeTextAlignmentKey,
-            ChangeSource.Bar, this.codeTextAlignment_, value);
+            ChangeSource.CodeText, this.codeTextAlignment_, value);
           this.codeTextAlignment_ = value;
           NotifyChanged(this);
           Refresh();

@@ -122,6 +122,45 @@ public class ControlsOnPagesTests
 		Assert.True(HasInk(image, new Rectangle(100, 0, image.Width - 100, 1)));
 	}
 
+	// A barcode setting a section event changes is drawn, in each group obtaDexBarcode sends: the page's barcode differs
+	// from the designed one.
+	[Theory]
+	[InlineData("Appearance")]
+	[InlineData("Bar")]
+	[InlineData("General")]
+	[InlineData("Caption")]
+	[InlineData("CodeText")]
+	public void BarcodeSettingChangedWhileLaidOutIsDrawn(string group)
+	{
+		System.Func<System.Action<obtaDexBarcode>, Bitmap> draw = change =>
+		{
+			var report = ControlsReport();
+			var barcode = (obtaDexBarcode)report.Sections["Detail"].Controls[0];
+			barcode.CaptionText = "Caption";
+			report.Sections["Detail"].Initialize += (sender, e) => change(barcode);
+			report.Generate();
+			var section = new SectionContext();
+			var control = new ControlContext();
+			Assert.True(report.Document.Pages.GetPage(0).SectionContext(ref section, "Detail"));
+			Assert.True(section.GetControlContext(ref control, "Barcode", false));
+			return (Bitmap)control.Image;
+		};
+		var changes = new Dictionary<string, System.Action<obtaDexBarcode>>
+		{
+			{ "Appearance", b => b.ForeColor = Color.Red },
+			{ "Bar", b => b.Module *= 2f },
+			{ "General", b => b.Orientation = Orientation.Angle90 },
+			{ "Caption", b => b.CaptionType = CaptionType.Top },
+			{ "CodeText", b => b.CodeTextVisible = !b.CodeTextVisible },
+		};
+		Bitmap designed = draw(b => { }), changed = draw(changes[group]);
+		bool same = designed.Size == changed.Size;
+		for (int x = 0; same && x < designed.Width; x++)
+			for (int y = 0; same && y < designed.Height; y++)
+				same = designed.GetPixel(x, y) == changed.GetPixel(x, y);
+		Assert.False(same);
+	}
+
 	// The auto-sized barcode grows the detail; the box and line parts that run on below a section still reach its bottom.
 	[Fact]
 	public void CrossSectionPartsReachTheBottomOfAGrownSection()
