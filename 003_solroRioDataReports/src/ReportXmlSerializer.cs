@@ -1000,7 +1000,9 @@ namespace solroRio.DataReports
                                     property = properties[attribute.Name];
                                     if (property != null)
                                     {
-                                        property.SetValue(control, property.Converter.ConvertFromInvariantString(attribute.Value));
+                                        // Old files may hold a decimal comma, as the section controls' values.
+                                        String value = (isOldVersion && ReportXmlSerializer.CommaConvertedProperties.ContainsKey(attribute.Name)) ? ReportXmlSerializer.NormalizeDecimalSeparator(attribute.Value) : attribute.Value;
+                                        property.SetValue(control, property.Converter.ConvertFromInvariantString(value));
                                     }
                                 }
                             }

@@ -110,6 +110,28 @@ public class LayoutJobTests
 		File.Delete(file);
 	}
 
+	// A layout of an old version (before 7) may hold a decimal comma; a cross-section line's weight is read as a
+	// section control's is.
+	[Fact]
+	public void OldLayoutWithDecimalCommasLoads()
+	{
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file,
+			"<DataReports xmlns=\"www.solroRio.com\" Version=\"6.0.0.0\">\n" +
+			"  <Section Type=\"Detail\" Name=\"Detail\" Height=\"0.5 in\">\n" +
+			"    <Control Type=\"Line\" Name=\"Rule\" LineWeight=\"1,5\" />\n" +
+			"  </Section>\n" +
+			"  <CrossSectionControls>\n" +
+			"    <Control Type=\"CrossSectionLine\" Name=\"Frame\" StartSection=\"Detail\" EndSection=\"Detail\" LineWeight=\"2,5\" />\n" +
+			"  </CrossSectionControls>\n" +
+			"</DataReports>");
+		var report = new jaldeRel();
+		report.LoadLayout(file);
+		File.Delete(file);
+		Assert.Equal(1.5f, ((obtaDexLine)report.Sections["Detail"].Controls[0]).LineWeight);
+		Assert.Equal(2.5f, report.CrossSectionControls[0].LineWeight);
+	}
+
 	[Fact]
 	public void HandWrittenLayoutLoadsItsControlsAndGeneratesThem()
 	{
