@@ -85,11 +85,11 @@ namespace solroRio.PDFWriter.ToolKit
 			// Nothing is drawn without an image or when the wrap mode is Clamp.
 			if (image == null || image.Picture == null || wrapMode == WrapMode.Clamp)
 				return;
-			Image picture = image.Picture;
+			// RotateFlip changes an image in place: a copy is flipped, so each Render flips the brush's own picture.
+			Image picture = (Image)image.Picture.Clone();
 			switch (wrapMode)
 			{
 				case WrapMode.TileFlipX:
-					// RotateFlip changes the image in place, so each Render applies the flip again.
 					picture.RotateFlip(RotateFlipType.Rotate180FlipX);
 					break;
 				case WrapMode.TileFlipY:

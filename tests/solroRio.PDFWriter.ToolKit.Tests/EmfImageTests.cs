@@ -141,4 +141,36 @@ public partial class EmfJobTests
 		int[] text = DarkBox(gray, width, 50, 66, 120, 150), own = DarkBox(gray, width, 200, 120, 400, 300);
 		Assert.InRange(text[1] - text[0], own[1] - own[0] - 1, own[1] - own[0] + 1);
 	}
+	// An EMF+ texture brush that flips its tiles fills two rectangles alike, each with the flipped picture.
+	[Fact]
+	public void EmfPlusFlippedTextureFillsEveryShapeAlike()
+	{
+		byte[] png;
+		using (var picture = new Bitmap(20, 10))
+		using (var stream = new MemoryStream())
+		{
+			using (Graphics g = Graphics.FromImage(picture))
+			{
+				g.Clear(Color.White);
+				g.FillRectangle(Brushes.Black, 0, 0, 20, 5);
+			}
+			picture.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+			png = stream.ToArray();
+		}
+		byte[] emf = Emf(EmfPlus(
+			Tuple.Create(0x4001, 0, Data(0xDBC01002u, 0u, 96u, 96u)),
+			// EmfPlusObject: brush 0, a texture (TileFlipX) of a PNG bitmap.
+			Tuple.Create(0x4008, 0x0100, Data(0xDBC01002u, 2u, 0u, 1u, 0xDBC01002u, 1u, 20u, 10u, 80u, 0x26200Au, 1u).Concat(png).ToArray()),
+			Tuple.Create(0x400A, 0, Data(0u, 1u, 10f, 10f, 60f, 30f)),
+			Tuple.Create(0x400A, 0, Data(0u, 1u, 100f, 10f, 60f, 30f)),
+			Tuple.Create(0x4002, 0, new byte[0])));
+		string pdf = Latin1.GetString(ImagePageOf(emf));
+		var images = System.Text.RegularExpressions.Regex.Matches(pdf, @"/Subtype\s*/Image.*?stream\r?\n(.*?)endstream", System.Text.RegularExpressions.RegexOptions.Singleline)
+			.Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value).ToArray();
+		// TileFlipX turns the picture upside down (RotateFlip Rotate180FlipX): each fill's picture starts with a white row.
+		Assert.NotEmpty(images);
+		foreach (string image in images)
+			using (var inflate = new System.IO.Compression.DeflateStream(new MemoryStream(Latin1.GetBytes(image), 2, image.Length - 2), System.IO.Compression.CompressionMode.Decompress))
+				Assert.Equal(255, inflate.ReadByte());
+	}
 }

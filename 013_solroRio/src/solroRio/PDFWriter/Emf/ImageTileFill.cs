@@ -31,18 +31,18 @@ namespace solroRio.PDFWriter.Emf {
                 return;
             }
             Image image;
-            image = this.imageBrush.Image;
+            // RotateFlip changes an image in place: a copy is flipped, so each call to Render
+            // flips the brush's own image.
+            image = (Image) this.imageBrush.Image.Clone();
             switch (this.wrapMode) {
             case WrapMode.TileFlipX:
-                // RotateFlip changes the brush's image in place, so each call to Render applies
-                // the flip again.
-                this.imageBrush.Image.RotateFlip(RotateFlipType.Rotate180FlipX);
+                image.RotateFlip(RotateFlipType.Rotate180FlipX);
                 break;
             case WrapMode.TileFlipY:
-                this.imageBrush.Image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                image.RotateFlip(RotateFlipType.RotateNoneFlipX);
                 break;
             case WrapMode.TileFlipXY:
-                this.imageBrush.Image.RotateFlip(RotateFlipType.RotateNoneFlipNone);
+                image.RotateFlip(RotateFlipType.RotateNoneFlipNone);
                 break;
             case WrapMode.Tile:
                 break;
