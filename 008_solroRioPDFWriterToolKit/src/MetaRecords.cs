@@ -572,22 +572,12 @@ namespace solroRio.PDFWriter.ToolKit
 			{
 				Text = new TextRun();
 
-				//retrieve the string that is to be rendered
-				int count = reader.ReadUIntAsInt();
+				//retrieve the string that is to be rendered: a 16-bit length, then 8-bit characters
+				int count = reader.ReadUInt16();
 				byte[] chars = reader.ReadBytes (count);
 			
-				//try to convert it
-				try
-				{
-					// If the bytes cannot be decoded as UTF-16, the raw conversion is used
-					// instead.
-					Text.Text = Encoding.Unicode.GetString (chars);
-				}
-				catch
-				{
-					//for those non unicode files. convert it raw
-					Text.Text = Helper.à134(chars);
-				}
+				//a WMF string is not unicode: convert it raw
+				Text.Text = Helper.à134(chars);
 
 			
 				// Text records pad the string to a whole 16-bit word, so an odd byte count leaves
@@ -947,9 +937,9 @@ namespace solroRio.PDFWriter.ToolKit
 
 				ExtText.Origin = new Point (xStart, yStart);
 
-				//retrieve the string that is to be rendered
-				int count = reader.ReadUIntAsInt();
-				ExtText.Options2 = reader.ReadUIntAsInt();
+				//retrieve the string that is to be rendered: 16-bit length and options
+				int count = reader.ReadUInt16();
+				ExtText.Options2 = reader.ReadUInt16();
 
 				// Bits 0x04 and 0x02 of the options say that a rectangle follows the option word;
 				// the rectangle must be consumed before the string bytes or the text is read from
@@ -971,16 +961,8 @@ namespace solroRio.PDFWriter.ToolKit
 				// rectangle, unlike the plain text record where it comes first.
 				byte[] chars = reader.ReadBytes (count);
 			
-				//try to convert it
-				try
-				{
-					ExtText.Text = Encoding.Unicode.GetString (chars);
-				}
-				catch
-				{
-					//for those non unicode files.  Convert it raw
-					ExtText.Text = Helper.à134(chars);
-				}
+				//a WMF string is not unicode: convert it raw
+				ExtText.Text = Helper.à134(chars);
 
 				result = true;
 			}

@@ -50,6 +50,18 @@ public partial class EmfJobTests
 		Assert.InRange(gray[100 * width + 175], 0, 100);   // its first side is there
 	}
 
+	// WMF text records hold a 16-bit length and 8-bit characters: META_TEXTOUT and META_EXTTEXTOUT show their strings at
+	// their points.
+	[Fact]
+	public void WmfTextRecordsShowTheirStrings()
+	{
+		string content = FormContent(ImagePageOf(PlaceableWmf(
+			WmfRecord(0x0521, 5, 0x6548, 0x6C6C, 0x006F, 20, 30),         // META_TEXTOUT "Hello" (padded) at (30, 20)
+			WmfRecord(0x0A32, 50, 30, 4, 0, 0x6F57, 0x6C72))));           // META_EXTTEXTOUT at (30, 50), no options: "Worl"
+		Assert.Matches(@"30 -20 Td\s+0 Tc 0 Ts 0 Tr\s+\(Hello\) Tj", content);
+		Assert.Matches(@"30 -50 Td\s+0 Tc 0 Ts 0 Tr\s+\(Worl\) Tj", content);
+	}
+
 	// A placeable WMF with META_ELLIPSE is read and the ellipse filled inside its box, not in the box's corners.
 	[Fact]
 	public void WmfEllipseIsDrawn()

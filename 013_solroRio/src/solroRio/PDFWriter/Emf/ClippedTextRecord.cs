@@ -23,8 +23,8 @@ namespace solroRio.PDFWriter.Emf
 				int y = reader.ReadInt16();
 				int x = reader.ReadInt16();
 				this.Text.location = new Point(x, y);
-				int length = reader.ReadUInt32AsInt();
-				this.Text.options = reader.ReadUInt32AsInt();
+				int length = reader.ReadInt16();
+				this.Text.options = reader.ReadInt16();
 				// The reads must match the data layout exactly, so skipping the bounds when the
 				// flags are clear keeps the text bytes aligned.
 				if ((this.Text.options & 4) == 4 || (this.Text.options & 2) == 2)
@@ -38,14 +38,8 @@ namespace solroRio.PDFWriter.Emf
 					this.Text.bounds = new Rectangle(left, top, width, height);
 				}
 				byte[] bytes = reader.ReadBytes(length);
-				try
-				{
-					this.Text.text = System.Text.Encoding.Unicode.GetString(bytes);
-				}
-				catch
-				{
-					this.Text.text = Helper.à134(bytes);
-				}
+				// The characters are 8-bit, not UTF-16.
+				this.Text.text = Helper.à134(bytes);
 				success = true;
 			}
 			catch

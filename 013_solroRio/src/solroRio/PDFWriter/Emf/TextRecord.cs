@@ -10,8 +10,8 @@ namespace solroRio.PDFWriter.Emf
 		}
 
 		/// <summary>
-		/// Reads a byte length, that many bytes as UTF-16 text, then one pad byte when the length
-		/// is odd, then y before x.
+		/// Reads a 16-bit byte length, that many bytes as 8-bit text, then one pad byte when the
+		/// length is odd, then y before x.
 		/// </summary>
 		internal override bool TryRead(int recordType, int recordSize, ref EmfRenderContext context)
 		{
@@ -20,17 +20,10 @@ namespace solroRio.PDFWriter.Emf
 			try
 			{
 				this.Text = new TextRun();
-				int length = reader.ReadUInt32AsInt();
+				int length = reader.ReadInt16();
 				byte[] bytes = reader.ReadBytes(length);
-				try
-				{
-					this.Text.text = System.Text.Encoding.Unicode.GetString(bytes);
-				}
-				catch
-				{
-					// Fallback decoding used when the Unicode decode throws.
-					this.Text.text = Helper.à134(bytes);
-				}
+				// The characters are 8-bit, not UTF-16.
+				this.Text.text = Helper.à134(bytes);
 				// Example: a length of 5 leaves one pad byte, so the coordinates start on an even
 				// offset.
 				int padding = length % 2;
